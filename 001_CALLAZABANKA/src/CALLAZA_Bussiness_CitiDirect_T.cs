@@ -1,0 +1,321 @@
+using CALLAZA.Base;
+using System;
+using System.IO;
+using System.Data;
+using SAPbobsCOM;
+using SAPControls = SAPbouiCOM.Framework.Controls;
+using System.Collections;
+using SAPbouiCOM;
+namespace CALLAZA.BANKA
+{
+    public partial class CALLAZA_Bussiness
+    {
+        /// <summary>
+        /// Create OUTGOING CITI-TEXT DIRECT file
+        /// </summary>
+        /// <param name="callaza_a_sStrOut">format of output file name ; before extension (like yyyyMMddHHmm_)</param>
+        /// <param name="callaza_a_sPathOut">path of output file</param>
+        /// <param name="callaza_a_sFileName">default output file name without extension and without path</param>
+        /// <param name="callaza_a_sExt">file extension</param>
+        /// <param name="callaza_a_iLength">number of characters to get from DB (added by PaddingLeft)</param>
+        /// <param name="callaza_a_sOutputFile">generated output file</param>
+        /// <returns></returns>
+        private bool CALLAZA_m_CreateFile_CitiDirect_T(string callaza_a_sStrOut, string callaza_a_sPathOut, string callaza_a_sFileName, string callaza_a_sExt, 
+                                               int callaza_a_iLength, string callaza_a_sPayMethCod, bool callaza_a_bGroupPayments, 
+                                               string callaza_a_sSeries, out string callaza_a_sOutputFile)
+        {
+            // Stays false on every early return and in the catch path; only the full write of the
+            // file turns it true.
+            bool callaza_l_bFunctionResult = false;
+
+            callaza_a_sOutputFile = "";
+            StreamWriter callaza_l_swText = null;
+
+            //Subor vstupujuci do banky ma koncovku IMP
+            callaza_a_sExt = ".IMP";
+
+            try
+            {
+                int callaza_l_iLineCount = 0;
+
+                DataTable callaza_l_dtCiti_T = new DataTable();
+                //query TP into the callaza_l_dtCiti_T
+                if (callaza_a_bGroupPayments)
+                {
+                    string callaza_l_sSQL = callaza_i_sSelectPLPR_01.Replace("callaza_parameter(Series)", callaza_a_sSeries);
+                    callaza_l_sSQL = callaza_l_sSQL.Replace("callaza_parameter(Grouped)", "1");
+                    callaza_l_dtCiti_T = this.CALLAZA_m_GetDataTable(callaza_l_sSQL);
+                }
+                else
+                {
+                    string callaza_l_sSQL = callaza_i_sSelectPLPR_01.Replace("callaza_parameter(Series)", callaza_a_sSeries);
+                    callaza_l_sSQL = callaza_l_sSQL.Replace("callaza_parameter(Grouped)", "0");
+                    callaza_l_dtCiti_T = this.CALLAZA_m_GetDataTable(callaza_l_sSQL);
+                }
+
+                //checking if the return is an error
+                if (callaza_l_dtCiti_T != null && callaza_l_dtCiti_T.Rows.Count == 1
+                    && callaza_l_dtCiti_T.Columns.Count == 1 && callaza_l_dtCiti_T.Columns[0].ColumnName == "ERR")
+                {
+                    string callaza_l_sErrCode = callaza_l_dtCiti_T.Rows[0][0].ToString();
+                    callaza_i_sErrMsg =
+                        CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", callaza_l_sErrCode);
+                    callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", System.Environment.NewLine);
+                    CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
+                    return callaza_l_bFunctionResult;
+                }
+
+                //picking up next file name
+                if (!this.CALLAZA_m_GetNextFileNameDB(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName,
+                                             callaza_a_sExt, callaza_a_iLength, callaza_a_sSeries, out callaza_a_sFileName))
+                {
+                    return callaza_l_bFunctionResult;
+                }
+                string callaza_l_sStra = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
+                // false overwrites an existing file; ASCII turns non-ASCII characters into
+                // question marks.
+                callaza_l_swText = new StreamWriter(callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, false, System.Text.Encoding.ASCII);
+                callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
+
+                //picking up info about our bank
+                Hashtable callaza_l_hMyBankInfo = CALLAZA_m_GetMyBankInfo(callaza_a_sPayMethCod, false);
+
+                // Each payment is written as pairs of lines, a record-type tag followed by its
+                // value, and ends with a -1 line; this pairing and order must be kept.
+                foreach (DataRow callaza_l_dtRow in callaza_l_dtCiti_T.Rows)
+                {
+                    callaza_l_iLineCount = callaza_l_iLineCount + 1;
+                    Hashtable callaza_l_hBPInfo = CALLAZA_m_GetBPInfo(callaza_l_dtRow["CardCode"].ToString());
+                    Hashtable callaza_l_hBPBankInfo = CALLAZA_m_GetBPBankInfo(callaza_l_dtRow);
+
+                    string callaza_l_sToOut;
+                    string callaza_l_sTemp;
+
+                    //type of record
+                    callaza_l_sToOut = "0";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //currency: 3
+                    callaza_l_sTemp = callaza_l_dtRow["DocCur"].ToString().PadRight(3, ' ').Substring(0, 3);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "1";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //amount without decimal point
+                    callaza_l_sTemp = this.CALLAZA_m_TransformNumberToString(this.CALLAZA_m_ParseDecimal(callaza_l_dtRow["Amount"].ToString()), 2, false);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "2";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //Date of receipt of the payment order:							DueDate
+                    string callaza_l_sTemp_01 = callaza_l_dtRow["DueDate"].ToString();
+                    callaza_l_sTemp = callaza_l_sTemp_01.Substring(6, 2) + "/" + callaza_l_sTemp_01.Substring(4, 2) + "/" + callaza_l_sTemp_01.Substring(2, 2);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "3";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //sequence number of the payment
+                    callaza_l_sTemp = callaza_l_iLineCount.ToString();
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "4";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //applicant account
+                    callaza_l_sTemp = CALLAZA_m_GetAccountOnlyFromAccount(callaza_l_hMyBankInfo["account"].ToString()).PadLeft(10, '0').Substring(0, 10);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "6";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    // Types 6 and 7 are written with empty values.
+                    callaza_l_sTemp = "";
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "7";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    callaza_l_sTemp = "";
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "10";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //bank code: 4
+                    callaza_l_sTemp = this.CALLAZA_m_GetPureBankCode(callaza_l_dtRow["BankCode"].ToString()).PadLeft(4, '0').Substring(0, 4);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+
+                    //record type
+                    callaza_l_sToOut = "11";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //account number of the receiver
+                    callaza_l_sTemp = this.CALLAZA_m_GetAccountOnlyFromAccount(callaza_l_dtRow["Account"].ToString()).Trim();
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "12";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //account prefix of the receiver
+                    callaza_l_sTemp = this.CALLAZA_m_GetPrefixOnlyFromAccount(callaza_l_dtRow["Account"].ToString()).Trim();
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "13";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //specific symbol
+                    callaza_l_sTemp = callaza_l_dtRow["SpecSym"].ToString().Replace("0000000000", "          ").Trim();
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "14";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //VS: avizo ? avizo : varsym
+                    if (callaza_l_dtRow["Avizo"].ToString().Trim() != "")
+                    {
+                        callaza_l_sTemp = callaza_l_dtRow["Avizo"].ToString().Trim();
+                    }
+                    else
+                    {
+                        callaza_l_sTemp = callaza_l_dtRow["VarSym"].ToString().Trim();
+                    }
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "15";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    // SUPPLIER NAME
+                    if (callaza_l_hBPInfo["BNBU"].ToString().ToUpper() == "Y")
+                    {
+                        // The name is cut to 20 characters and then trimmed; recoding runs after
+                        // the cut, so its output may differ in length.
+                        callaza_l_sTemp = callaza_l_hBPBankInfo["acctname"].ToString().PadRight(20, ' ').Substring(0, 20).Trim();
+                    }
+                    else
+                    {
+                        callaza_l_sTemp = callaza_l_dtRow["CardName"].ToString().PadRight(20, ' ').Substring(0, 20).Trim();
+                    }
+                    callaza_l_sTemp = this.CALLAZA_m_PrekodujRetazec(callaza_l_sTemp, "", false);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "16";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    callaza_l_sTemp = "11";
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //record type
+                    callaza_l_sToOut = "17";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //constant symbol: 4
+                    callaza_l_sTemp = callaza_l_dtRow["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
+                    callaza_l_sToOut = callaza_l_sTemp;
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                    //purpose
+                    //record type
+                    if (callaza_l_dtRow["Pozn"].ToString() != "")
+                    {
+                        callaza_l_sToOut = "20";
+                        callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                        //max 35 znakov
+                        callaza_l_sTemp = callaza_l_dtRow["Pozn"].ToString().PadRight(35, ' ').Substring(0, 35).Trim();
+                        callaza_l_sTemp = this.CALLAZA_m_PrekodujRetazec(callaza_l_sTemp, "", false);
+                        callaza_l_sToOut = callaza_l_sTemp;
+                        callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                        callaza_l_sTemp = "";
+                        callaza_l_sToOut = callaza_l_sTemp;
+                        callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                        callaza_l_sToOut = callaza_l_sTemp;
+                        callaza_l_swText.WriteLine(callaza_l_sToOut);
+
+                        callaza_l_sToOut = callaza_l_sTemp;
+                        callaza_l_swText.WriteLine(callaza_l_sToOut);
+                    }
+
+                    //record type
+                    callaza_l_sToOut = "-1";
+                    callaza_l_swText.WriteLine(callaza_l_sToOut);
+                }
+
+                // Read-only is set only after Close, once the content is final.
+                callaza_l_swText.Flush();
+                callaza_l_swText.Close();
+                File.SetAttributes(callaza_a_sOutputFile, FileAttributes.ReadOnly | FileAttributes.Archive);
+
+                callaza_l_bFunctionResult = true;
+            }
+            catch (Exception callaza_l_excError)
+            {
+                // Closing releases the handle so that the partial file can be deleted; failures
+                // are swallowed so that the cleanup of the run still runs.
+                if (callaza_l_swText != null)
+                {
+                    try
+                    {
+                        callaza_l_swText.Close();
+                        callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
+                        File.Delete(callaza_a_sOutputFile);
+
+                    }
+                    catch
+                    {
+
+                    }
+                }
+
+                try
+                {
+                    // On any failure the payment run of this series is deleted as well, so that no
+                    // run remains without a file.
+                    if (callaza_a_sSeries != "")
+                    {
+                        string callaza_l_sSql = callaza_i_sSelectDeleteBABO1.Replace("callaza_parameter", callaza_a_sSeries);
+                        this.CALLAZA_m_ExecSQLCommand(callaza_l_sSql);
+                    }
+                }
+                catch
+                {
+                }
+
+                CALLAZA_p_SboApplication.MessageBox(callaza_l_excError.Message, 1, "", "", "");
+            }
+
+            return callaza_l_bFunctionResult;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows.Forms;
+
+namespace CALLAZA.BANKA
+{
+    public partial class CALLAZA_SAPFORM:CALLAZA.Base.Form.CALLAZA_Form
+    {
+        private partial class CALLAZA_IMPDItems
+        {
+            public CALLAZA_IMPDOptions GetOptions(string callaza_a_sItem)
+            {
+                // Looks up a field by name; a stored entry of any other type makes this cast
+                // throw, while a null entry is returned as null.
+                return (CALLAZA.BANKA.CALLAZA_SAPFORM.CALLAZA_IMPDOptions) OptionsItem[(object) callaza_a_sItem];
+            }
+
+            public CALLAZA_IMPDOptions GetOptions(int callaza_a_iPosition)
+            {
+                // Position keys are looked up as boxed ints, separately from the name lookup.
+                return (CALLAZA.BANKA.CALLAZA_SAPFORM.CALLAZA_IMPDOptions) OptionsPosition[(object) callaza_a_iPosition];
+            }
+        }
+        private partial class CALLAZA_IMPDOptions
+        {
+            public CALLAZA_IMPDOptions()
+            {
+                // New fields start as text with empty verify rules.
+                datatype = "string";
+                verify = "";
+                verify2 = "";
+            }
+        }
+        private partial class CALLAZA_IMPDValues
+        {
+            public CALLAZA_IMPDValues()
+            {
+                ItemCount = 8;
+            }
+        }
+    }
+}

@@ -1,0 +1,224 @@
+using System;
+using System.Data;
+
+using SAPbouiCOM;
+using SAPbobsCOM;
+
+using CALLAZA.Base;
+using CALLAZA.Base.Form;
+
+using CALLAZA.LEGVYKAZY;
+
+namespace CALLAZA.LEGVYKAZY
+{
+    public class CALLAZA_FZOSSPU : CALLAZA_Form
+    {
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private bool callaza_i_bSkupinovaDPH;
+        private string callaza_i_sDatumOd = "";
+        private string callaza_i_sDatumDo = "";
+        private string callaza_i_sSQLDateFrom = "";
+        private string callaza_i_sSQLDateTo = "";
+        private string callaza_i_sDatabazaSKUP = "";
+        private string callaza_i_sSelectPodklady = "";
+        private CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21 callaza_i_clsFDOSSCZ21;
+        private CALLAZA.LEGVYKAZY.CALLAZA_FDOSSSK21 callaza_i_clsFDOSSSK21;
+
+
+        public CALLAZA_FZOSSPU(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, Object callaza_a_ParentObject)
+            : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
+        {
+            callaza_i_clsAddOn = callaza_a_clsAddOn;
+
+            CALLAZA_m_SettingParentForms();
+            CALLAZA_m_SettingFormParams();
+            CALLAZA_m_SettingFormSelects();
+        }
+
+        private void CALLAZA_m_SettingParentForms()
+        {
+            if (CALLAZA_p_ParentObject != null)
+            {
+                switch (CALLAZA_p_ParentObject.GetType().FullName)
+                {
+                    default:
+                        return;
+                    case "CALLAZA.LEGVYKAZY.CALLAZA_FDOSSSK21":
+                        {
+                            callaza_i_clsFDOSSSK21 = (CALLAZA.LEGVYKAZY.CALLAZA_FDOSSSK21)(CALLAZA_p_ParentObject);
+                        }
+                        break;
+                    case "CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21":
+                        {
+                            callaza_i_clsFDOSSCZ21 = (CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21)(CALLAZA_p_ParentObject);
+                        }
+                        break;
+                }
+            }
+        }
+
+        private void CALLAZA_m_SettingFormSelects()
+        {
+            if (CALLAZA_p_ParentObject != null)
+            {
+                callaza_i_sSelectPodklady = CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(CALLAZA_p_SqlSourceFileName, 1);
+
+                callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_DatumOd", callaza_i_sSQLDateFrom);
+                callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_DatumDo", callaza_i_sSQLDateTo);
+                callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_ZdanObdobie", "");
+                callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Mesiac", "");
+            }
+        }
+
+        private void CALLAZA_m_SettingFormParams()
+        {
+            if (CALLAZA_p_ParentObject != null)
+            {
+                if (callaza_i_clsFDOSSSK21 != null)
+                {
+                    callaza_i_sDatumOd = callaza_i_clsFDOSSSK21.CALLAZA_p_DatumOd;
+                    callaza_i_sDatumDo = callaza_i_clsFDOSSSK21.CALLAZA_p_DatumDo;
+                    callaza_i_bSkupinovaDPH = callaza_i_clsFDOSSSK21.CALLAZA_p_SkupinovaDPH;
+                    callaza_i_sDatabazaSKUP = callaza_i_clsFDOSSSK21.CALLAZA_p_DatabazaSKUP;
+                }
+                else if (callaza_i_clsFDOSSCZ21 != null)
+                {
+                    callaza_i_sDatumOd = callaza_i_clsFDOSSCZ21.CALLAZA_p_DatumOd;
+                    callaza_i_sDatumDo = callaza_i_clsFDOSSCZ21.CALLAZA_p_DatumDo;
+                    callaza_i_bSkupinovaDPH = callaza_i_clsFDOSSCZ21.CALLAZA_p_SkupinovaDPH;
+                    callaza_i_sDatabazaSKUP = callaza_i_clsFDOSSCZ21.CALLAZA_p_DatabazaSKUP;
+                }
+
+                callaza_i_sSQLDateFrom = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_i_sDatumOd, false, CALLAZA_p_SboCompany);
+                callaza_i_sSQLDateTo = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_i_sDatumDo, false, CALLAZA_p_SboCompany);
+            }
+        }
+
+        public CALLAZA.LEGVYKAZY.CALLAZA_AddOn CALLAZA_p_AddOn
+        {
+            get
+            {
+                return callaza_i_clsAddOn;
+            }
+        }
+
+        public CALLAZA.LEGVYKAZY.CALLAZA_Bussiness CALLAZA_p_Bussiness
+        {
+            get
+            {
+                return CALLAZA_p_AddOn.CALLAZA_p_Bussiness;
+            }
+        }
+
+        protected override void CALLAZA_m_FormLoadEvent()
+        {
+            CALLAZA_m_LoadForm();
+            base.CALLAZA_m_FormLoadEvent();
+        }
+
+        private void CALLAZA_m_LoadForm()
+        {
+            try
+            {
+                CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
+
+                if (callaza_i_clsFDOSSSK21 != null)
+                {
+                    if (!callaza_i_bSkupinovaDPH)
+                    {
+                        CALLAZA_p_Items["CALLAZA_LSKDB"].CALLAZA_p_SboItem.Visible = false;
+                        CALLAZA_m_SwitchItemEnable("CALLAZA_CSKDB", false);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboItem.Visible = false;
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(CALLAZA_p_SboCompany.CompanyDB, CALLAZA_p_SboCompany.CompanyDB);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_i_sDatabazaSKUP, callaza_i_sDatabazaSKUP);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(callaza_i_clsFDOSSSK21.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_Value, BoSearchKey.psk_Index);
+                    }
+
+                    CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_clsFDOSSSK21.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
+
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Kvartal", callaza_i_clsFDOSSSK21.CALLAZA_p_Kvartal);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Rok", callaza_i_clsFDOSSSK21.CALLAZA_p_Rok);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Sablona", this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Znacka", callaza_i_clsFDOSSSK21.CALLAZA_p_CasovaZnacka);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_FormNumber", callaza_i_clsFDOSSSK21.CALLAZA_p_FormNumber.ToString());
+                }
+                else if (callaza_i_clsFDOSSCZ21 != null)
+                {
+                    if (!callaza_i_bSkupinovaDPH)
+                    {
+                        CALLAZA_p_Items["CALLAZA_LSKDB"].CALLAZA_p_SboItem.Visible = false;
+                        CALLAZA_m_SwitchItemEnable("CALLAZA_CSKDB", false);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboItem.Visible = false;
+                    }
+
+                    CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_clsFDOSSCZ21.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
+
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Kvartal", callaza_i_clsFDOSSCZ21.CALLAZA_p_Kvartal);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Rok", callaza_i_clsFDOSSCZ21.CALLAZA_p_Rok);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Sablona", this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_Znacka", callaza_i_clsFDOSSCZ21.CALLAZA_p_CasovaZnacka);
+                    callaza_i_sSelectPodklady = callaza_i_sSelectPodklady.Replace("callaza_FormNumber", callaza_i_clsFDOSSCZ21.CALLAZA_p_FormNumber.ToString());
+                }
+
+                //ROZLISENIE MENY
+                string callaza_lc_sLocalCurrency = "";
+                CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("LocalCurrency", ref callaza_lc_sLocalCurrency);
+
+                CALLAZA_p_Matrixes["CALLAZA_MPU"].CALLAZA_p_SboMatrix.Columns.Item("Col6").TitleObject.Caption = CALLAZA_p_Matrixes["CALLAZA_MPU"].CALLAZA_p_SboMatrix.Columns.Item("Col6").TitleObject.Caption.Replace("%mena%", callaza_lc_sLocalCurrency);
+                CALLAZA_p_Matrixes["CALLAZA_MPU"].CALLAZA_p_SboMatrix.Columns.Item("Col7").TitleObject.Caption = CALLAZA_p_Matrixes["CALLAZA_MPU"].CALLAZA_p_SboMatrix.Columns.Item("Col7").TitleObject.Caption.Replace("%mena%", callaza_lc_sLocalCurrency);
+
+                //NAPLNENIE MATRIX
+                CALLAZA_m_AktualizujZoznam(CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_Value, true);
+            }
+            catch (Exception clsExc)
+            {
+                throw clsExc;
+            }
+        }
+
+        protected override void CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
+        {
+            if (pVal.ItemChanged && pVal.ItemUID == "CALLAZA_CSKDB")
+            {
+                CALLAZA_m_AktualizujZoznam(CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_Value, false);
+            }
+
+            base.CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref pVal, out BubbleEvent);
+        }
+
+        private void CALLAZA_m_AktualizujZoznam(string callaza_a_sDatabaza, bool callaza_a_bLoad)
+        {
+            try
+            {
+                string sSQL = "";
+                DataTable clsTable = null;
+
+                sSQL = callaza_i_sSelectPodklady.Replace("callaza_DatabazaSKUP2", callaza_a_sDatabaza);
+
+                CALLAZA_p_Matrixes["CALLAZA_MPU"].CALLAZA_m_Clear();
+
+                if (!callaza_a_bLoad) CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_05"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
+
+                CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSQL, ref clsTable, false, CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
+
+                CALLAZA_p_SboForm.Freeze(true);
+                CALLAZA_p_Matrixes["CALLAZA_MPU"].CALLAZA_m_SetMatrixFromDataTable(clsTable, true);
+                if (!callaza_a_bLoad) CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+
+                CALLAZA_p_SboForm.Freeze(false);
+                CALLAZA_p_SboForm.Update();
+            }
+            catch (Exception clsExc)
+            {
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_AktualizujZoznam" + " :: " + clsExc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+            }
+            finally
+            {
+                CALLAZA_p_SboForm.Freeze(false);
+            }
+        }
+    }
+}
