@@ -964,6 +964,7 @@ namespace CALLAZA.fromSEPAtrans
 
             catch (Exception ex)
             {
+                bOKtotal = false;
                 _sErrMsg = ex.Message;
                 _swLog.WriteLine(_sErrMsg);
             }
