@@ -10,6 +10,11 @@ namespace CALLAZA.BANKA
 {
   public partial class CALLAZA_AddOn : CALLAZA.Base.AddOn.CALLAZA_AddOn
   {
+    private string callaza_i_sProjectNamespace, callaza_i_sErrMsg, callaza_i_sCurrentFormName, callaza_i_sAddOnVersionTable, callaza_i_sLocalCurrency, callaza_i_sHomeCountry, callaza_i_sAccountSegmentsSeparator;
+    private string callaza_i_sResourceCompany, callaza_i_sResourceSP, callaza_i_sResourceOB, callaza_i_sResourceAddOn, callaza_i_sResourceModul, callaza_i_sResourceRpt;
+    private CALLAZA_Bussiness callaza_i_clsBussiness;
+    private bool callaza_i_bDirectRate, callaza_i_bFunctionality88, callaza_i_bEnableAccountSegmentation, callaza_i_bExist88MainAddOn, callaza_i_bExist2007, callaza_i_bCompanyForceGen;
+
     public CALLAZA_AddOn(string callaza_a_sMainCode, CALLAZA_MainAddOn callaza_a_clsMainAddOn, string callaza_a_sAddOnName, string callaza_a_sAddOnPrefix, string callaza_a_sConnectMode,
                      string callaza_a_sApplicationStartUpPath, string callaza_a_sFormsDirectory, string callaza_a_sMenuDirectory,
                      string callaza_a_sCodeListDirectory, string callaza_a_sHelpDirectory, string callaza_a_sMessagesDirectory,

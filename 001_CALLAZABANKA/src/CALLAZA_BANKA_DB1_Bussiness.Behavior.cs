@@ -10,7 +10,7 @@ using CALLAZA.Base.Bussiness;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         #region Setting Layout (and other initialization stuff happening before new form is initialized )
 

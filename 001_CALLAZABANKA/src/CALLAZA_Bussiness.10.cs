@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.Data.SqlClient;
 using System.Xml;
 using System.Collections;
@@ -7,7 +8,6 @@ using System.Net.Mail;
 using System.Text;
 using System.IO;
 using System.Linq;
-using CALLAZA.DATABSE;
 using CALLAZA.Base;
 using SAPbobsCOM;
 using SAPbouiCOM;

@@ -9,17 +9,14 @@ namespace CALLAZA.BANKA
     using SAPbouiCOM;
     using SAPbobsCOM;
     using CALLAZA.Base;
-    using CALLAZA.Base.Report;
     using System.Xml;
-    using CALLAZA.Base.SBOFootprints;
-    using static CALLAZA.Base.DevExpress_Tools.CALLAZA_ResFormat;
     using System.Linq;
     using System.Data.OleDb;
     using CrystalDecisions.CrystalReports.Engine;
 
 
 
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
 
         /// <summary>

@@ -7,7 +7,7 @@ using CALLAZA.Base.Bussiness;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         #region Methods
         /// <summary>

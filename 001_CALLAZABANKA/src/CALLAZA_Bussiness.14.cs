@@ -13,7 +13,7 @@ using CALLAZA.Base.Bussiness;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         private bool CALLAZA_m_CheckFile(string callaza_a_sFileName)
         {

@@ -10,7 +10,7 @@ using Form = SAPbouiCOM.Form;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace CALLAZA.BANKA
         /// trimmed input was already valid, and a non-empty one is the shortened leading-digit part
         /// to use instead.
         /// </summary>
-        public bool CALLAZA_m_IsVariableSymbolValid(ref string callaza_a_sVar, int callaza_a_iLength, bool callaza_a_bSpecial, bool a_bDlhyVarSym)
+        public bool CALLAZA_m_IsVariableSymbolValid(ref string callaza_a_sVar, int callaza_a_iLength, bool callaza_a_bSpecial, bool a_bDlhyVarSym = false)
         {
             bool bRetVal = true;
             string sTmp = "";

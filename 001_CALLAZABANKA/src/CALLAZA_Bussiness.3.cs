@@ -9,7 +9,7 @@ using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         #region /// CALLAZA uložené funkcie ///
 

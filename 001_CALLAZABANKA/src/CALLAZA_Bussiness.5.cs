@@ -5,13 +5,12 @@ using System.IO;
 using System.Text;
 using CALLAZA.Base ;
 using CALLAZA.Base.Bussiness;
-using CALLAZA.Base.Data;
 using SAPbobsCOM;
 
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness: CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness: CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
 
         #region CALLAZA_m_SaveFinished

@@ -2,6 +2,7 @@ using System;
 using SAPbouiCOM;
 using CALLAZA.Base;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.IO;
 using System.Collections;
 using System.Text;

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         private bool CALLAZA_m_CreateFile_MC_CSOBCZ(string callaza_a_sStrOut, string callaza_a_sPathOut,
             string callaza_a_sFileName, string callaza_a_sExt, int callaza_a_iLength, string callaza_a_sPayMethCod,

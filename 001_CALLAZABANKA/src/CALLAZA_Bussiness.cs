@@ -11,6 +11,28 @@ namespace CALLAZA.BANKA
    #region CALLAZA_Bussiness
    public partial class CALLAZA_Bussiness : Base.Bussiness.CALLAZA_Bussiness
    {
+      // State of the business object: the add-on, the settings row, the SQL statements read in the
+      // constructor and the bulk-reconciliation progress.
+      private CALLAZA.BANKA.CALLAZA_AddOn callaza_i_clsAddOn;
+      private DataRow _drNastavenia;
+      private string _sAddonVersionNum, _sAKTD, _sSelectDatumIBAN, _sSelectValidIBAN;
+      private string callaza_i_sSelectUpdateBAmP, callaza_i_sSelectCurrType, callaza_i_sSelectMyBankInfo, callaza_i_sSelectAccountNumber, callaza_i_sSelectGetSubmodulPLPR,
+         callaza_i_sSelectAccountNumber239, callaza_i_sSelectOutputDir, callaza_i_sSelectBankAccountCurr, callaza_i_sSelectDeleteBABO1, callaza_i_sSelectInitPPL,
+         callaza_i_sSelectMyBankInfo239, callaza_i_sSelectUpdateDoc, callaza_i_sSelectUpdateBABO1, callaza_i_sSelectBPBankInfo, callaza_i_sSelectBPInfo,
+         callaza_i_sSelectUpdateJDT1, callaza_i_sSelectUpdatePayment, callaza_i_sSelecISOCurrCod, callaza_i_sSelectUpdateDoc6, callaza_i_sSelectUpdatePPL,
+         callaza_i_sSelectPLPR_01, callaza_i_sSelectSepa_01, callaza_i_sSelectSepa_02, callaza_i_sSelectPLPR_01X, callaza_i_sSelectKM_03, callaza_i_sSelectCiti_01,
+         callaza_i_sSelectMC3_2_03, callaza_i_sSelectMC3_2_04, callaza_i_sSelectMC3_2_05, callaza_i_sSelectMC3_2_06, callaza_i_sSelectABO_03, callaza_i_sSelectABO2,
+         callaza_i_sSelectOption, callaza_i_sSelectColumnDescr, callaza_i_sSelectMultiDim, callaza_i_sSelectActiveDim, callaza_i_sSelectTableDescr,
+         callaza_i_sSelectDuplOSCN, callaza_i_sSelectExistOCRN, callaza_i_sSelectUpdateBLK, callaza_i_sSelectBLK, callaza_i_sSelectDodavatelia, callaza_i_sUpdateOVBU,
+         callaza_i_sDeleteIBAN, callaza_i_sDeleteOUD, callaza_i_sInsertIBAN, callaza_i_sInsertOUD, callaza_i_sSelectOCRB, callaza_i_sUpdateOCRB,
+         callaza_i_sSelectDodavateliaBUNeoverene, callaza_i_sSelectXXFSOUD, callaza_i_sSelectCUFDKELAROutFile, callaza_i_sSelectCompanyAddresse;
+      private bool _bDlhyVarSym, callaza_i_bFHIVCanceled;
+      private int callaza_i_iCUFDKELAROutFileSize, callaza_i_iFHIVCount, callaza_i_iFHIVCounter;
+      private ArrayList callaza_i_alFDLOG;
+      private Hashtable callaza_i_htFHIVParams;
+      private CALLAZA.BANKA.CALLAZA_FDBGND callaza_i_clsFDBGND;
+      private System.Threading.Thread callaza_i_tFHIVThread;
+
       #region Constructors
          public CALLAZA_Bussiness( CALLAZA.BANKA.CALLAZA_AddOn callaza_a_clsAddOn )
             : base( callaza_a_clsAddOn )

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.IO;
 
 using SAPbouiCOM;
@@ -74,7 +75,7 @@ namespace CALLAZA.BANKA
         /// alternative query. Every key is always present and defaults to an empty string when no
         /// row is found.
         /// </summary>
-        private Hashtable CALLAZA_m_GetMyBankInfo(string callaza_a_sPayMethCod, bool a_bSpecial)
+        private Hashtable CALLAZA_m_GetMyBankInfo(string callaza_a_sPayMethCod, bool a_bSpecial = false)
         {
             Hashtable oReturn = new Hashtable();
             oReturn.Add("countrycode", "");

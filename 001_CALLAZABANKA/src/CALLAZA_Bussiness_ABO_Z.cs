@@ -2,8 +2,8 @@ using CALLAZA.Base;
 using System;
 using System.IO;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using SAPbobsCOM;
-using SAPControls = SAPbouiCOM.Framework.Controls;
 using System.Collections;
 using SAPbouiCOM;
 namespace CALLAZA.BANKA

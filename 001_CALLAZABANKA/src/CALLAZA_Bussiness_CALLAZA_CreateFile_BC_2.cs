@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using System.Text;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.Windows.Forms;
 using System.IO;
 using SAPbouiCOM;

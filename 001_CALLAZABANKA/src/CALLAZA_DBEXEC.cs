@@ -6,6 +6,9 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_DBEXEC
     {
+        private static CALLAZA_AddOn callaza_i_clsAddOn;
+        private static CALLAZA_Form callaza_i_clsParentForm;
+
         /// <summary>
         /// Reads the first value of query 100 from the form's SQL source, with namespace and table
         /// prefix put in, as a version number. An empty result counts as 0. Each step then moves

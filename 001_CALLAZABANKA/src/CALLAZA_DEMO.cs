@@ -11,6 +11,7 @@ namespace CALLAZA.BANKA
         private const string callaza_i_sFormName = "CALLAZA_DEMO";
         private static string callaza_i_sErrMsg = "";
         private static bool callaza_i_bUseDemo = true;
+        private static CALLAZA_Form callaza_i_clsParentForm;
 
         /// <summary>
         /// Turning this off disables all demo limit checks for the whole process, because the field

@@ -9,6 +9,15 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FD996 : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FDPLN _clsFDPLN;
+        private CALLAZA_FDPPL _clsFDPPL;
+        private CommonSetting callaza_i_sboCommonSetting;
+        private SAPbouiCOM.Form callaza_i_sboFormSRC;
+        private Matrix callaza_i_sboMatrix, callaza_i_sboMatrixSRC;
+        private UserDataSource callaza_i_sboUDS0, callaza_i_sboUDS1, callaza_i_sboUDS2, callaza_i_sboUDS3;
+
         /// <summary>
         /// Keeps a typed reference to the calling list screen; only CALLAZA_FDPLN and CALLAZA_FDPPL
         /// are recognised, any other caller leaves both references null and the screen loads with

@@ -8,6 +8,10 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FDBGND : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private bool callaza_i_bF120060803Activated, callaza_i_bF120060803Selected, callaza_i_bF120060805Activated, callaza_i_bF120060805Selected;
+
         public CALLAZA_FDBGND(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sErrMsg = string.Empty;

@@ -13,6 +13,20 @@ namespace CALLAZA.BANKA;
 
 public partial class CALLAZA_FDCENS : CALLAZA_Form
 {
+    // Fields of the form (the state its constructor and event handlers keep).
+    private CALLAZA_AddOn callaza_i_clsAddOn;
+    private CALLAZA_Matrix callaza_i_clsMatrix;
+    private CALLAZA_SAPFORM callaza_i_clsSAPFORM;
+    private System.Data.DataTable callaza_i_dtMatrix;
+    private Hashtable callaza_i_htMtxSort;
+    private Matrix callaza_i_sboMatrix;
+    private UserDataSource callaza_i_sboUDSCol0, callaza_i_sboUDSCol1, callaza_i_sboUDSCol3, callaza_i_sboUDSCol3S, callaza_i_sboUDSCol4, callaza_i_sboUDSCol5,
+       callaza_i_sboUDSCol5S, callaza_i_sboUDSCol6;
+    private bool callaza_i_bDisplayCurrencyontheRight, callaza_i_bForm608Refresh;
+    private int callaza_i_iPriceDec;
+    private const string callaza_i_sMatrix = "CALLAZA_MCENS";
+    private string callaza_i_sBaseCennik, callaza_i_sCennik, callaza_i_sForm608, callaza_i_sSelectList, callaza_i_sSortedCol, callaza_i_sSortedColType;
+
     public CALLAZA_FDCENS(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
         : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
     {

@@ -3,10 +3,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Common;
 using CALLAZA.Base.DataSupply;
-using CALLAZA.Base.File;
-using CALLAZA.Base.FileSupply;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
 using SAPbouiCOM;
@@ -21,6 +18,11 @@ namespace CALLAZA.BANKA
     /// </summary>
     public class CALLAZA_FDCIS : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private bool callaza_i_bPriznakCALLAZA;
+        private string callaza_i_sKodUID, callaza_i_sKodUID2, callaza_i_sKodUID3, callaza_i_sKodUID4, callaza_i_sNameSpace, callaza_i_sSelectCurrType,
+           callaza_i_sSelectExistPolozka, callaza_i_sSelectPocet, callaza_i_sSelectPocetDFD, callaza_i_sSelectPolozky, callaza_i_sSelectVV_ODSC;
+
         #region PRIVATE
         /// <summary>
         /// Evidované formuláře u addonu.

@@ -18,6 +18,24 @@ namespace CALLAZA.BANKA
 	/// </summary>
 	public partial class CALLAZA_FDFAKT : CALLAZA_Form
 	{
+		// Fields of the form (the state its constructor and event handlers keep).
+		private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_CC, callaza_i_sboCFL_CN, callaza_i_sboCFL_FOPAcct, callaza_i_sboCFL_FPPAcct;
+		private ComboBox callaza_i_sboComboBoxSeries, callaza_i_sboComboBoxStatus;
+		private DBDataSource callaza_i_sboDBDataSourceFAKT, callaza_i_sboDBDataSourceFAKT1;
+		private System.Data.DataRow callaza_i_drF184F;
+		private DataTable callaza_i_dtDocList;
+		private Item callaza_i_sboItemMatrix, callaza_i_sboItemSeries, callaza_i_sboItemSeriesName;
+		private Matrix callaza_i_sboMatrix;
+		private bool callaza_i_bActivatedGET, callaza_i_bCanceledGET, callaza_i_bDataAddStart, callaza_i_bDataAdded, callaza_i_bEndCFL, callaza_i_bF10000006Activated,
+		   callaza_i_bF10000006Selected, callaza_i_bF120060803Activated, callaza_i_bF120060803Selected, callaza_i_bF120060805Activated, callaza_i_bF120060805Selected,
+		   callaza_i_bF184Activated13, callaza_i_bF184Activated14, callaza_i_bF184Activated165, callaza_i_bF184Selected13, callaza_i_bF184Selected14,
+		   callaza_i_bF184Selected165, callaza_i_bFHIV, callaza_i_bFINDRActivated, callaza_i_bFINDRCanceled, callaza_i_bFINDRInit, callaza_i_bFINDRSelected,
+		   callaza_i_bFVFAKTActivated, callaza_i_bFVFAKTSelected, callaza_i_bFindActivated, callaza_i_bFindCanceled, callaza_i_bFindSelected, callaza_i_bSelectedGET,
+		   callaza_i_bUpdated;
+		private int callaza_i_iMatrixMaxId, callaza_i_iMatrixRow;
+		private string callaza_i_sMatrix = "CALLAZA_MFAKT";
+		private string callaza_i_sUDO = "WELRILIO_BFAKT";
+
 		#region internal variables
 
 		// Variables

@@ -8,6 +8,13 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FDGET : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FDFAKT callaza_i_clsFDFAKT;
+        private CALLAZA_FDPLN callaza_i_clsFDPLN;
+        private CALLAZA_SAPFORM callaza_i_clsSAPFORM;
+        private string _sFormUID996, _sNextParams, callaza_i_sParam;
+
         /// <summary>
         /// Dialog that returns a choice to whichever of three forms opened it. The parameter is
         /// read from the caller when the dialog is built, and the result is written back through

@@ -7,19 +7,14 @@ using System.Windows.Forms;
 
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Connection;
-using CALLAZA.Base.Global;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
-using CALLAZA.Base.Report;
-using CALLAZA.Base.Report.Crystal;
-using CALLAZA.Base.Report.Dynamic;
-using CALLAZA.Base.Service;
 
 using SAPbobsCOM;
 
 using SAPbouiCOM;
 using COMPANY = SAPbobsCOM.Company;
+using CFL = SAPbouiCOM.ChooseFromList;
 
 namespace CALLAZA.BANKA
 {
@@ -30,6 +25,9 @@ namespace CALLAZA.BANKA
   /// </summary>
   public class CALLAZA_FDNAS : CALLAZA_Form
   {
+    // Fields of the form (the state its constructor and event handlers keep).
+    private CALLAZA_AddOn callaza_i_clsAddOn;
+
     /// <summary>
     /// Reused for every localized error text before it goes to a message box. Dialog threads also
     /// write to it.

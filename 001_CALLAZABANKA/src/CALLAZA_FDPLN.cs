@@ -19,6 +19,31 @@ namespace CALLAZA.BANKA
     /// </summary>
     public partial class CALLAZA_FDPLN: CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private ArrayList _alSortMatrix;
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FVPLN callaza_i_clsFVPLN;
+        private CALLAZA_Matrix callaza_i_clsMatrixFakt;
+        private ComboBox _sboCSrt;
+        private System.Data.DataRow[] callaza_i_draMatrixFakt;
+        private System.Data.DataTable _dtRptExport, callaza_i_dtMatrixFakt;
+        private Hashtable callaza_i_htRptParams, callaza_i_htStr;
+        private SAPbouiCOM.Matrix callaza_i_sboMatrixFakt;
+        private Thread callaza_i_tPrintThread;
+        private bool _bDlhyVarSym, _bPAS, _bVerifyIBAN, callaza_i_bActivatedGET, callaza_i_bActivatedSRTT, callaza_i_bCanceledGET, callaza_i_bCanceledSRTT,
+           callaza_i_bDle, callaza_i_bPA, callaza_i_bPNAK, callaza_i_bPrPap, callaza_i_bSelectedGET, callaza_i_bSelectedSRTT, callaza_i_bVseobMet, callaza_i_bZahrMet;
+        private int _iColorB, _iColorR, _iColumnIBAN, _iPoznMaxLength, callaza_i_iContextMenuInfoRow;
+        private string _sDatumIBAN, _sNewSorting, _sRptExportFile, _sRptExportFileAvizo, _sZDS, callaza_i_sAC24, callaza_i_sAC30, callaza_i_sACPD, callaza_i_sBP24,
+           callaza_i_sBP30, callaza_i_sDSpl, callaza_i_sIB24, callaza_i_sIB30, callaza_i_sIBPD, callaza_i_sICPD, callaza_i_sKB24, callaza_i_sKB30, callaza_i_sKBPD,
+           callaza_i_sKS, callaza_i_sKS24, callaza_i_sKS30, callaza_i_sMenuCALLAZA_1292, callaza_i_sMet, callaza_i_sOkamzP, callaza_i_sParamGET, callaza_i_sPozn,
+           callaza_i_sPozn24, callaza_i_sPozn30, callaza_i_sRptLocation, callaza_i_sRptName, callaza_i_sSS, callaza_i_sSS24, callaza_i_sSS30, callaza_i_sSelectAmountS,
+           callaza_i_sSelectCurrType, callaza_i_sSelectDeleteBABO1, callaza_i_sSelectDocType, callaza_i_sSelectForm, callaza_i_sSelectInsertBABO1,
+           callaza_i_sSelectInsertBABO1_PD, callaza_i_sSelectMatrixBPM, callaza_i_sSelectMatrixPD, callaza_i_sSelectMatrixPD_N, callaza_i_sSelectMatrixPM,
+           callaza_i_sSelectMatrixPMD, callaza_i_sSelectPLPR, callaza_i_sSelectTlacPlatAviza, callaza_i_sSelectTlacPlatAvizaPodpis, callaza_i_sSelectUpdateBABO1,
+           callaza_i_sSelectUpdateBABO1Groupe, callaza_i_sSelectUpdateBABO1Groupe0, callaza_i_sSelectUpdateBABO1GroupeX, callaza_i_sSelectVV_Charges,
+           callaza_i_sSelectVV_Charges_Dflt, callaza_i_sSelectVV_ODSC, callaza_i_sSelectValidPartner, callaza_i_sSelectZjednotSeries, callaza_i_sSelectZjednotSeries2,
+           callaza_i_sSeries, callaza_i_sSeriesPD, callaza_i_sSeriesPDold, callaza_i_sStr, callaza_i_sStrOut, callaza_i_sSumDec;
+
         #region Konstruktory
 
         public CALLAZA_FDPLN(CALLAZA_AddOn callaza_a_clsAddOn
@@ -2374,7 +2399,7 @@ namespace CALLAZA.BANKA
                     String sTyp = callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col2", callaza_a_iRow);
                     String sUcet = callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col5_1", callaza_a_iRow);
                     bool bNelzeEditovat = false;
-                    callaza_l_sRetez = CALLAZA_p_Bussiness.m_ObuValidation(sTyp, sUcet, _sDatumIBAN, out bNelzeEditovat);
+                    callaza_l_sRetez = CALLAZA_p_Bussiness.m_ObuValidation(sTyp, sUcet, _sDatumIBAN, ref bNelzeEditovat);
                     if (callaza_l_sRetez != "")
                     {
                         callaza_l_sRetez = "\n" + callaza_l_sRetez;

@@ -13,6 +13,20 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FDPOKL : CALLAZA.Base.Form.CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private ArrayList callaza_i_alHighLight, callaza_i_alHighLightCol;
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FVPOKL callaza_i_clsFVPOKL;
+        private CALLAZA_Matrix callaza_i_clsMatrix;
+        private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_MUPO, callaza_i_sboCFL_UCT, callaza_i_sboCFL_UZP, callaza_i_sboCFL_UZV;
+        private Item callaza_i_sboItemMatrix;
+        private Matrix callaza_i_sboMatrix;
+        private int callaza_i_iMatrixRow;
+        private const string callaza_i_sMatrix = "CALLAZA_MOPER";
+        private string callaza_i_sMatrixID, callaza_i_sMenuCALLAZA_1292, callaza_i_sMenuCALLAZA_1293, callaza_i_sSelectDeletePoklOper,
+           callaza_i_sSelectExist, callaza_i_sSelectFormatAccount, callaza_i_sSelectPocet, callaza_i_sSelectPokl, callaza_i_sSelectPoklOper, callaza_i_sSelectVV_KodPokl,
+           callaza_i_sSelectVV_OOCR, callaza_i_sSelectVV_OPRJ, callaza_i_sSelectVV_OVTG, callaza_i_sUserTableNameLines;
+
         public CALLAZA_FDPOKL(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sFormName = "CALLAZA_FDPOKL";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.Drawing;
 using System.Threading;
 
@@ -17,6 +18,25 @@ using CALLAZA.BANKA;
 
 namespace CALLAZA.BANKA {
 	public partial class CALLAZA_FDPPL: CALLAZA_Form {
+		// Fields of the form (the state its constructor and event handlers keep).
+		private ArrayList _alSortMatrix;
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_FVPPL callaza_i_clsFVPPL;
+		private CALLAZA_Matrix callaza_i_clsMatrixFakt;
+		private SAPbouiCOM.ChooseFromList _sboCFL_BPPL;
+		private System.Data.DataRow[] callaza_i_draMatrixFakt;
+		private System.Data.DataTable _dtRptExport, callaza_i_dtMatrixFakt;
+		private Hashtable callaza_i_htRptParams, callaza_i_htStr;
+		private Matrix callaza_i_sboMatrixFakt;
+		private Thread callaza_i_tPrintThread;
+		private bool _bDlhyVarSym, _bPAS, _bVerifyIBAN, callaza_i_bPA, callaza_i_bPrPap, callaza_i_bVseobMet, callaza_i_bZahrMet;
+		private int _iColorB, _iColorR, _iColumnIBAN, _iPoznMaxLength, callaza_i_iContextMenuInfoRow;
+		private const string callaza_i_sMatrixFakt = "CALLAZA_MFakt";
+		private string _sDatumIBAN, _sRptExportFile, _sRptExportFileAvizo, callaza_i_sDSDo, callaza_i_sDSOd, callaza_i_sDSpl, callaza_i_sMenuCALLAZA_1292, callaza_i_sMet, callaza_i_sOkamzP, callaza_i_sRptLocation, callaza_i_sRptName, callaza_i_sSelectCurrType, callaza_i_sSelectDeleteBABO1,
+		   callaza_i_sSelectForm, callaza_i_sSelectInsertBABO1, callaza_i_sSelectMatrix, callaza_i_sSelectTlacPlatAviza, callaza_i_sSelectTlacPlatAvizaPodpis,
+		   callaza_i_sSelectUpdateBABO1Groupe, callaza_i_sSelectVV_Charges, callaza_i_sSelectVV_Charges_Dflt, callaza_i_sSelectValidMe2, callaza_i_sSelectValidPartner,
+		   callaza_i_sSeries, callaza_i_sStr, callaza_i_sStrOut;
+
 		public CALLAZA_FDPPL(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject):
 		base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject) {
 			callaza_i_sFormName = "CALLAZA_FDPPL";
@@ -863,7 +883,7 @@ namespace CALLAZA.BANKA {
 					string callaza_l_sCardCode = callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col2", callaza_a_iRow);
 					string callaza_l_sIBan = callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col5_1", callaza_a_iRow);
 					bool callaza_l_bFormat = false;
-					callaza_l_sVE = CALLAZA_p_Bussiness.m_ObuValidation(callaza_l_sCardCode, callaza_l_sIBan, _sDatumIBAN, out callaza_l_bFormat);
+					callaza_l_sVE = CALLAZA_p_Bussiness.m_ObuValidation(callaza_l_sCardCode, callaza_l_sIBan, _sDatumIBAN, ref callaza_l_bFormat);
 					if (callaza_l_sVE != "") {
 						callaza_l_sVE = "\n" + callaza_l_sVE;
 						++a_iInvalidIBAN;

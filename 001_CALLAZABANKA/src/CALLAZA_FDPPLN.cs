@@ -5,12 +5,18 @@ using SAPbouiCOM;
 using CALLAZA.BANKA.Properties;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.DataSupply;
-using CALLAZA.Base.XML;
 
 namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FDPPLN : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FZPP callaza_i_clsFZPP;
+        private CALLAZA_FZPPLN callaza_i_clsFZPPLN;
+        private SAPbouiCOM.ChooseFromList _sboCFL_BPPL;
+        private string callaza_i_sSelectMatrix, callaza_i_sSer;
+
         public CALLAZA_FDPPLN(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sFormName = "CALLAZA_FDPPLN";

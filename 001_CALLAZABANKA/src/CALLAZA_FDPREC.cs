@@ -12,6 +12,29 @@ namespace CALLAZA.BANKA
 	// Všeobecne predpisovaná cena
 	public partial class CALLAZA_FDPREC : CALLAZA_Form
 	{
+		// Fields of the form (the state its constructor and event handlers keep).
+		private ArrayList callaza_i_alSeries, al;
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_SAPMENU callaza_i_clsSAPMENU;
+		private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_Doc18, callaza_i_sboCFL_Doc20, callaza_i_sboCFL_Doc23, callaza_i_sboCFL_EA;
+		private ComboBox callaza_i_sboComboBoxSeries;
+		private DBDataSource callaza_i_sboDBDataSourcePREC, callaza_i_sboDBDataSourcePREC1;
+		private EditText callaza_i_sboEditTextDocNum;
+		private Hashtable callaza_i_htHeadItems;
+		private Item callaza_i_sboItemMatrix, callaza_i_sboItemSeries, callaza_i_sboItemSeriesName;
+		private Matrix callaza_i_sboMatrix;
+		private bool callaza_i_bAddMode, callaza_i_bDataAddStart, callaza_i_bDataAdded, callaza_i_bEndCFL, callaza_i_bFindActivated, callaza_i_bFindCanceled,
+		   callaza_i_bFindSelected, callaza_i_bFormReload, callaza_i_bMoveActivated, callaza_i_bMoveSelected, callaza_i_bUpdated;
+		private int callaza_i_iCFLRow, callaza_i_iMatrixMaxId, callaza_i_iMatrixRow;
+		private const string callaza_i_sMatrix = "CALLAZA_MPREC";
+		private string callaza_i_sDocNum, callaza_i_sKodCiselnika, callaza_i_sLastDocEntry, callaza_i_sPercentDec, callaza_i_sPriceDec,
+		   callaza_i_sSelectAnySeries, callaza_i_sSelectDefaultSeries, callaza_i_sSelectDocNumF, callaza_i_sSelectDocNumL, callaza_i_sSelectDocNumN, callaza_i_sSelectDocNumP,
+		   callaza_i_sSelectHeadAdd, callaza_i_sSelectHeadOK, callaza_i_sSelectLastDoc, callaza_i_sSelectLastDocEntry, callaza_i_sSelectLinesAdd,
+		   callaza_i_sSelectLinesAddFromD, callaza_i_sSelectLinesAddFromM_EA, callaza_i_sSelectLinesAddFromM_IC, callaza_i_sSelectLinesAddFromP, callaza_i_sSelectLinesOK,
+		   callaza_i_sSelectLinesOKID, callaza_i_sSelectObjectName, callaza_i_sSelectSeries, callaza_i_sSelectUpdateITM1, callaza_i_sSelectUpdateOSCN, callaza_i_sSelectVV_AM,
+		   callaza_i_sSelectVV_CC;
+		private string callaza_i_sUDO = "KELAR_BPREC";
+
 		/// <summary>
 		/// Constructor
 		/// </summary>

@@ -7,7 +7,6 @@ namespace CALLAZA.BANKA
     using System.Threading;
 
     using CALLAZA.Base;
-    using CALLAZA.Base.BR;
     using CALLAZA.Base.Form;
     using CALLAZA.Base.StoredProcs;
 
@@ -19,6 +18,22 @@ namespace CALLAZA.BANKA
     /// </summary>
     public partial class CALLAZA_FDPZP : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FVPZP callaza_i_clsFVPZP;
+        private CALLAZA_Matrix callaza_i_clsMatrixFakt;
+        private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_KOD;
+        private System.Data.DataTable _dtRptExport;
+        private Hashtable callaza_i_htRptParams, callaza_i_htStr;
+        private Matrix callaza_i_sboMatrixFakt;
+        private Thread callaza_i_tPrintThread;
+        private bool _bDlhyVarSym, _bPAS, _bVerifyIBAN, callaza_i_bPA, callaza_i_bPrPap, callaza_i_bVseobMet, callaza_i_bZahrMet;
+        private int _iColorB, _iColorR, _iColumnIBAN, _iPoznMaxLength, callaza_i_iMatrixRowFakt;
+        private const string callaza_i_sMatrixFakt = "CALLAZA_MFakt";
+        private string _sDatumIBAN, _sRptExportFile, _sRptExportFileAvizo, callaza_i_sDSpl, callaza_i_sEndCFL, callaza_i_sMenuCALLAZA_1292,
+           callaza_i_sMenuCALLAZA_1293, callaza_i_sMet, callaza_i_sOkamzP, callaza_i_sRptLocation, callaza_i_sRptName, callaza_i_sSeries, callaza_i_sStr,
+           callaza_i_sStrOut;
+
         string callaza_i_sSelectForm = "";
         string callaza_i_sSelectValidMe2 = "";
         string callaza_i_sSelectValidPartner = "";

@@ -9,6 +9,11 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FDSPPL : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_SAPFORM callaza_i_clsSAPFORM;
+        private string callaza_i_sBankCode, callaza_i_sBankName, callaza_i_sPayMethCod, callaza_i_sSelectOPYM, callaza_i_sSelectUpdateOPYM, callaza_i_sSelectVV_FormCodeO;
+
         //......................................................................................
         public CALLAZA_FDSPPL(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, Object callaza_a_ParentObject)
            : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
@@ -391,7 +396,7 @@ namespace CALLAZA.BANKA
 
                     // On failure callaza_i_sErrMsg holds the database message, but the caller
                     // shows its own text.
-                    isOk = CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSQLCommand, out callaza_i_sErrMsg);
+                    isOk = CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSQLCommand, ref callaza_i_sErrMsg);
                 }
             }
             catch (Exception ex)

@@ -7,6 +7,13 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FDSRTT : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn _clsAddOn;
+        private CALLAZA_FDPLN _clsFDPLN;
+        private Matrix _sboMatrix;
+        private int _iOper, _iRow;
+        private string _sCodeOld, _sErrMsg, _sFormName, _sNameOld, _sSrcFormType;
+
         //......................................................................................
         public CALLAZA_FDSRTT(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, Object callaza_a_ParentObject)
            : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
@@ -166,7 +173,7 @@ namespace CALLAZA.BANKA
                     string sErr = "", sOut = "";
                     // A name that fails the check is replaced by the old name and the edit is
                     // refused.
-                    bool isNeg = CALLAZA_p_Bussiness.m_SortTableTestName( _sSrcFormType,sName, "rename", out sErr, out sOut);
+                    bool isNeg = CALLAZA_p_Bussiness.m_SortTableTestName( _sSrcFormType,sName, "rename", ref sErr, ref sOut);
                     if (isNeg)
                     {
                         // The prefix is saved wrapped in double quotes, e.g. ABC becomes "ABC".

@@ -15,6 +15,20 @@ namespace CALLAZA.BANKA
     /// </summary>
     public partial class CALLAZA_FDZAP : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_SAPFORM callaza_i_clsSPAFORM;
+        private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_OCRD1, callaza_i_sboCFL_OCRD2, callaza_i_sboCFL_OPDT1, callaza_i_sboCFL_OPDT2;
+        private DBDataSource callaza_i_sboDBDataSourceOITR, callaza_i_sboDBDataSourceZAP;
+        private Hashtable callaza_i_htRptParams;
+        private bool callaza_i_bDataAddStart, callaza_i_bDataAdded, callaza_i_bEndCFL, callaza_i_bFindActivated, callaza_i_bFindCanceled, callaza_i_bFindSelected,
+           callaza_i_bPrintForm, callaza_i_bPrintPreview, callaza_i_bUpdated;
+        private string callaza_i_sDocCancel, callaza_i_sDocNum, callaza_i_sDocOpen, callaza_i_sFormSAPUID, callaza_i_sNumOsdh, callaza_i_sRptLocation,
+           callaza_i_sRptName, callaza_i_sSelectAddedDoc, callaza_i_sSelectExistBZAPOCTY, callaza_i_sSelectExistOCRD, callaza_i_sSelectExistOITR,
+           callaza_i_sSelectFirstITR1_BP, callaza_i_sSelectLastDoc, callaza_i_sSelectSeries;
+        private string callaza_i_sUDO = "WELRILIO_BZAPOCTY";
+        private const string CRLF = "\r\n";
+
         #region Конструктор
         /// <summary>
         /// Конструктор класса формуляра ЗАПОЧЕТ.

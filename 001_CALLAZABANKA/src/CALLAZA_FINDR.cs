@@ -13,6 +13,16 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FINDR : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FDFAKT callaza_i_clsFDFAKT;
+        private CALLAZA_Matrix callaza_i_clsMatrix;
+        private Hashtable callaza_i_htParams;
+        private Matrix callaza_i_sboMatrix;
+        private SAPbouiCOM.Form callaza_i_sboParentForm;
+        private bool callaza_i_bMtxOK;
+        private string callaza_i_sParentClick, callaza_i_sParentKey;
+
         /// <summary>
         /// Search dialog that fills its grid from a query template passed in by the calling form
         /// and writes the chosen key back into that form.

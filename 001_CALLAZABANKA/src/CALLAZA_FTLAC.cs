@@ -14,6 +14,12 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FTLAC : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_SAPMENU callaza_i_clsSAPMENU;
+        private Hashtable callaza_i_htRptParams;
+        private string callaza_i_sKodTlace, callaza_i_sRptLocation, callaza_i_sRptName;
+
         /// <summary>
         /// Print dialog for either the cash book or a bank statement. Which one is decided by the
         /// code of the menu entry that opened it.

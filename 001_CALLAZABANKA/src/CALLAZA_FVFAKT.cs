@@ -6,15 +6,22 @@ using SAPbouiCOM;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.SQL;
-using CALLAZA.Base.DataSource;
 using CALLAZA.Base;
 using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FVFAKT : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FDFAKT callaza_i_clsFDFAKT;
+        private CALLAZA_Matrix callaza_i_clsMatrix;
+        private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_ODB1, callaza_i_sboCFL_ODB2;
+        private Matrix callaza_i_sboMatrix;
+        private string callaza_i_sFPM, callaza_i_sSelectFPM, callaza_i_sSelectMatrixFilt, callaza_i_sSelectMatrixFiltFOZD, callaza_i_sSelectOCRG;
+
         public CALLAZA_FVFAKT(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) :
              base((CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {

@@ -5,11 +5,6 @@ using SAPbouiCOM;
 
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Framework;
-using CALLAZA.Base.DataTable;
-using CALLAZA.Base.DataTable.DB;
-using CALLAZA.Base.Messages;
-using CALLAZA.Base.DataSource.SAP;
 
 namespace CALLAZA.BANKA
 {
@@ -22,6 +17,12 @@ namespace CALLAZA.BANKA
     /// </summary>
     public class CALLAZA_FVPLN : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private SAPbouiCOM.ChooseFromList callaza_i_sboCFL_DodDo, callaza_i_sboCFL_DodOd, callaza_i_sboCFL_OdbDo, callaza_i_sboCFL_OdbOd;
+        private Hashtable callaza_i_htFormParams;
+        private bool callaza_i_bActiveFDPLN, callaza_i_bCPRJLoadDo, callaza_i_bCPRJLoadOd, callaza_i_bPermission;
+
         #region Variables
 
         /// <summary>

@@ -3,11 +3,11 @@ using System.Collections;
 using System.Data;
 using System.Windows.Forms;
 using CALLAZA.Base;
-using CALLAZA.Base.Control;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
 using SAPbobsCOM;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.BANKA
 {
@@ -16,6 +16,15 @@ namespace CALLAZA.BANKA
     /// </summary>
     public partial class CALLAZA_FVPOKL : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_Matrix callaza_i_clsMatrix;
+        private System.Data.DataTable callaza_i_dtCiselnikPokladen, callaza_i_dtPokladniOperace;
+        private bool callaza_i_bActivatedP, callaza_i_bActivatedV, callaza_i_bCompletedP, callaza_i_bCompletedV, callaza_i_bPressed_ADD, callaza_i_bPressed_MODIFY,
+           callaza_i_bSelectedP, callaza_i_bSelectedV;
+        private string callaza_i_sIDPokl, callaza_i_sKodPokladny, callaza_i_sSelectCisPokl, callaza_i_sSelectDeletePoklOper, callaza_i_sSelectExistUdaje,
+           callaza_i_sSelectPokl, callaza_i_sSelectPoklOper;
+
         /// <summary>CALLAZA.BANKA.CALLAZA_FVPOKL constructor.</summary>
         /// <param name="callaza_a_clsAddOn">CALLAZA_AddOn Object</param>
         /// <param name="callaza_a_sFormName">Form's name</param>
@@ -429,7 +438,7 @@ namespace CALLAZA.BANKA
                     bool bContinue = false;
 
                     string callaza_l_sSelectExistUdaje = callaza_i_sSelectExistUdaje.Replace("callaza_parameter1", callaza_m_SqlTextLiteral(callaza_i_sKodPokladny));
-                    DataSupply.CALLAZA_DataSupply callaza_l_DSExistUcetniUdaje = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_l_sSelectExistUdaje);
+                    Base.DataSupply.CALLAZA_DataSupply callaza_l_DSExistUcetniUdaje = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_l_sSelectExistUdaje);
 
                     // An empty result or a first value of "0" both count as no existing bookings.
                     if (callaza_l_DSExistUcetniUdaje.CALLAZA_p_Rows.Count > 0 && callaza_l_DSExistUcetniUdaje.CALLAZA_p_Rows[0].CALLAZA_p_Columns[0].CALLAZA_p_Value != "0")

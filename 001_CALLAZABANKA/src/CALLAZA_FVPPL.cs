@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using CALLAZA.Base;
-using CALLAZA.Base.Control;
-using CALLAZA.Base.Db;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.PopupForm;
 using CALLAZA.Base.Record;
 using SAPbouiCOM;
 
@@ -16,6 +13,12 @@ namespace CALLAZA.BANKA
     /// </summary>
     public partial class CALLAZA_FVPPL : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private Hashtable callaza_i_htFormParams;
+        private bool callaza_i_bPermission;
+        private string _sDatumIBAN, callaza_i_sSelectUcet;
+
         /// <summary>CALLAZA.BANKA.CALLAZA_FVPPL constructor.</summary>
         /// <param name="callaza_a_clsAddOn">CALLAZA_AddOn Object</param>
         /// <param name="callaza_a_sFormName">Form's name</param>

@@ -14,6 +14,12 @@ namespace CALLAZA.BANKA
 	/// </summary>
 	public partial class CALLAZA_FVPZP : CALLAZA.Base.Form.CALLAZA_Form
 	{
+		// Fields of the form (the state its constructor and event handlers keep).
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private Hashtable callaza_i_htFormParams;
+		private bool callaza_i_bPermission;
+		private string callaza_i_sSelectUcet;
+
 		#region VARNING class
 		/// <summary>
 		/// AddOn

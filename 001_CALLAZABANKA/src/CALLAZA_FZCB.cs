@@ -13,6 +13,14 @@ namespace CALLAZA.BANKA
 	/// </summary>
 	public partial class CALLAZA_FZCB : CALLAZA.Base.Form.CALLAZA_Form
 	{
+		// Fields of the form (the state its constructor and event handlers keep).
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_FVPLN _clsFVPLN;
+		private CheckBox _sboCheckBox;
+		private EditText _sboEditKod;
+		private Hashtable _htData, _htFVPLN_FZCB;
+		private Matrix _sboMatrix;
+
 		#region Variables and Members section
 		/// <summary>
 		/// Form params

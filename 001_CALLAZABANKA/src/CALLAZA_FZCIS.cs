@@ -12,6 +12,13 @@ namespace CALLAZA.BANKA
     ///</summary> 
     public partial class CALLAZA_FZCIS : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_SAPMENU callaza_i_clsSAPMENU;
+        private bool callaza_i_bPressed_ADD, callaza_i_bPressed_MODIFY;
+        private string callaza_i_sIDCiselnik, callaza_i_sKODCiselnik, callaza_i_sKODCiselnik2, callaza_i_sKODCiselnik3, callaza_i_sKODCiselnik4, callaza_i_sKodCiselnika,
+           callaza_i_sMtxUID, callaza_i_sNameSpace, callaza_i_sPriznakCALLAZA, callaza_i_sSelectExistUdaje, callaza_i_sSelectMatrix, callaza_i_sSelectUpdateOther;
+
         #region Constructors
         ///CALLAZA_FZCIS
         public CALLAZA_FZCIS(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)

@@ -7,6 +7,16 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FZOBU : CALLAZA.Base.Form.CALLAZA_Form
 	{
+		// Fields of the form (the state its constructor and event handlers keep).
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_SAPMENU _clsSAPMENU;
+		private System.Data.DataRow[] _drcGridParam;
+		private System.Data.DataTable _dtDataTable;
+		private Grid _sboGrid;
+		private System.Collections.Hashtable _htGridMapping;
+		private SAPbouiCOM.DataTable _sboDataTable;
+		private string _sFormMode, _sGrid, _sSelect, _sSelectIban, _sSelectOud, _sSelectPrehlad;
+
 		public CALLAZA_FZOBU(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
 		{
 			callaza_i_sFormName = "CALLAZA_FZOBU";

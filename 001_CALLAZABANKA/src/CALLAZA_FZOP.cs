@@ -9,6 +9,16 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FZOP: CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_SAPMENU _clsSAPMENU;
+        private System.Data.DataRow[] _drcGridParam;
+        private System.Data.DataTable _dtDataTable;
+        private Hashtable _htGridMapping;
+        private SAPbouiCOM.DataTable _sboDataTable;
+        private SAPbouiCOM.Grid _sboGrid;
+        private string _sFormMode, _sGrid, _sSelect, _sSelectAktDodavatelia;
+
         /// <summary>
         /// The form mode comes from the parent only when the parent is a CALLAZA_SAPMENU. With any
         /// other parent, or none, the mode stays empty.

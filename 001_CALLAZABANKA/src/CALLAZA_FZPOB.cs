@@ -8,6 +8,14 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FZPOB : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FVPLN _clsFVPLN;
+        private CheckBox _sboCheckBox;
+        private EditText _sboEditKod;
+        private Hashtable _htData, _htFVPLN_FZPOB;
+        private Matrix _sboMatrix;
+
         /// <summary>
         /// Dialog for ticking payment orders; the ticked row ids are written back into the parent's
         /// shared DATA table when the user confirms.

@@ -7,6 +7,14 @@ namespace CALLAZA.BANKA
 {
     public partial class CALLAZA_FZPP : CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FVPLN _clsFVPLN;
+        private Matrix _sboMatrix;
+        private System.Collections.Hashtable _htFZPPParams;
+        private UserDataSource _usdGrouped, _usdInstP, _usdMena, _usdMethod, _usdSeries, _usdYN;
+        private string _sSeries, callaza_i_sSelectDuplDoklad1, callaza_i_sSelectDuplDoklad2, callaza_i_sSelectMatrix;
+
         /// <summary>
         /// Dialog listing payment proposals; on OK it hands the chosen series, grouping and InstP
         /// flag back to the parent form.

@@ -5,12 +5,25 @@ namespace CALLAZA.BANKA
     using System;
     using SAPbouiCOM;
     using System.Data;
-    using CALLAZA.Base.Refs.Stand;
+    using DataTable = System.Data.DataTable;
 
     #endregion
 
     public class CALLAZA_FZPPLN : CALLAZA.Base.Form.CALLAZA_Form
     {
+        // Fields of the form (the state its constructor and event handlers keep).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FVPPLN callaza_i_clsFVPPLN;
+        private System.Data.DataTable _dtRptExport;
+        private System.Collections.Hashtable callaza_i_htRptParams;
+        private System.Threading.Thread callaza_i_tPrintThread;
+        private bool _bPAS;
+        private int callaza_i_iRow;
+        private string _sRptExportFile, _sRptExportFileAvizo, callaza_i_sID, callaza_i_sRptLocation, callaza_i_sRptName, callaza_i_sSelectBABO1Stornovany,
+           callaza_i_sSelectDeleteBABO1, callaza_i_sSelectInsertBABO1, callaza_i_sSelectMatrix, callaza_i_sSelectTlacPlatAviza, callaza_i_sSelectTlacPlatAvizaPodpis,
+           callaza_i_sSelectUpdateBABO1, callaza_i_sSelectUpdateDoc, callaza_i_sSelectUpdateDoc6, callaza_i_sSelectUpdateJDT1, callaza_i_sSelectUpdatePPL,
+           callaza_i_sSelectUpdatePayment, callaza_i_sSer, callaza_i_sSeriesPD, callaza_i_sSeriesStorno;
+
         #region Constructors
 
         public CALLAZA_FZPPLN(CALLAZA.BANKA.CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
@@ -811,7 +824,7 @@ namespace CALLAZA.BANKA
                         sSelect = this.callaza_i_sSelectInsertBABO1.Replace("callaza_parameter(Series)", this.callaza_i_sSeriesPD);
                         sSelect = sSelect.Replace("callaza_parameter(ABO1)", sABO1);
 
-                        if (!this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSelect, out callaza_a_sErrMsg))
+                        if (!this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSelect, ref callaza_a_sErrMsg))
                         {
                             this.CALLAZA_p_SboCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_RollBack);
                             return x_bRes;

@@ -11,6 +11,7 @@ namespace CALLAZA.BANKA
     {
         private static string callaza_i_sFormName = "CALLAZA_FVPOKL";
         private static string callaza_i_sErrMsg = string.Empty;
+        private static CALLAZA_AddOn callaza_i_clsAddOn;
 
 
 

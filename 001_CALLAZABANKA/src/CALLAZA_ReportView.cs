@@ -20,6 +20,7 @@ namespace CALLAZA.BANKA
         /// </summary>
         private string callaza_i_sFormName;
         private string callaza_i_sErrMsg;
+        private CALLAZA_AddOn callaza_i_clsAddOn;
         private CrystalReportViewer callaza_i_crCrystalReportViewer;
         private string callaza_i_sUserRpt;
         private string callaza_i_sPassword;

@@ -4,7 +4,7 @@ using SAPbouiCOM;
 
 namespace CALLAZA.BANKA
 {
-    public class CALLAZA_SAPFORM : CALLAZA.Base.Form.CALLAZA_Form
+    public partial class CALLAZA_SAPFORM : CALLAZA.Base.Form.CALLAZA_Form
     {
         /// <summary>
         /// After a picker returns on the document viewer, collects the connected partners of the

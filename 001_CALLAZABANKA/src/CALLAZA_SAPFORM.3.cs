@@ -1,13 +1,15 @@
 using System;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using SAPbouiCOM;
+using CALLAZA.Base;
 
 namespace CALLAZA.BANKA
 {
     /// <summary>
     /// CALLAZA_SAPFORM - Class from wich is created instance for every opened Form
     /// </summary>
-    public class CALLAZA_SAPFORM : CALLAZA.Base.Form.CALLAZA_Form
+    public partial class CALLAZA_SAPFORM : CALLAZA.Base.Form.CALLAZA_Form
     {
         #region					PRIVATE
 
@@ -677,7 +679,7 @@ namespace CALLAZA.BANKA
         /// Returns whether the query result is anything other than "0". The out parameter is
         /// cleared first, so on failure the caller gets "" and false.
         /// </summary>
-        private bool CALLAZA_m_IsMyPoklDocNum(string callaza_a_sFormUID, ref string callaza_a_sPokl)
+        private bool CALLAZA_m_IsMyPoklDocNum(string callaza_a_sFormUID, out string callaza_a_sPokl)
         {
             bool callaza_bIsMyDocNum = false;
             callaza_a_sPokl = "";

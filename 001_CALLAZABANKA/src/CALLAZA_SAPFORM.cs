@@ -40,6 +40,10 @@ namespace CALLAZA.BANKA
         private string _sUpdateOVBU = "";
         private string _sUpdateOVBUX = "";
         private string kodPokladny = string.Empty;
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private Form callaza_i_sboFormIMPD, callaza_i_sboFormSAPGET;
+        private StaticText _sboFindCaption;
+        private bool callaza_i_bActivatedGET, callaza_i_bCanceledGET, callaza_i_bSelectedGET, callaza_i_bF0Clik, callaza_i_bF120060805Close, callaza_i_bFindOJDT, callaza_i_bWriteBPfromCFL;
         #endregion Private Variables ...
 
         #region Protected Variables ...

@@ -20,6 +20,9 @@ namespace CALLAZA.QUAMEZO
     /// </summary>
     public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
+        // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private string callaza_i_sSelectCLC_SP;
 
         #region Constructor
 

@@ -24,6 +24,23 @@ namespace CALLAZA.QUAMEZO
 {
 	public partial class CALLAZA_DBGENERX : CALLAZA_Form
 	{
+		// Fields of this class (callaza_i_clsAddOn with this add-on's type).
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
+		private ArrayList callaza_i_alWork;
+		private Hashtable callaza_i_htParamsDBGENERXM;
+		private bool callaza_i_bAction, callaza_i_bActivatedDBGENERXM, callaza_i_bCanceledDBGENERXM, callaza_i_bEnabled, callaza_i_bSelectedDBGENERXM, callaza_i_bStorno;
+		private string callaza_i_sMode, callaza_i_sLogFile, callaza_i_sMessageIdent, callaza_i_sDistance, callaza_i_sExist, callaza_i_sGenOK, callaza_i_sGenChyba, callaza_i_sStorno, callaza_i_sModOK, callaza_i_sNotModOK;
+		private string callaza_i_sAktivny, callaza_i_sNeaktivny, callaza_i_sAktualny, callaza_i_sNeaktualny, callaza_i_sAktivovat, callaza_i_sDeaktivovat, callaza_i_sAktualizovat;
+		private int callaza_i_iProcessMessageWidth;
+		private StreamWriter callaza_i_swLog;
+		private Thread callaza_i_WorkThread;
+		private CALLAZA_ProgressBar callaza_i_clsProgressBar;
+		private CALLAZA_DBGenerSQL callaza_i_clsDBGenerSQL;
+		private CALLAZA_CodeListSQL callaza_i_clsCodeListSQL;
+		private CALLAZA_UdfProcessor callaza_i_clsUdfProcessor;
+		private EditText callaza_DBGENER_sboEPS;
+
 		#region "     Constructor     "
 
 		/// <summary>
@@ -175,8 +192,8 @@ namespace CALLAZA.QUAMEZO
 				// swaps them so module configuration uses buttons.
 				for (int callaza_i = 1;  callaza_i <= 6; callaza_i++)
 				{
-					this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = true;
-					this.CALLAZA_p_Items.Item["CALLAZA_BS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = false;
+					this.CALLAZA_p_Items["CALLAZA_OS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = true;
+					this.CALLAZA_p_Items["CALLAZA_BS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = false;
 				}
 				if (callaza_i_sMode == "A")
 				{
@@ -187,8 +204,8 @@ namespace CALLAZA.QUAMEZO
 					this.CALLAZA_p_SboForm.Title = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_LoadForm_02");
 					for (int callaza_i = 1;  callaza_i <= 6; callaza_i++)
 					{
-						this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = false;
-						this.CALLAZA_p_Items.Item["CALLAZA_BS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = true;
+						this.CALLAZA_p_Items["CALLAZA_OS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = false;
+						this.CALLAZA_p_Items["CALLAZA_BS" + callaza_i + "A"].CALLAZA_p_SboItem.Visible = true;
 					}
 				}
 				callaza_i_bEnabled = true;
@@ -363,10 +380,10 @@ namespace CALLAZA.QUAMEZO
 						{
 							if (callaza_i_bEnabled == true)
 							{
-								// Character 6 of "CALLAZA_BSnA" is the row digit n (1–6). Because the
+								// Character 9 of "CALLAZA_BSnA" is the row digit n (1–6). Because the
 								// main add-on sits at index 0 of callaza_i_alWork, this digit is also
 								// the segment's index in that list.
-								this.CALLAZA_m_ModulActivator(pVal.ItemUID.Substring(6, 1));
+								this.CALLAZA_m_ModulActivator(pVal.ItemUID.Substring(9, 1));
 							}
 							else
 							{
@@ -923,16 +940,16 @@ namespace CALLAZA.QUAMEZO
 							// active and has modules.
 							if (callaza_clsAddSegm.CALLAZA_p_Moduls.Count > 0)
 							{
-								this.CALLAZA_p_Items.Item["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
+								this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
 							}
 							else
 							{
-								this.CALLAZA_p_Items.Item["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
+								this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
 							}
 						}
 						else
 						{
-							this.CALLAZA_p_Items.Item["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
+							this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
 						}
 					}
 					else if (callaza_i_sMode == "U")
@@ -961,10 +978,10 @@ namespace CALLAZA.QUAMEZO
 					// stay disabled, which keeps them out of both the count and the run.
 					if (callaza_i_sMode != "M")
 					{
-						this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
+						this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
 						if (callaza_sAction != "-")
 						{
-							this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
+							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
 						}
 					}
 					if ((callaza_bExist == true) || (callaza_bExit == true))
@@ -1154,8 +1171,8 @@ namespace CALLAZA.QUAMEZO
 						callaza_sAct = "-";
 						if (callaza_i_sMode != "M")
 						{
-							this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
-							this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
+							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
+							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
 						}
 					}
 				}
@@ -1252,7 +1269,7 @@ namespace CALLAZA.QUAMEZO
 					foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 					{
 						callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
-						if (((bool)callaza_htTemp["MAIN"] == true) || (CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true && callaza_htTemp["ACTION"].ToString() != "-"))
+						if (((bool)callaza_htTemp["MAIN"] == true) || (CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true && callaza_htTemp["ACTION"].ToString() != "-"))
 						{
 							if ((bool)callaza_htTemp["ENABLED"] == true)
 							{
@@ -1290,7 +1307,7 @@ namespace CALLAZA.QUAMEZO
 						foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 						{
 							callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
-							if (((bool)callaza_htTemp["MAIN"] == true) || (CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true && callaza_htTemp["ACTION"].ToString() != "-"))
+							if (((bool)callaza_htTemp["MAIN"] == true) || (CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true && callaza_htTemp["ACTION"].ToString() != "-"))
 							{
 								if ((bool)callaza_htTemp["MAIN"] == false)
 								{
@@ -1449,7 +1466,7 @@ namespace CALLAZA.QUAMEZO
 							{
 								if ((bool)callaza_htTemp["MAIN"] == false)
 								{
-									CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
+									CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
 								}
 							}
 							// Cancel is checked only between entries, so the entry already running
@@ -1486,7 +1503,7 @@ namespace CALLAZA.QUAMEZO
 								{
 									callaza_bAS = callaza_clsA.CALLAZA_p_AddOnAllOK;
 									callaza_bAK = callaza_clsA.CALLAZA_p_AddOnAllOK == false ? true : false;
-									this.CALLAZA_p_Items.Item["CALLAZA_EAD1"].CALLAZA_p_ValueConverted = callaza_htTemp["AVER"].ToString();
+									this.CALLAZA_p_Items["CALLAZA_EAD1"].CALLAZA_p_ValueConverted = callaza_htTemp["AVER"].ToString();
 									callaza_htTemp["AVEREX"] = callaza_htTemp["AVER"];
 								}
 								else
@@ -1496,14 +1513,14 @@ namespace CALLAZA.QUAMEZO
 									if (callaza_htTemp["ACTION"].ToString() != "-")
 									{
 										callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
-										if (this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true)
+										if (this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true)
 										{
 											callaza_htTemp["AVEREX"] = callaza_htTemp["AVER"];
-											this.CALLAZA_p_Items.Item["CALLAZA_ES" + callaza_sItemIndex + "V1"].CALLAZA_p_ValueConverted = callaza_htTemp["AVER"].ToString();
-											this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_ValueConverted = "N";
-											this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Caption = "";
-											this.CALLAZA_p_Items.Item["CALLAZA_ES" + callaza_sItemIndex + "O"].CALLAZA_p_ValueConverted = callaza_i_sAktualny;
-											this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
+											this.CALLAZA_p_Items["CALLAZA_ES" + callaza_sItemIndex + "V1"].CALLAZA_p_ValueConverted = callaza_htTemp["AVER"].ToString();
+											this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_ValueConverted = "N";
+											this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Caption = "";
+											this.CALLAZA_p_Items["CALLAZA_ES" + callaza_sItemIndex + "O"].CALLAZA_p_ValueConverted = callaza_i_sAktualny;
+											this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
 										}
 									}
 								}
@@ -1527,11 +1544,11 @@ namespace CALLAZA.QUAMEZO
 									if (callaza_htTemp["ACTION"].ToString() != "-")
 									{
 										callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
-										if (CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled)
+										if (CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled)
 										{
-											this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_ValueConverted = "N";
-											this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Caption = "";
-											this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
+											this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_ValueConverted = "N";
+											this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Caption = "";
+											this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
 										}
 									}
 								}
@@ -2701,7 +2718,7 @@ namespace CALLAZA.QUAMEZO
 					if ((bool)callaza_htTemp["MAIN"] == false && callaza_htTemp["ACTION"].ToString() != "-")
 					{
 						callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
-						if (this.CALLAZA_p_Items.Item["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true)
+						if (this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true)
 						{
 							callaza_b = callaza_b & this.CALLAZA_m_WriteActivationToCompany(callaza_htTemp);
 						}

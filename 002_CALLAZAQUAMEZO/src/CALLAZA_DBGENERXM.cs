@@ -7,17 +7,19 @@ using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Matrix;
-using CALLAZA.Base.Items;
-using INTRASTAT;
-using LEGVYKAZY;
-using MAJETOK;
-using BANKA;
 
 
 namespace CALLAZA.QUAMEZO
 {
   public partial class CALLAZA_DBGENERXM : CALLAZA_Form
   {
+    // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+    private CALLAZA_AddOn callaza_i_clsAddOn;
+    private CALLAZA_DBGENERX callaza_i_clsDBGENERX;
+    private CALLAZA_Matrix callaza_i_clsMatrix;
+    private Hashtable callaza_i_htParams;
+    private String callaza_i_sSelectModuls;
+
     /// <summary>
     /// Form for switching modules of one add-on on or off. It opens from a CALLAZA_DBGENERX form
     /// and hands the result back through that form's parameter table.

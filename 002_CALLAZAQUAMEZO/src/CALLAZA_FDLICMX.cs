@@ -2,19 +2,29 @@ using System;
 using System.Collections;
 using System.Data;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Matrix;
-using CALLAZA.Base.Items;
+using CALLAZA.Base.MainAddOn;
 
 
 namespace CALLAZA.QUAMEZO
 {
   public partial class CALLAZA_FDLICMX : CALLAZA_Form
   {
+    // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+    private CALLAZA_AddOn callaza_i_clsAddOn;
+    private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
+    private CALLAZA_FDLICRX callaza_i_clsFDLICRX;
+    private CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_i_clsSegment;
+    private CALLAZA_Matrix callaza_i_clsMatrix;
+    private Hashtable callaza_i_htWork;
+    private String callaza_i_sSelectModuls;
+
     /// <summary>
     /// Form for picking which modules of one segment to request a licence for. It opens from a
     /// CALLAZA_FDLICRX form, and the main add-on is taken from that parent.

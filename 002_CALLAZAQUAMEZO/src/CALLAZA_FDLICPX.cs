@@ -9,13 +9,18 @@ using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Matrix;
-using CALLAZA.Base.Items;
+using CALLAZA.Base.MainAddOn;
 
 
 namespace CALLAZA.QUAMEZO
 {
   public partial class CALLAZA_FDLICPX : CALLAZA_Form
   {
+    // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+    private CALLAZA_AddOn callaza_i_clsAddOn;
+    private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
+    private CALLAZA_FDLICRX callaza_i_clsFDLICRX;
+
     /// <summary>
     /// Preview of the licence request letter. Accepting or declining it sets flags on the parent
     /// CALLAZA_FDLICRX form.

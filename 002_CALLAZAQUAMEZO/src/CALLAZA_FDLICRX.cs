@@ -9,14 +9,27 @@ using System.Threading;
 using System.Diagnostics;
 
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 
 using CALLAZA.Base;
+using CALLAZA.Base.MainAddOn;
 using CALLAZA.QUAMEZO;
 
 namespace CALLAZA.QUAMEZO
 {
     public partial class CALLAZA_FDLICRX : CALLAZA.Base.Form.CALLAZA_Form
     {
+        // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
+        private CALLAZA_FDLICX callaza_i_clsFDLICX;
+        private CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_i_clsSegment;
+        private ArrayList callaza_i_alWork, callaza_i_alHighLight;
+        private Hashtable callaza_i_htWork0, callaza_i_htParamsForFDLICMX, callaza_i_htParamsForFDLICPX;
+        private bool callaza_i_bAccept;
+        private string callaza_i_sDFLRVer, callaza_i_sPassword, callaza_i_sFileLP, callaza_i_sFileOBJ, callaza_i_sStartDate, callaza_i_sTextOBJ, callaza_i_sSelectParamA, callaza_i_sSelectParamS;
+        private string callaza_i_sSelectSpecificInfo1, callaza_i_sSelectSpecificInfo2, callaza_i_sSelectSpecificInfo3, callaza_i_sSelectSpecificInfo4, callaza_i_sSelectSpecificInfo5, callaza_i_sSelectSpecificInfo6;
+
         /// <summary>
         /// Constructor: sets per-form defaults and loads the SQL texts this form runs. The parent
         /// is cast to CALLAZA_FDLICX only when its full type name matches. With any other parent,
@@ -269,9 +282,9 @@ namespace CALLAZA.QUAMEZO
                     case "CALLAZA_BS6M":
                         CALLAZA_m_HighlightItems(ref callaza_i_alHighLight, "normal");
 
-                        // The character at index 6 of the pressed UID is compared with each work
+                        // The character at index 9 of the pressed UID is compared with each work
                         // entry's INDEX to pick the segment whose module form is opened.
-                        sIndex = pVal.ItemUID.Substring(6, 1);
+                        sIndex = pVal.ItemUID.Substring(9, 1);
                         foreach (Hashtable htTemp in callaza_i_alWork)
                         {
                             if (htTemp["INDEX"].ToString() == sIndex)

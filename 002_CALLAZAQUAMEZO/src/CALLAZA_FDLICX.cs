@@ -11,7 +11,7 @@ using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Modules;
+using CALLAZA.Base.MainAddOn;
 
 using System.Windows.Forms;
 using System.Threading;
@@ -25,6 +25,13 @@ namespace CALLAZA.QUAMEZO
     /// </summary>
     public partial class CALLAZA_FDLICX : CALLAZA_Form
     {
+        // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
+        private ArrayList callaza_i_alWork;
+        private Hashtable callaza_i_htParamsForFDLICRX;
+        private String callaza_i_sDFLVer, callaza_i_sAktivny, callaza_i_sNeaktivny, callaza_i_sPlatny, callaza_i_sNeplatny;
+
         #region KONŠTRUKTOR A ŠPECIÁLNE PROPERTY (INICIALIZÁCIA VŠETKÝCH LOKÁLNYCH ŠPECIÁLNYCH DÁT)
 
         /// <summary>
@@ -343,10 +350,10 @@ namespace CALLAZA.QUAMEZO
                     case "CALLAZA_OS4R":
                     case "CALLAZA_OS5R":
                     case "CALLAZA_OS6R":
-                        // The row number is the seventh character of the item id: "CALLAZA_OS3R"
+                        // The row number is the tenth character of the item id: "CALLAZA_OS3R"
                         // gives "3". This only holds while ids keep the "CALLAZA_" prefix and a
                         // single-digit row, so at most nine rows can be addressed this way.
-                        callaza_l_sIndex = pVal.ItemUID.Substring(6, 1);
+                        callaza_l_sIndex = pVal.ItemUID.Substring(9, 1);
                         // The checked state read here is the state before the click is applied,
                         // because this runs before the action. Checked therefore means the user is
                         // about to clear the box, and unchecked means the user is about to tick
@@ -390,9 +397,9 @@ namespace CALLAZA.QUAMEZO
                     case "CALLAZA_BS4I":
                     case "CALLAZA_BS5I":
                     case "CALLAZA_BS6I":
-                        // The same seventh-character rule as for the check boxes: "CALLAZA_BS5I"
+                        // The same tenth-character rule as for the check boxes: "CALLAZA_BS5I"
                         // gives row "5".
-                        callaza_l_sIndex = pVal.ItemUID.Substring(6, 1);
+                        callaza_l_sIndex = pVal.ItemUID.Substring(9, 1);
                         foreach (Hashtable callaza_l_htWork in callaza_i_alWork)
                         {
                             if (callaza_l_htWork["INDEX"].ToString() == callaza_l_sIndex)

@@ -14,6 +14,11 @@ namespace CALLAZA.QUAMEZO
 {
     public partial class CALLAZA_FDNASX : CALLAZA.Base.Form.CALLAZA_Form
     {
+        // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private bool callaza_i_bOVUO;
+        private string callaza_i_sSelectNastavenia;
+
         public CALLAZA_FDNASX(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base((CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sUserTableName = "CALLAZA_ABNAS";

@@ -7,12 +7,16 @@ using SAPbobsCOM;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
-using CALLAZA.Base.Error;
 
 namespace CALLAZA.QUAMEZO
 {
     public partial class CALLAZA_FDNASXX : CALLAZA_Form
     {
+        // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private bool callaza_i_bLoad, _bUserEdited, _bUserOK;
+        private string callaza_i_sNewUser, callaza_i_sSelectNastavenia, callaza_i_sSelectAlterPassword, callaza_i_sSelectVV_Logins, callaza_i_sSelectVV_LoginsSAP10;
+
         #region Constructors...
 
         public CALLAZA_FDNASXX(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)

@@ -1,5 +1,6 @@
 using CALLAZA.QUAMEZO;
 using CALLAZA.Base;
+using CALLAZA.Base.MainAddOn;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using SAPbouiCOM;
@@ -14,6 +15,11 @@ namespace CALLAZA.QUAMEZO
     /// </summary>
     public class CALLAZA_SAPFORM: CALLAZA_Form
         {
+        // Fields of this class (callaza_i_clsAddOn with this add-on's type).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
+        private Thread callaza_i_tWaitingThread;
+
         public CALLAZA_SAPFORM(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sErrMsg = string.Empty;

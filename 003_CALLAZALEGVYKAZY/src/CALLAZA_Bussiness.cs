@@ -13,7 +13,6 @@ using CALLAZA.Base;
 using CALLAZA.Base.DataSupply;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.CryptographyProtect;
 using CALLAZA.Base.StoredProcs;
 using DataTable = System.Data.DataTable;
 
@@ -1502,6 +1501,39 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_t_SW.Dispose();
                 }
             }
+        }
+
+        /// <summary>
+        /// The OUD accounts are kept at bank 8180 (the state treasury); the bank is added to the
+        /// company when it is missing. False, with the message, when the add fails.
+        /// </summary>
+        public bool m_VerifyBankSK8180(out string a_sErrMsg)
+        {
+            bool callaza_t_bReturn = true;
+            a_sErrMsg = "";
+            try
+            {
+                if (base.CALLAZA_m_GetFirstValueFromRecord("SELECT COUNT(1) FROM ODSC WHERE \"CountryCod\"='SK' AND \"BankCode\"='8180'") == "0")
+                {
+                    Banks callaza_t_Bank = (Banks)CALLAZA_p_AddOn.CALLAZA_p_SboCompany.GetBusinessObject(BoObjectTypes.oBanks);
+                    callaza_t_Bank.BankCode = "8180";
+                    callaza_t_Bank.BankName = "Štátna pokladnica SR";
+                    callaza_t_Bank.SwiftNo = "SPSRSKBAXXX";
+                    callaza_t_Bank.CountryCode = "SK";
+                    int callaza_t_iRetVal = callaza_t_Bank.Add();
+                    if (callaza_t_iRetVal != 0)
+                    {
+                        callaza_t_bReturn = false;
+                        CALLAZA_p_AddOn.CALLAZA_p_SboCompany.GetLastError(out callaza_t_iRetVal, out callaza_i_sErrMsg);
+                        a_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "m_VerifyBankSK8180_01") + "\r\n" + callaza_i_sErrMsg;
+                    }
+                }
+            }
+            catch (Exception callaza_t_e)
+            {
+                a_sErrMsg = callaza_t_e.Message;
+            }
+            return callaza_t_bReturn;
         }
 
         public bool m_DoplnOUD(string a_sCardCode,

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using SAPbouiCOM;
 using SAPbobsCOM;
 using System.Data;
+using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
-using CALLAZA.Base.UserTable;
 using CALLAZA.Base.DataSupply;
 #region SIŽ CALLAZA
     #region ************************ FORMULÁR "CALLAZA_FDDDPH" **************************

@@ -6,9 +6,6 @@ using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
-using CALLAZA.Base.UserTable;
-using CALLAZA.Base.Diagram;
-using CALLAZA.Base.Diagram.DiagramParam;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -6,6 +6,8 @@ using System.Threading;
 
 using CALLAZA.Base.Form;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

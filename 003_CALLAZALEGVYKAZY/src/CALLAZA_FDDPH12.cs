@@ -11,6 +11,8 @@ using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
 
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 #endregion
 namespace CALLAZA.LEGVYKAZY
 {

@@ -12,6 +12,8 @@ using CALLAZA.Base.Form;
 using CALLAZA.LEGVYKAZY;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.StoredProcs;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

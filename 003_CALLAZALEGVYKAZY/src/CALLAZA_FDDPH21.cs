@@ -5,6 +5,8 @@ using SAPbouiCOM;
 
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -4,9 +4,7 @@ using System.Data;
 
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Collection;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.SBOForm;
 using CALLAZA.Base.StoredProcs;
 
 using SAPbobsCOM;

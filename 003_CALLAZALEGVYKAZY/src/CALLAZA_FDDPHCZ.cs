@@ -7,6 +7,9 @@ using System.Globalization;
 using System.Threading;
 using SAPbouiCOM;
 using SAPbobsCOM;
+using CALLAZA.Base.Form;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -9,6 +9,7 @@ using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {

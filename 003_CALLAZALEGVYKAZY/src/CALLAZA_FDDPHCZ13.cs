@@ -8,6 +8,8 @@ using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {
@@ -365,7 +367,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
 
                 oZoznamDokladov.CALLAZA_m_TlacDPHZoznamDokladov(callaza_i_sDatumOd, callaza_i_sDatumDo, this.callaza_i_sTemplateDPHNazovProc, callaza_i_sPrepocetCM, this.CALLAZA_p_ZdanObdobie, this.CALLAZA_p_Mesiac,
-                                                            this.CALLAZA_p_Kvartal, this.CALLAZA_p_Rok, "CZK");
+                                                            this.CALLAZA_p_Kvartal, this.CALLAZA_p_Rok, "CZK", "");
             }
             catch (Exception err)
             {
@@ -685,7 +687,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_ltData = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectKonstanty);
                         callaza_lsSablona = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
                         callaza_lsDataSet.ReadXmlSchema(this.CALLAZA_p_AddOn.CALLAZA_p_SchemaDirectoryPath + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + callaza_lsSablona + this.CALLAZA_p_AddOn.CALLAZA_p_SchemaExtension);
-                        oVykazy.CALLAZA_m_GenerujXMLFromDataSet(this, callaza_lsSablona, callaza_i_TemplateDphDir, callaza_i_OutputFdfDir, callaza_lsDataSet, callaza_ltData);
+                        oVykazy.CALLAZA_m_GenerujXMLFromDataSet(this, callaza_lsSablona, callaza_i_TemplateDphDir, callaza_i_OutputFdfDir, callaza_lsDataSet, callaza_ltData, false);
                         break;
 
                     case "CALLAZA_BEVDD":

@@ -5,8 +5,9 @@ using System.Globalization;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
-using CALLAZA.Base.Logs;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -8,11 +8,8 @@ using SAPbouiCOM;
 
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.DataProvider;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
-using DFLogger;
-using Ini;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -2,13 +2,10 @@ using System;
 using System.Windows.Forms;
 using SAPbobsCOM;
 using SAPbouiCOM;
-using DFLogger;
 
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.DataProvider;
 using CALLAZA.Base.Form;
-using Ini;
 
 namespace CALLAZA.LEGVYKAZY
 {

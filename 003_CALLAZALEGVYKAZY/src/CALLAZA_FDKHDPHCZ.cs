@@ -13,9 +13,6 @@ using System.Diagnostics;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Table;
-using CALLAZA.Base.Connection;
-using CALLAZA.Base.FormDataSupply;
 using CALLAZA.Base.ProgressBar;
 using CALLAZA.Base.VatService;
 

@@ -11,9 +11,7 @@ using SAPbobsCOM;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Data;
 using CALLAZA.Base.ProgressBar;
-using CALLAZA.Base.Connections;
 using CALLAZA.Base.VatService;
 
 namespace CALLAZA.LEGVYKAZY

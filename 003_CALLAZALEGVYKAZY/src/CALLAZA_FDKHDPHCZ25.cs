@@ -7,7 +7,6 @@ using System.IO;
 using System.Threading;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.AddOn.DataSupply;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.ProgressBar;
 using CALLAZA.Base.VatService;

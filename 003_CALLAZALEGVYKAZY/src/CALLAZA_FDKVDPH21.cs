@@ -12,7 +12,6 @@ using SAPbobsCOM;
 
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.DataQueries;
 using CALLAZA.Base.ProgressBar;
 
 namespace CALLAZA.LEGVYKAZY
@@ -1834,9 +1833,9 @@ namespace CALLAZA.LEGVYKAZY
 
         #region "Events"
 
-        public event CALLAZA.Base.ProgressBar.callaza_InsertingEventHandler callaza_Inserting;
+        public event callaza_InsertingEventHandler callaza_Inserting;
 
-        private void CALLAZA_m_OnInserting(CALLAZA.Base.ProgressBar.CALLAZA_InsertingEventArgs callaza_EventArgs)
+        private void CALLAZA_m_OnInserting(CALLAZA_InsertingEventArgs callaza_EventArgs)
         {
             if (this.callaza_Inserting != null)
                 this.callaza_Inserting(this, callaza_EventArgs);

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.SBO;
 using CALLAZA.Base.VatService;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.ProgressBar;

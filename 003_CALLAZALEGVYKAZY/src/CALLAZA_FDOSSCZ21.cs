@@ -6,6 +6,8 @@ namespace CALLAZA.LEGVYKAZY
     using CALLAZA.Base;
     using CALLAZA.Base.Form;
     using SAPbouiCOM;
+    using DataColumn = System.Data.DataColumn;
+    using DataTable = System.Data.DataTable;
 
     public class CALLAZA_FDOSSCZ21 : CALLAZA_Form
     {

@@ -9,9 +9,7 @@ using SAPbouiCOM;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Data;
 using CALLAZA.Base.Bussiness;
-using CALLAZA.Base.User;
 
 namespace CALLAZA.LEGVYKAZY
 {

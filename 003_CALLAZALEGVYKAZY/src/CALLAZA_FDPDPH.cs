@@ -75,7 +75,7 @@ namespace CALLAZA.LEGVYKAZY
             get { return this.callaza_i_clsAddOn; }
         }
 
-        public CALLAZA.Base.Bussiness.CALLAZA_Bussiness CALLAZA_p_Bussiness
+        public CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
             get { return this.callaza_i_clsAddOn.CALLAZA_p_Bussiness; }
         }

@@ -13,10 +13,7 @@ using CALLAZA.Base;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.DataSupply;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Picker;
 using CALLAZA.Base.StoredProcs;
-using CALLAZA.Base.UI;
-using CALLAZA.Base.ExecStatement;
 
 using DataTable = System.Data.DataTable;
 

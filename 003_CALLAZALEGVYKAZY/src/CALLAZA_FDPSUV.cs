@@ -9,6 +9,9 @@ using SAPbouiCOM;
 using CrystalDecisions.Shared;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
+using DataSupply = CALLAZA.Base.DataSupply;
 
 
 namespace CALLAZA.LEGVYKAZY

@@ -2,10 +2,6 @@ using System;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.MTX;
-using CALLAZA.Base.ACTTodo;
-using CALLAZA.Base.ACTManager;
-using CALLAZA.Base.FrmSettings;
 using SAPbouiCOM;
 
 namespace CALLAZA.LEGVYKAZY

@@ -13,7 +13,6 @@ using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.DataSupply;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Presentation;
 using CALLAZA.Base.StoredProcs;
 using DataTable = System.Data.DataTable;
 using DataColumn = System.Data.DataColumn;

@@ -4,13 +4,13 @@ using System.Data;
 using System.Threading;
 
 using CALLAZA.Base;
-using CALLAZA.Base.Exceptions;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
 
 using SAPbobsCOM;
 using SAPbouiCOM;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {
@@ -22,6 +22,39 @@ namespace CALLAZA.LEGVYKAZY
     /// </summary>
     public partial class CALLAZA_FDROZCZ18 : CALLAZA_Form
     {
+        // UIDs of the form's items and of the matrix columns, by the names the handlers use.
+        private static class Constants
+        {
+            internal static class CALLAZA_ItemForm
+            {
+                public const string callaza_BNS = "CALLAZA_BNS", callaza_BPRNT = "CALLAZA_BPRNT", callaza_BXML = "CALLAZA_BXML", callaza_CDS = "CALLAZA_CDS",
+                    callaza_CDZ = "CALLAZA_CDZ", callaza_CMS = "CALLAZA_CMS", callaza_CMZ = "CALLAZA_CMZ", callaza_CR = "CALLAZA_CR",
+                    callaza_CROD = "CALLAZA_CROD", callaza_CROO = "CALLAZA_CROO", callaza_CRPD = "CALLAZA_CRPD", callaza_CRPO = "CALLAZA_CRPO",
+                    callaza_CRS = "CALLAZA_CRS", callaza_CRZ = "CALLAZA_CRZ", callaza_EDATS = "CALLAZA_EDATS", callaza_EDATZ = "CALLAZA_EDATZ",
+                    callaza_EICO = "CALLAZA_EICO", callaza_EM31 = "CALLAZA_EM31", callaza_EM32 = "CALLAZA_EM32", callaza_EM41 = "CALLAZA_EM41",
+                    callaza_EM42 = "CALLAZA_EM42", callaza_EM51 = "CALLAZA_EM51", callaza_EM52 = "CALLAZA_EM52", callaza_EM61 = "CALLAZA_EM61",
+                    callaza_EM62 = "CALLAZA_EM62", callaza_EODD = "CALLAZA_EODD", callaza_EOM2 = "CALLAZA_EOM2", callaza_ER = "CALLAZA_ER",
+                    callaza_EROD = "CALLAZA_EROD", callaza_EROO = "CALLAZA_EROO", callaza_ERPD = "CALLAZA_ERPD", callaza_ERPO = "CALLAZA_ERPO",
+                    callaza_ESAB = "CALLAZA_ESAB", callaza_EUL = "CALLAZA_EUL", callaza_F1 = "CALLAZA_F1", callaza_F2 = "CALLAZA_F2",
+                    callaza_F3 = "CALLAZA_F3", callaza_LOAD = "CALLAZA_LOAD", callaza_LR = "CALLAZA_LR", callaza_LROD = "CALLAZA_LROD",
+                    callaza_LROO = "CALLAZA_LROO", callaza_LRPD = "CALLAZA_LRPD", callaza_LRPO = "CALLAZA_LRPO", callaza_LRS = "CALLAZA_LRS",
+                    callaza_LRZ = "CALLAZA_LRZ", callaza_LZAO = "CALLAZA_LZAO", callaza_MSUVA = "CALLAZA_MSUVA", callaza_MSUVP = "CALLAZA_MSUVP",
+                    callaza_ODOK = "CALLAZA_ODOK", callaza_ODPH = "CALLAZA_ODPH", callaza_OUCT = "CALLAZA_OUCT";
+                public const string callaza_ColSAC = "ColSAC", callaza_ColSAE = "ColSAE", callaza_ColSAE3 = "ColSAE3", callaza_ColSAE4 = "ColSAE4", callaza_ColSAE7 = "ColSAE7",
+                    callaza_ColSAE8 = "ColSAE8", callaza_ColSPC = "ColSPC", callaza_ColSPE = "ColSPE", callaza_ColSPE5 = "ColSPE5", callaza_ColSPE6 = "ColSPE6",
+                    callaza_ColSPE9 = "ColSPE9", callaza_ColSPEA = "ColSPEA";
+            }
+        }
+
+        // Fields of the form: the parent parameter form, the mapping tables read for the recalculation
+        // and the two matrices (assets, liabilities).
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+        private CALLAZA_FDPROZCZ callaza_i_clsFDPROZCZ;
+        private CALLAZA_Matrix callaza_i_clsMatrixMSUVA, callaza_i_clsMatrixMSUVP;
+        private System.Data.DataTable callaza_i_dtValuesPSU, callaza_i_dtDistinctPSU, callaza_i_dtValuesAkt1, callaza_i_dtValuesAkt2, callaza_i_dtValuesPas5;
+        private bool callaza_i_bValuesP, callaza_i_bZaokruhlovanie, callaza_i_bThread;
+        private string callaza_i_sErrMsg, callaza_i_TemplateDir, callaza_i_OutputDir, callaza_i_sTypVystupu;
+
         public CALLAZA_FDROZCZ18(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
             : base((Base.AddOn.CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {

@@ -1,12 +1,13 @@
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.ItemCollection;
 using CALLAZA.Base.StoredProcs;
 using SAPbouiCOM;
 using System;
 using System.Collections;
 using System.Data;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

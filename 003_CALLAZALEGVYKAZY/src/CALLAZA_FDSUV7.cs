@@ -8,6 +8,8 @@ namespace CALLAZA.LEGVYKAZY
     using CALLAZA.Base.Form;
     using CALLAZA.Base.StoredProcs;
     using SAPbouiCOM;
+    using DataTable = System.Data.DataTable;
+    using DataColumn = System.Data.DataColumn;
 
     public class CALLAZA_FDSUV7 : CALLAZA_Form
     {

@@ -1,7 +1,6 @@
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using SAPbouiCOM;
-using SAPbouiCOM.Framework;
 using System;
 using CALLAZA.Base.Form;
 

@@ -7,6 +7,8 @@ using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.StoredProcs;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -5,6 +5,8 @@ using System.Resources;
 using System.Threading;
 
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {    

@@ -1,6 +1,5 @@
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.DatabaseInteraction;
 using CALLAZA.Base.StoredProcs;
 using System;
 using System.Collections;

@@ -3,7 +3,6 @@ using System.Data;
 using SAPbouiCOM;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.SboDI;
 using System.Threading;
 using System.Collections;
 using DataTable = System.Data.DataTable;

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using SAPbouiCOM;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -5,6 +5,8 @@
   using SAPbouiCOM;
   using CALLAZA.Base;
   using System.Collections;
+  using DataColumn = System.Data.DataColumn;
+  using DataTable = System.Data.DataTable;
 
   namespace CALLAZA.LEGVYKAZY
   {

@@ -615,7 +615,7 @@ namespace CALLAZA.LEGVYKAZY
 				vykazy = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
 				vykazy.CALLAZA_p_Encoding = callaza_i_sTypVystupu;
 
-				vykazy.CALLAZA_m_GenerujXMLFromDataSet2(this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateSVDPHDir, callaza_i_OutputFdfDir, callaza_OutputDataSet, dtKonstanty);
+				vykazy.CALLAZA_m_GenerujXMLFromDataSet2(this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateSVDPHDir, callaza_i_OutputFdfDir, callaza_OutputDataSet, dtKonstanty, false, "");
 			}
 			catch (Exception callaza_ex)
 			{
@@ -645,7 +645,7 @@ namespace CALLAZA.LEGVYKAZY
 				tlacZoznamDokladov.CALLAZA_p_FormNumber = callaza_i_iFormNumber;
 				tlacZoznamDokladov.CALLAZA_p_CasovaZnacka = callaza_i_sCasovaZnacka;
 				tlacZoznamDokladov.CALLAZA_p_MenaSablony = callaza_i_sMenaSablony;
-				tlacZoznamDokladov.CALLAZA_m_TlacZoznamDokladov(callaza_i_sDatumOd, callaza_i_sDatumDo, callaza_i_sTemplateDPHNazovProc, CALLAZA_p_TypVystupu);
+				tlacZoznamDokladov.CALLAZA_m_TlacZoznamDokladov(callaza_i_sDatumOd, callaza_i_sDatumDo, callaza_i_sTemplateDPHNazovProc, CALLAZA_p_TypVystupu, "");
 			}
 			catch (Exception callaza_ex)
 			{
@@ -673,7 +673,7 @@ namespace CALLAZA.LEGVYKAZY
 				tlacZoznamPrepocDokladov.CALLAZA_p_FormNumber = callaza_i_iFormNumber;
 				tlacZoznamPrepocDokladov.CALLAZA_p_CasovaZnacka = callaza_i_sCasovaZnacka;
 				tlacZoznamPrepocDokladov.CALLAZA_p_MenaSablony = callaza_i_sMenaSablony;
-				tlacZoznamPrepocDokladov.CALLAZA_m_TlacZoznamPrepocDokladov(callaza_i_sDatumOd, callaza_i_sDatumDo, callaza_i_sTemplateDPHNazovProc, CALLAZA_p_TypVystupu);
+				tlacZoznamPrepocDokladov.CALLAZA_m_TlacZoznamPrepocDokladov(callaza_i_sDatumOd, callaza_i_sDatumDo, callaza_i_sTemplateDPHNazovProc, CALLAZA_p_TypVystupu, "");
 			}
 			catch (Exception callaza_ex)
 			{

@@ -5,9 +5,10 @@ using System.Windows.Forms;
 using System.Threading;
 using SAPbouiCOM;
 using System.IO;
-using CALLAZA.Base.Application;
 using CALLAZA.Base.ProgressBar;
 using System.Diagnostics;
+using DataColumn = System.Data.DataColumn;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {
@@ -94,7 +95,7 @@ namespace CALLAZA.LEGVYKAZY
             get { return callaza_i_clsAddOn; }
         }
 
-        public CALLAZA.Base.CALLAZA_Bussiness CALLAZA_p_Bussiness
+        public CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
             get { return CALLAZA_p_AddOn.CALLAZA_p_Bussiness; }
         }

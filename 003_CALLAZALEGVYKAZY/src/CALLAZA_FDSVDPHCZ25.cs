@@ -11,6 +11,8 @@ using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.ProgressBar;
 using CALLAZA.Base.VatService;
+using DataColumn = System.Data.DataColumn;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -13,6 +13,7 @@ using SAPbobsCOM;
 using BusinessPartners = SAPbobsCOM.BusinessPartners;
 using Recordset = SAPbobsCOM.Recordset;
 using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -6,7 +6,6 @@ using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.UI;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -4,20 +4,10 @@ using System.Collections;
 using System.Windows.Forms;
 using sbo = CALLAZA.Base.CALLAZA_Lang;
 using CALLAZA.Base;
-using CALLAZA.Base.Data;
-using CALLAZA.Base.CALLAZA_SBO.UI;
-using CALLAZA.Base.CALLAZA_SBO.Data;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Menu;
-using CALLAZA.Base.Grid;
-using CALLAZA.Base.CALLAZA_SBO.UDO;
-using CALLAZA.Base.CALLAZA_Messages;
-using CALLAZA.Base.CALLAZA_SBO.UI.Form;
-using CALLAZA.Base.CALLAZA_SBO.UI.ButtonCombo;
 using CALLAZA.Base.StoredProcs;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Database;
-using CALLAZA.Base.XML;
 
 #region DEV
 

@@ -6,6 +6,8 @@ using SAPbouiCOM;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 
 namespace CALLAZA.LEGVYKAZY

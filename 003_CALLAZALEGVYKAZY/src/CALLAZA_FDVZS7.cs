@@ -5,12 +5,9 @@ using System.Collections;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.MenuEvent;
-using CALLAZA.Base.DataEvent;
-using CALLAZA.Base.ItemEvent;
-using CALLAZA.Base.ApplicationEvent;
-using CALLAZA.Base.RightClickEvent;
-using CALLAZA.Base.Item;
+using CALLAZA.Base.StoredProcs;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -7,9 +7,7 @@ using SAPbobsCOM;
 using SAPbouiCOM;
 
 using CALLAZA.Base;
-using CALLAZA.Base.Xml;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.DataBase;
 using CALLAZA.Base.Matrix;
 using CALLAZA.Base.StoredProcs;
 

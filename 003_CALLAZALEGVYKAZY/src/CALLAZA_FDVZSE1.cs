@@ -29,7 +29,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <summary>			    Business
         /// <para>		            ==============================================</para>
         /// </summary>
-        public Base.Database.CALLAZA_Bussiness CALLAZA_p_Bussiness
+        public CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
             get { return CALLAZA_p_AddOn.CALLAZA_p_Bussiness; }
         }

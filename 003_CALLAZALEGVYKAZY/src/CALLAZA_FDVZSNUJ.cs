@@ -9,9 +9,10 @@ using CALLAZA;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
-using CALLAZA.Base.Db;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -19,6 +19,9 @@ namespace CALLAZA.LEGVYKAZY
 	{
 		#region '*** CALLAZA_m_Members ***'
 
+		// Button a message box returns: the first one ("Yes") is 1.
+		private enum MessageBoxResult { CALLAZA_MB_Yes = 1 }
+
 		private CALLAZA_AddOn callaza_i_clsAddOn = null;
 		private string callaza_i_sErrMsg = string.Empty;
 		private bool callaza_i_bValuesPVZS = false;

@@ -9,6 +9,8 @@ using SAPbouiCOM;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 
 namespace CALLAZA.LEGVYKAZY

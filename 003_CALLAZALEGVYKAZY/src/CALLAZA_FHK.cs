@@ -1,7 +1,6 @@
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Report;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using System;
@@ -17,6 +16,21 @@ namespace CALLAZA.LEGVYKAZY
 {
 	public partial class CALLAZA_FHK: CALLAZA_Form
 	{
+		// Fields of the form; the constructor gives each its start value.
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_FVU callaza_i_clsFVU;
+		private CALLAZA_Matrix callaza_i_clsMatrix;
+		private DataSet callaza_i_dsHlavnaKniha;
+		private DataTable callaza_i_dtUrovneUctov, callaza_i_dtVsetkyUcty, callaza_i_dtUctyMatrixu;
+		private bool _bActiveFZPOB, callaza_i_bCSTRLoad, callaza_i_bCPRJLoad;
+		private string callaza_i_sErrMsg, callaza_i_sSelectNastavenia, callaza_i_sSelectVsetkyUcty, callaza_i_sSelectUrovneUctov, callaza_i_sSelectVsetkyUctyRamcova,
+			callaza_i_sSelectUrovneUctovRamcova, callaza_i_sSelectPopisy, callaza_i_sSelectOBPL, callaza_i_sSelectNazvyVybranychPobociek, callaza_i_sSelectOPRC,
+			callaza_i_sSelectOPRJ, callaza_i_sSelectObdobie, callaza_i_sUrovenUctovMax, callaza_i_sUroven, callaza_i_sUcetOd, callaza_i_sUcetDo, callaza_i_sVyberCislaUctov,
+			callaza_i_sZnakStlpecX, callaza_i_sPociatocnyStav, callaza_i_sTypVystupu, callaza_i_sUctovaOsnova, callaza_i_sUctovaOsnovaUcty, callaza_i_sMenaZostavy,
+			callaza_i_sNameRpt, callaza_i_sLocation;
+		private string[] callaza_i_aVybraneUcty;
+		private Hashtable callaza_i_htParams, _htFParamsFZPOB, _htPob, callaza_i_htValueOld;
+
 		#region Constructor
 		public CALLAZA_FHK(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
 			: base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
@@ -1127,7 +1141,7 @@ namespace CALLAZA.LEGVYKAZY
 				// Runs on a separate STA thread started by the print button; it reads the report
 				// name, location, parameters and dataset from fields set just before the thread
 				// starts, so a second print started before this one reads them can replace them.
-				clsReportView.CALLAZA_m_ShowReport(callaza_i_sNameRpt, callaza_i_sLocation, callaza_i_htParams, callaza_i_dsHlavnaKniha);
+				clsReportView.CALLAZA_m_ShowReport(callaza_i_sNameRpt, callaza_i_sLocation, callaza_i_htParams, callaza_i_dsHlavnaKniha, true, false);
 			}
 			catch (Exception e)
 			{

@@ -29,6 +29,10 @@ namespace CALLAZA.LEGVYKAZY
                                                             // nie je možné generovať tabuľku pod rovnakým pomenovaním, ako paralelná sezuia
         private string callaza_i_sUcet = ""; // Uchovávaný účet
 
+        // Query numbers in the form's SQL source file, and the forms it opens (by name).
+        private enum SqlSource { VYBER_ICO, UROVEN_ROZBALENIA, EXEC_SALDOKONTO, UCTY }
+        private enum FormName { CALLAZA_FSK2007, CALLAZA_FVZ }
+
         /// <summary>
         /// Konštruktor
         /// </summary>

@@ -8,6 +8,7 @@ using CALLAZA.Base;
 using CALLAZA.Base.Form;
 
 using CALLAZA.LEGVYKAZY;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -2,6 +2,9 @@ using System;
 
 namespace CALLAZA.LEGVYKAZY
 {
+    // Handler of the forms' callaza_Inserting event, raised for each partner VAT ID checked.
+    public delegate void callaza_InsertingEventHandler(object sender, CALLAZA_InsertingEventArgs callaza_EventArgs);
+
     /// <summary>
     /// Carries the progress of an insert as a maximum and a current count. Both are fixed when the
     /// object is built and can only be read afterwards.

@@ -6,10 +6,21 @@ using System.Runtime.InteropServices;
 using SAPbouiCOM;
 using CALLAZA.Base.DataSupply;
 using CALLAZA.Base.Menu;
-using CALLAZA.Base.Data;
 
 namespace CALLAZA.LEGVYKAZY
 {
+    /// <summary>
+    /// Kind of a menu item: the letter in slot 4 of the menu definition, as its character code.
+    /// </summary>
+    internal enum CALLAZA_e_MenuInfo
+    {
+        Normal = 'N',
+        Licence = 'L',
+        Extended = 'E',
+        LicenceExtended = 'X',
+        Upgrade = 'U'
+    }
+
     /// <summary>
     /// Builds the add-on's report menu inside the client from a per-language XML definition and
     /// opens the matching form when one of its items is clicked. Each menu item is held as a flat
@@ -2879,6 +2890,27 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     callaza_l_dsVNAS.Dispose();
                 }
+            }
+            return callaza_l_bResult;
+        }
+
+        /// <summary>
+        /// <para>Permission of the current user on a menu entry, read through the data API: only
+        /// full access ("1") opens it. A failed read is shown and denies access; the caller shows
+        /// the "no permission" text prepared in callaza_i_sErrMsg.</para>
+        /// </summary>
+        private bool CALLAZA_m_UserPermission(string callaza_a_sKey)
+        {
+            bool callaza_l_bResult = false;
+            try
+            {
+                SAPbobsCOM.SBObob callaza_l_Bridge = (SAPbobsCOM.SBObob)CALLAZA_p_AddOn.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoBridge);
+                SAPbobsCOM.Recordset callaza_l_Rs = callaza_l_Bridge.GetSystemPermission(CALLAZA_p_AddOn.CALLAZA_p_SboCompany.UserName, callaza_a_sKey);
+                callaza_l_bResult = callaza_l_Rs.RecordCount > 0 && callaza_l_Rs.Fields.Item(0).Value.ToString() == "1";
+            }
+            catch (Exception ex)
+            {
+                callaza_i_clsAddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".CALLAZA_m_UserPermission :: " + ex.Message, 1, "", "", "");
             }
             return callaza_l_bResult;
         }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Threading;
 using SAPbobsCOM;
 using CALLAZA.Base.StoredProcs;
-using CALLAZA.Base.Reports;
 
 namespace CALLAZA.LEGVYKAZY
 {

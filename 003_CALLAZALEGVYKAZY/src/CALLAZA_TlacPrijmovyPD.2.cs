@@ -3,6 +3,7 @@ using System.Data;
 using CALLAZA.Base;
 using SAPbouiCOM;
 using CrystalDecisions.CrystalReports.Engine;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -3,6 +3,7 @@ using System.Data;
 using CALLAZA.Base;
 using SAPbobsCOM;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {

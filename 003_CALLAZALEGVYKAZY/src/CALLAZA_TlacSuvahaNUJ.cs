@@ -15,12 +15,12 @@ namespace CALLAZA.LEGVYKAZY
     public class CALLAZA_TlacSuvahaNUJ
     {
 
-        private CALLAZA.Base.CALLAZA_Bussiness callaza_i_clsBusiness;
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         private string callaza_i_sErrMsg = string.Empty;
 
         #region Constructors - Destructors
 
-        public CALLAZA_TlacSuvahaNUJ(CALLAZA.Base.CALLAZA_Bussiness callaza_a_clsBusiness)
+        public CALLAZA_TlacSuvahaNUJ(CALLAZA_Bussiness callaza_a_clsBusiness)
         {
             callaza_i_clsBusiness = callaza_a_clsBusiness;
         }
@@ -29,7 +29,7 @@ namespace CALLAZA.LEGVYKAZY
 
         #region Properties
 
-        public CALLAZA.Base.CALLAZA_Bussiness CALLAZA_p_Bussiness
+        public CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
             get
             {

@@ -5,6 +5,8 @@ using System.Collections;
 using CALLAZA.Base;
 using CrystalDecisions.CrystalReports.Engine;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

@@ -6,6 +6,8 @@ using CrystalDecisions.CrystalReports.Engine;
 using SAPbouiCOM;
 using SAPbobsCOM;
 using CALLAZA.Base;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 namespace CALLAZA.LEGVYKAZY
 {

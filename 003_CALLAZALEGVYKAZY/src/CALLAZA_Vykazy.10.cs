@@ -4,6 +4,7 @@ using System.IO;
 using SAPbouiCOM;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
+using DataTable = System.Data.DataTable;
 
 
 namespace CALLAZA.LEGVYKAZY

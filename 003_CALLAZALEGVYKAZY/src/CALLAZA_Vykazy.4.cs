@@ -16,7 +16,6 @@ namespace CALLAZA.LEGVYKAZY
 
     using CALLAZA.Base;
     using CALLAZA.Base.Form;
-    using CALLAZA.Base.User;
     #endregion
 
     public partial class CALLAZA_Vykazy

@@ -1,4 +1,3 @@
-using CALLAZA.Base.Item;
 using SAPbouiCOM;
 using System;
 using System.Collections;
@@ -7,6 +6,7 @@ using System.Diagnostics;
 using CALLAZA.Base.Form;
 using CALLAZA.Base;
 using CALLAZA.Base.Matrix;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {

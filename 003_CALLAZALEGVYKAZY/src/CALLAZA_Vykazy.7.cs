@@ -1,5 +1,4 @@
 using CALLAZA.Base.Form;
-using CALLAZA.Base.UI;
 using System;
 using System.Collections;
 using System.Data;

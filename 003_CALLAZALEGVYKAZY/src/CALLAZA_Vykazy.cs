@@ -8,6 +8,11 @@ namespace CALLAZA.LEGVYKAZY
 
     public partial class CALLAZA_Vykazy
     {
+        // Output kind of a report; the member name is also the file extension of the template and the output.
+        public enum callaza_TypVykazu { fdf, pdf, xml, xml1 }
+        // Where the FDF output goes; edit (the default) points the FDF at the PDF template itself.
+        public enum callaza_TypVykazu2 { edit, save, save1, save2 }
+
         private CALLAZA_Bussiness callaza_i_clsBussiness;
         private Encoding callaza_i_Encoding;
         private Encoding callaza_i_EncodingDefault;
@@ -570,6 +575,50 @@ namespace CALLAZA.LEGVYKAZY
                     dataSet.Dispose();
                 }
             }
+        }
+
+        /// <summary>
+        /// Date suffix of the output names: "110" gives the year and month (yyyy-MM, one file a
+        /// month), no format the full date and time (yyyyMMddHHmmss, one file a run).
+        /// </summary>
+        private string CALLAZA_m_GetDateExtension(DateTime callaza_a_dtDate)
+        {
+            return CALLAZA_m_GetDateExtension(callaza_a_dtDate, "");
+        }
+
+        private string CALLAZA_m_GetDateExtension(DateTime callaza_a_dtDate, string callaza_a_sFormat)
+        {
+            return callaza_a_dtDate.ToString(callaza_a_sFormat == "110" ? "yyyy-MM" : "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Writes the characters that XML (and the FDF strings) reserve as character entities.
+        /// </summary>
+        private void CALLAZA_m_ZnakoveEntity(ref string callaza_a_sValue)
+        {
+            callaza_a_sValue = callaza_a_sValue.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&apos;");
+        }
+
+        /// <summary>
+        /// Replaces the letters outside ASCII (the diacritics) of a filled FDF text with %(hex) of
+        /// their UTF-8 bytes, because the FDF reader cannot show some fields with them.
+        /// </summary>
+        private void CALLAZA_m_PrepareDiacriticalFdf(ref string callaza_a_sFdf)
+        {
+            StringBuilder callaza_l_sb = new StringBuilder(callaza_a_sFdf.Length);
+            foreach (char callaza_l_c in callaza_a_sFdf)
+            {
+                if (callaza_l_c < 128)
+                {
+                    callaza_l_sb.Append(callaza_l_c);
+                    continue;
+                }
+                foreach (byte callaza_l_b in Encoding.UTF8.GetBytes(callaza_l_c.ToString()))
+                {
+                    callaza_l_sb.Append('%').Append(callaza_l_b.ToString("X2"));
+                }
+            }
+            callaza_a_sFdf = callaza_l_sb.ToString();
         }
     }
 }

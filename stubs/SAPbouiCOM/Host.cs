@@ -1,0 +1,288 @@
+// Stands in for the ERP client's UI API: the host part. It reads one action a line and performs it
+// on the stand-in client as a user would, so that a person, a test or CI can drive a job.
+//   menu <MenuUID>                                  activate a menu
+//   open <FormType>                                 open an empty client form of that type (form load)
+//   set <FormUID|active> <ItemUID> <value>          type/select/check a value in an item
+//   click <FormUID|active> <ItemUID>                click an item (buttons, folders, check boxes ...)
+//   cell <FormUID|active> <MatrixUID> <ColUID> <row> <value>   set a matrix or grid cell
+//   select <FormUID|active> <MatrixUID> <row> [ColUID] [double|link]   click a matrix or grid row
+//   rclick <FormUID|active> <ItemUID> [row] [ColUID]   right-click an item
+//   answer <button>                                 the answer to the next message box (1, 2, 3)
+//   mode <FormUID|active> add|ok|update|find        change the form's mode (add/find by their menus)
+//   close <FormUID|active>                          close the form
+//   print <FormUID|active>                          print the form's items and matrix/grid rows
+//   forms                                           list the open forms
+//   wait <ms>                                       wait (for background work of the add-ons)
+//   quit                                            end (sends the shut-down application event)
+// Lines starting with # are comments. A value is the rest of the line.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+
+namespace SAPbouiCOM
+{
+    public static class Host
+    {
+        public static void Run(Application app, TextReader input, TextWriter output)
+        {
+            Application.Out = output;
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line == "" || line.StartsWith("#")) continue;
+                output.WriteLine("> " + line);
+                try
+                {
+                    if (!Do(app, line, output)) break;
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine("[host error] " + e.Message);
+                }
+            }
+        }
+
+        private static string[] Split(string line, int count)
+        {
+            var parts = new List<string>();
+            string rest = line;
+            while (parts.Count < count - 1 && rest != "")
+            {
+                int i = rest.IndexOf(' ');
+                if (i < 0) { parts.Add(rest); rest = ""; break; }
+                parts.Add(rest.Substring(0, i));
+                rest = rest.Substring(i + 1).TrimStart();
+            }
+            if (rest != "" || parts.Count == count - 1) parts.Add(rest);
+            return parts.ToArray();
+        }
+
+        private static Form FormOf(Application app, string uid)
+        {
+            if (uid == "active")
+            {
+                if (app.Forms.ActiveForm == null) throw new Exception("No form is open");
+                return app.Forms.ActiveForm;
+            }
+            Form f = app.Forms.Item(uid);
+            f.Select();
+            return f;
+        }
+
+        private static bool Do(Application app, string line, TextWriter output)
+        {
+            string verb = Split(line, 2)[0].ToLowerInvariant();
+            string[] p;
+            switch (verb)
+            {
+                case "quit":
+                    app.RaiseAppEvent(BoAppEventTypes.aet_ShutDown);
+                    return false;
+                case "menu":
+                    app.ActivateMenuItem(Split(line, 2)[1]);
+                    break;
+                case "open":
+                    app.Forms.AddEx(new FormCreationParams { FormType = Split(line, 2)[1] });
+                    break;
+                case "answer":
+                    app.Answers.Enqueue(int.Parse(Split(line, 2)[1]));
+                    break;
+                case "wait":
+                    Thread.Sleep(int.Parse(Split(line, 2)[1]));
+                    break;
+                case "forms":
+                    foreach (Form f in app.Forms)
+                        output.WriteLine("  " + f.UniqueID + " type=" + f.TypeEx + " mode=" + f.Mode + " title=" + f.Title + (f == app.Forms.ActiveForm ? " (active)" : ""));
+                    break;
+                case "set":
+                    p = Split(line, 4);
+                    SetItem(FormOf(app, p[1]).Items.Item(p[2]), p.Length > 3 ? p[3] : "");
+                    break;
+                case "click":
+                    p = Split(line, 3);
+                    FormOf(app, p[1]).Items.Item(p[2]).Click(BoCellClickType.ct_Regular);
+                    break;
+                case "cell":
+                    p = Split(line, 6);
+                    SetCell(FormOf(app, p[1]).Items.Item(p[2]), p[3], int.Parse(p[4]), p.Length > 5 ? p[5] : "");
+                    break;
+                case "select":
+                    p = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    SelectRow(FormOf(app, p[1]).Items.Item(p[2]), int.Parse(p[3]), p.Length > 4 ? p[4] : "", p.Length > 5 ? p[5] : "");
+                    break;
+                case "rclick":
+                    p = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Form rf = FormOf(app, p[1]);
+                    var info = new ContextMenuInfo { FormUID = rf.UniqueID, ItemUID = p[2], Row = p.Length > 3 ? int.Parse(p[3]) : -1, ColUID = p.Length > 4 ? p[4] : "", BeforeAction = true };
+                    if (app.RaiseRightClick(info)) { info.BeforeAction = false; info.ActionSuccess = true; app.RaiseRightClick(info); }
+                    break;
+                case "mode":
+                    p = Split(line, 3);
+                    Form mf = FormOf(app, p[1]);
+                    switch (p[2].ToLowerInvariant())
+                    {
+                        case "add": app.ActivateMenuItem("1282"); break;
+                        case "find": app.ActivateMenuItem("1281"); break;
+                        case "update": mf.Mode = BoFormMode.fm_UPDATE_MODE; break;
+                        default: mf.Mode = BoFormMode.fm_OK_MODE; break;
+                    }
+                    break;
+                case "close":
+                    FormOf(app, Split(line, 2)[1]).Close();
+                    break;
+                case "print":
+                    Print(FormOf(app, Split(line, 2)[1]), output);
+                    break;
+                default:
+                    throw new Exception("Unknown action: " + verb);
+            }
+            return true;
+        }
+
+        /// <summary>Sets an item's value as a user does, with the item's events.</summary>
+        private static void SetItem(Item item, string value)
+        {
+            Form form = item.Form;
+            object s = item.Obj;
+            if (s is CheckBox)
+            {
+                if (((CheckBox)s).Checked != (value == "1" || value == ((CheckBox)s).ValOn || value.Equals("true", StringComparison.OrdinalIgnoreCase))) item.Click();
+            }
+            else if (s is OptionBtn) item.Click();
+            else if (s is ComboBox)
+            {
+                var c = (ComboBox)s;
+                int i = c.ValidValues.Find(value, BoSearchKey.psk_ByValue);
+                if (i < 0) i = c.ValidValues.Find(value, BoSearchKey.psk_ByDescription);
+                if (i < 0) throw new Exception("No valid value " + value + " in " + item.UniqueID);
+                var pVal = form.NewEvent(BoEventTypes.et_COMBO_SELECT, true, item.UniqueID);
+                pVal.ItemChanged = true;
+                form.RaiseAround(pVal, () => { c.Select(i, BoSearchKey.psk_Index); item.ChangedByUser(); });
+            }
+            else if (s is EditText)
+            {
+                form.ActiveItem = item.UniqueID;
+                form.App.RaiseItem(form.NewEvent(BoEventTypes.et_GOT_FOCUS, false, item.UniqueID));
+                ((EditText)s).String = value;
+                item.ChangedByUser();
+                item.UserValidate();
+            }
+            else if (s is StaticText) ((StaticText)s).Caption = value;
+            else throw new Exception("Item " + item.UniqueID + " takes no value");
+        }
+
+        private static void SetCell(Item item, string col, int row, string value)
+        {
+            Form form = item.Form;
+            if (item.Obj is Grid)
+            {
+                var g = (Grid)item.Obj;
+                g.DataTable.SetValue(col, row, value);
+                var pv = form.NewEvent(BoEventTypes.et_VALIDATE, true, item.UniqueID, col, row);
+                pv.ItemChanged = true;
+                form.RaiseAround(pv, null);
+                return;
+            }
+            var m = (Matrix)item.Obj;
+            Column c = m.Columns.Item(col);
+            Cell cell = c.Cells.Item(row);
+            if (c.Type == BoFormItemTypes.it_CHECK_BOX)
+            {
+                if (((CheckBox)cell.Obj).Checked != (value == "1" || value == c.ValOn)) cell.Click(BoCellClickType.ct_Regular);
+                return;
+            }
+            form.ActiveItem = item.UniqueID;
+            m.SetCellFocus(row, m.Columns.List.IndexOf(c));
+            if (c.Type == BoFormItemTypes.it_COMBO_BOX)
+            {
+                var cb = (ComboBox)cell.Obj;
+                int i = cb.ValidValues.Find(value, BoSearchKey.psk_ByValue);
+                if (i < 0) i = cb.ValidValues.Find(value, BoSearchKey.psk_ByDescription);
+                if (i < 0) throw new Exception("No valid value " + value + " in " + col);
+                var pVal = form.NewEvent(BoEventTypes.et_COMBO_SELECT, true, item.UniqueID, col, row);
+                pVal.ItemChanged = true;
+                form.RaiseAround(pVal, () => cb.Select(i, BoSearchKey.psk_Index));
+            }
+            else
+            {
+                ((EditText)cell.Obj).String = value;
+                var pVal = form.NewEvent(BoEventTypes.et_VALIDATE, true, item.UniqueID, col, row);
+                pVal.ItemChanged = true;
+                form.RaiseAround(pVal, null);
+            }
+            if (c.AffectsFormMode && form.Mode == BoFormMode.fm_OK_MODE) form.Mode = BoFormMode.fm_UPDATE_MODE;
+        }
+
+        private static void SelectRow(Item item, int row, string col, string kind)
+        {
+            BoCellClickType type = kind == "double" ? BoCellClickType.ct_Double : kind == "link" ? BoCellClickType.ct_Linked : BoCellClickType.ct_Regular;
+            if (item.Obj is Grid)
+            {
+                var g = (Grid)item.Obj;
+                Form form = item.Form;
+                BoEventTypes et = type == BoCellClickType.ct_Double ? BoEventTypes.et_DOUBLE_CLICK : type == BoCellClickType.ct_Linked ? BoEventTypes.et_MATRIX_LINK_PRESSED : BoEventTypes.et_CLICK;
+                form.RaiseAround(form.NewEvent(et, true, item.UniqueID, col, row), () => { g.Selected.Clear(); g.Selected.Add(row); });
+                return;
+            }
+            var m = (Matrix)item.Obj;
+            Column c = col != "" ? m.Columns.Item(col) : m.Columns.Item(0);
+            c.Cells.Item(row).Click(type);
+        }
+
+        /// <summary>Prints the form's items with their values and the rows of its matrices and grids.</summary>
+        private static void Print(Form f, TextWriter output)
+        {
+            output.WriteLine("form " + f.UniqueID + " type=" + f.TypeEx + " mode=" + f.Mode + " pane=" + f.PaneLevel + " title=" + f.Title);
+            foreach (Item it in f.Items.All)
+            {
+                object s = it.Obj;
+                string v = null;
+                if (s is EditText) v = ((EditText)s).String;
+                else if (s is ComboBox) { var c = (ComboBox)s; v = c.Value + (c.Selected != null ? " (" + c.Selected.Description + ")" : ""); }
+                else if (s is CheckBox) v = ((CheckBox)s).Checked ? "checked" : "unchecked";
+                else if (s is OptionBtn) v = ((OptionBtn)s).Selected ? "selected" : "not selected";
+                else if (s is StaticText) v = ((StaticText)s).Caption;
+                else if (s is Button) v = "[" + ((Button)s).Caption + "]";
+                else if (s is Folder) v = "[" + ((Folder)s).Caption + "]" + (((Folder)s).Selected ? " selected" : "");
+                string flags = (it.Visible ? "" : " hidden") + (it.Enabled ? "" : " disabled");
+                if (s is Matrix)
+                {
+                    var m = (Matrix)s;
+                    output.WriteLine("  " + it.UniqueID + ": matrix, " + m.RowCount + " rows" + flags);
+                    var head = new StringBuilder("    row");
+                    foreach (Column c in m.Columns.List) head.Append(" | " + c.UniqueID);
+                    output.WriteLine(head);
+                    for (int r = 1; r <= m.RowCount; r++)
+                    {
+                        var sb = new StringBuilder("    " + r);
+                        foreach (Column c in m.Columns.List)
+                        {
+                            object cs = c.Cells.Item(r).Obj;
+                            sb.Append(" | " + (cs is EditText ? ((EditText)cs).String : cs is ComboBox ? ((ComboBox)cs).Value : ((CheckBox)cs).Checked ? "Y" : "N"));
+                        }
+                        output.WriteLine(sb);
+                    }
+                }
+                else if (s is Grid)
+                {
+                    DataTable t = ((Grid)s).DataTable;
+                    output.WriteLine("  " + it.UniqueID + ": grid, " + (t != null ? t.Rows.Count : 0) + " rows" + flags);
+                    if (t == null) continue;
+                    var head = new StringBuilder("    row");
+                    foreach (DataColumn c in t.Columns) head.Append(" | " + c.Name);
+                    output.WriteLine(head);
+                    for (int r = 0; r < t.Rows.Count; r++)
+                    {
+                        var sb = new StringBuilder("    " + r);
+                        for (int c = 0; c < t.Columns.Count; c++) sb.Append(" | " + Db.ToText(t.RowList[r][c], t.Columns.List[c].Type));
+                        output.WriteLine(sb);
+                    }
+                }
+                else if (v != null) output.WriteLine("  " + it.UniqueID + ": " + v + flags);
+            }
+        }
+    }
+}
