@@ -28,10 +28,6 @@ namespace CALLAZA.Start
             CALLAZA_MainAddOn callaza_l_clsMainAddOn = new CALLAZA_MainAddOn();
             callaza_l_clsMainAddOn.CALLAZA_p_ApplicationMode = Environment.GetEnvironmentVariable("CALLAZA_APPLICATION_MODE") ?? "RELEASE";
             callaza_l_clsMainAddOn.CALLAZA_p_AddOnStartUpPath = callaza_l_sStartUp;
-            for (int callaza_l_i = 0; callaza_l_i < callaza_s_asSegments.Length; callaza_l_i++)
-            {
-                callaza_l_clsMainAddOn.CALLAZA_p_SegmentsInfo.Add((callaza_l_i + 1).ToString(), callaza_s_asSegments[callaza_l_i]);
-            }
 
             SAPbouiCOM.Application callaza_l_sboApplication = new SAPbouiCOM.Application();
             SAPbobsCOM.Company callaza_l_sboCompany = new SAPbobsCOM.Company();
@@ -43,20 +39,41 @@ namespace CALLAZA.Start
             callaza_l_sboApplication.Company.SetDICompany(callaza_l_sboCompany);
             callaza_l_clsMainAddOn.CALLAZA_p_SboApplication = callaza_l_sboApplication;
 
-            if (CALLAZA_m_StartAddOn(callaza_l_clsMainAddOn, callaza_c_sMain, callaza_l_sStartUp) == null || callaza_l_clsMainAddOn.CALLAZA_p_Action != "CONTINUE")
+            if (!CALLAZA_m_StartAddOns(callaza_l_clsMainAddOn, callaza_l_sStartUp))
             {
-                Console.WriteLine("The main add-on did not start (" + callaza_l_clsMainAddOn.CALLAZA_p_Action + ").");
                 callaza_l_sboCompany.Disconnect();
                 return 2;
-            }
-            foreach (string callaza_l_sSegment in callaza_s_asSegments)
-            {
-                CALLAZA_m_StartAddOn(callaza_l_clsMainAddOn, callaza_l_sSegment, callaza_l_sStartUp);
             }
 
             SAPbouiCOM.Host.Run(callaza_l_sboApplication, Console.In, Console.Out);
             callaza_l_sboCompany.Disconnect();
             return 0;
+        }
+
+        /// <summary>
+        /// Starts the main add-on and, when its checks passed (action CONTINUE), each segment; the
+        /// segments are listed in CALLAZA_p_SegmentsInfo and their add-ons in CALLAZA_p_Segments.
+        /// False when the main add-on did not start.
+        /// </summary>
+        public static bool CALLAZA_m_StartAddOns(CALLAZA_MainAddOn callaza_a_clsMainAddOn, string callaza_a_sStartUp)
+        {
+            if (callaza_a_clsMainAddOn.CALLAZA_p_SegmentsInfo.Count == 0)
+            {
+                for (int callaza_l_i = 0; callaza_l_i < callaza_s_asSegments.Length; callaza_l_i++)
+                {
+                    callaza_a_clsMainAddOn.CALLAZA_p_SegmentsInfo.Add((callaza_l_i + 1).ToString(), callaza_s_asSegments[callaza_l_i]);
+                }
+            }
+            if (CALLAZA_m_StartAddOn(callaza_a_clsMainAddOn, callaza_c_sMain, callaza_a_sStartUp) == null || callaza_a_clsMainAddOn.CALLAZA_p_Action != "CONTINUE")
+            {
+                Console.WriteLine("The main add-on did not start (" + callaza_a_clsMainAddOn.CALLAZA_p_Action + ").");
+                return false;
+            }
+            foreach (string callaza_l_sSegment in callaza_s_asSegments)
+            {
+                CALLAZA_m_StartAddOn(callaza_a_clsMainAddOn, callaza_l_sSegment, callaza_a_sStartUp);
+            }
+            return true;
         }
 
         /// <summary>

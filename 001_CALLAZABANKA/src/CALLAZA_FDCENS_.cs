@@ -24,7 +24,7 @@ public partial class CALLAZA_FDCENS : CALLAZA_Form
        callaza_i_sboUDSCol5S, callaza_i_sboUDSCol6;
     private bool callaza_i_bDisplayCurrencyontheRight, callaza_i_bForm608Refresh;
     private int callaza_i_iPriceDec;
-    private const string callaza_i_sMatrix = "CALLAZA_MCENS";
+    private const string callaza_i_sMatrix = "CALLAZA_M";
     private string callaza_i_sBaseCennik, callaza_i_sCennik, callaza_i_sForm608, callaza_i_sSelectList, callaza_i_sSortedCol, callaza_i_sSortedColType;
 
     public CALLAZA_FDCENS(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)

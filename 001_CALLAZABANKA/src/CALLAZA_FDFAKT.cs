@@ -33,7 +33,7 @@ namespace CALLAZA.BANKA
 		   callaza_i_bFVFAKTActivated, callaza_i_bFVFAKTSelected, callaza_i_bFindActivated, callaza_i_bFindCanceled, callaza_i_bFindSelected, callaza_i_bSelectedGET,
 		   callaza_i_bUpdated;
 		private int callaza_i_iMatrixMaxId, callaza_i_iMatrixRow;
-		private string callaza_i_sMatrix = "CALLAZA_MFAKT";
+		private string callaza_i_sMatrix = "CALLAZA_M";
 		private string callaza_i_sUDO = "WELRILIO_BFAKT";
 
 		#region internal variables

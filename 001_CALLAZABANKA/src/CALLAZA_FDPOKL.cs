@@ -22,7 +22,7 @@ namespace CALLAZA.BANKA
         private Item callaza_i_sboItemMatrix;
         private Matrix callaza_i_sboMatrix;
         private int callaza_i_iMatrixRow;
-        private const string callaza_i_sMatrix = "CALLAZA_MOPER";
+        private const string callaza_i_sMatrix = "CALLAZA_M";
         private string callaza_i_sMatrixID, callaza_i_sMenuCALLAZA_1292, callaza_i_sMenuCALLAZA_1293, callaza_i_sSelectDeletePoklOper,
            callaza_i_sSelectExist, callaza_i_sSelectFormatAccount, callaza_i_sSelectPocet, callaza_i_sSelectPokl, callaza_i_sSelectPoklOper, callaza_i_sSelectVV_KodPokl,
            callaza_i_sSelectVV_OOCR, callaza_i_sSelectVV_OPRJ, callaza_i_sSelectVV_OVTG, callaza_i_sUserTableNameLines;

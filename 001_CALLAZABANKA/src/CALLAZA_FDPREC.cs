@@ -26,7 +26,7 @@ namespace CALLAZA.BANKA
 		private bool callaza_i_bAddMode, callaza_i_bDataAddStart, callaza_i_bDataAdded, callaza_i_bEndCFL, callaza_i_bFindActivated, callaza_i_bFindCanceled,
 		   callaza_i_bFindSelected, callaza_i_bFormReload, callaza_i_bMoveActivated, callaza_i_bMoveSelected, callaza_i_bUpdated;
 		private int callaza_i_iCFLRow, callaza_i_iMatrixMaxId, callaza_i_iMatrixRow;
-		private const string callaza_i_sMatrix = "CALLAZA_MPREC";
+		private const string callaza_i_sMatrix = "CALLAZA_M";
 		private string callaza_i_sDocNum, callaza_i_sKodCiselnika, callaza_i_sLastDocEntry, callaza_i_sPercentDec, callaza_i_sPriceDec,
 		   callaza_i_sSelectAnySeries, callaza_i_sSelectDefaultSeries, callaza_i_sSelectDocNumF, callaza_i_sSelectDocNumL, callaza_i_sSelectDocNumN, callaza_i_sSelectDocNumP,
 		   callaza_i_sSelectHeadAdd, callaza_i_sSelectHeadOK, callaza_i_sSelectLastDoc, callaza_i_sSelectLastDocEntry, callaza_i_sSelectLinesAdd,

@@ -6,6 +6,7 @@ namespace CALLAZA.LEGVYKAZY
 {
     public partial class CALLAZA_ExportSaldokontoAGPTT
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         private string callaza_i_clsClassName;
         private string callaza_i_sErrMsg;
 

@@ -7,6 +7,7 @@ namespace CALLAZA.LEGVYKAZY
 {
     public partial class CALLAZA_ExportTXT
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         /// <summary>
         /// Rows from several tables can go into one file: call CALLAZA_m_CreateReportFile once,
         /// CALLAZA_m_Export any number of times, then CALLAZA_m_CloseReportFile.

@@ -169,7 +169,7 @@ namespace CALLAZA.LEGVYKAZY
                     string sPopis = ((ComboBox)CALLAZA_p_Items["CALLAZA_CODD"].CALLAZA_p_SboComboBox).Selected.Description;
                     CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_DMD", callaza_i_sUserTableName, "U_CALLAZA_DMD", sPopis);
 
-                    CALLAZA_RecordResult oRes = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, ref sError, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+                    CALLAZA_RecordResult oRes = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out sError, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
                     // Cleared right after the insert, whatever the result, so this additive value
                     // does not carry into the next insert.
                     CALLAZA_p_AdditiveValues.Clear();

@@ -281,7 +281,7 @@ namespace CALLAZA.LEGVYKAZY
                         // Without rounding, the number of decimal places comes from the company's
                         // TotalsAccuracy setting. A non-numeric value makes Int32.Parse throw. The
                         // XML export is disabled in this mode.
-                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", out callaza_l_sValue);
+                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref callaza_l_sValue);
                         callaza_i_iTotalsAccuracy = Int32.Parse(callaza_l_sValue);
 
                         CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;

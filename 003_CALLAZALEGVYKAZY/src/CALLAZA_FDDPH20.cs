@@ -562,7 +562,7 @@ namespace CALLAZA.LEGVYKAZY
                     sSqlInstCom1 = sSqlInstCom1.Replace("callaza_PrepocetFC", callaza_i_sPrepocetCM);
                     sSqlInstCom1 = sSqlInstCom1.Replace("callaza_DatumOd", callaza_i_iDatumOd.ToString());
                     DataTable dtTable = null;
-                    this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSqlInstCom1, out dtTable, false, this.CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSqlInstCom1, ref dtTable, false, this.CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
                     if (dtTable.Rows.Count > 0)
                     {
                         if (dtTable.Rows[0][0].ToString() != "0")

@@ -1003,7 +1003,7 @@ namespace CALLAZA.LEGVYKAZY
         for (int    iI=1; iI<=37; iI++)
         {
          sOthColumn = CALLAZA_p_Bussiness.CALLAZA_m_DoplnNaPocetZnakov(iI,2);
-         CALLAZA_p_Bussiness.CALLAZA_m_RozdelCisloDecimal(CALLAZA_p_Items["CALLAZA_EK"+sOthColumn].CALLAZA_p_ValueConverted, ref sCislo, ref sDesatinneMiesta);
+         CALLAZA_p_Bussiness.CALLAZA_m_RozdelCisloDecimal(CALLAZA_p_Items["CALLAZA_EK"+sOthColumn].CALLAZA_p_ValueConverted, out sCislo, out sDesatinneMiesta);
           sZnamienko                     = "";
           if (CALLAZA_p_Items.CALLAZA_m_Contains("CALLAZA_EK"+sOthColumn+"Z"))
           {
@@ -1045,7 +1045,7 @@ namespace CALLAZA.LEGVYKAZY
         for (int    iI=32; iI<=35; iI++)
         {
          sOthColumn = iI.ToString();
-         CALLAZA_p_Bussiness.CALLAZA_m_RozdelCisloDecimal(CALLAZA_p_Items["CALLAZA_EK"+sOthColumn].CALLAZA_p_ValueConverted, ref sCislo, ref sDesatinneMiesta);
+         CALLAZA_p_Bussiness.CALLAZA_m_RozdelCisloDecimal(CALLAZA_p_Items["CALLAZA_EK"+sOthColumn].CALLAZA_p_ValueConverted, out sCislo, out sDesatinneMiesta);
          sCislo                         = (sCislo=="" || sCislo =="-")?sCislo+"0":sCislo;
           // maly podvod a to ze sposobuje warningy len v opacnom pripade teda ked hodnota nie je 0
           if (!(sCislo == "0" && sDesatinneMiesta == "0"))

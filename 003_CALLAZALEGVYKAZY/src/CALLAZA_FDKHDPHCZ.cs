@@ -1545,7 +1545,7 @@ namespace CALLAZA.LEGVYKAZY
 							callaza_l_sPar1 = o.ToString().Substring(0, 2);
 			        		callaza_l_sPar2 = o.ToString().Substring(2,o.ToString().Length-2);
 			        		
-			        		if(callaza_l_vatService.m_CheckVatService(callaza_l_sPar1, callaza_l_sPar2, ref callaza_i_sErrMsg))
+			        		if(callaza_l_vatService.m_CheckVatService(callaza_l_sPar1, callaza_l_sPar2, out callaza_i_sErrMsg))
 			        		{
 								// Valid numbers are added to the add-on wide list, so later checks
 								// skip them.

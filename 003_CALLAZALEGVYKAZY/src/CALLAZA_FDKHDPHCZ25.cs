@@ -1463,7 +1463,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_sStatus = callaza_l_dtICDPH.Substring(0, 2);
                         callaza_l_sVAT = callaza_l_dtICDPH.Substring(2, callaza_l_dtICDPH.Length - 2);
 
-                        if (callaza_l_clsVS.m_CheckVatService(callaza_l_sStatus, callaza_l_sVAT, ref callaza_i_sErrMsg))
+                        if (callaza_l_clsVS.m_CheckVatService(callaza_l_sStatus, callaza_l_sVAT, out callaza_i_sErrMsg))
                         {
                             CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Add(callaza_l_dtICDPH);
                         }

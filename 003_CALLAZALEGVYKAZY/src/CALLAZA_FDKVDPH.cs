@@ -1324,7 +1324,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_sCountryCode = callaza_l_objObjekt.ToString().Substring(0, 2);
                         callaza_l_sVatNumber = callaza_l_objObjekt.ToString().Substring(2, callaza_l_objObjekt.ToString().Length - 2);
 
-                        if (clsVatService.m_CheckVatService(callaza_l_sCountryCode, callaza_l_sVatNumber, ref this.callaza_i_sErrMsg))
+                        if (clsVatService.m_CheckVatService(callaza_l_sCountryCode, callaza_l_sVatNumber, out this.callaza_i_sErrMsg))
                         {
                             CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Add(callaza_l_objObjekt);
                         }

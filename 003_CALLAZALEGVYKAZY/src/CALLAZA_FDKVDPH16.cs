@@ -1340,7 +1340,7 @@ namespace CALLAZA.LEGVYKAZY
 						callaza_l_sPrefix = o.ToString().Substring(0, 2);
 						callaza_l_sICDPH = o.ToString().Substring(2, o.ToString().Length - 2);
 
-						if (vies.m_CheckVatService(callaza_l_sPrefix, callaza_l_sICDPH, ref callaza_i_sErrMsg).Equals(true))
+						if (vies.m_CheckVatService(callaza_l_sPrefix, callaza_l_sICDPH, out callaza_i_sErrMsg).Equals(true))
 						{
 							// Both result lists belong to the add-on, so results carry over to
 							// later checks and other forms.

@@ -1650,7 +1650,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_lc_StatIC = IC.ToString().Substring(0, 2);
                         callaza_lc_StatIC2 = IC.ToString().Substring(2, IC.ToString().Length - 2);
 
-                        if (callaza_lc_clsVatService.m_CheckVatService(callaza_lc_StatIC, callaza_lc_StatIC2, ref this.callaza_i_sErrMsg))
+                        if (callaza_lc_clsVatService.m_CheckVatService(callaza_lc_StatIC, callaza_lc_StatIC2, out this.callaza_i_sErrMsg))
                         {
                             this.CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Add(IC);
                         }

@@ -1500,7 +1500,7 @@ namespace CALLAZA.LEGVYKAZY
                             // means the number could not be verified and goes to the unverified
                             // list. An empty message means the service answered that the number is
                             // invalid.
-                            if (callaza_clsVatService.m_CheckVatService(callaza_sIC_DPH, callaza_sIC_DPHPaLineId, ref callaza_i_sErrMsg) == true)
+                            if (callaza_clsVatService.m_CheckVatService(callaza_sIC_DPH, callaza_sIC_DPHPaLineId, out callaza_i_sErrMsg) == true)
                             {
                                 // Valid numbers are cached on the add-on. Later checks and the
                                 // colouring pass skip them.

@@ -1525,7 +1525,7 @@ namespace CALLAZA.LEGVYKAZY
                         sCountryCode = oVatID.ToString().Substring(0, 2);
                         sVatNumber = oVatID.ToString().Substring(2, oVatID.ToString().Length - 2);
 
-                        if (clsVatService.m_CheckVatService(sCountryCode, sVatNumber, ref this.callaza_i_sErrMsg))
+                        if (clsVatService.m_CheckVatService(sCountryCode, sVatNumber, out this.callaza_i_sErrMsg))
                         {
                             // Confirmed numbers are kept at add-on level, so later checks, also
                             // from other forms, skip them.

@@ -1755,7 +1755,7 @@ namespace CALLAZA.LEGVYKAZY
                        callaza_sVATRegistrationNumberCountry = callaza_alItem.ToString().Substring(0, 2);
                        callaza_sVATRegistrationNumberCompany = callaza_alItem.ToString().Substring(2, callaza_alItem.ToString().Length - 2);
 
-                       callaza_bResultCheckVatService              = callaza_clsVat.m_CheckVatService(callaza_sVATRegistrationNumberCountry, callaza_sVATRegistrationNumberCompany, ref this.callaza_i_sErrMsg);
+                       callaza_bResultCheckVatService              = callaza_clsVat.m_CheckVatService(callaza_sVATRegistrationNumberCountry, callaza_sVATRegistrationNumberCompany, out this.callaza_i_sErrMsg);
 
                        // Valid numbers go into the shared cache and are not queried again. A
                        // failure with an error text means the number could not be checked. A

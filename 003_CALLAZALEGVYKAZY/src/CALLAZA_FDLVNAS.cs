@@ -675,7 +675,7 @@ namespace CALLAZA.LEGVYKAZY
 					if (this.CALLAZA_m_ParseInt(callaza_l_clsDataSupply.CALLAZA_p_Rows[0].CALLAZA_p_Columns[0].CALLAZA_p_Value) == 0)
 					{
 						string callaza_l_sUserTablePrimaryKey = "";
-						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, ref callaza_l_sUserTablePrimaryKey);
+						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, out callaza_l_sUserTablePrimaryKey);
 
 						if (callaza_l_clsRecordResult.CALLAZA_p_IsError == false)
 						{
@@ -801,7 +801,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					else
 					{
-						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameNIC, ref callaza_i_sUserTablePrimaryKeySK);
+						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameNIC, out callaza_i_sUserTablePrimaryKeySK);
 
 						if (callaza_l_clsRecordResult.CALLAZA_p_IsError == false)
 						{
@@ -861,7 +861,7 @@ namespace CALLAZA.LEGVYKAZY
 						this.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("U_CALLAZA_DDOUT", callaza_i_sUserTableNameNIC, "U_CALLAZA_DDOUT", "DocDate");
 						this.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("U_CALLAZA_DDUZ", callaza_i_sUserTableNameNIC, "U_CALLAZA_DDUZ", "RefDate");
 
-						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameNIC, ref callaza_i_sUserTablePrimaryKeyCZ, null, this.CALLAZA_p_AdditiveValues);
+						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameNIC, out callaza_i_sUserTablePrimaryKeyCZ, null, this.CALLAZA_p_AdditiveValues);
 
 						if (callaza_l_clsRecordResult.CALLAZA_p_IsError == false)
 						{
@@ -911,7 +911,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					else
 					{
-						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameNIC, ref callaza_i_sUserTablePrimaryKeyPL);
+						CALLAZA_RecordResult callaza_l_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameNIC, out callaza_i_sUserTablePrimaryKeyPL);
 
 						if (callaza_l_clsRecordResult.CALLAZA_p_IsError == false)
 						{
@@ -1003,7 +1003,7 @@ namespace CALLAZA.LEGVYKAZY
 
 			// Mandatory fields are checked first; on failure nothing is written and the message
 			// names the missing items.
-			if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_l_sValidationMessage) == true)
+			if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sValidationMessage) == true)
 			{
 				if (CALLAZA_m_ValidateNastavenie())
 				{

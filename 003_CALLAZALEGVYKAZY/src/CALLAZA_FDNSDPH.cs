@@ -1444,7 +1444,7 @@ namespace CALLAZA.LEGVYKAZY
                 
                 // Mandatory items are checked first. The tab handlers make only the active tab's
                 // template combo mandatory, so this check covers the current tab alone.
-                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref loc_sMessage))
+                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out loc_sMessage))
                 {
                     if (this.CALLAZA_m_TestDanovejSkupiny(out loc_sMessage, ref danSkup))
                     {
@@ -1883,7 +1883,7 @@ namespace CALLAZA.LEGVYKAZY
                 // it.
                 this.CALLAZA_p_Items[callaza_a_sItemTemplateOut].CALLAZA_p_Mandatory = true;
                 this.CALLAZA_m_ModeUpdate();
-                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref this.callaza_i_sErrMsg))
+                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out this.callaza_i_sErrMsg))
                 {
                     // Copying onto the same template is refused with a separate message.
                     if (callaza_a_sTemplateIn != this.CALLAZA_p_Items[callaza_a_sItemTemplateOut].CALLAZA_p_ValueConverted)

@@ -707,7 +707,7 @@ namespace CALLAZA.LEGVYKAZY
                 // Test nevyplnenych povinnych poloziek
                 //
                 string callaza_lcl_sResult = "";
-                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_lcl_sResult))
+                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lcl_sResult))
                 {
                     callaza_lclDtSup = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(this.callaza_i_sSelectNastavenia2);
                     if (callaza_lclDtSup.CALLAZA_p_Rows.Count == 1 & this.callaza_i_sTemplateDPH == "dph2007sk_1")

@@ -256,7 +256,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_lv_sSql = callaza_lv_sSql.Replace("callaza_Pobocka", CALLAZA_m_SqlText(callaza_a_sPobocka));
 
                     DataTable callaza_lv_dtDataTable = null;
-                    CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lv_sSql, out callaza_lv_dtDataTable, false, CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
+                    CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lv_sSql, ref callaza_lv_dtDataTable, false, CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
                     if (callaza_lv_dtDataTable.Rows.Count > 0)
                     {
                         // The first column of the first row is a status; "0" means the check ran,
@@ -555,7 +555,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 string callaza_lv_sErrMsg = "";
-                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_lv_sErrMsg))
+                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lv_sErrMsg))
                 {
                     // The query uses the field callaza_i_sTemplateOSS, not the parameter, which
                     // holds the same value only because the caller passes that field.

@@ -536,7 +536,7 @@ namespace CALLAZA.LEGVYKAZY
 			try
 			{
 				string iMsgTest = "";
-				if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref iMsgTest))
+				if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out iMsgTest))
 				{
 					// Apostrophes in the template name are doubled before it replaces the
 					// placeholder in the SQL text.

@@ -471,7 +471,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 string sMsg = "";
-                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref sMsg))
+                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out sMsg))
                 {
                     // Single quotes in the template name are doubled before it is placed into the
                     // query text in place of callaza_parameter1.
@@ -596,7 +596,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref this.callaza_i_sErrMsg))
+                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out this.callaza_i_sErrMsg))
                 {
                     // TestHodnot fills callaza_i_sErrMsg itself, so the out argument is that same
                     // field and the message below reads it.
@@ -877,11 +877,11 @@ namespace CALLAZA.LEGVYKAZY
                 switch (base.CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value)
                 {
                     case "0":
-                        this.CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("LocalCurrency", out sCurrency);
+                        this.CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("LocalCurrency", ref sCurrency);
                         base.CALLAZA_p_Items["CALLAZA_CKM"].CALLAZA_p_Value = sCurrency;
                         break;
                     case "1":
-                        this.CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("SystemCurrency", out sCurrency);
+                        this.CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("SystemCurrency", ref sCurrency);
                         base.CALLAZA_p_Items["CALLAZA_CKM"].CALLAZA_p_Value = sCurrency;
                         break;
                 }

@@ -674,7 +674,7 @@ namespace CALLAZA.LEGVYKAZY
             {             
                 string callaza_lsComment = ""; 
 
-                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_lsComment))
+                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lsComment))
                 {
                     string callaza_lsSelectSablonaUdaje = callaza_i_sSelectSablonaUdaje.Replace("callaza_parameter1", CALLAZA_m_SqlValue(callaza_i_sTemplateSVDPH));
                     callaza_lclsDataSupplyS = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_lsSelectSablonaUdaje);

@@ -632,7 +632,7 @@ namespace CALLAZA.LEGVYKAZY
             {
                 string callaza_lcl_sErrMsg = "";
 
-                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_lcl_sErrMsg))
+                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lcl_sErrMsg))
                 {
                     // Single quotes in the template name are doubled before it is placed into the
                     // SQL text. A null template is treated as empty.

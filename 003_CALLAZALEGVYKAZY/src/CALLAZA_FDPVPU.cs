@@ -111,7 +111,7 @@ namespace CALLAZA.LEGVYKAZY
             {
                 // The mandatory-field check fills callaza_i_sErrMsg on failure, and that text is
                 // what the message box shows.
-                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref this.callaza_i_sErrMsg))
+                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out this.callaza_i_sErrMsg))
                 {
                     ((IStatusBar)(((IApplication)this.CALLAZA_p_SboApplication).StatusBar)).SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,
                                                                                                                              this.CALLAZA_p_FormName,

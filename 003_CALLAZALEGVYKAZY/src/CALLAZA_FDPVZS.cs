@@ -958,12 +958,12 @@ namespace CALLAZA.LEGVYKAZY
                 switch (CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value)
                 {
                     case "0":
-                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("LocalCurrency", out callaza_l_sResult);
+                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("LocalCurrency", ref callaza_l_sResult);
                        
                         CALLAZA_p_Items["CALLAZA_CKM"].CALLAZA_p_Value = callaza_l_sResult;
                         break;
                     case "1":
-                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("SystemCurrency", out callaza_l_sResult);
+                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("SystemCurrency", ref callaza_l_sResult);
                         CALLAZA_p_Items["CALLAZA_CKM"].CALLAZA_p_Value = callaza_l_sResult;
                         break;
                 }

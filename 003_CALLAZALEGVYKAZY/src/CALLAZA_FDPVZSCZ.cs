@@ -691,7 +691,7 @@ namespace CALLAZA.LEGVYKAZY
 	        {
 		        string callaza_l_sInfoMsg = "";
 		        // Kontrola povinnych poloziek
-		        if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_l_sInfoMsg))
+		        if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sInfoMsg))
 		        {
 
 			        // The template name is inserted in place of the placeholder. Exactly one row

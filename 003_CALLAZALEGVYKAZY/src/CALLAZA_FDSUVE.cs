@@ -778,7 +778,7 @@ namespace CALLAZA.LEGVYKAZY
 				ArrayList callaza_l_alSelectedRows = callaza_i_clsMatrix.CALLAZA_m_GetSelectedRows();
 				string callaza_l_sErrorDescription = "";
 
-				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_l_sErrorDescription))
+				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sErrorDescription))
 				{
 					if (CALLAZA_m_KontrolaSpravnostiVyplnenia())
 					{
@@ -820,7 +820,7 @@ namespace CALLAZA.LEGVYKAZY
 							{
 								// The insert writes the new key back into callaza_l_sKey. The accounts
 								// and CALLAZA_EPSU then use that key.
-								callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, ref callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+								callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
 							}
 							else
 							{
@@ -904,7 +904,7 @@ namespace CALLAZA.LEGVYKAZY
 				ArrayList callaza_l_alSelectedRows = callaza_i_clsMatrix.CALLAZA_m_GetSelectedRows();
 				string callaza_l_sErrorDescription = "";
 
-				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_l_sErrorDescription))
+				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sErrorDescription))
 				{
 					// "-1" is passed as the key, so the duplicate check excludes no existing row.
 					if (CALLAZA_m_KontrolaSpravnostiVyplnenia() && CALLAZA_m_KontrolaSAB6UctyOverenie("-1"))
@@ -925,7 +925,7 @@ namespace CALLAZA.LEGVYKAZY
 						CALLAZA_p_AdditiveValues.CALLAZA_m_Add("PZR", callaza_i_sUserTableName, "U_CALLAZA_PZR", CALLAZA_p_Items["CALLAZA_OPZ"].CALLAZA_p_Value == callaza_i_htMapovanieValue["Col9"].ToString() ? "Y" : "N");
 						CALLAZA_p_AdditiveValues.CALLAZA_m_Add("PZS", callaza_i_sUserTableName, "U_CALLAZA_PZS", CALLAZA_p_Items["CALLAZA_OPZ"].CALLAZA_p_Value == callaza_i_htMapovanieValue["Col11"].ToString() ? "Y" : "N");
 
-						CALLAZA_RecordResult callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, ref callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+						CALLAZA_RecordResult callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
 
 						if (!callaza_l_rrRecordResult.CALLAZA_p_IsError)
 						{
@@ -1274,7 +1274,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					else
 					{
-						callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, ref callaza_l_sKey, null, CALLAZA_p_AdditiveValues);
+						callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, out callaza_l_sKey, null, CALLAZA_p_AdditiveValues);
 					}
 
 					if (callaza_l_rrRecordResult.CALLAZA_p_IsError)
@@ -1302,7 +1302,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					else
 					{
-						callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, ref callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+						callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, out callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
 					}
 
 					if (callaza_l_rrRecordResult.CALLAZA_p_IsError)
@@ -1330,7 +1330,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					else
 					{
-						callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, ref callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+						callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, out callaza_l_sKey, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
 					}
 
 					if (callaza_l_rrRecordResult.CALLAZA_p_IsError)

@@ -684,7 +684,7 @@
                 callaza_l_sKrajinaVatService = callaza_l_oICDPH.ToString().Substring(0, 2);
                 callaza_l_sIcVatService = callaza_l_oICDPH.ToString().Substring(2, callaza_l_oICDPH.ToString().Length - 2);
 
-                if (callaza_l_VatService.m_CheckVatService(callaza_l_sKrajinaVatService, callaza_l_sIcVatService, ref callaza_i_sErrMsg))
+                if (callaza_l_VatService.m_CheckVatService(callaza_l_sKrajinaVatService, callaza_l_sIcVatService, out callaza_i_sErrMsg))
                 {
                   // Valid numbers go into the add-on wide cache, so a later check, from this or
                   // another statement form, skips them.

@@ -802,7 +802,7 @@ namespace CALLAZA.LEGVYKAZY
 
                             // A valid number is added to the add-on's shared list, so later checks
                             // skip it.
-                            if (callaza_l_clsVatService.m_CheckVatService(callaza_l_sLoc, callaza_l_sVat, ref callaza_i_sErrMsg))
+                            if (callaza_l_clsVatService.m_CheckVatService(callaza_l_sLoc, callaza_l_sVat, out callaza_i_sErrMsg))
                             {
                                 CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Add(callaza_l_sICDPHOverenie);
                             }

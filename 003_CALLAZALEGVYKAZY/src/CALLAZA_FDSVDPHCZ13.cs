@@ -795,7 +795,7 @@ namespace CALLAZA.LEGVYKAZY
 							krajina = ic_dph.ToString().Substring(0, 2);
 							ic = ic_dph.ToString().Substring(2, ic_dph.ToString().Length - 2);
 
-							if (vatService.m_CheckVatService(krajina, ic, ref callaza_i_sErrMsg))
+							if (vatService.m_CheckVatService(krajina, ic, out callaza_i_sErrMsg))
 							{
 								// Valid numbers are cached on the add-on, so a later check on any
 								// form skips them.

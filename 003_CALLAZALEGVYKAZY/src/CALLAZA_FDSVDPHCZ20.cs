@@ -738,7 +738,7 @@ namespace CALLAZA.LEGVYKAZY
                         {
                             callaza_sPredCislo = callaza_ICDPH.ToString().Substring(0, 2);
                             callaza_sCislo = callaza_ICDPH.ToString().Substring(2, callaza_ICDPH.ToString().Length - 2);
-                            if (callaza_PlatneICDPH.m_CheckVatService(callaza_sPredCislo, callaza_sCislo, ref callaza_i_sErrMsg))
+                            if (callaza_PlatneICDPH.m_CheckVatService(callaza_sPredCislo, callaza_sCislo, out callaza_i_sErrMsg))
                             {
                                 CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Add(callaza_ICDPH);
                             }

@@ -857,7 +857,7 @@ namespace CALLAZA.LEGVYKAZY
                             // False with an empty message means the ID is invalid. The message
                             // field is shared with the dialogs, so it must be read right after
                             // this call.
-                            if (callaza_l_clsVatService.m_CheckVatService(callaza_l_sPredcislie, callaza_l_sCislo, ref callaza_i_sErrMsg))
+                            if (callaza_l_clsVatService.m_CheckVatService(callaza_l_sPredcislie, callaza_l_sCislo, out callaza_i_sErrMsg))
                             {
                                 // Valid IDs are stored on the add-on object rather than on the
                                 // form. They therefore persist across forms, and later checks skip

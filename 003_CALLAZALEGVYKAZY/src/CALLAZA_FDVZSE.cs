@@ -599,7 +599,7 @@ namespace CALLAZA.LEGVYKAZY
 				ArrayList callaza_lc_ArrayList = callaza_i_clsMatrix.CALLAZA_m_GetSelectedRows();
 				string callaza_lc_sErrMessage = "";
 
-				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_lc_sErrMessage) == true)
+				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lc_sErrMessage) == true)
 				{
 					if (CALLAZA_m_TestCast(out callaza_lc_sErrMessage) == true)
 					{
@@ -645,7 +645,7 @@ namespace CALLAZA.LEGVYKAZY
 
 							if (CALLAZA_p_Items["CALLAZA_EDFX"].CALLAZA_p_Value == "CALLAZA")
 							{
-								callaza_lc_RecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, ref callaza_lc_sFKeyValue, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+								callaza_lc_RecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out callaza_lc_sFKeyValue, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
 							}
 							else
 							{
@@ -719,7 +719,7 @@ namespace CALLAZA.LEGVYKAZY
 			{
 				ArrayList callaza_lc_ArrayList = callaza_i_clsMatrix.CALLAZA_m_GetSelectedRows();
 				string callaza_lc_sErrMessage = "";
-				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_lc_sErrMessage) == true)
+				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lc_sErrMessage) == true)
 				{
 					if (CALLAZA_m_TestCast(out callaza_lc_sErrMessage) == true)
 					{
@@ -751,7 +751,7 @@ namespace CALLAZA.LEGVYKAZY
 									break;
 							}
 
-							CALLAZA.Base.Record.CALLAZA_RecordResult callaza_lc_RecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, ref callaza_lc_sFKeyValue, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+							CALLAZA.Base.Record.CALLAZA_RecordResult callaza_lc_RecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out callaza_lc_sFKeyValue, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
 							CALLAZA_p_AdditiveValues.Clear();
 
 							if (callaza_lc_RecordResult.CALLAZA_p_IsError == false)
@@ -1063,7 +1063,7 @@ namespace CALLAZA.LEGVYKAZY
 					else
 					{
 						//insert
-						callaza_lc_RecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, ref callaza_lc_sFKeyUct, null, CALLAZA_p_AdditiveValues);
+						callaza_lc_RecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, out callaza_lc_sFKeyUct, null, CALLAZA_p_AdditiveValues);
 					}
 					// Write errors are shown but not thrown, so the caller still commits the rest.
 					if (callaza_lc_RecordResult.CALLAZA_p_IsError == true)

@@ -1020,12 +1020,12 @@ namespace CALLAZA.LEGVYKAZY
 					callaza_i_dsHlavnaKniha = CALLAZA_p_Bussiness.CALLAZA_m_CreateDataSetFromXSDSchema(String.Concat(CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SchemaDirectoryPath, (CALLAZA_p_Polozkova == "Y") ? "CALLAZA_HlavnaKnihaPolozkova" : "CALLAZA_HlavnaKniha", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SchemaExtension));
 
 					// Data do premennych
-					string sNamePrintingHeader;
-					string sAdress;
-					string sDecimal;
-					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("PrintingHeader", out sNamePrintingHeader);
-					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("Address", out sAdress);
-					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", out sDecimal);
+					string sNamePrintingHeader = "";
+					string sAdress = "";
+					string sDecimal = "";
+					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("PrintingHeader", ref sNamePrintingHeader);
+					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("Address", ref sAdress);
+					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref sDecimal);
 					// Data do SQL formatu
 					row = callaza_i_dsHlavnaKniha.Tables["HlavnaKniha"].NewRow();
 					row["UctoJedn"] = sNamePrintingHeader;

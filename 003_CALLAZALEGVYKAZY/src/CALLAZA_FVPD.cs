@@ -167,7 +167,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 string i_sErrMsg = "";
-                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref i_sErrMsg) == true)
+                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out i_sErrMsg) == true)
                 {
                     string i_sUcet = "";
                     // Quotes are doubled so the code can sit inside the DataTable filter literal;

@@ -157,7 +157,7 @@ namespace CALLAZA.LEGVYKAZY
             switch (i_sItemUID)
             {
                 case "CALLAZA_BGZ":
-                    if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_i_sErrMsg) == true)
+                    if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_i_sErrMsg) == true)
                     {
                         // This form is passed as the parent, so the new form can read the period
                         // and branch from its properties.

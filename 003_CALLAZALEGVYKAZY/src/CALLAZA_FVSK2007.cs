@@ -630,7 +630,7 @@ namespace CALLAZA.LEGVYKAZY
             {
                 // Kontrola vstupov formu
                 string callaza_loc_sErrMsg = "";
-                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_loc_sErrMsg))
+                if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_loc_sErrMsg))
                 {
                     // Zbericam Účet z tabulky 
                     this.callaza_i_sUcet = "";
@@ -836,7 +836,7 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_loc_sSqlSelect = callaza_loc_sSqlSelect.Replace("callaza_Ucet", this.callaza_i_sUcet);
 
                 // Akcia pre generovanie
-                this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_loc_sSqlSelect.Replace("callaza_Akcia", "1"), out callaza_loc_dtSaldokonto, false, this.CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
+                this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_loc_sSqlSelect.Replace("callaza_Akcia", "1"), ref callaza_loc_dtSaldokonto, false, this.CALLAZA_p_Bussiness.CALLAZA_p_GetDataTableAsXML);
 
                 // Otvorenie formulára
                 if (callaza_loc_dtSaldokonto.Columns.Contains("CALLAZA_ErrCode"))

@@ -490,7 +490,7 @@ namespace CALLAZA.LEGVYKAZY {
 			try {
 
 				CALLAZA_m_ModeUpdate();
-				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_l_sErrorList)) {// begin if 
+				if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sErrorList)) {// begin if 
 					string sSelect = "";
 					sSelect = callaza_i_sSelectZoznamDokladov.Replace("callaza_parameter3", callaza_a_sRiadok);
 					sSelect = sSelect.Replace("callaza_Kolonka", callaza_a_sRiadok);

@@ -10,6 +10,7 @@ namespace CALLAZA.LEGVYKAZY
 {
     public partial class CALLAZA_ReportPDF
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         private string callaza_i_sFormName;
         /// <summary>
         /// When this is empty, the PDF takes the name of the .rpt file. Once the four-argument

@@ -576,6 +576,31 @@ namespace CALLAZA.LEGVYKAZY
             return CALLAZA_m_GetDBDataSourceValue(ref callaza_l_oForm, callaza_a_sTableName, callaza_a_sFieldName, out callaza_a_sValue);
         }
 
+        // Value of a field at the current row (Offset) of the form's first data source on that
+        // table: 0 when found, -1 (with a message) when the form has no data source on the table.
+        private int CALLAZA_m_GetDBDataSourceValue(ref SAPbouiCOM.Form callaza_a_sboForm, string callaza_a_sTableName, string callaza_a_sFieldName, out string callaza_a_sValue)
+        {
+            callaza_a_sValue = string.Empty;
+            try
+            {
+                foreach (SAPbouiCOM.DBDataSource callaza_l_sboDataSource in callaza_a_sboForm.DataSources.DBDataSources)
+                {
+                    if (callaza_l_sboDataSource.TableName == callaza_a_sTableName)
+                    {
+                        callaza_a_sValue = callaza_l_sboDataSource.GetValue(callaza_a_sFieldName, callaza_l_sboDataSource.Offset);
+                        return 0;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_GetDBDataSourceValue :: " + ex.Message);
+            }
+            callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GetDBDataSourceValue_01");
+            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg.Replace("%par1%", callaza_a_sFieldName).Replace("%par2%", callaza_a_sTableName), 1, "", "", "");
+            return -1;
+        }
+
         //*******************************************
         //  CREATE  BUTTON 
         //*******************************************

@@ -4,12 +4,13 @@ using System.Data;
 using System.Threading;
 
 using CALLAZA.Base;
-using CALLAZA.Base.Core;
 using SAPbobsCOM;
 using SAPbouiCOM; 
 using CALLAZA.Base.StoredProcs;
 using CrystalDecisions;
 using CrystalDecisions.Shared;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 
 namespace CALLAZA.LEGVYKAZY
@@ -19,6 +20,7 @@ namespace CALLAZA.LEGVYKAZY
 	/// </summary>
 	public partial class CALLAZA_TlacDPHZoznamPrepocDokladov
 	{
+		private CALLAZA_Bussiness callaza_i_clsBusiness;
 		
 		private string callaza_i_sTemplateDPH = "";
 		private string callaza_i_sNazovFirmy;

@@ -1,16 +1,18 @@
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Messages;
 using CALLAZA.Base.StoredProcs;
 using SAPbouiCOM;
 using System;
 using System.Collections;
 using System.Data;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 
 namespace CALLAZA.LEGVYKAZY {
     public partial class CALLAZA_TlacPenaznyDennik
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         #region os props
 
         string callaza_i_sErrMsg;

@@ -9,6 +9,7 @@ namespace CALLAZA.LEGVYKAZY
 
     public partial class CALLAZA_TlacSVDPHZoznamPrepocDokladov
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         private string callaza_i_sErrMsg;
         private string callaza_i_sTemplate;
         private string callaza_i_sNazovFirmy;

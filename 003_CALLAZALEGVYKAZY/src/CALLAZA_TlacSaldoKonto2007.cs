@@ -6,11 +6,13 @@ using System.Windows.Forms;
 using SAPbouiCOM;
 
 using CALLAZA.Base;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.LEGVYKAZY
 {
     public partial class CALLAZA_TlacSaldoKonto2007
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         string callaza_i_sReportName;
 
         public CALLAZA_TlacSaldoKonto2007(CALLAZA_Bussiness callaza_a_clsBusiness)

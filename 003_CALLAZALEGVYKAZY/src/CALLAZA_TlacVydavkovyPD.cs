@@ -6,6 +6,7 @@ namespace CALLAZA.LEGVYKAZY
 
     public partial class CALLAZA_TlacVydavkovyPD
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         private string callaza_i_sReportName;
         private string callaza_i_sErrMsg;
 

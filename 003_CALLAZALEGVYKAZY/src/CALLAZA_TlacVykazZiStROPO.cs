@@ -10,6 +10,7 @@ namespace CALLAZA.LEGVYKAZY
 {
     public partial class CALLAZA_TlacVykazZiStROPO
     {
+        private CALLAZA_Bussiness callaza_i_clsBusiness;
         private string callaza_i_sErrMsg;
         public CALLAZA_TlacVykazZiStROPO(CALLAZA_Bussiness callaza_a_clsBusiness)
         {

@@ -68,8 +68,14 @@ namespace CALLAZA.Base.AddOn
             }
 
             string callaza_l_sXml = CALLAZA_m_AssignSboFormEvent(File.ReadAllText(callaza_l_sFile));
-            callaza_i_iFormCounter++;
-            string callaza_l_sUID = (callaza_a_sFormName.Length > 12 ? callaza_a_sFormName.Substring(callaza_a_sFormName.Length - 12) : callaza_a_sFormName) + "_" + callaza_i_iFormCounter.ToString();
+            string callaza_l_sUID;
+            lock (callaza_s_htAllForms)
+            {
+                callaza_s_iFormCounter++;
+                callaza_l_sUID = callaza_a_sFormName + "_" + callaza_s_iFormCounter.ToString();
+                // the client's events of the form while it loads go to none of the add-ons' hooks
+                callaza_s_htAllForms[callaza_l_sUID] = this;
+            }
             XmlDocument callaza_l_xmlDoc = new XmlDocument();
             callaza_l_xmlDoc.LoadXml(callaza_l_sXml);
             XmlElement callaza_l_xmlForm = (XmlElement)callaza_l_xmlDoc.GetElementsByTagName("form")[0];
@@ -113,6 +119,10 @@ namespace CALLAZA.Base.AddOn
         {
             CALLAZA.Base.Form.CALLAZA_Form callaza_l_clsForm = (CALLAZA.Base.Form.CALLAZA_Form)callaza_i_htForms[callaza_a_sFormUID];
             callaza_i_htForms.Remove(callaza_a_sFormUID);
+            lock (callaza_s_htAllForms)
+            {
+                callaza_s_htAllForms.Remove(callaza_a_sFormUID);
+            }
             if (CALLAZA_p_CurrentForm == callaza_l_clsForm)
             {
                 CALLAZA_p_CurrentForm = null;
@@ -145,7 +155,7 @@ namespace CALLAZA.Base.AddOn
                 catch
                 {
                 }
-                callaza_i_htForms.Remove(callaza_l_sUID);
+                CALLAZA_m_RemoveForm(callaza_l_sUID);
             }
         }
 
@@ -308,10 +318,21 @@ namespace CALLAZA.Base.AddOn
             CALLAZA_p_Message = Text;
         }
 
+        /// <summary>
+        /// The form of the add-on with this UID; the hook on the client's forms (CALLAZA_SAPFORM)
+        /// for a form of the client; null for a form of another add-on.
+        /// </summary>
         private CALLAZA.Base.Form.CALLAZA_Form CALLAZA_m_FindForm(string callaza_a_sFormUID)
         {
             CALLAZA.Base.Form.CALLAZA_Form callaza_l_clsForm = (CALLAZA.Base.Form.CALLAZA_Form)callaza_i_htForms[callaza_a_sFormUID];
-            return callaza_l_clsForm ?? callaza_i_clsSapForm;
+            if (callaza_l_clsForm != null)
+            {
+                return callaza_l_clsForm;
+            }
+            lock (callaza_s_htAllForms)
+            {
+                return callaza_s_htAllForms.ContainsKey(callaza_a_sFormUID) ? null : callaza_i_clsSapForm;
+            }
         }
 
         private void CALLAZA_m_ItemEvent(string FormUID, ref ItemEvent pVal, out bool BubbleEvent)

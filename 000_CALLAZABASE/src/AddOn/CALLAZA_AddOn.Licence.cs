@@ -281,8 +281,12 @@ namespace CALLAZA.Base.AddOn
         ///       &lt;/Column&gt;
         ///     &lt;/Table&gt;
         ///   &lt;/Company&gt;
-        /// Table names are without "@" (a name of the client's own table, e.g. OINV, only gets the
-        /// fields), column names without "U_".
+        /// Table names are without "@", column names without "U_"; type is the user table's kind
+        /// (bott_NoObject, bott_MasterData, bott_MasterDataLines, bott_Document,
+        /// bott_DocumentLines, bott_NoObjectAutoIncrement) or "system" for a table of the client
+        /// (e.g. OINV), which only gets the fields. Column types: db_Alpha, db_Memo, db_Numeric,
+        /// db_Date, db_Float; subtypes st_None, st_Price, st_Sum, st_Quantity, st_Rate,
+        /// st_Percentage, st_Measurement, st_Time, st_Address, st_Phone, st_Link, st_Image.
         /// </summary>
         public bool CALLAZA_m_TestCompany(DataSet callaza_a_dsCompany)
         {

@@ -26,8 +26,10 @@ namespace CALLAZA.Base.AddOn
         private SAPbobsCOM.Company callaza_i_sboCompany;
         private CALLAZA.Base.Bussiness.CALLAZA_Bussiness callaza_i_clsBussinessBase;
         private Hashtable callaza_i_htForms = new Hashtable();
+        // the forms of every add-on: form UID -> add-on
+        private static Hashtable callaza_s_htAllForms = new Hashtable();
+        private static int callaza_s_iFormCounter;
         private CALLAZA.Base.Form.CALLAZA_Form callaza_i_clsSapForm;
-        private int callaza_i_iFormCounter;
         private bool callaza_i_bAppEvent, callaza_i_bMenuEvent, callaza_i_bItemEvent, callaza_i_bFormDataEvent, callaza_i_bRightClickEvent, callaza_i_bStatusBarEvent;
         private string callaza_i_sMenuName = "CALLAZA_Menu";
 

@@ -156,6 +156,11 @@ namespace CALLAZA.Base.Bussiness
             }
         }
 
+        public bool CALLAZA_m_GetDataTable(string callaza_a_sSelect, ref System.Data.DataTable callaza_a_dt)
+        {
+            return CALLAZA_m_GetDataTable(callaza_a_sSelect, ref callaza_a_dt, false, CALLAZA_p_GetDataTableAsXML);
+        }
+
         public bool CALLAZA_m_GetDataTable(string callaza_a_sSelect, ref System.Data.DataTable callaza_a_dt, bool callaza_a_bShowError)
         {
             return CALLAZA_m_GetDataTable(callaza_a_sSelect, ref callaza_a_dt, callaza_a_bShowError, CALLAZA_p_GetDataTableAsXML);

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace CALLAZA.Base
+namespace CALLAZA.Base.DataSupply
 {
     /// <summary>
     /// One value of a row: the column name and the value as text (dates yyyyMMdd, numbers with a
@@ -59,10 +59,7 @@ namespace CALLAZA.Base
 
         public IEnumerator GetEnumerator() { return callaza_i_list.GetEnumerator(); }
     }
-}
 
-namespace CALLAZA.Base.DataSupply
-{
     /// <summary>
     /// The rows of a query run on the company through the data API. CALLAZA_p_Columns are the
     /// columns of the first row.

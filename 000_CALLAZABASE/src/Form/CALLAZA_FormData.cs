@@ -116,10 +116,10 @@ namespace CALLAZA.Base.Form
             }
         }
 
-        private void CALLAZA_m_SetItems(CALLAZA.Base.CALLAZA_Row callaza_a_clsRow)
+        private void CALLAZA_m_SetItems(CALLAZA.Base.DataSupply.CALLAZA_Row callaza_a_clsRow)
         {
             CALLAZA_Items callaza_l_clsItems = callaza_i_clsForm.CALLAZA_p_Items;
-            foreach (CALLAZA.Base.CALLAZA_Column callaza_l_clsColumn in callaza_a_clsRow.CALLAZA_p_Columns)
+            foreach (CALLAZA.Base.DataSupply.CALLAZA_Column callaza_l_clsColumn in callaza_a_clsRow.CALLAZA_p_Columns)
             {
                 if (callaza_l_clsItems.CALLAZA_m_Contains(callaza_l_clsColumn.CALLAZA_p_Name))
                 {

@@ -97,16 +97,16 @@ namespace CALLAZA.Base.Form
         }
 
         /// <summary>
-        /// The values of some columns in one row.
+        /// The values of some columns (by UID or position) in one row.
         /// </summary>
-        public string[] CALLAZA_m_GetCellsValues(string[] callaza_a_asColumns, int callaza_a_iRow)
+        public ArrayList CALLAZA_m_GetCellsValues(ArrayList callaza_a_alColumns, int callaza_a_iRow)
         {
-            string[] callaza_l_asValues = new string[callaza_a_asColumns.Length];
-            for (int callaza_l_i = 0; callaza_l_i < callaza_a_asColumns.Length; callaza_l_i++)
+            ArrayList callaza_l_alValues = new ArrayList();
+            foreach (object callaza_l_oColumn in callaza_a_alColumns)
             {
-                callaza_l_asValues[callaza_l_i] = CALLAZA_m_GetCellValueConverted(callaza_a_asColumns[callaza_l_i], callaza_a_iRow);
+                callaza_l_alValues.Add(CALLAZA_m_CellValue(CALLAZA_p_SboMatrix.Columns.Item(callaza_l_oColumn).Cells.Item(callaza_a_iRow).Specific));
             }
-            return callaza_l_asValues;
+            return callaza_l_alValues;
         }
 
         /// <summary>
