@@ -200,17 +200,17 @@ namespace CALLAZA.BANKA
                 // assigned is released through this variable.
                 if (l_sboMatrixColumns != null)
                 {
-                    Marshal.ReleaseComObject(l_sboMatrixColumns);
+                    if (Marshal.IsComObject(l_sboMatrixColumns)) Marshal.ReleaseComObject(l_sboMatrixColumns);
                     l_sboMatrixColumns = null;
                 }
                 if (l_sboUserDataSource != null)
                 {
-                    Marshal.ReleaseComObject(l_sboUserDataSource);
+                    if (Marshal.IsComObject(l_sboUserDataSource)) Marshal.ReleaseComObject(l_sboUserDataSource);
                     l_sboUserDataSource = null;
                 }
                 if (l_sboUserDataSources != null)
                 {
-                    Marshal.ReleaseComObject(l_sboUserDataSources);
+                    if (Marshal.IsComObject(l_sboUserDataSources)) Marshal.ReleaseComObject(l_sboUserDataSources);
                     l_sboUserDataSources = null;
                 }
                 l_aColumns = null;
@@ -309,17 +309,17 @@ namespace CALLAZA.BANKA
             {
                 if (l_sboMatrixColumns != null)
                 {
-                    Marshal.ReleaseComObject(l_sboMatrixColumns);
+                    if (Marshal.IsComObject(l_sboMatrixColumns)) Marshal.ReleaseComObject(l_sboMatrixColumns);
                     l_sboMatrixColumns = null;
                 }
                 if (l_sboUserDataSource != null)
                 {
-                    Marshal.ReleaseComObject(l_sboUserDataSource);
+                    if (Marshal.IsComObject(l_sboUserDataSource)) Marshal.ReleaseComObject(l_sboUserDataSource);
                     l_sboUserDataSource = null;
                 }
                 if (l_sboUserDataSources != null)
                 {
-                    Marshal.ReleaseComObject(l_sboUserDataSources);
+                    if (Marshal.IsComObject(l_sboUserDataSources)) Marshal.ReleaseComObject(l_sboUserDataSources);
                     l_sboUserDataSources = null;
                 }
                 l_aColumns = null;

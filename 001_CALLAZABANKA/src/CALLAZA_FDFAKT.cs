@@ -454,7 +454,7 @@ namespace CALLAZA.BANKA
 
 			// This CLSID creates a UI API Conditions object, used to query the header data source
 			// by DocEntry.
-			oCons = (Conditions)(System.Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("2BF953B9-745C-4CFE-8337-094653DE508B"))));
+			oCons = new Conditions();
 			oCons.Add();
 			oCon = oCons.Item(0);
 			oCon.Alias = "DocEntry";
@@ -1268,7 +1268,7 @@ namespace CALLAZA.BANKA
 					Conditions oCons;
 					Condition oCon;
 
-					oCons = (Conditions)(System.Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("2BF953B9-745C-4CFE-8337-094653DE508B"))));
+					oCons = new Conditions();
 					oCon = oCons.Add();
 					oCon.Alias = "DocEntry";
 					oCon.Operation = BoConditionOperation.co_EQUAL;
@@ -1623,14 +1623,14 @@ namespace CALLAZA.BANKA
 
 					if (sDocEntry != "" && sDocEntry != "0")
 					{
-						Conditions oCons = (Conditions)(System.Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("2BF953B9-745C-4CFE-8337-094653DE508B"))));
+						Conditions oCons = new Conditions();
 						Condition oCon = oCons.Add();
 						oCon.Alias = "DocEntry";
 						oCon.Operation = BoConditionOperation.co_EQUAL;
 						oCon.CondVal = sDocEntry;
 						callaza_i_sboDBDataSourceFAKT.Query(oCons);
 
-						oCons = (Conditions)(System.Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("2BF953B9-745C-4CFE-8337-094653DE508B"))));
+						oCons = new Conditions();
 						oCon = oCons.Add();
 						oCon.Alias = "DocEntry";
 						oCon.Operation = BoConditionOperation.co_EQUAL;

@@ -593,7 +593,7 @@ namespace CALLAZA.BANKA
                         // were reassigned before this point.
                         if (callaza_l_cboItem != null)
                         {
-                            Marshal.ReleaseComObject(callaza_l_cboItem);
+                            if (Marshal.IsComObject(callaza_l_cboItem)) Marshal.ReleaseComObject(callaza_l_cboItem);
                             callaza_l_cboItem = null;
                         }
                     }

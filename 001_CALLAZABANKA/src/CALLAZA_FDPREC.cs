@@ -760,7 +760,7 @@ namespace CALLAZA.BANKA
 					callaza_i_bDataAdded = false;
 					callaza_i_bDataAddStart = true;
 
-					Conditions sboConditions = (Conditions)Activator.CreateInstance(Type.GetTypeFromCLSID(System.Guid.Parse("2BF953B9-745C-4CFE-8337-094653DE508B")));
+					Conditions sboConditions = new Conditions();
 					Condition sboCondition = sboConditions.Add();
 					sboCondition.Alias = "DocEntry";
 					sboCondition.Operation = BoConditionOperation.co_EQUAL;
@@ -1050,14 +1050,14 @@ namespace CALLAZA.BANKA
 					string sLastDocEntry = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sSelect);
 					if (sLastDocEntry != "" && sLastDocEntry != "0")
 					{
-						Conditions sboConditions = (Conditions)Activator.CreateInstance(Type.GetTypeFromCLSID(System.Guid.Parse("2BF953B9-745C-4CFE-8337-094653DE508B")));
+						Conditions sboConditions = new Conditions();
 						Condition sboCondition = sboConditions.Add();
 						sboCondition.Alias = "DocEntry";
 						sboCondition.Operation = BoConditionOperation.co_EQUAL;
 						sboCondition.CondVal = sLastDocEntry;
 						callaza_i_sboDBDataSourcePREC.Query(sboConditions);
 
-						sboConditions = (Conditions)Activator.CreateInstance(Type.GetTypeFromCLSID(System.Guid.Parse("2BF953B9-745C-4CFE-8337-094653DE508B")));
+						sboConditions = new Conditions();
 						sboCondition = sboConditions.Add();
 						sboCondition.Alias = "DocEntry";
 						sboCondition.Operation = BoConditionOperation.co_EQUAL;
@@ -1744,7 +1744,7 @@ namespace CALLAZA.BANKA
 							CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EDN", callaza_i_sDocNum);
 
 							// Find in XML Query for find document data
-							Conditions oConditions = (Conditions)Activator.CreateInstance(Type.GetTypeFromCLSID(System.Guid.Parse("2BF953B9-745C-4CFE-8337-094653DE508B")));
+							Conditions oConditions = new Conditions();
 							Condition oCondition = oConditions.Add();
 							oCondition.Alias = "DocNum";
 							oCondition.Operation = BoConditionOperation.co_EQUAL;
@@ -1753,7 +1753,7 @@ namespace CALLAZA.BANKA
 
 							string sDocEntry = callaza_i_sboDBDataSourcePREC.GetValue("DocEntry", 0);
 
-							oConditions = (Conditions)Activator.CreateInstance(Type.GetTypeFromCLSID(System.Guid.Parse("2BF953B9-745C-4CFE-8337-094653DE508B")));
+							oConditions = new Conditions();
 							oCondition = oConditions.Add();
 							oCondition.Alias = "DocEntry";
 							oCondition.Operation = BoConditionOperation.co_EQUAL;

@@ -655,18 +655,18 @@ namespace CALLAZA.BANKA
                                 {
                                     if (loc_sboMatrix != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_sboMatrix);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(loc_sboMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_sboMatrix);
                                         loc_sboMatrix = null;
                                     }
                                     if (loc_sboCmbMena != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_sboCmbMena);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(loc_sboCmbMena)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_sboCmbMena);
                                         loc_sboCmbMena = null;
                                     }
 
                                     if (loc_aboI != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboI);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboI)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboI);
                                         loc_aboI = null;
                                     }
                                 }
@@ -761,7 +761,7 @@ namespace CALLAZA.BANKA
 
                 if (loc_sboForm != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_sboForm);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_sboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_sboForm);
                     loc_sboForm = null;
                 }
             }
@@ -866,7 +866,7 @@ namespace CALLAZA.BANKA
 
                 if (loc_aboForm != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
                     loc_aboForm = null;
                 }
             }
@@ -922,7 +922,7 @@ namespace CALLAZA.BANKA
 
                 if (loc_aboForm != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
                     loc_aboForm = null;
                 }
             }
@@ -1180,12 +1180,12 @@ namespace CALLAZA.BANKA
 
                 if (loc_aboForm != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
                     loc_aboForm = null;
                 }
                 if (loc_aboMatrix != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboMatrix);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboMatrix);
                     loc_aboMatrix = null;
                 }
             }
@@ -1571,7 +1571,7 @@ namespace CALLAZA.BANKA
 
                     loc_aboForm.Update();
 
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
                     loc_aboForm = null;
                 }
                 throw ex;
@@ -1680,12 +1680,12 @@ namespace CALLAZA.BANKA
 
                 if (loc_aboForm != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboForm);
                     loc_aboForm = null;
                 }
                 if (loc_aboMatrix != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboMatrix);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_aboMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_aboMatrix);
                     loc_aboMatrix = null;
                 }
             }

@@ -870,7 +870,7 @@ namespace CALLAZA.BANKA
                                         // The COM form object is released at once so the client
                                         // does not keep the reference, and the link to the caller
                                         // is always cleared.
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oForm);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(oForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(oForm);
                                         oForm = null;
                                     }
                                     this.CALLAZA_p_CallerForm = null;

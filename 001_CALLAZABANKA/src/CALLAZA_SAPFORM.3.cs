@@ -205,32 +205,32 @@ namespace CALLAZA.BANKA
                         {
                             if (sboButton != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(sboButton);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(sboButton)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboButton);
                                 sboButton = null;
                             }
                             if (sboStatic != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(sboStatic);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(sboStatic)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboStatic);
                                 sboStatic = null;
                             }
                             if (sboItemN != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(sboItemN);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(sboItemN)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboItemN);
                                 sboItemN = null;
                             }
                             if (sboItem != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(sboItem);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(sboItem)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboItem);
                                 sboItem = null;
                             }
                             if (sboItemFind != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(sboItemFind);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(sboItemFind)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboItemFind);
                                 sboItemFind = null;
                             }
                             if (sboForm != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(sboForm);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(sboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboForm);
                                 sboForm = null;
                             }
                         }
@@ -335,17 +335,17 @@ namespace CALLAZA.BANKA
                                 {
                                     if (sboColumn != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(sboColumn);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(sboColumn)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboColumn);
                                         sboColumn = null;
                                     }
                                     if (sboMatrix != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(sboMatrix);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(sboMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboMatrix);
                                         sboMatrix = null;
                                     }
                                     if (sboForm != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(sboForm);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(sboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboForm);
                                         sboForm = null;
                                     }
 
@@ -408,12 +408,12 @@ namespace CALLAZA.BANKA
                                 {
                                     if (sboMatrix != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(sboMatrix);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(sboMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboMatrix);
                                         sboMatrix = null;
                                     }
                                     if (sboForm != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(sboForm);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(sboForm)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboForm);
                                         sboForm = null;
                                     }
                                 }

@@ -180,10 +180,10 @@ namespace CALLAZA.BANKA
                     }
                     else
                     {
-                        // Creates a fresh DI API company object by COM class id so that the shared
-                        // session is left untouched by the second login.
+                        // Creates a fresh DI API company object so that the shared session is left
+                        // untouched by the second login (there is no COM here to create it by class id).
                         Type callaza_Type1 = Marshal.GetTypeFromCLSID(new Guid("632F4591-AA62-4219-8FB6-22BCF5F60100"));
-                        callaza_sboCompany = (SAPbobsCOM.Company)Activator.CreateInstance(callaza_Type1);
+                        callaza_sboCompany = new SAPbobsCOM.Company();
 
                         // Server, database and trust mode are copied from the running session;
                         // only the database and SAP credentials come from the stored parameters.
@@ -531,10 +531,10 @@ namespace CALLAZA.BANKA
                 // COM objects are released explicitly because the DI API holds them outside the
                 // garbage collector; the company itself is only disconnected when this method
                 // opened it.
-                if (callaza_oDocumentsTMP != null) Marshal.ReleaseComObject(callaza_oDocumentsTMP);
-                if (callaza_oDocumentsNEW != null) Marshal.ReleaseComObject(callaza_oDocumentsNEW);
-                if (callaza_oPaymentsTMP != null) Marshal.ReleaseComObject(callaza_oPaymentsTMP);
-                if (callaza_oPaymentsNEW != null) Marshal.ReleaseComObject(callaza_oPaymentsNEW);
+                if (callaza_oDocumentsTMP != null) if (Marshal.IsComObject(callaza_oDocumentsTMP)) Marshal.ReleaseComObject(callaza_oDocumentsTMP);
+                if (callaza_oDocumentsNEW != null) if (Marshal.IsComObject(callaza_oDocumentsNEW)) Marshal.ReleaseComObject(callaza_oDocumentsNEW);
+                if (callaza_oPaymentsTMP != null) if (Marshal.IsComObject(callaza_oPaymentsTMP)) Marshal.ReleaseComObject(callaza_oPaymentsTMP);
+                if (callaza_oPaymentsNEW != null) if (Marshal.IsComObject(callaza_oPaymentsNEW)) Marshal.ReleaseComObject(callaza_oPaymentsNEW);
                 if (callaza_sboCompany != null)
                 {
                     if (callaza_bDisconnectCompany) callaza_sboCompany.Disconnect();
@@ -684,7 +684,7 @@ namespace CALLAZA.BANKA
             {
                 if (callaza_oRecordsetTemp != null)
                 {
-                    Marshal.ReleaseComObject(callaza_oRecordsetTemp);
+                    if (Marshal.IsComObject(callaza_oRecordsetTemp)) Marshal.ReleaseComObject(callaza_oRecordsetTemp);
                     callaza_oRecordsetTemp = null;
                 }
             }
@@ -726,7 +726,7 @@ namespace CALLAZA.BANKA
             {
                 if (callaza_oRecordsetTemp != null)
                 {
-                    Marshal.ReleaseComObject(callaza_oRecordsetTemp);
+                    if (Marshal.IsComObject(callaza_oRecordsetTemp)) Marshal.ReleaseComObject(callaza_oRecordsetTemp);
                     callaza_oRecordsetTemp = null;
                 }
             }

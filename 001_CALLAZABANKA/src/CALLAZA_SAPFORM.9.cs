@@ -736,19 +736,19 @@ namespace CALLAZA.BANKA
                 // the garbage collector.
                 if (callaza_l_oboDocumentsTEMP != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_oboDocumentsTEMP);
+                    if (Marshal.IsComObject(callaza_l_oboDocumentsTEMP)) Marshal.ReleaseComObject(callaza_l_oboDocumentsTEMP);
                 }
                 if (callaza_l_oboDocuments != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_oboDocuments);
+                    if (Marshal.IsComObject(callaza_l_oboDocuments)) Marshal.ReleaseComObject(callaza_l_oboDocuments);
                 }
                 if (callaza_l_oboPaymentVP != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_oboPaymentVP);
+                    if (Marshal.IsComObject(callaza_l_oboPaymentVP)) Marshal.ReleaseComObject(callaza_l_oboPaymentVP);
                 }
                 if (callaza_l_oboPaymentCV != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_oboPaymentCV);
+                    if (Marshal.IsComObject(callaza_l_oboPaymentCV)) Marshal.ReleaseComObject(callaza_l_oboPaymentCV);
                 }
                 if (callaza_l_oboCompDST != null)
                 {

@@ -665,7 +665,7 @@ namespace CALLAZA.BANKA
                     {
                         // The form object fetched from the UI API is a COM reference and is
                         // released here even when the layout failed.
-                        Marshal.ReleaseComObject(sboForm);
+                        if (Marshal.IsComObject(sboForm)) Marshal.ReleaseComObject(sboForm);
                         sboForm = null;
                     }
                 }

@@ -297,7 +297,7 @@ namespace CALLAZA.QUAMEZO
                 // Releases the DI API user tables object whether or not loading succeeded.
                 if (oModul != null)
                 {
-                    Marshal.ReleaseComObject(oModul);
+                    if (Marshal.IsComObject(oModul)) Marshal.ReleaseComObject(oModul);
                     oModul = null;
                 }
             }

@@ -8,7 +8,7 @@ namespace CALLAZA.QUAMEZO
     /// items (the base's CALLAZA_m_LoadCallazaMenu is kept). Its menu event handler opens the
     /// add-on's forms by menu UID: the add-on prefix (namespace prefix + add-on code + "_", as for
     /// the upgrade entry "UpgradeN") and a name. The code-list code tells CALLAZA_DBGENERX its
-    /// mode ("U", "A" or "M").
+    /// mode ("U", "A" or "M"). A form that can not be opened is reported on the status bar.
     /// </summary>
     public class CALLAZA_SAPMENUX : CALLAZA.Base.Menu.CALLAZA_Menu
     {
@@ -45,7 +45,10 @@ namespace CALLAZA.QUAMEZO
                     case "NastaveniaX": CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDNASXX", this); break;
                 }
             }
-            catch (Exception) { }
+            catch (Exception callaza_l_e)
+            {
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(callaza_l_e.Message, BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Error);
+            }
             base.CALLAZA_m_MenuEvent_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }
     }

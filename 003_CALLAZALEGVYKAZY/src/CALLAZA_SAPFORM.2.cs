@@ -1303,17 +1303,17 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 if (oButton != null)
                 {
-                    Marshal.ReleaseComObject(oButton);
+                    if (Marshal.IsComObject(oButton)) Marshal.ReleaseComObject(oButton);
                     oButton = null;
                 }
                 if (oBtn != null)
                 {
-                    Marshal.ReleaseComObject(oBtn);
+                    if (Marshal.IsComObject(oBtn)) Marshal.ReleaseComObject(oBtn);
                     oBtn = null;
                 }
                 if (oForm != null)
                 {
-                    Marshal.ReleaseComObject(oForm);
+                    if (Marshal.IsComObject(oForm)) Marshal.ReleaseComObject(oForm);
                     oForm = null;
                 }
             }

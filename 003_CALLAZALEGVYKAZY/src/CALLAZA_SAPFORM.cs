@@ -1167,17 +1167,17 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 if (callaza_l_sboNewButton != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_sboNewButton);
+                    if (Marshal.IsComObject(callaza_l_sboNewButton)) Marshal.ReleaseComObject(callaza_l_sboNewButton);
                     callaza_l_sboNewButton = null;
                 }
                 if (callaza_l_sboitemNew != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_sboitemNew);
+                    if (Marshal.IsComObject(callaza_l_sboitemNew)) Marshal.ReleaseComObject(callaza_l_sboitemNew);
                     callaza_l_sboitemNew = null;
                 }
                 if (callaza_l_sboForm != null)
                 {
-                    Marshal.ReleaseComObject(callaza_l_sboForm);
+                    if (Marshal.IsComObject(callaza_l_sboForm)) Marshal.ReleaseComObject(callaza_l_sboForm);
                     callaza_l_sboForm = null;
                 }
             }

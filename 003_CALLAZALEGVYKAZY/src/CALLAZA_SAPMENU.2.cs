@@ -2820,12 +2820,12 @@ namespace CALLAZA.LEGVYKAZY
             {
                 if (objMenus != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(objMenus);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(objMenus)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objMenus);
                     objMenus = null;
                 }
                 if (objMenuItem != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(objMenuItem);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(objMenuItem)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objMenuItem);
                     objMenuItem = null;
                 }
             }

@@ -2951,12 +2951,12 @@ namespace CALLAZA.LEGVYKAZY
                 // search throws.
                 if (lo_subMenu != null)
                 {
-                    Marshal.ReleaseComObject(lo_subMenu);
+                    if (Marshal.IsComObject(lo_subMenu)) Marshal.ReleaseComObject(lo_subMenu);
                     lo_subMenu = null;
                 }
                 if (lo_item != null)
                 {
-                    Marshal.ReleaseComObject(lo_item);
+                    if (Marshal.IsComObject(lo_item)) Marshal.ReleaseComObject(lo_item);
                     lo_item = null;
                 }
             }

@@ -43,10 +43,12 @@ namespace SAPbouiCOM
             Menus = new Menus(this, null);
             Desktop = new Desktop();
             // The client's own menus that the add-ons hang their menus on or call.
-            MenuItem modules = Menus.Add("43520", "Modules", BoMenuType.mt_POPUP, -1);
+            Menus.Add("43520", "Modules", BoMenuType.mt_POPUP, -1);
             Menus.Add("51200", "User-Defined Windows", BoMenuType.mt_POPUP, -1);
-            foreach (string uid in new[] { "1281", "1282", "1283", "1284", "1286", "1288", "1289", "1290", "1291", "1292", "1293", "519", "520" })
-                Menus.Add(uid, uid, BoMenuType.mt_STRING, -1);
+            Menus.Add("1280", "Context Menu", BoMenuType.mt_POPUP, -1);
+            string[] commands = { "1281", "Find", "1282", "Add", "1283", "Remove", "1284", "Cancel", "1286", "Close", "1288", "Next Record",
+                "1289", "Previous Record", "1290", "First Record", "1291", "Last Record", "1292", "Add Row", "1293", "Delete Row", "519", "Print Preview", "520", "Print" };
+            for (int i = 0; i < commands.Length; i += 2) Menus.Add(commands[i], commands[i + 1], BoMenuType.mt_STRING, -1);
         }
 
         public Company Company { get; private set; }

@@ -1,5 +1,5 @@
-// Stands in for the ERP client's UI API: the objects behind items (Item.Obj) and matrix cells
-// (Cell.Obj). A value lives in the data source the item is bound to, else in the item itself.
+// Stands in for the ERP client's UI API: the objects behind items (Item.Specific) and matrix cells
+// (Cell.Specific). A value lives in the data source the item is bound to, else in the item itself.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

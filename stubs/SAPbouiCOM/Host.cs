@@ -12,6 +12,7 @@
 //   close <FormUID|active>                          close the form
 //   print <FormUID|active>                          print the form's items and matrix/grid rows
 //   forms                                           list the open forms
+//   menus                                           list the menus (UID and text) as a tree
 //   wait <ms>                                       wait (for background work of the add-ons)
 //   quit                                            end (sends the shut-down application event)
 // Lines starting with # are comments. A value is the rest of the line.
@@ -97,21 +98,24 @@ namespace SAPbouiCOM
                     foreach (Form f in app.Forms)
                         output.WriteLine("  " + f.UniqueID + " type=" + f.TypeEx + " mode=" + f.Mode + " title=" + f.Title + (f == app.Forms.ActiveForm ? " (active)" : ""));
                     break;
+                case "menus":
+                    PrintMenus(app.Menus, "  ", output);
+                    break;
                 case "set":
                     p = Split(line, 4);
-                    SetItem(FormOf(app, p[1]).Items.Item(p[2]), p.Length > 3 ? p[3] : "");
+                    SetItem(Usable(FormOf(app, p[1]).Items.Item(p[2])), p.Length > 3 ? p[3] : "");
                     break;
                 case "click":
                     p = Split(line, 3);
-                    FormOf(app, p[1]).Items.Item(p[2]).Click(BoCellClickType.ct_Regular);
+                    Usable(FormOf(app, p[1]).Items.Item(p[2])).Click(BoCellClickType.ct_Regular);
                     break;
                 case "cell":
                     p = Split(line, 6);
-                    SetCell(FormOf(app, p[1]).Items.Item(p[2]), p[3], int.Parse(p[4]), p.Length > 5 ? p[5] : "");
+                    SetCell(Usable(FormOf(app, p[1]).Items.Item(p[2])), p[3], int.Parse(p[4]), p.Length > 5 ? p[5] : "");
                     break;
                 case "select":
                     p = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    SelectRow(FormOf(app, p[1]).Items.Item(p[2]), int.Parse(p[3]), p.Length > 4 ? p[4] : "", p.Length > 5 ? p[5] : "");
+                    SelectRow(Usable(FormOf(app, p[1]).Items.Item(p[2])), int.Parse(p[3]), p.Length > 4 ? p[4] : "", p.Length > 5 ? p[5] : "");
                     break;
                 case "rclick":
                     p = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -140,6 +144,16 @@ namespace SAPbouiCOM
                     throw new Exception("Unknown action: " + verb);
             }
             return true;
+        }
+
+        /// <summary>A user reaches only an item that is visible, enabled and on the form's pane.</summary>
+        private static Item Usable(Item item)
+        {
+            int pane = item.Form.PaneLevel;
+            bool onPane = (item.FromPane == 0 && item.ToPane == 0) || (pane >= item.FromPane && pane <= item.ToPane);
+            if (!item.Visible || !onPane) throw new Exception("Item " + item.UniqueID + " is not visible");
+            if (!item.Enabled) throw new Exception("Item " + item.UniqueID + " is disabled");
+            return item;
         }
 
         /// <summary>Sets an item's value as a user does, with the item's events.</summary>
@@ -189,6 +203,10 @@ namespace SAPbouiCOM
             var m = (Matrix)item.Obj;
             Column c = m.Columns.Item(col);
             Cell cell = c.Cells.Item(row);
+            bool editable;
+            if (!c.Editable || (m.CommonSetting.Editable.TryGetValue(row + "/" + (m.Columns.List.IndexOf(c) + 1), out editable) && !editable)
+                || (m.CommonSetting.Editable.TryGetValue(row + "/*", out editable) && !editable))
+                throw new Exception("Cell " + col + "/" + row + " is not editable");
             if (c.Type == BoFormItemTypes.it_CHECK_BOX)
             {
                 if (((CheckBox)cell.Obj).Checked != (value == "1" || value == c.ValOn)) cell.Click(BoCellClickType.ct_Regular);
@@ -230,6 +248,15 @@ namespace SAPbouiCOM
             var m = (Matrix)item.Obj;
             Column c = col != "" ? m.Columns.Item(col) : m.Columns.Item(0);
             c.Cells.Item(row).Click(type);
+        }
+
+        private static void PrintMenus(Menus menus, string indent, TextWriter output)
+        {
+            foreach (MenuItem m in menus)
+            {
+                output.WriteLine(indent + m.UID + " " + m.String);
+                PrintMenus(m.SubMenus, indent + "  ", output);
+            }
         }
 
         /// <summary>Prints the form's items with their values and the rows of its matrices and grids.</summary>
