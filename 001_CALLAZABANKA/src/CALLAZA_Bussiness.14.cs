@@ -58,7 +58,7 @@ namespace CALLAZA.BANKA
 
             try
             {
-                string _prefix = p_Nastavenia["U_KELAR_NZXML"].ToString();
+                string _prefix = p_Nastavenia["U_WELRILIO_NZXML"].ToString();
                 // &amp; &lt; &gt; &apos; &quot;
                 s = s.Replace("&", (_prefix.Contains("&") ? "&amp;" : " "));
                 s = s.Replace("<", (_prefix.Contains("<") ? "&lt;" : " "));

@@ -94,9 +94,9 @@ namespace CALLAZA.BANKA
                 {
                     s = callaza_a_alItems[i].ToString();
                     // Each item's label is found by the name "CALLAZA_L" followed by the item ID
-                    // from its sixth character on. Item IDs shorter than 5 characters make
-                    // Substring throw.
-                    stc = (StaticText)callaza_a_sboForm.Items.Item("CALLAZA_L" + s.Substring(5)).Specific;
+                    // from its tenth character on (after "CALLAZA_" and the kind letter), e.g.
+                    // CALLAZA_EDN has the label CALLAZA_LDN. Shorter item IDs make Substring throw.
+                    stc = (StaticText)callaza_a_sboForm.Items.Item("CALLAZA_L" + s.Substring(9)).Specific;
                     callazaForm.CALLAZA_p_Items[s].CALLAZA_p_MandatoryErrMsg = stc.Caption + ":";
                 }
             }

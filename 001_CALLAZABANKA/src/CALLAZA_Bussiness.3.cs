@@ -55,11 +55,11 @@ namespace CALLAZA.BANKA
                         callaza_loc_sFilePartExtension = "." + callaza_loc_sFilePartExtension;
                     }
 
-                    // When the U_KELAR_ZPPD setting is "Y", the alternative select template
+                    // When the U_WELRILIO_ZPPD setting is "Y", the alternative select template
                     // replaces the default one. This swap must happen before the placeholder
                     // substitution below, so that the chosen template is the one that gets filled
                     // in.
-                    if (_drNastavenia["U_KELAR_ZPPD"].ToString() == "Y")
+                    if (_drNastavenia["U_WELRILIO_ZPPD"].ToString() == "Y")
                     {
                         callaza_i_sSelectPLPR_01 = callaza_i_sSelectPLPR_01X;
                     }

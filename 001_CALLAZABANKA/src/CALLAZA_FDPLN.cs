@@ -3521,7 +3521,7 @@ namespace CALLAZA.BANKA
 
                 if (a_bDefault)
                 {
-                    sRet = sDefOrderNameS2;
+                    sRet = sDefOrderName;   // the ORDER BY text of the query (sDefOrderNameS2 is the text shown)
                 }
                 else
                 {

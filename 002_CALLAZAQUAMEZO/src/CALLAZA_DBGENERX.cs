@@ -380,10 +380,10 @@ namespace CALLAZA.QUAMEZO
 						{
 							if (callaza_i_bEnabled == true)
 							{
-								// Character 9 of "CALLAZA_BSnA" is the row digit n (1–6). Because the
-								// main add-on sits at index 0 of callaza_i_alWork, this digit is also
-								// the segment's index in that list.
-								this.CALLAZA_m_ModulActivator(pVal.ItemUID.Substring(9, 1));
+								// Character 10 (from 0) of "CALLAZA_BSnA" is the row digit n (1–6).
+								// Because the main add-on sits at index 0 of callaza_i_alWork, this
+								// digit is also the segment's index in that list.
+								this.CALLAZA_m_ModulActivator(pVal.ItemUID.Substring(10, 1));
 							}
 							else
 							{

@@ -282,9 +282,10 @@ namespace CALLAZA.QUAMEZO
                     case "CALLAZA_BS6M":
                         CALLAZA_m_HighlightItems(ref callaza_i_alHighLight, "normal");
 
-                        // The character at index 9 of the pressed UID is compared with each work
-                        // entry's INDEX to pick the segment whose module form is opened.
-                        sIndex = pVal.ItemUID.Substring(9, 1);
+                        // The character at index 10 of the pressed UID (the digit of "CALLAZA_BS3M")
+                        // is compared with each work entry's INDEX to pick the segment whose
+                        // module form is opened.
+                        sIndex = pVal.ItemUID.Substring(10, 1);
                         foreach (Hashtable htTemp in callaza_i_alWork)
                         {
                             if (htTemp["INDEX"].ToString() == sIndex)

@@ -350,10 +350,10 @@ namespace CALLAZA.QUAMEZO
                     case "CALLAZA_OS4R":
                     case "CALLAZA_OS5R":
                     case "CALLAZA_OS6R":
-                        // The row number is the tenth character of the item id: "CALLAZA_OS3R"
+                        // The row number is the eleventh character of the item id: "CALLAZA_OS3R"
                         // gives "3". This only holds while ids keep the "CALLAZA_" prefix and a
                         // single-digit row, so at most nine rows can be addressed this way.
-                        callaza_l_sIndex = pVal.ItemUID.Substring(9, 1);
+                        callaza_l_sIndex = pVal.ItemUID.Substring(10, 1);
                         // The checked state read here is the state before the click is applied,
                         // because this runs before the action. Checked therefore means the user is
                         // about to clear the box, and unchecked means the user is about to tick
@@ -397,9 +397,9 @@ namespace CALLAZA.QUAMEZO
                     case "CALLAZA_BS4I":
                     case "CALLAZA_BS5I":
                     case "CALLAZA_BS6I":
-                        // The same tenth-character rule as for the check boxes: "CALLAZA_BS5I"
+                        // The same eleventh-character rule as for the check boxes: "CALLAZA_BS5I"
                         // gives row "5".
-                        callaza_l_sIndex = pVal.ItemUID.Substring(9, 1);
+                        callaza_l_sIndex = pVal.ItemUID.Substring(10, 1);
                         foreach (Hashtable callaza_l_htWork in callaza_i_alWork)
                         {
                             if (callaza_l_htWork["INDEX"].ToString() == callaza_l_sIndex)

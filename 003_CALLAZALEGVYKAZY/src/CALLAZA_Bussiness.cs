@@ -1612,7 +1612,8 @@ namespace CALLAZA.LEGVYKAZY
             {
 
                 string callaza_t_sPath = CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath;
-                string callaza_t_sPathServer = "https://report.financnasprava.sk/";
+                // The server that publishes the lists: the setting CALLAZA_FS_SERVER, by default this machine.
+                string callaza_t_sPathServer = Environment.GetEnvironmentVariable("CALLAZA_FS_SERVER") ?? "http://localhost:8180/";
                 string callaza_t_sPathIban = "ds_dph_iban";
                 string callaza_t_sPathOud = "ds_dph_oud";
                 string  callaza_t_sDate = DateTime.Now.ToString("yyyyMMdd");

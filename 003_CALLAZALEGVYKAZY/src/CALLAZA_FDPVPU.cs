@@ -69,8 +69,8 @@ namespace CALLAZA.LEGVYKAZY
                 // CALLAZA_p_TypDate stays empty.
                 this.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_m_Click();
 
-                ((ComboBox)(this.CALLAZA_p_Items["CALLAZA_CPOD"].CALLAZA_p_SboComboBox)).Select("UZA", BoSearchKey.psk_Index);
-                ((ComboBox)(this.CALLAZA_p_Items["CALLAZA_CSP"].CALLAZA_p_SboComboBox)).Select("MES", BoSearchKey.psk_Index);
+                ((ComboBox)(this.CALLAZA_p_Items["CALLAZA_CPOD"].CALLAZA_p_SboComboBox)).Select("UZA", BoSearchKey.psk_ByValue);
+                ((ComboBox)(this.CALLAZA_p_Items["CALLAZA_CSP"].CALLAZA_p_SboComboBox)).Select("MES", BoSearchKey.psk_ByValue);
             }
             catch (System.Exception ex)
             {

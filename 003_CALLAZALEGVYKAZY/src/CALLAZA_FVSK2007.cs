@@ -539,7 +539,7 @@ namespace CALLAZA.LEGVYKAZY
 
             try
             {
-                callaza_loc_iItemUIDPos = int.Parse(callaza_a_sItemUID.Substring(6, 1));//First index position where empty value will be filled
+                callaza_loc_iItemUIDPos = int.Parse(callaza_a_sItemUID.Substring(10, 1));//The interval number, the digit after "CALLAZA_EI"
 
                 if (!callaza_a_bLoadForm)
                 {

@@ -202,8 +202,12 @@ namespace SAPbobsCOM
         {
             if (callaza_i_conn == null) throw new InvalidOperationException("The company is not connected");
             var cmd = new NpgsqlCommand(sSql, callaza_i_conn, callaza_i_tran);
+            // A string goes untyped, so the database reads it as the column's type (a number or
+            // date field takes its value as text, as the data API does).
             for (int i = 0; i < aValues.Length; i++)
-                cmd.Parameters.AddWithValue("p" + i, aValues[i] ?? DBNull.Value);
+                cmd.Parameters.Add(aValues[i] is string
+                    ? new NpgsqlParameter("p" + i, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = aValues[i] }
+                    : new NpgsqlParameter("p" + i, aValues[i] ?? DBNull.Value));
             return cmd;
         }
 

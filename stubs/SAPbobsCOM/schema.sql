@@ -106,3 +106,120 @@ CREATE OR REPLACE VIEW "SYS"."OBJECTS" AS
     FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace
     UNION ALL
     SELECT schemaname::varchar, tablename::varchar, 'TABLE'::varchar FROM pg_tables;
+
+-- Employees of the users (the sender of a licence request).
+CREATE TABLE IF NOT EXISTS "OHEM" ("empID" integer PRIMARY KEY, "userId" integer, "firstName" varchar(50), "lastName" varchar(50), "officeTel" varchar(20), "mobile" varchar(50), "email" varchar(100));
+
+-- The catalogue view SYS.GRANTED_PRIVILEGES: who holds privileges in which company database
+-- (the client's database calls the company's schema what is the company database here).
+CREATE OR REPLACE VIEW "SYS"."GRANTED_PRIVILEGES" AS
+    SELECT DISTINCT grantee::varchar AS "GRANTEE", 'USER'::varchar AS "GRANTEE_TYPE", table_catalog::varchar AS "SCHEMA_NAME"
+    FROM information_schema.role_table_grants;
+
+-- BANKA (segment) start-up and the opening of its forms: payment methods, the payable documents
+-- (their lines are not used here), cost-accounting dimensions and profit centres, projects, VAT
+-- groups, price lists, currencies, catalogue numbers, partner groups, internal reconciliations.
+CREATE TABLE IF NOT EXISTS "OPYM" ("PayMethCod" varchar(15) PRIMARY KEY, "Descript" varchar(100), "Type" char(1), "BnkDflt" varchar(30), "DflAccount" varchar(50), "BankCountr" varchar(3));
+CREATE TABLE IF NOT EXISTS "OPCH" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ODPO" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ORPC" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ORIN" (LIKE "OINV" INCLUDING ALL);
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "UseMltDims" char(1) DEFAULT 'N';
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "MDStyle" char(1) DEFAULT 'S';
+CREATE TABLE IF NOT EXISTS "ODIM" ("DimCode" integer PRIMARY KEY, "DimName" varchar(50), "DimDesc" varchar(100), "DimActive" char(1));
+INSERT INTO "ODIM" SELECT 1, 'Dimension 1', 'Dimension 1', 'Y' WHERE NOT EXISTS (SELECT 1 FROM "ODIM");
+CREATE TABLE IF NOT EXISTS "OOCR" ("OcrCode" varchar(8) PRIMARY KEY, "OcrName" varchar(30), "DimCode" integer, "Active" char(1) DEFAULT 'Y');
+CREATE TABLE IF NOT EXISTS "OPRJ" ("PrjCode" varchar(20) PRIMARY KEY, "PrjName" varchar(100), "Active" char(1) DEFAULT 'Y');
+CREATE TABLE IF NOT EXISTS "OVTG" ("Code" varchar(8) PRIMARY KEY, "Name" varchar(100), "Category" char(1), "Rate" numeric(19,6), "Inactive" char(1) DEFAULT 'N');
+CREATE TABLE IF NOT EXISTS "OPLN" ("ListNum" integer PRIMARY KEY, "ListName" varchar(32), "BASE_NUM" integer, "Factor" numeric(19,6));
+CREATE TABLE IF NOT EXISTS "OCRN" ("CurrCode" varchar(3) PRIMARY KEY, "CurrName" varchar(20));
+CREATE TABLE IF NOT EXISTS "OSCN" ("ItemCode" varchar(50), "CardCode" varchar(15), "Substitute" varchar(50), PRIMARY KEY ("ItemCode", "CardCode"));
+CREATE TABLE IF NOT EXISTS "OCRG" ("GroupCode" integer PRIMARY KEY, "GroupName" varchar(20), "GroupType" char(1));
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "GroupCode" integer;
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "LicTradNum" varchar(32);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "PymCode" varchar(15);
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "FrgnName" varchar(100);
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "ItmsGrpCod" integer;
+ALTER TABLE "ITM1" ADD COLUMN IF NOT EXISTS "Factor" numeric(19,6);
+CREATE TABLE IF NOT EXISTS "OITR" ("ReconNum" integer PRIMARY KEY, "ReconDate" timestamp, "ReconType" varchar(4), "Total" numeric(19,6), "CancelAbs" integer, "ReconCurr" varchar(3));
+-- Branches and the branches of the users.
+CREATE TABLE IF NOT EXISTS "OBPL" ("BPLId" integer PRIMARY KEY, "BPLName" varchar(100), "Disabled" char(1) DEFAULT 'N');
+CREATE TABLE IF NOT EXISTS "USR6" ("UserCode" varchar(25), "BPLId" integer, PRIMARY KEY ("UserCode", "BPLId"));
+
+-- (legv-start) The client's database catalogue of table columns (LEGVYKAZY CALLAZA_Bussiness query 4
+-- asks whether OADM has a column).
+CREATE OR REPLACE VIEW "SYS"."TABLE_COLUMNS" AS
+    SELECT table_schema::varchar AS "SCHEMA_NAME", table_name::varchar AS "TABLE_NAME", column_name::varchar AS "COLUMN_NAME",
+           data_type::varchar AS "DATA_TYPE_NAME", ordinal_position AS "POSITION"
+    FROM information_schema.columns;
+
+-- (legv-books) Chart of accounts, posting periods and cost centres (LEGVYKAZY ledgers and books).
+CREATE TABLE IF NOT EXISTS "OACT" ("AcctCode" varchar(15) PRIMARY KEY, "AcctName" varchar(100), "FormatCode" varchar(210),
+    "FatherNum" varchar(15), "Levels" integer, "Postable" char(1) DEFAULT 'Y', "GroupMask" integer, "ActCurr" varchar(3), "FrgnName" varchar(100));
+CREATE TABLE IF NOT EXISTS "OFPR" ("AbsEntry" integer PRIMARY KEY, "Code" varchar(20), "Name" varchar(20), "F_RefDate" timestamp,
+    "T_RefDate" timestamp, "Category" varchar(10));
+CREATE TABLE IF NOT EXISTS "OPRC" ("PrcCode" varchar(8) PRIMARY KEY, "PrcName" varchar(30), "DimCode" integer, "Active" char(1) DEFAULT 'Y');
+
+-- BANKA payment jobs (banka-pay): the client database's functions that the code's SQL calls
+-- (TO_VARCHAR with or without a format, ADD_DAYS, IFNULL), the documents' open amounts, payment
+-- method and reference, the partners' default bank account, and the house banks' accounts.
+CREATE OR REPLACE FUNCTION to_varchar(anyelement) RETURNS varchar AS $$ SELECT $1::varchar $$ LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION to_varchar(timestamp, text) RETURNS varchar AS $$ SELECT to_char($1, $2)::varchar $$ LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION to_varchar(date, text) RETURNS varchar AS $$ SELECT to_char($1, $2)::varchar $$ LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION add_days(timestamp, integer) RETURNS timestamp AS $$ SELECT $1 + $2 * interval '1 day' $$ LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION ifnull(anyelement, anyelement) RETURNS anyelement AS $$ SELECT COALESCE($1, $2) $$ LANGUAGE sql IMMUTABLE;
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "DocStatus" char(1) DEFAULT 'O';
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "PaidToDate" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "PaidFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "PeyMethod" varchar(15);
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "Project" varchar(20);
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "BPLId" integer;
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "BankCode" varchar(30);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "BankCountr" varchar(3);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "DflAccount" varchar(50);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "DflIBAN" varchar(50);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "E_Mail" varchar(100);
+CREATE TABLE IF NOT EXISTS "DSC1" ("AbsEntry" integer PRIMARY KEY, "BankCode" varchar(30), "Country" varchar(3), "Account" varchar(50), "IBAN" varchar(50), "Branch" varchar(50));
+
+-- (banka-other) Cash desk: the account lines of incoming/outgoing payments (RCT4/VPM4, keyed by
+-- the payment's DocEntry as DocNum), the period indicator of posting periods and document series.
+CREATE TABLE IF NOT EXISTS "RCT4" ("DocNum" integer, "LineId" integer, "AcctCode" varchar(15), "Descrip" varchar(254), "VatGroup" varchar(8),
+    "SumApplied" numeric(19,6), "AppliedFC" numeric(19,6), "OcrCode" varchar(8), "Project" varchar(20), PRIMARY KEY ("DocNum", "LineId"));
+CREATE TABLE IF NOT EXISTS "VPM4" (LIKE "RCT4" INCLUDING ALL);
+ALTER TABLE "OFPR" ADD COLUMN IF NOT EXISTS "Indicator" varchar(10);
+ALTER TABLE "NNM1" ADD COLUMN IF NOT EXISTS "Indicator" varchar(10);
+-- (legv-books) The partner's company ID (LEGVYKAZY open items per partner).
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "AddID" varchar(64);
+-- The other document tables whose amounts in payment orders a cancelled payment batch takes back:
+-- correction invoices (A/P OCPI, A/R OCSI) and drafts (ODRF).
+CREATE TABLE IF NOT EXISTS "OCPI" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "OCSI" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ODRF" (LIKE "OINV" INCLUDING ALL);
+ALTER TABLE "OACT" ADD COLUMN IF NOT EXISTS "Finanse" char(1) DEFAULT 'N';
+
+-- (banka-files) Bank files (CALLAZA_m_CreateFileToBank and its writers): the G/L account of the
+-- house bank accounts (its currency), the company's address, the address data of the partners and
+-- of their bank accounts, and the documents whose amount in payment orders a made batch records.
+ALTER TABLE "DSC1" ADD COLUMN IF NOT EXISTS "GLAccount" varchar(15);
+CREATE TABLE IF NOT EXISTS "ADM1" ("Code" integer PRIMARY KEY, "Street" varchar(100), "ZipCode" varchar(20), "City" varchar(100));
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "Address" varchar(254);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "ZipCode" varchar(20);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "City" varchar(100);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "Country" varchar(3);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "CntctPrsn" varchar(90);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "AddID" varchar(64);
+ALTER TABLE "OCRB" ADD COLUMN IF NOT EXISTS "AcctName" varchar(250);
+ALTER TABLE "OCRB" ADD COLUMN IF NOT EXISTS "Branch" varchar(50);
+ALTER TABLE "OCRB" ADD COLUMN IF NOT EXISTS "Street" varchar(100);
+ALTER TABLE "OCRB" ADD COLUMN IF NOT EXISTS "ZipCode" varchar(20);
+ALTER TABLE "OCRB" ADD COLUMN IF NOT EXISTS "City" varchar(100);
+CREATE TABLE IF NOT EXISTS "OCPI" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "OCSI" (LIKE "OINV" INCLUDING ALL);
+CREATE TABLE IF NOT EXISTS "ODRF" (LIKE "OINV" INCLUDING ALL);
+-- The currencies' ISO codes (the payment jobs check the chosen currency has one); the local one.
+ALTER TABLE "OCRN" ADD COLUMN IF NOT EXISTS "ISOCurrCod" varchar(3);
+INSERT INTO "OCRN" ("CurrCode", "CurrName", "ISOCurrCod") SELECT 'EUR', 'Euro', 'EUR' WHERE NOT EXISTS (SELECT 1 FROM "OCRN" WHERE "CurrCode" = 'EUR');
+-- Whether the company works with branches (the payment proposal then filters by them).
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "MltpBrnchs" char(1) DEFAULT 'N';

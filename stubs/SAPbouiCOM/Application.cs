@@ -331,7 +331,7 @@ namespace SAPbouiCOM
         internal void Remove(Form f)
         {
             List.Remove(f);
-            if (ActiveForm == f) ActiveForm = List.Count > 0 ? List[List.Count - 1] : null;
+            if (ActiveForm == f) { ActiveForm = List.Count > 0 ? List[List.Count - 1] : null; if (ActiveForm != null) ActiveForm.RaiseFormEvent(BoEventTypes.et_FORM_ACTIVATE, false); }
         }
 
         private int callaza_i_iNextUid;

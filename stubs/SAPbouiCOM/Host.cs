@@ -229,7 +229,7 @@ namespace SAPbouiCOM
                 ((EditText)cell.Obj).String = value;
                 var pVal = form.NewEvent(BoEventTypes.et_VALIDATE, true, item.UniqueID, col, row);
                 pVal.ItemChanged = true;
-                form.RaiseAround(pVal, null);
+                if (form.RaiseAround(pVal, null)) form.RaiseAround(form.NewEvent(BoEventTypes.et_LOST_FOCUS, true, item.UniqueID, col, row), null);
             }
             if (c.AffectsFormMode && form.Mode == BoFormMode.fm_OK_MODE) form.Mode = BoFormMode.fm_UPDATE_MODE;
         }

@@ -14,7 +14,9 @@ namespace CALLAZA.BANKA.Tests
     // (settings CALLAZA_DB_*). When BANKA's database objects are not up to date or the segment is
     // not active, the main add-on's own upgrade (menu CALLAZA_AB_UpgradeN) and activation (menu
     // CALLAZA_AB_AktivaciaA) run first, as a user would do it, and the add-ons start again.
-    // The licence stays as it is (none: demo mode).
+    // Then BANKA's settings are opened once, if they are not there yet. The licence stays as it
+    // is (none: demo mode). A test class uses it with [Collection("BANKA")] and a constructor
+    // parameter BankaFixture; the classes of the collection run one after the other.
     public sealed class BankaFixture : IDisposable
     {
         private readonly Tee callaza_i_out = new Tee(Console.Out);
@@ -32,6 +34,17 @@ namespace CALLAZA.BANKA.Tests
             if (!Banka.CALLAZA_p_AddOnActive && Banka.CALLAZA_p_AddOnAllOK)
             {
                 RunMainAddOnForm("CALLAZA_AB_AktivaciaA");
+                Start();
+            }
+            if (Banka.CALLAZA_p_Bussiness.p_Nastavenia == null && Banka.CALLAZA_p_AddOnActive)
+            {
+                // BANKA's settings row is made when its settings are first opened; the add-ons
+                // read it when they start.
+                App.ActivateMenuItem("CALLAZA_KB_NastaveniaS");
+                if (App.Forms.ActiveForm != null)
+                {
+                    App.Forms.ActiveForm.Close();
+                }
                 Start();
             }
             StartOutput = TakeOutput();
@@ -90,7 +103,7 @@ namespace CALLAZA.BANKA.Tests
             CALLAZA.Base.Form.CALLAZA_Form clsForm = Main.CALLAZA_p_MainClass.CALLAZA_p_CurrentForm;
             for (int i = 1; i <= 6; i++)
             {
-                if (form.Items.Exists("CALLAZA_ES" + i + "N") && ((SAPbouiCOM.EditText)form.Items.Item("CALLAZA_ES" + i + "N").Specific).Value == Banka.CALLAZA_p_AddOnName)
+                if (clsForm.CALLAZA_p_Items.CALLAZA_m_Contains("CALLAZA_ES" + i + "N") && ((SAPbouiCOM.EditText)form.Items.Item("CALLAZA_ES" + i + "N").Specific).Value == Banka.CALLAZA_p_AddOnName)
                 {
                     SAPbouiCOM.Item option = form.Items.Item("CALLAZA_OS" + i + "A");
                     if (option.Enabled && !((SAPbouiCOM.CheckBox)option.Specific).Checked)

@@ -50,6 +50,34 @@ namespace CALLAZA.Base.Tests
         }
 
         [Fact]
+        public void LicenceWhosePeriodHasEndedDoesNotVerify()
+        {
+            CALLAZA_AddOn addOn = Start().CALLAZA_p_MainClass;
+            addOn.CALLAZA_p_DFLicenceFrom = DateTime.Today.AddYears(-2).ToString("yyyyMMdd");
+            addOn.CALLAZA_p_DFLicenceTo = DateTime.Today.AddDays(-1).ToString("yyyyMMdd");
+            addOn.CALLAZA_p_DFLicenceACOD = addOn.CALLAZA_p_AddOnCode;
+            addOn.CALLAZA_p_DFLicenceICO = "12345678";
+            // the key that belongs to this period (which has ended): only the period refuses it
+            addOn.CALLAZA_m_RegistryLicenceKeyDB2(addOn.CALLAZA_m_ComputeLicenceKey(addOn.CALLAZA_p_DFLicenceFrom, addOn.CALLAZA_p_DFLicenceTo, addOn.CALLAZA_p_DFLicenceICO));
+            Assert.False(addOn.CALLAZA_m_VerifyLicences());
+        }
+
+        [Fact]
+        public void InDemoOnlyAFreeOrDemoModuleIsPermitted()
+        {
+            CALLAZA_AddOn addOn = Start().CALLAZA_p_MainClass;
+            // module flags as the add-ons read them from their resource: free;demo;description
+            addOn.CALLAZA_p_Moduls = new System.Collections.Hashtable { { "TFREE", "Y;N;free" }, { "TDEMO", "N;Y;demo" }, { "TLIC", "N;N;licence only" } };
+            CALLAZA.Base.Bussiness.CALLAZA_Bussiness bussiness = addOn.CALLAZA_p_Bussiness;
+            Assert.True(bussiness.CALLAZA_m_IsPermittedModul("TFREE", true));
+            Assert.True(bussiness.CALLAZA_m_IsPermittedModul("TDEMO", true));
+            Assert.False(bussiness.CALLAZA_m_IsPermittedModul("TLIC", true));
+            Assert.False(bussiness.CALLAZA_m_IsPermittedModul("TUNKNOWN", true));
+            // out of demo a module that is not free needs the licence, which does not verify here
+            Assert.False(bussiness.CALLAZA_m_IsPermittedModul("TDEMO", false));
+        }
+
+        [Fact]
         public void SqlSourceGivesTheStatementOfANumber()
         {
             CALLAZA.Base.Bussiness.CALLAZA_Bussiness bussiness = Start().CALLAZA_p_MainClass.CALLAZA_p_Bussiness;

@@ -130,8 +130,8 @@ namespace CALLAZA.Base.AddOn
         }
 
         /// <summary>
-        /// Closes the add-on's open forms whose form files the user saved as own forms (none are
-        /// kept: the forms are always loaded from the form files).
+        /// Removes the layouts of the add-on's forms that the client keeps as the user's forms
+        /// (none are kept: the forms are always loaded from the form files).
         /// </summary>
         public void CALLAZA_m_HandleUserForms(bool callaza_a_bDelete)
         {
@@ -142,9 +142,17 @@ namespace CALLAZA.Base.AddOn
         }
 
         /// <summary>
-        /// Closes every open form of the add-on.
+        /// Removes the kept layouts of the add-on's forms so that they are built again from the
+        /// form files (there are none to remove; open forms stay open).
         /// </summary>
         public void CALLAZA_m_DeleteUserForms()
+        {
+        }
+
+        /// <summary>
+        /// Closes every open form of the add-on.
+        /// </summary>
+        private void CALLAZA_m_CloseForms()
         {
             foreach (string callaza_l_sUID in new ArrayList(callaza_i_htForms.Keys))
             {
@@ -448,7 +456,7 @@ namespace CALLAZA.Base.AddOn
         /// </summary>
         public void CALLAZA_m_CompanyDisconnect()
         {
-            CALLAZA_m_DeleteUserForms();
+            CALLAZA_m_CloseForms();
             CALLAZA_m_UnRegistryEvents(true, true, true, true, true);
             CALLAZA_m_RegistryEvents_StatusBarEvent(false);
             if (callaza_i_sboCompany != null)

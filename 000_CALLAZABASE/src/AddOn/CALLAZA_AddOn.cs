@@ -37,6 +37,10 @@ namespace CALLAZA.Base.AddOn
         private string callaza_i_sLicenceKey = "";
         private string callaza_i_sLicenceHash = "";
 
+        // the number separators of the client's general settings (read on first use)
+        private string callaza_i_sDecimalSeparator;
+        private string callaza_i_sThousandSeparator;
+
         // installation identifiers, the same for every add-on of the installation
         private static string callaza_s_sSBOInstallationNumber = "";
         private static string callaza_s_sSBOSystemNumber = "";
@@ -217,15 +221,20 @@ namespace CALLAZA.Base.AddOn
         /// <summary>Version and activity rows of the segments.</summary>
         public string CALLAZA_p_TableSEGMXX { get { return CALLAZA_p_PrefixNamespace + "SEGMXX"; } }
         /// <summary>The modules of this add-on and their registration.</summary>
-        public string CALLAZA_p_TableMODUL { get { return CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOnPrefix + "MODUL"; } }
+        public string CALLAZA_p_TableMODUL { get { return CALLAZA_p_TablePrefixNamespace + CALLAZA_p_AddOnPrefix + "MODUL"; } }
         /// <summary>The settings of this add-on.</summary>
-        public string CALLAZA_p_TableNAS { get { return CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOnPrefix + "NAS"; } }
+        public string CALLAZA_p_TableNAS { get { return CALLAZA_p_TablePrefixNamespace + CALLAZA_p_AddOnPrefix + "NAS"; } }
         /// <summary>The valid values of the add-on's combo boxes.</summary>
-        public string CALLAZA_p_TableVV { get { return CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOnPrefix + "VV"; } }
+        public string CALLAZA_p_TableVV { get { return CALLAZA_p_TablePrefixNamespace + CALLAZA_p_AddOnPrefix + "VV"; } }
         /// <summary>The saved sortings of the add-on's forms.</summary>
-        public string CALLAZA_p_TableSRT { get { return CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOnPrefix + "SRT"; } }
+        public string CALLAZA_p_TableSRT { get { return CALLAZA_p_TablePrefixNamespace + CALLAZA_p_AddOnPrefix + "SRT"; } }
         /// <summary>The parameters of the add-on.</summary>
-        public string CALLAZA_p_TablePAR { get { return CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOnPrefix + "PAR"; } }
+        public string CALLAZA_p_TablePAR { get { return CALLAZA_p_TablePrefixNamespace + CALLAZA_p_AddOnPrefix + "PAR"; } }
+        /// <summary>
+        /// Prefix of the add-on's own tables: its second namespace prefix when it has one (BANKA:
+        /// "WELRILIO_"), else CALLAZA_p_PrefixNamespace; the main add-on's tables keep the latter.
+        /// </summary>
+        public string CALLAZA_p_TablePrefixNamespace { get { return CALLAZA_p_PrefixNamespace2 != "" ? CALLAZA_p_PrefixNamespace2 : CALLAZA_p_PrefixNamespace; } }
         /// <summary>The licences of the add-ons.</summary>
         public string CALLAZA_p_TableLIC { get { return CALLAZA_p_PrefixNamespace + "LICXX"; } }
 
@@ -302,8 +311,53 @@ namespace CALLAZA.Base.AddOn
         public string CALLAZA_p_LocalCurrency { get { return CALLAZA_m_AdminValue("LocalCurrency"); } }
         public string CALLAZA_p_SystemCurrency { get { return CALLAZA_m_AdminValue("SystemCurrency"); } }
         public string CALLAZA_p_AccountSegmentsSeparator { get { return CALLAZA_m_AdminValue("AccountSegmentsSeparator"); } }
-        public string CALLAZA_p_DecimalSeparator { get { return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator; } }
-        public string CALLAZA_p_ThousandSeparator { get { return CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator; } }
+        public string CALLAZA_p_DecimalSeparator
+        {
+            get
+            {
+                if (callaza_i_sDecimalSeparator == null)
+                {
+                    CALLAZA_m_HandleVseobecneNastavenia();
+                }
+                return callaza_i_sDecimalSeparator;
+            }
+        }
+
+        public string CALLAZA_p_ThousandSeparator
+        {
+            get
+            {
+                if (callaza_i_sThousandSeparator == null)
+                {
+                    CALLAZA_m_HandleVseobecneNastavenia();
+                }
+                return callaza_i_sThousandSeparator;
+            }
+        }
+
+        /// <summary>
+        /// Reads again what the add-on takes from the client's general settings (called when they
+        /// are confirmed): the decimal and thousands separators of numbers, the administration's
+        /// DecSep and ThousSep (the culture's when the company has none).
+        /// </summary>
+        public void CALLAZA_m_HandleVseobecneNastavenia()
+        {
+            callaza_i_sDecimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            callaza_i_sThousandSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
+            try
+            {
+                SAPbobsCOM.Recordset callaza_l_rs = (SAPbobsCOM.Recordset)callaza_i_sboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+                callaza_l_rs.DoQuery("SELECT \"DecSep\", \"ThousSep\" FROM \"OADM\"");
+                if (callaza_l_rs.RecordCount > 0)
+                {
+                    callaza_i_sDecimalSeparator = callaza_l_rs.Fields.Item(0).Value.ToString();
+                    callaza_i_sThousandSeparator = callaza_l_rs.Fields.Item(1).Value.ToString();
+                }
+            }
+            catch
+            {
+            }
+        }
 
         private string CALLAZA_m_AdminValue(string callaza_a_sCode)
         {

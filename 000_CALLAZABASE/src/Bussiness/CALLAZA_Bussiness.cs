@@ -641,13 +641,13 @@ namespace CALLAZA.Base.Bussiness
 
         #region Form items and matrix cells
 
-        /// <summary>The value of an item as its data source holds it.</summary>
+        /// <summary>The value of an item as its data source holds it (a check box: checked, as bool).</summary>
         public object CALLAZA_m_GetItemValue(SAPbouiCOM.Form callaza_a_sboForm, string callaza_a_sItemUID)
         {
             object callaza_l_oSpecific = callaza_a_sboForm.Items.Item(callaza_a_sItemUID).Specific;
             if (callaza_l_oSpecific is EditText) return ((EditText)callaza_l_oSpecific).Value;
             if (callaza_l_oSpecific is ComboBox) return ((ComboBox)callaza_l_oSpecific).Value;
-            if (callaza_l_oSpecific is CheckBox) return ((CheckBox)callaza_l_oSpecific).Checked ? ((CheckBox)callaza_l_oSpecific).ValOn : ((CheckBox)callaza_l_oSpecific).ValOff;
+            if (callaza_l_oSpecific is CheckBox) return ((CheckBox)callaza_l_oSpecific).Checked;
             if (callaza_l_oSpecific is OptionBtn) return ((OptionBtn)callaza_l_oSpecific).Selected ? ((OptionBtn)callaza_l_oSpecific).ValOn : ((OptionBtn)callaza_l_oSpecific).ValOff;
             if (callaza_l_oSpecific is StaticText) return ((StaticText)callaza_l_oSpecific).Caption;
             if (callaza_l_oSpecific is Button) return ((Button)callaza_l_oSpecific).Caption;

@@ -253,7 +253,8 @@ namespace CALLAZA.Base.Form
         /// <summary>
         /// Fills the valid values of a combo box from the add-on's valid-values table
         /// (CALLAZA_p_TableVV: U_CALLAZA_FORM, U_CALLAZA_ITEM, U_CALLAZA_VAL, the descriptions
-        /// U_CALLAZA_DSK / DCZ / DEN by language, U_CALLAZA_VV the order) for a form and item.
+        /// U_CALLAZA_DSK / DCZ / DEN by language, "U_" + the add-on's table prefix + "VV" the order)
+        /// for a form and item.
         /// </summary>
         public void CALLAZA_m_SetItemValidValuesDB(ComboBox callaza_a_sboCombo, string callaza_a_sFormName, string callaza_a_sItemUID, bool callaza_a_bEmpty)
         {
@@ -281,7 +282,7 @@ namespace CALLAZA.Base.Form
         {
             string callaza_l_sLng = CALLAZA_Lang.CALLAZA_p_MessagesLng == "CZ" ? "DCZ" : CALLAZA_Lang.CALLAZA_p_MessagesLng == "EN" ? "DEN" : "DSK";
             return "SELECT \"U_CALLAZA_VAL\", \"U_CALLAZA_" + callaza_l_sLng + "\" FROM \"@" + callaza_i_clsAddOn.CALLAZA_p_TableVV + "\" WHERE \"U_CALLAZA_FORM\" = '" + callaza_a_sFormName.Replace("'", "''")
-                + "' AND \"U_CALLAZA_ITEM\" = '" + callaza_a_sItemUID.Replace("'", "''") + "' ORDER BY \"U_CALLAZA_VV\"";
+                + "' AND \"U_CALLAZA_ITEM\" = '" + callaza_a_sItemUID.Replace("'", "''") + "' ORDER BY \"U_" + callaza_i_clsAddOn.CALLAZA_p_TablePrefixNamespace + "VV\"";
         }
 
         private void CALLAZA_m_FillValidValues(ValidValues callaza_a_sboValues, string callaza_a_sSelect, bool callaza_a_bEmpty)

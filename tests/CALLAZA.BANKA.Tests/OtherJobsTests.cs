@@ -1,0 +1,311 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using CALLAZA.Base.Form;
+using Xunit;
+
+namespace CALLAZA.BANKA.Tests
+{
+    // BANKA's jobs of issue 11 (cash desk, offsetting, factoring, prescribed prices, printing, JE
+    // from a CSV file, reversal, VAT payers' bank accounts, settings and the smaller hooks), each
+    // from the program's start: the add-on's menu handler, its forms and buttons, driven through
+    // the client stand-in's host actions as a user would do it. The client's own forms (payments,
+    // journal entry, ...) are not part of the client stand-in: a test makes the one it needs from
+    // a small form XML with the items the add-on touches. The add-on's hooks on those forms are
+    // behind module checks that no module passes here (the module list is an encrypted
+    // resource), so a test calls the hook's own method, behind the check. The data a job needs
+    // (accounts, series, documents) is made by the test, with names of its own.
+    [Collection("BANKA")]
+    public class OtherJobsTests
+    {
+        private readonly BankaFixture callaza_i_fixture;
+        private static readonly string callaza_s_sRun = DateTime.Now.ToString("HHmmss", CultureInfo.InvariantCulture);
+
+        public OtherJobsTests(BankaFixture fixture)
+        {
+            callaza_i_fixture = fixture;
+            CloseForms();
+        }
+
+        private SAPbouiCOM.Application App { get { return callaza_i_fixture.App; } }
+
+        private CALLAZA.BANKA.CALLAZA_AddOn Banka { get { return callaza_i_fixture.Banka; } }
+
+        #region Cash desk (CALLAZA_KB_Pokladna: FVPOKL, FDPOKL, CALLAZA_Pokladna)
+
+        // The valid values of the desk's combos (BANKA's valid-values table; BANKA ships no code
+        // list that would fill it at the upgrade, so the test puts them in).
+        private void CashDeskValidValues()
+        {
+            ValidValues("CALLAZA_FDPOKL", "CALLAZA_CSPZ", "UP", "Nahor", "DOWN", "Nadol", "NORMAL", "Matematicky");
+            ValidValues("CALLAZA_FDPOKL", "CALLAZA_CZAO", "05", "Na 5 centov", "10", "Na 10 centov", "50", "Na 50 centov", "00", "Na celé");
+            ValidValues("CALLAZA_FDPOKL", "CALLAZA_CDD", "PD", "Pokladničné doklady", "PK", "Pokladňa");
+            ValidValues("CALLAZA_FDPOKL", "CALLAZA_M", "P", "Príjem", "V", "Výdaj");
+        }
+
+        [Fact]
+        public void CashDeskIsAddedFromTheListOfDesksAndACodeInUseIsRefused()
+        {
+            CashDeskValidValues();
+            string code = "PK" + callaza_s_sRun;
+            string output = Drive(
+                "menu CALLAZA_KB_Pokladna",
+                "click active CALLAZA_BADD",
+                "set active CALLAZA_EKOD " + code,
+                "set active CALLAZA_ENAZ Hlavná pokladňa",
+                "set active CALLAZA_EUCT 211000",
+                "set active CALLAZA_EUZP 668000",
+                "set active CALLAZA_EUZV 568000",
+                "set active CALLAZA_CSPZ UP",
+                "set active CALLAZA_CZAO 10",
+                "set active CALLAZA_CDD PD",
+                "click active 1",
+                "forms");
+            Assert.Equal("211000", Value("SELECT \"U_UcetPokl\" FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("UP;10;PD", Value("SELECT \"U_ZpusZaokr\" || ';' || \"U_ZaokrNa\" || ';' || \"U_PrefDokl\" FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            // the desk's form closed, the list shows the new desk
+            Assert.Equal("CALLAZA_FVPOKL", App.Forms.ActiveForm.TypeEx);
+            Assert.Contains(code, Drive("print active"));
+
+            // the same code again: the add-on says so and keeps the form open
+            output = Drive(
+                "click active CALLAZA_BADD",
+                "set active CALLAZA_EKOD " + code,
+                "set active CALLAZA_ENAZ Druhá",
+                "click active 1");
+            Assert.Contains(Text("CALLAZA_FDPOKL", "CALLAZA_m_ADD_Pokladna_01"), output);
+            Assert.Equal("CALLAZA_FDPOKL", App.Forms.ActiveForm.TypeEx);
+            Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+        }
+
+        [Fact]
+        public void CashDeskOperationsAreKeptAndItsDeskDocumentsAreAddedWithItsSeriesAndRounding()
+        {
+            CashDeskValidValues();
+            string code = "DK" + callaza_s_sRun, prefix = "T" + callaza_s_sRun;
+            // the company's accounts, a period of today and the desk's series of payments
+            Account("211000", "Pokladňa", "##");
+            Account("604000", "Tržby", "##");
+            Account("501000", "Spotreba", "##");
+            Account("668000", "Zaokrúhlenie výnos", "##");
+            Account("568000", "Zaokrúhlenie náklad", "##");
+            string indicator = Value("SELECT \"Indicator\" FROM \"OFPR\" WHERE CURRENT_DATE BETWEEN \"F_RefDate\" AND \"T_RefDate\"");
+            if (indicator == "")
+            {
+                indicator = DateTime.Today.Year.ToString(CultureInfo.InvariantCulture);
+                Exec("INSERT INTO \"OFPR\" (\"AbsEntry\", \"Code\", \"Name\", \"F_RefDate\", \"T_RefDate\", \"Indicator\") SELECT COALESCE(MAX(\"AbsEntry\"), 0) + 1, @p0, @p0, @p1, @p2, @p0 FROM \"OFPR\"",
+                    indicator, new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31));
+            }
+            int seriesP = Series("24", prefix + "P", indicator), seriesV = Series("46", prefix + "V", indicator);
+            Exec("INSERT INTO \"@WELRILIO_BCISPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_NazPokl\", \"U_UcetPokl\", \"U_UcetZaokrP\", \"U_UcetZaokrV\", \"U_ZpusZaokr\", \"U_ZaokrNa\", \"U_PrefDokl\")"
+                + " VALUES (@p0, @p0, @p1, 'Pokladňa', '211000', '668000', '568000', 'UP', '10', @p2)", "D" + callaza_s_sRun, code, prefix);
+
+            // the desk's operations: the desk opened from the list by its code (link), an
+            // operation a row, each new row added by the form when the code of the last one is left
+            string row = Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
+            Console.WriteLine(Drive(
+                "menu CALLAZA_KB_Pokladna",
+                "select active CALLAZA_MPOKL " + row + " CALLAZA_KOD link",
+                "cell active CALLAZA_M CALLAZA_TPO 1 P",
+                "cell active CALLAZA_M CALLAZA_KPO 1 TRZ",
+                "cell active CALLAZA_M CALLAZA_NPO 1 Tržba",
+                "cell active CALLAZA_M CALLAZA_UPO 1 604000",
+                "cell active CALLAZA_M CALLAZA_TPO 2 V",
+                "cell active CALLAZA_M CALLAZA_KPO 2 NAK",
+                "cell active CALLAZA_M CALLAZA_NPO 2 Nákup",
+                "cell active CALLAZA_M CALLAZA_UPO 2 501000",
+                "print active",
+                "click active 1", "forms"));
+            Assert.Equal("NAK:V:501000;TRZ:P:604000", Value("SELECT STRING_AGG(\"U_KodPoklOper\" || ':' || \"U_TypPokl\" || ':' || \"U_UcetPO\", ';' ORDER BY \"U_KodPoklOper\") FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("CALLAZA_FVPOKL", App.Forms.ActiveForm.TypeEx);
+
+            // the desk opened: its expense document comes first (the client's menu 2818 opens
+            // its outgoing payment form 426, which the add-on makes a desk document)
+            CALLAZA_FVPOKL desks = (CALLAZA_FVPOKL)Banka.CALLAZA_p_FormsCollection[App.Forms.ActiveForm.UniqueID];
+            Console.WriteLine(Drive("select active CALLAZA_MPOKL " + row + " Col0", "click active CALLAZA_BOP"));
+            Assert.True(desks.CALLAZA_p_ActivatedV, "the desk did not open");
+            SAPbouiCOM.Form expense = PaymentForm("426", "OVPM", "VPM4", seriesV);
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna426_LoadF(Event(expense, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
+            Assert.Equal(Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_02") + code, expense.Title);
+            Assert.Equal(seriesV.ToString(CultureInfo.InvariantCulture), ((SAPbouiCOM.ComboBox)expense.Items.Item("87").Specific).Value);
+
+            // the account lines: the tab selects the desk's currency, whose operations the
+            // default-operation combo offers; a click on an empty line's account fills it from
+            // the operation; the rounding goes to the last line
+            Drive("click " + expense.UniqueID + " 58");
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "58"), desks);
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ComboSelectF(Event(expense, SAPbouiCOM.BoEventTypes.et_COMBO_SELECT, "74"));
+            SAPbouiCOM.ValidValues operations = ((SAPbouiCOM.ComboBox)expense.Items.Item("cmKPoklO").Specific).ValidValues;
+            // the expense operations of the desk, after an empty choice
+            Assert.Equal("|NAK", string.Join("|", new List<SAPbouiCOM.ValidValue>(operations).ConvertAll(v => v.Value)));
+            Drive("set " + expense.UniqueID + " cmKPoklO NAK");
+            SAPbouiCOM.ItemEvent click = Event(expense, SAPbouiCOM.BoEventTypes.et_CLICK, "71");
+            click.ColUID = "8";
+            click.Row = 1;
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ClickT(click);
+            SAPbouiCOM.Matrix lines = (SAPbouiCOM.Matrix)expense.Items.Item("71").Specific;
+            Assert.Equal("501000|Nákup", Cell(lines, "8", 1) + "|" + Cell(lines, "3", 1));
+            Drive("cell " + expense.UniqueID + " 71 5 1 12.31", "set " + expense.UniqueID + " 77 12.31");
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "btZaokr"), desks);
+            Assert.Equal("568000|0.09", Cell(lines, "8", 2) + "|" + Cell(lines, "5", 2));
+
+            // added as a payment of the desk with its series
+            Drive("click " + expense.UniqueID + " 1");
+            Assert.Equal(seriesV + "|" + code, Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"OVPM\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
+
+            // the receipt: the expense's button closes it and has the receipt prepared next
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "KL_Prijem"), desks);
+            Assert.True(desks.CALLAZA_p_ActivatedP && desks.CALLAZA_p_CompletedV);
+            SAPbouiCOM.Form receipt = PaymentForm("170", "ORCT", "RCT4", seriesP);
+            CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna170_LoadF(Event(receipt, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
+            Assert.Equal(Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_01") + code, receipt.Title);
+            Drive("click " + receipt.UniqueID + " 1");
+            Assert.Equal(seriesP + "|" + code, Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"ORCT\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
+        }
+
+        #endregion
+
+        #region Helpers
+
+        private void Account(string code, string name, string currency)
+        {
+            Exec("INSERT INTO \"OACT\" (\"AcctCode\", \"AcctName\", \"FormatCode\", \"Postable\", \"ActCurr\") VALUES (@p0, @p1, @p0, 'Y', @p2) ON CONFLICT DO NOTHING", code, name, currency);
+        }
+
+        /// <summary>A new document series of an object, named and in a period indicator; its number.</summary>
+        private int Series(string objectCode, string name, string indicator)
+        {
+            int series = int.Parse(Value("SELECT COALESCE(MAX(\"Series\"), 0) + 1 FROM \"NNM1\""), CultureInfo.InvariantCulture);
+            Exec("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\", \"Indicator\") VALUES (@p0, @p1, @p2, @p3, @p4)", series, objectCode, name, series * 1000 + 1, indicator);
+            return series;
+        }
+
+        /// <summary>
+        /// The client's incoming (170) or outgoing (426) payment form in add mode, dated today, with
+        /// the items of it that the cash desk reads: its header data source, the series combo, the
+        /// account lines (one empty line and one more) and the totals.
+        /// </summary>
+        private SAPbouiCOM.Form PaymentForm(string type, string table, string lines, int series)
+        {
+            string uid = "F" + type + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string bind = "<databind databound=\"1\" table=\"" + table + "\" alias=\"{0}\"/>";
+            string xml = "<Application><forms><action type=\"add\"><form FormType=\"" + type + "\" type=\"0\" uid=\"" + uid + "\" ObjectType=\"" + (type == "170" ? "24" : "46")
+                + "\" title=\"Payment\" mode=\"3\" client_width=\"600\" client_height=\"400\"><datasources><dbdatasources><action type=\"add\"><datasource tablename=\"" + table + "\"/>"
+                + "</action></dbdatasources></datasources><items><action type=\"add\">"
+                + Item("1", 4, "<specific caption=\"Add\"/>") + Item("2", 4, "<specific caption=\"Cancel\"/>")
+                + Item("3", 16, "<specific>" + string.Format(bind, "DocNum") + "</specific>") + Item("5", 16, "<specific>" + string.Format(bind, "CardCode") + "</specific>")
+                + Item("10", 16, "<specific>" + string.Format(bind, "DocDate") + "</specific>") + Item("121", 16, "<specific>" + string.Format(bind, "DocDueDate") + "</specific>")
+                + Item("56", 8, "<specific caption=\"\"/>") + Item("57", 8, "<specific caption=\"\"/>") + Item("58", 99, "<specific caption=\"Account\" pane=\"4\"/>")
+                + Item("73", 8, "<specific caption=\"Currency\"/>")
+                + Item("74", 113, "<specific>" + string.Format(bind, "DocCurr") + "<ValidValues><action type=\"add\"><ValidValue value=\"EUR\" description=\"EUR\"/><ValidValue value=\"USD\" description=\"USD\"/></action></ValidValues></specific>")
+                + Item("77", 16, "<specific/>") + Item("82", 16, "<specific/>")
+                + Item("87", 113, "<specific>" + string.Format(bind, "Series") + "<ValidValues><action type=\"add\"><ValidValue value=\"" + series + "\" description=\"" + series + "\"/></action></ValidValues></specific>")
+                + Item("234000001", 8, "<specific caption=\"\"/>")
+                + Item("71", 127, "<specific><columns><action type=\"add\">" + Column("1") + Column("8") + Column("3") + Column("4") + Column("5") + Column("10000024")
+                    + Column("10000010") + Column("10000012") + Column("U_WELRILIO_PoklOp") + "</action></columns></specific>")
+                + "</action></items></form></action></forms></Application>";
+            App.LoadBatchActions(ref xml);
+            SAPbouiCOM.Form form = App.Forms.Item(uid);
+            form.DataSources.DBDataSources.Item(table).SetValue("DocDate", 0, DateTime.Today.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+            form.DataSources.DBDataSources.Item(table).SetValue("DocCurr", 0, "EUR");
+            ((SAPbouiCOM.Matrix)form.Items.Item("71").Specific).AddRow(2, -1);
+            return form;
+        }
+
+        private static string Item(string uid, int type, string specific)
+        {
+            return "<item uid=\"" + uid + "\" type=\"" + type + "\" left=\"10\" top=\"10\" width=\"80\" height=\"14\" visible=\"1\" enabled=\"1\">" + specific + "</item>";
+        }
+
+        private static string Column(string uid)
+        {
+            return "<column uid=\"" + uid + "\" type=\"16\" title=\"" + uid + "\" editable=\"1\" visible=\"1\"/>";
+        }
+
+        private static string Cell(SAPbouiCOM.Matrix matrix, string column, int row)
+        {
+            return ((SAPbouiCOM.EditText)matrix.Columns.Item(column).Cells.Item(row).Specific).Value;
+        }
+
+        /// <summary>An event of the client on a form, as the client sends it after the action.</summary>
+        private static SAPbouiCOM.ItemEvent Event(SAPbouiCOM.Form form, SAPbouiCOM.BoEventTypes type, string item)
+        {
+            return new SAPbouiCOM.ItemEvent { FormUID = form.UniqueID, FormTypeEx = form.TypeEx, FormTypeCount = form.TypeCount, FormMode = (int)form.Mode, EventType = type, ItemUID = item, ActionSuccess = true };
+        }
+
+        /// <summary>
+        /// Performs the host actions (one a line, as a person types them to the start program) on
+        /// the client the add-ons run in, and gives what the client printed.
+        /// </summary>
+        private string Drive(params string[] actions)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter before = SAPbouiCOM.Application.Out;
+            try
+            {
+                SAPbouiCOM.Host.Run(App, new StringReader(string.Join("\n", actions)), output);
+            }
+            finally
+            {
+                SAPbouiCOM.Application.Out = before;
+            }
+            Assert.DoesNotContain("[host error]", output.ToString());
+            return output.ToString();
+        }
+
+        /// <summary>The add-on's text of a form and key (Messages/*.xml), as the add-on shows it.</summary>
+        private string Text(string form, string key)
+        {
+            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(Banka.CALLAZA_p_AddOnCode, form, key);
+        }
+
+        /// <summary>The first value of a query on the company database ("" when there is no row).</summary>
+        private string Value(string sql, params object[] values)
+        {
+            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql, values);
+            if (rs.RecordCount == 0)
+            {
+                return "";
+            }
+            object value = rs.Fields.Item(0).Value;
+            return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
+        }
+
+        /// <summary>Runs a statement of a test's data on the company database.</summary>
+        private void Exec(string sql, params object[] values)
+        {
+            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql, values);
+        }
+
+        /// <summary>Rows of BANKA's valid-values table for a form's item (value, description ...), unless it has some.</summary>
+        private void ValidValues(string form, string item, params string[] values)
+        {
+            if (Value("SELECT COUNT(*) FROM \"@WELRILIO_BVV\" WHERE \"U_CALLAZA_FORM\" = @p0 AND \"U_CALLAZA_ITEM\" = @p1", form, item) != "0")
+            {
+                return;
+            }
+            for (int i = 0; i < values.Length; i += 2)
+            {
+                string code = (form + item + values[i]).Replace("CALLAZA_", "");
+                Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_CALLAZA_DCZ\", \"U_CALLAZA_DEN\", \"U_WELRILIO_VV\")"
+                    + " VALUES (@p0, @p0, @p1, @p2, @p3, @p4, @p4, @p4, @p5)", code, form, item, values[i], values[i + 1], i / 2 + 1);
+            }
+        }
+
+        private void CloseForms()
+        {
+            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>(App.Forms);
+            forms.Reverse();
+            foreach (SAPbouiCOM.Form form in forms)
+            {
+                form.Close();
+            }
+            callaza_i_fixture.TakeOutput();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,262 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml;
+using Xunit;
+
+namespace CALLAZA.LEGVYKAZY.Tests
+{
+    // LEGVYKAZY's start as a segment of the main add-on, and its forms opened through its own loader.
+    [Collection("LEGVYKAZY")]
+    public class LegvStartTests
+    {
+        // Each name that CALLAZA_AddOn.CALLAZA_m_LoaderCallazaForms knows (but CALLAZA_SAPFORM, the
+        // hook on the client's forms made at start-up), with the form that opens it in the code
+        // ("": the menu handler, or for CALLAZA_FDHLP the business object; CALLAZA_FDDDPH has no
+        // opener in the code). A parent form is opened the same way first.
+        private static readonly string[][] callaza_s_aForms = {
+            new[] { "CALLAZA_FDLVNAS", "" },
+            new[] { "CALLAZA_FPASS", "CALLAZA_FDLVNAS" },
+            new[] { "CALLAZA_FDNSDPH", "" },
+            new[] { "CALLAZA_FDDDPH", "" },
+            new[] { "CALLAZA_FDHLP", "" },
+            new[] { "CALLAZA_FDPDPH", "" },
+            new[] { "CALLAZA_FDDPH", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH7", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH9", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH10", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH11", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH12", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH18", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH20", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH21", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPH25", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHCZ", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHCZ11", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHCZ13", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHCZ19", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHCZ25", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHPL", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FDDPHPL14", "CALLAZA_FDPDPH" },
+            new[] { "CALLAZA_FZDDPH", "CALLAZA_FDDPH21" },
+            new[] { "CALLAZA_FDKVDPH", "CALLAZA_FDDPH12" },
+            new[] { "CALLAZA_FDKVDPH16", "CALLAZA_FDDPH12" },
+            new[] { "CALLAZA_FDKVDPH17", "CALLAZA_FDDPH20" },
+            new[] { "CALLAZA_FDKVDPH21", "CALLAZA_FDDPH21" },
+            new[] { "CALLAZA_FDKVDPH23", "CALLAZA_FDDPH21" },
+            new[] { "CALLAZA_FDKVDPH25", "CALLAZA_FDDPH25" },
+            new[] { "CALLAZA_FDKHDPHCZ", "CALLAZA_FDDPHCZ13" },
+            new[] { "CALLAZA_FDKHDPHCZ19", "CALLAZA_FDDPHCZ19" },
+            new[] { "CALLAZA_FDKHDPHCZ25", "CALLAZA_FDDPHCZ25" },
+            new[] { "CALLAZA_FDPSVDPH", "" },
+            new[] { "CALLAZA_FDSVDPH", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPH9", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPH10", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPH20", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPHCZ", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPHCZ13", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPHCZ20", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FDSVDPHCZ25", "CALLAZA_FDPSVDPH" },
+            new[] { "CALLAZA_FZDSVDPH", "CALLAZA_FDSVDPH20" },
+            new[] { "CALLAZA_FDPOSS", "" },
+            new[] { "CALLAZA_FDOSSCZ21", "CALLAZA_FDPOSS" },
+            new[] { "CALLAZA_FDOSSSK21", "CALLAZA_FDPOSS" },
+            new[] { "CALLAZA_FZDOSS", "CALLAZA_FDOSSSK21" },
+            new[] { "CALLAZA_FZOSSPU", "CALLAZA_FDOSSSK21" },
+            new[] { "CALLAZA_FDPSUV", "" },
+            new[] { "CALLAZA_FPASSR", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUV", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUV7", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUV9", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUV11", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUVNUJ", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUVNUJ8", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUVRP", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDSUVRP7", "CALLAZA_FDPSUV" },
+            new[] { "CALLAZA_FDPVZS", "" },
+            new[] { "CALLAZA_FDVZS", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZS7", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZS9", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZS11", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZSNUJ", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZSNUJ8", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZSNUJ84", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZSRP", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDVZSRP7", "CALLAZA_FDPVZS" },
+            new[] { "CALLAZA_FDPUZPOD", "" },
+            new[] { "CALLAZA_FDUZPOD14", "CALLAZA_FDPUZPOD" },
+            new[] { "CALLAZA_FDUZMUJ14", "CALLAZA_FDPUZPOD" },
+            new[] { "CALLAZA_FZPOB", "CALLAZA_FDPUZPOD" },
+            new[] { "CALLAZA_FDPROZCZ", "" },
+            new[] { "CALLAZA_FDROZCZ18", "CALLAZA_FDPROZCZ" },
+            new[] { "CALLAZA_FDPVZSCZ", "" },
+            new[] { "CALLAZA_FDVZSCZ18", "CALLAZA_FDPVZSCZ" },
+            new[] { "CALLAZA_FDSUVE", "" },
+            new[] { "CALLAZA_FDSUVE1", "CALLAZA_FDSUVE" },
+            new[] { "CALLAZA_FVU2", "CALLAZA_FDSUVE" },
+            new[] { "CALLAZA_FDVZSE", "" },
+            new[] { "CALLAZA_FDVZSE1", "CALLAZA_FDVZSE" },
+            new[] { "CALLAZA_FDPVPU", "" },
+            new[] { "CALLAZA_FDVPU", "CALLAZA_FDPVPU" },
+            new[] { "CALLAZA_FHK", "" },
+            new[] { "CALLAZA_FVU", "CALLAZA_FHK" },
+            new[] { "CALLAZA_FS", "" },
+            new[] { "CALLAZA_FVBV", "" },
+            new[] { "CALLAZA_FVKF", "" },
+            new[] { "CALLAZA_FZKF", "CALLAZA_FVKF" },
+            new[] { "CALLAZA_FVPD", "" },
+            new[] { "CALLAZA_FVPNPSK", "" },
+            new[] { "CALLAZA_FZPNPSK", "CALLAZA_FVPNPSK" },
+            new[] { "CALLAZA_FVSK2007", "" },
+            new[] { "CALLAZA_FSK2007", "CALLAZA_FVSK2007" },
+            new[] { "CALLAZA_FVZ", "CALLAZA_FVSK2007" },
+            new[] { "CALLAZA_FZOBU", "" },
+        };
+
+        // What a user fills in on a parameter form before its job opens a detail form: the period
+        // (host actions on the active form).
+        private static readonly string[][] callaza_s_aPrepare = {
+            new[] { "CALLAZA_FDPDPH", "set active CALLAZA_COB M", "set active CALLAZA_CM 01", "set active CALLAZA_CR 2024" },
+            new[] { "CALLAZA_FDPSVDPH", "set active CALLAZA_COB M", "set active CALLAZA_CM 01", "set active CALLAZA_CR 2024" },
+            new[] { "CALLAZA_FDPOSS", "set active CALLAZA_COB Q", "set active CALLAZA_CS 1", "set active CALLAZA_CR 2024" },
+            new[] { "CALLAZA_FDPVPU", "set active CALLAZA_CMES 01", "set active CALLAZA_CROK 2024" } };
+
+        private readonly LegvFixture callaza_i_fixture;
+
+        public LegvStartTests(LegvFixture fixture)
+        {
+            callaza_i_fixture = fixture;
+        }
+
+        [Fact]
+        public void LegvykazyStartsAsASegmentAndRegistersItsEvents()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_AddOn legv = callaza_i_fixture.Legv;
+            Assert.Contains("Add-on LEGVYKAZY started", callaza_i_fixture.StartOutput);
+            // the segment's info came from its resource, its database objects are up to date
+            Assert.Equal("1.0.0", legv.CALLAZA_p_AddOnVersion);
+            Assert.True(legv.CALLAZA_p_AddOnAllOK, "LEGVYKAZY's database objects are not up to date");
+            Assert.True(legv.CALLAZA_p_AddOnActive, "LEGVYKAZY is not active");
+            // the constructor ran to its end: company info, then the menu handler and the hook on
+            // the client's forms
+            Assert.NotEqual("", legv.CALLAZA_p_LocalCurrency);
+            Assert.IsType<CALLAZA.LEGVYKAZY.CALLAZA_SAPMENU>(legv.CALLAZA_p_Menu);
+
+            // the client's menu event reaches LEGVYKAZY's menu handler by its UID (there is no menu
+            // file): the settings entry has no demo check
+            callaza_i_fixture.App.ActivateMenuItem("CALLAZA_LV_NastaveniaS");
+            Assert.Equal("CALLAZA_FDLVNAS", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+            CloseForms();
+        }
+
+        [Fact]
+        public void TheLoaderOpensEveryFormItNames()
+        {
+            List<Regex> texts = AddOnTexts();
+            StringBuilder failed = new StringBuilder();
+            foreach (string[] form in callaza_s_aForms)
+            {
+                callaza_i_fixture.TakeOutput();
+                try
+                {
+                    Open(form[0]);
+                }
+                catch (Exception e)
+                {
+                    failed.AppendLine(form[0] + ": " + (e.InnerException ?? e).Message);
+                }
+                // what the client printed, without the host's echo of the actions
+                string output = Regex.Replace(callaza_i_fixture.TakeOutput().Replace("\r", ""), @"(?m)^> .*\n", "");
+                if (!IsOpen(form[0]))
+                {
+                    failed.AppendLine(form[0] + ": not opened. " + output.Trim());
+                }
+                else
+                {
+                    // each message box or status bar text, up to the next one: the add-on's own
+                    // texts, or the error of a stored procedure, which is not shipped (the job
+                    // stops there)
+                    foreach (string shown in Regex.Split(output, @"\n(?=\[)"))
+                    {
+                        string message = Regex.Replace(shown.Trim(), @"^\[(message|status \w+|error|host error)\] ?", "");
+                        message = Regex.Replace(message, @" \[[^\]]*\] -> \d$", "");
+                        if (message != shown.Trim() && !texts.Exists(t => t.IsMatch(message)) && !Regex.IsMatch(message, @"sp_CALLAZA_\w+.* does not exist"))
+                        {
+                            failed.AppendLine(form[0] + ": " + shown.Trim());
+                        }
+                    }
+                }
+                CloseForms();
+            }
+            Assert.True(failed.Length == 0, failed.ToString());
+        }
+
+        // Opens a form through the add-on's own loader, with the parent that opens it in the code.
+        private CALLAZA.Base.Form.CALLAZA_Form Open(string name)
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_AddOn legv = callaza_i_fixture.Legv;
+            string parent = Array.Find(callaza_s_aForms, f => f[0] == name)[1];
+            object parentObject = name == "CALLAZA_FDHLP" ? (object)legv.CALLAZA_p_Bussiness : legv.CALLAZA_p_Menu;
+            if (parent != "")
+            {
+                parentObject = Open(parent);
+                string[] prepare = Array.Find(callaza_s_aPrepare, p => p[0] == parent);
+                if (prepare != null)
+                {
+                    SAPbouiCOM.Host.Run(callaza_i_fixture.App, new StringReader(string.Join("\n", prepare, 1, prepare.Length - 1)), SAPbouiCOM.Application.Out);
+                }
+            }
+            return legv.CALLAZA_m_CreateForm(name, parentObject);
+        }
+
+        private bool IsOpen(string name)
+        {
+            foreach (SAPbouiCOM.Form form in callaza_i_fixture.App.Forms)
+            {
+                if (form.TypeEx == name)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // The add-ons' own texts (Messages/*.xml of the main add-on and LEGVYKAZY), %parN% standing
+        // for any text.
+        private static List<Regex> AddOnTexts()
+        {
+            List<Regex> texts = new List<Regex>();
+            foreach (string part in new[] { "002_CALLAZAQUAMEZO", "003_CALLAZALEGVYKAZY" })
+            {
+                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, part, "Messages"), "*.xml"))
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.Load(file);
+                    foreach (XmlElement message in doc.GetElementsByTagName("message"))
+                    {
+                        string pattern = Regex.Replace(Regex.Escape(message.InnerText.Trim()), "%par[0-9]%", "(?s).*");
+                        texts.Add(new Regex("^" + pattern + "$", RegexOptions.Singleline));
+                    }
+                }
+            }
+            return texts;
+        }
+
+        private void CloseForms()
+        {
+            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>();
+            foreach (SAPbouiCOM.Form form in callaza_i_fixture.App.Forms)
+            {
+                forms.Add(form);
+            }
+            forms.Reverse();
+            foreach (SAPbouiCOM.Form form in forms)
+            {
+                form.Close();
+            }
+            callaza_i_fixture.TakeOutput();
+        }
+    }
+}
