@@ -154,9 +154,11 @@ namespace CALLAZA.BANKA.Tests
             Drive("click " + expense.UniqueID + " 1");
             Assert.Equal(seriesV + "|" + code, Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"OVPM\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
 
-            // the receipt: the expense's button closes it and has the receipt prepared next
+            // the receipt: the expense's button closes it; the desks' list, active again, opens
+            // the receipt (the client's menu 2817, its incoming payment form 170)
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "KL_Prijem"), desks);
-            Assert.True(desks.CALLAZA_p_ActivatedP && desks.CALLAZA_p_CompletedV);
+            Assert.True(expense.Closed || !new List<SAPbouiCOM.Form>(App.Forms).Contains(expense));
+            Assert.True(desks.CALLAZA_p_ActivatedP && !desks.CALLAZA_p_CompletedV, "the receipt was not asked for");
             SAPbouiCOM.Form receipt = PaymentForm("170", "ORCT", "RCT4", seriesP);
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna170_LoadF(Event(receipt, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
             Assert.Equal(Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_01") + code, receipt.Title);
