@@ -125,14 +125,14 @@ namespace CALLAZA.LEGVYKAZY
                         break;               
                 }
 
-                // The length check prevents Substring(0, 6) from throwing on short item IDs.
-                if (pVal.ItemUID.Length >= 6)
+                // The length check prevents Substring(0, 10) from throwing on short item IDs.
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
                     {
                         // The two characters after the 6-character prefix become the line number
                         // passed to the detail form.
-                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);
                     }
                     else

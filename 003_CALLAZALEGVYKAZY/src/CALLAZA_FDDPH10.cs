@@ -151,18 +151,18 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
 
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    // Only item IDs of at least six characters reach this check, so Substring(0,
-                    // 6) cannot throw here. The two characters after the prefix are taken as the
+                    // Only item IDs of at least ten characters reach this check, so Substring(0,
+                    // 10) cannot throw here. The two characters after the prefix are taken as the
                     // return line number and exposed through CALLAZA_p_Riadok to the form opened
                     // next.
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
                     {
                         // This expects at least eight characters in the ID. A shorter ID that
                         // matches the prefix throws, and the catch below reports that in a message
                         // box.
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);
                     }
                     else

@@ -272,11 +272,11 @@ namespace CALLAZA.LEGVYKAZY
                 // The row number is taken from characters 6 and 7 of the item ID. CALLAZA_FZDDPH
                 // then reads it through CALLAZA_p_Riadok, and any other pressed item with an ID
                 // this long clears it.
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
                     {
-                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

@@ -207,16 +207,16 @@ namespace CALLAZA.LEGVYKAZY
           case "CALLAZA_FDPH2":         CALLAZA_p_SboForm.PaneLevel = 2;       break;
         }
         
-        if (pVal.ItemUID.Length >= 6)
+        if (pVal.ItemUID.Length >= 10)
         {
-          if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+          if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
           {
-            callaza_i_sRiadok   = pVal.ItemUID.Substring(6, 2);
+            callaza_i_sRiadok   = pVal.ItemUID.Substring(10, 2);
             CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
           }
           else
             callaza_i_sRiadok   = ""; 
-        }// if (pVal.ItemUID.Length >= 6)        
+        }// if (pVal.ItemUID.Length >= 10)        
       }
       catch (Exception Exc)
       {

@@ -451,9 +451,9 @@ namespace CALLAZA.LEGVYKAZY
 					#endregion
 				}
 
-				if (pVal.ItemUID.Length >= 6)
+				if (pVal.ItemUID.Length >= 10)
 				{
-					if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+					if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
 					{
 						this.callaza_i_sRiadok = pVal.ItemUID.Replace("CALLAZA_BK", "");
 						

@@ -147,13 +147,13 @@ namespace CALLAZA.LEGVYKAZY
                     case "CALLAZA_FDPH2": this.CALLAZA_p_SboForm.PaneLevel = 2; break;
                 }
 
-                // The two characters after the six-character prefix are taken as the row number.
+                // The two characters after the ten-character prefix are taken as the row number.
                 // The row-detail form reads that row number through CALLAZA_p_Riadok.
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
                     {
-                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);
                     }
                     else

@@ -331,13 +331,13 @@ namespace CALLAZA.LEGVYKAZY
                 // The prefix test takes only 6 characters, but the literal it is compared against
                 // is longer, so this comparison as written never matches. The guard on length
                 // still keeps Substring from throwing on short UIDs.
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
                     {
                         // The remembered row is read back by the child form CALLAZA_FZDDPH through
                         // CALLAZA_p_Riadok, so it must be set before the form is created.
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

@@ -195,11 +195,11 @@ namespace CALLAZA.LEGVYKAZY
                 }
 
                 // Any other button clears the stored row.
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

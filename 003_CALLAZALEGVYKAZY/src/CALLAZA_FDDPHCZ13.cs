@@ -1177,13 +1177,11 @@ namespace CALLAZA.LEGVYKAZY
                 }
 
                 // maticové tlačidla na detail dokladov - pre valizáciu
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    // A six-character prefix can never equal the ten-character "CALLAZA_BR", so
-                    // this branch is never taken and callaza_i_sRiadok is always reset.
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

@@ -293,11 +293,11 @@ namespace CALLAZA.LEGVYKAZY
         ///   break;
         /// ]]>
         /// </code>
-        /// d) Ak ItemUID začína na "CALLAZA_BR", uloží sa podreťazec od [5] po koniec a otvorí sa formulár CALLAZA_FZDDPH
+        /// d) Ak ItemUID začína na "CALLAZA_BR", uloží sa podreťazec od [9] po koniec a otvorí sa formulár CALLAZA_FZDDPH
         /// <code>
         /// <![CDATA[
-        /// if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
-        ///   callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+        /// if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
+        ///   callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
         /// else
         ///   callaza_i_sRiadok = "";
         /// ]]>
@@ -328,13 +328,13 @@ namespace CALLAZA.LEGVYKAZY
                         }
                 }
 
-                // Only UIDs of at least six characters are tested for a row button.
+                // Only UIDs of at least ten characters are tested for a row button.
                 // callaza_i_sRiadok is read through CALLAZA_p_Riadok by the opened form.
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

@@ -353,15 +353,13 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
 
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    // The literal has ten characters but Substring(0, 6) returns six, so this
-                    // comparison can never be true as written.
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
                     {
-                        // The row identifier is the UID after its first five characters; the
+                        // The row identifier is the UID after its first nine characters; the
                         // detail form opened next reads it through CALLAZA_p_Riadok.
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

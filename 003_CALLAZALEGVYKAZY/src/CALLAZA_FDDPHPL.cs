@@ -263,13 +263,13 @@ namespace CALLAZA.LEGVYKAZY
 						break;
 				}
 
-				if (pVal.ItemUID.Length >= 6)
+				if (pVal.ItemUID.Length >= 10)
 				{
-					if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BP")
+					if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BP")
 					{
-						// The row code is the UID after its first five characters. It is passed to
+						// The row code is the UID after its first nine characters. It is passed to
 						// the CALLAZA_FZDDPH form, which is opened with this form as its parent.
-						callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+						callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
 						CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
 					}
 					else

@@ -184,13 +184,11 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
 
-                // The six-character prefix can never equal the ten-character literal "CALLAZA_BP",
-                // so this branch never opens the detail form and always clears callaza_i_sRiadok.
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BP")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BP")
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else

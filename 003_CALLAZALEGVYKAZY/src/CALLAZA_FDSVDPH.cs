@@ -95,12 +95,12 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDSVDPH", this);
                         break;
                 }
-                if (pVal.ItemUID.Length >= 6)
+                if (pVal.ItemUID.Length >= 10)
                 {
                     //je klikntuto tlačítko detail pro dílčí plnění
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
                     {
-                        callaza_i_sICDPH = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sICDPH = pVal.ItemUID.Substring(10, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDSVDPH", this);
                     }
                     else

@@ -136,9 +136,9 @@ namespace CALLAZA.LEGVYKAZY
             break;
         }
 
-        if(pVal.ItemUID.Length >= 6){
-          if(pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK"){
-            callaza_i_sICDPH = pVal.ItemUID.Substring(6, 2);
+        if(pVal.ItemUID.Length >= 10){
+          if(pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK"){
+            callaza_i_sICDPH = pVal.ItemUID.Substring(10, 2);
             CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDSVDPH", this);
           } else {
             callaza_i_sICDPH = "";

@@ -223,3 +223,31 @@ ALTER TABLE "OCRN" ADD COLUMN IF NOT EXISTS "ISOCurrCod" varchar(3);
 INSERT INTO "OCRN" ("CurrCode", "CurrName", "ISOCurrCod") SELECT 'EUR', 'Euro', 'EUR' WHERE NOT EXISTS (SELECT 1 FROM "OCRN" WHERE "CurrCode" = 'EUR');
 -- Whether the company works with branches (the payment proposal then filters by them).
 ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "MltpBrnchs" char(1) DEFAULT 'N';
+
+-- (banka-other) Offsetting: the lines of internal reconciliations, their cancellation, and the
+-- partners' addresses that the offsetting record takes.
+CREATE TABLE IF NOT EXISTS "ITR1" ("ReconNum" integer, "LineSeq" integer, "ShortName" varchar(15), "TransId" integer, "TransRowId" integer,
+    "SrcObjTyp" varchar(20), "SrcObjAbs" integer, "ReconSum" numeric(19,6), "IsCredit" char(1), PRIMARY KEY ("ReconNum", "LineSeq"));
+ALTER TABLE "OITR" ADD COLUMN IF NOT EXISTS "Canceled" char(1) DEFAULT 'N';
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "Address" varchar(100);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "Block" varchar(100);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "ZipCode" varchar(20);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "City" varchar(100);
+
+-- (banka-other) Factoring: the open amount, payment method and control account of the A/R
+-- invoices, credit memos and correction invoices that are factored.
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "DocStatus" char(1) DEFAULT 'O';
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "PaidToDate" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "PaidFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "DocStatus" char(1) DEFAULT 'O';
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "PaidToDate" numeric(19,6) DEFAULT 0;
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "PaidFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "DocStatus" char(1) DEFAULT 'O';
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "PaidToDate" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "PaidFC" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);

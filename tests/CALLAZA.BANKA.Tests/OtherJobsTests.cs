@@ -104,7 +104,7 @@ namespace CALLAZA.BANKA.Tests
             // the desk's operations: the desk opened from the list by its code (link), an
             // operation a row, each new row added by the form when the code of the last one is left
             string row = Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
-            Console.WriteLine(Drive(
+            Drive(
                 "menu CALLAZA_KB_Pokladna",
                 "select active CALLAZA_MPOKL " + row + " CALLAZA_KOD link",
                 "cell active CALLAZA_M CALLAZA_TPO 1 P",
@@ -115,15 +115,14 @@ namespace CALLAZA.BANKA.Tests
                 "cell active CALLAZA_M CALLAZA_KPO 2 NAK",
                 "cell active CALLAZA_M CALLAZA_NPO 2 Nákup",
                 "cell active CALLAZA_M CALLAZA_UPO 2 501000",
-                "print active",
-                "click active 1", "forms"));
+                "click active 1");
             Assert.Equal("NAK:V:501000;TRZ:P:604000", Value("SELECT STRING_AGG(\"U_KodPoklOper\" || ':' || \"U_TypPokl\" || ':' || \"U_UcetPO\", ';' ORDER BY \"U_KodPoklOper\") FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
             Assert.Equal("CALLAZA_FVPOKL", App.Forms.ActiveForm.TypeEx);
 
             // the desk opened: its expense document comes first (the client's menu 2818 opens
             // its outgoing payment form 426, which the add-on makes a desk document)
             CALLAZA_FVPOKL desks = (CALLAZA_FVPOKL)Banka.CALLAZA_p_FormsCollection[App.Forms.ActiveForm.UniqueID];
-            Console.WriteLine(Drive("select active CALLAZA_MPOKL " + row + " Col0", "click active CALLAZA_BOP"));
+            Drive("select active CALLAZA_MPOKL " + row + " Col0", "click active CALLAZA_BOP");
             Assert.True(desks.CALLAZA_p_ActivatedV, "the desk did not open");
             SAPbouiCOM.Form expense = PaymentForm("426", "OVPM", "VPM4", seriesV);
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna426_LoadF(Event(expense, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
@@ -157,7 +156,7 @@ namespace CALLAZA.BANKA.Tests
             // the receipt: the expense's button closes it; the desks' list, active again, opens
             // the receipt (the client's menu 2817, its incoming payment form 170)
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "KL_Prijem"), desks);
-            Assert.True(expense.Closed || !new List<SAPbouiCOM.Form>(App.Forms).Contains(expense));
+            Assert.DoesNotContain(expense, App.Forms);
             Assert.True(desks.CALLAZA_p_ActivatedP && !desks.CALLAZA_p_CompletedV, "the receipt was not asked for");
             SAPbouiCOM.Form receipt = PaymentForm("170", "ORCT", "RCT4", seriesP);
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna170_LoadF(Event(receipt, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
@@ -166,9 +165,122 @@ namespace CALLAZA.BANKA.Tests
             Assert.Equal(seriesP + "|" + code, Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"ORCT\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
         }
 
+        [Fact]
+        public void ADeskWithPaymentsIsDeletedOnlyWhenTheUserConfirmsIt()
+        {
+            string code = "DD" + callaza_s_sRun;
+            Exec("INSERT INTO \"@WELRILIO_BCISPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_NazPokl\") VALUES (@p0, @p0, @p1, 'Na zmazanie')", "E" + callaza_s_sRun, code);
+            Exec("INSERT INTO \"@WELRILIO_BOPERPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_TypPokl\", \"U_KodPoklOper\") VALUES (@p0, @p0, @p1, 'P', 'X')", "E" + callaza_s_sRun, code);
+            Exec("INSERT INTO \"OVPM\" (\"DocEntry\", \"DocNum\", \"U_WELRILIO_Pokl\") SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1, COALESCE(MAX(\"DocEntry\"), 0) + 1, @p0 FROM \"OVPM\"", code);
+            string row = Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
+
+            // the desk has payments: the add-on says so, and "No" keeps it
+            string output = Drive("menu CALLAZA_KB_Pokladna", "select active CALLAZA_MPOKL " + row + " Col0", "answer 2", "click active CALLAZA_BDEL");
+            Assert.Contains(Text("CALLAZA_FVPOKL", "CALLAZA_m_DELETE_Pokladna_01"), output);
+            Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+
+            // no desk chosen: nothing to delete
+            Assert.Contains(Text("CALLAZA_FVPOKL", "CALLAZA_m_DELETE_Pokladna_03"), Drive("click active CALLAZA_BDEL"));
+
+            // confirmed: the desk and its operations go
+            Drive("select active CALLAZA_MPOKL " + row + " Col0", "answer 1", "click active CALLAZA_BDEL");
+            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+        }
+
+        #endregion
+
+        #region Offsetting (CALLAZA_KB_Zapocty: FDZAP)
+
+        [Fact]
+        public void OffsettingOfAReconciliationIsRecordedOnceWithThePartnersAddress()
+        {
+            string partner = "Z" + callaza_s_sRun;
+            int recon = int.Parse(Value("SELECT COALESCE(MAX(\"ReconNum\"), 0) + 1 FROM \"OITR\""), CultureInfo.InvariantCulture);
+            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"Address\", \"Block\", \"ZipCode\", \"City\") VALUES (@p0, 'Partner zápočtu', 'C', 'Hlavná 5', '', '81101', 'Bratislava')", partner);
+            Exec("INSERT INTO \"OITR\" (\"ReconNum\", \"ReconDate\", \"ReconType\", \"Total\", \"Canceled\") VALUES (@p0, @p1, '0', 100, 'N')", recon, DateTime.Today);
+            Exec("INSERT INTO \"ITR1\" (\"ReconNum\", \"LineSeq\", \"ShortName\", \"ReconSum\", \"IsCredit\") VALUES (@p0, 0, @p1, 100, 'D'), (@p0, 1, @p1, 100, 'C')", recon, partner);
+            if (Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BZAPOCTY'") == "0")
+            {
+                Series("WELRILIO_BZAPOCTY", "ZAP", "");
+            }
+            try
+            {
+                // a new offsetting: the reconciliation typed fills the partner, its address,
+                // the date and the number
+                Drive("menu CALLAZA_KB_Zapocty", "set active CALLAZA_ENUMO " + recon, "set active CALLAZA_THRDT Vzájomný zápočet pohľadávok", "click active 1");
+                Assert.Equal(partner + "|Partner zápočtu|Hlavná 5 \r\n81101 Bratislava|Vzájomný zápočet pohľadávok",
+                    Value("SELECT \"U_CardCode\" || '|' || \"U_CardName\" || '|' || \"U_Address\" || '|' || \"U_HrdTxt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
+                Assert.Equal(DateTime.Today, DateTime.Parse(Value("SELECT \"U_DtCrt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon), CultureInfo.InvariantCulture));
+
+                // the same reconciliation again, and one that does not exist, are refused
+                string output = Drive("mode active add", "set active CALLAZA_ENUMO " + recon);
+                Assert.Contains(Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_02").Replace("%par1%", recon.ToString(CultureInfo.InvariantCulture)), output);
+                output = Drive("set active CALLAZA_ENUMO 99999999");
+                Assert.Contains(Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_03").Replace("%par1%", "99999999"), output);
+                Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
+            }
+            finally
+            {
+                // the demo limit counts the offsettings: the test takes its own away
+                Exec("DELETE FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon);
+            }
+        }
+
+        #endregion
+
+        #region Factoring (CALLAZA_KB_Faktor: FDFAKT, FVFAKT)
+
+        [Fact]
+        public void FactoringPostsAJournalEntryForEachChosenInvoiceAndKeepsItsDocument()
+        {
+            string factor = "F" + callaza_s_sRun, customer = "C" + callaza_s_sRun;
+            Account("379100", "Záväzky voči faktorovi", "##");
+            Account("311000", "Odberatelia", "##");
+            Account("378100", "Postúpené pohľadávky", "##");
+            Account("379200", "Odpis pohľadávok", "##");
+            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"DebPayAcct\") VALUES (@p0, 'Faktor a.s.', 'C', '379100'), (@p1, 'Odberateľ s.r.o.', 'C', '311000')", factor, customer);
+            int invoice = int.Parse(Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OINV\""), CultureInfo.InvariantCulture);
+            Exec("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocTotal\", \"PaidToDate\", \"DocStatus\")"
+                + " VALUES (@p0, @p0, '13', @p1, 'Odberateľ s.r.o.', @p2, @p3, 'EUR', 1200.50, 0, 'O')", invoice, customer, DateTime.Today, DateTime.Today.AddDays(30));
+            if (Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BFAKT'") == "0")
+            {
+                Series("WELRILIO_BFAKT", "FAKT", "");
+            }
+            // without the factoring accounts in the settings no invoice can be chosen
+            Settings("U_WELRILIO_FPPAC", "");
+            Assert.Contains(Text("CALLAZA_FDFAKT", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02"), Drive("menu CALLAZA_KB_Faktor", "click active CALLAZA_BADD"));
+            CloseForms();
+            Settings("U_WELRILIO_FPPAC", "378100");
+            Settings("U_WELRILIO_FOPAC", "379200");
+
+            // the factoring company, the customer's open invoice chosen (FVFAKT), the document added
+            Drive("menu CALLAZA_KB_Faktor", "set active CALLAZA_ECC " + factor, "set active CALLAZA_ECN Faktor a.s.", "click active CALLAZA_BADD",
+                "set active CALLAZA_EODB1 " + customer, "set active CALLAZA_EODB2 " + customer, "click active CALLAZA_BFIL");
+            Assert.Equal("CALLAZA_FVFAKT", App.Forms.ActiveForm.TypeEx);
+            Drive("cell active CALLAZA_MDOC Col2 1 Y", "click active CALLAZA_BNEXT");
+            Assert.Equal("CALLAZA_FDFAKT", App.Forms.ActiveForm.TypeEx);
+            Drive("click active 1");
+
+            string entry = Value("SELECT H.\"DocEntry\" FROM \"@WELRILIO_BFAKT\" H JOIN \"@WELRILIO_BFAKT1\" L ON L.\"DocEntry\" = H.\"DocEntry\" WHERE H.\"U_CardCode\" = @p0 AND L.\"U_BaseEntr\" = @p1", factor, invoice);
+            Assert.NotEqual("", entry);
+            string transId = Value("SELECT \"U_TransId\" FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
+            // the receivable goes to the factor: 379100 / 378100 and 379200 / the customer's 311000
+            Assert.Equal("379100:1200.50:0.00;378100:0.00:1200.50;379200:1200.50:0.00;311000:0.00:1200.50",
+                Value("SELECT STRING_AGG(\"Account\" || ':' || TO_CHAR(COALESCE(\"Debit\", 0), 'FM999990.00') || ':' || TO_CHAR(COALESCE(\"Credit\", 0), 'FM999990.00'), ';' ORDER BY \"Line_ID\") FROM \"JDT1\" WHERE \"TransId\" = @p0",
+                    int.Parse(transId, CultureInfo.InvariantCulture)));
+        }
+
         #endregion
 
         #region Helpers
+
+        /// <summary>A setting of BANKA (its settings row), read again by the add-on as after its settings form saves.</summary>
+        private void Settings(string field, string value)
+        {
+            Exec("UPDATE \"@WELRILIO_BNAS\" SET \"" + field + "\" = @p0", value);
+            Banka.CALLAZA_p_Bussiness.m_GetAddOnSettings();
+        }
 
         private void Account(string code, string name, string currency)
         {

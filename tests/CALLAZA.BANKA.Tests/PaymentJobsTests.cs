@@ -32,6 +32,9 @@ namespace CALLAZA.BANKA.Tests
         {
             callaza_i_fixture = fixture;
             CloseForms();
+            // the payment order lines of earlier tests (their suppliers SUP...) go: every batch counts
+            // towards the demo limit of the batches
+            Exec("DELETE FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" LIKE 'SUP%'");
         }
 
         private SAPbouiCOM.Application App { get { return callaza_i_fixture.App; } }
@@ -199,12 +202,81 @@ namespace CALLAZA.BANKA.Tests
             // cancel it (yes), then re-create it as a draft (yes): the draft takes a new batch number from
             // the stored procedure AllocateBABO1, which stops it
             output = Drive("select active CALLAZA_MPLN " + row + " Col0", "answer 1", "answer 1", "click active CALLAZA_BS");
-            Assert.Contains(Text("CALLAZA_FZPPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_031"), output);
+            Assert.Contains(Text("CALLAZA_FZPPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
             Assert.Contains("_AllocateBABO1", output);
             Assert.Equal("9", Value("SELECT \"U_WELRILIO_Status\" FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
             Assert.Equal("0", Value("SELECT CAST(\"U_WELRILIO_BAmP\" AS integer) FROM \"OPCH\" WHERE \"DocEntry\" = @p0", data.DocEntry));
             // the cancelled batch has left the made ones
             Assert.Throws<Xunit.Sdk.XunitException>(() => Row("CALLAZA_MPLN", "Col3", series));
+        }
+
+        #endregion
+
+        #region Payment methods and formats (client form 505: FDSPPL; CALLAZA_KB_DefABO: FZCIS, FDCIS)
+
+        [Fact]
+        public void PaymentMethodTakesAnOutputFormatOfItsBankAndNeedsItsFileSettings()
+        {
+            Data data = PaymentData("J");
+            // the client's payment methods form of the method: the add-on's button is behind the module check
+            SAPbouiCOM.Form methods = PaymentMethodForm(data.Method);
+            foreach (SAPbouiCOM.Item item in methods.Items)
+            {
+                Assert.NotEqual("CALLAZA_BABO", item.UniqueID);
+            }
+
+            // behind the check: the hook's own handling of the button
+            CALLAZA_Form hook = (CALLAZA_Form)typeof(CALLAZA.Base.AddOn.CALLAZA_AddOn).GetField("callaza_i_clsSapForm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Banka);
+            SAPbouiCOM.ItemEvent pressed = new SAPbouiCOM.ItemEvent { FormUID = methods.UniqueID, FormTypeEx = "505", FormMode = (int)methods.Mode, EventType = SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, ItemUID = "CALLAZA_BABO", ActionSuccess = true };
+            hook.GetType().GetMethod("CALLAZA_m_HandleForm505_ABODef", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(hook, new object[] { pressed });
+            Assert.Equal("CALLAZA_FDSPPL", App.Forms.ActiveForm.TypeEx);
+            Assert.Equal("Test bank", ((SAPbouiCOM.EditText)App.Forms.ActiveForm.Items.Item("CALLAZA_EBank").Specific).Value);
+            // the formats of the method's bank to choose from (the method's own is not shown chosen: the
+            // code puts it into the combo before it lists the formats)
+            Assert.Equal("K01;1100", ((SAPbouiCOM.ComboBox)App.Forms.ActiveForm.Items.Item("CALLAZA_CFrmOu").Specific).ValidValues.Item(0).Value);
+
+            // without the file's extension the settings are refused
+            string output = Drive("set active CALLAZA_CFrmOu K01;1100", "set active CALLAZA_EOut " + Path.GetTempPath(), "set active CALLAZA_EPref KB_", "click active 1");
+            Assert.Contains(Text("CALLAZA_FDSPPL", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
+            Drive("set active CALLAZA_EExt kb", "click active 1");
+            Assert.Equal("K01;1100|kb|KB_", Value("SELECT \"U_WELRILIO_BStr\" || '|' || \"U_WELRILIO_BExt\" || '|' || \"U_WELRILIO_BPref\" FROM \"OPYM\" WHERE \"PayMethCod\" = @p0", data.Method));
+        }
+
+        [Fact]
+        public void OutputFormatsCodeListChangesAndDeletesRowsAndAddsOnlyWithTheModule()
+        {
+            string code = "T" + callaza_s_sRun;
+            string[][] values = { new[] { "CALLAZA_CDIR1", "O", "Odchádzajúce" }, new[] { "CALLAZA_CDIR1", "I", "Prichádzajúce" },
+                new[] { "CALLAZA_CCT1", "T", "Tuzemská" }, new[] { "CALLAZA_CCT1", "Z", "Zahraničná" }, new[] { "CALLAZA_CCT1", "G", "Všeobecná" } };
+            for (int i = 0; i < values.Length; i++)
+            {
+                Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_WELRILIO_VV\") "
+                    + "SELECT @p0, @p0, 'CALLAZA_FDCIS', @p1, @p2, @p3, @p4 WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BVV\" WHERE \"Code\" = @p5)",
+                    "FDCIS" + i, values[i][0], values[i][1], values[i][2], i, "FDCIS" + i);
+            }
+            Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
+            Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
+                + "VALUES (@p0, @p0, 'O', 'G01', 'Gemini', 'T', '1100', 'Test bank')", code);
+
+            Drive("menu CALLAZA_KB_DefABO");
+            Assert.Equal("CALLAZA_FZCIS", App.Forms.ActiveForm.TypeEx);
+            // a row changed: its currency type
+            Drive("select active CALLAZA_MPYM " + Row("CALLAZA_MPYM", "Col1", code) + " Col0 double");
+            Assert.Equal("CALLAZA_FDCIS", App.Forms.ActiveForm.TypeEx);
+            Assert.Equal("G01", ((SAPbouiCOM.ComboBox)App.Forms.ActiveForm.Items.Item("CALLAZA_CFC1").Specific).Value);
+            Drive("set active CALLAZA_CCT1 Z", "click active 1");
+            Assert.Equal("Z|" + code, Value("SELECT \"U_WELRILIO_CT\" || '|' || \"U_WELRILIO_PYM\" FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", code));
+
+            // a row added: the format's sub-module is checked, which no module passes here
+            string output = Drive("click active 6", "set active CALLAZA_CFC1 G02", "set active CALLAZA_CBC1 1100", "click active 1");
+            Assert.Contains(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBaseBusiness("CALLAZA_Bussiness", "CALLAZA_m_IsPermittedModul_01").Replace("%par1%", "PLPR;G02"), output);
+            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"U_WELRILIO_FC\" = 'G02' AND \"U_WELRILIO_BC\" = '1100'"));
+            Drive("close active");
+
+            // the row deleted (yes)
+            output = Drive("select active CALLAZA_MPYM " + Row("CALLAZA_MPYM", "Col1", code) + " Col0", "answer 1", "click active 5");
+            Assert.Contains(Text("CALLAZA_FZCIS", "CALLAZA_m_DELETECiselnik_02"), output);
+            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", code));
         }
 
         #endregion
@@ -306,6 +378,37 @@ namespace CALLAZA.BANKA.Tests
             Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocRate\", \"DocTotal\", \"PaidToDate\", \"PeyMethod\", \"NumAtCard\", \"DocStatus\", \"CANCELED\") "
                 + "VALUES (@p0, @p0, '18', @p1, 'Test supplier', CURRENT_DATE, CURRENT_DATE + 10, 'EUR', 1, 123.45, 0, @p2, 'F' || @p0, 'O', 'N')", data.DocEntry, data.Partner, data.Method);
             return data;
+        }
+
+        /// <summary>
+        /// The client's payment methods form (505) in OK mode showing the method, with the items of it
+        /// that the add-on reads: the method's code (5), its bank (31, a combo listing the bank) and
+        /// branch (34), the buttons 1 and 2 and the tabs 9 and 12.
+        /// </summary>
+        private SAPbouiCOM.Form PaymentMethodForm(string method)
+        {
+            string uid = "F505_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<Application><forms><action type=\"add\"><form FormType=\"505\" type=\"0\" uid=\"" + uid + "\" title=\"Payment methods\" client_width=\"600\" client_height=\"400\">"
+                + "<datasources><userdatasources><action type=\"add\"><datasource uid=\"U5\" type=\"9\" size=\"15\"/><datasource uid=\"U31\" type=\"9\" size=\"30\"/><datasource uid=\"U34\" type=\"9\" size=\"50\"/></action></userdatasources></datasources>"
+                + "<items><action type=\"add\">"
+                + FormItem("1", 4, "<specific caption=\"OK\"/>") + FormItem("2", 4, "<specific caption=\"Cancel\"/>")
+                + FormItem("9", 99, "<specific caption=\"General\"/>") + FormItem("12", 99, "<specific caption=\"Bank\"/>")
+                + FormItem("5", 16, "<specific><databind databound=\"1\" table=\"\" alias=\"U5\"/></specific>")
+                + FormItem("31", 113, "<specific><databind databound=\"1\" table=\"\" alias=\"U31\"/><ValidValues><action type=\"add\"><ValidValue value=\"1100\" description=\"Test bank\"/></action></ValidValues></specific>")
+                + FormItem("34", 16, "<specific><databind databound=\"1\" table=\"\" alias=\"U34\"/></specific>")
+                + "</action></items></form></action></forms></Application>";
+            App.LoadBatchActions(ref xml);
+            SAPbouiCOM.Form form = App.Forms.Item(uid);
+            form.DataSources.UserDataSources.Item("U5").ValueEx = method;
+            form.DataSources.UserDataSources.Item("U31").ValueEx = "1100";
+            form.DataSources.UserDataSources.Item("U34").ValueEx = "Centrum";
+            form.Mode = SAPbouiCOM.BoFormMode.fm_OK_MODE;
+            return form;
+        }
+
+        private static string FormItem(string uid, int type, string specific)
+        {
+            return "<item uid=\"" + uid + "\" type=\"" + type + "\" left=\"10\" top=\"10\" width=\"80\" height=\"14\" visible=\"1\" enabled=\"1\">" + specific + "</item>";
         }
 
         /// <summary>

@@ -15,7 +15,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // Each name that CALLAZA_AddOn.CALLAZA_m_LoaderCallazaForms knows (but CALLAZA_SAPFORM, the
         // hook on the client's forms made at start-up), with the form that opens it in the code
         // ("": the menu handler, or for CALLAZA_FDHLP the business object; CALLAZA_FDDDPH has no
-        // opener in the code). A parent form is opened the same way first.
+        // opener in the code; "form > item": the button of that form, whose handler hands the
+        // new form its values). A parent form is opened the same way first.
         private static readonly string[][] callaza_s_aForms = {
             new[] { "CALLAZA_FDLVNAS", "" },
             new[] { "CALLAZA_FPASS", "CALLAZA_FDLVNAS" },
@@ -88,7 +89,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             new[] { "CALLAZA_FDPUZPOD", "" },
             new[] { "CALLAZA_FDUZPOD14", "CALLAZA_FDPUZPOD" },
             new[] { "CALLAZA_FDUZMUJ14", "CALLAZA_FDPUZPOD" },
-            new[] { "CALLAZA_FZPOB", "CALLAZA_FDPUZPOD" },
+            new[] { "CALLAZA_FZPOB", "CALLAZA_FHK > CALLAZA_BPob" },
             new[] { "CALLAZA_FDPROZCZ", "" },
             new[] { "CALLAZA_FDROZCZ18", "CALLAZA_FDPROZCZ" },
             new[] { "CALLAZA_FDPVZSCZ", "" },
@@ -123,6 +124,9 @@ namespace CALLAZA.LEGVYKAZY.Tests
             new[] { "CALLAZA_FDPOSS", "set active CALLAZA_COB Q", "set active CALLAZA_CS 1", "set active CALLAZA_CR 2024" },
             new[] { "CALLAZA_FDPVPU", "set active CALLAZA_CMES 01", "set active CALLAZA_CROK 2024" } };
 
+        // The error of a stored procedure of the segment, which is not shipped (the job stops there).
+        private const string callaza_c_sStoredProcedureStop = @"sp_CALLAZA_\w+.* does not exist";
+
         private readonly LegvFixture callaza_i_fixture;
 
         public LegvStartTests(LegvFixture fixture)
@@ -152,6 +156,18 @@ namespace CALLAZA.LEGVYKAZY.Tests
         }
 
         [Fact]
+        public void WithoutALicenceTheReportMenusAreRefused()
+        {
+            Assert.False(callaza_i_fixture.Legv.CALLAZA_p_LicenceValid);
+            Assert.True(CALLAZA.LEGVYKAZY.CALLAZA_DEMO.CALLAZA_p_UseDemo);
+            callaza_i_fixture.TakeOutput();
+            callaza_i_fixture.App.ActivateMenuItem("CALLAZA_LV_Suvaha");
+            Assert.Contains("[message] Demo verzia: táto funkcia nie je bez licencie dostupná.", callaza_i_fixture.TakeOutput());
+            Assert.False(IsOpen("CALLAZA_FDPSUV"), "the balance sheet opened without a licence");
+            CloseForms();
+        }
+
+        [Fact]
         public void TheLoaderOpensEveryFormItNames()
         {
             List<Regex> texts = AddOnTexts();
@@ -165,7 +181,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 }
                 catch (Exception e)
                 {
-                    failed.AppendLine(form[0] + ": " + (e.InnerException ?? e).Message);
+                    // the form's load stopped at a stored procedure, which is not shipped: the
+                    // client shows this on its status bar
+                    if (!Regex.IsMatch((e.InnerException ?? e).Message, callaza_c_sStoredProcedureStop))
+                    {
+                        failed.AppendLine(form[0] + ": " + (e.InnerException ?? e).Message);
+                    }
                 }
                 // what the client printed, without the host's echo of the actions
                 string output = Regex.Replace(callaza_i_fixture.TakeOutput().Replace("\r", ""), @"(?m)^> .*\n", "");
@@ -182,7 +203,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                     {
                         string message = Regex.Replace(shown.Trim(), @"^\[(message|status \w+|error|host error)\] ?", "");
                         message = Regex.Replace(message, @" \[[^\]]*\] -> \d$", "");
-                        if (message != shown.Trim() && !texts.Exists(t => t.IsMatch(message)) && !Regex.IsMatch(message, @"sp_CALLAZA_\w+.* does not exist"))
+                        if (message != shown.Trim() && !texts.Exists(t => t.IsMatch(message)) && !Regex.IsMatch(message, callaza_c_sStoredProcedureStop))
                         {
                             failed.AppendLine(form[0] + ": " + shown.Trim());
                         }
@@ -197,8 +218,21 @@ namespace CALLAZA.LEGVYKAZY.Tests
         private CALLAZA.Base.Form.CALLAZA_Form Open(string name)
         {
             CALLAZA.LEGVYKAZY.CALLAZA_AddOn legv = callaza_i_fixture.Legv;
-            string parent = Array.Find(callaza_s_aForms, f => f[0] == name)[1];
+            string[] how = Array.Find(callaza_s_aForms, f => f[0] == name)[1].Split(new[] { " > " }, StringSplitOptions.None);
+            string parent = how[0];
             object parentObject = name == "CALLAZA_FDHLP" ? (object)legv.CALLAZA_p_Bussiness : legv.CALLAZA_p_Menu;
+            if (how.Length == 2)
+            {
+                Open(parent).CALLAZA_p_SboForm.Items.Item(how[1]).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                foreach (CALLAZA.Base.Form.CALLAZA_Form form in legv.CALLAZA_p_FormsCollection.Values)
+                {
+                    if (form.CALLAZA_p_FormName == name)
+                    {
+                        return form;
+                    }
+                }
+                return null;
+            }
             if (parent != "")
             {
                 parentObject = Open(parent);
