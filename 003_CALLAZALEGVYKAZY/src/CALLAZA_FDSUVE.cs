@@ -1407,7 +1407,7 @@ namespace CALLAZA.LEGVYKAZY
 				string callaza_l_sColMsg = "";
 				string callaza_l_sMsg = "";
 
-				if (callaza_i_dtSAB6UctyAKT1.Rows.Count > 0)
+				if (callaza_i_dtSAB6UctyAKT1 != null && callaza_i_dtSAB6UctyAKT1.Rows.Count > 0)
 				{
 					callaza_l_sSelectIn = callaza_l_sSelect.Replace("callaza_parameter4", "AKT1");
 
@@ -1433,7 +1433,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 				}
 
-				if (callaza_i_dtSAB6UctyAKT2.Rows.Count > 0)
+				if (callaza_i_dtSAB6UctyAKT2 != null && callaza_i_dtSAB6UctyAKT2.Rows.Count > 0)
 				{
 					callaza_l_sColMsg = "";
 					callaza_l_sSelectIn2 = "";
@@ -1460,7 +1460,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 				}
 
-				if (callaza_i_dtSAB6UctyPAS5.Rows.Count > 0)
+				if (callaza_i_dtSAB6UctyPAS5 != null && callaza_i_dtSAB6UctyPAS5.Rows.Count > 0)
 				{
 					callaza_l_sColMsg = "";
 					callaza_l_sSelectIn2 = "";

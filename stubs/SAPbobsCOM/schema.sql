@@ -251,3 +251,12 @@ ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "PaidToDate" numeric(19,6) DEFAULT 0
 ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6) DEFAULT 0;
 ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "PaidFC" numeric(19,6) DEFAULT 0;
 ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+-- (legv-books2) The number separators of the general settings (LEGVYKAZY's hook on form 138, CALLAZA.Base
+-- CALLAZA_m_HandleVseobecneNastavenia) and the indicators of journal entries (payroll import on form 392).
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "DecSep" varchar(1) DEFAULT '.';
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "ThousSep" varchar(1) DEFAULT ',';
+CREATE TABLE IF NOT EXISTS "OIDC" ("Code" varchar(2) PRIMARY KEY, "Name" varchar(30));
+
+-- (banka-other) Reversal of an invoice and its payment: the last payment of the invoice.
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "ReceiptNum" integer;
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "LastPmnTyp" char(1);

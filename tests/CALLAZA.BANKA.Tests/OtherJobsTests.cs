@@ -273,7 +273,180 @@ namespace CALLAZA.BANKA.Tests
 
         #endregion
 
+        #region Journal entry from a CSV file (client form 392, button CALLAZA_BIMPD)
+
+        [Fact]
+        public void CsvLinesBecomeTheLinesOfAnEmptyJournalEntryAndWrongLinesAreReported()
+        {
+            Account("221000", "Bankové účty", "##");
+            Account("518000", "Ostatné služby", "##");
+            SAPbouiCOM.Form entry = JournalEntryForm();
+            // the add-on's import button on the client's journal entry form (its load hook)
+            Hook("CALLAZA_m_CreateImportButton", Event(entry, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""));
+            Assert.Equal(Text("CALLAZA_SAPFORM", "CALLAZA_m_CreateImportButton_01"), ((SAPbouiCOM.Button)entry.Items.Item("CALLAZA_BIMPD").Specific).Caption);
+
+            // a file with an account that does not exist: reported, nothing imported
+            string file = Path.Combine(Path.GetTempPath(), "KB" + callaza_s_sRun + ".csv");
+            File.WriteAllText(file, "15.03.2024;518000;999999;12,50;12,50;;;Poplatok\r\n");
+            Drive("answer 1");
+            string output = Capture(() => Hook("CALLAZA_m_ImportDavky", entry, file, "KB" + callaza_s_sRun, ""));
+            Assert.Contains("999999", output);
+            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_05"), output);
+            Assert.Equal("", ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
+
+            // a good file: the entry's dates and memo from the file, its lines in the matrix
+            File.WriteAllText(file, "15.03.2024;518000;221000;12,50;12,50;;;Poplatok\r\n");
+            output = Capture(() => Hook("CALLAZA_m_ImportDavky", entry, file, "KB" + callaza_s_sRun, ""));
+            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_04"), output);
+            Assert.Equal("1" + Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_03") + "KB" + callaza_s_sRun, ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
+            Assert.Equal("20240315", entry.DataSources.DBDataSources.Item("OJDT").GetValue("RefDate", 0));
+            SAPbouiCOM.Matrix lines = (SAPbouiCOM.Matrix)entry.Items.Item("76").Specific;
+            // the client adds a new line when the last one gets its account; the stand-in does
+            // not, so the credit side (written last) is what the last line shows
+            Assert.Equal("221000|12.50|Poplatok", Cell(lines, "1", lines.RowCount) + "|" + Cell(lines, "6", lines.RowCount) + "|" + Cell(lines, "9", lines.RowCount));
+            File.Delete(file);
+        }
+
+        /// <summary>The client's journal entry form (392) in add mode, empty, with the items the import fills.</summary>
+        private SAPbouiCOM.Form JournalEntryForm()
+        {
+            string uid = "F392_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string bind = "<databind databound=\"1\" table=\"OJDT\" alias=\"{0}\"/>";
+            string xml = "<Application><forms><action type=\"add\"><form FormType=\"392\" type=\"0\" uid=\"" + uid + "\" title=\"Journal Entry\" mode=\"3\">"
+                + "<datasources><dbdatasources><action type=\"add\"><datasource tablename=\"OJDT\"/><datasource tablename=\"JDT1\"/></action></dbdatasources></datasources>"
+                + "<items><action type=\"add\">" + Item("1", 4, "<specific caption=\"Add\"/>") + Item("2", 4, "<specific caption=\"Cancel\"/>")
+                + Item("12", 8, "<specific caption=\"Dátum\"/>")
+                + Item("6", 16, "<specific>" + string.Format(bind, "RefDate") + "</specific>") + Item("102", 16, "<specific>" + string.Format(bind, "DueDate") + "</specific>")
+                + Item("97", 16, "<specific>" + string.Format(bind, "TaxDate") + "</specific>") + Item("1000", 16, "<specific>" + string.Format(bind, "VatDate") + "</specific>")
+                + Item("10", 16, "<specific>" + string.Format(bind, "Memo") + "</specific>") + Item("10000152", 121, "<specific caption=\"Automatic\"/>")
+                + Item("76", 127, "<specific><columns><action type=\"add\">" + Column("1") + Column("5") + Column("6") + Column("23") + Column("16") + Column("9") + "</action></columns></specific>")
+                + "</action></items></form></action></forms></Application>";
+            App.LoadBatchActions(ref xml);
+            SAPbouiCOM.Form form = App.Forms.Item(uid);
+            ((SAPbouiCOM.Matrix)form.Items.Item("76").Specific).AddRow(1, -1);
+            return form;
+        }
+
+        #endregion
+
+        #region Reverse invoice and payment (client form 60090, button CALLAZA_BSTF)
+
+        [Fact]
+        public void ReversalOfAPaidInvoiceChecksTheInvoiceAndStopsAtTheStoredPasswords()
+        {
+            Exec("UPDATE \"@WELRILIO_BNAS\" SET \"U_WELRILIO_SQLU\" = 'sa', \"U_WELRILIO_SAPU\" = 'manager', \"U_WELRILIO_SQLP\" = 'x', \"U_WELRILIO_SAPP\" = 'x'");
+            Banka.CALLAZA_p_Bussiness.m_GetAddOnSettings();
+            SAPbouiCOM.Form invoice = InvoiceForm("N", 17, "R", 100m);
+            Hook("CALLAZA_m_CreateStornoButton", Event(invoice, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""));
+            Assert.Equal(Text("CALLAZA_SAPFORM", "CALLAZA_m_CreateStornoButton_01"), ((SAPbouiCOM.Button)invoice.Items.Item("CALLAZA_BSTF").Specific).Caption);
+
+            // what the button checks: a shown invoice, not cancelled, paid last by an incoming payment
+            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_03"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("Y", 17, "R", 100m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
+            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_05"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("N", 17, "C", 100m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
+            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_06"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("N", 17, "R", 0m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
+
+            // a reversible invoice: the job reads the stored passwords of the second login, which
+            // are encrypted; without the key it stops there and says so (no FDGET is opened)
+            string output = Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(invoice, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF")));
+            Assert.Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, output);
+            Assert.DoesNotContain(new List<SAPbouiCOM.Form>(App.Forms), f => f.TypeEx == "CALLAZA_FDGET");
+        }
+
+        /// <summary>The client's A/R invoice form (60090) in OK mode, showing an invoice.</summary>
+        private SAPbouiCOM.Form InvoiceForm(string canceled, int receipt, string lastPayment, decimal total)
+        {
+            string uid = "F60090_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<Application><forms><action type=\"add\"><form FormType=\"60090\" type=\"0\" uid=\"" + uid + "\" title=\"Invoice\" mode=\"1\">"
+                + "<datasources><dbdatasources><action type=\"add\"><datasource tablename=\"OINV\"/></action></dbdatasources></datasources>"
+                + "<items><action type=\"add\">" + Item("1", 4, "<specific caption=\"OK\"/>") + Item("2", 4, "<specific caption=\"Cancel\"/>")
+                + Item("10000329", 4, "<specific caption=\"Copy From\"/>") + Item("10000330", 4, "<specific caption=\"Copy To\"/>")
+                + "</action></items></form></action></forms></Application>";
+            App.LoadBatchActions(ref xml);
+            SAPbouiCOM.Form form = App.Forms.Item(uid);
+            SAPbouiCOM.DBDataSource head = form.DataSources.DBDataSources.Item("OINV");
+            head.SetValue("DocEntry", 0, "1");
+            head.SetValue("DocNum", 0, "1");
+            head.SetValue("CANCELED", 0, canceled);
+            head.SetValue("ReceiptNum", 0, receipt.ToString(CultureInfo.InvariantCulture));
+            head.SetValue("LastPmnTyp", 0, lastPayment);
+            head.SetValue("DocTotal", 0, total.ToString(CultureInfo.InvariantCulture));
+            return form;
+        }
+
+        #endregion
+
+        #region The smaller hooks (context menu 1296 of a document, form 138)
+
+        [Fact]
+        public void PaidDatesOfADocumentShowItsPaymentOrders()
+        {
+            int docEntry = 900000 + int.Parse(callaza_s_sRun, CultureInfo.InvariantCulture) % 100000;
+            Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_InvType\", \"U_WELRILIO_DocEntry\", \"U_WELRILIO_Date\", \"U_WELRILIO_AmountS\", \"U_WELRILIO_Status\") VALUES (@p0, @p0, 'OF', @p1, @p2, 250, 1)",
+                "P" + callaza_s_sRun, docEntry, new DateTime(2024, 3, 15));
+            string uid = "F133_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<Application><forms><action type=\"add\"><form FormType=\"133\" type=\"0\" uid=\"" + uid + "\" title=\"Invoice\" mode=\"1\">"
+                + "<datasources><dbdatasources><action type=\"add\"><datasource tablename=\"OINV\"/></action></dbdatasources></datasources>"
+                + "<items><action type=\"add\">" + Item("1", 4, "<specific caption=\"OK\"/>") + "</action></items></form></action></forms></Application>";
+            App.LoadBatchActions(ref xml);
+            SAPbouiCOM.Form form = App.Forms.Item(uid);
+            form.DataSources.DBDataSources.Item("OINV").SetValue("DocEntry", 0, docEntry.ToString(CultureInfo.InvariantCulture));
+            // the texts its form-load hook takes for these forms (behind the module check)
+            CALLAZA_SAPFORM hook = SapForm();
+            string[] texts = Text("CALLAZA_SAPFORM", "CALLAZA_m_FORM_LOAD_BeforeActionFALSE_01").Split('|');
+            hook.callaza_i_sMenu1296 = texts[0];
+            hook.callaza_i_sPLPR1 = texts[1];
+            hook.callaza_i_sPLPR9 = texts[2];
+            hook.callaza_i_sPLPR8 = texts[3];
+            SAPbouiCOM.MenuEvent menu = new SAPbouiCOM.MenuEvent { MenuUID = "1296", BeforeAction = true };
+            string output = Capture(() => Hook("CALLAZA_m_DisplayPLPRDate", form, menu));
+            Assert.Contains("15.03.2024", output);
+            Assert.Contains(texts[1], output);
+        }
+
+        #endregion
+
         #region Helpers
+
+        /// <summary>BANKA's hook on the client's own forms (CALLAZA_SAPFORM, made at start-up).</summary>
+        private CALLAZA_SAPFORM SapForm()
+        {
+            return (CALLAZA_SAPFORM)typeof(CALLAZA.Base.AddOn.CALLAZA_AddOn).GetField("callaza_i_clsSapForm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Banka);
+        }
+
+        /// <summary>
+        /// Runs a method of the hook on the client's forms, as its event handler does once its
+        /// module check has passed (no module passes here).
+        /// </summary>
+        private void Hook(string method, params object[] args)
+        {
+            System.Reflection.MethodInfo m = typeof(CALLAZA_SAPFORM).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+            Assert.True(m != null, method);
+            try
+            {
+                m.Invoke(SapForm(), args);
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>What the client printed (message boxes, status bar) while an action ran.</summary>
+        private static string Capture(Action action)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter before = SAPbouiCOM.Application.Out;
+            SAPbouiCOM.Application.Out = output;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                SAPbouiCOM.Application.Out = before;
+            }
+            return output.ToString();
+        }
 
         /// <summary>A setting of BANKA (its settings row), read again by the add-on as after its settings form saves.</summary>
         private void Settings(string field, string value)

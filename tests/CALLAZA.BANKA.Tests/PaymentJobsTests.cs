@@ -60,6 +60,12 @@ namespace CALLAZA.BANKA.Tests
             Assert.Equal(data.DocEntry.ToString(CultureInfo.InvariantCulture), Cell("CALLAZA_MFakt", "Col6_1", row));
             Assert.Equal(123.45m, decimal.Parse(Cell("CALLAZA_MFakt", "Col10", row), CultureInfo.InvariantCulture));
 
+            // the saved sortings of the selection: its default one (by partner), saved when it first opened
+            Drive("click active CALLAZA_BSrt");
+            Assert.Equal("CALLAZA_FDSRTT", App.Forms.ActiveForm.TypeEx);
+            Assert.Contains("S_Kod", Cell("CALLAZA_MSort", "Col3", Row("CALLAZA_MSort", "Col5", "true")));
+            Drive("close active");
+
             // nothing chosen: refused
             output = Drive("click active 3");
             Assert.Contains(Text("CALLAZA_FDPLN", "CALLAZA_m_PrepareDataToBank_01"), output);
@@ -127,6 +133,11 @@ namespace CALLAZA.BANKA.Tests
             // the saved drafts: FZPP lists them, the chosen one gives the filter its method and date
             Drive("click active CALLAZA_BPD");
             Assert.Equal("CALLAZA_FZPP", App.Forms.ActiveForm.TypeEx);
+            // the draft's lines (FDPPLN, by a double click on it)
+            Drive("select active CALLAZA_MPP " + Row("CALLAZA_MPP", "Col1", series) + " Col1 double");
+            Assert.Equal("CALLAZA_FDPPLN", App.Forms.ActiveForm.TypeEx);
+            Assert.Equal(data.Partner, Cell("CALLAZA_MPLN1", "Col2", Row("CALLAZA_MPLN1", "Col6", "FA-" + data.DocEntry)));
+            Drive("close active");
             Drive("cell active CALLAZA_MPP Col6 " + Row("CALLAZA_MPP", "Col1", series) + " Y", "click active 1");
             Assert.Equal("CALLAZA_FVPLN", App.Forms.ActiveForm.TypeEx);
             Assert.Equal(series, fvpln.CALLAZA_p_Items["CALLAZA_EPD"].CALLAZA_p_ValueConverted);
@@ -137,11 +148,11 @@ namespace CALLAZA.BANKA.Tests
             int row = Row("CALLAZA_MFakt", "Col2", data.Partner);
             Assert.Equal("FA-" + data.DocEntry + "|1", Cell("CALLAZA_MFakt", "Col6", row));
             // OK: the draft's line becomes a line of the batch being made (its date now today) and the
-            // bank file is made from it; the file takes its name from the stored procedure GetNextFile,
-            // which is not there, so no file is made and the batch goes back to a draft
+            // bank file is asked for; no file is made (its name comes from the stored procedure
+            // GetNextFile, which is not there), so the batch goes back to a draft
             output = Drive("click active 3");
             Assert.Contains(Text("CALLAZA_FDPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
-            Assert.DoesNotContain(Text("CALLAZA_Bussiness", "CALLAZA_m_CreateFileToBank_02"), output);
+            Assert.Contains("_GetNextFile", output);
             Assert.Equal("8;" + DateTime.Today.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ";",
                 Value("SELECT \"U_WELRILIO_Status\" || ';' || TO_VARCHAR(\"U_WELRILIO_Date\", 'YYYYMMDD') || ';' || COALESCE(\"U_WELRILIO_OutFile\", '') FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
         }
@@ -199,6 +210,11 @@ namespace CALLAZA.BANKA.Tests
             int row = Row("CALLAZA_MPLN", "Col3", series);
             Assert.Equal("Y", Cell("CALLAZA_MPLN", "Col9", row));
 
+            // printing the order: the report viewer reads the report login, whose password is encrypted
+            // and not decoded, so the report stops there (on the print thread)
+            output = Drive("select active CALLAZA_MPLN " + row + " Col0", "click active CALLAZA_BT", "wait 2000");
+            Assert.Contains("CALLAZA_FZPPLN.CALLAZA_m_ThreadTlac", output);
+
             // cancel it (yes), then re-create it as a draft (yes): the draft takes a new batch number from
             // the stored procedure AllocateBABO1, which stops it
             output = Drive("select active CALLAZA_MPLN " + row + " Col0", "answer 1", "answer 1", "click active CALLAZA_BS");
@@ -233,10 +249,11 @@ namespace CALLAZA.BANKA.Tests
             Assert.Equal("Test bank", ((SAPbouiCOM.EditText)App.Forms.ActiveForm.Items.Item("CALLAZA_EBank").Specific).Value);
             // the formats of the method's bank to choose from (the method's own is not shown chosen: the
             // code puts it into the combo before it lists the formats)
-            Assert.Equal("K01;1100", ((SAPbouiCOM.ComboBox)App.Forms.ActiveForm.Items.Item("CALLAZA_CFrmOu").Specific).ValidValues.Item(0).Value);
+            SAPbouiCOM.ValidValues formats = ((SAPbouiCOM.ComboBox)App.Forms.ActiveForm.Items.Item("CALLAZA_CFrmOu").Specific).ValidValues;
+            Assert.Contains("K01;1100", new List<SAPbouiCOM.ValidValue>(formats).ConvertAll(v => v.Value));
 
             // without the file's extension the settings are refused
-            string output = Drive("set active CALLAZA_CFrmOu K01;1100", "set active CALLAZA_EOut " + Path.GetTempPath(), "set active CALLAZA_EPref KB_", "click active 1");
+            string output = Drive("set active CALLAZA_CFrmOu K01;1100", "set active CALLAZA_EOut " + Path.GetTempPath(), "set active CALLAZA_EPref KB_", "set active CALLAZA_EExt", "click active 1");
             Assert.Contains(Text("CALLAZA_FDSPPL", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
             Drive("set active CALLAZA_EExt kb", "click active 1");
             Assert.Equal("K01;1100|kb|KB_", Value("SELECT \"U_WELRILIO_BStr\" || '|' || \"U_WELRILIO_BExt\" || '|' || \"U_WELRILIO_BPref\" FROM \"OPYM\" WHERE \"PayMethCod\" = @p0", data.Method));
@@ -245,14 +262,19 @@ namespace CALLAZA.BANKA.Tests
         [Fact]
         public void OutputFormatsCodeListChangesAndDeletesRowsAndAddsOnlyWithTheModule()
         {
-            string code = "T" + callaza_s_sRun;
-            string[][] values = { new[] { "CALLAZA_CDIR1", "O", "Odchádzajúce" }, new[] { "CALLAZA_CDIR1", "I", "Prichádzajúce" },
-                new[] { "CALLAZA_CCT1", "T", "Tuzemská" }, new[] { "CALLAZA_CCT1", "Z", "Zahraničná" }, new[] { "CALLAZA_CCT1", "G", "Všeobecná" } };
+            string code = "TC" + callaza_s_sRun;
+            Exec("DELETE FROM \"@WELRILIO_BPYM\" WHERE \"Code\" LIKE 'TC%'");
+            // the valid values of the direction and the currency type (the code list's matrix takes both
+            // columns from one list of its own)
+            string[][] values = { new[] { "CALLAZA_FDCIS", "CALLAZA_CDIR1", "O", "Odchádzajúce" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CDIR1", "I", "Prichádzajúce" },
+                new[] { "CALLAZA_FDCIS", "CALLAZA_CCT1", "T", "Tuzemská" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CCT1", "Z", "Zahraničná" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CCT1", "G", "Všeobecná" },
+                new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "O", "Odchádzajúce" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "I", "Prichádzajúce" },
+                new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "T", "Tuzemská" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "Z", "Zahraničná" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "G", "Všeobecná" } };
             for (int i = 0; i < values.Length; i++)
             {
                 Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_WELRILIO_VV\") "
-                    + "SELECT @p0, @p0, 'CALLAZA_FDCIS', @p1, @p2, @p3, @p4 WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BVV\" WHERE \"Code\" = @p5)",
-                    "FDCIS" + i, values[i][0], values[i][1], values[i][2], i, "FDCIS" + i);
+                    + "SELECT @p0, @p0, @p1, @p2, @p3, @p4, @p5 WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BVV\" WHERE \"Code\" = @p6)",
+                    "PYM" + i, values[i][0], values[i][1], values[i][2], values[i][3], i, "PYM" + i);
             }
             Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
             Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
@@ -487,7 +509,6 @@ namespace CALLAZA.BANKA.Tests
             {
                 SAPbouiCOM.Application.Out = before;
             }
-            if (Environment.GetEnvironmentVariable("BP_DEBUG") != null) Console.WriteLine(output.ToString());
             Assert.DoesNotContain("[host error]", output.ToString());
             return output.ToString();
         }

@@ -124,6 +124,35 @@ namespace CALLAZA.LEGVYKAZY.Tests
             new[] { "CALLAZA_FDPOSS", "set active CALLAZA_COB Q", "set active CALLAZA_CS 1", "set active CALLAZA_CR 2024" },
             new[] { "CALLAZA_FDPVPU", "set active CALLAZA_CMES 01", "set active CALLAZA_CROK 2024" } };
 
+        // The template a user picks on the parameter form (before the period) for the detail forms
+        // whose load reads it, and for the returns whose control statement reads its own template
+        // by the return's.
+        private static readonly string[][] callaza_s_aTemplates = {
+            new[] { "CALLAZA_FDDPH9", "dph2009sk_1" },
+            new[] { "CALLAZA_FDDPH12", "dph2012sk_1" },
+            new[] { "CALLAZA_FDDPH20", "dph2020sk_1" },
+            new[] { "CALLAZA_FDDPH21", "dph2021sk_1" },
+            new[] { "CALLAZA_FDDPH25", "dph2025sk_1" },
+            new[] { "CALLAZA_FDDPHCZ13", "dph2013cz_1" },
+            new[] { "CALLAZA_FDDPHCZ19", "dph2019cz_1" },
+            new[] { "CALLAZA_FDDPHCZ25", "dph2025cz_1" },
+            new[] { "CALLAZA_FDSUVRP7", "suvahaROPO2007sk_1" },
+            new[] { "CALLAZA_FDVZSRP7", "vykazZiStROPO2007sk_1" } };
+
+        // The control statements' templates (@CALLAZA_VSAB, kind 5 KV SK / 7 KH CZ): code, kind,
+        // country, currency, the VAT return's template, valid from; each statement form takes the
+        // one of its return's template valid in its time.
+        private static readonly string[][] callaza_s_aStatementTemplates = {
+            new[] { "kvdph2014sk_1", "5", "SK", "EUR", "dph2012sk_1", "20140101" },
+            new[] { "kvdph2016sk_1", "5", "SK", "EUR", "dph2012sk_1", "20160401" },
+            new[] { "kvdph2017sk_1", "5", "SK", "EUR", "dph2020sk_1", "20170101" },
+            new[] { "kvdph2021sk_1", "5", "SK", "EUR", "dph2021sk_1", "20210101" },
+            new[] { "kvdph2023sk_1", "5", "SK", "EUR", "dph2021sk_1", "20230701" },
+            new[] { "kvdph2025sk_1", "5", "SK", "EUR", "dph2025sk_1", "20250101" },
+            new[] { "khdph2016cz_1", "7", "CZ", "CZK", "dph2013cz_1", "20160101" },
+            new[] { "khdph2019cz_1", "7", "CZ", "CZK", "dph2019cz_1", "20190101" },
+            new[] { "khdph2025cz_1", "7", "CZ", "CZK", "dph2025cz_1", "20250101" } };
+
         // The error of a stored procedure of the segment, which is not shipped (the job stops there).
         private const string callaza_c_sStoredProcedureStop = @"sp_CALLAZA_\w+.* does not exist";
 
@@ -172,6 +201,14 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             List<Regex> texts = AddOnTexts();
             StringBuilder failed = new StringBuilder();
+            foreach (string[] template in callaza_s_aStatementTemplates)
+            {
+                callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", template[0]);
+                callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VSAB\" (\"Code\", \"Name\", \"U_CALLAZA_TLAC\", \"U_CALLAZA_STAT\", \"U_CALLAZA_MENA\", \"U_CALLAZA_SAB\", \"U_CALLAZA_OD\") VALUES (@p0, @p0, @p1, @p2, @p3, @p4, @p5)",
+                    template[0], int.Parse(template[1]), template[2], template[3], template[4], template[5]);
+            }
+            try
+            {
             foreach (string[] form in callaza_s_aForms)
             {
                 callaza_i_fixture.TakeOutput();
@@ -210,6 +247,14 @@ namespace CALLAZA.LEGVYKAZY.Tests
                     }
                 }
                 CloseForms();
+            }
+            }
+            finally
+            {
+                foreach (string[] template in callaza_s_aStatementTemplates)
+                {
+                    callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", template[0]);
+                }
             }
             Assert.True(failed.Length == 0, failed.ToString());
         }

@@ -140,7 +140,7 @@ namespace CALLAZA.Base.Form
                 case "1294":
                     if (pVal.BeforeAction) CALLAZA_m_RowDuplicate_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent); else CALLAZA_m_RowDuplicate_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                     return true;
-                case "1295":
+                case "1296":
                     if (pVal.BeforeAction) CALLAZA_m_CopyFromCellBelow_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent); else CALLAZA_m_CopyFromCellBelow_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                     return true;
                 case "4869":
@@ -248,7 +248,7 @@ namespace CALLAZA.Base.Form
 
         #endregion
 
-        #region Menu events (record menus: find 1281, add 1282, first 1290, previous 1289, next 1288, last 1291; row menus: add 1292, delete 1293, duplicate 1294, copy from cell below 1295, close 1286, sort table 4869)
+        #region Menu events (record menus: find 1281, add 1282, first 1290, previous 1289, next 1288, last 1291; row menus: add 1292, delete 1293, duplicate 1294, copy from cell below 1296, close 1286, sort table 4869)
 
         protected virtual void CALLAZA_m_RecordFind_BeforeActionTRUE(ref MenuEvent pVal, out bool BubbleEvent) { BubbleEvent = true; }
         protected virtual void CALLAZA_m_RecordFind_BeforeActionFALSE(ref MenuEvent pVal, out bool BubbleEvent) { BubbleEvent = true; }
