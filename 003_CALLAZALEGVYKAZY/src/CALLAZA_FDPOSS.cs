@@ -1024,7 +1024,8 @@ namespace CALLAZA.LEGVYKAZY
                     string callaza_lv_sXml = "", callaza_lv_sCurrency = "", callaza_lv_sRate = "";
 
                     XmlDocument xmlDoc = new XmlDocument();
-                    xmlDoc.Load("https://www.ecb.europa.eu/stats/eurofxref/eurofxref-hist-90d.xml");
+                    // The server that publishes the ECB rates: the setting CALLAZA_ECB_SERVER, by default this machine.
+                    xmlDoc.Load((Environment.GetEnvironmentVariable("CALLAZA_ECB_SERVER") ?? "http://localhost:8180/") + "stats/eurofxref/eurofxref-hist-90d.xml");
 
                     foreach (XmlNode node in xmlDoc.GetElementsByTagName("Cube")[0].ChildNodes)
                     {

@@ -43,9 +43,10 @@ namespace CALLAZA.LEGVYKAZY
                 //Ak nie je zadané meno súboru, zistí meno réportu podľa mena súboru .rpt
                 if (callaza_i_sFileNamePDF == ""){
                     // Example: "C:\Rpt\Saldo.rpt" gives a start of 7 and a length of 12 - 7 = 5,
-                    // so the name is "Saldo". A path with no dot gives a negative length, and
+                    // so the name is "Saldo" (the folder ends at the last \ or /, as the add-on's
+                    // paths use the system's separator). A path with no dot gives a negative length, and
                     // Substring throws.
-                    iBeginIndex_1 = callaza_a_rdReport.FilePath.LastIndexOf(Convert.ToString('\\')) + 1;
+                    iBeginIndex_1 = callaza_a_rdReport.FilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1;
                     iEndIndex_2 = callaza_a_rdReport.FilePath.LastIndexOf(Convert.ToString('.')) - iBeginIndex_1;
                     callaza_loc_sReportName = callaza_a_rdReport.FilePath.Substring(iBeginIndex_1, iEndIndex_2);
                 }

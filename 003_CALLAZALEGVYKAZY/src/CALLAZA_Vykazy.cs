@@ -15,7 +15,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private CALLAZA_Bussiness callaza_i_clsBussiness;
         private Encoding callaza_i_Encoding;
-        private Encoding callaza_i_EncodingDefault;
+        private Encoding callaza_i_EncodingDefault = new UTF8Encoding(false);
         private callaza_TypVykazu2 callaza_i_TypVykazu2;
         private bool callaza_i_bZaokruhlovanie;
         private bool callaza_i_bZaokruhlovanieKontrola;

@@ -260,3 +260,43 @@ CREATE TABLE IF NOT EXISTS "OIDC" ("Code" varchar(2) PRIMARY KEY, "Name" varchar
 -- (banka-other) Reversal of an invoice and its payment: the last payment of the invoice.
 ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "ReceiptNum" integer;
 ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "LastPmnTyp" char(1);
+
+-- (report-test) LEGVYKAZY cash vouchers of forms 170/426 (CALLAZA_SAPFORM queries 1-12): the
+-- payments' counter reference, foreign-currency totals and project, the partners' VAT ID, the VAT
+-- of the payments' account lines, the applied foreign-currency amount of the paid documents' lines,
+-- and the reference and control account of the paid documents (with the A/R down payments, ODPI).
+ALTER TABLE "ORCT" ADD COLUMN IF NOT EXISTS "CounterRef" varchar(8);
+ALTER TABLE "ORCT" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6);
+ALTER TABLE "ORCT" ADD COLUMN IF NOT EXISTS "CashSumFC" numeric(19,6);
+ALTER TABLE "ORCT" ADD COLUMN IF NOT EXISTS "PrjCode" varchar(20);
+ALTER TABLE "OVPM" ADD COLUMN IF NOT EXISTS "CounterRef" varchar(8);
+ALTER TABLE "OVPM" ADD COLUMN IF NOT EXISTS "DocTotalFC" numeric(19,6);
+ALTER TABLE "OVPM" ADD COLUMN IF NOT EXISTS "CashSumFC" numeric(19,6);
+ALTER TABLE "OVPM" ADD COLUMN IF NOT EXISTS "PrjCode" varchar(20);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "VatIdUnCmp" varchar(32);
+ALTER TABLE "RCT4" ADD COLUMN IF NOT EXISTS "VatAmnt" numeric(19,6);
+ALTER TABLE "RCT4" ADD COLUMN IF NOT EXISTS "VatAmntFC" numeric(19,6);
+ALTER TABLE "RCT4" ADD COLUMN IF NOT EXISTS "VatPrcnt" numeric(19,6);
+ALTER TABLE "VPM4" ADD COLUMN IF NOT EXISTS "VatAmnt" numeric(19,6);
+ALTER TABLE "VPM4" ADD COLUMN IF NOT EXISTS "VatAmntFC" numeric(19,6);
+ALTER TABLE "VPM4" ADD COLUMN IF NOT EXISTS "VatPrcnt" numeric(19,6);
+ALTER TABLE "RCT2" ADD COLUMN IF NOT EXISTS "AppliedFC" numeric(19,6);
+ALTER TABLE "VPM2" ADD COLUMN IF NOT EXISTS "AppliedFC" numeric(19,6);
+CREATE TABLE IF NOT EXISTS "ODPI" (LIKE "OINV" INCLUDING ALL);
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "ODPI" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "ORPC" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "ODPO" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "OCPI" ADD COLUMN IF NOT EXISTS "NumAtCard" varchar(100);
+ALTER TABLE "ODPI" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+ALTER TABLE "ORPC" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+ALTER TABLE "ODPO" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+ALTER TABLE "OCPI" ADD COLUMN IF NOT EXISTS "CtlAccount" varchar(15);
+-- (legv-reports) LEGVYKAZY §25a receivables / §53b payables (CALLAZA_FZPNPSK queries 1-2): the VAT
+-- of the A/R and A/P invoices and the branch of the A/R invoices.
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "VatSum" numeric(19,6) DEFAULT 0;
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "BPLId" integer;
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "VatSum" numeric(19,6) DEFAULT 0;

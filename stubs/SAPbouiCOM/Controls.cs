@@ -331,9 +331,10 @@ namespace SAPbouiCOM
             return SearchKey == BoSearchKey.psk_ByValue ? List.FindIndex(v => v.Value == s) : List.FindIndex(v => v.Description == s);
         }
 
+        /// <summary>Removes a value by its position, value or description; a text given with the index key is the value, as in Item.</summary>
         public void Remove(object Index, BoSearchKey SearchKey = BoSearchKey.psk_Index)
         {
-            int i = Find(Index, SearchKey);
+            int i = Index is string && SearchKey == BoSearchKey.psk_Index ? List.FindIndex(v => v.Value == (string)Index) : Find(Index, SearchKey);
             if (i < 0 || i >= List.Count) throw new Exception("Valid value not found (" + Index + ")");
             List.RemoveAt(i);
         }

@@ -405,7 +405,180 @@ namespace CALLAZA.BANKA.Tests
 
         #endregion
 
+        #region Printing (CALLAZA_KB_PoklKniha, CALLAZA_KB_BankVypis: FTLAC)
+
+        [Fact]
+        public void CashBookChecksItsPeriodAndAccountAndStopsAtTheReportLogin()
+        {
+            // an end before the start is refused, and so is a missing account
+            string output = Drive("menu CALLAZA_KB_PoklKniha", "set active CALLAZA_EDOD1 20240331", "set active CALLAZA_EDDO1 20240301", "set active CALLAZA_CUC1 211000", "click active 3");
+            Assert.Contains(Text("CALLAZA_FTLAC", "CALLAZA_m_ValidateItems_01"), output);
+            Assert.Equal(Text("CALLAZA_FTLAC", "CALLAZA_m_LoadForm_01"), App.Forms.ActiveForm.Title);
+
+            // a right period: the report thread starts; the report viewer logs in with the report
+            // password stored encrypted in the main add-on's settings, which can not be read here
+            string pressed = "";
+            output = Capture(() =>
+            {
+                pressed = Drive("set active CALLAZA_EDDO1 20240331", "click active 3");
+                WaitFor(() => (pressed + SAPbouiCOM.Application.Out).Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey));
+            });
+            output = pressed + output;
+            Assert.Contains("CALLAZA_FTLAC.CALLAZA_m_ThreadTlac: " + CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, output);
+
+            // the report it would show, with the parameters the form sets
+            CrystalDecisions.CrystalReports.Engine.ReportDocument report = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+            report.Load(Banka.CALLAZA_p_RptDirectoryPath + "PokladniKniha88" + Banka.CALLAZA_p_RptExtension);
+            foreach (string parameter in new[] { "Schema@", "DatumOd", "DatumDo", "Ucet" })
+            {
+                Assert.NotNull(report.ParameterFields[parameter]);
+            }
+        }
+
+        #endregion
+
+        #region VAT payers' bank-account register (CALLAZA_KB_HOBU, FZOBU)
+
+        [Fact]
+        public void PublishedBankAccountsAreDownloadedLoadedForTheSuppliersAndReported()
+        {
+            string supplier = "S" + callaza_s_sRun, vatId = "SK20" + callaza_s_sRun + "99";
+            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES (@p0, 'Dodávateľ s.r.o.', 'S', @p1)", supplier, vatId);
+            string reports = Banka.CALLAZA_p_ReportsDirectoryPath;
+            string today = DateTime.Now.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
+            foreach (string old in Directory.GetFiles(reports, "ds_dph_*"))
+            {
+                File.Delete(old);
+            }
+            int reportsBefore = Directory.GetFiles(reports, "HOBU_*.txt").Length;
+
+            // the register's replacement server on this machine, its address in the add-on's setting
+            using (RegisterServer server = new RegisterServer(vatId))
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_HOBU_URL", server.Address);
+                string output = Capture(() =>
+                {
+                    Drive("answer 1", "menu CALLAZA_KB_HOBU");
+                    WaitFor(() => Directory.GetFiles(reports, "HOBU_*.txt").Length > reportsBefore);
+                    System.Threading.Thread.Sleep(300);
+                });
+                Environment.SetEnvironmentVariable("CALLAZA_HOBU_URL", null);
+                Assert.Equal(new[] { "/ds_dph_iban.zip", "/ds_dph_oud.zip" }, server.Requests.ToArray());
+                Assert.True(File.Exists(Path.Combine(reports, "ds_dph_iban" + today + ".zip")));
+
+                // the supplier's published account and special account are loaded, with the list's date
+                Assert.Equal("SK3100000000000000000001|20240315", Value("SELECT \"U_CALLAZA_IBAN\" || '|' || \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
+                Assert.Equal("SK4381800000007000000001", Value("SELECT \"U_CALLAZA_IBAN\" FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
+                // the verification is the stored procedure sp_CALLAZA_AB_BulkVerifyBankAccounts, not
+                // written: its error is shown, and the report file follows with nothing verified
+                Assert.Contains("sp_CALLAZA_AB_BulkVerifyBankAccounts", output);
+                Assert.Equal(reportsBefore + 1, Directory.GetFiles(reports, "HOBU_*.txt").Length);
+            }
+
+            // the list loaded, as the form of the published accounts shows it
+            Drive("menu CALLAZA_KB_OBUIban");
+            string shown = Drive("print active"); Console.WriteLine(shown); Assert.Contains(vatId, shown);
+        }
+
+        /// <summary>
+        /// The replacement of the financial administration's server: an HTTP listener on this
+        /// machine that serves the two published lists (zip files with the list's XML and schema),
+        /// each with one item of the VAT id given.
+        /// </summary>
+        private sealed class RegisterServer : IDisposable
+        {
+            private readonly System.Net.HttpListener callaza_i_listener = new System.Net.HttpListener();
+            private readonly Dictionary<string, byte[]> callaza_i_files = new Dictionary<string, byte[]>();
+
+            public RegisterServer(string vatId)
+            {
+                callaza_i_files["/ds_dph_iban.zip"] = List("ds_dph_iban", "ZoznamPlatitDPHIBAN", vatId, "SK3100000000000000000001");
+                callaza_i_files["/ds_dph_oud.zip"] = List("ds_dph_oud", "ZoznamPlatitDPHsOUD", vatId, "SK4381800000007000000001");
+                System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                Address = "http://localhost:" + port + "/";
+                callaza_i_listener.Prefixes.Add(Address);
+                callaza_i_listener.Start();
+                System.Threading.Thread serve = new System.Threading.Thread(Serve) { IsBackground = true };
+                serve.Start();
+            }
+
+            public string Address { get; private set; }
+
+            public List<string> Requests { get; } = new List<string>();
+
+            private void Serve()
+            {
+                try
+                {
+                    while (callaza_i_listener.IsListening)
+                    {
+                        System.Net.HttpListenerContext context = callaza_i_listener.GetContext();
+                        string path = context.Request.Url.AbsolutePath;
+                        lock (Requests)
+                        {
+                            Requests.Add(path);
+                        }
+                        byte[] body;
+                        context.Response.StatusCode = callaza_i_files.TryGetValue(path, out body) ? 200 : 404;
+                        if (body != null)
+                        {
+                            context.Response.ContentType = "application/zip";
+                            context.Response.OutputStream.Write(body, 0, body.Length);
+                        }
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                    // the listener was stopped
+                }
+            }
+
+            private static byte[] List(string name, string root, string vatId, string iban)
+            {
+                string xsd = "<?xml version=\"1.0\" encoding=\"utf-8\"?><xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"" + root + "\"><xs:complexType><xs:sequence>"
+                    + "<xs:element name=\"ITEM\" minOccurs=\"0\" maxOccurs=\"unbounded\"><xs:complexType><xs:sequence><xs:element name=\"IC_DPH\" type=\"xs:string\"/>"
+                    + "<xs:element name=\"ICO\" type=\"xs:string\"/><xs:element name=\"IBAN\" type=\"xs:string\"/><xs:element name=\"NAZOV_SUBJEKTU\" type=\"xs:string\"/>"
+                    + "</xs:sequence></xs:complexType></xs:element></xs:sequence><xs:attribute name=\"DatumAktualizacieZoznamu\" type=\"xs:string\"/></xs:complexType></xs:element></xs:schema>";
+                string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><" + root + " DatumAktualizacieZoznamu=\"15032024\"><ITEM><IC_DPH>" + vatId + "</IC_DPH><ICO>12345678</ICO><IBAN>"
+                    + iban + "</IBAN><NAZOV_SUBJEKTU>Dodávateľ s.r.o.</NAZOV_SUBJEKTU></ITEM><ITEM><IC_DPH>SK0000000000</IC_DPH><ICO>1</ICO><IBAN>SK0000</IBAN><NAZOV_SUBJEKTU>Iný</NAZOV_SUBJEKTU></ITEM></" + root + ">";
+                using (MemoryStream zip = new MemoryStream())
+                {
+                    using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+                    {
+                        foreach (KeyValuePair<string, string> entry in new Dictionary<string, string> { { name + ".xml", xml }, { name + ".xsd", xsd } })
+                        {
+                            using (StreamWriter writer = new StreamWriter(archive.CreateEntry(entry.Key).Open(), new System.Text.UTF8Encoding(false)))
+                            {
+                                writer.Write(entry.Value);
+                            }
+                        }
+                    }
+                    return zip.ToArray();
+                }
+            }
+
+            public void Dispose()
+            {
+                callaza_i_listener.Stop();
+                callaza_i_listener.Close();
+            }
+        }
+
+        #endregion
+
         #region Helpers
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+        }
 
         /// <summary>BANKA's hook on the client's own forms (CALLAZA_SAPFORM, made at start-up).</summary>
         private CALLAZA_SAPFORM SapForm()

@@ -209,45 +209,47 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
             try
             {
-            foreach (string[] form in callaza_s_aForms)
-            {
-                callaza_i_fixture.TakeOutput();
-                try
+                foreach (string[] form in callaza_s_aForms)
                 {
-                    Open(form[0]);
-                }
-                catch (Exception e)
-                {
-                    // the form's load stopped at a stored procedure, which is not shipped: the
-                    // client shows this on its status bar
-                    if (!Regex.IsMatch((e.InnerException ?? e).Message, callaza_c_sStoredProcedureStop))
+                    callaza_i_fixture.TakeOutput();
+                    try
                     {
-                        failed.AppendLine(form[0] + ": " + (e.InnerException ?? e).Message);
+                        Open(form[0]);
                     }
-                }
-                // what the client printed, without the host's echo of the actions
-                string output = Regex.Replace(callaza_i_fixture.TakeOutput().Replace("\r", ""), @"(?m)^> .*\n", "");
-                if (!IsOpen(form[0]))
-                {
-                    failed.AppendLine(form[0] + ": not opened. " + output.Trim());
-                }
-                else
-                {
-                    // each message box or status bar text, up to the next one: the add-on's own
-                    // texts, or the error of a stored procedure, which is not shipped (the job
-                    // stops there)
-                    foreach (string shown in Regex.Split(output, @"\n(?=\[)"))
+                    catch (Exception e)
                     {
-                        string message = Regex.Replace(shown.Trim(), @"^\[(message|status \w+|error|host error)\] ?", "");
-                        message = Regex.Replace(message, @" \[[^\]]*\] -> \d$", "");
-                        if (message != shown.Trim() && !texts.Exists(t => t.IsMatch(message)) && !Regex.IsMatch(message, callaza_c_sStoredProcedureStop))
+                        // the form's load stopped at a stored procedure, which is not shipped: the
+                        // client shows this on its status bar
+                        if (!Regex.IsMatch((e.InnerException ?? e).Message, callaza_c_sStoredProcedureStop))
                         {
-                            failed.AppendLine(form[0] + ": " + shown.Trim());
+                            failed.AppendLine(form[0] + ": " + (e.InnerException ?? e).Message);
                         }
                     }
+                    // what the client printed, without the host's echo of the actions
+                    string output = Regex.Replace(callaza_i_fixture.TakeOutput().Replace("\r", ""), @"(?m)^> .*\n", "");
+                    // a form whose load reaches a stored procedure, which is not shipped, shows
+                    // its error and closes itself (the job stops there)
+                    if (!IsOpen(form[0]) && !Regex.IsMatch(output, Regex.Escape(form[0]) + @"\.CALLAZA_m_LoadForm :: (procedure |function )?" + callaza_c_sStoredProcedureStop))
+                    {
+                        failed.AppendLine(form[0] + ": not opened. " + output.Trim());
+                    }
+                    else
+                    {
+                        // each message box or status bar text, up to the next one: the add-on's own
+                        // texts, or the error of a stored procedure, which is not shipped (the job
+                        // stops there)
+                        foreach (string shown in Regex.Split(output, @"\n(?=\[)"))
+                        {
+                            string message = Regex.Replace(shown.Trim(), @"^\[(message|status \w+|error|host error)\] ?", "");
+                            message = Regex.Replace(message, @" \[[^\]]*\] -> \d$", "");
+                            if (message != shown.Trim() && !texts.Exists(t => t.IsMatch(message)) && !Regex.IsMatch(message, callaza_c_sStoredProcedureStop))
+                            {
+                                failed.AppendLine(form[0] + ": " + shown.Trim());
+                            }
+                        }
+                    }
+                    CloseForms();
                 }
-                CloseForms();
-            }
             }
             finally
             {
@@ -281,6 +283,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
             if (parent != "")
             {
                 parentObject = Open(parent);
+                string[] template = Array.Find(callaza_s_aTemplates, t => t[0] == name);
+                if (template != null)
+                {
+                    SAPbouiCOM.Host.Run(callaza_i_fixture.App, new StringReader("set active CALLAZA_CSAB " + template[1]), SAPbouiCOM.Application.Out);
+                }
                 string[] prepare = Array.Find(callaza_s_aPrepare, p => p[0] == parent);
                 if (prepare != null)
                 {

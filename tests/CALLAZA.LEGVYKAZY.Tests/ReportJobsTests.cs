@@ -314,5 +314,161 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\[message\] CALLAZA_FDKVDPH23\.CALLAZA_m_LoadForm :: .*sp_CALLAZA_LV_DPH_KV.* does not exist", output);
             Assert.Equal("CALLAZA_FDDPH21", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
         }
+
+        // Result rows of a procedure: the column names, then the rows' values.
+        private static DataTable Rows(string[] columns, params string[][] rows)
+        {
+            DataTable table = new DataTable("Result");
+            foreach (string column in columns)
+            {
+                table.Columns.Add(column);
+            }
+            foreach (string[] row in rows)
+            {
+                table.Rows.Add(row);
+            }
+            return table;
+        }
+
+        // The EU VAT number service's replacement on this machine (setting CALLAZA_VAT_SERVICE_URL):
+        // it answers checkVat for the numbers given as valid with true, for the others with false.
+        private static System.Net.HttpListener VatService(params string[] valid)
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            System.Net.HttpListener server = new System.Net.HttpListener();
+            server.Prefixes.Add("http://localhost:" + port + "/checkVatService/");
+            server.Start();
+            Thread serve = new Thread(() =>
+            {
+                try
+                {
+                    while (server.IsListening)
+                    {
+                        System.Net.HttpListenerContext context = server.GetContext();
+                        XmlDocument request = new XmlDocument();
+                        request.Load(context.Request.InputStream);
+                        string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
+                        byte[] body = System.Text.Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                            + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (Array.IndexOf(valid, number) >= 0 ? "true" : "false")
+                            + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
+                        context.Response.ContentType = "text/xml; charset=utf-8";
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            });
+            serve.IsBackground = true;
+            serve.Start();
+            Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", "http://localhost:" + port + "/checkVatService/");
+            return server;
+        }
+
+        // 3. EU summary statement (SK, 2020): the parameter form stops at the statement's
+        // procedure; the detail form given its result (header row, rows of the statement) writes
+        // the file for the tax office from the templates (header, a page of 12 rows, end), prints
+        // through the FDF templates, and checks the partners' VAT numbers at the VAT number
+        // service (here its replacement on this machine).
+        [Fact]
+        public void SummaryStatementWritesItsXmlAndChecksVatNumbers()
+        {
+            Template("svdph2020sk_1", 4, "SK", "CALLAZA_FDSVDPH20");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
+            string output = Run("set active CALLAZA_CSAB svdph2020sk_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2024\nset active CALLAZA_CDV 1\nclick active CALLAZA_BGZ\n");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_SVDPH_1.* does not exist", output);
+            Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EOBEC", "Bratislava", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024"));
+            string[] columns = { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" };
+            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(columns, new[] { "CZ", "12345678", "1500.5", "0", "", "1" }, new[] { "DE", "999999999", "", "", "300", "2" }));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH20 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH20>("CALLAZA_FDSVDPH20", parameters);
+            Assert.Equal(2, form.CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount());
+
+            string xmlFile = Path.Combine(callaza_i_sDir, "svdph2020sk_1.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BXML\n");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(WaitForFile(xmlFile));
+            Assert.Equal("2024", xml.SelectSingleNode("/suhrnnyVykaz/hlavicka/obdobie/rok").InnerText);
+            XmlNodeList rows = xml.SelectNodes("/suhrnnyVykaz/telo/strana/riadok");
+            Assert.Equal(12, rows.Count);
+            Assert.Equal("<stat>CZ</stat><icdph>12345678</icdph><tovar>1500.50</tovar><trojstranny></trojstranny><sluzby></sluzby>", rows[0].InnerXml);
+            Assert.Equal("<stat>DE</stat><icdph>999999999</icdph><tovar></tovar><trojstranny></trojstranny><sluzby>300.00</sluzby>", rows[1].InnerXml);
+            Assert.Equal("", rows[2].InnerText);
+
+            // the print: the first page and the pages of rows, each an FDF beside its PDF
+            string outputDir = OutputDir();
+            foreach (string old in Directory.GetFiles(outputDir, "svdph2020sk_1_*"))
+            {
+                File.Delete(old);
+            }
+            output = Run("click active CALLAZA_BNH\n");
+            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
+            Assert.Contains("<< /T (ECN) /V (Firma s.r.o.) >>", File.ReadAllText(Directory.GetFiles(outputDir, "svdph2020sk_1_1_*.fdf").Single()));
+            string pages = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2020sk_1_2_*.fdf").Single());
+            Assert.Contains("<< /T (R01T) /V (1500,5) >>", pages);
+            Assert.Contains("<< /T (R02I) /V (999999999) >>", pages);
+            Assert.Contains("<< /T (R03I) /V () >>", pages);
+            Assert.True(File.Exists(Directory.GetFiles(outputDir, "svdph2020sk_1_2_*.pdf").Single()));
+
+            // the VAT numbers: CZ12345678 is valid, DE999999999 is not; the invalid one is written
+            // into the list the user is offered
+            System.Net.HttpListener service = VatService("CZ12345678");
+            try
+            {
+                foreach (string old in Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_FDSVDPH20_ICDPH_*"))
+                {
+                    File.Delete(old);
+                }
+                output = WaitFor(Run("click active CALLAZA_BOIC\n"), "Zapísať ich");
+                Assert.Contains("[message] Niektoré IČ DPH nie sú platné.", output);
+                Assert.Contains("CZ12345678", Legv.CALLAZA_p_PlatneICDPH.Cast<object>().Select(o => o.ToString()));
+                string list = File.ReadAllText(Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_FDSVDPH20_ICDPH_*.txt").Single());
+                Assert.Contains("DE999999999", list);
+                Assert.DoesNotContain("CZ12345678", list);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
+                service.Stop();
+            }
+        }
+
+        // 4. §25a receivables (and §53b payables, the same form on the other list): the menu
+        // handler, behind its demo check, tells the parameter form which list ("P" receivables);
+        // the list shows the A/R invoices still not paid 100 days after their due date, when that
+        // day falls in the period (February 2024).
+        [Fact]
+        public void ReceivablesUnpaidHundredDaysAfterDueDateAreListed()
+        {
+            callaza_i_fixture.Exec("DELETE FROM \"OINV\" WHERE \"DocEntry\" IN (913001, 913002, 913003)");
+            foreach (object[] invoice in new[] {
+                new object[] { 913001, "2023-11-01", 1200m, 0m },      // due + 100 days = 9.2.2024, unpaid
+                new object[] { 913002, "2023-11-01", 600m, 600m },     // paid
+                new object[] { 913003, "2023-12-01", 300m, 0m } })     // due + 100 days = 10.3.2024
+            {
+                callaza_i_fixture.Exec("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocTotal\", \"PaidToDate\", \"VatSum\", \"CANCELED\") "
+                    + "VALUES (@p0, @p0, 'C25A', 'Odberatel', CAST(@p1 AS TIMESTAMP) - INTERVAL '14' DAY, CAST(@p1 AS TIMESTAMP), @p2, @p3, @p2 / 6, 'N')", invoice);
+            }
+            try
+            {
+                Give(Legv.CALLAZA_p_Menu, "callaza_i_sKodCiselnika", "P");
+                Open<CALLAZA.LEGVYKAZY.CALLAZA_FVPNPSK>("CALLAZA_FVPNPSK", null);
+                string output = Run("set active CALLAZA_COB M\nset active CALLAZA_CM 02\nset active CALLAZA_CR 2024\nclick active CALLAZA_BGZ\n");
+                Assert.Equal("CALLAZA_FZPNPSK", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+                Assert.DoesNotContain("[message]", output);
+                SAPbouiCOM.DataTable list = callaza_i_fixture.App.Forms.ActiveForm.DataSources.DataTables.Item("CALLAZA_GPOHL");
+                Assert.Equal(1, list.Rows.Count);
+                Assert.Equal("913001", list.GetValue("DocEntry", 0).ToString());
+                Assert.Equal(1200m, Convert.ToDecimal(list.GetValue("Neuhradene", 0), System.Globalization.CultureInfo.InvariantCulture));
+            }
+            finally
+            {
+                callaza_i_fixture.Exec("DELETE FROM \"OINV\" WHERE \"DocEntry\" IN (913001, 913002, 913003)");
+            }
+        }
     }
 }

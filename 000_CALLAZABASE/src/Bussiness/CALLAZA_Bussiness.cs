@@ -595,13 +595,16 @@ namespace CALLAZA.Base.Bussiness
             return CALLAZA_m_DoplnNaPocetZnakov(callaza_a_iValue.ToString(CultureInfo.InvariantCulture), callaza_a_iLength);
         }
 
-        /// <summary>Splits a number into its whole part and its two-digit fraction.</summary>
+        /// <summary>
+        /// Splits a number into its whole part and the digits of its fraction as the number has
+        /// them, unrounded ("0" when it has none): -12.345 gives "-12" and "345", 0 gives "0" and "0".
+        /// </summary>
         public void CALLAZA_m_RozdelCisloDecimal(string callaza_a_sNumber, out string callaza_a_sWhole, out string callaza_a_sFraction)
         {
-            string callaza_l_s = CALLAZA_m_ParseDecimal(callaza_a_sNumber).ToString("F2", CultureInfo.InvariantCulture);
+            string callaza_l_s = CALLAZA_m_ParseDecimal(callaza_a_sNumber).ToString("0.############################", CultureInfo.InvariantCulture);
             int callaza_l_i = callaza_l_s.IndexOf('.');
-            callaza_a_sWhole = callaza_l_s.Substring(0, callaza_l_i);
-            callaza_a_sFraction = callaza_l_s.Substring(callaza_l_i + 1);
+            callaza_a_sWhole = callaza_l_i < 0 ? callaza_l_s : callaza_l_s.Substring(0, callaza_l_i);
+            callaza_a_sFraction = callaza_l_i < 0 ? "0" : callaza_l_s.Substring(callaza_l_i + 1);
         }
 
         /// <summary>Rounds half away from zero.</summary>
