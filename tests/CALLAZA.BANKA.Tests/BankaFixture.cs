@@ -38,12 +38,19 @@ namespace CALLAZA.BANKA.Tests
             }
             if (Banka.CALLAZA_p_Bussiness.p_Nastavenia == null && Banka.CALLAZA_p_AddOnActive)
             {
-                // BANKA's settings row is made when its settings are first opened; the add-ons
-                // read it when they start.
+                // BANKA's settings row is made when its settings are first opened and kept when
+                // they are saved (closed unsaved, the new row is removed again); the add-ons read
+                // it when they start.
                 App.ActivateMenuItem("CALLAZA_KB_NastaveniaS");
-                if (App.Forms.ActiveForm != null)
+                SAPbouiCOM.Form settings = App.Forms.ActiveForm;
+                if (settings != null)
                 {
-                    App.Forms.ActiveForm.Close();
+                    settings.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
+                    settings.Items.Item("1").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                    if (App.Forms.ActiveForm == settings)
+                    {
+                        settings.Close();
+                    }
                 }
                 Start();
             }

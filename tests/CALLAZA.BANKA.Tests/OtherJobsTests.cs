@@ -266,9 +266,12 @@ namespace CALLAZA.BANKA.Tests
             Assert.NotEqual("", entry);
             string transId = Value("SELECT \"U_TransId\" FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
             // the receivable goes to the factor: 379100 / 378100 and 379200 / the customer's 311000
-            Assert.Equal("379100:1200.50:0.00;378100:0.00:1200.50;379200:1200.50:0.00;311000:0.00:1200.50",
-                Value("SELECT STRING_AGG(\"Account\" || ':' || TO_CHAR(COALESCE(\"Debit\", 0), 'FM999990.00') || ':' || TO_CHAR(COALESCE(\"Credit\", 0), 'FM999990.00'), ';' ORDER BY \"Line_ID\") FROM \"JDT1\" WHERE \"TransId\" = @p0",
-                    int.Parse(transId, CultureInfo.InvariantCulture)));
+            string lines = Value("SELECT STRING_AGG(\"Account\" || ':' || TO_CHAR(COALESCE(\"Debit\", 0), 'FM999990.00') || ':' || TO_CHAR(COALESCE(\"Credit\", 0), 'FM999990.00'), ';' ORDER BY \"Line_ID\") FROM \"JDT1\" WHERE \"TransId\" = @p0",
+                int.Parse(transId, CultureInfo.InvariantCulture));
+            // the demo limit counts the factoring documents: the test takes its own away
+            Exec("DELETE FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
+            Exec("DELETE FROM \"@WELRILIO_BFAKT\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
+            Assert.Equal("379100:1200.50:0.00;378100:0.00:1200.50;379200:1200.50:0.00;311000:0.00:1200.50", lines);
         }
 
         #endregion
@@ -382,7 +385,7 @@ namespace CALLAZA.BANKA.Tests
         {
             int docEntry = 900000 + int.Parse(callaza_s_sRun, CultureInfo.InvariantCulture) % 100000;
             Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_InvType\", \"U_WELRILIO_DocEntry\", \"U_WELRILIO_Date\", \"U_WELRILIO_AmountS\", \"U_WELRILIO_Status\") VALUES (@p0, @p0, 'OF', @p1, @p2, 250, 1)",
-                "P" + callaza_s_sRun, docEntry, new DateTime(2024, 3, 15));
+                "9" + callaza_s_sRun, docEntry, new DateTime(2024, 3, 15));
             string uid = "F133_" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string xml = "<Application><forms><action type=\"add\"><form FormType=\"133\" type=\"0\" uid=\"" + uid + "\" title=\"Invoice\" mode=\"1\">"
                 + "<datasources><dbdatasources><action type=\"add\"><datasource tablename=\"OINV\"/></action></dbdatasources></datasources>"
@@ -477,7 +480,7 @@ namespace CALLAZA.BANKA.Tests
 
             // the list loaded, as the form of the published accounts shows it
             Drive("menu CALLAZA_KB_OBUIban");
-            string shown = Drive("print active"); Console.WriteLine(shown); Assert.Contains(vatId, shown);
+            Assert.Contains(vatId, Drive("print active"));
         }
 
         /// <summary>
@@ -566,6 +569,74 @@ namespace CALLAZA.BANKA.Tests
                 callaza_i_listener.Stop();
                 callaza_i_listener.Close();
             }
+        }
+
+        #endregion
+
+        #region Settings (CALLAZA_KB_NastaveniaS: FDNAS)
+
+        [Fact]
+        public void SettingsAreSavedIntoTheOneSettingsRowAndReadAgainByTheAddOn()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "callaza-out-" + callaza_s_sRun);
+            Directory.CreateDirectory(folder);
+            string before = Value("SELECT COUNT(*) FROM \"@WELRILIO_BNAS\"");
+            Drive("menu CALLAZA_KB_NastaveniaS", "set active CALLAZA_EOUT " + folder, "click active 1");
+            Assert.Equal(folder, Value("SELECT \"U_WELRILIO_OUT\" FROM \"@WELRILIO_BNAS\""));
+            Assert.Equal(before, Value("SELECT COUNT(*) FROM \"@WELRILIO_BNAS\""));
+            Assert.Equal(folder, Banka.CALLAZA_p_Bussiness.p_Nastavenia["U_WELRILIO_OUT"].ToString());
+        }
+
+        #endregion
+
+        #region Special price list (client forms 155/608: FDCENS)
+
+        [Fact]
+        public void SpecialPriceListWritesTheChangedPriceToTheItemsPriceList()
+        {
+            string item = "I" + callaza_s_sRun;
+            Exec("INSERT INTO \"OCRN\" (\"CurrCode\", \"CurrName\") VALUES ('EUR', 'Euro') ON CONFLICT DO NOTHING");
+            Exec("INSERT INTO \"OPLN\" (\"ListNum\", \"ListName\", \"BASE_NUM\", \"Factor\") VALUES (1, 'Základný', 1, 1), (2, 'Veľkoobchod', 1, 0.9) ON CONFLICT DO NOTHING");
+            Exec("INSERT INTO \"OITM\" (\"ItemCode\", \"ItemName\", \"FrgnName\") VALUES (@p0, 'Tovar', @p0)", item);
+            Exec("INSERT INTO \"ITM1\" (\"ItemCode\", \"PriceList\", \"Price\", \"Currency\", \"Factor\") VALUES (@p0, 1, 10, 'EUR', 1), (@p0, 2, 9, 'EUR', 0.9)", item);
+
+            // the client's price lists (155): the special price list is asked for list 2; its
+            // filter (608) gets the add-on's button, which opens the list of the items (FDCENS)
+            string uid155 = ClientForm("155", "OPLN", Item("9", 121, "<specific caption=\"Special\"/>"));
+            SAPbouiCOM.Form lists = App.Forms.Item(uid155);
+            lists.DataSources.DBDataSources.Item("OPLN").SetValue("ListNum", 0, "2");
+            lists.DataSources.DBDataSources.Item("OPLN").SetValue("ListName", 0, "Veľkoobchod");
+            lists.DataSources.DBDataSources.Item("OPLN").SetValue("BASE_NUM", 0, "1");
+            ((SAPbouiCOM.CheckBox)lists.Items.Item("9").Specific).Checked = true;
+            Hook("CALLAZA_m_HandleF155_DC_CenSpec", Event(lists, SAPbouiCOM.BoEventTypes.et_DOUBLE_CLICK, "3"));
+            string uid608 = ClientForm("608", "", Item("5", 16, "") + Item("8", 16, "") + Item("11", 16, "") + Item("13", 16, "") + Item("16", 16, "") + Item("19", 16, ""));
+            SAPbouiCOM.Form filter = App.Forms.Item(uid608);
+            Hook("CALLAZA_m_HandleF608_FL_CenSpec", Event(filter, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""));
+            Drive("set " + uid608 + " 16 " + item, "set " + uid608 + " 19 " + item, "set " + uid608 + " 13 Ignorovať vlastnosti");
+            SAPbouiCOM.ItemEvent press = Event(filter, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BOK");
+            press.BeforeAction = true;
+            Hook("CALLAZA_m_HandleF608_IP_CenSpec", press);
+            press.BeforeAction = false;
+            Hook("CALLAZA_m_HandleF608_IP_CenSpec", press);
+            Assert.Equal("CALLAZA_FDCENS", App.Forms.ActiveForm.TypeEx);
+            Assert.Contains(item, Drive("print active"));
+
+            // a new price typed for the item, saved: the item's price in list 2
+            Drive("cell active CALLAZA_M Col5 1 9.50 EUR", "click active 1");
+            Assert.Equal("9.50", Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 2", item));
+            Assert.Equal("10.00", Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
+        }
+
+        /// <summary>A client form of a type (with a header data source, when given) and its items besides 1 and 2; its UID.</summary>
+        private string ClientForm(string type, string table, string items)
+        {
+            string uid = "F" + type + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<Application><forms><action type=\"add\"><form FormType=\"" + type + "\" type=\"0\" uid=\"" + uid + "\" title=\"" + type + "\" mode=\"1\">"
+                + (table != "" ? "<datasources><dbdatasources><action type=\"add\"><datasource tablename=\"" + table + "\"/></action></dbdatasources></datasources>" : "")
+                + "<items><action type=\"add\">" + Item("1", 4, "<specific caption=\"OK\"/>") + Item("2", 4, "<specific caption=\"Cancel\"/>") + items
+                + "</action></items></form></action></forms></Application>";
+            App.LoadBatchActions(ref xml);
+            return uid;
         }
 
         #endregion
@@ -710,7 +781,7 @@ namespace CALLAZA.BANKA.Tests
             {
                 SAPbouiCOM.Application.Out = before;
             }
-            Assert.DoesNotContain("[host error]", output.ToString());
+            Assert.False(output.ToString().Contains("[host error]"), output.ToString());
             return output.ToString();
         }
 

@@ -470,5 +470,136 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 callaza_i_fixture.Exec("DELETE FROM \"OINV\" WHERE \"DocEntry\" IN (913001, 913002, 913003)");
             }
         }
+
+        // Answers the next open-file dialog with a file, as AnswerFileDialog does the save dialog.
+        private static Thread AnswerOpenDialog(string path)
+        {
+            return AnswerFileDialog(path);
+        }
+
+        // 5. Balance sheet (SK, 2009): the parameter form stops at the balance sheet's procedure
+        // and opens its detail form; given the procedure's result it prints the FDF, saves the
+        // balance sheet to an XML file and loads it again into the form.
+        [Fact]
+        public void BalanceSheetIsPrintedSavedAndLoadedAgain()
+        {
+            Template("suvaha2009sk_1", 2, "SK", "CALLAZA_FDSUV9");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV>("CALLAZA_FDPSUV", null);
+            string output = Run("set active CALLAZA_CSAB suvaha2009sk_1\nclick active CALLAZA_BPRNT\n");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_suvaha2009sk_1.* does not exist", output);
+            Assert.Equal("CALLAZA_FDSUV9", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+            callaza_i_fixture.App.Forms.ActiveForm.Close();
+
+            Give(parameters, "callaza_i_dtResultSuvaha", Row("CALLAZA_EICO", "12345678", "CALLAZA_EUL", "Hlavná 1",
+                "CALLAZA_E0011", "1500", "CALLAZA_E0012", "200.5", "CALLAZA_E0013", "1299.5", "CALLAZA_E0024", "-7"));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV9>("CALLAZA_FDSUV9", parameters);
+            Assert.Equal("suvaha2009sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
+
+            string outputDir = OutputDir();
+            foreach (string old in Directory.GetFiles(outputDir, "suvaha2009sk_1_*"))
+            {
+                File.Delete(old);
+            }
+            output = Run("click active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
+            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "suvaha2009sk_1_*.fdf").Single());
+            Assert.Contains("<< /T (EICO) /V (12345678) >>", fdf);
+            Assert.Contains("<< /T (R0011) /V (1500.00) >>", fdf);
+            Assert.Contains("<< /T (R0012) /V (200.50) >>", fdf);
+            Assert.Contains("<< /T (R0024) /V (-7.00) >>", fdf);
+            Assert.Contains("<< /T (R0031) /V () >>", fdf);
+            // (this print fills the template's PDF itself: the FDF points at it)
+            Assert.Contains("Templates/suvaha2009sk_1.pdf)", fdf.Replace("\\\\", "/"));
+
+            // saved where the user says, changed, and loaded again from the file
+            string xmlFile = Path.Combine(callaza_i_sDir, "suvaha2009sk_1.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BUS\n");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(WaitForFile(xmlFile));
+            Assert.Equal("suvaha2009sk_1", xml.SelectSingleNode("/CALLAZA_SUVAHA/CALLAZA_V_SUVAHA/template").InnerText);
+            Assert.Equal("200.50", xml.SelectSingleNode("/CALLAZA_SUVAHA/CALLAZA_MAP[sboItem='CALLAZA_E0012']/tmpValue").InnerText);
+            for (int i = 0; i < 50 && IsSaving(form); i++)
+            {
+                Thread.Sleep(100);
+            }
+            form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value = "999";
+            form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
+            AnswerOpenDialog(xmlFile);
+            output = WaitFor(Run("click active CALLAZA_BNS\n"), "CALLAZA_m_LoadSuvaha_01");
+            for (int i = 0; i < 100 && form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value == ""; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal("12345678", form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value);
+            Assert.Equal("200.50", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
+        }
+
+        // Whether a form's save thread still runs (its flag callaza_i_bThread).
+        private static bool IsSaving(object form)
+        {
+            System.Reflection.FieldInfo info = form.GetType().GetField("callaza_i_bThread", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            return info != null && (bool)info.GetValue(form);
+        }
+
+        // 3. OSS return: before computing the return, the parameter form downloads the ECB rates
+        // after the period's end (from the server of the setting CALLAZA_ECB_SERVER, here a small
+        // one of the test on this machine) when none are kept for the period, and hands them to
+        // the procedure that keeps them, which is not shipped: the job stops there.
+        [Fact]
+        public void OssReturnDownloadsTheEcbRatesFirst()
+        {
+            Template("oss_21", 8, "SK", "CALLAZA_FDOSSSK21");
+            callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VKURZ\" WHERE \"U_CALLAZA_ROK\" = '2024'");
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            System.Net.HttpListener server = new System.Net.HttpListener();
+            server.Prefixes.Add("http://localhost:" + port + "/");
+            server.Start();
+            List<string> asked = new List<string>();
+            Thread serve = new Thread(() =>
+            {
+                try
+                {
+                    while (server.IsListening)
+                    {
+                        System.Net.HttpListenerContext context = server.GetContext();
+                        lock (asked)
+                        {
+                            asked.Add(context.Request.Url.AbsolutePath);
+                        }
+                        byte[] body = System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?>"
+                            + "<gesmes:Envelope xmlns:gesmes=\"http://www.gesmes.org/xml/2002-08-01\" xmlns=\"http://www.ecb.int/vocabulary/2002-08-01/eurofxref\"><Cube>"
+                            + "<Cube time=\"2024-04-02\"><Cube currency=\"USD\" rate=\"1.0749\"/><Cube currency=\"CZK\" rate=\"25.305\"/></Cube>"
+                            + "<Cube time=\"2024-04-01\"><Cube currency=\"USD\" rate=\"1.0811\"/><Cube currency=\"CZK\" rate=\"25.312\"/></Cube>"
+                            + "<Cube time=\"2024-03-28\"><Cube currency=\"USD\" rate=\"1.0811\"/><Cube currency=\"CZK\" rate=\"25.304\"/></Cube>"
+                            + "</Cube></gesmes:Envelope>");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            });
+            serve.IsBackground = true;
+            serve.Start();
+            Environment.SetEnvironmentVariable("CALLAZA_ECB_SERVER", "http://localhost:" + port + "/");
+            try
+            {
+                Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPOSS>("CALLAZA_FDPOSS", null);
+                string output = Run("set active CALLAZA_CSAB oss_21\nset active CALLAZA_COB Q\nset active CALLAZA_CS 1\nset active CALLAZA_CR 2024\nclick active CALLAZA_BGZ\n");
+                Assert.Equal(new[] { "/stats/eurofxref/eurofxref-hist-90d.xml" }, asked);
+                Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_KurzyOSS.* does not exist", output);
+                Assert.Equal("CALLAZA_FDPOSS", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_ECB_SERVER", null);
+                server.Stop();
+            }
+        }
     }
 }

@@ -43,11 +43,18 @@ namespace CALLAZA.Base.Bussiness
             callaza_a_clsItem.CALLAZA_p_Value = new string('*', callaza_l_sPassword.Length);
         }
 
-        /// <summary>A date of the client or of SQL (DateTime.MinValue when it is none).</summary>
+        /// <summary>
+        /// A date of the client or of SQL, or the text of a date value in the current culture
+        /// (DateTime.MinValue when it is none).
+        /// </summary>
         public DateTime CALLAZA_m_ParseDateTime(string callaza_a_sValue)
         {
             DateTime callaza_l_dt;
-            return CALLAZA_m_TryParseDate(callaza_a_sValue, out callaza_l_dt) ? callaza_l_dt : DateTime.MinValue;
+            if (CALLAZA_m_TryParseDate(callaza_a_sValue, out callaza_l_dt))
+            {
+                return callaza_l_dt;
+            }
+            return DateTime.TryParse(callaza_a_sValue, CultureInfo.CurrentCulture, DateTimeStyles.None, out callaza_l_dt) ? callaza_l_dt : DateTime.MinValue;
         }
 
         /// <summary>
