@@ -667,7 +667,7 @@ namespace CALLAZA.Base.Bussiness
         {
             object callaza_l_oSpecific = callaza_a_sboForm.Items.Item(callaza_a_sItemUID).Specific;
             if (callaza_l_oSpecific is EditText) ((EditText)callaza_l_oSpecific).Value = callaza_a_sValue ?? "";
-            else if (callaza_l_oSpecific is ComboBox) CALLAZA.Base.Form.CALLAZA_Item.CALLAZA_m_SelectCombo((ComboBox)callaza_l_oSpecific, callaza_a_sValue ?? "");
+            else if (callaza_l_oSpecific is ComboBox) CALLAZA.Base.Form.CALLAZA_Item.CALLAZA_m_SelectCombo((ComboBox)callaza_l_oSpecific, callaza_a_sValue ?? "", callaza_a_sboForm);
             else if (callaza_l_oSpecific is CheckBox) ((CheckBox)callaza_l_oSpecific).Checked = callaza_a_sValue == ((CheckBox)callaza_l_oSpecific).ValOn;
             else if (callaza_l_oSpecific is OptionBtn) ((OptionBtn)callaza_l_oSpecific).Selected = callaza_a_sValue == ((OptionBtn)callaza_l_oSpecific).ValOn;
             else if (callaza_l_oSpecific is StaticText) ((StaticText)callaza_l_oSpecific).Caption = callaza_a_sValue ?? "";

@@ -109,7 +109,7 @@ namespace CALLAZA.Base.Form
                 string callaza_l_sValue = value ?? "";
                 object callaza_l_oSpecific = callaza_i_sboItem.Specific;
                 if (callaza_l_oSpecific is EditText) ((EditText)callaza_l_oSpecific).Value = callaza_l_sValue;
-                else if (callaza_l_oSpecific is ComboBox) CALLAZA_m_SelectCombo((ComboBox)callaza_l_oSpecific, callaza_l_sValue);
+                else if (callaza_l_oSpecific is ComboBox) CALLAZA_m_SelectCombo((ComboBox)callaza_l_oSpecific, callaza_l_sValue, callaza_i_clsForm.CALLAZA_p_SboForm);
                 else if (callaza_l_oSpecific is CheckBox) ((CheckBox)callaza_l_oSpecific).Checked = callaza_l_sValue == ((CheckBox)callaza_l_oSpecific).ValOn;
                 else if (callaza_l_oSpecific is OptionBtn) CALLAZA_m_SetOptionValue((OptionBtn)callaza_l_oSpecific, callaza_l_sValue);
                 else if (callaza_l_oSpecific is StaticText) ((StaticText)callaza_l_oSpecific).Caption = callaza_l_sValue;
@@ -198,7 +198,7 @@ namespace CALLAZA.Base.Form
             callaza_a_sboOption.Selected = callaza_a_sValue == callaza_a_sboOption.ValOn;
         }
 
-        internal static void CALLAZA_m_SelectCombo(ComboBox callaza_a_sboCombo, string callaza_a_sValue)
+        internal static void CALLAZA_m_SelectCombo(ComboBox callaza_a_sboCombo, string callaza_a_sValue, SAPbouiCOM.Form callaza_a_sboForm = null)
         {
             for (int callaza_l_i = 0; callaza_l_i < callaza_a_sboCombo.ValidValues.Count; callaza_l_i++)
             {
@@ -208,6 +208,23 @@ namespace CALLAZA.Base.Form
                     return;
                 }
             }
+            // a value not (yet) among the valid values is kept in the bound data source, as the client does
+            DataBind callaza_l_bind = callaza_a_sboCombo.DataBind;
+            if (callaza_a_sboForm == null || callaza_l_bind == null || !callaza_l_bind.DataBound)
+            {
+                return;
+            }
+            if (callaza_l_bind.TableName == "")
+            {
+                callaza_a_sboForm.DataSources.UserDataSources.Item(callaza_l_bind.Alias).ValueEx = callaza_a_sValue;
+                return;
+            }
+            DBDataSource callaza_l_sboDB = callaza_a_sboForm.DataSources.DBDataSources.Item(callaza_l_bind.TableName);
+            if (callaza_l_sboDB.Size == 0)
+            {
+                callaza_l_sboDB.InsertRecord(0);
+            }
+            callaza_l_sboDB.SetValue(callaza_l_bind.Alias, callaza_l_sboDB.Offset, callaza_a_sValue);
         }
     }
 
