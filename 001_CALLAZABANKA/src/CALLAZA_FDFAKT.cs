@@ -2534,7 +2534,8 @@ namespace CALLAZA.BANKA
 			}
 			catch (Exception oEx)
 			{
-				throw oEx;
+				// Shown here: an exception left on this thread would end the add-on.
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + oEx.Message, 1, "", "", "");
 			}
 		}
 

@@ -1433,7 +1433,8 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                throw ex;
+                // Shown here: an exception left on this thread would end the add-on.
+                ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac" + ": " + ex.Message, 1, "", "", "");
             }
         }
 

@@ -2482,8 +2482,8 @@ namespace CALLAZA.BANKA
         }
         /// <summary>
         /// Runs on the report thread and uses the report fields as they are at the time the thread
-        /// reads them. An exception thrown here ends the thread and is not caught by the menu
-        /// handler.
+        /// reads them. The menu handler does not see an exception of this thread, so it is shown
+        /// here (left on the thread, it would end the add-on).
         /// </summary>
         private void CALLAZA_m_ThreadTlac()
         {
@@ -2494,7 +2494,7 @@ namespace CALLAZA.BANKA
             }
             catch (System.Exception ex)
             {
-                throw ex;
+                ((SAPbouiCOM.IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sFormName + ".CALLAZA_m_ThreadTlac: " + ex.Message, 1, "", "", "");
             }
         }
     }

@@ -213,6 +213,10 @@ namespace CALLAZA.BANKA.Tests
                     Value("SELECT \"U_CardCode\" || '|' || \"U_CardName\" || '|' || \"U_Address\" || '|' || \"U_HrdTxt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
                 Assert.Equal(DateTime.Today, DateTime.Parse(Value("SELECT \"U_DtCrt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon), CultureInfo.InvariantCulture));
 
+                // its report (Zapocet88, the settings naming none): the viewer's login reads the
+                // report password stored encrypted in the main add-on's settings, and stops there
+                Assert.Contains("CALLAZA_FDZAP.CALLAZA_m_ThreadTlac: " + CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, Threaded("click active CALLAZA_BTZAP"));
+
                 // the same reconciliation again, and one that does not exist, are refused
                 string output = Drive("mode active add", "set active CALLAZA_ENUMO " + recon);
                 Assert.Contains(Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_02").Replace("%par1%", recon.ToString(CultureInfo.InvariantCulture)), output);
@@ -420,14 +424,11 @@ namespace CALLAZA.BANKA.Tests
 
             // a right period: the report thread starts; the report viewer logs in with the report
             // password stored encrypted in the main add-on's settings, which can not be read here
-            string pressed = "";
-            output = Capture(() =>
-            {
-                pressed = Drive("set active CALLAZA_EDDO1 20240331", "click active 3");
-                WaitFor(() => (pressed + SAPbouiCOM.Application.Out).Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey));
-            });
-            output = pressed + output;
+            output = Threaded("set active CALLAZA_EDDO1 20240331", "click active 3");
             Assert.Contains("CALLAZA_FTLAC.CALLAZA_m_ThreadTlac: " + CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, output);
+
+            // the documents returned from factoring (a report of the menu) stop at the same login
+            Assert.Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, Threaded("menu CALLAZA_KB_FaktVratDokl"));
 
             // the report it would show, with the parameters the form sets
             CrystalDecisions.CrystalReports.Engine.ReportDocument report = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
@@ -642,6 +643,21 @@ namespace CALLAZA.BANKA.Tests
         #endregion
 
         #region Helpers
+
+        /// <summary>
+        /// Performs host actions that start a report on its own thread, and gives what the client
+        /// printed until the thread showed the add-on's text of the missing encryption key.
+        /// </summary>
+        private string Threaded(params string[] actions)
+        {
+            string pressed = "";
+            string output = Capture(() =>
+            {
+                pressed = Drive(actions);
+                WaitFor(() => (pressed + SAPbouiCOM.Application.Out).Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey));
+            });
+            return pressed + output;
+        }
 
         private static void WaitFor(Func<bool> done)
         {

@@ -23,17 +23,33 @@ namespace CALLAZA.Base.Tests
         }
 
         [Fact]
-        public void MainAddOnStartsAndOpensItsUpgradeForm()
+        public void MainAddOnStartsInDemo()
         {
             CALLAZA_MainAddOn main = Start();
             Assert.Equal("CONTINUE", main.CALLAZA_p_Action);
             Assert.Equal("AB", main.CALLAZA_p_MainClass.CALLAZA_p_AddOnCode);
+            // no licence key is made: the add-on runs in demo
+            Assert.False(main.CALLAZA_p_MainClass.CALLAZA_m_VerifyLicences());
+        }
+
+        [Fact]
+        public void MenuOpensAFormThroughTheLoaderAndItsEventsReachIt()
+        {
+            CALLAZA_MainAddOn main = Start();
+            CALLAZA_AddOn addOn = main.CALLAZA_p_MainClass;
 
             // The main add-on's menu handler opens the upgrade form through the add-on's own loader.
             SAPbouiCOM.Application app = main.CALLAZA_p_SboApplication;
             app.ActivateMenuItem("CALLAZA_AB_UpgradeN");
-            Assert.Equal("CALLAZA_DBGENERX", app.Forms.ActiveForm.TypeEx);
-            Assert.Same(main.CALLAZA_p_MainClass.CALLAZA_p_CurrentForm.CALLAZA_p_SboForm, app.Forms.ActiveForm);
+            SAPbouiCOM.Form form = app.Forms.ActiveForm;
+            Assert.Equal("CALLAZA_DBGENERX", form.TypeEx);
+            Assert.Same(form, addOn.CALLAZA_p_CurrentForm.CALLAZA_p_SboForm);
+            Assert.True(addOn.CALLAZA_p_FormsCollection.ContainsKey(form.UniqueID));
+
+            // closing it in the client reaches the add-on, which lets the form go
+            form.Close();
+            Assert.False(addOn.CALLAZA_p_FormsCollection.ContainsKey(form.UniqueID));
+            Assert.Null(addOn.CALLAZA_p_CurrentForm);
         }
 
         [Fact]
