@@ -82,14 +82,19 @@ namespace SAPbouiCOM
             RaiseMenu(new MenuEvent { MenuUID = MenuUID, BeforeAction = false });
         }
 
-        /// <summary>Keys sent to the active item: text is typed into it, {TAB} leaves it (validate).</summary>
+        /// <summary>Keys sent to the active item (a matrix: its focused cell): text is typed into it, {TAB} leaves it (validate).</summary>
         public void SendKeys(string Keys)
         {
             Form form = Forms.ActiveForm;
             if (form == null || string.IsNullOrEmpty(form.ActiveItem) || !form.Items.Exists(form.ActiveItem)) return;
             Item item = form.Items.Item(form.ActiveItem);
-            if (Keys == "{TAB}" || Keys == "^{TAB}") item.UserValidate();
-            else if (!Keys.StartsWith("{") && !Keys.StartsWith("^") && item.Obj is EditText) ((EditText)item.Obj).String = Keys;
+            var m = item.Obj as Matrix;
+            CellPosition at = m != null ? m.GetCellFocus() : null;
+            if (m != null && (at.rowIndex < 1 || at.rowIndex > m.RowCount || at.ColumnIndex < 0 || at.ColumnIndex >= m.Columns.Count)) return;
+            Column col = m != null ? m.Columns.List[at.ColumnIndex] : null;
+            object target = m != null ? col.Cells.Item(at.rowIndex).Obj : item.Obj;
+            if (Keys == "{TAB}" || Keys == "^{TAB}") item.UserValidate(col != null ? col.UniqueID : "", col != null ? at.rowIndex : -1);
+            else if (!Keys.StartsWith("{") && !Keys.StartsWith("^") && target is EditText) ((EditText)target).String = Keys;
         }
 
         public object CreateObject(BoCreatableObjectType Object)
@@ -355,10 +360,12 @@ namespace SAPbouiCOM
     {
         internal MenuItem Parent;
 
+        private readonly Menus callaza_i_subMenus;
+
         internal MenuItem(Application app, string uid)
         {
             UID = uid;
-            SubMenus = new Menus(app, this);
+            callaza_i_subMenus = new Menus(app, this);
         }
 
         public string UID { get; private set; }
@@ -367,9 +374,18 @@ namespace SAPbouiCOM
         public string Image { get; set; } = "";
         public bool Enabled { get; set; } = true;
         public bool Checked { get; set; }
-        public Menus SubMenus { get; private set; }
 
-        public void Activate() { SubMenus.App.ActivateMenuItem(UID); }
+        /// <summary>The menus under this one; the user-defined windows (51200) list the user tables as they are now.</summary>
+        public Menus SubMenus
+        {
+            get
+            {
+                if (UID == "51200") callaza_i_subMenus.ListUserTables();
+                return callaza_i_subMenus;
+            }
+        }
+
+        public void Activate() { callaza_i_subMenus.App.ActivateMenuItem(UID); }
     }
 
     /// <summary>
@@ -420,6 +436,23 @@ namespace SAPbouiCOM
             m.Enabled = oCreationPackage.Enabled;
             m.Checked = oCreationPackage.Checked;
             return m;
+        }
+
+        /// <summary>
+        /// One entry a user table of no object, "NAME - description" (UIDs from 51201), as the client
+        /// lists them under its user-defined windows.
+        /// </summary>
+        internal void ListUserTables()
+        {
+            if (Db.Company == null) return;
+            foreach (object[] row in Db.Rows("SELECT \"TableName\", \"Descr\" FROM \"OUTB\" WHERE \"ObjectType\" IN (0, 5) ORDER BY \"TableName\""))
+            {
+                string caption = row[0] + " - " + row[1];
+                if (callaza_i_items.Exists(m => m.String == caption)) continue;
+                int uid = 51201;
+                while (App.AllMenus.ContainsKey(uid.ToString())) uid++;
+                Add(uid.ToString(), caption, BoMenuType.mt_STRING, -1);
+            }
         }
 
         public void Remove(MenuItem oMenuItem) { RemoveEx(oMenuItem.UID); }

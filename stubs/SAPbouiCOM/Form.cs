@@ -372,13 +372,13 @@ namespace SAPbouiCOM
             });
         }
 
-        /// <summary>The user left an edited field: et_VALIDATE and et_LOST_FOCUS.</summary>
-        internal bool UserValidate()
+        /// <summary>The user left an edited field (or a matrix cell): et_VALIDATE and et_LOST_FOCUS.</summary>
+        internal bool UserValidate(string colUID = "", int row = -1)
         {
-            var pVal = Form.NewEvent(BoEventTypes.et_VALIDATE, true, UniqueID);
+            var pVal = Form.NewEvent(BoEventTypes.et_VALIDATE, true, UniqueID, colUID, row);
             pVal.ItemChanged = true;
             if (!Form.RaiseAround(pVal, null)) return false;
-            Form.RaiseAround(Form.NewEvent(BoEventTypes.et_LOST_FOCUS, true, UniqueID), null);
+            Form.RaiseAround(Form.NewEvent(BoEventTypes.et_LOST_FOCUS, true, UniqueID, colUID, row), null);
             return true;
         }
 

@@ -370,7 +370,7 @@ namespace SAPbouiCOM
             {
                 Column c = callaza_i_column;
                 Dictionary<string, string> row = c.Matrix.Rows[callaza_i_row - 1];
-                var slot = new Slot(() => row.ContainsKey(c.UniqueID) ? row[c.UniqueID] : "", v => row[c.UniqueID] = v, () => c.IsDate);
+                var slot = new Slot(() => row.ContainsKey(c.UniqueID) ? row[c.UniqueID] : "", v => Set(row, v), () => c.IsDate);
                 switch (c.Type)
                 {
                     case BoFormItemTypes.it_COMBO_BOX: return new ComboBox(slot, c.ValidValues);
@@ -380,9 +380,28 @@ namespace SAPbouiCOM
             }
         }
 
+        // The client's own line matrices that keep an empty last line: form type / matrix / key column.
+        private static readonly string[] callaza_s_growing = { "392/76/1" };
+
+        /// <summary>
+        /// A changed value puts a form in OK mode into Update mode when the column affects the form
+        /// mode; the key of the last line of a growing matrix (the journal entry's account) adds an empty line.
+        /// </summary>
+        private void Set(Dictionary<string, string> row, string value)
+        {
+            Column c = callaza_i_column;
+            Form form = c.Matrix.Item.Form;
+            string old;
+            row.TryGetValue(c.UniqueID, out old);
+            row[c.UniqueID] = value;
+            if (value == (old ?? "")) return;
+            if (c.AffectsFormMode && form.Mode == BoFormMode.fm_OK_MODE) form.Mode = BoFormMode.fm_UPDATE_MODE;
+            if (value != "" && callaza_i_row == c.Matrix.RowCount && Array.IndexOf(callaza_s_growing, form.TypeEx + "/" + c.Matrix.Item.UniqueID + "/" + c.UniqueID) >= 0) c.Matrix.AddRow(1, -1);
+        }
+
         /// <summary>
         /// Clicks the cell as a user does: et_CLICK (et_DOUBLE_CLICK, et_MATRIX_LINK_PRESSED for those
-        /// clicks); a check box cell is also pressed (et_ITEM_PRESSED) and toggles.
+        /// clicks); a regular click also presses the cell (et_ITEM_PRESSED), which toggles a check box cell.
         /// </summary>
         public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular, int modifiers = 0)
         {
@@ -398,14 +417,14 @@ namespace SAPbouiCOM
                 c.Matrix.SetCellFocus(row, c.Matrix.Columns.List.IndexOf(c));
                 if (c.Matrix.SelectionMode != BoMatrixSelect.ms_None) c.Matrix.SelectRow(row, true, false);
             })) return;
-            if (type != BoEventTypes.et_CLICK || c.Type != BoFormItemTypes.it_CHECK_BOX) return;
+            if (type != BoEventTypes.et_CLICK) return;
             var pVal = form.NewEvent(BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, c.UniqueID, row);
             form.RaiseAround(pVal, () =>
             {
+                if (c.Type != BoFormItemTypes.it_CHECK_BOX) return;
                 var chk = (CheckBox)Obj;
                 chk.Checked = !chk.Checked;
                 pVal.ItemChanged = true;
-                if (c.AffectsFormMode && form.Mode == BoFormMode.fm_OK_MODE) form.Mode = BoFormMode.fm_UPDATE_MODE;
             });
         }
     }

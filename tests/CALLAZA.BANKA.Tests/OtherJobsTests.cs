@@ -308,9 +308,9 @@ namespace CALLAZA.BANKA.Tests
             Assert.Equal("1" + Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_03") + "KB" + callaza_s_sRun, ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
             Assert.Equal("20240315", entry.DataSources.DBDataSources.Item("OJDT").GetValue("RefDate", 0));
             SAPbouiCOM.Matrix lines = (SAPbouiCOM.Matrix)entry.Items.Item("76").Specific;
-            // the client adds a new line when the last one gets its account; the stand-in does
-            // not, so the credit side (written last) is what the last line shows
-            Assert.Equal("221000|12.50|Poplatok", Cell(lines, "1", lines.RowCount) + "|" + Cell(lines, "6", lines.RowCount) + "|" + Cell(lines, "9", lines.RowCount));
+            // the client adds a new line when the last one gets its account: the credit side is the
+            // line before the empty last one
+            Assert.Equal("221000|12.50|Poplatok", Cell(lines, "1", lines.RowCount - 1) + "|" + Cell(lines, "6", lines.RowCount - 1) + "|" + Cell(lines, "9", lines.RowCount - 1));
             File.Delete(file);
         }
 

@@ -364,16 +364,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture.App.MenuEvent += handler;
             try
             {
+                // the client lists the user tables under its user-defined windows (51200); the
+                // add-on activates the units table's entry
                 Run("menu CALLAZA_LV_NastavMJKV\n");
-                Assert.Equal(new[] { "", "CALLAZA_LV_NastavMJKV" }, activated.ToArray());
-                SAPbouiCOM.Menus windows = callaza_i_fixture.App.Menus.Item("51200").SubMenus;
-                if (!callaza_i_fixture.App.Menus.Exists("51299"))
-                {
-                    windows.Add("51299", "CALLAZA_VMJKV - Jednotky KV DPH", SAPbouiCOM.BoMenuType.mt_STRING, -1);
-                }
-                activated.Clear();
-                Run("menu CALLAZA_LV_NastavMJKV\n");
-                Assert.Equal(new[] { "51299", "CALLAZA_LV_NastavMJKV" }, activated.ToArray());
+                Assert.Equal("CALLAZA_LV_NastavMJKV", activated[1]);
+                Assert.StartsWith("CALLAZA_VMJKV", callaza_i_fixture.App.Menus.Item(activated[0]).String);
             }
             finally
             {
