@@ -415,7 +415,7 @@ namespace CALLAZA.BANKA
                             CALLAZA_m_HandleF120060805(ref pVal, "IP");
                             break;
 
-                        case "KELAR_BPPL": //okno Zálohy
+                        case "WELRILIO_BPPL": //okno Zálohy
                             // This form type is handled without the usual module licence check.
                             m_HandleFormBPPL(pVal);
                             break;

@@ -275,12 +275,12 @@ namespace CALLAZA.BANKA
 
                                                 sboColumn = sboMatrix.Columns.Item(iStartCol);
                                                 // The field type can be read only for columns bound
-                                                // to the @KELAR_BPPL data source; any other column
+                                                // to the @WELRILIO_BPPL data source; any other column
                                                 // keeps "ft_NotDefined" and is therefore compared on
                                                 // its full value.
-                                                if (sboColumn.DataBind != null && sboColumn.DataBind.TableName == "@KELAR_BPPL")
+                                                if (sboColumn.DataBind != null && sboColumn.DataBind.TableName == "@WELRILIO_BPPL")
                                                 {
-                                                    callaza_sBoFieldType = sboForm.DataSources.DBDataSources.Item("@KELAR_BPPL").Fields.Item(sboColumn.DataBind.Alias).Type.ToString();
+                                                    callaza_sBoFieldType = sboForm.DataSources.DBDataSources.Item("@WELRILIO_BPPL").Fields.Item(sboColumn.DataBind.Alias).Type.ToString();
                                                 }
                                                 int iLength = sFind.Length;
                                                 bool bTrimLength = false;

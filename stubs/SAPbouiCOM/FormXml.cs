@@ -200,6 +200,7 @@ namespace SAPbouiCOM
                 {
                     Column col = m.Columns.Add(A(ce, "uid"), (BoFormItemTypes)I(ce, "type", (int)BoFormItemTypes.it_EDIT));
                     col.Title = A(ce, "title");
+                    col.TitleObject.Sortable = B(ce, "sortable", false);
                     col.Description = A(ce, "description");
                     col.Width = I(ce, "width", col.Width);
                     col.Editable = B(ce, "editable", true);

@@ -526,7 +526,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value = "999";
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
             AnswerOpenDialog(xmlFile);
-            output = WaitFor(Run("click active CALLAZA_BNS\n"), "CALLAZA_m_LoadSuvaha_01");
+            Run("click active CALLAZA_BNS\n");
             for (int i = 0; i < 100 && form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value == ""; i++)
             {
                 Thread.Sleep(100);
