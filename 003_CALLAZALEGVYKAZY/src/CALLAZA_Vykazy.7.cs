@@ -414,7 +414,7 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						// The folder and file name are split from the returned path, so the
 						// template reread below looks at the file just written.
-						callaza_i_sOutputDirPath = sNewFilePath.Substring(0, sNewFilePath.LastIndexOf(@"\") + 1);
+						callaza_i_sOutputDirPath = sNewFilePath.Substring(0, sNewFilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
 						callaza_i_sOutputFileName = sNewFilePath.Replace(callaza_i_sOutputDirPath, "");
 
 						XmlWriterSettings xRWSettings = new XmlWriterSettings();
@@ -1017,7 +1017,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					if (sNewFilePath != "")
 					{
-						callaza_i_sOutputDirPath = sNewFilePath.Substring(0, sNewFilePath.LastIndexOf(@"\") + 1);
+						callaza_i_sOutputDirPath = sNewFilePath.Substring(0, sNewFilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
 						callaza_i_sOutputFileName = sNewFilePath.Replace(callaza_i_sOutputDirPath, "");
 
 						XmlWriterSettings xRWSettings = new XmlWriterSettings();

@@ -904,7 +904,7 @@ namespace CALLAZA.LEGVYKAZY
 					// An empty path means no file was chosen, and nothing is written.
 					if (sFileAndPath != "")
 					{
-						callaza_i_sOutputDirPath	= sFileAndPath.Substring(0, sFileAndPath.LastIndexOf("\\") + 1);
+						callaza_i_sOutputDirPath	= sFileAndPath.Substring(0, sFileAndPath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
 						callaza_i_sOutputFileName	= sFileAndPath.Replace(callaza_i_sOutputDirPath,"");
 
 						

@@ -599,9 +599,9 @@ namespace CALLAZA.LEGVYKAZY
                     if (callaza_l_sFilePath != "")
                     {
 
-                        // Splits the chosen path at the last backslash, so the directory keeps its
+                        // Splits the chosen path at the last separator (\ or /), so the directory keeps its
                         // trailing separator and the file name is what is left.
-                        callaza_i_sOutputDirPath = callaza_l_sFilePath.Substring(0, callaza_l_sFilePath.LastIndexOf("\\") + 1);
+                        callaza_i_sOutputDirPath = callaza_l_sFilePath.Substring(0, callaza_l_sFilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                         callaza_i_sOutputFileName = callaza_l_sFilePath.Replace(callaza_i_sOutputDirPath, "");
 
                         XmlWriterSettings xmlWrSettings = new XmlWriterSettings();

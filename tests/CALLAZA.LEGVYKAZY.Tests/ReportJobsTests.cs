@@ -20,6 +20,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
     {
         private readonly LegvFixture callaza_i_fixture;
         private readonly string callaza_i_sDir;
+        private readonly List<string> callaza_i_alTemplates = new List<string>();
 
         public ReportJobsTests(LegvFixture fixture)
         {
@@ -31,6 +32,10 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void Dispose()
         {
             CloseForms();
+            foreach (string code in callaza_i_alTemplates)
+            {
+                callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", code);
+            }
             try
             {
                 Directory.Delete(callaza_i_sDir, true);
@@ -110,11 +115,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return table;
         }
 
-        // A template row of the registry that the parameter forms read (which detail form opens).
+        // A template row of the registry that the parameter forms read (which detail form opens);
+        // the test's rows go when it ends.
         // (A statement's template names its return's template and the day it is valid from.)
         private void Template(string code, int kind, string country, string form, string ofReturn = "", string validFrom = "")
         {
             callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", code);
+            callaza_i_alTemplates.Add(code);
             callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VSAB\" (\"Code\", \"Name\", \"U_CALLAZA_TLAC\", \"U_CALLAZA_STAT\", \"U_CALLAZA_MENA\", \"U_CALLAZA_FORM\", \"U_CALLAZA_SAB\", \"U_CALLAZA_OD\") VALUES (@p0, @p0, @p1, @p2, 'EUR', @p3, @p4, @p5)",
                 code, kind, country, form, ofReturn, validFrom);
         }
@@ -128,8 +135,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return dir;
         }
 
-        // Answers the next file dialog that the add-on shows (its own window, not the client's)
-        // as a user does: types the file name and presses the dialog's button.
+        // Answers the next file dialog (save or open) that the add-on shows (its own window, not
+        // the client's) as a user does: types the file name and presses the dialog's button.
         private static Thread AnswerFileDialog(string path)
         {
             Thread answer = new Thread(() =>
@@ -297,6 +304,51 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("1", xml.SelectSingleNode("/dokument/hlavicka/druhPriznania/opravne").InnerText);
             Assert.Equal("15.02.2024", xml.SelectSingleNode("/dokument/hlavicka/datumVyhotovenia").InnerText);
             Assert.Equal("Firma & syn s.r.o.", xml.SelectSingleNode("/dokument/hlavicka/obchodneMeno/riadok").InnerText);
+        }
+
+        // 1. VAT return (CZ, 2019): the detail form given the procedure's values writes the file
+        // for the tax office from its data set (the template's schema), filled by the template's
+        // map from its items and by the fixed values of its SQL; the file meets the schema.
+        [Fact]
+        public void CzVatReturnWritesItsXmlFromTheSchema()
+        {
+            Template("dph2019cz_1", 1, "CZ", "CALLAZA_FDDPHCZ19");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters("dph2019cz_1");
+            string output = Run("click active CALLAZA_BGZ\n");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
+            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EPSC", "11000", "CALLAZA_EMES", "Praha",
+                "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"));
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDDPHCZ19>("CALLAZA_FDDPHCZ19", parameters);
+
+            string xmlFile = Path.Combine(callaza_i_sDir, "dph2019cz_1.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BXML\n");
+            string text = WaitForFile(xmlFile);
+            for (int i = 0; i < 50 && !text.Contains("</DPHDP3>"); i++)
+            {
+                Thread.Sleep(100);
+                text = File.ReadAllText(xmlFile);
+            }
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(text);
+            Assert.Equal("DPHDP3", xml.DocumentElement.Name);
+            Assert.Equal("01.02", xml.DocumentElement.GetAttribute("verzePis"));
+            XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHDP3/VetaD");
+            Assert.Equal(new[] { "DP3", "DPH", "2024", "01", "15.02.2024" }, new[] { d.GetAttribute("dokument"), d.GetAttribute("k_uladis"), d.GetAttribute("rok"), d.GetAttribute("mesic"), d.GetAttribute("d_poddp") });
+            Assert.Equal("Dlouhá 5", ((XmlElement)xml.SelectSingleNode("/DPHDP3/VetaP")).GetAttribute("ulice"));
+            XmlElement v1 = (XmlElement)xml.SelectSingleNode("/DPHDP3/Veta1");
+            Assert.Equal("1000", v1.GetAttribute("obrat23"));
+            Assert.Equal("210", v1.GetAttribute("dan23"));
+            Assert.False(v1.HasAttribute("obrat5"));
+            Assert.Equal("500", ((XmlElement)xml.SelectSingleNode("/DPHDP3/Veta4")).GetAttribute("pln23"));
+
+            // the file meets the schema the code names (its data set's own element put back)
+            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
+            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_dph2019cz_1.xsd"));
+            XmlDocument wrapped = new XmlDocument();
+            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
+            wrapped.Schemas = schemas;
+            wrapped.Validate(null);
         }
 
         // 2. SK control statement: computed from the return (its procedure, not shipped: the job
@@ -471,12 +523,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // Answers the next open-file dialog with a file, as AnswerFileDialog does the save dialog.
-        private static Thread AnswerOpenDialog(string path)
-        {
-            return AnswerFileDialog(path);
-        }
-
         // 5. Balance sheet (SK, 2009): the parameter form stops at the balance sheet's procedure
         // and opens its detail form; given the procedure's result it prints the FDF, saves the
         // balance sheet to an XML file and loads it again into the form.
@@ -525,7 +571,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
             form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value = "999";
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
-            AnswerOpenDialog(xmlFile);
+            AnswerFileDialog(xmlFile);
             Run("click active CALLAZA_BNS\n");
             for (int i = 0; i < 100 && form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value == ""; i++)
             {
