@@ -32,9 +32,9 @@ namespace CALLAZA.BANKA
                 string sDen;
 
                 sPath = CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath;
-                // The server of the published lists is a setting (CALLAZA_HOBU_URL, default this
+                // The server of the published lists is a setting (CALLAZA_FS_SERVER, default this
                 // machine): the outside server can not be reached here; a replacement serves the same files.
-                sWEB = Environment.GetEnvironmentVariable("CALLAZA_HOBU_URL") ?? "http://localhost:8787/";
+                sWEB = Environment.GetEnvironmentVariable("CALLAZA_FS_SERVER") ?? "http://localhost:8180/";
                 sFileIBAN = "ds_dph_iban";
                 sFileOUD = "ds_dph_oud";
                 // The date stamp caches one zip per day, for example ds_dph_iban20240131.zip, so

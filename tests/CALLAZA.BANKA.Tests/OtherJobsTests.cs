@@ -459,14 +459,14 @@ namespace CALLAZA.BANKA.Tests
             // the register's replacement server on this machine, its address in the add-on's setting
             using (RegisterServer server = new RegisterServer(vatId))
             {
-                Environment.SetEnvironmentVariable("CALLAZA_HOBU_URL", server.Address);
+                Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", server.Address);
                 string output = Capture(() =>
                 {
                     Drive("answer 1", "menu CALLAZA_KB_HOBU");
                     WaitFor(() => Directory.GetFiles(reports, "HOBU_*.txt").Length > reportsBefore);
                     System.Threading.Thread.Sleep(300);
                 });
-                Environment.SetEnvironmentVariable("CALLAZA_HOBU_URL", null);
+                Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", null);
                 Assert.Equal(new[] { "/ds_dph_iban.zip", "/ds_dph_oud.zip" }, server.Requests.ToArray());
                 Assert.True(File.Exists(Path.Combine(reports, "ds_dph_iban" + today + ".zip")));
 
