@@ -201,6 +201,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             List<Regex> texts = AddOnTexts();
             StringBuilder failed = new StringBuilder();
+            // the templates picked on the parameter forms are not registered (rows other tests
+            // left go): a registered template of a foreign currency needs its module, which the
+            // demo lacks, and the parameter form would keep its old template
+            foreach (string[] template in callaza_s_aTemplates)
+            {
+                callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", template[1]);
+            }
             foreach (string[] template in callaza_s_aStatementTemplates)
             {
                 callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", template[0]);
