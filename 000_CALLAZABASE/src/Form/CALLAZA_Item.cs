@@ -11,7 +11,8 @@ namespace CALLAZA.Base.Form
     /// One item of a CALLAZA form. CALLAZA_p_Value is the value as the user sees it (dates
     /// dd.MM.yyyy), CALLAZA_p_ValueConverted the value as the data source holds it (dates
     /// yyyyMMdd, numbers with a point); for a check box both are its on/off value, for an option
-    /// button the value of its data source, for a static text or a button their caption. The
+    /// button the value of its data source, for a static text or a button their caption (setting
+    /// it leaves the caption as it is). The
     /// table column of an item is the alias of its data binding.
     /// </summary>
     public class CALLAZA_Item
@@ -112,8 +113,7 @@ namespace CALLAZA.Base.Form
                 else if (callaza_l_oSpecific is ComboBox) CALLAZA_m_SelectCombo((ComboBox)callaza_l_oSpecific, callaza_l_sValue, callaza_i_clsForm.CALLAZA_p_SboForm);
                 else if (callaza_l_oSpecific is CheckBox) ((CheckBox)callaza_l_oSpecific).Checked = callaza_l_sValue == ((CheckBox)callaza_l_oSpecific).ValOn;
                 else if (callaza_l_oSpecific is OptionBtn) CALLAZA_m_SetOptionValue((OptionBtn)callaza_l_oSpecific, callaza_l_sValue);
-                else if (callaza_l_oSpecific is StaticText) ((StaticText)callaza_l_oSpecific).Caption = callaza_l_sValue;
-                else if (callaza_l_oSpecific is Button) ((Button)callaza_l_oSpecific).Caption = callaza_l_sValue;
+                // a static text or a button has no value: it keeps its caption
             }
         }
 
