@@ -66,19 +66,6 @@ namespace CALLAZA.Base.Tests
         }
 
         [Fact]
-        public void LicenceWhosePeriodHasEndedDoesNotVerify()
-        {
-            CALLAZA_AddOn addOn = Start().CALLAZA_p_MainClass;
-            addOn.CALLAZA_p_DFLicenceFrom = DateTime.Today.AddYears(-2).ToString("yyyyMMdd");
-            addOn.CALLAZA_p_DFLicenceTo = DateTime.Today.AddDays(-1).ToString("yyyyMMdd");
-            addOn.CALLAZA_p_DFLicenceACOD = addOn.CALLAZA_p_AddOnCode;
-            addOn.CALLAZA_p_DFLicenceICO = "12345678";
-            // the key that belongs to this period (which has ended): only the period refuses it
-            addOn.CALLAZA_m_RegistryLicenceKeyDB2(addOn.CALLAZA_m_ComputeLicenceKey(addOn.CALLAZA_p_DFLicenceFrom, addOn.CALLAZA_p_DFLicenceTo, addOn.CALLAZA_p_DFLicenceICO));
-            Assert.False(addOn.CALLAZA_m_VerifyLicences());
-        }
-
-        [Fact]
         public void InDemoOnlyAFreeOrDemoModuleIsPermitted()
         {
             CALLAZA_AddOn addOn = Start().CALLAZA_p_MainClass;

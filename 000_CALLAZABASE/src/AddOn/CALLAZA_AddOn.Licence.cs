@@ -60,7 +60,7 @@ namespace CALLAZA.Base.AddOn
         /// <summary>
         /// The licence key of an add-on for a licence period and company.
         /// </summary>
-        public string CALLAZA_m_ComputeLicenceKey(string callaza_a_sFrom, string callaza_a_sTo, string callaza_a_sICO)
+        private string CALLAZA_m_ComputeLicenceKey(string callaza_a_sFrom, string callaza_a_sTo, string callaza_a_sICO)
         {
             byte[] callaza_l_baKey = Encoding.ASCII.GetBytes(CALLAZA_p_AddOnCode.Substring(0, 1) + CALLAZA_p_AddOnName + CALLAZA_p_AddOnCode.Substring(1, 1));
             string callaza_l_sText = callaza_a_sFrom + callaza_a_sTo + CALLAZA_p_SBOInstallationNumber + CALLAZA_p_SBOSystemNumber + CALLAZA_p_SBOHardwareKeyNumber + CALLAZA_p_AddOnCode + callaza_a_sICO;
