@@ -581,6 +581,55 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("200.50", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
         }
 
+        // 5. Profit and loss (SK, 2009): its detail form, given through its parameter form the
+        // result of the statement's procedure (not shipped), prints the FDF, saves the statement
+        // to an XML file and loads it again.
+        [Fact]
+        public void ProfitAndLossIsPrintedSavedAndLoadedAgain()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS>("CALLAZA_FDPVZS", null);
+            Give(parameters, "callaza_i_sTemplateVZS", "vykazZiSt2009sk_1");
+            Give(parameters, "callaza_i_bZaokruhlovanie", true);
+            Give(parameters, "callaza_i_dtResultVZS", Row("CALLAZA_EICO", "87654321", "CALLAZA_EUL", "Dlhá 2",
+                "CALLAZA_E0011", "2500", "CALLAZA_E0012", "10.25", "CALLAZA_E0034", "-3"));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS9>("CALLAZA_FDVZS9", parameters);
+            Assert.Equal("vykazZiSt2009sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
+
+            string outputDir = OutputDir();
+            foreach (string old in Directory.GetFiles(outputDir, "vykazZiSt2009sk_1_*"))
+            {
+                File.Delete(old);
+            }
+            string output = Run("click active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
+            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "vykazZiSt2009sk_1_*.fdf").Single());
+            Assert.Contains("<< /T (EICO) /V (87654321) >>", fdf);
+            Assert.Contains("<< /T (R0011) /V (2500.00) >>", fdf);
+            Assert.Contains("<< /T (R0012) /V (10.25) >>", fdf);
+            Assert.Contains("<< /T (R0034) /V (-3.00) >>", fdf);
+            Assert.Contains("<< /T (R0021) /V () >>", fdf);
+
+            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiSt2009sk_1.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BUS\n");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(WaitForFile(xmlFile));
+            Assert.Equal("vykazZiSt2009sk_1", xml.SelectSingleNode("/CALLAZA_VZS/CALLAZA_V_VZS/template").InnerText);
+            Assert.Equal("10.25", xml.SelectSingleNode("/CALLAZA_VZS/CALLAZA_MAP[sboItem='CALLAZA_E0012']/tmpValue").InnerText);
+            for (int i = 0; i < 50 && IsSaving(form); i++)
+            {
+                Thread.Sleep(100);
+            }
+            form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value = "999";
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BNS\n");
+            for (int i = 0; i < 100 && form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value != "10.25"; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal("10.25", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
+        }
+
         // Whether a form's save thread still runs (its flag callaza_i_bThread).
         private static bool IsSaving(object form)
         {
