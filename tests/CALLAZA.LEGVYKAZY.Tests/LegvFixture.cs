@@ -1,9 +1,4 @@
 using System;
-using System.IO;
-using System.Reflection;
-using System.Text;
-using System.Threading;
-using CALLAZA.Base.MainAddOn;
 using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
@@ -15,15 +10,10 @@ namespace CALLAZA.LEGVYKAZY.Tests
     // the segment is not active, the main add-on's own upgrade (menu CALLAZA_AB_UpgradeN) and
     // activation (menu CALLAZA_AB_AktivaciaA) run first, as a user would do it, and the add-ons
     // start again. The licence stays as it is (none: demo mode).
-    public sealed class LegvFixture : IDisposable
+    public sealed class LegvFixture : CALLAZA.Tests.SegmentFixture
     {
-        private readonly Tee callaza_i_out = new Tee(Console.Out);
-        private SAPbobsCOM.Company callaza_i_company;
-
-        public LegvFixture()
+        public LegvFixture() : base("LV")
         {
-            SAPbouiCOM.Application.Out = callaza_i_out;
-            Start();
             if (Legv.CALLAZA_p_AddOnAllOK && !Legv.CALLAZA_m_TestCompany(Legv.CALLAZA_p_CompanyDataset))
             {
                 // the company resource has tables or fields that this database lacks (it was
@@ -45,142 +35,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             StartOutput = TakeOutput();
         }
 
-        /// <summary>The add-ons' shared state; the main add-on is its CALLAZA_p_MainClass.</summary>
-        public CALLAZA_MainAddOn Main { get; private set; }
-
-        /// <summary>The client stand-in the add-ons run in.</summary>
-        public SAPbouiCOM.Application App { get { return Main.CALLAZA_p_SboApplication; } }
-
         /// <summary>LEGVYKAZY's add-on object, as the start made it.</summary>
-        public CALLAZA.LEGVYKAZY.CALLAZA_AddOn Legv { get; private set; }
-
-        /// <summary>The company database the add-ons work on.</summary>
-        public SAPbobsCOM.Company Company { get { return callaza_i_company; } }
-
-        /// <summary>What the last start printed (start-up lines, message boxes, status bar).</summary>
-        public string StartOutput { get; private set; }
-
-        /// <summary>Runs a command on the company database (values bound as @p0, @p1 ...).</summary>
-        public void Exec(string sql, params object[] values)
-        {
-            ((SAPbobsCOM.Recordset)callaza_i_company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset)).DoQuery(sql, values);
-        }
-
-        /// <summary>What the client printed since the last call (message boxes, status bar).</summary>
-        public string TakeOutput()
-        {
-            return callaza_i_out.Take();
-        }
-
-        private void Start()
-        {
-            if (callaza_i_company != null)
-            {
-                callaza_i_company.Disconnect();
-            }
-            callaza_i_company = new SAPbobsCOM.Company();
-            Assert.True(callaza_i_company.Connect() == 0, "the company database can not be opened: " + callaza_i_company.GetLastErrorDescription());
-            SAPbouiCOM.Application app = new SAPbouiCOM.Application();
-            app.Company.SetDICompany(callaza_i_company);
-            Main = new CALLAZA_MainAddOn();
-            Main.CALLAZA_p_SboApplication = app;
-            TextWriter console = Console.Out;
-            Console.SetOut(callaza_i_out);
-            try
-            {
-                Assert.True(CALLAZA.Start.Program.CALLAZA_m_StartAddOns(Main, AppDomain.CurrentDomain.BaseDirectory), "the main add-on did not start");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.True(Main.CALLAZA_p_Segments.ContainsKey("LV"), "LEGVYKAZY did not start: " + callaza_i_out.Text);
-            Legv = (CALLAZA.LEGVYKAZY.CALLAZA_AddOn)Main.CALLAZA_p_Segments["LV"][0].CALLAZA_p_Class;
-        }
-
-        // Opens a form of the main add-on by its menu, ticks LEGVYKAZY's row, presses OK and waits
-        // for the form's work to end (the upgrade runs on a thread of the form).
-        private void RunMainAddOnForm(string menuUID)
-        {
-            App.ActivateMenuItem(menuUID);
-            SAPbouiCOM.Form form = App.Forms.ActiveForm;
-            CALLAZA.Base.Form.CALLAZA_Form clsForm = Main.CALLAZA_p_MainClass.CALLAZA_p_CurrentForm;
-            for (int i = 1; i <= 6; i++)
-            {
-                if (clsForm.CALLAZA_p_Items.CALLAZA_m_Contains("CALLAZA_ES" + i + "N") && ((SAPbouiCOM.EditText)form.Items.Item("CALLAZA_ES" + i + "N").Specific).Value == Legv.CALLAZA_p_AddOnName)
-                {
-                    SAPbouiCOM.Item option = form.Items.Item("CALLAZA_OS" + i + "A");
-                    if (option.Enabled && !((SAPbouiCOM.CheckBox)option.Specific).Checked)
-                    {
-                        option.Click(SAPbouiCOM.BoCellClickType.ct_Regular);
-                    }
-                }
-            }
-            if (form.Mode != SAPbouiCOM.BoFormMode.fm_UPDATE_MODE)
-            {
-                form.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
-            }
-            form.Items.Item("1").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
-            FieldInfo thread = clsForm.GetType().GetField("callaza_i_WorkThread", BindingFlags.Instance | BindingFlags.NonPublic);
-            Thread work = thread != null ? (Thread)thread.GetValue(clsForm) : null;
-            if (work != null)
-            {
-                Assert.True(work.Join(TimeSpan.FromMinutes(5)), menuUID + " did not end");
-            }
-            form.Close();
-        }
-
-        public void Dispose()
-        {
-            if (callaza_i_company != null)
-            {
-                callaza_i_company.Disconnect();
-            }
-        }
-
-        // Writes through to the console and keeps what was written.
-        private sealed class Tee : TextWriter
-        {
-            private readonly TextWriter callaza_i_console;
-            private readonly StringBuilder callaza_i_text = new StringBuilder();
-
-            public Tee(TextWriter console)
-            {
-                callaza_i_console = console;
-            }
-
-            public override Encoding Encoding { get { return Encoding.UTF8; } }
-
-            public string Text { get { lock (callaza_i_text) { return callaza_i_text.ToString(); } } }
-
-            public string Take()
-            {
-                lock (callaza_i_text)
-                {
-                    string text = callaza_i_text.ToString();
-                    callaza_i_text.Clear();
-                    return text;
-                }
-            }
-
-            public override void Write(char value)
-            {
-                lock (callaza_i_text)
-                {
-                    callaza_i_text.Append(value);
-                    callaza_i_console.Write(value);
-                }
-            }
-
-            public override void Write(string value)
-            {
-                lock (callaza_i_text)
-                {
-                    callaza_i_text.Append(value);
-                    callaza_i_console.Write(value);
-                }
-            }
-        }
+        public CALLAZA.LEGVYKAZY.CALLAZA_AddOn Legv { get { return (CALLAZA.LEGVYKAZY.CALLAZA_AddOn)Segment; } }
     }
 
     [CollectionDefinition("LEGVYKAZY")]
