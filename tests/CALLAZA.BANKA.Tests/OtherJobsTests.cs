@@ -25,7 +25,7 @@ namespace CALLAZA.BANKA.Tests
         public OtherJobsTests(BankaFixture fixture)
         {
             callaza_i_fixture = fixture;
-            CloseForms();
+            callaza_i_fixture.CloseForms();
         }
 
         private SAPbouiCOM.Application App { get { return callaza_i_fixture.App; } }
@@ -49,7 +49,7 @@ namespace CALLAZA.BANKA.Tests
         {
             CashDeskValidValues();
             string code = "PK" + callaza_s_sRun;
-            string output = Drive(
+            string output = callaza_i_fixture.Drive(
                 "menu CALLAZA_KB_Pokladna",
                 "click active CALLAZA_BADD",
                 "set active CALLAZA_EKOD " + code,
@@ -62,21 +62,21 @@ namespace CALLAZA.BANKA.Tests
                 "set active CALLAZA_CDD PD",
                 "click active 1",
                 "forms");
-            Assert.Equal("211000", Value("SELECT \"U_UcetPokl\" FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
-            Assert.Equal("UP;10;PD", Value("SELECT \"U_ZpusZaokr\" || ';' || \"U_ZaokrNa\" || ';' || \"U_PrefDokl\" FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("211000", callaza_i_fixture.Value("SELECT \"U_UcetPokl\" FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("UP;10;PD", callaza_i_fixture.Value("SELECT \"U_ZpusZaokr\" || ';' || \"U_ZaokrNa\" || ';' || \"U_PrefDokl\" FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
             // the desk's form closed, the list shows the new desk
             Assert.Equal("CALLAZA_FVPOKL", App.Forms.ActiveForm.TypeEx);
-            Assert.Contains(code, Drive("print active"));
+            Assert.Contains(code, callaza_i_fixture.Drive("print active"));
 
             // the same code again: the add-on says so and keeps the form open
-            output = Drive(
+            output = callaza_i_fixture.Drive(
                 "click active CALLAZA_BADD",
                 "set active CALLAZA_EKOD " + code,
                 "set active CALLAZA_ENAZ Druhá",
                 "click active 1");
-            Assert.Contains(Text("CALLAZA_FDPOKL", "CALLAZA_m_ADD_Pokladna_01"), output);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPOKL", "CALLAZA_m_ADD_Pokladna_01"), output);
             Assert.Equal("CALLAZA_FDPOKL", App.Forms.ActiveForm.TypeEx);
-            Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("1", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
         }
 
         [Fact]
@@ -90,21 +90,21 @@ namespace CALLAZA.BANKA.Tests
             Account("501000", "Spotreba", "##");
             Account("668000", "Zaokrúhlenie výnos", "##");
             Account("568000", "Zaokrúhlenie náklad", "##");
-            string indicator = Value("SELECT \"Indicator\" FROM \"OFPR\" WHERE CURRENT_DATE BETWEEN \"F_RefDate\" AND \"T_RefDate\"");
+            string indicator = callaza_i_fixture.Value("SELECT \"Indicator\" FROM \"OFPR\" WHERE CURRENT_DATE BETWEEN \"F_RefDate\" AND \"T_RefDate\"");
             if (indicator == "")
             {
                 indicator = DateTime.Today.Year.ToString(CultureInfo.InvariantCulture);
-                Exec("INSERT INTO \"OFPR\" (\"AbsEntry\", \"Code\", \"Name\", \"F_RefDate\", \"T_RefDate\", \"Indicator\") SELECT COALESCE(MAX(\"AbsEntry\"), 0) + 1, @p0, @p0, @p1, @p2, @p0 FROM \"OFPR\"",
+                callaza_i_fixture.Exec("INSERT INTO \"OFPR\" (\"AbsEntry\", \"Code\", \"Name\", \"F_RefDate\", \"T_RefDate\", \"Indicator\") SELECT COALESCE(MAX(\"AbsEntry\"), 0) + 1, @p0, @p0, @p1, @p2, @p0 FROM \"OFPR\"",
                     indicator, new DateTime(DateTime.Today.Year, 1, 1), new DateTime(DateTime.Today.Year, 12, 31));
             }
             int seriesP = Series("24", prefix + "P", indicator), seriesV = Series("46", prefix + "V", indicator);
-            Exec("INSERT INTO \"@WELRILIO_BCISPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_NazPokl\", \"U_UcetPokl\", \"U_UcetZaokrP\", \"U_UcetZaokrV\", \"U_ZpusZaokr\", \"U_ZaokrNa\", \"U_PrefDokl\")"
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BCISPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_NazPokl\", \"U_UcetPokl\", \"U_UcetZaokrP\", \"U_UcetZaokrV\", \"U_ZpusZaokr\", \"U_ZaokrNa\", \"U_PrefDokl\")"
                 + " VALUES (@p0, @p0, @p1, 'Pokladňa', '211000', '668000', '568000', 'UP', '10', @p2)", "D" + callaza_s_sRun, code, prefix);
 
             // the desk's operations: the desk opened from the list by its code (link), an
             // operation a row, each new row added by the form when the code of the last one is left
-            string row = Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
-            Drive(
+            string row = callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
+            callaza_i_fixture.Drive(
                 "menu CALLAZA_KB_Pokladna",
                 "select active CALLAZA_MPOKL " + row + " CALLAZA_KOD link",
                 "cell active CALLAZA_M CALLAZA_TPO 1 P",
@@ -116,42 +116,42 @@ namespace CALLAZA.BANKA.Tests
                 "cell active CALLAZA_M CALLAZA_NPO 2 Nákup",
                 "cell active CALLAZA_M CALLAZA_UPO 2 501000",
                 "click active 1");
-            Assert.Equal("NAK:V:501000;TRZ:P:604000", Value("SELECT STRING_AGG(\"U_KodPoklOper\" || ':' || \"U_TypPokl\" || ':' || \"U_UcetPO\", ';' ORDER BY \"U_KodPoklOper\") FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("NAK:V:501000;TRZ:P:604000", callaza_i_fixture.Value("SELECT STRING_AGG(\"U_KodPoklOper\" || ':' || \"U_TypPokl\" || ':' || \"U_UcetPO\", ';' ORDER BY \"U_KodPoklOper\") FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
             Assert.Equal("CALLAZA_FVPOKL", App.Forms.ActiveForm.TypeEx);
 
             // the desk opened: its expense document comes first (the client's menu 2818 opens
             // its outgoing payment form 426, which the add-on makes a desk document)
             CALLAZA_FVPOKL desks = (CALLAZA_FVPOKL)Banka.CALLAZA_p_FormsCollection[App.Forms.ActiveForm.UniqueID];
-            Drive("select active CALLAZA_MPOKL " + row + " Col0", "click active CALLAZA_BOP");
+            callaza_i_fixture.Drive("select active CALLAZA_MPOKL " + row + " Col0", "click active CALLAZA_BOP");
             Assert.True(desks.CALLAZA_p_ActivatedV, "the desk did not open");
             SAPbouiCOM.Form expense = PaymentForm("426", "OVPM", "VPM4", seriesV);
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna426_LoadF(Event(expense, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
-            Assert.Equal(Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_02") + code, expense.Title);
+            Assert.Equal(callaza_i_fixture.Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_02") + code, expense.Title);
             Assert.Equal(seriesV.ToString(CultureInfo.InvariantCulture), ((SAPbouiCOM.ComboBox)expense.Items.Item("87").Specific).Value);
 
             // the account lines: the tab selects the desk's currency, whose operations the
             // default-operation combo offers; a click on an empty line's account fills it from
             // the operation; the rounding goes to the last line
-            Drive("click " + expense.UniqueID + " 58");
+            callaza_i_fixture.Drive("click " + expense.UniqueID + " 58");
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "58"), desks);
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ComboSelectF(Event(expense, SAPbouiCOM.BoEventTypes.et_COMBO_SELECT, "74"));
             SAPbouiCOM.ValidValues operations = ((SAPbouiCOM.ComboBox)expense.Items.Item("cmKPoklO").Specific).ValidValues;
             // the expense operations of the desk, after an empty choice
             Assert.Equal("|NAK", string.Join("|", new List<SAPbouiCOM.ValidValue>(operations).ConvertAll(v => v.Value)));
-            Drive("set " + expense.UniqueID + " cmKPoklO NAK");
+            callaza_i_fixture.Drive("set " + expense.UniqueID + " cmKPoklO NAK");
             SAPbouiCOM.ItemEvent click = Event(expense, SAPbouiCOM.BoEventTypes.et_CLICK, "71");
             click.ColUID = "8";
             click.Row = 1;
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ClickT(click);
             SAPbouiCOM.Matrix lines = (SAPbouiCOM.Matrix)expense.Items.Item("71").Specific;
             Assert.Equal("501000|Nákup", Cell(lines, "8", 1) + "|" + Cell(lines, "3", 1));
-            Drive("cell " + expense.UniqueID + " 71 5 1 12.31", "set " + expense.UniqueID + " 77 12.31");
+            callaza_i_fixture.Drive("cell " + expense.UniqueID + " 71 5 1 12.31", "set " + expense.UniqueID + " 77 12.31");
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna_ItemPressedF(Event(expense, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "btZaokr"), desks);
             Assert.Equal("568000|0.09", Cell(lines, "8", 2) + "|" + Cell(lines, "5", 2));
 
             // added as a payment of the desk with its series
-            Drive("click " + expense.UniqueID + " 1");
-            Assert.Equal(seriesV + "|" + code, Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"OVPM\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
+            callaza_i_fixture.Drive("click " + expense.UniqueID + " 1");
+            Assert.Equal(seriesV + "|" + code, callaza_i_fixture.Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"OVPM\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
 
             // the receipt: the expense's button closes it; the desks' list, active again, opens
             // the receipt (the client's menu 2817, its incoming payment form 170)
@@ -160,32 +160,32 @@ namespace CALLAZA.BANKA.Tests
             Assert.True(desks.CALLAZA_p_ActivatedP && !desks.CALLAZA_p_CompletedV, "the receipt was not asked for");
             SAPbouiCOM.Form receipt = PaymentForm("170", "ORCT", "RCT4", seriesP);
             CALLAZA_Pokladna.CALLAZA_m_HandleFormPokladna170_LoadF(Event(receipt, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""), desks);
-            Assert.Equal(Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_01") + code, receipt.Title);
-            Drive("click " + receipt.UniqueID + " 1");
-            Assert.Equal(seriesP + "|" + code, Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"ORCT\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
+            Assert.Equal(callaza_i_fixture.Text("CALLAZA_FVPOKL", "CALLAZA_m_PokladnaInit_01") + code, receipt.Title);
+            callaza_i_fixture.Drive("click " + receipt.UniqueID + " 1");
+            Assert.Equal(seriesP + "|" + code, callaza_i_fixture.Value("SELECT \"Series\" || '|' || \"U_WELRILIO_Pokl\" FROM \"ORCT\" WHERE \"U_WELRILIO_Pokl\" = @p0", code));
         }
 
         [Fact]
         public void ADeskWithPaymentsIsDeletedOnlyWhenTheUserConfirmsIt()
         {
             string code = "DD" + callaza_s_sRun;
-            Exec("INSERT INTO \"@WELRILIO_BCISPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_NazPokl\") VALUES (@p0, @p0, @p1, 'Na zmazanie')", "E" + callaza_s_sRun, code);
-            Exec("INSERT INTO \"@WELRILIO_BOPERPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_TypPokl\", \"U_KodPoklOper\") VALUES (@p0, @p0, @p1, 'P', 'X')", "E" + callaza_s_sRun, code);
-            Exec("INSERT INTO \"OVPM\" (\"DocEntry\", \"DocNum\", \"U_WELRILIO_Pokl\") SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1, COALESCE(MAX(\"DocEntry\"), 0) + 1, @p0 FROM \"OVPM\"", code);
-            string row = Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BCISPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_NazPokl\") VALUES (@p0, @p0, @p1, 'Na zmazanie')", "E" + callaza_s_sRun, code);
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BOPERPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_TypPokl\", \"U_KodPoklOper\") VALUES (@p0, @p0, @p1, 'P', 'X')", "E" + callaza_s_sRun, code);
+            callaza_i_fixture.Exec("INSERT INTO \"OVPM\" (\"DocEntry\", \"DocNum\", \"U_WELRILIO_Pokl\") SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1, COALESCE(MAX(\"DocEntry\"), 0) + 1, @p0 FROM \"OVPM\"", code);
+            string row = callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" <= @p0", code);
 
             // the desk has payments: the add-on says so, and "No" keeps it
-            string output = Drive("menu CALLAZA_KB_Pokladna", "select active CALLAZA_MPOKL " + row + " Col0", "answer 2", "click active CALLAZA_BDEL");
-            Assert.Contains(Text("CALLAZA_FVPOKL", "CALLAZA_m_DELETE_Pokladna_01"), output);
-            Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            string output = callaza_i_fixture.Drive("menu CALLAZA_KB_Pokladna", "select active CALLAZA_MPOKL " + row + " Col0", "answer 2", "click active CALLAZA_BDEL");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FVPOKL", "CALLAZA_m_DELETE_Pokladna_01"), output);
+            Assert.Equal("1", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
 
             // no desk chosen: nothing to delete
-            Assert.Contains(Text("CALLAZA_FVPOKL", "CALLAZA_m_DELETE_Pokladna_03"), Drive("click active CALLAZA_BDEL"));
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FVPOKL", "CALLAZA_m_DELETE_Pokladna_03"), callaza_i_fixture.Drive("click active CALLAZA_BDEL"));
 
             // confirmed: the desk and its operations go
-            Drive("select active CALLAZA_MPOKL " + row + " Col0", "answer 1", "click active CALLAZA_BDEL");
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            callaza_i_fixture.Drive("select active CALLAZA_MPOKL " + row + " Col0", "answer 1", "click active CALLAZA_BDEL");
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BCISPOKL\" WHERE \"U_KodPokl\" = @p0", code));
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BOPERPOKL\" WHERE \"U_KodPokl\" = @p0", code));
         }
 
         #endregion
@@ -196,11 +196,11 @@ namespace CALLAZA.BANKA.Tests
         public void OffsettingOfAReconciliationIsRecordedOnceWithThePartnersAddress()
         {
             string partner = "Z" + callaza_s_sRun;
-            int recon = int.Parse(Value("SELECT COALESCE(MAX(\"ReconNum\"), 0) + 1 FROM \"OITR\""), CultureInfo.InvariantCulture);
-            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"Address\", \"Block\", \"ZipCode\", \"City\") VALUES (@p0, 'Partner zápočtu', 'C', 'Hlavná 5', '', '81101', 'Bratislava')", partner);
-            Exec("INSERT INTO \"OITR\" (\"ReconNum\", \"ReconDate\", \"ReconType\", \"Total\", \"Canceled\") VALUES (@p0, @p1, '0', 100, 'N')", recon, DateTime.Today);
-            Exec("INSERT INTO \"ITR1\" (\"ReconNum\", \"LineSeq\", \"ShortName\", \"ReconSum\", \"IsCredit\") VALUES (@p0, 0, @p1, 100, 'D'), (@p0, 1, @p1, 100, 'C')", recon, partner);
-            if (Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BZAPOCTY'") == "0")
+            int recon = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"ReconNum\"), 0) + 1 FROM \"OITR\""), CultureInfo.InvariantCulture);
+            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"Address\", \"Block\", \"ZipCode\", \"City\") VALUES (@p0, 'Partner zápočtu', 'C', 'Hlavná 5', '', '81101', 'Bratislava')", partner);
+            callaza_i_fixture.Exec("INSERT INTO \"OITR\" (\"ReconNum\", \"ReconDate\", \"ReconType\", \"Total\", \"Canceled\") VALUES (@p0, @p1, '0', 100, 'N')", recon, DateTime.Today);
+            callaza_i_fixture.Exec("INSERT INTO \"ITR1\" (\"ReconNum\", \"LineSeq\", \"ShortName\", \"ReconSum\", \"IsCredit\") VALUES (@p0, 0, @p1, 100, 'D'), (@p0, 1, @p1, 100, 'C')", recon, partner);
+            if (callaza_i_fixture.Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BZAPOCTY'") == "0")
             {
                 Series("WELRILIO_BZAPOCTY", "ZAP", "");
             }
@@ -208,26 +208,26 @@ namespace CALLAZA.BANKA.Tests
             {
                 // a new offsetting: the reconciliation typed fills the partner, its address,
                 // the date and the number
-                Drive("menu CALLAZA_KB_Zapocty", "set active CALLAZA_ENUMO " + recon, "set active CALLAZA_THRDT Vzájomný zápočet pohľadávok", "click active 1");
+                callaza_i_fixture.Drive("menu CALLAZA_KB_Zapocty", "set active CALLAZA_ENUMO " + recon, "set active CALLAZA_THRDT Vzájomný zápočet pohľadávok", "click active 1");
                 Assert.Equal(partner + "|Partner zápočtu|Hlavná 5 \r\n81101 Bratislava|Vzájomný zápočet pohľadávok",
-                    Value("SELECT \"U_CardCode\" || '|' || \"U_CardName\" || '|' || \"U_Address\" || '|' || \"U_HrdTxt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
-                Assert.Equal(DateTime.Today, DateTime.Parse(Value("SELECT \"U_DtCrt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon), CultureInfo.InvariantCulture));
+                    callaza_i_fixture.Value("SELECT \"U_CardCode\" || '|' || \"U_CardName\" || '|' || \"U_Address\" || '|' || \"U_HrdTxt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
+                Assert.Equal(DateTime.Today, DateTime.Parse(callaza_i_fixture.Value("SELECT \"U_DtCrt\" FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon), CultureInfo.InvariantCulture));
 
                 // its report (Zapocet88, the settings naming none): the viewer's login reads the
                 // report password stored encrypted in the main add-on's settings, and stops there
                 Assert.Contains("CALLAZA_FDZAP.CALLAZA_m_ThreadTlac: " + CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, Threaded("click active CALLAZA_BTZAP"));
 
                 // the same reconciliation again, and one that does not exist, are refused
-                string output = Drive("mode active add", "set active CALLAZA_ENUMO " + recon);
-                Assert.Contains(Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_02").Replace("%par1%", recon.ToString(CultureInfo.InvariantCulture)), output);
-                output = Drive("set active CALLAZA_ENUMO 99999999");
-                Assert.Contains(Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_03").Replace("%par1%", "99999999"), output);
-                Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
+                string output = callaza_i_fixture.Drive("mode active add", "set active CALLAZA_ENUMO " + recon);
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_02").Replace("%par1%", recon.ToString(CultureInfo.InvariantCulture)), output);
+                output = callaza_i_fixture.Drive("set active CALLAZA_ENUMO 99999999");
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDZAP", "CALLAZA_m_ValidateItem_03").Replace("%par1%", "99999999"), output);
+                Assert.Equal("1", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon));
             }
             finally
             {
                 // the demo limit counts the offsettings: the test takes its own away
-                Exec("DELETE FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon);
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BZAPOCTY\" WHERE \"U_NumOsdh\" = @p0", recon);
             }
         }
 
@@ -243,38 +243,38 @@ namespace CALLAZA.BANKA.Tests
             Account("311000", "Odberatelia", "##");
             Account("378100", "Postúpené pohľadávky", "##");
             Account("379200", "Odpis pohľadávok", "##");
-            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"DebPayAcct\") VALUES (@p0, 'Faktor a.s.', 'C', '379100'), (@p1, 'Odberateľ s.r.o.', 'C', '311000')", factor, customer);
-            int invoice = int.Parse(Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OINV\""), CultureInfo.InvariantCulture);
-            Exec("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocTotal\", \"PaidToDate\", \"DocStatus\")"
+            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"DebPayAcct\") VALUES (@p0, 'Faktor a.s.', 'C', '379100'), (@p1, 'Odberateľ s.r.o.', 'C', '311000')", factor, customer);
+            int invoice = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OINV\""), CultureInfo.InvariantCulture);
+            callaza_i_fixture.Exec("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocTotal\", \"PaidToDate\", \"DocStatus\")"
                 + " VALUES (@p0, @p0, '13', @p1, 'Odberateľ s.r.o.', @p2, @p3, 'EUR', 1200.50, 0, 'O')", invoice, customer, DateTime.Today, DateTime.Today.AddDays(30));
-            if (Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BFAKT'") == "0")
+            if (callaza_i_fixture.Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BFAKT'") == "0")
             {
                 Series("WELRILIO_BFAKT", "FAKT", "");
             }
             // without the factoring accounts in the settings no invoice can be chosen
             Settings("U_WELRILIO_FPPAC", "");
-            Assert.Contains(Text("CALLAZA_FDFAKT", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02"), Drive("menu CALLAZA_KB_Faktor", "click active CALLAZA_BADD"));
-            CloseForms();
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDFAKT", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02"), callaza_i_fixture.Drive("menu CALLAZA_KB_Faktor", "click active CALLAZA_BADD"));
+            callaza_i_fixture.CloseForms();
             Settings("U_WELRILIO_FPPAC", "378100");
             Settings("U_WELRILIO_FOPAC", "379200");
 
             // the factoring company, the customer's open invoice chosen (FVFAKT), the document added
-            Drive("menu CALLAZA_KB_Faktor", "set active CALLAZA_ECC " + factor, "set active CALLAZA_ECN Faktor a.s.", "click active CALLAZA_BADD",
+            callaza_i_fixture.Drive("menu CALLAZA_KB_Faktor", "set active CALLAZA_ECC " + factor, "set active CALLAZA_ECN Faktor a.s.", "click active CALLAZA_BADD",
                 "set active CALLAZA_EODB1 " + customer, "set active CALLAZA_EODB2 " + customer, "click active CALLAZA_BFIL");
             Assert.Equal("CALLAZA_FVFAKT", App.Forms.ActiveForm.TypeEx);
-            Drive("cell active CALLAZA_MDOC Col2 1 Y", "click active CALLAZA_BNEXT");
+            callaza_i_fixture.Drive("cell active CALLAZA_MDOC Col2 1 Y", "click active CALLAZA_BNEXT");
             Assert.Equal("CALLAZA_FDFAKT", App.Forms.ActiveForm.TypeEx);
-            Drive("click active 1");
+            callaza_i_fixture.Drive("click active 1");
 
-            string entry = Value("SELECT H.\"DocEntry\" FROM \"@WELRILIO_BFAKT\" H JOIN \"@WELRILIO_BFAKT1\" L ON L.\"DocEntry\" = H.\"DocEntry\" WHERE H.\"U_CardCode\" = @p0 AND L.\"U_BaseEntr\" = @p1", factor, invoice);
+            string entry = callaza_i_fixture.Value("SELECT H.\"DocEntry\" FROM \"@WELRILIO_BFAKT\" H JOIN \"@WELRILIO_BFAKT1\" L ON L.\"DocEntry\" = H.\"DocEntry\" WHERE H.\"U_CardCode\" = @p0 AND L.\"U_BaseEntr\" = @p1", factor, invoice);
             Assert.NotEqual("", entry);
-            string transId = Value("SELECT \"U_TransId\" FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
+            string transId = callaza_i_fixture.Value("SELECT \"U_TransId\" FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
             // the receivable goes to the factor: 379100 / 378100 and 379200 / the customer's 311000
-            string lines = Value("SELECT STRING_AGG(\"Account\" || ':' || TO_CHAR(COALESCE(\"Debit\", 0), 'FM999990.00') || ':' || TO_CHAR(COALESCE(\"Credit\", 0), 'FM999990.00'), ';' ORDER BY \"Line_ID\") FROM \"JDT1\" WHERE \"TransId\" = @p0",
+            string lines = callaza_i_fixture.Value("SELECT STRING_AGG(\"Account\" || ':' || TO_CHAR(COALESCE(\"Debit\", 0), 'FM999990.00') || ':' || TO_CHAR(COALESCE(\"Credit\", 0), 'FM999990.00'), ';' ORDER BY \"Line_ID\") FROM \"JDT1\" WHERE \"TransId\" = @p0",
                 int.Parse(transId, CultureInfo.InvariantCulture));
             // the demo limit counts the factoring documents: the test takes its own away
-            Exec("DELETE FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
-            Exec("DELETE FROM \"@WELRILIO_BFAKT\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
+            callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
+            callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BFAKT\" WHERE \"DocEntry\" = @p0", int.Parse(entry, CultureInfo.InvariantCulture));
             Assert.Equal("379100:1200.50:0.00;378100:0.00:1200.50;379200:1200.50:0.00;311000:0.00:1200.50", lines);
         }
 
@@ -290,22 +290,22 @@ namespace CALLAZA.BANKA.Tests
             SAPbouiCOM.Form entry = JournalEntryForm();
             // the add-on's import button on the client's journal entry form (its load hook)
             Hook("CALLAZA_m_CreateImportButton", Event(entry, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""));
-            Assert.Equal(Text("CALLAZA_SAPFORM", "CALLAZA_m_CreateImportButton_01"), ((SAPbouiCOM.Button)entry.Items.Item("CALLAZA_BIMPD").Specific).Caption);
+            Assert.Equal(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_CreateImportButton_01"), ((SAPbouiCOM.Button)entry.Items.Item("CALLAZA_BIMPD").Specific).Caption);
 
             // a file with an account that does not exist: reported, nothing imported
             string file = Path.Combine(Path.GetTempPath(), "KB" + callaza_s_sRun + ".csv");
             File.WriteAllText(file, "15.03.2024;518000;999999;12,50;12,50;;;Poplatok\r\n");
-            Drive("answer 1");
+            callaza_i_fixture.Drive("answer 1");
             string output = Capture(() => Hook("CALLAZA_m_ImportDavky", entry, file, "KB" + callaza_s_sRun, ""));
             Assert.Contains("999999", output);
-            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_05"), output);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_05"), output);
             Assert.Equal("", ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
 
             // a good file: the entry's dates and memo from the file, its lines in the matrix
             File.WriteAllText(file, "15.03.2024;518000;221000;12,50;12,50;;;Poplatok\r\n");
             output = Capture(() => Hook("CALLAZA_m_ImportDavky", entry, file, "KB" + callaza_s_sRun, ""));
-            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_04"), output);
-            Assert.Equal("1" + Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_03") + "KB" + callaza_s_sRun, ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_04"), output);
+            Assert.Equal("1" + callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_03") + "KB" + callaza_s_sRun, ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
             Assert.Equal("20240315", entry.DataSources.DBDataSources.Item("OJDT").GetValue("RefDate", 0));
             SAPbouiCOM.Matrix lines = (SAPbouiCOM.Matrix)entry.Items.Item("76").Specific;
             // the client adds a new line when the last one gets its account: the credit side is the
@@ -341,16 +341,16 @@ namespace CALLAZA.BANKA.Tests
         [Fact]
         public void ReversalOfAPaidInvoiceChecksTheInvoiceAndStopsAtTheStoredPasswords()
         {
-            Exec("UPDATE \"@WELRILIO_BNAS\" SET \"U_WELRILIO_SQLU\" = 'sa', \"U_WELRILIO_SAPU\" = 'manager', \"U_WELRILIO_SQLP\" = 'x', \"U_WELRILIO_SAPP\" = 'x'");
+            callaza_i_fixture.Exec("UPDATE \"@WELRILIO_BNAS\" SET \"U_WELRILIO_SQLU\" = 'sa', \"U_WELRILIO_SAPU\" = 'manager', \"U_WELRILIO_SQLP\" = 'x', \"U_WELRILIO_SAPP\" = 'x'");
             Banka.CALLAZA_p_Bussiness.m_GetAddOnSettings();
             SAPbouiCOM.Form invoice = InvoiceForm("N", 17, "R", 100m);
             Hook("CALLAZA_m_CreateStornoButton", Event(invoice, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""));
-            Assert.Equal(Text("CALLAZA_SAPFORM", "CALLAZA_m_CreateStornoButton_01"), ((SAPbouiCOM.Button)invoice.Items.Item("CALLAZA_BSTF").Specific).Caption);
+            Assert.Equal(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_CreateStornoButton_01"), ((SAPbouiCOM.Button)invoice.Items.Item("CALLAZA_BSTF").Specific).Caption);
 
             // what the button checks: a shown invoice, not cancelled, paid last by an incoming payment
-            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_03"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("Y", 17, "R", 100m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
-            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_05"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("N", 17, "C", 100m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
-            Assert.Contains(Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_06"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("N", 17, "R", 0m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_03"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("Y", 17, "R", 100m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_05"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("N", 17, "C", 100m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_StornoFakturaPlatbaEnabled_06"), Capture(() => Hook("CALLAZA_m_StornoFakturaPlatbaEnabled", Event(InvoiceForm("N", 17, "R", 0m), SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BSTF"))));
 
             // a reversible invoice: the job reads the stored passwords of the second login, which
             // are encrypted; without the key it stops there and says so (no FDGET is opened)
@@ -388,7 +388,7 @@ namespace CALLAZA.BANKA.Tests
         public void PaidDatesOfADocumentShowItsPaymentOrders()
         {
             int docEntry = 900000 + int.Parse(callaza_s_sRun, CultureInfo.InvariantCulture) % 100000;
-            Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_InvType\", \"U_WELRILIO_DocEntry\", \"U_WELRILIO_Date\", \"U_WELRILIO_AmountS\", \"U_WELRILIO_Status\") VALUES (@p0, @p0, 'OF', @p1, @p2, 250, 1)",
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_InvType\", \"U_WELRILIO_DocEntry\", \"U_WELRILIO_Date\", \"U_WELRILIO_AmountS\", \"U_WELRILIO_Status\") VALUES (@p0, @p0, 'OF', @p1, @p2, 250, 1)",
                 "9" + callaza_s_sRun, docEntry, new DateTime(2024, 3, 15));
             string uid = "F133_" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string xml = "<Application><forms><action type=\"add\"><form FormType=\"133\" type=\"0\" uid=\"" + uid + "\" title=\"Invoice\" mode=\"1\">"
@@ -399,7 +399,7 @@ namespace CALLAZA.BANKA.Tests
             form.DataSources.DBDataSources.Item("OINV").SetValue("DocEntry", 0, docEntry.ToString(CultureInfo.InvariantCulture));
             // the texts its form-load hook takes for these forms (behind the module check)
             CALLAZA_SAPFORM hook = SapForm();
-            string[] texts = Text("CALLAZA_SAPFORM", "CALLAZA_m_FORM_LOAD_BeforeActionFALSE_01").Split('|');
+            string[] texts = callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_FORM_LOAD_BeforeActionFALSE_01").Split('|');
             hook.callaza_i_sMenu1296 = texts[0];
             hook.callaza_i_sPLPR1 = texts[1];
             hook.callaza_i_sPLPR9 = texts[2];
@@ -418,9 +418,9 @@ namespace CALLAZA.BANKA.Tests
         public void CashBookChecksItsPeriodAndAccountAndStopsAtTheReportLogin()
         {
             // an end before the start is refused, and so is a missing account
-            string output = Drive("menu CALLAZA_KB_PoklKniha", "set active CALLAZA_EDOD1 20240331", "set active CALLAZA_EDDO1 20240301", "set active CALLAZA_CUC1 211000", "click active 3");
-            Assert.Contains(Text("CALLAZA_FTLAC", "CALLAZA_m_ValidateItems_01"), output);
-            Assert.Equal(Text("CALLAZA_FTLAC", "CALLAZA_m_LoadForm_01"), App.Forms.ActiveForm.Title);
+            string output = callaza_i_fixture.Drive("menu CALLAZA_KB_PoklKniha", "set active CALLAZA_EDOD1 20240331", "set active CALLAZA_EDDO1 20240301", "set active CALLAZA_CUC1 211000", "click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FTLAC", "CALLAZA_m_ValidateItems_01"), output);
+            Assert.Equal(callaza_i_fixture.Text("CALLAZA_FTLAC", "CALLAZA_m_LoadForm_01"), App.Forms.ActiveForm.Title);
 
             // a right period: the report thread starts; the report viewer logs in with the report
             // password stored encrypted in the main add-on's settings, which can not be read here
@@ -447,7 +447,7 @@ namespace CALLAZA.BANKA.Tests
         public void PublishedBankAccountsAreDownloadedLoadedForTheSuppliersAndReported()
         {
             string supplier = "S" + callaza_s_sRun, vatId = "SK20" + callaza_s_sRun + "99";
-            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES (@p0, 'Dodávateľ s.r.o.', 'S', @p1)", supplier, vatId);
+            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES (@p0, 'Dodávateľ s.r.o.', 'S', @p1)", supplier, vatId);
             string reports = Banka.CALLAZA_p_ReportsDirectoryPath;
             string today = DateTime.Now.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
             foreach (string old in Directory.GetFiles(reports, "ds_dph_*"))
@@ -462,7 +462,7 @@ namespace CALLAZA.BANKA.Tests
                 Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", server.Address);
                 string output = Capture(() =>
                 {
-                    Drive("answer 1", "menu CALLAZA_KB_HOBU");
+                    callaza_i_fixture.Drive("answer 1", "menu CALLAZA_KB_HOBU");
                     WaitFor(() => Directory.GetFiles(reports, "HOBU_*.txt").Length > reportsBefore);
                     System.Threading.Thread.Sleep(300);
                 });
@@ -471,8 +471,8 @@ namespace CALLAZA.BANKA.Tests
                 Assert.True(File.Exists(Path.Combine(reports, "ds_dph_iban" + today + ".zip")));
 
                 // the supplier's published account and special account are loaded, with the list's date
-                Assert.Equal("SK3100000000000000000001|20240315", Value("SELECT \"U_CALLAZA_IBAN\" || '|' || \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
-                Assert.Equal("SK4381800000007000000001", Value("SELECT \"U_CALLAZA_IBAN\" FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
+                Assert.Equal("SK3100000000000000000001|20240315", callaza_i_fixture.Value("SELECT \"U_CALLAZA_IBAN\" || '|' || \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
+                Assert.Equal("SK4381800000007000000001", callaza_i_fixture.Value("SELECT \"U_CALLAZA_IBAN\" FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
                 // the verification is the stored procedure sp_CALLAZA_AB_BulkVerifyBankAccounts, not
                 // written: its error is shown, and the report file follows with nothing verified
                 Assert.Contains("sp_CALLAZA_AB_BulkVerifyBankAccounts", output);
@@ -480,8 +480,8 @@ namespace CALLAZA.BANKA.Tests
             }
 
             // the list loaded, as the form of the published accounts shows it
-            Drive("menu CALLAZA_KB_OBUIban");
-            Assert.Contains(vatId, Drive("print active"));
+            callaza_i_fixture.Drive("menu CALLAZA_KB_OBUIban");
+            Assert.Contains(vatId, callaza_i_fixture.Drive("print active"));
         }
 
         /// <summary>
@@ -581,10 +581,10 @@ namespace CALLAZA.BANKA.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "callaza-out-" + callaza_s_sRun);
             Directory.CreateDirectory(folder);
-            string before = Value("SELECT COUNT(*) FROM \"@WELRILIO_BNAS\"");
-            Drive("menu CALLAZA_KB_NastaveniaS", "set active CALLAZA_EOUT " + folder, "click active 1");
-            Assert.Equal(folder, Value("SELECT \"U_WELRILIO_OUT\" FROM \"@WELRILIO_BNAS\""));
-            Assert.Equal(before, Value("SELECT COUNT(*) FROM \"@WELRILIO_BNAS\""));
+            string before = callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BNAS\"");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_NastaveniaS", "set active CALLAZA_EOUT " + folder, "click active 1");
+            Assert.Equal(folder, callaza_i_fixture.Value("SELECT \"U_WELRILIO_OUT\" FROM \"@WELRILIO_BNAS\""));
+            Assert.Equal(before, callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BNAS\""));
             Assert.Equal(folder, Banka.CALLAZA_p_Bussiness.p_Nastavenia["U_WELRILIO_OUT"].ToString());
         }
 
@@ -596,10 +596,10 @@ namespace CALLAZA.BANKA.Tests
         public void SpecialPriceListWritesTheChangedPriceToTheItemsPriceList()
         {
             string item = "I" + callaza_s_sRun;
-            Exec("INSERT INTO \"OCRN\" (\"CurrCode\", \"CurrName\") VALUES ('EUR', 'Euro') ON CONFLICT DO NOTHING");
-            Exec("INSERT INTO \"OPLN\" (\"ListNum\", \"ListName\", \"BASE_NUM\", \"Factor\") VALUES (1, 'Základný', 1, 1), (2, 'Veľkoobchod', 1, 0.9) ON CONFLICT DO NOTHING");
-            Exec("INSERT INTO \"OITM\" (\"ItemCode\", \"ItemName\", \"FrgnName\") VALUES (@p0, 'Tovar', @p0)", item);
-            Exec("INSERT INTO \"ITM1\" (\"ItemCode\", \"PriceList\", \"Price\", \"Currency\", \"Factor\") VALUES (@p0, 1, 10, 'EUR', 1), (@p0, 2, 9, 'EUR', 0.9)", item);
+            callaza_i_fixture.Exec("INSERT INTO \"OCRN\" (\"CurrCode\", \"CurrName\") VALUES ('EUR', 'Euro') ON CONFLICT DO NOTHING");
+            callaza_i_fixture.Exec("INSERT INTO \"OPLN\" (\"ListNum\", \"ListName\", \"BASE_NUM\", \"Factor\") VALUES (1, 'Základný', 1, 1), (2, 'Veľkoobchod', 1, 0.9) ON CONFLICT DO NOTHING");
+            callaza_i_fixture.Exec("INSERT INTO \"OITM\" (\"ItemCode\", \"ItemName\", \"FrgnName\") VALUES (@p0, 'Tovar', @p0)", item);
+            callaza_i_fixture.Exec("INSERT INTO \"ITM1\" (\"ItemCode\", \"PriceList\", \"Price\", \"Currency\", \"Factor\") VALUES (@p0, 1, 10, 'EUR', 1), (@p0, 2, 9, 'EUR', 0.9)", item);
 
             // the client's price lists (155): the special price list is asked for list 2; its
             // filter (608) gets the add-on's button, which opens the list of the items (FDCENS)
@@ -613,19 +613,19 @@ namespace CALLAZA.BANKA.Tests
             string uid608 = ClientForm("608", "", Item("5", 16, "") + Item("8", 16, "") + Item("11", 16, "") + Item("13", 16, "") + Item("16", 16, "") + Item("19", 16, ""));
             SAPbouiCOM.Form filter = App.Forms.Item(uid608);
             Hook("CALLAZA_m_HandleF608_FL_CenSpec", Event(filter, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, ""));
-            Drive("set " + uid608 + " 16 " + item, "set " + uid608 + " 19 " + item, "set " + uid608 + " 13 Ignorovať vlastnosti");
+            callaza_i_fixture.Drive("set " + uid608 + " 16 " + item, "set " + uid608 + " 19 " + item, "set " + uid608 + " 13 Ignorovať vlastnosti");
             SAPbouiCOM.ItemEvent press = Event(filter, SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "CALLAZA_BOK");
             press.BeforeAction = true;
             Hook("CALLAZA_m_HandleF608_IP_CenSpec", press);
             press.BeforeAction = false;
             Hook("CALLAZA_m_HandleF608_IP_CenSpec", press);
             Assert.Equal("CALLAZA_FDCENS", App.Forms.ActiveForm.TypeEx);
-            Assert.Contains(item, Drive("print active"));
+            Assert.Contains(item, callaza_i_fixture.Drive("print active"));
 
             // a new price typed for the item, saved: the item's price in list 2
-            Drive("cell active CALLAZA_M Col5 1 9.50 EUR", "click active 1");
-            Assert.Equal("9.50", Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 2", item));
-            Assert.Equal("10.00", Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
+            callaza_i_fixture.Drive("cell active CALLAZA_M Col5 1 9.50 EUR", "click active 1");
+            Assert.Equal("9.50", callaza_i_fixture.Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 2", item));
+            Assert.Equal("10.00", callaza_i_fixture.Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
         }
 
         /// <summary>A client form of a type (with a header data source, when given) and its items besides 1 and 2; its UID.</summary>
@@ -653,7 +653,7 @@ namespace CALLAZA.BANKA.Tests
             string pressed = "";
             string output = Capture(() =>
             {
-                pressed = Drive(actions);
+                pressed = callaza_i_fixture.Drive(actions);
                 WaitFor(() => (pressed + SAPbouiCOM.Application.Out).Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey));
             });
             return pressed + output;
@@ -711,20 +711,20 @@ namespace CALLAZA.BANKA.Tests
         /// <summary>A setting of BANKA (its settings row), read again by the add-on as after its settings form saves.</summary>
         private void Settings(string field, string value)
         {
-            Exec("UPDATE \"@WELRILIO_BNAS\" SET \"" + field + "\" = @p0", value);
+            callaza_i_fixture.Exec("UPDATE \"@WELRILIO_BNAS\" SET \"" + field + "\" = @p0", value);
             Banka.CALLAZA_p_Bussiness.m_GetAddOnSettings();
         }
 
         private void Account(string code, string name, string currency)
         {
-            Exec("INSERT INTO \"OACT\" (\"AcctCode\", \"AcctName\", \"FormatCode\", \"Postable\", \"ActCurr\") VALUES (@p0, @p1, @p0, 'Y', @p2) ON CONFLICT DO NOTHING", code, name, currency);
+            callaza_i_fixture.Exec("INSERT INTO \"OACT\" (\"AcctCode\", \"AcctName\", \"FormatCode\", \"Postable\", \"ActCurr\") VALUES (@p0, @p1, @p0, 'Y', @p2) ON CONFLICT DO NOTHING", code, name, currency);
         }
 
         /// <summary>A new document series of an object, named and in a period indicator; its number.</summary>
         private int Series(string objectCode, string name, string indicator)
         {
-            int series = int.Parse(Value("SELECT COALESCE(MAX(\"Series\"), 0) + 1 FROM \"NNM1\""), CultureInfo.InvariantCulture);
-            Exec("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\", \"Indicator\") VALUES (@p0, @p1, @p2, @p3, @p4)", series, objectCode, name, series * 1000 + 1, indicator);
+            int series = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"Series\"), 0) + 1 FROM \"NNM1\""), CultureInfo.InvariantCulture);
+            callaza_i_fixture.Exec("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\", \"Indicator\") VALUES (@p0, @p1, @p2, @p3, @p4)", series, objectCode, name, series * 1000 + 1, indicator);
             return series;
         }
 
@@ -781,76 +781,19 @@ namespace CALLAZA.BANKA.Tests
             return new SAPbouiCOM.ItemEvent { FormUID = form.UniqueID, FormTypeEx = form.TypeEx, FormTypeCount = form.TypeCount, FormMode = (int)form.Mode, EventType = type, ItemUID = item, ActionSuccess = true };
         }
 
-        /// <summary>
-        /// Performs the host actions (one a line, as a person types them to the start program) on
-        /// the client the add-ons run in, and gives what the client printed.
-        /// </summary>
-        private string Drive(params string[] actions)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter before = SAPbouiCOM.Application.Out;
-            try
-            {
-                SAPbouiCOM.Host.Run(App, new StringReader(string.Join("\n", actions)), output);
-            }
-            finally
-            {
-                SAPbouiCOM.Application.Out = before;
-            }
-            Assert.False(output.ToString().Contains("[host error]"), output.ToString());
-            return output.ToString();
-        }
-
-        /// <summary>The add-on's text of a form and key (Messages/*.xml), as the add-on shows it.</summary>
-        private string Text(string form, string key)
-        {
-            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(Banka.CALLAZA_p_AddOnCode, form, key);
-        }
-
-        /// <summary>The first value of a query on the company database ("" when there is no row).</summary>
-        private string Value(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            if (rs.RecordCount == 0)
-            {
-                return "";
-            }
-            object value = rs.Fields.Item(0).Value;
-            return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
-        }
-
-        /// <summary>Runs a statement of a test's data on the company database.</summary>
-        private void Exec(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-        }
-
         /// <summary>Rows of BANKA's valid-values table for a form's item (value, description ...), unless it has some.</summary>
         private void ValidValues(string form, string item, params string[] values)
         {
-            if (Value("SELECT COUNT(*) FROM \"@WELRILIO_BVV\" WHERE \"U_CALLAZA_FORM\" = @p0 AND \"U_CALLAZA_ITEM\" = @p1", form, item) != "0")
+            if (callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BVV\" WHERE \"U_CALLAZA_FORM\" = @p0 AND \"U_CALLAZA_ITEM\" = @p1", form, item) != "0")
             {
                 return;
             }
             for (int i = 0; i < values.Length; i += 2)
             {
                 string code = (form + item + values[i]).Replace("CALLAZA_", "");
-                Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_CALLAZA_DCZ\", \"U_CALLAZA_DEN\", \"U_WELRILIO_VV\")"
+                callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_CALLAZA_DCZ\", \"U_CALLAZA_DEN\", \"U_WELRILIO_VV\")"
                     + " VALUES (@p0, @p0, @p1, @p2, @p3, @p4, @p4, @p4, @p5)", code, form, item, values[i], values[i + 1], i / 2 + 1);
             }
-        }
-
-        private void CloseForms()
-        {
-            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>(App.Forms);
-            forms.Reverse();
-            foreach (SAPbouiCOM.Form form in forms)
-            {
-                form.Close();
-            }
-            callaza_i_fixture.TakeOutput();
         }
 
         #endregion

@@ -31,10 +31,10 @@ namespace CALLAZA.BANKA.Tests
         public PaymentJobsTests(BankaFixture fixture)
         {
             callaza_i_fixture = fixture;
-            CloseForms();
+            callaza_i_fixture.CloseForms();
             // the payment order lines of earlier tests (their suppliers SUP...) go: every batch counts
             // towards the demo limit of the batches
-            Exec("DELETE FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" LIKE 'SUP%'");
+            callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" LIKE 'SUP%'");
         }
 
         private SAPbouiCOM.Application App { get { return callaza_i_fixture.App; } }
@@ -50,8 +50,8 @@ namespace CALLAZA.BANKA.Tests
             string output;
             CALLAZA_Form fvpln = OpenFilter("CALLAZA_KB_PlatNavrh", "CALLAZA_CMet", "CALLAZA_CMen", data.Method, out output);
             // the method's sub-module is not registered: OK keeps the filter, no selection opens
-            Assert.Contains(Text("CALLAZA_Bussiness", "CALLAZA_m_GetSubModulFromPayMethCod_01"), output);
-            Drive("set active CALLAZA_EDSpl " + Date(1), "click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_Bussiness", "CALLAZA_m_GetSubModulFromPayMethCod_01"), output);
+            callaza_i_fixture.Drive("set active CALLAZA_EDSpl " + Date(1), "click active 3");
             Assert.Equal("CALLAZA_FVPLN", App.Forms.ActiveForm.TypeEx);
 
             Continue(fvpln);
@@ -61,19 +61,19 @@ namespace CALLAZA.BANKA.Tests
             Assert.Equal(123.45m, decimal.Parse(Cell("CALLAZA_MFakt", "Col10", row), CultureInfo.InvariantCulture));
 
             // the saved sortings of the selection: its default one (by partner), saved when it first opened
-            Drive("click active CALLAZA_BSrt");
+            callaza_i_fixture.Drive("click active CALLAZA_BSrt");
             Assert.Equal("CALLAZA_FDSRTT", App.Forms.ActiveForm.TypeEx);
             Assert.Contains("S_Kod", Cell("CALLAZA_MSort", "Col3", Row("CALLAZA_MSort", "Col5", "true")));
-            Drive("close active");
+            callaza_i_fixture.Drive("close active");
 
             // nothing chosen: refused
-            output = Drive("click active 3");
-            Assert.Contains(Text("CALLAZA_FDPLN", "CALLAZA_m_PrepareDataToBank_01"), output);
+            output = callaza_i_fixture.Drive("click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPLN", "CALLAZA_m_PrepareDataToBank_01"), output);
 
             // the invoice chosen: its line is checked and made, and the batch number is asked for
-            output = Drive("cell active CALLAZA_MFakt Col12 " + row + " Y", "click active 3");
+            output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col12 " + row + " Y", "click active 3");
             Assert.Contains("_AllocateBABO1", output);
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" = @p0", data.Partner));
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" = @p0", data.Partner));
         }
 
         [Fact]
@@ -81,27 +81,27 @@ namespace CALLAZA.BANKA.Tests
         {
             Data data = PaymentData("B");
             Data other = PaymentData("C");
-            Exec("INSERT INTO \"OCRG\" (\"GroupCode\", \"GroupName\", \"GroupType\") SELECT 101, 'Test suppliers', 'S' WHERE NOT EXISTS (SELECT 1 FROM \"OCRG\" WHERE \"GroupCode\" = 101)");
-            Exec("UPDATE \"OCRD\" SET \"GroupCode\" = 102 WHERE \"CardCode\" = @p0", other.Partner);
-            Exec("INSERT INTO \"OBPL\" (\"BPLId\", \"BPLName\") SELECT 7, 'Test branch' WHERE NOT EXISTS (SELECT 1 FROM \"OBPL\" WHERE \"BPLId\" = 7)");
-            Exec("INSERT INTO \"USR6\" (\"UserCode\", \"BPLId\") SELECT @p0, 7 WHERE NOT EXISTS (SELECT 1 FROM \"USR6\" WHERE \"BPLId\" = 7)", Banka.CALLAZA_p_SboCompany.UserName);
-            Exec("UPDATE \"OPCH\" SET \"BPLId\" = 7 WHERE \"CardCode\" IN (@p0, @p1)", data.Partner, other.Partner);
-            Exec("UPDATE \"OADM\" SET \"MltpBrnchs\" = 'Y'");
+            callaza_i_fixture.Exec("INSERT INTO \"OCRG\" (\"GroupCode\", \"GroupName\", \"GroupType\") SELECT 101, 'Test suppliers', 'S' WHERE NOT EXISTS (SELECT 1 FROM \"OCRG\" WHERE \"GroupCode\" = 101)");
+            callaza_i_fixture.Exec("UPDATE \"OCRD\" SET \"GroupCode\" = 102 WHERE \"CardCode\" = @p0", other.Partner);
+            callaza_i_fixture.Exec("INSERT INTO \"OBPL\" (\"BPLId\", \"BPLName\") SELECT 7, 'Test branch' WHERE NOT EXISTS (SELECT 1 FROM \"OBPL\" WHERE \"BPLId\" = 7)");
+            callaza_i_fixture.Exec("INSERT INTO \"USR6\" (\"UserCode\", \"BPLId\") SELECT @p0, 7 WHERE NOT EXISTS (SELECT 1 FROM \"USR6\" WHERE \"BPLId\" = 7)", Banka.CALLAZA_p_SboCompany.UserName);
+            callaza_i_fixture.Exec("UPDATE \"OPCH\" SET \"BPLId\" = 7 WHERE \"CardCode\" IN (@p0, @p1)", data.Partner, other.Partner);
+            callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"MltpBrnchs\" = 'Y'");
             try
             {
                 string output;
                 CALLAZA_Form fvpln = OpenFilter("CALLAZA_KB_PlatNavrh", "CALLAZA_CMet", "CALLAZA_CMen", data.Method, out output);
                 // the supplier groups: FZCB lists the groups of suppliers, the chosen one comes back to the filter
-                Drive("click active CALLAZA_BSkup");
+                callaza_i_fixture.Drive("click active CALLAZA_BSkup");
                 Assert.Equal("CALLAZA_FZCB", App.Forms.ActiveForm.TypeEx);
-                Drive("cell active CALLAZA_M Col3 " + Row("CALLAZA_M", "Col1", "101") + " Y", "click active 1");
+                callaza_i_fixture.Drive("cell active CALLAZA_M Col3 " + Row("CALLAZA_M", "Col1", "101") + " Y", "click active 1");
                 Assert.Equal("CALLAZA_FVPLN", App.Forms.ActiveForm.TypeEx);
                 Assert.Equal("101", fvpln.CALLAZA_p_Items["CALLAZA_ESkup"].CALLAZA_p_ValueConverted);
                 Assert.Equal("1x", fvpln.CALLAZA_p_Items["CALLAZA_ESkupX"].CALLAZA_p_ValueConverted);
                 // the branches of the user: FZPOB, opened by ticking the branch filter
-                Drive("set active CALLAZA_HPob Y");
+                callaza_i_fixture.Drive("set active CALLAZA_HPob Y");
                 Assert.Equal("CALLAZA_FZPOB", App.Forms.ActiveForm.TypeEx);
-                Drive("cell active CALLAZA_M Col7 " + Row("CALLAZA_M", "Col1", "7") + " Y", "click active CALLAZA_B1");
+                callaza_i_fixture.Drive("cell active CALLAZA_M Col7 " + Row("CALLAZA_M", "Col1", "7") + " Y", "click active CALLAZA_B1");
                 Assert.Equal("7", fvpln.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueConverted);
 
                 Continue(fvpln);
@@ -111,7 +111,7 @@ namespace CALLAZA.BANKA.Tests
             }
             finally
             {
-                Exec("UPDATE \"OADM\" SET \"MltpBrnchs\" = 'N'");
+                callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"MltpBrnchs\" = 'N'");
             }
         }
 
@@ -119,8 +119,8 @@ namespace CALLAZA.BANKA.Tests
         public void SavedDraftBatchIsContinuedUpToTheBankFile()
         {
             Data data = PaymentData("D");
-            string series = Value("SELECT COALESCE(MAX(\"U_WELRILIO_Series\"), 0) + 1 FROM \"@WELRILIO_BABO1\"");
-            Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\", \"U_WELRILIO_Status\", \"U_WELRILIO_Date\", \"U_WELRILIO_DateReq\", "
+            string series = callaza_i_fixture.Value("SELECT COALESCE(MAX(\"U_WELRILIO_Series\"), 0) + 1 FROM \"@WELRILIO_BABO1\"");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\", \"U_WELRILIO_Status\", \"U_WELRILIO_Date\", \"U_WELRILIO_DateReq\", "
                 + "\"U_WELRILIO_PayMeth\", \"U_WELRILIO_DocCur\", \"U_WELRILIO_Grouped\", \"U_WELRILIO_InstP\", \"U_WELRILIO_CardCode\", \"U_WELRILIO_CardName\", "
                 + "\"U_WELRILIO_VarSym\", \"U_WELRILIO_BankCode\", \"U_WELRILIO_Account\", \"U_WELRILIO_IBAN\", \"U_WELRILIO_InvType\", \"U_WELRILIO_DocEntry\", "
                 + "\"U_WELRILIO_DocNum\", \"U_WELRILIO_LineNum\", \"U_WELRILIO_ABO1\", \"U_WELRILIO_Amount\", \"U_WELRILIO_AmountS\", \"U_WELRILIO_DueDate\") "
@@ -131,14 +131,14 @@ namespace CALLAZA.BANKA.Tests
             string output;
             CALLAZA_Form fvpln = OpenFilter("CALLAZA_KB_PlatNavrh", "CALLAZA_CMet", "CALLAZA_CMen", data.Method, out output);
             // the saved drafts: FZPP lists them, the chosen one gives the filter its method and date
-            Drive("click active CALLAZA_BPD");
+            callaza_i_fixture.Drive("click active CALLAZA_BPD");
             Assert.Equal("CALLAZA_FZPP", App.Forms.ActiveForm.TypeEx);
             // the draft's lines (FDPPLN, by a double click on it)
-            Drive("select active CALLAZA_MPP " + Row("CALLAZA_MPP", "Col1", series) + " Col1 double");
+            callaza_i_fixture.Drive("select active CALLAZA_MPP " + Row("CALLAZA_MPP", "Col1", series) + " Col1 double");
             Assert.Equal("CALLAZA_FDPPLN", App.Forms.ActiveForm.TypeEx);
             Assert.Equal(data.Partner, Cell("CALLAZA_MPLN1", "Col2", Row("CALLAZA_MPLN1", "Col6", "FA-" + data.DocEntry)));
-            Drive("close active");
-            Drive("cell active CALLAZA_MPP Col6 " + Row("CALLAZA_MPP", "Col1", series) + " Y", "click active 1");
+            callaza_i_fixture.Drive("close active");
+            callaza_i_fixture.Drive("cell active CALLAZA_MPP Col6 " + Row("CALLAZA_MPP", "Col1", series) + " Y", "click active 1");
             Assert.Equal("CALLAZA_FVPLN", App.Forms.ActiveForm.TypeEx);
             Assert.Equal(series, fvpln.CALLAZA_p_Items["CALLAZA_EPD"].CALLAZA_p_ValueConverted);
             Assert.Equal(DateTime.Today.AddDays(1).ToString("yyyyMMdd", CultureInfo.InvariantCulture), fvpln.CALLAZA_p_Items["CALLAZA_EDSpl"].CALLAZA_p_ValueConverted);
@@ -150,11 +150,11 @@ namespace CALLAZA.BANKA.Tests
             // OK: the draft's line becomes a line of the batch being made (its date now today) and the
             // bank file is asked for; no file is made (its name comes from the stored procedure
             // GetNextFile, which is not there), so the batch goes back to a draft
-            output = Drive("click active 3");
-            Assert.Contains(Text("CALLAZA_FDPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
+            output = callaza_i_fixture.Drive("click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
             Assert.Contains("_GetNextFile", output);
             Assert.Equal("8;" + DateTime.Today.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ";",
-                Value("SELECT \"U_WELRILIO_Status\" || ';' || TO_VARCHAR(\"U_WELRILIO_Date\", 'YYYYMMDD') || ';' || COALESCE(\"U_WELRILIO_OutFile\", '') FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
+                callaza_i_fixture.Value("SELECT \"U_WELRILIO_Status\" || ';' || TO_VARCHAR(\"U_WELRILIO_Date\", 'YYYYMMDD') || ';' || COALESCE(\"U_WELRILIO_OutFile\", '') FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
         }
 
         #endregion
@@ -167,8 +167,8 @@ namespace CALLAZA.BANKA.Tests
             Data data = PaymentData("H");
             string output;
             CALLAZA_Form fvppl = OpenFilter("CALLAZA_KB_PriprPlatby", "CALLAZA_CMET", "CALLAZA_CMEN", data.Method, out output);
-            Assert.Contains(Text("CALLAZA_Bussiness", "CALLAZA_m_GetSubModulFromPayMethCod_01"), output);
-            Drive("set active CALLAZA_EDSDO " + Date(30), "click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_Bussiness", "CALLAZA_m_GetSubModulFromPayMethCod_01"), output);
+            callaza_i_fixture.Drive("set active CALLAZA_EDSDO " + Date(30), "click active 3");
             Assert.Equal("CALLAZA_FVPPL", App.Forms.ActiveForm.TypeEx);
 
             Continue(fvppl);
@@ -177,11 +177,11 @@ namespace CALLAZA.BANKA.Tests
             Assert.Equal("1100|SK", Cell("CALLAZA_MFakt", "Col4", row));
             Assert.Equal(123.45m, decimal.Parse(Cell("CALLAZA_MFakt", "Col10", row), CultureInfo.InvariantCulture));
 
-            output = Drive("click active 3");
-            Assert.Contains(Text("CALLAZA_FDPPL", "CALLAZA_m_PrepareDataToBank_01"), output);
-            output = Drive("cell active CALLAZA_MFakt Col14 " + row + " Y", "click active 3");
+            output = callaza_i_fixture.Drive("click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPPL", "CALLAZA_m_PrepareDataToBank_01"), output);
+            output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col14 " + row + " Y", "click active 3");
             Assert.Contains("_AllocateBABO1", output);
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" = @p0", data.Partner));
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" = @p0", data.Partner));
         }
 
         #endregion
@@ -193,35 +193,35 @@ namespace CALLAZA.BANKA.Tests
         {
             Data data = PaymentData("G");
             // a made batch of the invoice: its line in state 1 with the bank file, the invoice's amount in payment orders
-            string series = Value("SELECT COALESCE(MAX(\"U_WELRILIO_Series\"), 0) + 1 FROM \"@WELRILIO_BABO1\"");
-            Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\", \"U_WELRILIO_Status\", \"U_WELRILIO_OutFile\", \"U_WELRILIO_Date\", "
+            string series = callaza_i_fixture.Value("SELECT COALESCE(MAX(\"U_WELRILIO_Series\"), 0) + 1 FROM \"@WELRILIO_BABO1\"");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\", \"U_WELRILIO_Status\", \"U_WELRILIO_OutFile\", \"U_WELRILIO_Date\", "
                 + "\"U_WELRILIO_PayMeth\", \"U_WELRILIO_DocCur\", \"U_WELRILIO_CardCode\", \"U_WELRILIO_InvType\", \"U_WELRILIO_DocEntry\", \"U_WELRILIO_DocNum\", "
                 + "\"U_WELRILIO_LineNum\", \"U_WELRILIO_Amount\", \"U_WELRILIO_AmountS\", \"U_WELRILIO_DueDate\") "
                 + "SELECT TO_VARCHAR(COALESCE(MAX(CAST(\"Code\" AS integer)), 0) + 1), TO_VARCHAR(COALESCE(MAX(CAST(\"Code\" AS integer)), 0) + 1), @p0, 1, 'KB_0001.txt', CURRENT_DATE, "
                 + "@p1, 'EUR', @p2, 'FA', @p3, @p4, 1, 123.45, 123.45, CURRENT_DATE + 10 FROM \"@WELRILIO_BABO1\"",
                 int.Parse(series), data.Method, data.Partner, data.DocEntry, data.DocEntry.ToString(CultureInfo.InvariantCulture));
-            Exec("UPDATE \"OPCH\" SET \"U_WELRILIO_BAmP\" = 123.45 WHERE \"DocEntry\" = @p0", data.DocEntry);
+            callaza_i_fixture.Exec("UPDATE \"OPCH\" SET \"U_WELRILIO_BAmP\" = 123.45 WHERE \"DocEntry\" = @p0", data.DocEntry);
 
             // no condition: refused
-            string output = Drive("menu CALLAZA_KB_PrehlPlatNavrh", "click active 3");
-            Assert.Contains(Text("CALLAZA_FVPPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01"), output);
-            Drive("set active CALLAZA_ESER " + series, "click active 3");
+            string output = callaza_i_fixture.Drive("menu CALLAZA_KB_PrehlPlatNavrh", "click active 3");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FVPPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01"), output);
+            callaza_i_fixture.Drive("set active CALLAZA_ESER " + series, "click active 3");
             Assert.Equal("CALLAZA_FZPPLN", App.Forms.ActiveForm.TypeEx);
             int row = Row("CALLAZA_MPLN", "Col3", series);
             Assert.Equal("Y", Cell("CALLAZA_MPLN", "Col9", row));
 
             // printing the order: the report viewer reads the report login, whose password is encrypted
             // and not decoded, so the report stops there (on the print thread)
-            output = Drive("select active CALLAZA_MPLN " + row + " Col0", "click active CALLAZA_BT", "wait 2000");
+            output = callaza_i_fixture.Drive("select active CALLAZA_MPLN " + row + " Col0", "click active CALLAZA_BT", "wait 2000");
             Assert.Contains("CALLAZA_FZPPLN.CALLAZA_m_ThreadTlac", output);
 
             // cancel it (yes), then re-create it as a draft (yes): the draft takes a new batch number from
             // the stored procedure AllocateBABO1, which stops it
-            output = Drive("select active CALLAZA_MPLN " + row + " Col0", "answer 1", "answer 1", "click active CALLAZA_BS");
-            Assert.Contains(Text("CALLAZA_FZPPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
+            output = callaza_i_fixture.Drive("select active CALLAZA_MPLN " + row + " Col0", "answer 1", "answer 1", "click active CALLAZA_BS");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FZPPLN", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
             Assert.Contains("_AllocateBABO1", output);
-            Assert.Equal("9", Value("SELECT \"U_WELRILIO_Status\" FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
-            Assert.Equal("0", Value("SELECT CAST(\"U_WELRILIO_BAmP\" AS integer) FROM \"OPCH\" WHERE \"DocEntry\" = @p0", data.DocEntry));
+            Assert.Equal("9", callaza_i_fixture.Value("SELECT \"U_WELRILIO_Status\" FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT CAST(\"U_WELRILIO_BAmP\" AS integer) FROM \"OPCH\" WHERE \"DocEntry\" = @p0", data.DocEntry));
             // the cancelled batch has left the made ones
             Assert.Throws<Xunit.Sdk.XunitException>(() => Row("CALLAZA_MPLN", "Col3", series));
         }
@@ -253,17 +253,17 @@ namespace CALLAZA.BANKA.Tests
             Assert.Contains("K01;1100", new List<SAPbouiCOM.ValidValue>(formats).ConvertAll(v => v.Value));
 
             // without the file's extension the settings are refused
-            string output = Drive("set active CALLAZA_CFrmOu K01;1100", "set active CALLAZA_EOut " + Path.GetTempPath(), "set active CALLAZA_EPref KB_", "set active CALLAZA_EExt", "click active 1");
-            Assert.Contains(Text("CALLAZA_FDSPPL", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
-            Drive("set active CALLAZA_EExt kb", "click active 1");
-            Assert.Equal("K01;1100|kb|KB_", Value("SELECT \"U_WELRILIO_BStr\" || '|' || \"U_WELRILIO_BExt\" || '|' || \"U_WELRILIO_BPref\" FROM \"OPYM\" WHERE \"PayMethCod\" = @p0", data.Method));
+            string output = callaza_i_fixture.Drive("set active CALLAZA_CFrmOu K01;1100", "set active CALLAZA_EOut " + Path.GetTempPath(), "set active CALLAZA_EPref KB_", "set active CALLAZA_EExt", "click active 1");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDSPPL", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), output);
+            callaza_i_fixture.Drive("set active CALLAZA_EExt kb", "click active 1");
+            Assert.Equal("K01;1100|kb|KB_", callaza_i_fixture.Value("SELECT \"U_WELRILIO_BStr\" || '|' || \"U_WELRILIO_BExt\" || '|' || \"U_WELRILIO_BPref\" FROM \"OPYM\" WHERE \"PayMethCod\" = @p0", data.Method));
         }
 
         [Fact]
         public void OutputFormatsCodeListChangesAndDeletesRowsAndAddsOnlyWithTheModule()
         {
             string code = "TC" + callaza_s_sRun;
-            Exec("DELETE FROM \"@WELRILIO_BPYM\" WHERE \"Code\" LIKE 'TC%'");
+            callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BPYM\" WHERE \"Code\" LIKE 'TC%'");
             // the valid values of the direction and the currency type (the code list's matrix takes both
             // columns from one list of its own)
             string[][] values = { new[] { "CALLAZA_FDCIS", "CALLAZA_CDIR1", "O", "Odchádzajúce" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CDIR1", "I", "Prichádzajúce" },
@@ -272,33 +272,33 @@ namespace CALLAZA.BANKA.Tests
                 new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "T", "Tuzemská" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "Z", "Zahraničná" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "G", "Všeobecná" } };
             for (int i = 0; i < values.Length; i++)
             {
-                Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_WELRILIO_VV\") "
+                callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_WELRILIO_VV\") "
                     + "SELECT @p0, @p0, @p1, @p2, @p3, @p4, @p5 WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BVV\" WHERE \"Code\" = @p6)",
                     "PYM" + i, values[i][0], values[i][1], values[i][2], values[i][3], i, "PYM" + i);
             }
-            Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
-            Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
+            callaza_i_fixture.Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
                 + "VALUES (@p0, @p0, 'O', 'G01', 'Gemini', 'T', '1100', 'Test bank')", code);
 
-            Drive("menu CALLAZA_KB_DefABO");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_DefABO");
             Assert.Equal("CALLAZA_FZCIS", App.Forms.ActiveForm.TypeEx);
             // a row changed: its currency type
-            Drive("select active CALLAZA_MPYM " + Row("CALLAZA_MPYM", "Col1", code) + " Col0 double");
+            callaza_i_fixture.Drive("select active CALLAZA_MPYM " + Row("CALLAZA_MPYM", "Col1", code) + " Col0 double");
             Assert.Equal("CALLAZA_FDCIS", App.Forms.ActiveForm.TypeEx);
             Assert.Equal("G01", ((SAPbouiCOM.ComboBox)App.Forms.ActiveForm.Items.Item("CALLAZA_CFC1").Specific).Value);
-            Drive("set active CALLAZA_CCT1 Z", "click active 1");
-            Assert.Equal("Z|" + code, Value("SELECT \"U_WELRILIO_CT\" || '|' || \"U_WELRILIO_PYM\" FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", code));
+            callaza_i_fixture.Drive("set active CALLAZA_CCT1 Z", "click active 1");
+            Assert.Equal("Z|" + code, callaza_i_fixture.Value("SELECT \"U_WELRILIO_CT\" || '|' || \"U_WELRILIO_PYM\" FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", code));
 
             // a row added: the format's sub-module is checked, which no module passes here
-            string output = Drive("click active 6", "set active CALLAZA_CFC1 G02", "set active CALLAZA_CBC1 1100", "click active 1");
+            string output = callaza_i_fixture.Drive("click active 6", "set active CALLAZA_CFC1 G02", "set active CALLAZA_CBC1 1100", "click active 1");
             Assert.Contains(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBaseBusiness("CALLAZA_Bussiness", "CALLAZA_m_IsPermittedModul_01").Replace("%par1%", "PLPR;G02"), output);
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"U_WELRILIO_FC\" = 'G02' AND \"U_WELRILIO_BC\" = '1100'"));
-            Drive("close active");
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"U_WELRILIO_FC\" = 'G02' AND \"U_WELRILIO_BC\" = '1100'"));
+            callaza_i_fixture.Drive("close active");
 
             // the row deleted (yes)
-            output = Drive("select active CALLAZA_MPYM " + Row("CALLAZA_MPYM", "Col1", code) + " Col0", "answer 1", "click active 5");
-            Assert.Contains(Text("CALLAZA_FZCIS", "CALLAZA_m_DELETECiselnik_02"), output);
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", code));
+            output = callaza_i_fixture.Drive("select active CALLAZA_MPYM " + Row("CALLAZA_MPYM", "Col1", code) + " Col0", "answer 1", "click active 5");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FZCIS", "CALLAZA_m_DELETECiselnik_02"), output);
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", code));
         }
 
         #endregion
@@ -311,25 +311,25 @@ namespace CALLAZA.BANKA.Tests
             Data data = PaymentData("E");
             string output;
             CALLAZA_Form fvpzp = OpenFilter("CALLAZA_KB_PriamaPlatba", "CALLAZA_CMET", "CALLAZA_CMEN", data.Method, out output);
-            Assert.Contains(Text("CALLAZA_Bussiness", "CALLAZA_m_GetSubModulFromPayMethCod_01"), output);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_Bussiness", "CALLAZA_m_GetSubModulFromPayMethCod_01"), output);
             Assert.Equal("2000145399/1100", fvpzp.CALLAZA_p_Items["CALLAZA_EUCET"].CALLAZA_p_ValueConverted);
-            Drive("set active CALLAZA_EDSPL " + Date(1), "click active 3");
+            callaza_i_fixture.Drive("set active CALLAZA_EDSPL " + Date(1), "click active 3");
             Assert.Equal("CALLAZA_FVPZP", App.Forms.ActiveForm.TypeEx);
 
             Continue(fvpzp);
             Assert.Equal("CALLAZA_FDPZP", App.Forms.ActiveForm.TypeEx);
             // the payee typed in, without his account: refused with the reason of the row
-            output = Drive("cell active CALLAZA_MFakt Col3 1 Test payee",
+            output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col3 1 Test payee",
                 "cell active CALLAZA_MFakt Col10 1 1100|SK",
                 "cell active CALLAZA_MFakt Col5 1 4711",
                 "cell active CALLAZA_MFakt Col8 1 50.00",
                 "click active 3");
-            Assert.Contains(Text("CALLAZA_FDPZP", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
-            Assert.Contains("#1" + Text("CALLAZA_FDPZP", "CALLAZA_m_ProcessEnabled_03"), output);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPZP", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
+            Assert.Contains("#1" + callaza_i_fixture.Text("CALLAZA_FDPZP", "CALLAZA_m_ProcessEnabled_03"), output);
 
             // with the account the order is checked and made, and the batch number is asked for
-            output = Drive("cell active CALLAZA_MFakt Col4 1 2000145399", "click active 3");
-            Assert.DoesNotContain(Text("CALLAZA_FDPZP", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
+            output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col4 1 2000145399", "click active 3");
+            Assert.DoesNotContain(callaza_i_fixture.Text("CALLAZA_FDPZP", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_03"), output);
             Assert.Contains("_AllocateBABO1", output);
         }
 
@@ -339,12 +339,12 @@ namespace CALLAZA.BANKA.Tests
             Assert.True(CALLAZA.BANKA.CALLAZA_DEMO.CALLAZA_p_UseDemo);
             Data data = PaymentData("F");
             // as many batches as the demo allows (query 1 of SqlSource/CALLAZA_DEMO.xml)
-            int count = int.Parse(Value("SELECT COUNT(DISTINCT \"U_WELRILIO_Series\") FROM \"@WELRILIO_BABO1\""), CultureInfo.InvariantCulture);
-            int first = int.Parse(Value("SELECT COALESCE(MAX(\"U_WELRILIO_Series\"), 0) + 1 FROM \"@WELRILIO_BABO1\""), CultureInfo.InvariantCulture);
+            int count = int.Parse(callaza_i_fixture.Value("SELECT COUNT(DISTINCT \"U_WELRILIO_Series\") FROM \"@WELRILIO_BABO1\""), CultureInfo.InvariantCulture);
+            int first = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"U_WELRILIO_Series\"), 0) + 1 FROM \"@WELRILIO_BABO1\""), CultureInfo.InvariantCulture);
             int limit = 10;
             for (int i = 0; i < limit - count; i++)
             {
-                Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\", \"U_WELRILIO_Status\", \"U_WELRILIO_CardCode\", \"U_WELRILIO_InvType\") "
+                callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\", \"U_WELRILIO_Status\", \"U_WELRILIO_CardCode\", \"U_WELRILIO_InvType\") "
                     + "SELECT TO_VARCHAR(COALESCE(MAX(CAST(\"Code\" AS integer)), 0) + 1), TO_VARCHAR(COALESCE(MAX(CAST(\"Code\" AS integer)), 0) + 1), @p0, 1, @p1, 'XX' FROM \"@WELRILIO_BABO1\"",
                     first + i, data.Partner);
             }
@@ -352,21 +352,21 @@ namespace CALLAZA.BANKA.Tests
             {
                 string output;
                 CALLAZA_Form fvpzp = OpenFilter("CALLAZA_KB_PriamaPlatba", "CALLAZA_CMET", "CALLAZA_CMEN", data.Method, out output);
-                Drive("set active CALLAZA_EDSPL " + Date(1));
+                callaza_i_fixture.Drive("set active CALLAZA_EDSPL " + Date(1));
                 Continue(fvpzp);
-                output = Drive("cell active CALLAZA_MFakt Col3 1 Test payee",
+                output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col3 1 Test payee",
                     "cell active CALLAZA_MFakt Col10 1 1100|SK",
                     "cell active CALLAZA_MFakt Col4 1 2000145399",
                     "cell active CALLAZA_MFakt Col5 1 4711",
                     "cell active CALLAZA_MFakt Col8 1 50.00",
                     "click active 3");
                 // refused by the demo limit before the batch is made
-                Assert.Contains(Text("CALLAZA_DEMO", "CALLAZA_m_CheckDemo_00") + Text("CALLAZA_DEMO", "CALLAZA_m_CheckDemo_01").Replace("%par1%", limit.ToString(CultureInfo.InvariantCulture)), output);
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_DEMO", "CALLAZA_m_CheckDemo_00") + callaza_i_fixture.Text("CALLAZA_DEMO", "CALLAZA_m_CheckDemo_01").Replace("%par1%", limit.ToString(CultureInfo.InvariantCulture)), output);
                 Assert.DoesNotContain("_AllocateBABO1", output);
             }
             finally
             {
-                Exec("DELETE FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" = @p0", data.Partner);
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_CardCode\" = @p0", data.Partner);
             }
         }
 
@@ -389,15 +389,15 @@ namespace CALLAZA.BANKA.Tests
         private Data PaymentData(string tag)
         {
             Data data = new Data { Method = "PM" + callaza_s_sRun + tag, Partner = "SUP" + callaza_s_sRun + tag };
-            Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
-            Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
+            callaza_i_fixture.Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
                 + "SELECT 'T1100', 'T1100', 'O', 'K01', 'KB', 'T', '1100', 'Test bank' WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = 'T1100')");
-            Exec("INSERT INTO \"OPYM\" (\"PayMethCod\", \"Descript\", \"Type\", \"BnkDflt\", \"DflAccount\", \"BankCountr\", \"U_WELRILIO_BStr\", \"U_WELRILIO_BOut\", \"U_WELRILIO_BExt\") "
+            callaza_i_fixture.Exec("INSERT INTO \"OPYM\" (\"PayMethCod\", \"Descript\", \"Type\", \"BnkDflt\", \"DflAccount\", \"BankCountr\", \"U_WELRILIO_BStr\", \"U_WELRILIO_BOut\", \"U_WELRILIO_BExt\") "
                 + "VALUES (@p0, 'Test method', 'O', '1100', '2000145399', 'SK', 'K01;1100', @p1, 'txt')", data.Method, Path.GetTempPath());
-            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"BankCode\", \"BankCountr\", \"DflAccount\", \"DflIBAN\", \"PymCode\", \"GroupCode\") "
+            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"BankCode\", \"BankCountr\", \"DflAccount\", \"DflIBAN\", \"PymCode\", \"GroupCode\") "
                 + "VALUES (@p0, 'Test supplier', 'S', '1100', 'SK', '2000145399', 'SK3111000000002000145399', @p1, 101)", data.Partner, data.Method);
-            data.DocEntry = int.Parse(Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OPCH\""), CultureInfo.InvariantCulture);
-            Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocRate\", \"DocTotal\", \"PaidToDate\", \"PeyMethod\", \"NumAtCard\", \"DocStatus\", \"CANCELED\") "
+            data.DocEntry = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OPCH\""), CultureInfo.InvariantCulture);
+            callaza_i_fixture.Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocRate\", \"DocTotal\", \"PaidToDate\", \"PeyMethod\", \"NumAtCard\", \"DocStatus\", \"CANCELED\") "
                 + "VALUES (@p0, @p0, '18', @p1, 'Test supplier', CURRENT_DATE, CURRENT_DATE + 10, 'EUR', 1, 123.45, 0, @p2, 'F' || @p0, 'O', 'N')", data.DocEntry, data.Partner, data.Method);
             return data;
         }
@@ -439,11 +439,11 @@ namespace CALLAZA.BANKA.Tests
         /// </summary>
         private CALLAZA_Form OpenFilter(string menuUID, string methodItem, string currencyItem, string method, out string output)
         {
-            Drive("menu " + menuUID);
+            callaza_i_fixture.Drive("menu " + menuUID);
             SAPbouiCOM.Form form = App.Forms.ActiveForm;
             AddChoice(form, methodItem, method);
             AddChoice(form, currencyItem, "EUR");
-            output = Drive("set active " + currencyItem + " EUR", "set active " + methodItem + " " + method);
+            output = callaza_i_fixture.Drive("set active " + currencyItem + " EUR", "set active " + methodItem + " " + method);
             return Banka.CALLAZA_p_CurrentForm;
         }
 
@@ -483,7 +483,7 @@ namespace CALLAZA.BANKA.Tests
                     return row;
                 }
             }
-            throw new Xunit.Sdk.XunitException(value + " is not in " + matrixUID + "." + colUID + ":\n" + Drive("print active"));
+            throw new Xunit.Sdk.XunitException(value + " is not in " + matrixUID + "." + colUID + ":\n" + callaza_i_fixture.Drive("print active"));
         }
 
         private string Cell(string matrixUID, string colUID, int row)
@@ -491,63 +491,6 @@ namespace CALLAZA.BANKA.Tests
             SAPbouiCOM.Matrix matrix = (SAPbouiCOM.Matrix)App.Forms.ActiveForm.Items.Item(matrixUID).Specific;
             object cell = matrix.Columns.Item(colUID).Cells.Item(row).Specific;
             return cell is SAPbouiCOM.EditText ? ((SAPbouiCOM.EditText)cell).Value : ((SAPbouiCOM.ComboBox)cell).Value;
-        }
-
-        /// <summary>
-        /// Performs the host actions (one a line, as a person types them to the start program) on
-        /// the client the add-ons run in, and gives what the client printed.
-        /// </summary>
-        private string Drive(params string[] actions)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter before = SAPbouiCOM.Application.Out;
-            try
-            {
-                SAPbouiCOM.Host.Run(App, new StringReader(string.Join("\n", actions)), output);
-            }
-            finally
-            {
-                SAPbouiCOM.Application.Out = before;
-            }
-            Assert.DoesNotContain("[host error]", output.ToString());
-            return output.ToString();
-        }
-
-        /// <summary>The add-on's text of a form and key (Messages/*.xml), as the add-on shows it.</summary>
-        private string Text(string form, string key)
-        {
-            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(Banka.CALLAZA_p_AddOnCode, form, key);
-        }
-
-        /// <summary>The first value of a query on the company database ("" when there is no row).</summary>
-        private string Value(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            if (rs.RecordCount == 0)
-            {
-                return "";
-            }
-            object value = rs.Fields.Item(0).Value;
-            return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
-        }
-
-        /// <summary>Runs a statement of a test's data on the company database.</summary>
-        private void Exec(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-        }
-
-        private void CloseForms()
-        {
-            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>(App.Forms);
-            forms.Reverse();
-            foreach (SAPbouiCOM.Form form in forms)
-            {
-                form.Close();
-            }
-            callaza_i_fixture.TakeOutput();
         }
 
         #endregion

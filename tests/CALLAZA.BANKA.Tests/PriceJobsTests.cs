@@ -25,15 +25,15 @@ namespace CALLAZA.BANKA.Tests
         public PriceJobsTests(BankaFixture fixture)
         {
             callaza_i_fixture = fixture;
-            CloseForms();
+            callaza_i_fixture.CloseForms();
             // the documents of earlier runs (their lines hold the test's items), so that the demo
             // limit of prescribed-price documents is not reached by the tests themselves
-            Exec("DELETE FROM \"@KELAR_BPREC\" WHERE \"DocEntry\" IN (SELECT \"DocEntry\" FROM \"@KELAR_BPREC1\" WHERE \"U_KELAR_IC\" LIKE 'PRC%')");
-            Exec("DELETE FROM \"@KELAR_BPREC1\" WHERE \"U_KELAR_IC\" LIKE 'PRC%'");
-            Exec("INSERT INTO \"OPLN\" (\"ListNum\", \"ListName\", \"BASE_NUM\", \"Factor\") VALUES (1, 'Základný', 1, 1) ON CONFLICT DO NOTHING");
-            if (Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'KELAR_BPREC'") == "0")
+            callaza_i_fixture.Exec("DELETE FROM \"@KELAR_BPREC\" WHERE \"DocEntry\" IN (SELECT \"DocEntry\" FROM \"@KELAR_BPREC1\" WHERE \"U_KELAR_IC\" LIKE 'PRC%')");
+            callaza_i_fixture.Exec("DELETE FROM \"@KELAR_BPREC1\" WHERE \"U_KELAR_IC\" LIKE 'PRC%'");
+            callaza_i_fixture.Exec("INSERT INTO \"OPLN\" (\"ListNum\", \"ListName\", \"BASE_NUM\", \"Factor\") VALUES (1, 'Základný', 1, 1) ON CONFLICT DO NOTHING");
+            if (callaza_i_fixture.Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'KELAR_BPREC'") == "0")
             {
-                Exec("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\") SELECT COALESCE(MAX(\"Series\"), 0) + 1, 'KELAR_BPREC', 'Primárny', 1 FROM \"NNM1\"");
+                callaza_i_fixture.Exec("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\") SELECT COALESCE(MAX(\"Series\"), 0) + 1, 'KELAR_BPREC', 'Primárny', 1 FROM \"NNM1\"");
             }
         }
 
@@ -41,20 +41,20 @@ namespace CALLAZA.BANKA.Tests
 
         private CALLAZA.BANKA.CALLAZA_AddOn Banka { get { return callaza_i_fixture.Banka; } }
 
-        private string Series { get { return Value("SELECT MIN(\"Series\") FROM \"NNM1\" WHERE \"ObjectCode\" = 'KELAR_BPREC'"); } }
+        private string Series { get { return callaza_i_fixture.Value("SELECT MIN(\"Series\") FROM \"NNM1\" WHERE \"ObjectCode\" = 'KELAR_BPREC'"); } }
 
         [Fact]
         public void PriceListModeTakesTheItemOfATypedBarcodeAndWritesItsNewPrice()
         {
             string item = NewItem(10m, "8580" + callaza_s_sRun + "1");
-            Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6",
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6",
                 "cell active CALLAZA_M U_KELAR_EA 1 8580" + callaza_s_sRun + "1");
             Assert.True(Key("CALLAZA_M", "U_KELAR_EA", 1, 13), "the add-on did not take the Enter key");
-            string output = Drive("print active");
+            string output = callaza_i_fixture.Drive("print active");
             Assert.Contains(item, output);
-            Drive("cell active CALLAZA_M U_KELAR_AC 1 12.50", "click active 1");
-            Assert.Equal("12.50", Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
-            Assert.Equal("M;1;10.00;12.50;EUR", Value("SELECT H.\"U_KELAR_TS\" || ';' || H.\"U_KELAR_PS\" || ';' || TO_CHAR(L.\"U_KELAR_PC\", 'FM990.00') || ';' || TO_CHAR(L.\"U_KELAR_AC\", 'FM990.00') || ';' || L.\"U_KELAR_AM\""
+            callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_AC 1 12.50", "click active 1");
+            Assert.Equal("12.50", callaza_i_fixture.Value("SELECT TO_CHAR(\"Price\", 'FM990.00') FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
+            Assert.Equal("M;1;10.00;12.50;EUR", callaza_i_fixture.Value("SELECT H.\"U_KELAR_TS\" || ';' || H.\"U_KELAR_PS\" || ';' || TO_CHAR(L.\"U_KELAR_PC\", 'FM990.00') || ';' || TO_CHAR(L.\"U_KELAR_AC\", 'FM990.00') || ';' || L.\"U_KELAR_AM\""
                 + " FROM \"@KELAR_BPREC\" H JOIN \"@KELAR_BPREC1\" L ON L.\"DocEntry\" = H.\"DocEntry\" WHERE L.\"U_KELAR_IC\" = @p0", item));
         }
 
@@ -63,9 +63,9 @@ namespace CALLAZA.BANKA.Tests
         {
             string barcode = "8583" + callaza_s_sRun;
             string item = NewItem(7m, barcode);
-            Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6");
             Choose("CALLAZA_M", "CALLAZA_CFL_EA", "SELECT \"ItemCode\", \"Substitute\" FROM \"OSCN\" WHERE \"Substitute\" = '" + barcode + "'", "Substitute", "U_KELAR_EA", 1);
-            Assert.Contains("| " + barcode + " | " + item + " | Tovar " + item + " | 7 | 0 | EUR | 7 | EUR", Drive("print active"));
+            Assert.Contains("| " + barcode + " | " + item + " | Tovar " + item + " | 7 | 0 | EUR | 7 | EUR", callaza_i_fixture.Drive("print active"));
         }
 
         [Fact]
@@ -73,15 +73,15 @@ namespace CALLAZA.BANKA.Tests
         {
             string a = NewItem(10m, ""), b = NewItem(20m, "");
             string doc = Invoice(DateTime.Today, a, 6m, 0m, b, 15m, 0m);
-            Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18");
             Choose("CALLAZA_ECDNX", "CALLAZA_CFL_Doc18", "SELECT \"DocEntry\", \"DocNum\" FROM \"OPCH\" WHERE \"DocEntry\" = " + doc, "DocNum");
             // the invoice's price and the list's price of each line, their difference and margin
-            string output = Drive("print active");
+            string output = callaza_i_fixture.Drive("print active");
             Assert.Contains("| Y | 4 | 40 | 0 | 1 |  | " + a + " | Tovar " + a + " | 6 | ", output);
             Assert.Contains("| Y | 5 | 25 | 0 | 2 |  | " + b + " | Tovar " + b + " | 15 | ", output);
-            Drive("cell active CALLAZA_M U_KELAR_AC 2 24", "click active 1");
-            Assert.Equal("10.00;24.00", Value("SELECT STRING_AGG(TO_CHAR(\"Price\", 'FM990.00'), ';' ORDER BY \"ItemCode\") FROM \"ITM1\" WHERE \"ItemCode\" IN (@p0, @p1) AND \"PriceList\" = 1", a, b));
-            Assert.Equal("P;18;" + doc + ";2", Value("SELECT H.\"U_KELAR_TS\" || ';' || H.\"U_KELAR_TD\" || ';' || H.\"U_KELAR_DE\" || ';' || COUNT(*) FROM \"@KELAR_BPREC\" H JOIN \"@KELAR_BPREC1\" L ON L.\"DocEntry\" = H.\"DocEntry\""
+            callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_AC 2 24", "click active 1");
+            Assert.Equal("10.00;24.00", callaza_i_fixture.Value("SELECT STRING_AGG(TO_CHAR(\"Price\", 'FM990.00'), ';' ORDER BY \"ItemCode\") FROM \"ITM1\" WHERE \"ItemCode\" IN (@p0, @p1) AND \"PriceList\" = 1", a, b));
+            Assert.Equal("P;18;" + doc + ";2", callaza_i_fixture.Value("SELECT H.\"U_KELAR_TS\" || ';' || H.\"U_KELAR_TD\" || ';' || H.\"U_KELAR_DE\" || ';' || COUNT(*) FROM \"@KELAR_BPREC\" H JOIN \"@KELAR_BPREC1\" L ON L.\"DocEntry\" = H.\"DocEntry\""
                 + " WHERE L.\"U_KELAR_IC\" IN (@p0, @p1) GROUP BY H.\"U_KELAR_TS\", H.\"U_KELAR_TD\", H.\"U_KELAR_DE\"", a, b));
         }
 
@@ -89,29 +89,29 @@ namespace CALLAZA.BANKA.Tests
         public void DocumentModeShowsThatAChosenDocumentHasNoItemLines()
         {
             string doc = Invoice(DateTime.Today);
-            Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18");
             string output = Capture(() => Choose("CALLAZA_ECDNX", "CALLAZA_CFL_Doc18", "SELECT \"DocEntry\", \"DocNum\" FROM \"OPCH\" WHERE \"DocEntry\" = " + doc, "DocNum"));
-            Assert.Contains(Text("CALLAZA_FDPREC", "CALLAZA_m_SetMatrixFromP_01"), output);
-            Assert.Contains("CALLAZA_M: matrix, 0 rows", Drive("print active"));
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_SetMatrixFromP_01"), output);
+            Assert.Contains("CALLAZA_M: matrix, 0 rows", callaza_i_fixture.Drive("print active"));
         }
 
         [Fact]
         public void DatedModeTakesTheLastPurchasePricesOfThePeriodAndWritesTheKeptLines()
         {
             // a period of its own, long ago, with the invoices of this run only
-            Exec("DELETE FROM \"PCH1\" WHERE \"DocEntry\" IN (SELECT \"DocEntry\" FROM \"OPCH\" WHERE \"DocDate\" BETWEEN '19990301' AND '19990331')");
-            Exec("DELETE FROM \"OPCH\" WHERE \"DocDate\" BETWEEN '19990301' AND '19990331'");
+            callaza_i_fixture.Exec("DELETE FROM \"PCH1\" WHERE \"DocEntry\" IN (SELECT \"DocEntry\" FROM \"OPCH\" WHERE \"DocDate\" BETWEEN '19990301' AND '19990331')");
+            callaza_i_fixture.Exec("DELETE FROM \"OPCH\" WHERE \"DocDate\" BETWEEN '19990301' AND '19990331'");
             string a = NewItem(10m, ""), b = NewItem(30m, "");
             Invoice(new DateTime(1999, 3, 2), a, 8m, 0m);
             Invoice(new DateTime(1999, 3, 20), a, 9m, 5m, b, 20m, 0m);
-            Drive("menu CALLAZA_KB_PrecDop", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_EDOD 01.03.1999", "set active CALLAZA_EDDO 31.03.1999");
-            Assert.Contains("| Y | 1 | 10 | 9 | 1 |  | " + a + " | Tovar " + a + " | 10 | 5 | ", Drive("print active"));
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDop", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_EDOD 01.03.1999", "set active CALLAZA_EDDO 31.03.1999");
+            Assert.Contains("| Y | 1 | 10 | 9 | 1 |  | " + a + " | Tovar " + a + " | 10 | 5 | ", callaza_i_fixture.Drive("print active"));
             // the second line left out, the first one's new price compared with its purchase price
-            string output = Drive("cell active CALLAZA_M Col1 2 N", "cell active CALLAZA_M U_KELAR_AC 1 11.25", "print active");
+            string output = callaza_i_fixture.Drive("cell active CALLAZA_M Col1 2 N", "cell active CALLAZA_M U_KELAR_AC 1 11.25", "print active");
             Assert.Contains("| Y | 2.25 | 20.0 | 9 | 1 |", output);
-            Drive("click active 1");
-            Assert.Equal("11.25;30.00", Value("SELECT STRING_AGG(TO_CHAR(\"Price\", 'FM990.00'), ';' ORDER BY \"ItemCode\") FROM \"ITM1\" WHERE \"ItemCode\" IN (@p0, @p1) AND \"PriceList\" = 1", a, b));
-            Assert.Equal("D;" + a + ";5.00", Value("SELECT STRING_AGG(H.\"U_KELAR_TS\" || ';' || L.\"U_KELAR_IC\" || ';' || TO_CHAR(L.\"U_KELAR_DC\", 'FM990.00'), '|') FROM \"@KELAR_BPREC\" H JOIN \"@KELAR_BPREC1\" L ON L.\"DocEntry\" = H.\"DocEntry\""
+            callaza_i_fixture.Drive("click active 1");
+            Assert.Equal("11.25;30.00", callaza_i_fixture.Value("SELECT STRING_AGG(TO_CHAR(\"Price\", 'FM990.00'), ';' ORDER BY \"ItemCode\") FROM \"ITM1\" WHERE \"ItemCode\" IN (@p0, @p1) AND \"PriceList\" = 1", a, b));
+            Assert.Equal("D;" + a + ";5.00", callaza_i_fixture.Value("SELECT STRING_AGG(H.\"U_KELAR_TS\" || ';' || L.\"U_KELAR_IC\" || ';' || TO_CHAR(L.\"U_KELAR_DC\", 'FM990.00'), '|') FROM \"@KELAR_BPREC\" H JOIN \"@KELAR_BPREC1\" L ON L.\"DocEntry\" = H.\"DocEntry\""
                 + " WHERE L.\"U_KELAR_IC\" IN (@p0, @p1)", a, b));
         }
 
@@ -121,24 +121,24 @@ namespace CALLAZA.BANKA.Tests
             string barcode = "8581" + callaza_s_sRun;
             NewItem(10m, barcode);
             NewItem(11m, barcode);
-            Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "cell active CALLAZA_M U_KELAR_EA 1 0000" + callaza_s_sRun);
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "cell active CALLAZA_M U_KELAR_EA 1 0000" + callaza_s_sRun);
             string output = Capture(() => Key("CALLAZA_M", "U_KELAR_EA", 1, 13));
-            Assert.Contains(Text("CALLAZA_FDPREC", "CALLAZA_m_FillMatrixRowM_01"), output);
-            Drive("cell active CALLAZA_M U_KELAR_EA 1 " + barcode);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_FillMatrixRowM_01"), output);
+            callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_EA 1 " + barcode);
             output = Capture(() => Key("CALLAZA_M", "U_KELAR_EA", 1, 13));
-            Assert.Contains(Text("CALLAZA_FDPREC", "CALLAZA_m_FillMatrixRowM_02"), output);
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_FillMatrixRowM_02"), output);
             // the line stays without an item, its wrong catalogue number cleared
-            Assert.Contains("    1 | 1 | Y | 0 | 0 |  | 1 |  |  |", Drive("print active"));
+            Assert.Contains("    1 | 1 | Y | 0 | 0 |  | 1 |  |  |", callaza_i_fixture.Drive("print active"));
         }
 
         [Fact]
         public void DocumentWithoutLinesIsNotAdded()
         {
-            string before = Value("SELECT COUNT(*) FROM \"@KELAR_BPREC\"");
-            Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1");
-            string output = Drive("click active 1");
-            Assert.Contains(Text("CALLAZA_FDPREC", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01"), output);
-            Assert.Equal(before, Value("SELECT COUNT(*) FROM \"@KELAR_BPREC\""));
+            string before = callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@KELAR_BPREC\"");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1");
+            string output = callaza_i_fixture.Drive("click active 1");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01"), output);
+            Assert.Equal(before, callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@KELAR_BPREC\""));
         }
 
         [Fact]
@@ -146,33 +146,33 @@ namespace CALLAZA.BANKA.Tests
         {
             string barcode = "8582" + callaza_s_sRun;
             string item = NewItem(10m, barcode);
-            Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "cell active CALLAZA_M U_KELAR_EA 1 " + barcode);
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "cell active CALLAZA_M U_KELAR_EA 1 " + barcode);
             Key("CALLAZA_M", "U_KELAR_EA", 1, 13);
-            string output = Drive("cell active CALLAZA_M U_KELAR_AC 1 14", "cell active CALLAZA_M U_KELAR_AM 1 ", "click active 1");
-            Assert.Contains(Text("CALLAZA_FDPREC", "CALLAZA_m_CompleteITM1_02"), output);
-            Assert.Equal("10.00;EUR", Value("SELECT TO_CHAR(\"Price\", 'FM990.00') || ';' || \"Currency\" FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@KELAR_BPREC1\" WHERE \"U_KELAR_IC\" = @p0", item));
+            string output = callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_AC 1 14", "cell active CALLAZA_M U_KELAR_AM 1 ", "click active 1");
+            Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_CompleteITM1_02"), output);
+            Assert.Equal("10.00;EUR", callaza_i_fixture.Value("SELECT TO_CHAR(\"Price\", 'FM990.00') || ';' || \"Currency\" FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
+            Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@KELAR_BPREC1\" WHERE \"U_KELAR_IC\" = @p0", item));
         }
 
         [Fact]
         public void AtTheDemoLimitTheFormOffersNoNewDocument()
         {
             // documents up to the demo limit (10), of another mode, taken away again afterwards
-            int count = int.Parse(Value("SELECT COUNT(*) FROM \"@KELAR_BPREC\""), CultureInfo.InvariantCulture);
-            int first = int.Parse(Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1000 FROM \"@KELAR_BPREC\""), CultureInfo.InvariantCulture);
+            int count = int.Parse(callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@KELAR_BPREC\""), CultureInfo.InvariantCulture);
+            int first = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1000 FROM \"@KELAR_BPREC\""), CultureInfo.InvariantCulture);
             try
             {
                 for (int i = count; i < 10; i++)
                 {
-                    Exec("INSERT INTO \"@KELAR_BPREC\" (\"DocEntry\", \"DocNum\", \"U_KELAR_TS\") VALUES (@p0, @p0, 'X')", first + i);
+                    callaza_i_fixture.Exec("INSERT INTO \"@KELAR_BPREC\" (\"DocEntry\", \"DocNum\", \"U_KELAR_TS\") VALUES (@p0, @p0, 'X')", first + i);
                 }
-                string output = Drive("menu CALLAZA_KB_PrecDop");
-                Assert.Contains(Text("CALLAZA_DEMO", "CALLAZA_m_CheckDemo_05").Replace("%par1%", "10"), output);
+                string output = callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDop");
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_DEMO", "CALLAZA_m_CheckDemo_05").Replace("%par1%", "10"), output);
                 Assert.NotEqual(SAPbouiCOM.BoFormMode.fm_ADD_MODE, App.Forms.ActiveForm.Mode);
             }
             finally
             {
-                Exec("DELETE FROM \"@KELAR_BPREC\" WHERE \"DocEntry\" >= @p0 AND \"U_KELAR_TS\" = 'X'", first);
+                callaza_i_fixture.Exec("DELETE FROM \"@KELAR_BPREC\" WHERE \"DocEntry\" >= @p0 AND \"U_KELAR_TS\" = 'X'", first);
             }
         }
 
@@ -182,11 +182,11 @@ namespace CALLAZA.BANKA.Tests
         private string NewItem(decimal price, string barcode)
         {
             string item = "PRC" + callaza_s_sRun + (++callaza_s_iItem).ToString(CultureInfo.InvariantCulture);
-            Exec("INSERT INTO \"OITM\" (\"ItemCode\", \"ItemName\") VALUES (@p0, @p1)", item, "Tovar " + item);
-            Exec("INSERT INTO \"ITM1\" (\"ItemCode\", \"PriceList\", \"Price\", \"Currency\") VALUES (@p0, 1, @p1, 'EUR')", item, price);
+            callaza_i_fixture.Exec("INSERT INTO \"OITM\" (\"ItemCode\", \"ItemName\") VALUES (@p0, @p1)", item, "Tovar " + item);
+            callaza_i_fixture.Exec("INSERT INTO \"ITM1\" (\"ItemCode\", \"PriceList\", \"Price\", \"Currency\") VALUES (@p0, 1, @p1, 'EUR')", item, price);
             if (barcode != "")
             {
-                Exec("INSERT INTO \"OSCN\" (\"ItemCode\", \"CardCode\", \"Substitute\") VALUES (@p0, '', @p1)", item, barcode);
+                callaza_i_fixture.Exec("INSERT INTO \"OSCN\" (\"ItemCode\", \"CardCode\", \"Substitute\") VALUES (@p0, '', @p1)", item, barcode);
             }
             return item;
         }
@@ -196,11 +196,11 @@ namespace CALLAZA.BANKA.Tests
         /// </summary>
         private string Invoice(DateTime date, params object[] lines)
         {
-            string entry = Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OPCH\"");
-            Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"DocDate\", \"DocCur\") VALUES (@p0, @p0, '18', @p1, 'EUR')", int.Parse(entry, CultureInfo.InvariantCulture), date);
+            string entry = callaza_i_fixture.Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OPCH\"");
+            callaza_i_fixture.Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"DocDate\", \"DocCur\") VALUES (@p0, @p0, '18', @p1, 'EUR')", int.Parse(entry, CultureInfo.InvariantCulture), date);
             for (int i = 0; i < lines.Length; i += 3)
             {
-                Exec("INSERT INTO \"PCH1\" (\"DocEntry\", \"LineNum\", \"ItemCode\", \"Dscription\", \"Quantity\", \"Price\", \"Currency\", \"DiscPrcnt\") VALUES (@p0, @p1, @p2, @p2, 1, @p3, 'EUR', @p4)",
+                callaza_i_fixture.Exec("INSERT INTO \"PCH1\" (\"DocEntry\", \"LineNum\", \"ItemCode\", \"Dscription\", \"Quantity\", \"Price\", \"Currency\", \"DiscPrcnt\") VALUES (@p0, @p1, @p2, @p2, 1, @p3, 'EUR', @p4)",
                     int.Parse(entry, CultureInfo.InvariantCulture), i / 3, lines[i], lines[i + 1], lines[i + 2]);
             }
             return entry;
@@ -290,63 +290,6 @@ namespace CALLAZA.BANKA.Tests
         private static SAPbouiCOM.ItemEvent Event(SAPbouiCOM.Form form, SAPbouiCOM.BoEventTypes type, string item, string column = "", int row = -1, int key = 0)
         {
             return new SAPbouiCOM.ItemEvent { FormUID = form.UniqueID, FormTypeEx = form.TypeEx, FormTypeCount = form.TypeCount, FormMode = (int)form.Mode, EventType = type, ItemUID = item, ColUID = column, Row = row, CharPressed = key };
-        }
-
-        /// <summary>
-        /// Performs the host actions (one a line, as a person types them to the start program) on
-        /// the client the add-ons run in, and gives what the client printed.
-        /// </summary>
-        private string Drive(params string[] actions)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter before = SAPbouiCOM.Application.Out;
-            try
-            {
-                SAPbouiCOM.Host.Run(App, new StringReader(string.Join("\n", actions)), output);
-            }
-            finally
-            {
-                SAPbouiCOM.Application.Out = before;
-            }
-            Assert.False(output.ToString().Contains("[host error]"), output.ToString());
-            return output.ToString();
-        }
-
-        /// <summary>The add-on's text of a form and key (Messages/*.xml), as the add-on shows it.</summary>
-        private string Text(string form, string key)
-        {
-            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(Banka.CALLAZA_p_AddOnCode, form, key);
-        }
-
-        /// <summary>The first value of a query on the company database ("" when there is no row).</summary>
-        private string Value(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            if (rs.RecordCount == 0)
-            {
-                return "";
-            }
-            object value = rs.Fields.Item(0).Value;
-            return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
-        }
-
-        /// <summary>Runs a statement of a test's data on the company database.</summary>
-        private void Exec(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-        }
-
-        private void CloseForms()
-        {
-            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>(App.Forms);
-            forms.Reverse();
-            foreach (SAPbouiCOM.Form form in forms)
-            {
-                form.Close();
-            }
-            callaza_i_fixture.TakeOutput();
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace CALLAZA.BANKA.Tests
         public SortAndHookTests(BankaFixture fixture)
         {
             callaza_i_fixture = fixture;
-            CloseForms();
+            callaza_i_fixture.CloseForms();
         }
 
         private SAPbouiCOM.Application App { get { return callaza_i_fixture.App; } }
@@ -48,14 +48,14 @@ namespace CALLAZA.BANKA.Tests
             try
             {
                 CALLAZA_Form fvpln = OpenFilter(method);
-                Drive("set active CALLAZA_EDSpl " + Date(1));
+                callaza_i_fixture.Drive("set active CALLAZA_EDSpl " + Date(1));
                 Continue(fvpln);
                 Assert.Equal("CALLAZA_FDPLN", App.Forms.ActiveForm.TypeEx);
                 // the default sorting: by partner
                 Assert.True(Row("CALLAZA_MFakt", "Col2", first) < Row("CALLAZA_MFakt", "Col2", second));
 
                 // the client's sort menu opens FD996: one row a sortable visible column of the list
-                Drive("menu 4869");
+                callaza_i_fixture.Drive("menu 4869");
                 Assert.Equal("CALLAZA_FD996", App.Forms.ActiveForm.TypeEx);
                 SAPbouiCOM.Matrix keys = (SAPbouiCOM.Matrix)App.Forms.ActiveForm.Items.Item("CALLAZA_M3").Specific;
                 Assert.Equal(6, keys.RowCount);
@@ -64,24 +64,24 @@ namespace CALLAZA.BANKA.Tests
                 Assert.Null(Description(columns, "Col4"));
 
                 // no column chosen: nothing to save
-                Assert.Contains(Text("CALLAZA_FD996", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), Drive("click active 6"));
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_FD996", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01"), callaza_i_fixture.Drive("click active 6"));
                 Assert.Equal("CALLAZA_FD996", App.Forms.ActiveForm.TypeEx);
 
                 // by name, saved under a name typed into FDGET; the list keeps its order
-                Drive("cell active CALLAZA_M3 Col1 1 Col3", "click active 6");
+                callaza_i_fixture.Drive("cell active CALLAZA_M3 Col1 1 Col3", "click active 6");
                 Assert.Equal("CALLAZA_FDGET", App.Forms.ActiveForm.TypeEx);
-                Drive("set active CALLAZA_ESort " + name, "click active CALLAZA_BDO");
+                callaza_i_fixture.Drive("set active CALLAZA_ESort " + name, "click active CALLAZA_BDO");
                 Assert.Equal("CALLAZA_FDPLN", App.Forms.ActiveForm.TypeEx);
-                Assert.Equal("\"S_Col3\" ASC|Názov ASC|N", Value("SELECT \"U_CALLAZA_SORT\" || '|' || \"U_CALLAZA_SORTS\" || '|' || \"U_CALLAZA_DFLT\" FROM \"@WELRILIO_BSRT\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN' AND \"Name\" = @p0", name));
+                Assert.Equal("\"S_Col3\" ASC|Názov ASC|N", callaza_i_fixture.Value("SELECT \"U_CALLAZA_SORT\" || '|' || \"U_CALLAZA_SORTS\" || '|' || \"U_CALLAZA_DFLT\" FROM \"@WELRILIO_BSRT\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN' AND \"Name\" = @p0", name));
                 Assert.True(Row("CALLAZA_MFakt", "Col2", first) < Row("CALLAZA_MFakt", "Col2", second));
 
                 // FDSRTT offers it; made the default, it orders the list by name when FDSRTT closes
-                Drive("click active CALLAZA_BSrt");
+                callaza_i_fixture.Drive("click active CALLAZA_BSrt");
                 Assert.Equal("CALLAZA_FDSRTT", App.Forms.ActiveForm.TypeEx);
                 int row = Row("CALLAZA_MSort", "Col2", name);
-                Drive("select active CALLAZA_MSort " + row, "click active CALLAZA_BDflt");
+                callaza_i_fixture.Drive("select active CALLAZA_MSort " + row, "click active CALLAZA_BDflt");
                 Assert.Equal("true", Cell("CALLAZA_MSort", "Col5", Row("CALLAZA_MSort", "Col2", name)));
-                Drive("close active");
+                callaza_i_fixture.Drive("close active");
                 Assert.Equal("CALLAZA_FDPLN", App.Forms.ActiveForm.TypeEx);
                 Assert.True(Row("CALLAZA_MFakt", "Col2", second) < Row("CALLAZA_MFakt", "Col2", first));
                 Assert.Equal("\"S_Col3\" ASC", ((SAPbouiCOM.ComboBox)App.Forms.ActiveForm.Items.Item("CALLAZA_CSrt").Specific).Selected.Value);
@@ -89,8 +89,8 @@ namespace CALLAZA.BANKA.Tests
             finally
             {
                 // the proposal's default sorting (by partner) again for the other tests
-                Exec("DELETE FROM \"@WELRILIO_BSRT\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN' AND \"U_CALLAZA_SORT\" <> '\"S_Kod\" ASC'");
-                Exec("UPDATE \"@WELRILIO_BSRT\" SET \"U_CALLAZA_DFLT\" = 'Y' WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN'");
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BSRT\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN' AND \"U_CALLAZA_SORT\" <> '\"S_Kod\" ASC'");
+                callaza_i_fixture.Exec("UPDATE \"@WELRILIO_BSRT\" SET \"U_CALLAZA_DFLT\" = 'Y' WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN'");
             }
         }
 
@@ -100,15 +100,15 @@ namespace CALLAZA.BANKA.Tests
         /// </summary>
         private void PaymentData(string method, string partner, string partnerName)
         {
-            Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
-            Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
+            callaza_i_fixture.Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
                 + "SELECT 'T1100', 'T1100', 'O', 'K01', 'KB', 'T', '1100', 'Test bank' WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = 'T1100')");
-            Exec("INSERT INTO \"OPYM\" (\"PayMethCod\", \"Descript\", \"Type\", \"BnkDflt\", \"DflAccount\", \"BankCountr\", \"U_WELRILIO_BStr\", \"U_WELRILIO_BOut\", \"U_WELRILIO_BExt\") "
+            callaza_i_fixture.Exec("INSERT INTO \"OPYM\" (\"PayMethCod\", \"Descript\", \"Type\", \"BnkDflt\", \"DflAccount\", \"BankCountr\", \"U_WELRILIO_BStr\", \"U_WELRILIO_BOut\", \"U_WELRILIO_BExt\") "
                 + "SELECT @p0, 'Test method', 'O', '1100', '2000145399', 'SK', 'K01;1100', @p1, 'txt' WHERE NOT EXISTS (SELECT 1 FROM \"OPYM\" WHERE \"PayMethCod\" = @p2)", method, Path.GetTempPath(), method);
-            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"BankCode\", \"BankCountr\", \"DflAccount\", \"DflIBAN\", \"PymCode\") "
+            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"BankCode\", \"BankCountr\", \"DflAccount\", \"DflIBAN\", \"PymCode\") "
                 + "VALUES (@p0, @p1, 'S', '1100', 'SK', '2000145399', 'SK3111000000002000145399', @p2)", partner, partnerName, method);
-            int docEntry = int.Parse(Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OPCH\""), CultureInfo.InvariantCulture);
-            Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocRate\", \"DocTotal\", \"PaidToDate\", \"PeyMethod\", \"NumAtCard\", \"DocStatus\", \"CANCELED\") "
+            int docEntry = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OPCH\""), CultureInfo.InvariantCulture);
+            callaza_i_fixture.Exec("INSERT INTO \"OPCH\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocRate\", \"DocTotal\", \"PaidToDate\", \"PeyMethod\", \"NumAtCard\", \"DocStatus\", \"CANCELED\") "
                 + "VALUES (@p0, @p0, '18', @p1, @p2, CURRENT_DATE, CURRENT_DATE + 10, 'EUR', 1, 100, 0, @p3, 'F' || @p0, 'O', 'N')", docEntry, partner, partnerName, method);
         }
 
@@ -118,11 +118,11 @@ namespace CALLAZA.BANKA.Tests
         /// </summary>
         private CALLAZA_Form OpenFilter(string method)
         {
-            Drive("menu CALLAZA_KB_PlatNavrh");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PlatNavrh");
             SAPbouiCOM.Form form = App.Forms.ActiveForm;
             AddChoice(form, "CALLAZA_CMet", method);
             AddChoice(form, "CALLAZA_CMen", "EUR");
-            Drive("set active CALLAZA_CMen EUR", "set active CALLAZA_CMet " + method);
+            callaza_i_fixture.Drive("set active CALLAZA_CMen EUR", "set active CALLAZA_CMet " + method);
             return Banka.CALLAZA_p_CurrentForm;
         }
 
@@ -167,20 +167,20 @@ namespace CALLAZA.BANKA.Tests
         public void NewAccountSegmentSeparatorIsPutIntoTheDesksOperationAccounts()
         {
             string code = "SEP" + callaza_s_sRun;
-            Exec("INSERT INTO \"@WELRILIO_BOPERPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_TypPokl\", \"U_KodPoklOper\", \"U_UcetPO\") VALUES (@p0, @p0, @p0, 'P', 'T', '321-100')", code);
-            string separator = Value("SELECT COALESCE(\"ActSegSep\", '') FROM \"OADM\"");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BOPERPOKL\" (\"Code\", \"Name\", \"U_KodPokl\", \"U_TypPokl\", \"U_KodPoklOper\", \"U_UcetPO\") VALUES (@p0, @p0, @p0, 'P', 'T', '321-100')", code);
+            string separator = callaza_i_fixture.Value("SELECT COALESCE(\"ActSegSep\", '') FROM \"OADM\"");
             string cached = Banka.CALLAZA_p_AccountSegmentsSeparator;
             try
             {
                 Banka.CALLAZA_p_AccountSegmentsSeparator = "-";
-                Exec("UPDATE \"OADM\" SET \"ActSegSep\" = '.'");
+                callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"ActSegSep\" = '.'");
                 // OK on the client's general settings (138): the hook is behind the cash desk's
                 // module, nothing changes
                 string uid = "F138_" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 string xml = "<Application><forms><action type=\"add\"><form FormType=\"138\" type=\"0\" uid=\"" + uid + "\" title=\"General Settings\" mode=\"1\">"
                     + "<items><action type=\"add\">" + Item("1", 4, "<specific caption=\"OK\"/>") + "</action></items></form></action></forms></Application>";
                 App.LoadBatchActions(ref xml);
-                Drive("click " + uid + " 1");
+                callaza_i_fixture.Drive("click " + uid + " 1");
                 Assert.Equal("321-100", Account(code));
 
                 // the hook's method: the accounts take the new separator, which the add-on keeps
@@ -189,7 +189,7 @@ namespace CALLAZA.BANKA.Tests
                 Assert.Equal(".", Banka.CALLAZA_p_AccountSegmentsSeparator);
 
                 // an update that fails is shown and the old separator stays for the next time
-                Exec("UPDATE \"OADM\" SET \"ActSegSep\" = ''''");
+                callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"ActSegSep\" = ''''");
                 string output = Capture(() => Hook("CALLAZA_m_HandleForm138_ActSep"));
                 Assert.Contains("quoted string", output);
                 Assert.Equal(".", Banka.CALLAZA_p_AccountSegmentsSeparator);
@@ -197,14 +197,14 @@ namespace CALLAZA.BANKA.Tests
             }
             finally
             {
-                Exec("UPDATE \"OADM\" SET \"ActSegSep\" = NULLIF(@p0, '')", separator);
+                callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"ActSegSep\" = NULLIF(@p0, '')", separator);
                 Banka.CALLAZA_p_AccountSegmentsSeparator = cached;
             }
         }
 
         private string Account(string code)
         {
-            return Value("SELECT \"U_UcetPO\" FROM \"@WELRILIO_BOPERPOKL\" WHERE \"Code\" = @p0", code);
+            return callaza_i_fixture.Value("SELECT \"U_UcetPO\" FROM \"@WELRILIO_BOPERPOKL\" WHERE \"Code\" = @p0", code);
         }
 
         [Fact]
@@ -220,7 +220,7 @@ namespace CALLAZA.BANKA.Tests
             // which its method checks itself: without it the form stays as the client made it
             string output = Capture(() => App.LoadBatchActions(ref xml));
             SAPbouiCOM.Form form = App.Forms.Item(uid);
-            Assert.DoesNotContain("CALLAZA_BFind", Drive("print " + uid));
+            Assert.DoesNotContain("CALLAZA_BFind", callaza_i_fixture.Drive("print " + uid));
             Assert.Equal("", output.Trim());
         }
 
@@ -265,7 +265,7 @@ namespace CALLAZA.BANKA.Tests
                     return row;
                 }
             }
-            throw new Xunit.Sdk.XunitException(value + " is not in " + matrixUID + "." + colUID + ":\n" + Drive("print active"));
+            throw new Xunit.Sdk.XunitException(value + " is not in " + matrixUID + "." + colUID + ":\n" + callaza_i_fixture.Drive("print active"));
         }
 
         private string Cell(string matrixUID, string colUID, int row)
@@ -273,23 +273,6 @@ namespace CALLAZA.BANKA.Tests
             SAPbouiCOM.Matrix matrix = (SAPbouiCOM.Matrix)App.Forms.ActiveForm.Items.Item(matrixUID).Specific;
             object cell = matrix.Columns.Item(colUID).Cells.Item(row).Specific;
             return cell is SAPbouiCOM.EditText ? ((SAPbouiCOM.EditText)cell).Value : ((SAPbouiCOM.ComboBox)cell).Value;
-        }
-
-        /// <summary>Performs host actions on the client the add-ons run in; gives what the client printed.</summary>
-        private string Drive(params string[] actions)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter before = SAPbouiCOM.Application.Out;
-            try
-            {
-                SAPbouiCOM.Host.Run(App, new StringReader(string.Join("\n", actions)), output);
-            }
-            finally
-            {
-                SAPbouiCOM.Application.Out = before;
-            }
-            Assert.DoesNotContain("[host error]", output.ToString());
-            return output.ToString();
         }
 
         /// <summary>What the client printed (message boxes, status bar) while an action ran.</summary>
@@ -309,55 +292,19 @@ namespace CALLAZA.BANKA.Tests
             return output.ToString();
         }
 
-        /// <summary>The add-on's text of a form and key (Messages/*.xml), as the add-on shows it.</summary>
-        private string Text(string form, string key)
-        {
-            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(Banka.CALLAZA_p_AddOnCode, form, key);
-        }
-
-        /// <summary>The first value of a query on the company database ("" when there is no row).</summary>
-        private string Value(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            if (rs.RecordCount == 0)
-            {
-                return "";
-            }
-            object value = rs.Fields.Item(0).Value;
-            return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
-        }
-
-        private void Exec(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Banka.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-        }
-
         /// <summary>Rows of BANKA's valid-values table for a form's item (value, description ...), unless it has some.</summary>
         private void ValidValues(string form, string item, params string[] values)
         {
-            if (Value("SELECT COUNT(*) FROM \"@WELRILIO_BVV\" WHERE \"U_CALLAZA_FORM\" = @p0 AND \"U_CALLAZA_ITEM\" = @p1", form, item) != "0")
+            if (callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BVV\" WHERE \"U_CALLAZA_FORM\" = @p0 AND \"U_CALLAZA_ITEM\" = @p1", form, item) != "0")
             {
                 return;
             }
             for (int i = 0; i < values.Length; i += 2)
             {
                 string code = (form + item + values[i]).Replace("CALLAZA_", "");
-                Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_CALLAZA_DCZ\", \"U_CALLAZA_DEN\", \"U_WELRILIO_VV\")"
+                callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_CALLAZA_DCZ\", \"U_CALLAZA_DEN\", \"U_WELRILIO_VV\")"
                     + " VALUES (@p0, @p0, @p1, @p2, @p3, @p4, @p4, @p4, @p5)", code, form, item, values[i], values[i + 1], i / 2 + 1);
             }
-        }
-
-        private void CloseForms()
-        {
-            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>(App.Forms);
-            forms.Reverse();
-            foreach (SAPbouiCOM.Form form in forms)
-            {
-                form.Close();
-            }
-            callaza_i_fixture.TakeOutput();
         }
 
         #endregion

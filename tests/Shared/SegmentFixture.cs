@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -44,6 +46,57 @@ namespace CALLAZA.Tests
         public void Exec(string sql, params object[] values)
         {
             ((SAPbobsCOM.Recordset)callaza_i_company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset)).DoQuery(sql, values);
+        }
+
+        /// <summary>
+        /// Performs the host actions (one a line, as a person types them to the start program) on
+        /// the client the add-ons run in, and gives what the client printed.
+        /// </summary>
+        public string Drive(params string[] actions)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter before = SAPbouiCOM.Application.Out;
+            try
+            {
+                SAPbouiCOM.Host.Run(App, new StringReader(string.Join("\n", actions)), output);
+            }
+            finally
+            {
+                SAPbouiCOM.Application.Out = before;
+            }
+            Assert.False(output.ToString().Contains("[host error]"), output.ToString());
+            return output.ToString();
+        }
+
+        /// <summary>The segment's text of a form and key (Messages/*.xml), as the add-on shows it.</summary>
+        public string Text(string form, string key)
+        {
+            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(Segment.CALLAZA_p_AddOnCode, form, key);
+        }
+
+        /// <summary>The first value of a query on the company database ("" when there is no row).</summary>
+        public string Value(string sql, params object[] values)
+        {
+            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)Segment.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql, values);
+            if (rs.RecordCount == 0)
+            {
+                return "";
+            }
+            object value = rs.Fields.Item(0).Value;
+            return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
+        }
+
+        /// <summary>Closes every open form of the client, the last opened first.</summary>
+        public void CloseForms()
+        {
+            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>(App.Forms);
+            forms.Reverse();
+            foreach (SAPbouiCOM.Form form in forms)
+            {
+                form.Close();
+            }
+            TakeOutput();
         }
 
         /// <summary>What the client printed since the last call (message boxes, status bar).</summary>
