@@ -181,7 +181,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             // file): the settings entry has no demo check
             callaza_i_fixture.App.ActivateMenuItem("CALLAZA_LV_NastaveniaS");
             Assert.Equal("CALLAZA_FDLVNAS", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
-            CloseForms();
+            callaza_i_fixture.CloseForms();
         }
 
         [Fact]
@@ -193,7 +193,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture.App.ActivateMenuItem("CALLAZA_LV_Suvaha");
             Assert.Contains("[message] Demo verzia: táto funkcia nie je bez licencie dostupná.", callaza_i_fixture.TakeOutput());
             Assert.False(IsOpen("CALLAZA_FDPSUV"), "the balance sheet opened without a licence");
-            CloseForms();
+            callaza_i_fixture.CloseForms();
         }
 
         [Fact]
@@ -225,7 +225,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                         // add-on's hidden data resource: without them it fails before the form opens
                         Assert.Contains("Index was outside", Record.Exception(() => Open(form[0])).Message);
                         Assert.False(IsOpen(form[0]));
-                        CloseForms();
+                        callaza_i_fixture.CloseForms();
                         continue;
                     }
                     try
@@ -264,7 +264,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                             }
                         }
                     }
-                    CloseForms();
+                    callaza_i_fixture.CloseForms();
                 }
             }
             finally
@@ -346,19 +346,5 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return texts;
         }
 
-        private void CloseForms()
-        {
-            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>();
-            foreach (SAPbouiCOM.Form form in callaza_i_fixture.App.Forms)
-            {
-                forms.Add(form);
-            }
-            forms.Reverse();
-            foreach (SAPbouiCOM.Form form in forms)
-            {
-                form.Close();
-            }
-            callaza_i_fixture.TakeOutput();
-        }
     }
 }
