@@ -51,7 +51,7 @@ namespace CALLAZA.Base.CodeListSql
     /// mark column (e.g. U_CALLAZA_CALLAZA = 'CALLAZA'); deleting removes the marked rows only, so
     /// the user's own rows stay.
     /// </summary>
-    public class CALLAZA_CodeListSQL
+    public class CALLAZA_CodeListSQL : CALLAZA.Base.CALLAZA_GenProcess
     {
         private CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_i_clsAddOn;
         private SAPbobsCOM.Company callaza_i_sboCompany;
@@ -65,17 +65,8 @@ namespace CALLAZA.Base.CodeListSql
             callaza_i_clsAddOn = callaza_a_clsAddOn;
             callaza_i_sboCompany = callaza_a_sboCompany;
             callaza_i_swLog = callaza_a_swLog;
-            CALLAZA_p_ProcessMessageWidth = 50;
-            CALLAZA_p_GenOK = "OK";
-            CALLAZA_p_GenChyba = "ERROR";
-            CALLAZA_p_GenStorno = "CANCELLED";
         }
 
-        public bool CALLAZA_p_Storno { get; set; }
-        public int CALLAZA_p_ProcessMessageWidth { get; set; }
-        public string CALLAZA_p_GenOK { get; set; }
-        public string CALLAZA_p_GenChyba { get; set; }
-        public string CALLAZA_p_GenStorno { get; set; }
 
         private void CALLAZA_m_Log(string callaza_a_sObject, string callaza_a_sResult)
         {

@@ -30,7 +30,7 @@ namespace CALLAZA.Base.DBGenerSql
     /// an optional default grant 1/2/3 for every user). Each step logs its objects and reports its
     /// progress; CALLAZA_p_Storno stops it.
     /// </summary>
-    public class CALLAZA_DBGenerSQL
+    public class CALLAZA_DBGenerSQL : CALLAZA.Base.CALLAZA_GenProcess
     {
         private CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_i_clsAddOn;
         private SAPbobsCOM.Company callaza_i_sboCompany;
@@ -43,23 +43,14 @@ namespace CALLAZA.Base.DBGenerSql
             callaza_i_clsAddOn = callaza_a_clsAddOn;
             callaza_i_sboCompany = callaza_a_sboCompany;
             callaza_i_swLog = callaza_a_swLog;
-            CALLAZA_p_ProcessMessageWidth = 50;
             CALLAZA_p_Exist = "EXIST";
-            CALLAZA_p_GenOK = "OK";
             CALLAZA_p_ModOK = "MODIFIED";
             CALLAZA_p_NotModOK = "NOT MODIFIED";
-            CALLAZA_p_GenChyba = "ERROR";
-            CALLAZA_p_GenStorno = "CANCELLED";
         }
 
-        public bool CALLAZA_p_Storno { get; set; }
-        public int CALLAZA_p_ProcessMessageWidth { get; set; }
         public string CALLAZA_p_Exist { get; set; }
-        public string CALLAZA_p_GenOK { get; set; }
         public string CALLAZA_p_ModOK { get; set; }
         public string CALLAZA_p_NotModOK { get; set; }
-        public string CALLAZA_p_GenChyba { get; set; }
-        public string CALLAZA_p_GenStorno { get; set; }
 
         /// <summary>
         /// The id of a table for the metadata: "@name" for a user table, the name itself for a

@@ -28,7 +28,7 @@ namespace CALLAZA.Base.UdfProcessor
     ///   &lt;/ComboUdf&gt;
     /// Values the field does not have yet are added to it.
     /// </summary>
-    public class CALLAZA_UdfProcessor
+    public class CALLAZA_UdfProcessor : CALLAZA.Base.CALLAZA_GenProcess
     {
         private CALLAZA.Base.Bussiness.CALLAZA_Bussiness callaza_i_clsBussiness;
         private StreamWriter callaza_i_swLog;
@@ -39,17 +39,8 @@ namespace CALLAZA.Base.UdfProcessor
         {
             callaza_i_clsBussiness = callaza_a_clsBussiness;
             callaza_i_swLog = callaza_a_swLog;
-            CALLAZA_p_ProcessMessageWidth = 50;
-            CALLAZA_p_GenOK = "OK";
-            CALLAZA_p_GenChyba = "ERROR";
-            CALLAZA_p_GenStorno = "CANCELLED";
         }
 
-        public bool CALLAZA_p_Storno { get; set; }
-        public int CALLAZA_p_ProcessMessageWidth { get; set; }
-        public string CALLAZA_p_GenOK { get; set; }
-        public string CALLAZA_p_GenChyba { get; set; }
-        public string CALLAZA_p_GenStorno { get; set; }
 
         private void CALLAZA_m_Log(string callaza_a_sObject, string callaza_a_sResult)
         {
