@@ -16,7 +16,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
     // and their own work is checked: the FDF and XML files written from the templates, the XML
     // written from their data set and schema, saving and reloading.
     [Collection("LEGVYKAZY")]
-    public class ReportJobsTests : IDisposable
+    public partial class ReportJobsTests : IDisposable
     {
         private readonly LegvFixture callaza_i_fixture;
         private readonly string callaza_i_sDir;
