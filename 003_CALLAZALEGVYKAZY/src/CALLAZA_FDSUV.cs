@@ -344,8 +344,8 @@ namespace CALLAZA.LEGVYKAZY
                                             // With the parent's flag set to "Y", every amount
                                             // field is unlocked, subtotal rows included. Otherwise
                                             // a field is unlocked only when three things hold: its
-                                            // first eight characters never appear as an ItemOUT in
-                                            // the mapping, so it is not a computed row; its ninth
+                                            // first twelve characters never appear as an ItemOUT in
+                                            // the mapping, so it is not a computed row; its 13th
                                             // character is neither "3" nor "7"; and the distinct
                                             // table is non-empty.
                                             if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
@@ -356,10 +356,10 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 if (callaza_i_dtDistinctPSU != null
                                                     && callaza_i_dtDistinctPSU.Rows.Count > 0
-                                                    && callaza_i_dtDistinctPSU.Select("ItemOUT ='" + dcEdit.ColumnName.Substring(0, 8)
+                                                    && callaza_i_dtDistinctPSU.Select("ItemOUT ='" + dcEdit.ColumnName.Substring(0, 12)
                                                     + "'").Length == 0
-                                                    && dcEdit.ColumnName.Substring(8, 1) != "3"
-                                                    && dcEdit.ColumnName.Substring(8, 1) != "7")
+                                                    && dcEdit.ColumnName.Substring(12, 1) != "3"
+                                                    && dcEdit.ColumnName.Substring(12, 1) != "7")
                                                     this.CALLAZA_p_Items[dcEdit.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                             }
                                         }
@@ -806,19 +806,19 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_lParams.Add(callaza_a_sItemUID);
                         // An edit in column 1 or 2 first refreshes the row's own difference,
                         // stored in 3 for company currency or 7 otherwise. For example, 1200 in
-                        // column 1 and 200 in column 2 give 1000. The comparison takes the ninth
-                        // character of the UID, and the row key is the first eight characters.
-                        if (callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2")
+                        // column 1 and 200 in column 2 give 1000. The comparison takes the 13th
+                        // character of the UID, and the row key is the first twelve characters.
+                        if (callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2")
                         {
                             if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                             {
-                                callaza_sItemRef = callaza_a_sItemUID.Substring(0, 8);
+                                callaza_sItemRef = callaza_a_sItemUID.Substring(0, 12);
                                 callaza_dValue = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_sItemRef + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_sItemRef + "2"].CALLAZA_p_ValueConverted);
                                 CALLAZA_p_Items[callaza_sItemRef + "3"].CALLAZA_p_ValueConverted = callaza_dValue.ToString();
                             }
                             else
                             {
-                                callaza_sItemRef = callaza_a_sItemUID.Substring(0, 8);
+                                callaza_sItemRef = callaza_a_sItemUID.Substring(0, 12);
                                 callaza_dValue = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_sItemRef + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_sItemRef + "2"].CALLAZA_p_ValueConverted);
                                 CALLAZA_p_Items[callaza_sItemRef + "7"].CALLAZA_p_ValueConverted = callaza_dValue.ToString();
                             }
@@ -1004,12 +1004,12 @@ namespace CALLAZA.LEGVYKAZY
                                                                 if (callaza_i_dtValuesPas5.Rows[y].ItemArray[2].ToString() == callaza_i_dtValuesPSU.Rows[j].ItemArray[2].ToString())
                                                                 {
 
-                                                                    // Characters 5 to 7 of the passive input key are
+                                                                    // Characters 9 to 11 of the passive input key are
                                                                     // parsed as a number and must be digits, or Convert
                                                                     // throws. Below 65, or exactly 888, the input is
                                                                     // read from the difference column, 3 or 7. Otherwise
                                                                     // it is read from the passive column itself.
-                                                                    if (Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                                    if (Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                                     {
                                                                         if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                                         {
@@ -1131,7 +1131,7 @@ namespace CALLAZA.LEGVYKAZY
                                                                 // Low-numbered and 888 inputs are read in the edited
                                                                 // difference column. The others are read in the
                                                                 // passive column chosen above.
-                                                                if (Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                                if (Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                                 {
                                                                     callaza_sItemIn = callaza_i_dtValuesPas5.Rows[y].ItemArray[6].ToString() + callaza_sItemPrefix;
                                                                 }
@@ -1193,7 +1193,7 @@ namespace CALLAZA.LEGVYKAZY
                                                                 // and 888 inputs come from the paired difference
                                                                 // column: 5 reads 3, 6 reads 4, 9 reads 7, a reads
                                                                 // 8. The others come from the passive column itself.
-                                                                if (Convert.ToInt16(callaza_i_dtValuesPas5.Rows[j].ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_i_dtValuesPas5.Rows[j].ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                                if (Convert.ToInt16(callaza_i_dtValuesPas5.Rows[j].ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_dtValuesPas5.Rows[j].ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                                 {
                                                                     switch (callaza_sItemPrefix)
                                                                     {

@@ -270,9 +270,9 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0)
                                             {
-                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_i_Column.ColumnName.Substring(0, 8) + "'").Length == 0 &&
-                                                    callaza_i_Column.ColumnName.Substring(8, 1) != "3" && 
-                                                    callaza_i_Column.ColumnName.Substring(8, 1) != "7")
+                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_i_Column.ColumnName.Substring(0, 12) + "'").Length == 0 &&
+                                                    callaza_i_Column.ColumnName.Substring(12, 1) != "3" && 
+                                                    callaza_i_Column.ColumnName.Substring(12, 1) != "7")
                                                 {
                                                     this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                                 }
@@ -763,9 +763,9 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboForm.Freeze(true);
 
                     callaza_i_Values.Add(callaza_a_sItemUID);
-                    callaza_i_sItemOUTBL = callaza_a_sItemUID.Substring(0, 8);
+                    callaza_i_sItemOUTBL = callaza_a_sItemUID.Substring(0, 12);
 
-                    if ((callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2") && callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_i_sItemOUTBL + "'").Length == 0)
+                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") && callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_i_sItemOUTBL + "'").Length == 0)
                     {
 
                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
@@ -920,7 +920,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 {
 
                                                     //check BLfirma or BL operat
-                                                    if (Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
                                                         //BL firma a BL spolu
                                                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
@@ -1039,7 +1039,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 {
 
                                                     //check BLfirma or BL operat
-                                                    if (Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
                                                         //BL firma a BL spolu
                                                         callaza_i_ItemIN = callaza_i_RowPas5.ItemArray[6].ToString() + callaza_i_key;
@@ -1093,7 +1093,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 {
 
                                                     //check BLfirma or BL operat
-                                                    if (Convert.ToInt16(callaza_i_RowPas5i.ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5i.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_i_RowPas5i.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5i.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
                                                         //BL firma a BL spolu
                                                         switch (callaza_i_key)

@@ -285,14 +285,14 @@ namespace CALLAZA.LEGVYKAZY
                                         else
                                         {
                                             // Otherwise an item is editable only if it is not an
-                                            // output of any group and its ninth character is not
+                                            // output of any group and its 13th character is not
                                             // "3" or "7". This needs the distinct table, so when
                                             // it was not loaded no item becomes editable here.
                                             if (this.callaza_i_dtDistinctPSU != null
                                                 && this.callaza_i_dtDistinctPSU.Rows.Count > 0
-                                                && this.callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_lv_DC.ColumnName.Substring(0, 8) + "'").Length == 0
-                                                && callaza_lv_DC.ColumnName.Substring(8, 1) != "3"
-                                                && callaza_lv_DC.ColumnName.Substring(8, 1) != "7")
+                                                && this.callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_lv_DC.ColumnName.Substring(0, 12) + "'").Length == 0
+                                                && callaza_lv_DC.ColumnName.Substring(12, 1) != "3"
+                                                && callaza_lv_DC.ColumnName.Substring(12, 1) != "7")
                                             {
                                                 this.CALLAZA_p_Items[callaza_lv_DC.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                             }
@@ -734,13 +734,13 @@ namespace CALLAZA.LEGVYKAZY
                     // with a column suffix appended.
                     callaza_lv_alReferenceOUT.Add(callaza_a_sItemUID);
 
-                    callaza_lv_sActReferenceOUT = callaza_a_sItemUID.Substring(0, 8);
+                    callaza_lv_sActReferenceOUT = callaza_a_sItemUID.Substring(0, 12);
 
-                    // When the ninth character is "1" or "2" and the row is not itself a total (no
+                    // When the 13th character is "1" or "2" and the row is not itself a total (no
                     // ItemOUT equals its eight-character key), the net column is filled first as
                     // column 1 minus column 2. For example 1000 - 250 = 750 goes to suffix "3", or
                     // to "7" when the company currency is off.
-                    if((callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2")
+                    if((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2")
                         && this.callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_lv_sActReferenceOUT + "'").Length == 0)
                     {
                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
@@ -906,13 +906,13 @@ namespace CALLAZA.LEGVYKAZY
                                                     if (callaza_lv_DR5.ItemArray[2].ToString() == callaza_lv_DR.ItemArray[2].ToString())
                                                     {
                                                         // For input references whose characters at positions
-                                                        // 5–7 form a number below 65 or equal to 888, the
+                                                        // 9–11 form a number below 65 or equal to 888, the
                                                         // value is read from the net asset column ("3" or
                                                         // "7") instead of the passive column. Those three
                                                         // characters must be digits, or Convert.ToInt16
                                                         // throws and the whole recalculation is aborted.
-                                                        if (Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(5, 3)) < 65
-                                                            || Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                        if (Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(9, 3)) < 65
+                                                            || Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                         {
                                                             if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                                 callaza_lv_sActReferenceIN = callaza_lv_DR5.ItemArray[6].ToString() + "3";
@@ -1019,11 +1019,11 @@ namespace CALLAZA.LEGVYKAZY
                                                 {
                                                     if (callaza_lv_DR5.ItemArray[2].ToString() == callaza_lv_DR.ItemArray[2].ToString())
                                                     {
-                                                        // Same position 5–7 rule as above. Here the
+                                                        // Same position 9–11 rule as above. Here the
                                                         // qualifying inputs are read in the edited net
                                                         // column itself.
-                                                        if (Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(5, 3)) < 65
-                                                            || Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                        if (Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(9, 3)) < 65
+                                                            || Convert.ToInt16(callaza_lv_DR5.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                             callaza_lv_sActReferenceIN = callaza_lv_DR5.ItemArray[6].ToString() + callaza_lv_sLastChar;
                                                         else
                                                             callaza_lv_sActReferenceIN = callaza_lv_DR5.ItemArray[6].ToString() + callaza_lv_sMena;
@@ -1078,8 +1078,8 @@ namespace CALLAZA.LEGVYKAZY
                                                         // For qualifying references the matching net column
                                                         // is read instead: 5 reads 3, 6 reads 4, 9 reads 7,
                                                         // a reads 8.
-                                                        if (Convert.ToInt16(callaza_lv_DR2.ItemArray[6].ToString().Substring(5, 3)) < 65
-                                                            || Convert.ToInt16(callaza_lv_DR2.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                        if (Convert.ToInt16(callaza_lv_DR2.ItemArray[6].ToString().Substring(9, 3)) < 65
+                                                            || Convert.ToInt16(callaza_lv_DR2.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                         {
                                                             switch (callaza_lv_sLastChar)
                                                             {

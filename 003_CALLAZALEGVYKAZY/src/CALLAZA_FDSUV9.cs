@@ -446,12 +446,12 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0)
                                             {
 
-                                                // The first 8 characters of a UID identify the
+                                                // The first 12 characters of a UID identify the
                                                 // balance sheet row, and this rule is used the same
                                                 // way in the recalculation. Changing the UID layout
                                                 // breaks both places.
-                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_l_dcCol.ColumnName.Substring(0, 8) + "'").Length == 0
-                                                    && callaza_l_dcCol.ColumnName.Substring(8, 1) != "3" && callaza_l_dcCol.ColumnName.Substring(8, 1) != "7")
+                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_l_dcCol.ColumnName.Substring(0, 12) + "'").Length == 0
+                                                    && callaza_l_dcCol.ColumnName.Substring(12, 1) != "3" && callaza_l_dcCol.ColumnName.Substring(12, 1) != "7")
                                                 {
 
                                                     ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
@@ -1121,10 +1121,10 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboForm.Freeze(true);
                     callaza_l_alValues.Add(callaza_a_sItemUID);
 
-                    callaza_l_sItemOUT = callaza_a_sItemUID.Substring(0, 8);
+                    callaza_l_sItemOUT = callaza_a_sItemUID.Substring(0, 12);
 
                     //Ak zmením Stav SC na začiatku alebo na konci, prepočítam Zmenu stavu v položke Celkom.
-                    if ((callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2") && callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_l_sItemOUT + "'").Length == 0)
+                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") && callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_l_sItemOUT + "'").Length == 0)
                     {
 
 
@@ -1341,14 +1341,14 @@ namespace CALLAZA.LEGVYKAZY
                                                 if (callaza_l_drValuesPas5.ItemArray[2].ToString() == callaza_l_drValues.ItemArray[2].ToString())
                                                 {
 
-                                                    // Characters 5 to 7 of the source ID must be
+                                                    // Characters 9 to 11 of the source ID must be
                                                     // numeric, or Convert.ToInt16 throws and the whole
                                                     // recalculation fails. A value below 65, or exactly
                                                     // 888, reads from the change column (3 or 7). Any
                                                     // other value reads from the same column as the
                                                     // target. Example: "040" gives 40, below 65, so the
                                                     // change column is read.
-                                                    if (Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(5, 3)) == 888) //musim Vedet aké stÚ su systemové aké su firemné V tomto pripade staci vediet že najde riadok sÚ a nie 03 +25+65 neexistuje v tab
+                                                    if (Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(9, 3)) == 888) //musim Vedet aké stÚ su systemové aké su firemné V tomto pripade staci vediet že najde riadok sÚ a nie 03 +25+65 neexistuje v tab
                                                     {
 
 
@@ -1501,7 +1501,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // In this branch, sources below 65, or exactly 888,
                                                     // read the edited change column itself instead of
                                                     // the paired Pas5 column.
-                                                    if (Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(5, 3)) == 888) //musim Vedet aké stÚ su systemové aké su firemné V tomto pripade staci vediet že najde riadok sÚ a nie 03 +25+65 neexistuje v tab
+                                                    if (Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_l_drValuesPas5.ItemArray[6].ToString().Substring(9, 3)) == 888) //musim Vedet aké stÚ su systemové aké su firemné V tomto pripade staci vediet že najde riadok sÚ a nie 03 +25+65 neexistuje v tab
                                                     {
 
                                                         callaza_l_sItemINAkt = callaza_l_drValuesPas5.ItemArray[6].ToString() + callaza_l_sRozdelovnik;
@@ -1581,7 +1581,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 {
 
 
-                                                    if (Convert.ToInt16(callaza_l_drValuesPas5_1.ItemArray[6].ToString().Substring(5, 3)) < 65 || Convert.ToInt16(callaza_l_drValuesPas5_1.ItemArray[6].ToString().Substring(5, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_l_drValuesPas5_1.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_l_drValuesPas5_1.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
 
                                                         switch (callaza_l_sRozdelovnik)

@@ -444,7 +444,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         // When the parent allows edits to sum rows, every E0/E9
                                         // field is opened. Otherwise a field opens only if no rule
-                                        // computes its row and its character at position 8 is not
+                                        // computes its row and its character at position 12 is not
                                         // "3" or "7".
                                         if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                         {
@@ -457,9 +457,9 @@ namespace CALLAZA.LEGVYKAZY
                                             // read-only.
                                             if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0)
                                             {
-                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + dcSource.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + dcSource.ColumnName.Substring(0, 12) + "'").Length == 0)
                                                 {
-                                                    if ((dcSource.ColumnName.Substring(8, 1) != "3") && (dcSource.ColumnName.Substring(8, 1) != "7"))
+                                                    if ((dcSource.ColumnName.Substring(12, 1) != "3") && (dcSource.ColumnName.Substring(12, 1) != "7"))
                                                     {
                                                         CALLAZA_p_Items[dcSource.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                                     }
@@ -473,7 +473,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // the UID. This gives one label per row number.
                                     if (dcSource.ColumnName.IndexOf("1", dcSource.ColumnName.Length - 1) > -1 || dcSource.ColumnName.IndexOf("5", dcSource.ColumnName.Length - 1) > -1)
                                     {
-                                        var realValue2 = dcSource.ColumnName.Substring(5, 3);
+                                        var realValue2 = dcSource.ColumnName.Substring(9, 3);
                                         var dataRow = callaza_i_dtPopisy.NewRow();
                                         dataRow["Riadok"] = realValue2;
                                         dataRow["Popis"] = ((StaticText)CALLAZA_p_Items["CALLAZA_L" + realValue2].CALLAZA_p_SboStaticText).Caption;
@@ -968,18 +968,18 @@ namespace CALLAZA.LEGVYKAZY
                     // An edit in column 1 or 2 first updates the same row's difference. The
                     // difference goes to suffix 3 with company currency, otherwise to suffix 7.
                     // Example: 1000 in ...1 and 250 in ...2 give 750.
-                    if (callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2")
+                    if (callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2")
                     {
                         if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                         {
-                            callaza_l_sPredchoziPlus = callaza_a_sItemUID.Substring(0, 8);
+                            callaza_l_sPredchoziPlus = callaza_a_sItemUID.Substring(0, 12);
                             dhValue = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sPredchoziPlus + "1"].CALLAZA_p_ValueConverted) - CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sPredchoziPlus + "2"].CALLAZA_p_ValueConverted);
                             CALLAZA_p_Items[callaza_l_sPredchoziPlus + "3"].CALLAZA_p_ValueConverted = dhValue.ToString();
                             callaza_i_drResultSuvaha[callaza_l_sPredchoziPlus + "3"] = dhValue;
                         }
                         else
                         {
-                            callaza_l_sPredchoziPlus = callaza_a_sItemUID.Substring(0, 8);
+                            callaza_l_sPredchoziPlus = callaza_a_sItemUID.Substring(0, 12);
                             dhValue = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sPredchoziPlus + "1"].CALLAZA_p_ValueConverted) - CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sPredchoziPlus + "2"].CALLAZA_p_ValueConverted);
                             CALLAZA_p_Items[callaza_l_sPredchoziPlus + "7"].CALLAZA_p_ValueConverted = dhValue.ToString();
                             callaza_i_drResultSuvaha[callaza_l_sPredchoziPlus + "7"] = dhValue;
@@ -1177,7 +1177,7 @@ namespace CALLAZA.LEGVYKAZY
                                                         // column itself is read. The number comes from three
                                                         // characters of the UID, and if they are not digits
                                                         // Convert.ToInt16 throws.
-                                                        if (Convert.ToInt16(drMinusPlus.ItemArray[6].ToString().Substring(5, 3)) < 61)
+                                                        if (Convert.ToInt16(drMinusPlus.ItemArray[6].ToString().Substring(9, 3)) < 61)
                                                         {
                                                             if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                             {
@@ -1299,7 +1299,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 if (drMinusPlus.ItemArray[2].ToString() == drHlavny.ItemArray[2].ToString())
                                                 {
-                                                    if (Convert.ToInt16(drMinusPlus.ItemArray[6].ToString().Substring(5, 3)) < 61)
+                                                    if (Convert.ToInt16(drMinusPlus.ItemArray[6].ToString().Substring(9, 3)) < 61)
                                                     {
                                                         callaza_l_sADMinus = drMinusPlus.ItemArray[6].ToString() + callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
                                                     }
@@ -1359,7 +1359,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // Inputs numbered below 61 are read from the
                                                     // matching net column: 5 reads 3, 6 reads 4, 9 reads
                                                     // 7 and a reads 8.
-                                                    if (Convert.ToInt16(drMinusPlus.ItemArray[6].ToString().Substring(5, 3)) < 61)
+                                                    if (Convert.ToInt16(drMinusPlus.ItemArray[6].ToString().Substring(9, 3)) < 61)
                                                     {
 
                                                         switch (callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1))

@@ -294,7 +294,7 @@ namespace CALLAZA.LEGVYKAZY
 					//nastavenie hodnot prvej strany
 					this.CALLAZA_m_PrvaStrana(true);
 
-                    // These row codes are compared against characters 5 to 8 of the column names
+                    // These row codes are compared against characters 9 to 12 of the column names
                     // below, and cells that match are never enabled for editing.
                     callaza_i_alPolozkyX.Add("0102");
                     callaza_i_alPolozkyX.Add("0112");
@@ -330,7 +330,7 @@ namespace CALLAZA.LEGVYKAZY
 								if(dcol.ColumnName.IndexOf("CALLAZA_E0", 0) > -1 || dcol.ColumnName.IndexOf("CALLAZA_E1", 0) > -1 ||
 									dcol.ColumnName.IndexOf("CALLAZA_E9", 0) > -1)
 								{
-									if(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena && !callaza_i_alPolozkyX.Contains(dcol.ColumnName.Substring(5, 4)))
+									if(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena && !callaza_i_alPolozkyX.Contains(dcol.ColumnName.Substring(9, 4)))
 									{
 										// If calculated rows are updated on every change, all the
 										// amount cells stay enabled. Otherwise only the cells that
@@ -344,8 +344,8 @@ namespace CALLAZA.LEGVYKAZY
 											this.CALLAZA_p_Items[dcol.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
 										}
 										else if(callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0 && 
-                                            callaza_i_dtDistinctPSU.Select("ItemOUT ='" + dcol.ColumnName.Substring(0, 8) + "'").Length == 0 &&
-                                            dcol.ColumnName.Substring(8, 1) != "3" && dcol.ColumnName.Substring(8, 1) != "7")
+                                            callaza_i_dtDistinctPSU.Select("ItemOUT ='" + dcol.ColumnName.Substring(0, 12) + "'").Length == 0 &&
+                                            dcol.ColumnName.Substring(12, 1) != "3" && dcol.ColumnName.Substring(12, 1) != "7")
 										{
 											this.CALLAZA_p_Items[dcol.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
 										}                                        
@@ -354,7 +354,7 @@ namespace CALLAZA.LEGVYKAZY
 									//popisky
 									if(dcol.ColumnName.IndexOf("1", dcol.ColumnName.Length-1) > -1 || dcol.ColumnName.IndexOf("5", dcol.ColumnName.Length-1) > -1)
 									{
-										sRiadok = dcol.ColumnName.Substring(5, 3);
+										sRiadok = dcol.ColumnName.Substring(9, 3);
 
                                         drPopisy = callaza_i_dtPopisy.NewRow();
 										drPopisy["Riadok"] = sRiadok;
@@ -1004,12 +1004,12 @@ namespace CALLAZA.LEGVYKAZY
 					// sums read the user's figure and not the ledger figure.
 					callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 					
-					// The first eight characters identify the row without its column suffix. They
+					// The first twelve characters identify the row without its column suffix. They
 					// are used to look up whether this row is itself a computed output.
-					sIN = callaza_a_sItemUID.Substring(0, 8);
+					sIN = callaza_a_sItemUID.Substring(0, 12);
 
                     //výnimka pre prepočty
-                    if ((callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2") &&
+                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") &&
                         callaza_i_dtValuesPSU.Select("ItemOUT='" + sIN + "'").Length == 0)
 					{
 						if(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
@@ -1199,7 +1199,7 @@ namespace CALLAZA.LEGVYKAZY
 													if(row.ItemArray[2].ToString() == dr.ItemArray[2].ToString())
 													{				
 														//duvod - ina dimenzia pre itemy po roku 61 (05022007)
-														if(System.Convert.ToInt16(row.ItemArray[6].ToString().Substring(5,3)) < 61)
+														if(System.Convert.ToInt16(row.ItemArray[6].ToString().Substring(9, 3)) < 61)
 														{
 															if(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
 															{
@@ -1329,7 +1329,7 @@ namespace CALLAZA.LEGVYKAZY
 												if(row.ItemArray[2].ToString() == dr.ItemArray[2].ToString())
 												{				
 													//duvod - ina dimenzia pre itemy po roku 61 (05022007)
-													if(System.Convert.ToInt16(row.ItemArray[6].ToString().Substring(5,3)) < 61)
+													if(System.Convert.ToInt16(row.ItemArray[6].ToString().Substring(9, 3)) < 61)
 													{
 														sItemIN = row.ItemArray[6].ToString()+sTypRiadku;
 													}
@@ -1388,7 +1388,7 @@ namespace CALLAZA.LEGVYKAZY
 												if(row.ItemArray[2].ToString() == dr.ItemArray[2].ToString())
 												{				
 													//duvod - ina dimenzia pre itemy po roku 61 (05022007)
-													if(System.Convert.ToInt16(row.ItemArray[6].ToString().Substring(5,3)) < 61)
+													if(System.Convert.ToInt16(row.ItemArray[6].ToString().Substring(9, 3)) < 61)
 													{
 														switch(sTypRiadku)
 														{

@@ -393,8 +393,8 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         // With "Y", every E0, E1 or E9 item is enabled. Otherwise
                                         // an item is enabled only when no distinct definition row
-                                        // has its first eight characters as ItemOUT and its ninth
-                                        // character is neither 3 nor 7. Items whose ninth
+                                        // has its first twelve characters as ItemOUT and its 13th
+                                        // character is neither 3 nor 7. Items whose 13th
                                         // character is 3 or 7 stay locked because those items are
                                         // filled by recalculation.
                                         if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
@@ -403,7 +403,7 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                         else
                                         {
-                                            if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0 && callaza_i_dtDistinctPSU.Select("ItemOUT ='" + ldc_Column.ColumnName.Substring(0, 8) + "'").Length == 0 && ldc_Column.ColumnName.Substring(8, 1) != "3" && ldc_Column.ColumnName.Substring(8, 1) != "7")
+                                            if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0 && callaza_i_dtDistinctPSU.Select("ItemOUT ='" + ldc_Column.ColumnName.Substring(0, 12) + "'").Length == 0 && ldc_Column.ColumnName.Substring(12, 1) != "3" && ldc_Column.ColumnName.Substring(12, 1) != "7")
                                             {
                                                 CALLAZA_p_Items[ldc_Column.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                             }
@@ -411,12 +411,12 @@ namespace CALLAZA.LEGVYKAZY
                                     }
                                     // A caption is recorded once for each row, from the item
                                     // ending in 1 or in 5. The row code is the three characters
-                                    // starting at index 5, and the caption comes from label
+                                    // starting at index 9, and the caption comes from label
                                     // "CALLAZA_L" plus that code. A second column of the same row
                                     // ending in 1 or 5 would add a duplicate key and throw.
                                     if ((ldc_Column.ColumnName.IndexOf("1", (ldc_Column.ColumnName.Length - 1)) > -1) || (ldc_Column.ColumnName.IndexOf("5", (ldc_Column.ColumnName.Length - 1)) > -1))
                                     {
-                                        string lc_Riadok = ldc_Column.ColumnName.Substring(5, 3);
+                                        string lc_Riadok = ldc_Column.ColumnName.Substring(9, 3);
                                         DataRow rItem0 = callaza_i_dtPopisy.NewRow();
                                         rItem0["Riadok"] = lc_Riadok;
                                         rItem0["Popis"] = CALLAZA_p_Items["CALLAZA_L" + lc_Riadok].CALLAZA_p_SboStaticText.Caption;
@@ -828,8 +828,8 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_drResultSuvaha[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
                     // hodnoty riadkov 003
-                    lc_sRowCalc5 = callaza_a_sItemUID.Substring(0, 8);
-                    if ((callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2") && (callaza_i_dtValuesPSU.Select("ItemOUT='" + lc_sRowCalc5 + "'").Length == 0))
+                    lc_sRowCalc5 = callaza_a_sItemUID.Substring(0, 12);
+                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") && (callaza_i_dtValuesPSU.Select("ItemOUT='" + lc_sRowCalc5 + "'").Length == 0))
                     {
                         if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                         {
@@ -995,12 +995,12 @@ namespace CALLAZA.LEGVYKAZY
                                                 {
                                                     if (ldr_RowPs5.ItemArray[2].ToString() == ldr_RowPs.ItemArray[2].ToString())
                                                     {
-                                                        // When the three characters from index 5 of the
+                                                        // When the three characters from index 9 of the
                                                         // input UID are below 65, the value is read from the
                                                         // input's currency column (3 or 7). Otherwise it is
                                                         // read from the total column 5 or 9. Convert.ToInt16
                                                         // throws if those characters are not a number.
-                                                        if (Convert.ToInt16(ldr_RowPs5.ItemArray[6].ToString().Substring(5, 3)) < 65)
+                                                        if (Convert.ToInt16(ldr_RowPs5.ItemArray[6].ToString().Substring(9, 3)) < 65)
                                                         {
                                                             if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                             {
@@ -1120,7 +1120,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // Below 65 the value is read from the edited item's
                                                     // own column, otherwise from the paired total
                                                     // column.
-                                                    if (Convert.ToInt16(ldr_RowPs5.ItemArray[6].ToString().Substring(5, 3)) < 65)
+                                                    if (Convert.ToInt16(ldr_RowPs5.ItemArray[6].ToString().Substring(9, 3)) < 65)
                                                     {
                                                         lc_sItemInForCalc = ldr_RowPs5.ItemArray[6].ToString() + lc_sTypeForTwo;
                                                     }
@@ -1178,7 +1178,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 if (ldr_RowPs5.ItemArray[2].ToString() == ldr_RowPs.ItemArray[2].ToString())
                                                 {
-                                                    if (Convert.ToInt16(ldr_RowPs5.ItemArray[6].ToString().Substring(5, 3)) < 65)
+                                                    if (Convert.ToInt16(ldr_RowPs5.ItemArray[6].ToString().Substring(9, 3)) < 65)
                                                     {
                                                         switch (lc_sTypeForTwo)
                                                         {

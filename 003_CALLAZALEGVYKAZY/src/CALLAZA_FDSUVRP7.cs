@@ -293,7 +293,7 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                         }
-                                        else if (this.callaza_i_dtDistinctPSU != null && this.callaza_i_dtDistinctPSU.Rows.Count > 0 && this.callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_i_dcItem.ColumnName.Substring(0, 8) + "'").Length == 0 && callaza_i_dcItem.ColumnName.Substring(8, 1) != "3" && callaza_i_dcItem.ColumnName.Substring(8, 1) != "7")
+                                        else if (this.callaza_i_dtDistinctPSU != null && this.callaza_i_dtDistinctPSU.Rows.Count > 0 && this.callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_i_dcItem.ColumnName.Substring(0, 12) + "'").Length == 0 && callaza_i_dcItem.ColumnName.Substring(12, 1) != "3" && callaza_i_dcItem.ColumnName.Substring(12, 1) != "7")
                                         {
                                             this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                         }
@@ -895,11 +895,11 @@ namespace CALLAZA.LEGVYKAZY
                     // export and print see it even when no rule depends on it.
                     this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
                     //3,4,7,8
-                    callaza_l_sSumacnaPol = callaza_a_sItemUID.Substring(0, 8);
+                    callaza_l_sSumacnaPol = callaza_a_sItemUID.Substring(0, 12);
                     // This handles an item in column 1 or 2 that is not itself a total. Its
                     // summary value is column 1 minus column 2. For example, 1000 and 250 give
                     // 750, written to column 3 or 7 depending on FiremnaMena.
-                    if ((callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2") && this.callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_l_sSumacnaPol + "'").Length == 0)
+                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") && this.callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_l_sSumacnaPol + "'").Length == 0)
                     {
                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                         { 
@@ -1078,7 +1078,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // from 65 up take it from the target column itself.
                                                     // Moving that boundary changes which column feeds
                                                     // every such total.
-                                                    if (Convert.ToInt16(callaza_l_drTmp.ItemArray[6].ToString().Substring(5, 3)) < 65)
+                                                    if (Convert.ToInt16(callaza_l_drTmp.ItemArray[6].ToString().Substring(9, 3)) < 65)
                                                     {
                                                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                         {
@@ -1193,7 +1193,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // As in the column 1 and 2 branch, rows below 65
                                                     // take their input from the edited summary column
                                                     // and the others from the mapped column.
-                                                    if (Convert.ToInt16(callaza_l_drTmp.ItemArray[6].ToString().Substring(5, 3)) < 65)
+                                                    if (Convert.ToInt16(callaza_l_drTmp.ItemArray[6].ToString().Substring(9, 3)) < 65)
                                                     {
                                                         callaza_l_sSingleKey = callaza_l_drTmp.ItemArray[6].ToString() + callaza_l_stlpecVstup;
                                                         
@@ -1246,7 +1246,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 if (callaza_l_drTmp.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                 {
-                                                    if (Convert.ToInt16(callaza_l_drTmp.ItemArray[6].ToString().Substring(5, 3)) < 65)
+                                                    if (Convert.ToInt16(callaza_l_drTmp.ItemArray[6].ToString().Substring(9, 3)) < 65)
                                                     {
                                                         // Rows below 65 read from the summary column paired
                                                         // with the edited one: 5 with 3, 6 with 4, 9 with 7

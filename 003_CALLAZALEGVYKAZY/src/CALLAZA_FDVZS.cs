@@ -316,7 +316,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 // sum and stays read-only. Only fields with no match
                                                 // become editable when sum rows are not open for
                                                 // update.
-                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + column.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + column.ColumnName.Substring(0, 12) + "'").Length == 0)
                                                 {
                                                     CALLAZA_p_Items[column.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                                 }

@@ -298,7 +298,7 @@ namespace CALLAZA.LEGVYKAZY
 												{
 													// The first 8 characters of the column name are
 													// compared with ItemOUT.
-													if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_dcField.ColumnName.Substring(0, 8) + "'").Length == 0)
+													if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_dcField.ColumnName.Substring(0, 12) + "'").Length == 0)
 													{
 														CALLAZA_p_Items[callaza_l_dcField.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 													}

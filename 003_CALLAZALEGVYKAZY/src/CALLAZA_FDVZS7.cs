@@ -321,7 +321,7 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0)
                                             {
 
-                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_dcColumn.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_dcColumn.ColumnName.Substring(0, 12) + "'").Length == 0)
                                                 {
                                                     CALLAZA_p_Items[callaza_dcColumn.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 

@@ -287,7 +287,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // ItemOUT in the distinct table. If the distinct table is
                                         // empty or missing, the field stays read-only.
                                         if (CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y" || 
-                                            callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_dcColumn.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                            callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_dcColumn.ColumnName.Substring(0, 12) + "'").Length == 0)
                                         {
                                             CALLAZA_p_Items[callaza_l_dcColumn.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                         }

@@ -521,7 +521,7 @@ namespace CALLAZA.LEGVYKAZY
 									// ending in "1".
 									if (sPartName == "1")
 									{
-										sRiadok = dtCol.ColumnName.Substring(5,3);
+										sRiadok = dtCol.ColumnName.Substring(9,3);
 
 										drPopisy = callaza_i_dtPopisy.NewRow();
 										drPopisy["Riadok"] = sRiadok + "A";

@@ -341,7 +341,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 // are enabled. Computed totals therefore stay
                                                 // read-only. If the table is empty or null, no field
                                                 // is enabled at all.
-                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_var_DataColumn.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_var_DataColumn.ColumnName.Substring(0, 12) + "'").Length == 0)
                                                     CALLAZA_p_Items[callaza_var_DataColumn.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                             }
 
@@ -351,12 +351,12 @@ namespace CALLAZA.LEGVYKAZY
                                     #region popisy riadkov
 
                                     // One description row is collected per report line, taken from
-                                    // the column ending in "1". Substring(5, 3) of a name such as
-                                    // CALLAZA_E0011 is "_E0", not a line number. The primary key
+                                    // the column ending in "1". Substring(9, 3) of a name such as
+                                    // CALLAZA_E0011 is the line number "001". The primary key
                                     // on Riadok makes a second row with the same key throw.
                                     if (callaza_var_DataColumn.ColumnName.Substring(callaza_var_DataColumn.ColumnName.Length - 1, 1) == "1")
                                     {
-                                        callaza_var_sRiadok = callaza_var_DataColumn.ColumnName.Substring(5, 3);
+                                        callaza_var_sRiadok = callaza_var_DataColumn.ColumnName.Substring(9, 3);
                                         callaza_var_drPopis = callaza_i_dtPopisy.NewRow();
                                         callaza_var_drPopis["Riadok"] = callaza_var_sRiadok + "A";
                                         callaza_var_drPopis["Popis"] = ((StaticText)CALLAZA_p_Items["CALLAZA_LA" + callaza_var_sRiadok].CALLAZA_p_SboStaticText).Caption;
@@ -895,7 +895,7 @@ namespace CALLAZA.LEGVYKAZY
                     // method.
                     if (callaza_var_sItemOut == "1" || callaza_var_sItemOut == "2" || callaza_var_sItemOut == "3" || callaza_var_sItemOut == "4" || callaza_var_sItemOut == "9" || callaza_var_sItemOut == "A")
                     {
-                        callaza_var_sPrevodnyItem.Add(callaza_a_sItemUID.Substring(0, 8));
+                        callaza_var_sPrevodnyItem.Add(callaza_a_sItemUID.Substring(0, 12));
 
                         // A basic line, one with no ItemOUT rows in the conversion table, gets its
                         // total from columns 1 and 2. That total goes into column 3 when company
@@ -907,15 +907,15 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if (CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
                                 {
-                                    callaza_var_dValue = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) + CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
-                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "3"].CALLAZA_p_ValueConverted = callaza_var_dValue.ToString();
-                                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "3"] = callaza_var_dValue;
+                                    callaza_var_dValue = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) + CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
+                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "3"].CALLAZA_p_ValueConverted = callaza_var_dValue.ToString();
+                                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "3"] = callaza_var_dValue;
                                 }
                                 else
                                 {
-                                    callaza_var_dValue = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) + CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
-                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "9"].CALLAZA_p_ValueConverted = callaza_var_dValue.ToString();
-                                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "9"] = callaza_var_dValue;
+                                    callaza_var_dValue = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) + CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
+                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "9"].CALLAZA_p_ValueConverted = callaza_var_dValue.ToString();
+                                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "9"] = callaza_var_dValue;
                                 }
                             }
                         }

@@ -338,9 +338,9 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             // A total cell stays locked when its row appears as an
                                             // output in the dependency table, because its value is
-                                            // derived. Substring(0, 8) drops the column suffix to
+                                            // derived. Substring(0, 12) drops the column suffix to
                                             // get that row key.
-                                            if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_lt_oResultColumn.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                            if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_lt_oResultColumn.ColumnName.Substring(0, 12) + "'").Length == 0)
                                             {
                                                 CALLAZA_p_Items[callaza_lt_oResultColumn.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                             }
@@ -352,11 +352,11 @@ namespace CALLAZA.LEGVYKAZY
 									// id plus "A".
 									String callaza_lt_sTyp = callaza_lt_oResultColumn.ColumnName.Substring(callaza_lt_oResultColumn.ColumnName.Length - 1, 1);
 									if (callaza_lt_sTyp == "1") {
-										// Characters 5 to 7 of the UID hold the row id. For
-										// example, "CALLAZA_E0123" gives "0123".Substring(5,3)
+										// Characters 9 to 11 of the UID hold the row id. For
+										// example, "CALLAZA_E0123" gives "012" (Substring(9,3))
 										// only because the prefix is fixed; the printed key is
 										// built from those three characters.
-										String callaza_lt_sIDRiadku = callaza_lt_oResultColumn.ColumnName.Substring(5, 3);
+										String callaza_lt_sIDRiadku = callaza_lt_oResultColumn.ColumnName.Substring(9, 3);
 										DataRow callaza_lt_dr = callaza_i_dtPopisy.NewRow();
 										callaza_lt_dr["Riadok"] = callaza_lt_sIDRiadku+"A";
 										callaza_lt_dr["Popis"] = CALLAZA_p_Items["CALLAZA_LA" + callaza_lt_sIDRiadku].CALLAZA_p_SboStaticText.Caption;
@@ -921,7 +921,7 @@ namespace CALLAZA.LEGVYKAZY
                         // The first 8 characters are the row part of the UID, without the column
                         // suffix. The ItemIN and ItemOUT values in the dependency table are
                         // matched against this prefix.
-                        callaza_lt_arrItemIN.Add(callaza_a_sItemUID.Substring(0, 8));
+                        callaza_lt_arrItemIN.Add(callaza_a_sItemUID.Substring(0, 12));
 						// The previous column starts as the edited column itself. So for rows 994
 						// and 995 the separate absolute-value total is written to this same
 						// column.

@@ -394,11 +394,11 @@ namespace CALLAZA.LEGVYKAZY
 										{
 											case "1":
 
-												// Characters 5 to 7 hold the three-digit row number
+												// Characters 9 to 11 hold the three-digit row number
 												// after the "CALLAZA_E" prefix. Because Riadok is
 												// the primary key, a second load would throw a
 												// duplicate key error.
-												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(5, 3);
+												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(9, 3);
                                                 callaza_l_drPopisy = callaza_i_dtPopisy.NewRow();
 												callaza_l_drPopisy["Riadok"] =  callaza_l_sRiadok + "A";
 												callaza_l_drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LA" + callaza_l_sRiadok].CALLAZA_p_SboStaticText).Caption;
@@ -415,7 +415,7 @@ namespace CALLAZA.LEGVYKAZY
 												break;
 											case "5":
 
-												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(5, 3);
+												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(9, 3);
                                                 callaza_l_drPopisy = callaza_i_dtPopisy.NewRow();
 												callaza_l_drPopisy["Riadok"] =  callaza_l_sRiadok + "B";
 												callaza_l_drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LB" + callaza_l_sRiadok].CALLAZA_p_SboStaticText).Caption;
@@ -430,7 +430,7 @@ namespace CALLAZA.LEGVYKAZY
 												break;
 											case "7":
 
-												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(5, 3);
+												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(9, 3);
                                                 callaza_l_drPopisy = callaza_i_dtPopisy.NewRow();
 												callaza_l_drPopisy["Riadok"] =  callaza_l_sRiadok + "C";
 												callaza_l_drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LC" + callaza_l_sRiadok].CALLAZA_p_SboStaticText).Caption;
@@ -853,7 +853,7 @@ namespace CALLAZA.LEGVYKAZY
 						case "A":
 
 							//Pre sčítavanie a odčítanie
-							callaza_l_alParam.Add(callaza_a_sItemUID.Substring(0, 8));
+							callaza_l_alParam.Add(callaza_a_sItemUID.Substring(0, 12));
 
 							// If no mapping row produces this row, the row is a leaf. In that case
 							// columns 1 and 2 are summed into column 3 in company currency, or
@@ -864,15 +864,15 @@ namespace CALLAZA.LEGVYKAZY
 								{
 									if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
 									{
-										callaza_l_dVal = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
-										this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "3"].CALLAZA_p_ValueConverted = callaza_l_dVal.ToString();
-										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "3"] = callaza_l_dVal;
+										callaza_l_dVal = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
+										this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "3"].CALLAZA_p_ValueConverted = callaza_l_dVal.ToString();
+										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "3"] = callaza_l_dVal;
 									}
 									else
 									{
-										callaza_l_dVal = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
-										this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "9"].CALLAZA_p_ValueConverted = callaza_l_dVal.ToString();
-										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "9"] = callaza_l_dVal;
+										callaza_l_dVal = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
+										this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "9"].CALLAZA_p_ValueConverted = callaza_l_dVal.ToString();
+										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "9"] = callaza_l_dVal;
 									}
 								}
 							}
@@ -918,7 +918,7 @@ namespace CALLAZA.LEGVYKAZY
 						case "C":
 							
 							//Pre sčítavanie a odčítanie položiek bilancie
-							callaza_l_alOUT2.Add(callaza_a_sItemUID.Substring(0, 8));
+							callaza_l_alOUT2.Add(callaza_a_sItemUID.Substring(0, 12));
 							break;
 
 						case "7":
@@ -927,7 +927,7 @@ namespace CALLAZA.LEGVYKAZY
 						case "E":
 							
 							//Pre sčítavanie a odčítanie položiek výsledovky
-							callaza_l_alOUT3.Add(callaza_a_sItemUID.Substring(0, 8));
+							callaza_l_alOUT3.Add(callaza_a_sItemUID.Substring(0, 12));
 							// For a direct edit on sheet C, the edited column itself is the one
 							// recalculated.
 							callaza_l_sPrepisCastTable = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);

@@ -300,7 +300,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 // row is not an ItemOUT are enabled, so computed
                                                 // totals stay read-only. If the distinct table is
                                                 // empty or missing, no field here is enabled.
-                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_colres.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                                if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_colres.ColumnName.Substring(0, 12) + "'").Length == 0)
                                                 {
                                                     CALLAZA_p_Items[callaza_l_colres.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                                 }
@@ -927,7 +927,7 @@ namespace CALLAZA.LEGVYKAZY
                         // Item UIDs are an 8-character row prefix followed by one column
                         // character. The prefix is what ItemIN and ItemOUT in the PVZS table refer
                         // to.
-                        callaza_l_arrD.Add(callaza_a_sItemUID.Substring(0, 8));
+                        callaza_l_arrD.Add(callaza_a_sItemUID.Substring(0, 12));
 
                         if (callaza_l_strZ == "1" || callaza_l_strZ == "2")
                         {
@@ -938,19 +938,19 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if (CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
                                 {
-                                    callaza_l_dCastka9 = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) +
-                                            this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
+                                    callaza_l_dCastka9 = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) +
+                                            this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
 
-                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "3"].CALLAZA_p_ValueConverted = callaza_l_dCastka9.ToString();
-                                    callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "3"] = callaza_l_dCastka9;
+                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "3"].CALLAZA_p_ValueConverted = callaza_l_dCastka9.ToString();
+                                    callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "3"] = callaza_l_dCastka9;
                                 }
                                 else
                                 {
-                                    callaza_l_dCastka9 = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) +
-                                            this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
+                                    callaza_l_dCastka9 = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) +
+                                            this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
 
-                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "9"].CALLAZA_p_ValueConverted = callaza_l_dCastka9.ToString();
-                                    callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "9"] = callaza_l_dCastka9;
+                                    CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "9"].CALLAZA_p_ValueConverted = callaza_l_dCastka9.ToString();
+                                    callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "9"] = callaza_l_dCastka9;
                                 }
                             }
                         }

@@ -135,7 +135,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(CALLAZA_p_SboCompany.CompanyDB, CALLAZA_p_SboCompany.CompanyDB);
                         CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_i_sDatabazaSKUP, callaza_i_sDatabazaSKUP);
-                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(callaza_i_clsFDOSSSK21.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_Value, BoSearchKey.psk_Index);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(callaza_i_clsFDOSSSK21.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_Value, BoSearchKey.psk_ByValue);
                     }
 
                     CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_clsFDOSSSK21.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;

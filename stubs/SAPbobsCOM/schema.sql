@@ -311,3 +311,6 @@ ALTER TABLE "PDN1" ADD COLUMN IF NOT EXISTS "Currency" varchar(3);
 ALTER TABLE "PDN1" ADD COLUMN IF NOT EXISTS "DiscPrcnt" numeric(19,6) DEFAULT 0;
 ALTER TABLE "QUT1" ADD COLUMN IF NOT EXISTS "Currency" varchar(3);
 ALTER TABLE "QUT1" ADD COLUMN IF NOT EXISTS "DiscPrcnt" numeric(19,6) DEFAULT 0;
+
+-- (legv-reports oss) lines of the A/R credit memos (the OSS return's document list, CALLAZA_FZDOSS / FZOSSPU).
+CREATE TABLE IF NOT EXISTS "RIN1" (LIKE "INV1" INCLUDING ALL);

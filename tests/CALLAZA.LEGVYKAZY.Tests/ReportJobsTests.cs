@@ -21,6 +21,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         private readonly LegvFixture callaza_i_fixture;
         private readonly string callaza_i_sDir;
         private readonly List<string> callaza_i_alTemplates = new List<string>();
+        private volatile bool callaza_i_bDisposed;
 
         public ReportJobsTests(LegvFixture fixture)
         {
@@ -31,6 +32,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
         public void Dispose()
         {
+            callaza_i_bDisposed = true;
             CloseForms();
             foreach (string code in callaza_i_alTemplates)
             {
@@ -136,12 +138,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
         }
 
         // Answers the next file dialog (save or open) that the add-on shows (its own window, not
-        // the client's) as a user does: types the file name and presses the dialog's button.
-        private static Thread AnswerFileDialog(string path)
+        // the client's) as a user does: types the file name and presses the dialog's button; a
+        // dialog that the test doesn't reach before it ends is left to the next test.
+        private Thread AnswerFileDialog(string path)
         {
             Thread answer = new Thread(() =>
             {
-                for (int i = 0; i < 300; i++)
+                for (int i = 0; i < 300 && !callaza_i_bDisposed; i++)
                 {
                     Thread.Sleep(100);
                     System.Windows.Forms.Form dialog = null;

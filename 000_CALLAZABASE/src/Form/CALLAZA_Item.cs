@@ -111,7 +111,8 @@ namespace CALLAZA.Base.Form
                 object callaza_l_oSpecific = callaza_i_sboItem.Specific;
                 if (callaza_l_oSpecific is EditText) ((EditText)callaza_l_oSpecific).Value = callaza_l_sValue;
                 else if (callaza_l_oSpecific is ComboBox) CALLAZA_m_SelectCombo((ComboBox)callaza_l_oSpecific, callaza_l_sValue, callaza_i_clsForm.CALLAZA_p_SboForm);
-                else if (callaza_l_oSpecific is CheckBox) ((CheckBox)callaza_l_oSpecific).Checked = callaza_l_sValue == ((CheckBox)callaza_l_oSpecific).ValOn;
+                // a check box is ticked by its "on" value or by a flag given as TRUE
+                else if (callaza_l_oSpecific is CheckBox) ((CheckBox)callaza_l_oSpecific).Checked = callaza_l_sValue == ((CheckBox)callaza_l_oSpecific).ValOn || callaza_l_sValue == "TRUE";
                 else if (callaza_l_oSpecific is OptionBtn) CALLAZA_m_SetOptionValue((OptionBtn)callaza_l_oSpecific, callaza_l_sValue);
                 // a static text or a button has no value: it keeps its caption
             }

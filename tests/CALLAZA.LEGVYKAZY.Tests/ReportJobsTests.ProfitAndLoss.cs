@@ -1,0 +1,297 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Xml;
+using Xunit;
+
+namespace CALLAZA.LEGVYKAZY.Tests
+{
+    // 5. The SK profit and loss statement's other detail forms: each is made through the add-on's
+    // loader with its parameter form as parent, given the template and the result row of the
+    // statement's procedure (not shipped), and does its own work.
+    public partial class ReportJobsTests
+    {
+        // The parameter form of the profit and loss statement, given what its run of the
+        // statement's procedure would have left: the template, rounding and the result row.
+        private CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS VzsParameters(string template, bool rounded, DataTable result)
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS>("CALLAZA_FDPVZS", null);
+            Give(parameters, "callaza_i_sTemplateVZS", template);
+            Give(parameters, "callaza_i_bZaokruhlovanie", rounded);
+            Give(parameters, "callaza_i_dtResultVZS", result);
+            return parameters;
+        }
+
+        // The reports' folder without the files of the template's earlier prints.
+        private string VzsOutputDir(string template)
+        {
+            string outputDir = OutputDir();
+            foreach (string old in Directory.GetFiles(outputDir).Where(f => Path.GetFileName(f).StartsWith(template + "_", StringComparison.OrdinalIgnoreCase)
+                || Path.GetFileName(f).StartsWith("CALLAZA_" + template, StringComparison.OrdinalIgnoreCase)))
+            {
+                File.Delete(old);
+            }
+            return outputDir;
+        }
+
+        // The text a PDF of the report renderer shows: the strings of its text operators, a line
+        // each (lines the writer wrapped joined again).
+        private static string VzsPdfText(string file)
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (Match m in Regex.Matches(File.ReadAllText(file, Encoding.ASCII), @"\(((?:\\.|[^\\)])*)\) Tj"))
+            {
+                text.Append('\n').Append(Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
+            }
+            return text.ToString().Replace("\n    ", "");
+        }
+
+        // 5. Profit and loss (SK, 2011): without rounding the print asks first (No prints nothing);
+        // the print fills the FDF beside a copy of the template's PDF, and the statement is
+        // written for electronic filing in whole euros from the template's _E map.
+        [Fact]
+        public void ProfitAndLoss2011IsPrintedAndWrittenForFiling()
+        {
+            DataTable result = Row("CALLAZA_EICO", "11223344", "CALLAZA_EUL", "Krátka 3", "CALLAZA_E0011", "1200.75", "CALLAZA_E0014", "-40", "CALLAZA_E0032", "5");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", false, result));
+            string outputDir = VzsOutputDir("vykazZiSt2011sk_1");
+            string output = Run("answer 2\nclick active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] Sumy nie sú zaokrúhlené na celé eurá. Tlačiť aj tak?", output);
+            Assert.Empty(Directory.GetFiles(outputDir, "vykazZiSt2011sk_1_*"));
+            CloseForms();
+
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", true, result));
+            Assert.Equal("vykazZiSt2011sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
+            output = Run("click active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
+            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "vykazZiSt2011sk_1_*.fdf").Single());
+            Assert.Contains("<< /T (EICO) /V (11223344) >>", fdf);
+            Assert.Contains("<< /T (R0011) /V (1200.75) >>", fdf);
+            Assert.Contains("<< /T (R0014) /V (-40.00) >>", fdf);
+            Assert.Contains("<< /T (R0012) /V () >>", fdf);
+            string pdf = Directory.GetFiles(outputDir, "vykazZiSt2011sk_1_*.pdf").Single();
+            Assert.Contains(Path.GetFileName(pdf) + ")", fdf.Substring(fdf.IndexOf("/F (")));
+
+            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiSt2011sk_1_E.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BXML\n");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(WaitForFile(xmlFile));
+            VzsWaitForThread(form);
+            Assert.Equal("11223344", xml.SelectSingleNode("/dokument/hlavicka/ico").InnerText);
+            Assert.Equal("Krátka 3", xml.SelectSingleNode("/dokument/hlavicka/sidlo").InnerText);
+            Assert.Equal("1200", xml.SelectSingleNode("/dokument/telo/r001/s1").InnerText);
+            Assert.Equal("-40", xml.SelectSingleNode("/dokument/telo/r001/s4").InnerText);
+            Assert.Equal("5", xml.SelectSingleNode("/dokument/telo/r003/s2").InnerText);
+            Assert.Equal("", xml.SelectSingleNode("/dokument/telo/r002/s1").InnerText);
+        }
+        // Waits until a form's save or load thread has ended, at most 5 s.
+        private static void VzsWaitForThread(object form)
+        {
+            Thread.Sleep(200);
+            for (int i = 0; i < 50 && IsSaving(form); i++)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
+        // 5. Profit and loss of non-profit units (SK, 2008): the detail form gives the printer the
+        // first page it keeps, the rows' texts of its labels and the procedure's row; the printer
+        // fills the data set of the template's schema (amounts in whole euros) and the report
+        // renderer exports it to a PDF. A statement saved to XML and loaded again is what prints.
+        [Fact]
+        public void NonProfitProfitAndLossIsPrintedAsPdfAndLoadedAgain()
+        {
+            DataTable result = Row("CALLAZA_EICO", "55667788", "CALLAZA_EDIC", "2020123456", "CALLAZA_EOM1", "Spolok s.r.o.", "CALLAZA_EULC1", "Nová 7",
+                "CALLAZA_EPSC", "81101", "CALLAZA_EOBEC", "Bratislava", "CALLAZA_EPT", "", "CALLAZA_ETEL", "02/123", "CALLAZA_EFAX", "",
+                "CALLAZA_EMPO", "01", "CALLAZA_ERPO", "2024", "CALLAZA_EMPD", "12", "CALLAZA_ERPD", "2024",
+                "CALLAZA_E0011", "1067.40", "CALLAZA_E0012", "-1067.40", "CALLAZA_E0021", "250.99");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZSNUJ8 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZSNUJ8>("CALLAZA_FDVZSNUJ8", VzsParameters("vykazZiStNUJ2008sk_1", true, result));
+            Assert.Equal("1067.40", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
+            string outputDir = VzsOutputDir("vykazZiStNUJ2008sk_1");
+
+            string output = Run("set active CALLAZA_EM Jana Nová\nclick active CALLAZA_OSPV2\nclick active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
+            string text = VzsPdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1000.pdf"));
+            Assert.Contains("\nReport: CALLAZA_vykazZiStNUJ2008sk_1\n", text);
+            // (the renderer's PDF shows letters without their accents; a row's text is listed
+            // for the rows in the procedure's result)
+            Assert.Matches(@"\nData VykazZiStNUJ: 1 rows\n.*\n  (?:[^|]*\| ){8}01 \| 2024 \| 12 \| 2024 \|  \| x \| 55667788 \| 2020123456 \| Spolok s\.r\.o\. \|  \| Nova 7 \| 81101 \| Bratislava \|  \| 02/123 \|  \| Jana Nova \|", text);
+            Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Trzby z predaja tovaru \| 604 \| Naklady vynalozene na obstaranie predaneho tovaru \| 504 \|  \|  \|", text);
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -1067 \|  \|  \| 250 \|", text);
+
+            // saved, changed in the file, loaded again: the loaded amounts are what prints
+            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiStNUJ2008sk_1.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BUS\n");
+            string saved = WaitForFile(xmlFile);
+            VzsWaitForThread(form);
+            Assert.Contains("<CALLAZA_MAP><sboItem>CALLAZA_E0011</sboItem><tmpValue>1067.40</tmpValue></CALLAZA_MAP>", saved);
+            File.WriteAllText(xmlFile, saved.Replace("<tmpValue>1067.40</tmpValue>", "<tmpValue>2000.00</tmpValue>"));
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BNS\n");
+            VzsWaitForThread(form);
+            Assert.Equal("2000.00", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
+            Run("click active CALLAZA_BPRNT\n");
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  2000 \| -1067 \|", VzsPdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1001.pdf")));
+        }
+        // 5. Profit and loss of ROPO units (SK, 2009): the detail form shows the rows' accounts and
+        // texts of the 2007 template's _p.xml; the printer fills the data set of the template's
+        // schema with them, the first page and the procedure's row (the company's head from the
+        // row in 2009) and the report renderer exports it with the rounding parameter, which the
+        // form keeps in its own check box: the amounts print in whole euros.
+        [Fact]
+        public void RopoProfitAndLossIsPrintedAsPdf()
+        {
+            DataTable result = Row("CALLAZA_EICO", "99887766", "CALLAZA_EULC", "Hlavná 9", "CALLAZA_EPSC", "04001", "CALLAZA_EOBEC", "Košice",
+                "CALLAZA_ETEL", "055/111", "CALLAZA_EFAX", "", "CALLAZA_EM", "info@obec.sk",
+                "CALLAZA_E0011", "1067.40", "CALLAZA_E0012", "-20", "CALLAZA_E0021", "3");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZSRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZSRP7>("CALLAZA_FDVZSRP7", VzsParameters("vykazZiStROPO2009sk_1", true, result));
+            Assert.Equal("604", form.CALLAZA_p_Items["CALLAZA_EU001"].CALLAZA_p_Value);
+            Assert.Equal("Predaný materiál", form.CALLAZA_p_Items["CALLAZA_EP002"].CALLAZA_p_Value);
+            Assert.Equal("Sumy zaokrúhlené na celé eurá (účtovná závierka)", form.CALLAZA_p_Items["CALLAZA_EZAO"].CALLAZA_p_Value);
+            string outputDir = VzsOutputDir("vykazZiStROPO2009sk_1");
+
+            string output = Run("click active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
+            string text = VzsPdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStROPO2009sk_1000.pdf"));
+            Assert.Contains("\nReport: CALLAZA_vykazZiStROPO2009sk_1\n", text);
+            Assert.Contains("\nParameter @Zaokruhlenie = True\n", text);
+            Assert.Matches(@"\nData VykazZiStROPO: 1 rows\n.*\n  (?:[^|]*\| ){3}x \|  \| 99887766 \| (?:[^|]*\| ){6}Hlavna 9 \| 04001 \| Kosice \| 055/111 \|  \| info@obec\.sk \|", text);
+            Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  604 \| Trzby z predaja tovaru \| 642 \| Predany material \| 501 \| Spotreba materialu \|", text);
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -20 \|  \|  \| 3 \|", text);
+        }
+        // 5. The older statements of non-profit and ROPO units (NUJ 2006, NUJ with long-term
+        // assets on summary accounts 2009, ROPO 2006), each with its own printer and schema: the
+        // first page the form keeps (the year as its label's century and combo, the period from
+        // the parameter form), the rows' texts of its labels and the row's amounts in whole euros
+        // reach the report, which the renderer exports to a PDF.
+        [Theory]
+        [InlineData("CALLAZA_FDVZSNUJ", "vykazZiStNUJ2006sk_1", "CALLAZA_VykazZiStNUJ2006sk_1", @"\nData VykazZiStNUJ: 1 rows\n.*\n  (?:[^|]*\| ){2}20 \| 01 \| 2026 \| 12 \| 2026 \| (?:[^|]*\| ){3}44556677 \| Mesto \| ")]
+        [InlineData("CALLAZA_FDVZSNUJ84", "vykazZiStNUJ2009sk_4", "CALLAZA_vykazZiStNUJ2009sk_4", @"\nData VykazZiStNUJ: 1 rows\n.*\n  (?:[^|]*\| ){4}01 \| 2026 \| 12 \| 2026 \| 02 \| 2025 \| 03 \| 2025 \| (?:[^|]*\| ){1}44556677 \| 2021111111 \| .* \| kontakt@mesto\.sk \| ")]
+        [InlineData("CALLAZA_FDVZSRP", "vykazZiStROPO2006sk_1", "CALLAZA_VykazZiStROPO2006sk_1", @"\nData VykazZiStROPO: 1 rows\n.*\n  (?:[^|]*\| ){2}20 \| 44556677 \| 12 \| 2026 \| Kosice I \| Kosice \| Mesto \| ")]
+        public void OlderNonProfitAndRopoStatementsArePrintedAsPdf(string formName, string template, string report, string firstPage)
+        {
+            DataTable result = Row("CALLAZA_EICO", "44556677", "CALLAZA_EOM1", "Mesto", "CALLAZA_EDIC", "2021111111", "CALLAZA_EULC1", "Námestie 1", "CALLAZA_EULC", "Námestie 1",
+                "CALLAZA_EPSC", "04001", "CALLAZA_EOBEC", "Košice", "CALLAZA_EPT", "", "CALLAZA_ETEL", "", "CALLAZA_EFAX", "", "CALLAZA_EOKR", "Košice I", "CALLAZA_EOBC", "Košice",
+                "CALLAZA_EMPO", "02", "CALLAZA_ERPO", "2025", "CALLAZA_EMPD", "03", "CALLAZA_ERPD", "2025", "CALLAZA_EM", "kontakt@mesto.sk",
+                "CALLAZA_E0011", "1067.40", "CALLAZA_E0012", "-20", "CALLAZA_E0021", "3.99");
+            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, VzsParameters(template, true, result));
+            string outputDir = VzsOutputDir(template);
+
+            string output = Run("click active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
+            string text = VzsPdfText(Directory.GetFiles(outputDir, report + "0*.pdf").Single());
+            Assert.Contains("\nReport: " + report + "\n", text);
+            Assert.Matches(firstPage, text);
+            Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Trzby z predaja tovaru \| 604 \| Naklady vynalozene na obstaranie predaneho tovaru \| 504 \|", text);
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -20 \|  \|  \| 3 \|", text);
+        }
+        // 5. Profit and loss (SK, 2003 and 2007): the same print as 2009 on their own forms and
+        // templates (the FDF points at the template's PDF).
+        [Theory]
+        [InlineData("CALLAZA_FDVZS", "vykazZiSt2003sk_1")]
+        [InlineData("CALLAZA_FDVZS7", "vykazZiSt2007sk_1")]
+        public void OlderProfitAndLossIsPrinted(string formName, string template)
+        {
+            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, VzsParameters(template, true, Row("CALLAZA_EICO", "12121212", "CALLAZA_E0011", "700", "CALLAZA_E0033", "-1.5")));
+            string outputDir = VzsOutputDir(template);
+            string output = Run("click active CALLAZA_BPRNT\n");
+            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
+            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, template + "_*.fdf").Single());
+            Assert.Contains("<< /T (EICO) /V (12121212) >>", fdf);
+            Assert.Contains("<< /T (R0011) /V (700.00) >>", fdf);
+            Assert.Contains("<< /T (R0033) /V (-1.50) >>", fdf);
+            Assert.Contains("Templates/" + template + ".pdf)", fdf.Replace("\\\\", "/"));
+        }
+
+        // 5. Profit and loss (SK, 2011): the statement kept for the Po statement (button
+        // CALLAZA_BUPO, its _VV template) is loaded into the form when the parameter form says
+        // the Po statement's data come from that file.
+        [Fact]
+        public void ProfitAndLossKeptForThePoStatementIsLoadedWhenTheFormOpens()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", true, Row("CALLAZA_EICO", "31313131", "CALLAZA_E0011", "480.5", "CALLAZA_E0024", "-2")));
+            string vvFile = Path.Combine(callaza_i_sDir, "vykazZiSt2011sk_1_VV.xml");
+            AnswerFileDialog(vvFile);
+            Run("click active CALLAZA_BUPO\n");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(WaitForFile(vvFile));
+            Assert.Equal("vykazZiSt2011sk_1_VV", xml.SelectSingleNode("/CALLAZA_VZS/CALLAZA_V_VZS/template").InnerText);
+            VzsWaitForThread(form);
+            CloseForms();
+
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS parameters = VzsParameters("vykazZiSt2011sk_1", true, Row("CALLAZA_EICO", "99999999", "CALLAZA_E0011", "1", "CALLAZA_E0024", "1"));
+            Give(parameters, "callaza_i_sUdajePO", "3");
+            Give(parameters, "callaza_i_sFile", vvFile);
+            form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", parameters);
+            Assert.Equal("31313131", form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value);
+            Assert.Equal("480.50", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
+            Assert.Equal("-2.00", form.CALLAZA_p_Items["CALLAZA_E0024"].CALLAZA_p_Value);
+        }
+        // 5. A statement saved from one template (NUJ 2008 with long-term assets on summary
+        // accounts) is not loaded into the form of another (its 2009 version): the user is told
+        // and the form keeps its values.
+        [Fact]
+        public void ProfitAndLossSavedFromAnotherTemplateIsNotLoaded()
+        {
+            DataTable result = Row("CALLAZA_EDIC", "2021111111", "CALLAZA_E0011", "10", "CALLAZA_E0012", "20");
+            CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ84", VzsParameters("vykazZiStNUJ2008sk_4", true, result));
+            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiStNUJ2008sk_4.xml");
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BUS\n");
+            Assert.Contains("<template>vykazZiStNUJ2008sk_4</template>", WaitForFile(xmlFile));
+            VzsWaitForThread(form);
+            CloseForms();
+
+            form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ84", VzsParameters("vykazZiStNUJ2009sk_4", true, Row("CALLAZA_EDIC", "2021111111", "CALLAZA_E0011", "5", "CALLAZA_E0012", "6")));
+            AnswerFileDialog(xmlFile);
+            string output = Run("click active CALLAZA_BNS\n");
+            output = WaitFor(output, "zo šablóny");
+            VzsWaitForThread(form);
+            Assert.Contains("[message] Súbor nie je uložený zo šablóny vykazZiStNUJ2009sk_4!", output);
+            Assert.Equal("5", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
+        }
+        // 5. Profit and loss: the parameter form finds the template's detail form in the template
+        // registry, computes the statement by the template's procedure, which is not shipped (the
+        // job shows its error there), and opens the detail form, here without values.
+        [Fact]
+        public void ProfitAndLossStopsAtItsStoredProcedure()
+        {
+            Template("vykazZiStNUJ2006sk_1", 3, "SK", "CALLAZA_FDVZSNUJ");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS>("CALLAZA_FDPVZS", null);
+            string output = Run("set active CALLAZA_CSAB vykazZiStNUJ2006sk_1\nclick active CALLAZA_BGZ\n");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_vykazZiStNUJ2006sk_1.* does not exist", output);
+            Assert.Equal("CALLAZA_FDVZSNUJ", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+        }
+        // 5. Profit and loss (SK, 2011): a changed amount recomputes the rows the template's sums
+        // build from it (the result of sp_..._vykazZiSt2003sk_1_Ptab, not shipped: without it
+        // the edit shows the procedure's error), in the same column: row 003 = 001 - 002.
+        [Fact]
+        public void ProfitAndLossRowsAreRecomputedByTheTemplatesSums()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", true, Row("CALLAZA_E0011", "50", "CALLAZA_E0021", "30", "CALLAZA_E0031", "20", "CALLAZA_E0012", "8")));
+            string output = Run("set active CALLAZA_E0012 9\n");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_vykazZiSt2003sk_1_Ptab.* does not exist", output);
+
+            DataTable sums = new DataTable("Ptab");
+            foreach (string column in new[] { "Sablona", "IDRiadku", "ItemOUT", "Operacia", "ItemIN" })
+            {
+                sums.Columns.Add(column);
+            }
+            sums.Rows.Add("vykazZiSt2011sk_1", "1", "CALLAZA_E003", "+", "CALLAZA_E001");
+            sums.Rows.Add("vykazZiSt2011sk_1", "2", "CALLAZA_E003", "-", "CALLAZA_E002");
+            Give(form, "callaza_i_dtValuesPVZS", sums);
+            Give(form, "callaza_i_bValuesPVZS", true);
+            Run("set active CALLAZA_E0011 100\n");
+            Assert.Equal(70m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0031"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
+            Run("set active CALLAZA_E0021 100.5\n");
+            Assert.Equal(-0.5m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0031"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal("", form.CALLAZA_p_Items["CALLAZA_E0032"].CALLAZA_p_Value);
+        }
+    }
+}
