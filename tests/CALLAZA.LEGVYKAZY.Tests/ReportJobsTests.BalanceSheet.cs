@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -16,49 +13,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
     // loading again, and the PDF printers of the non-profit units' and public bodies' sheets.
     public partial class ReportJobsTests
     {
-        // The parameter form of the balance sheet, given what its run of the balance sheet's
-        // procedure would have left: the template, rounding and the result row.
-        private CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV SuvParameters(string template, bool rounded, DataTable result)
-        {
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV>("CALLAZA_FDPSUV", null);
-            Give(parameters, "callaza_i_sTemplateSuvaha", template);
-            Give(parameters, "callaza_i_bZaokruhlovanie", rounded);
-            Give(parameters, "callaza_i_dtResultSuvaha", result);
-            return parameters;
-        }
-
-        // The output folder without the files of a template left by earlier runs.
-        private string SuvOutputDir(string template)
-        {
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, template + "_*").Concat(Directory.GetFiles(outputDir, "CALLAZA_" + template + "*")))
-            {
-                File.Delete(old);
-            }
-            return outputDir;
-        }
-
-        // The text of a PDF of the report renderer: the strings of its text operators, a line each.
-        private static string SuvPdfText(string file)
-        {
-            StringBuilder text = new StringBuilder();
-            foreach (Match m in Regex.Matches(File.ReadAllText(file, Encoding.ASCII), @"\(((?:\\.|[^\\)])*)\) Tj"))
-            {
-                text.Append('\n').Append(Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
-            }
-            return text.ToString().Replace("\n    ", "");
-        }
-
-        // Until a form's save or load thread has ended, at most 5 s.
-        private static void SuvWaitForThread(object form)
-        {
-            Thread.Sleep(200);
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
-        }
-
         // 5. Balance sheet (SK, 2011): without rounding the print asks first (No prints nothing);
         // the print fills the FDF beside a copy of the template's PDF, and the balance sheet is
         // written for electronic filing in whole euros from the template's _E map.
@@ -66,18 +20,16 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void BalanceSheet2011IsPrintedAndWrittenForFiling()
         {
             DataTable result = Row("CALLAZA_EICO", "31415926", "CALLAZA_EUL", "Úzka 9", "CALLAZA_E0011", "5400.60", "CALLAZA_E0013", "-12", "CALLAZA_E0031", "7");
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", SuvParameters("suvaha2011sk_1", false, result));
-            string outputDir = SuvOutputDir("suvaha2011sk_1");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", Parameters("suvaha2011sk_1", false, result));
+            string outputDir = OutputDir("suvaha2011sk_1");
             string output = Run("answer 2\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] Sumy nie sú zaokrúhlené na celé eurá. Tlačiť aj tak?", output);
             Assert.Empty(Directory.GetFiles(outputDir, "suvaha2011sk_1_*"));
-            CloseForms();
+            callaza_i_fixture.CloseForms();
 
-            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", SuvParameters("suvaha2011sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", Parameters("suvaha2011sk_1", true, result));
             Assert.Equal("suvaha2011sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
-            output = Run("click active CALLAZA_BPRNT\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "suvaha2011sk_1_*.fdf").Single());
+            string fdf = Print("suvaha2011sk_1", "click active CALLAZA_BPRNT\n", "suvaha2011sk_1_*.fdf");
             Assert.Contains("<< /T (EICO) /V (31415926) >>", fdf);
             Assert.Contains("<< /T (R0011) /V (5400.60) >>", fdf);
             Assert.Contains("<< /T (R0013) /V (-12.00) >>", fdf);
@@ -85,11 +37,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string pdf = Directory.GetFiles(outputDir, "suvaha2011sk_1_*.pdf").Single();
             Assert.Contains(Path.GetFileName(pdf) + ")", fdf.Substring(fdf.IndexOf("/F (")));
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "suvaha2011sk_1_E.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "suvaha2011sk_1_E.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("31415926", xml.SelectSingleNode("/dokument/hlavicka/ico").InnerText);
             Assert.Equal("Úzka 9", xml.SelectSingleNode("/dokument/hlavicka/sidlo").InnerText);
             Assert.Equal("5400", xml.SelectSingleNode("/dokument/telo/r001/s1").InnerText);
@@ -139,7 +88,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             DataTable result = Row("CALLAZA_EICO", "31415926", "CALLAZA_E0011", "1000", "CALLAZA_E0012", "200", "CALLAZA_E0013", "800",
                 "CALLAZA_E0021", "500", "CALLAZA_E0022", "50", "CALLAZA_E0023", "450", "CALLAZA_E0031", "1500", "CALLAZA_E0033", "1250");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", SuvParameters("suvaha2011sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", Parameters("suvaha2011sk_1", true, result));
             SuvGiveRules(form, "CALLAZA_E003", "+", "CALLAZA_E001", "CALLAZA_E001", "", "CALLAZA_E003", "+", "CALLAZA_E002", "CALLAZA_E002", "");
             Run("set active CALLAZA_E0011 1500\n");
             Func<string, decimal> value = item => decimal.Parse(form.CALLAZA_p_Items[item].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture);
@@ -161,33 +110,27 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 "CALLAZA_EPSC", "04001", "CALLAZA_EOBEC", "Kosice", "CALLAZA_EPT", "", "CALLAZA_ETEL", "055/111", "CALLAZA_EFAX", "",
                 "CALLAZA_EMPO", "01", "CALLAZA_ERPO", "2024", "CALLAZA_EMPD", "12", "CALLAZA_ERPD", "2024",
                 "CALLAZA_E0011", "3210.99", "CALLAZA_E0012", "-10.50", "CALLAZA_E0021", "0");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ8 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ8>("CALLAZA_FDSUVNUJ8", SuvParameters("suvahaNUJ2008sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ8 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ8>("CALLAZA_FDSUVNUJ8", Parameters("suvahaNUJ2008sk_1", true, result));
             Assert.Equal("3210.99", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
-            string outputDir = SuvOutputDir("suvahaNUJ2008sk_1");
+            string outputDir = OutputDir("suvahaNUJ2008sk_1");
 
             string output = Run("set active CALLAZA_EMA info@luka.sk\nclick active CALLAZA_OSPM\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = SuvPdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1000.pdf"));
+            string text = PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1000.pdf"));
             Assert.Contains("\nReport: CALLAZA_suvahaNUJ2008sk_1\n", text);
             Assert.Matches(@"\nData SuvahaNUJ: 1 rows\n.*\n  (?:[^|]*\| ){8}01 \| 2024 \| 12 \| 2024 \|  \| x \|  \| 44556677 \| 2021987654 \| Nadacia Luka \| .* \| Lucna 4 \| 04001 \| Kosice \| .* \| info@luka\.sk \|", text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Dlhodoby majetok \| Obezny majetok \|  \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  3210 \| -10 \|  \|  \| 0 \|", text);
 
             // saved, changed in the file, loaded again: the loaded amounts are what prints
-            string xmlFile = Path.Combine(callaza_i_sDir, "suvahaNUJ2008sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BUS\n");
-            string saved = WaitForFile(xmlFile);
-            SuvWaitForThread(form);
+            string saved = Save(form, "suvahaNUJ2008sk_1.xml", "click active CALLAZA_BUS\n");
             Assert.Contains("<CALLAZA_V_SUVAHA><template>suvahaNUJ2008sk_1</template></CALLAZA_V_SUVAHA>", saved);
             Assert.Contains("<CALLAZA_MAP><sboItem>CALLAZA_E0011</sboItem><tmpValue>3210.99</tmpValue></CALLAZA_MAP>", saved);
-            File.WriteAllText(xmlFile, saved.Replace("<tmpValue>3210.99</tmpValue>", "<tmpValue>4000.00</tmpValue>"));
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNS\n");
-            SuvWaitForThread(form);
+            File.WriteAllText(Path.Combine(callaza_i_sDir, "suvahaNUJ2008sk_1.xml"), saved.Replace("<tmpValue>3210.99</tmpValue>", "<tmpValue>4000.00</tmpValue>"));
+            Load(form, "suvahaNUJ2008sk_1.xml", "CALLAZA_E0011", "4000.00");
             Assert.Equal("4000.00", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
             Run("click active CALLAZA_BPRNT\n");
-            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  4000 \| -10 \|", SuvPdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1001.pdf")));
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  4000 \| -10 \|", PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1001.pdf")));
         }
 
         // 5. Balance sheet of public bodies (SK, 2007): the form shows the rows' markings and texts
@@ -198,21 +141,21 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             DataTable result = Row("CALLAZA_EICO", "00151742", "CALLAZA_EOM1", "Obec Luky", "CALLAZA_EULC", "Hlavna 1", "CALLAZA_EPSC", "02001",
                 "CALLAZA_EOBEC", "Luky", "CALLAZA_ETEL", "", "CALLAZA_EFAX", "", "CALLAZA_E0011", "1999.90", "CALLAZA_E0024", "-5.5");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", SuvParameters("suvahaROPO2007sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", Parameters("suvahaROPO2007sk_1", true, result));
             Assert.Equal("Neobežný majetok", form.CALLAZA_p_Items["CALLAZA_EP001"].CALLAZA_p_Value);
-            string outputDir = SuvOutputDir("suvahaROPO2007sk_1");
+            string outputDir = OutputDir("suvahaROPO2007sk_1");
             string output = Run("click active CALLAZA_OUZM\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = SuvPdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1000.pdf"));
+            string text = PdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1000.pdf"));
             Assert.Contains("\nParameter @Zaokruhlenie = True\n", text);
             Assert.Matches(@"\nData SuvahaROPO: 1 rows\n.*\n  (?:[^|]*\| ){3} \| x \| 00151742 \| .*\| Obec Luky \| .* \| Hlavna 1 \| 02001 \| Luky \|", text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  A\. \| Neobezny majetok \| B\. \| Obezny majetok \| C\. \| Vlastne imanie \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1999 \| (?:[^|]*\| ){6}-5 \|", text);
-            CloseForms();
+            callaza_i_fixture.CloseForms();
 
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", SuvParameters("suvahaROPO2007sk_1", false, result));
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", Parameters("suvahaROPO2007sk_1", false, result));
             Run("answer 1\nclick active CALLAZA_BPRNT\n");
-            text = SuvPdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1001.pdf"));
+            text = PdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1001.pdf"));
             Assert.Contains("\nParameter @Zaokruhlenie = False\n", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1999\.9 \| (?:[^|]*\| ){6}-5\.5 \|", text);
         }
@@ -228,30 +171,25 @@ namespace CALLAZA.LEGVYKAZY.Tests
             DataTable result = Row("CALLAZA_EICO", "27182818", "CALLAZA_EUL", "Dlha 8", "CALLAZA_E0011", "800", "CALLAZA_E0034", "-0.5");
             foreach (string[] sheet in new[] { new[] { "suvaha2003sk_1", "CALLAZA_FDSUV" }, new[] { "suvaha2007sk_1", "CALLAZA_FDSUV7" } })
             {
-                Legv.CALLAZA_m_CreateForm(sheet[1], SuvParameters(sheet[0], true, result));
-                string outputDir = SuvOutputDir(sheet[0]);
-                Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", Run("click active CALLAZA_BPRNT\n"));
-                string fdf = File.ReadAllText(Directory.GetFiles(outputDir, sheet[0] + "_*.fdf").Single());
+                Legv.CALLAZA_m_CreateForm(sheet[1], Parameters(sheet[0], true, result));
+                string fdf = Print(sheet[0], "click active CALLAZA_BPRNT\n", sheet[0] + "_*.fdf");
                 Assert.Contains("<< /T (EUL) /V (Dlha 8) >>", fdf);
                 Assert.Contains("<< /T (R0011) /V (800.00) >>", fdf);
                 Assert.Contains("<< /T (R0034) /V (-0.50) >>", fdf);
                 Assert.Contains("Templates/" + sheet[0] + ".pdf)", fdf.Replace("\\\\", "/"));
-                CloseForms();
+                callaza_i_fixture.CloseForms();
             }
 
-            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", SuvParameters("suvaha2011sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", Parameters("suvaha2011sk_1", true, result));
             string xmlFile = Path.Combine(callaza_i_sDir, "suvaha2011sk_1_VV.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BUPO\n");
-            Assert.Contains("<CALLAZA_V_SUVAHA><template>suvaha2011sk_1_VV</template></CALLAZA_V_SUVAHA>", WaitForFile(xmlFile));
-            SuvWaitForThread(form);
+            Assert.Contains("<CALLAZA_V_SUVAHA><template>suvaha2011sk_1_VV</template></CALLAZA_V_SUVAHA>", Save(form, "suvaha2011sk_1_VV.xml", "click active CALLAZA_BUPO\n"));
             AnswerFileDialog(xmlFile);
             string output = WaitFor(Run("click active CALLAZA_BNS\n"), "šablóny");
             Assert.Contains("[message] Súbor nie je uložený zo šablóny suvaha2011sk_1!", output);
-            SuvWaitForThread(form);
-            CloseForms();
+            WaitForThread(form);
+            callaza_i_fixture.CloseForms();
 
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV parameters = SuvParameters("suvaha2011sk_1", true, Row("CALLAZA_EICO", "27182818", "CALLAZA_E0011", "1"));
+            CALLAZA.Base.Form.CALLAZA_Form parameters = Parameters("suvaha2011sk_1", true, Row("CALLAZA_EICO", "27182818", "CALLAZA_E0011", "1"));
             Give(parameters, "callaza_i_sUdajePO", "3");
             Give(parameters, "callaza_i_sFile", xmlFile);
             form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV11>("CALLAZA_FDSUV11", parameters);
@@ -268,19 +206,19 @@ namespace CALLAZA.LEGVYKAZY.Tests
             DataTable result = Row("CALLAZA_EICO", "36111222", "CALLAZA_EOM1", "Spolok Jar", "CALLAZA_EULC1", "Jarna 2", "CALLAZA_EULC", "Jarna 2",
                 "CALLAZA_EOKR", "Senec", "CALLAZA_EOBC", "Senec", "CALLAZA_EPSC", "90301", "CALLAZA_EOBEC", "Senec", "CALLAZA_EPT", "", "CALLAZA_ETEL", "", "CALLAZA_EFAX", "",
                 "CALLAZA_E0011", "250.75", "CALLAZA_E0031", "-99.99");
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ>("CALLAZA_FDSUVNUJ", SuvParameters("suvahaNUJ2006sk_1", true, result));
-            string outputDir = SuvOutputDir("SuvahaNUJ2006sk_1");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ>("CALLAZA_FDSUVNUJ", Parameters("suvahaNUJ2006sk_1", true, result));
+            string outputDir = OutputDir("SuvahaNUJ2006sk_1");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", Run("click active CALLAZA_OSPO\nclick active CALLAZA_BPRNT\n"));
-            string text = SuvPdfText(Path.Combine(outputDir, "CALLAZA_SuvahaNUJ2006sk_1000.pdf"));
+            string text = PdfText(Path.Combine(outputDir, "CALLAZA_SuvahaNUJ2006sk_1000.pdf"));
             Assert.Matches(@"\nData SuvahaNUJ: 1 rows\n.*\n  (?:[^|]*\| ){7} \| x \|  \| 36111222 \| Spolok Jar \|", text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Dlhodoby majetok \|  \| Vlastne imanie \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  250 \| (?:[^|]*\| ){7}-99 \|", text);
-            CloseForms();
+            callaza_i_fixture.CloseForms();
 
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP>("CALLAZA_FDSUVRP", SuvParameters("suvahaROPO2006sk_1", true, result));
-            outputDir = SuvOutputDir("SuvahaROPO2006sk_1");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP>("CALLAZA_FDSUVRP", Parameters("suvahaROPO2006sk_1", true, result));
+            outputDir = OutputDir("SuvahaROPO2006sk_1");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", Run("click active CALLAZA_BPRNT\n"));
-            text = SuvPdfText(Path.Combine(outputDir, "CALLAZA_SuvahaROPO2006sk_1000.pdf"));
+            text = PdfText(Path.Combine(outputDir, "CALLAZA_SuvahaROPO2006sk_1000.pdf"));
             Assert.Matches(@"\nData SuvahaROPO2003sk_1: 1 rows\n.*\n  (?:[^|]*\| ){3}36111222 \| (?:[^|]*\| ){2}Senec \| Senec \| Spolok Jar \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  250 \| (?:[^|]*\| ){7}-99 \|", text);
         }
@@ -303,7 +241,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 callaza_i_fixture.Exec("UPDATE \"@CALLAZA_VNAS\" SET \"U_CALLAZA_OUT\" = @p0", folder);
                 DataTable result = Row("CALLAZA_EICO", "1", "CALLAZA_EDIC", "", "CALLAZA_EOM1", "", "CALLAZA_EULC1", "", "CALLAZA_EPSC", "", "CALLAZA_EOBEC", "",
                     "CALLAZA_EPT", "", "CALLAZA_ETEL", "", "CALLAZA_EFAX", "", "CALLAZA_EMPO", "", "CALLAZA_ERPO", "", "CALLAZA_EMPD", "", "CALLAZA_ERPD", "", "CALLAZA_E0011", "1");
-                Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ8>("CALLAZA_FDSUVNUJ8", SuvParameters("suvahaNUJ2008sk_1", true, result));
+                Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ8>("CALLAZA_FDSUVNUJ8", Parameters("suvahaNUJ2008sk_1", true, result));
                 string output = Run("click active CALLAZA_BPRNT\n");
                 Assert.Contains("[message] Adresár " + folder + "\\ neexistuje.", output);
                 Assert.DoesNotContain("PDF je uložené", output);

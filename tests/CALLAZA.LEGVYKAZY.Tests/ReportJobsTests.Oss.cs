@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -100,11 +99,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("[message] Priznanie obsahuje údaje, nemôže byť nulové.", output);
             Assert.Equal("N", form.CALLAZA_p_Items["CALLAZA_HNUL"].CALLAZA_p_Value);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "oss2021sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "oss2021sk_1.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("SK2020000001", xml.SelectSingleNode("/dokument/hlavicka/dic").InnerText);
             Assert.Equal("Firma & syn s.r.o.", xml.SelectSingleNode("/dokument/hlavicka/obchodneMeno").InnerText);
             Assert.Equal("1", xml.SelectSingleNode("/dokument/hlavicka/obdobie/stvrtrok").InnerText);
@@ -122,10 +118,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("35.10", xml.SelectSingleNode("/dokument/telo/danSpolu").InnerText);
 
             // the print of the document list: its rows come from the procedure (action 5)
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
             output = Run("click active CALLAZA_BZD\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_OSS_1.* does not exist", output);
         }
@@ -140,17 +132,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21>("CALLAZA_FDOSSCZ21", parameters);
             Assert.Equal("23.85", form.CALLAZA_p_Items["CALLAZA_EDAN"].CALLAZA_p_Value);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "oss2021cz_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</DPHOSS>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(Save(form, "oss2021cz_1.xml", "click active CALLAZA_BXML\n", "</DPHOSS>"));
             Assert.Equal("DPHOSS", xml.DocumentElement.Name);
             Assert.Equal("01.01", xml.DocumentElement.GetAttribute("verzePis"));
             XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHOSS/VetaD");
@@ -161,13 +144,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(new[] { "DE", "19.00", "100.50", "19.10" }, new[] { ((XmlElement)supplies[0]).GetAttribute("stat"), ((XmlElement)supplies[0]).GetAttribute("sazba"), ((XmlElement)supplies[0]).GetAttribute("zaklad"), ((XmlElement)supplies[0]).GetAttribute("dan") });
             XmlElement correction = (XmlElement)xml.SelectSingleNode("/DPHOSS/VetaB");
             Assert.Equal(new[] { "4", "2023", "-5.25" }, new[] { correction.GetAttribute("ctvrt"), correction.GetAttribute("rok"), correction.GetAttribute("oprava") });
-
-            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
-            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_oss2021cz_1.xsd"));
-            XmlDocument wrapped = new XmlDocument();
-            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
-            wrapped.Schemas = schemas;
-            wrapped.Validate(null);
+            MeetsSchema(xml, "oss2021cz_1");
         }
 
         // 3. OSS return: the list of the documents and the supporting data show the lines of the

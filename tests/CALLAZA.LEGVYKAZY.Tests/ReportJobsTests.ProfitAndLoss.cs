@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -15,41 +12,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
     // statement's procedure (not shipped), and does its own work.
     public partial class ReportJobsTests
     {
-        // The parameter form of the profit and loss statement, given what its run of the
-        // statement's procedure would have left: the template, rounding and the result row.
-        private CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS VzsParameters(string template, bool rounded, DataTable result)
-        {
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS>("CALLAZA_FDPVZS", null);
-            Give(parameters, "callaza_i_sTemplateVZS", template);
-            Give(parameters, "callaza_i_bZaokruhlovanie", rounded);
-            Give(parameters, "callaza_i_dtResultVZS", result);
-            return parameters;
-        }
-
-        // The reports' folder without the files of the template's earlier prints.
-        private string VzsOutputDir(string template)
-        {
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir).Where(f => Path.GetFileName(f).StartsWith(template + "_", StringComparison.OrdinalIgnoreCase)
-                || Path.GetFileName(f).StartsWith("CALLAZA_" + template, StringComparison.OrdinalIgnoreCase)))
-            {
-                File.Delete(old);
-            }
-            return outputDir;
-        }
-
-        // The text a PDF of the report renderer shows: the strings of its text operators, a line
-        // each (lines the writer wrapped joined again).
-        private static string VzsPdfText(string file)
-        {
-            StringBuilder text = new StringBuilder();
-            foreach (Match m in Regex.Matches(File.ReadAllText(file, Encoding.ASCII), @"\(((?:\\.|[^\\)])*)\) Tj"))
-            {
-                text.Append('\n').Append(Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
-            }
-            return text.ToString().Replace("\n    ", "");
-        }
-
         // 5. Profit and loss (SK, 2011): without rounding the print asks first (No prints nothing);
         // the print fills the FDF beside a copy of the template's PDF, and the statement is
         // written for electronic filing in whole euros from the template's _E map.
@@ -57,18 +19,16 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void ProfitAndLoss2011IsPrintedAndWrittenForFiling()
         {
             DataTable result = Row("CALLAZA_EICO", "11223344", "CALLAZA_EUL", "Krátka 3", "CALLAZA_E0011", "1200.75", "CALLAZA_E0014", "-40", "CALLAZA_E0032", "5");
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", false, result));
-            string outputDir = VzsOutputDir("vykazZiSt2011sk_1");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", Parameters("vykazZiSt2011sk_1", false, result));
+            string outputDir = OutputDir("vykazZiSt2011sk_1");
             string output = Run("answer 2\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] Sumy nie sú zaokrúhlené na celé eurá. Tlačiť aj tak?", output);
             Assert.Empty(Directory.GetFiles(outputDir, "vykazZiSt2011sk_1_*"));
-            CloseForms();
+            callaza_i_fixture.CloseForms();
 
-            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", Parameters("vykazZiSt2011sk_1", true, result));
             Assert.Equal("vykazZiSt2011sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
-            output = Run("click active CALLAZA_BPRNT\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "vykazZiSt2011sk_1_*.fdf").Single());
+            string fdf = Print("vykazZiSt2011sk_1", "click active CALLAZA_BPRNT\n", "vykazZiSt2011sk_1_*.fdf");
             Assert.Contains("<< /T (EICO) /V (11223344) >>", fdf);
             Assert.Contains("<< /T (R0011) /V (1200.75) >>", fdf);
             Assert.Contains("<< /T (R0014) /V (-40.00) >>", fdf);
@@ -76,12 +36,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string pdf = Directory.GetFiles(outputDir, "vykazZiSt2011sk_1_*.pdf").Single();
             Assert.Contains(Path.GetFileName(pdf) + ")", fdf.Substring(fdf.IndexOf("/F (")));
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiSt2011sk_1_E.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
-            VzsWaitForThread(form);
+            xml.LoadXml(Save(form, "vykazZiSt2011sk_1_E.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("11223344", xml.SelectSingleNode("/dokument/hlavicka/ico").InnerText);
             Assert.Equal("Krátka 3", xml.SelectSingleNode("/dokument/hlavicka/sidlo").InnerText);
             Assert.Equal("1200", xml.SelectSingleNode("/dokument/telo/r001/s1").InnerText);
@@ -89,16 +45,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("5", xml.SelectSingleNode("/dokument/telo/r003/s2").InnerText);
             Assert.Equal("", xml.SelectSingleNode("/dokument/telo/r002/s1").InnerText);
         }
-        // Waits until a form's save or load thread has ended, at most 5 s.
-        private static void VzsWaitForThread(object form)
-        {
-            Thread.Sleep(200);
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
-        }
-
         // 5. Profit and loss of non-profit units (SK, 2008): the detail form gives the printer the
         // first page it keeps, the rows' texts of its labels and the procedure's row; the printer
         // fills the data set of the template's schema (amounts in whole euros) and the report
@@ -110,13 +56,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 "CALLAZA_EPSC", "81101", "CALLAZA_EOBEC", "Bratislava", "CALLAZA_EPT", "", "CALLAZA_ETEL", "02/123", "CALLAZA_EFAX", "",
                 "CALLAZA_EMPO", "01", "CALLAZA_ERPO", "2024", "CALLAZA_EMPD", "12", "CALLAZA_ERPD", "2024",
                 "CALLAZA_E0011", "1067.40", "CALLAZA_E0012", "-1067.40", "CALLAZA_E0021", "250.99");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDVZSNUJ8 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZSNUJ8>("CALLAZA_FDVZSNUJ8", VzsParameters("vykazZiStNUJ2008sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZSNUJ8 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZSNUJ8>("CALLAZA_FDVZSNUJ8", Parameters("vykazZiStNUJ2008sk_1", true, result));
             Assert.Equal("1067.40", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
-            string outputDir = VzsOutputDir("vykazZiStNUJ2008sk_1");
+            string outputDir = OutputDir("vykazZiStNUJ2008sk_1");
 
             string output = Run("set active CALLAZA_EM Jana Nová\nclick active CALLAZA_OSPV2\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = VzsPdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1000.pdf"));
+            string text = PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1000.pdf"));
             Assert.Contains("\nReport: CALLAZA_vykazZiStNUJ2008sk_1\n", text);
             // (the renderer's PDF shows letters without their accents; a row's text is listed
             // for the rows in the procedure's result)
@@ -125,19 +71,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -1067 \|  \|  \| 250 \|", text);
 
             // saved, changed in the file, loaded again: the loaded amounts are what prints
-            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiStNUJ2008sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BUS\n");
-            string saved = WaitForFile(xmlFile);
-            VzsWaitForThread(form);
+            string saved = Save(form, "vykazZiStNUJ2008sk_1.xml", "click active CALLAZA_BUS\n");
             Assert.Contains("<CALLAZA_MAP><sboItem>CALLAZA_E0011</sboItem><tmpValue>1067.40</tmpValue></CALLAZA_MAP>", saved);
-            File.WriteAllText(xmlFile, saved.Replace("<tmpValue>1067.40</tmpValue>", "<tmpValue>2000.00</tmpValue>"));
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNS\n");
-            VzsWaitForThread(form);
+            File.WriteAllText(Path.Combine(callaza_i_sDir, "vykazZiStNUJ2008sk_1.xml"), saved.Replace("<tmpValue>1067.40</tmpValue>", "<tmpValue>2000.00</tmpValue>"));
+            Load(form, "vykazZiStNUJ2008sk_1.xml", "CALLAZA_E0011", "2000.00");
             Assert.Equal("2000.00", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
             Run("click active CALLAZA_BPRNT\n");
-            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  2000 \| -1067 \|", VzsPdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1001.pdf")));
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  2000 \| -1067 \|", PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1001.pdf")));
         }
         // 5. Profit and loss of ROPO units (SK, 2009): the detail form shows the rows' accounts and
         // texts of the 2007 template's _p.xml; the printer fills the data set of the template's
@@ -150,15 +90,15 @@ namespace CALLAZA.LEGVYKAZY.Tests
             DataTable result = Row("CALLAZA_EICO", "99887766", "CALLAZA_EULC", "Hlavná 9", "CALLAZA_EPSC", "04001", "CALLAZA_EOBEC", "Košice",
                 "CALLAZA_ETEL", "055/111", "CALLAZA_EFAX", "", "CALLAZA_EM", "info@obec.sk",
                 "CALLAZA_E0011", "1067.40", "CALLAZA_E0012", "-20", "CALLAZA_E0021", "3");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDVZSRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZSRP7>("CALLAZA_FDVZSRP7", VzsParameters("vykazZiStROPO2009sk_1", true, result));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZSRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZSRP7>("CALLAZA_FDVZSRP7", Parameters("vykazZiStROPO2009sk_1", true, result));
             Assert.Equal("604", form.CALLAZA_p_Items["CALLAZA_EU001"].CALLAZA_p_Value);
             Assert.Equal("Predaný materiál", form.CALLAZA_p_Items["CALLAZA_EP002"].CALLAZA_p_Value);
             Assert.Equal("Sumy zaokrúhlené na celé eurá (účtovná závierka)", form.CALLAZA_p_Items["CALLAZA_EZAO"].CALLAZA_p_Value);
-            string outputDir = VzsOutputDir("vykazZiStROPO2009sk_1");
+            string outputDir = OutputDir("vykazZiStROPO2009sk_1");
 
             string output = Run("click active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = VzsPdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStROPO2009sk_1000.pdf"));
+            string text = PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStROPO2009sk_1000.pdf"));
             Assert.Contains("\nReport: CALLAZA_vykazZiStROPO2009sk_1\n", text);
             Assert.Contains("\nParameter @Zaokruhlenie = True\n", text);
             Assert.Matches(@"\nData VykazZiStROPO: 1 rows\n.*\n  (?:[^|]*\| ){3}x \|  \| 99887766 \| (?:[^|]*\| ){6}Hlavna 9 \| 04001 \| Kosice \| 055/111 \|  \| info@obec\.sk \|", text);
@@ -180,12 +120,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 "CALLAZA_EPSC", "04001", "CALLAZA_EOBEC", "Košice", "CALLAZA_EPT", "", "CALLAZA_ETEL", "", "CALLAZA_EFAX", "", "CALLAZA_EOKR", "Košice I", "CALLAZA_EOBC", "Košice",
                 "CALLAZA_EMPO", "02", "CALLAZA_ERPO", "2025", "CALLAZA_EMPD", "03", "CALLAZA_ERPD", "2025", "CALLAZA_EM", "kontakt@mesto.sk",
                 "CALLAZA_E0011", "1067.40", "CALLAZA_E0012", "-20", "CALLAZA_E0021", "3.99");
-            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, VzsParameters(template, true, result));
-            string outputDir = VzsOutputDir(template);
+            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, Parameters(template, true, result));
+            string outputDir = OutputDir(template);
 
             string output = Run("click active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = VzsPdfText(Directory.GetFiles(outputDir, report + "0*.pdf").Single());
+            string text = PdfText(Directory.GetFiles(outputDir, report + "0*.pdf").Single());
             Assert.Contains("\nReport: " + report + "\n", text);
             Assert.Matches(firstPage, text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Trzby z predaja tovaru \| 604 \| Naklady vynalozene na obstaranie predaneho tovaru \| 504 \|", text);
@@ -198,11 +138,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [InlineData("CALLAZA_FDVZS7", "vykazZiSt2007sk_1")]
         public void OlderProfitAndLossIsPrinted(string formName, string template)
         {
-            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, VzsParameters(template, true, Row("CALLAZA_EICO", "12121212", "CALLAZA_E0011", "700", "CALLAZA_E0033", "-1.5")));
-            string outputDir = VzsOutputDir(template);
-            string output = Run("click active CALLAZA_BPRNT\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, template + "_*.fdf").Single());
+            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, Parameters(template, true, Row("CALLAZA_EICO", "12121212", "CALLAZA_E0011", "700", "CALLAZA_E0033", "-1.5")));
+            string fdf = Print(template, "click active CALLAZA_BPRNT\n", template + "_*.fdf");
             Assert.Contains("<< /T (EICO) /V (12121212) >>", fdf);
             Assert.Contains("<< /T (R0011) /V (700.00) >>", fdf);
             Assert.Contains("<< /T (R0033) /V (-1.50) >>", fdf);
@@ -215,19 +152,15 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void ProfitAndLossKeptForThePoStatementIsLoadedWhenTheFormOpens()
         {
-            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", true, Row("CALLAZA_EICO", "31313131", "CALLAZA_E0011", "480.5", "CALLAZA_E0024", "-2")));
-            string vvFile = Path.Combine(callaza_i_sDir, "vykazZiSt2011sk_1_VV.xml");
-            AnswerFileDialog(vvFile);
-            Run("click active CALLAZA_BUPO\n");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", Parameters("vykazZiSt2011sk_1", true, Row("CALLAZA_EICO", "31313131", "CALLAZA_E0011", "480.5", "CALLAZA_E0024", "-2")));
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(vvFile));
+            xml.LoadXml(Save(form, "vykazZiSt2011sk_1_VV.xml", "click active CALLAZA_BUPO\n"));
             Assert.Equal("vykazZiSt2011sk_1_VV", xml.SelectSingleNode("/CALLAZA_VZS/CALLAZA_V_VZS/template").InnerText);
-            VzsWaitForThread(form);
-            CloseForms();
+            callaza_i_fixture.CloseForms();
 
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS parameters = VzsParameters("vykazZiSt2011sk_1", true, Row("CALLAZA_EICO", "99999999", "CALLAZA_E0011", "1", "CALLAZA_E0024", "1"));
+            CALLAZA.Base.Form.CALLAZA_Form parameters = Parameters("vykazZiSt2011sk_1", true, Row("CALLAZA_EICO", "99999999", "CALLAZA_E0011", "1", "CALLAZA_E0024", "1"));
             Give(parameters, "callaza_i_sUdajePO", "3");
-            Give(parameters, "callaza_i_sFile", vvFile);
+            Give(parameters, "callaza_i_sFile", Path.Combine(callaza_i_sDir, "vykazZiSt2011sk_1_VV.xml"));
             form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", parameters);
             Assert.Equal("31313131", form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value);
             Assert.Equal("480.50", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
@@ -240,19 +173,15 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void ProfitAndLossSavedFromAnotherTemplateIsNotLoaded()
         {
             DataTable result = Row("CALLAZA_EDIC", "2021111111", "CALLAZA_E0011", "10", "CALLAZA_E0012", "20");
-            CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ84", VzsParameters("vykazZiStNUJ2008sk_4", true, result));
-            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiStNUJ2008sk_4.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BUS\n");
-            Assert.Contains("<template>vykazZiStNUJ2008sk_4</template>", WaitForFile(xmlFile));
-            VzsWaitForThread(form);
-            CloseForms();
+            CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ84", Parameters("vykazZiStNUJ2008sk_4", true, result));
+            Assert.Contains("<template>vykazZiStNUJ2008sk_4</template>", Save(form, "vykazZiStNUJ2008sk_4.xml", "click active CALLAZA_BUS\n"));
+            callaza_i_fixture.CloseForms();
 
-            form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ84", VzsParameters("vykazZiStNUJ2009sk_4", true, Row("CALLAZA_EDIC", "2021111111", "CALLAZA_E0011", "5", "CALLAZA_E0012", "6")));
-            AnswerFileDialog(xmlFile);
+            form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ84", Parameters("vykazZiStNUJ2009sk_4", true, Row("CALLAZA_EDIC", "2021111111", "CALLAZA_E0011", "5", "CALLAZA_E0012", "6")));
+            AnswerFileDialog(Path.Combine(callaza_i_sDir, "vykazZiStNUJ2008sk_4.xml"));
             string output = Run("click active CALLAZA_BNS\n");
             output = WaitFor(output, "zo šablóny");
-            VzsWaitForThread(form);
+            WaitForThread(form);
             Assert.Contains("[message] Súbor nie je uložený zo šablóny vykazZiStNUJ2009sk_4!", output);
             Assert.Equal("5", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
         }
@@ -274,7 +203,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void ProfitAndLossRowsAreRecomputedByTheTemplatesSums()
         {
-            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", VzsParameters("vykazZiSt2011sk_1", true, Row("CALLAZA_E0011", "50", "CALLAZA_E0021", "30", "CALLAZA_E0031", "20", "CALLAZA_E0012", "8")));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS11>("CALLAZA_FDVZS11", Parameters("vykazZiSt2011sk_1", true, Row("CALLAZA_E0011", "50", "CALLAZA_E0021", "30", "CALLAZA_E0031", "20", "CALLAZA_E0012", "8")));
             string output = Run("set active CALLAZA_E0012 9\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_vykazZiSt2003sk_1_Ptab.* does not exist", output);
 

@@ -59,18 +59,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // The list of VAT numbers that the check writes once the user has answered (its thread
-        // goes on after the question is shown), at most 10 s.
-        private string StatementsWaitForList(string pattern)
-        {
-            for (int i = 0; i < 100 && Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, pattern).Length == 0; i++)
-            {
-                Thread.Sleep(100);
-            }
-            Thread.Sleep(200);
-            return File.ReadAllText(Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, pattern).Single());
-        }
-
         // 2. SK control statement 2025: the statement's sections are the lines of its template
         // that the report texts register (the add-on's hidden data); given them, each section's
         // rows come from the procedure, which is not shipped: the form stops at the first one.
@@ -128,14 +116,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("Sekcia A.1, UZ=P2, IČ DPH=SK1020304050, faktúra=, dátum=20.01.2025: chýba číslo faktúry", errors);
 
             // the XML: the header, its period before the name, one element a row
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</KVDPH>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(WaitForFile(xmlFile, "</KVDPH>"));
             XmlNamespaceManager ns = new XmlNamespaceManager(xml.NameTable);
             ns.AddNamespace("kv", "https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2025.xsd");
             Assert.Equal("SK2020000001", xml.SelectSingleNode("/kv:KVDPH/kv:Identifikacia/kv:IcDphPlatitela", ns).InnerText);
@@ -153,45 +135,23 @@ namespace CALLAZA.LEGVYKAZY.Tests
             xml.Validate(null);
 
             // loaded again: the grids get the file's rows
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
+            WaitForThread(form);
             SAPbouiCOM.DataTable tableA1 = form.CALLAZA_p_SboForm.DataSources.DataTables.Item("A1");
             tableA1.Rows.Remove(1);
             tableA1.SetValue("4", 0, "1");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNXML\n");
-            for (int i = 0; i < 100 && tableA1.Rows.Count < 2; i++)
-            {
-                Thread.Sleep(100);
-            }
-            Thread.Sleep(300);
+            StatementsLoadXml(xmlFile, tableA1, 2);
             Assert.Equal(2, tableA1.Rows.Count);
             Assert.Equal("1000.50", tableA1.GetValue("4", 0).ToString());
             Assert.Equal(new DateTime(2025, 1, 20), (DateTime)tableA1.GetValue("3", 1));
             Assert.Equal("DE999999999", form.CALLAZA_p_SboForm.DataSources.DataTables.Item("B32").GetValue("1", 0).ToString());
 
             // the VAT numbers: CZ12345678 is valid, the others not; they go to the list offered
-            System.Net.HttpListener service = VatService("CZ12345678");
-            try
-            {
-                foreach (string old in Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_FDKVDPH25_ICDPH_*"))
-                {
-                    File.Delete(old);
-                }
-                output = WaitFor(Run("click active CALLAZA_BOIC\n"), "Zapísať ich");
-                Assert.Contains("[message] Niektoré IČ DPH nie sú platné. Služba niektoré neuznala.", output);
-                string list = StatementsWaitForList("CALLAZA_FDKVDPH25_ICDPH_*.txt");
-                Assert.Contains("SK1020304050", list);
-                Assert.Contains("DE999999999", list);
-                Assert.DoesNotContain("CZ12345678", list);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
-                service.Stop();
-            }
+            string list;
+            output = CheckVatNumbers("CALLAZA_FDKVDPH25", "CZ12345678", "Zapísať ich", out list);
+            Assert.Contains("[message] Niektoré IČ DPH nie sú platné. Služba niektoré neuznala.", output);
+            Assert.Contains("SK1020304050", list);
+            Assert.Contains("DE999999999", list);
+            Assert.DoesNotContain("CZ12345678", list);
         }
         // 2. SK control statement 2021 (its own form, for periods before July 2023): given its
         // sections' rows it writes the XML of the 2021 schema and loads it again.
@@ -203,46 +163,16 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Template("kvdph2021sk_1", 5, "SK", "CALLAZA_FDKVDPH21", "dph2021sk_1", "20210101");
             CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH21 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH21>("CALLAZA_FDKVDPH21", vatReturn);
             Assert.Equal("kvdph2021sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
-            form.CALLAZA_p_Items["CALLAZA_ESTAT"].CALLAZA_p_Value = "SK";
-            form.CALLAZA_p_Items["CALLAZA_EMES"].CALLAZA_p_Value = "Košice";
-            StatementsGiveSections(form, new Dictionary<string, string[][]>
-            {
-                { "C1", new[] { new[] { "SK1020304050", "D2024/7", "F2023/9", "-100", "-20", "", "", "", "", "", "", "0" } } },
-            });
-
-            string xmlFile = Path.Combine(callaza_i_sDir, "kvdph2021sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            string output = Run("click active CALLAZA_BXML\n");
-            Assert.DoesNotContain("[message]", output);
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</KVDPH>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
-            XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
-            Assert.Equal("https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2021.xsd", xml.DocumentElement.NamespaceURI);
-            XmlElement c1 = (XmlElement)xml.GetElementsByTagName("C1")[0];
+            XmlElement c1 = StatementsKvXml(form, "kvdph2021sk_1", "Košice", "C1", new[] { "SK1020304050", "D2024/7", "F2023/9", "-100", "-20", "", "", "", "", "", "", "0" });
+            Assert.Equal("https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2021.xsd", c1.OwnerDocument.DocumentElement.NamespaceURI);
             Assert.Equal(new[] { "SK1020304050", "D2024/7", "F2023/9", "-100.00", "-20.00" },
                 new[] { c1.GetAttribute("Odb"), c1.GetAttribute("FO"), c1.GetAttribute("FP"), c1.GetAttribute("Z"), c1.GetAttribute("D") });
-            xml.Schemas.Add(null, Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_kvdph2021sk_1.xsd"));
-            xml.Validate(null);
 
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
+            WaitForThread(form);
             SAPbouiCOM.DataTable tableC1 = form.CALLAZA_p_SboForm.DataSources.DataTables.Item("C1");
             tableC1.Rows.Remove(0);
             form.CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value = "";
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNXML\n");
-            for (int i = 0; i < 100 && tableC1.Rows.Count == 0; i++)
-            {
-                Thread.Sleep(100);
-            }
-            Thread.Sleep(300);
+            StatementsLoadXml(Path.Combine(callaza_i_sDir, "kvdph2021sk_1.xml"), tableC1, 1);
             Assert.Equal("F2023/9", tableC1.GetValue("3", 0).ToString());
             Assert.Equal("SK2020000001", form.CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value);
         }
@@ -252,88 +182,57 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void ControlStatement2017WritesItsXmlAndLoadsItAgain()
         {
-            Template("dph2020sk_1", 1, "SK", "CALLAZA_FDDPH20");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters("dph2020sk_1");
-            Run("click active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EIC", "SK2020000001"));
-            CALLAZA.LEGVYKAZY.CALLAZA_FDDPH20 vatReturn = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDDPH20>("CALLAZA_FDDPH20", parameters);
-            Give(vatReturn, "callaza_i_bZaokruhlovanie", true);
+            CALLAZA.Base.Form.CALLAZA_Form vatReturn = StatementsOpenVatReturn("dph2020sk_1", "CALLAZA_FDDPH20");
             Template("kvdph2017sk_1", 5, "SK", "CALLAZA_FDKVDPH17", "dph2020sk_1", "20170101");
             CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH17 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH17>("CALLAZA_FDKVDPH17", vatReturn);
             Assert.Equal("kvdph2017sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
-            form.CALLAZA_p_Items["CALLAZA_ESTAT"].CALLAZA_p_Value = "SK";
-            form.CALLAZA_p_Items["CALLAZA_EMES"].CALLAZA_p_Value = "Žilina";
-            StatementsGiveSections(form, new Dictionary<string, string[][]>
-            {
-                { "B2", new[] { new[] { "SK1122334455", "D77", "2024-01-05", "400", "80", "20", "80", "0" } } },
-            });
-
-            string xmlFile = Path.Combine(callaza_i_sDir, "kvdph2017sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            string output = Run("click active CALLAZA_BXML\n");
-            Assert.DoesNotContain("[message]", output);
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</KVDPH>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
-            XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
-            Assert.Equal("https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2017.xsd", xml.DocumentElement.NamespaceURI);
-            XmlElement b2 = (XmlElement)xml.GetElementsByTagName("B2")[0];
+            XmlElement b2 = StatementsKvXml(form, "kvdph2017sk_1", "Žilina", "B2", new[] { "SK1122334455", "D77", "2024-01-05", "400", "80", "20", "80", "0" });
+            Assert.Equal("https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2017.xsd", b2.OwnerDocument.DocumentElement.NamespaceURI);
             Assert.Equal(new[] { "SK1122334455", "D77", "05.01.2024", "400.00", "80.00", "80.00" },
                 new[] { b2.GetAttribute("Dod"), b2.GetAttribute("F"), b2.GetAttribute("Den"), b2.GetAttribute("Z"), b2.GetAttribute("D"), b2.GetAttribute("O") });
-            xml.Schemas.Add(null, Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_kvdph2017sk_1.xsd"));
-            xml.Validate(null);
 
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
+            WaitForThread(form);
             SAPbouiCOM.DataTable tableB2 = form.CALLAZA_p_SboForm.DataSources.DataTables.Item("B2");
             tableB2.Rows.Remove(0);
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNXML\n");
-            for (int i = 0; i < 100 && tableB2.Rows.Count == 0; i++)
-            {
-                Thread.Sleep(100);
-            }
-            Thread.Sleep(300);
+            StatementsLoadXml(Path.Combine(callaza_i_sDir, "kvdph2017sk_1.xml"), tableB2, 1);
             Assert.Equal("D77", tableB2.GetValue("2", 0).ToString());
         }
 
-        // The XML that a control statement given one row of a section writes (checked against its
-        // schema), as the element of that row.
-        private XmlElement StatementsKvXml(CALLAZA.Base.Form.CALLAZA_Form form, string template, string section, string[] row, bool sectionB3 = false)
+        // The XML that a control statement (in the town given) given one row of a section writes
+        // (checked against its schema), as the element of that row.
+        private XmlElement StatementsKvXml(CALLAZA.Base.Form.CALLAZA_Form form, string template, string town, string section, string[] row, bool sectionB3 = false)
         {
             form.CALLAZA_p_Items["CALLAZA_ESTAT"].CALLAZA_p_Value = "SK";
-            form.CALLAZA_p_Items["CALLAZA_EMES"].CALLAZA_p_Value = "Nitra";
+            form.CALLAZA_p_Items["CALLAZA_EMES"].CALLAZA_p_Value = town;
             StatementsGiveSections(form, new Dictionary<string, string[][]> { { section, new[] { row } } }, sectionB3);
             string xmlFile = Path.Combine(callaza_i_sDir, template + ".xml");
             AnswerFileDialog(xmlFile);
             Assert.DoesNotContain("[message]", Run("click active CALLAZA_BXML\n"));
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</KVDPH>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(WaitForFile(xmlFile, "</KVDPH>"));
             xml.Schemas.Add(null, Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_" + template + ".xsd"));
             xml.Validate(null);
             return (XmlElement)xml.GetElementsByTagName(section)[0];
         }
 
-        // The VAT return 2012 for January 2024 (the parent of the statements of 2014 and 2016).
-        private CALLAZA.LEGVYKAZY.CALLAZA_FDDPH12 StatementsOpenVatReturn12()
+        // A saved control statement loaded again (button CALLAZA_BNXML) until the section's table
+        // has the rows given.
+        private void StatementsLoadXml(string xmlFile, SAPbouiCOM.DataTable table, int rows)
         {
-            Template("dph2012sk_1", 1, "SK", "CALLAZA_FDDPH12");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters("dph2012sk_1");
-            Run("click active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EIC", "SK2020000001"));
-            CALLAZA.LEGVYKAZY.CALLAZA_FDDPH12 vatReturn = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDDPH12>("CALLAZA_FDDPH12", parameters);
+            AnswerFileDialog(xmlFile);
+            Run("click active CALLAZA_BNXML\n");
+            for (int i = 0; i < 100 && table.Rows.Count < rows; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Thread.Sleep(300);
+        }
+
+        // An older SK VAT return for January 2024, rounded (the parent of the older statements:
+        // 2012 of those of 2014 and 2016, 2020 of that of 2017).
+        private CALLAZA.Base.Form.CALLAZA_Form StatementsOpenVatReturn(string template, string formName)
+        {
+            CALLAZA.Base.Form.CALLAZA_Form vatReturn = OpenVatReturn(template, "SK", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EIC", "SK2020000001"), out _);
             Give(vatReturn, "callaza_i_bZaokruhlovanie", true);
             return vatReturn;
         }
@@ -342,17 +241,17 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void ControlStatements2014And2016WriteTheirXml()
         {
-            CALLAZA.LEGVYKAZY.CALLAZA_FDDPH12 vatReturn = StatementsOpenVatReturn12();
+            CALLAZA.Base.Form.CALLAZA_Form vatReturn = StatementsOpenVatReturn("dph2012sk_1", "CALLAZA_FDDPH12");
             Template("kvdph2014sk_1", 5, "SK", "CALLAZA_FDKVDPH", "dph2012sk_1", "20140101");
             CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH>("CALLAZA_FDKVDPH", vatReturn);
-            XmlElement b3 = StatementsKvXml(form, "kvdph2014sk_1", "B3", new[] { "1200", "240" }, true);
+            XmlElement b3 = StatementsKvXml(form, "kvdph2014sk_1", "Nitra", "B3", new[] { "1200", "240" }, true);
             Assert.Equal("https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2014.xsd", b3.NamespaceURI);
             Assert.Equal("240.00", b3.GetAttribute("D"));
             form.CALLAZA_p_SboForm.Close();
 
             Template("kvdph2016sk_1", 5, "SK", "CALLAZA_FDKVDPH16", "dph2012sk_1", "20160401");
             CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH16 form16 = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH16>("CALLAZA_FDKVDPH16", vatReturn);
-            XmlElement a2 = StatementsKvXml(form16, "kvdph2016sk_1", "A2", new[] { "SK1020304050", "F16", "2024-01-31", "500", "100", "7204", "12.5", "t", "0" });
+            XmlElement a2 = StatementsKvXml(form16, "kvdph2016sk_1", "Nitra", "A2", new[] { "SK1020304050", "F16", "2024-01-31", "500", "100", "7204", "12.5", "t", "0" });
             Assert.Equal("https://ekr.financnasprava.sk/Formulare/XSD/kv_dph_2016.xsd", a2.NamespaceURI);
             Assert.Equal(new[] { "7204", "12.50", "t" }, new[] { a2.GetAttribute("KT"), a2.GetAttribute("M"), a2.GetAttribute("MJ") });
         }
@@ -382,19 +281,10 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void CzSummaryStatementWritesItsXmlAndChecksVatNumbers()
         {
-            StatementsOpenCz25();
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 form = StatementsOpenCz25();
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "svdph2025cz_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</DPHSHV>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(Save(form, "svdph2025cz_1.xml", "click active CALLAZA_BXML\n", "</DPHSHV>"));
             Assert.Equal("DPHSHV", xml.DocumentElement.Name);
             Assert.Equal("02.01", xml.DocumentElement.GetAttribute("verzePis"));
             XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHSHV/VetaD");
@@ -407,23 +297,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(new[] { "SK", "2020123456", "0", "3", "15000" },
                 new[] { first.GetAttribute("k_stat"), first.GetAttribute("c_vat"), first.GetAttribute("k_pln_eu"), first.GetAttribute("pln_pocet"), first.GetAttribute("pln_hodnota") });
             Assert.Equal("U12345678", ((XmlElement)xml.SelectSingleNode("/DPHSHV/VetaS")).GetAttribute("c_vat"));
-            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
-            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_svdph2025cz_1.xsd"));
-            XmlDocument wrapped = new XmlDocument();
-            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
-            wrapped.Schemas = schemas;
-            wrapped.Validate(null);
+            MeetsSchema(xml, "svdph2025cz_1");
 
             // the print: the taxpayer, a page of rows of both lists (45 a page), the sums, beside
             // the template's PDF
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "svdph2025cz_1_*.fdf"))
-            {
-                File.Delete(old);
-            }
-            string output = Run("click active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2025cz_1_*.fdf").Single());
+            string fdf = Print("svdph2025cz_1", "click active CALLAZA_BNH\n", "svdph2025cz_1_*.fdf");
             Assert.Contains("<< /T (EDP2) /V (20022025) >>", fdf);
             Assert.Contains("<< /T (EIC2) /V (CZ12345678) >>", fdf);
             Assert.Contains("<< /T (A01I) /V (2020123456) >>", fdf);
@@ -437,25 +315,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("Templates/svdph2025cz_1.pdf)", fdf.Replace("\\\\", "/"));
 
             // the VAT numbers of both lists: SK2020123456 is valid, the others are not
-            System.Net.HttpListener service = VatService("SK2020123456");
-            try
-            {
-                foreach (string old in Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_FDSVDPHCZ25_ICDPH_*"))
-                {
-                    File.Delete(old);
-                }
-                output = WaitFor(Run("click active CALLAZA_BOIC\n"), "Zapsat je");
-                Assert.Contains("[message] Některá DIČ nejsou platná. Služba některá neuznala.", output);
-                string list = StatementsWaitForList("CALLAZA_FDSVDPHCZ25_ICDPH_*.txt");
-                Assert.Contains("DE999999999", list);
-                Assert.Contains("ATU12345678", list);
-                Assert.DoesNotContain("SK2020123456", list);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
-                service.Stop();
-            }
+            string list;
+            string output = CheckVatNumbers("CALLAZA_FDSVDPHCZ25", "SK2020123456", "Zapsat je", out list);
+            Assert.Contains("[message] Některá DIČ nejsou platná. Služba některá neuznala.", output);
+            Assert.Contains("DE999999999", list);
+            Assert.Contains("ATU12345678", list);
+            Assert.DoesNotContain("SK2020123456", list);
         }
         // 3. EU summary statement (CZ, 2020: its own form): the file for the tax office from the
         // 2020 schema, with the rows of both lists.
@@ -468,29 +333,15 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "87654321", "CALLAZA_ECN", "Obchod a.s.", "CALLAZA_EZOS", "4", "CALLAZA_EZOR", "2024", "CALLAZA_EDP", "20250115"));
             Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "PL", "1234567890", "2500.40", "0", "2" }));
             Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4" }, new[] { "HU", "12345678", "2", "87654321" }));
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ20>("CALLAZA_FDSVDPHCZ20", parameters);
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ20 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ20>("CALLAZA_FDSVDPHCZ20", parameters);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "svdph2020cz_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</DPHSHV>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(Save(form, "svdph2020cz_1.xml", "click active CALLAZA_BXML\n", "</DPHSHV>"));
             XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHSHV/VetaD");
             Assert.Equal(new[] { "2024", "4", "" }, new[] { d.GetAttribute("rok"), d.GetAttribute("ctvrt"), d.GetAttribute("mesic") });
             Assert.Equal("2500", ((XmlElement)xml.SelectSingleNode("/DPHSHV/VetaR")).GetAttribute("pln_hodnota"));
             Assert.Equal("87654321", ((XmlElement)xml.SelectSingleNode("/DPHSHV/VetaS")).GetAttribute("c_vat_puv"));
-            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
-            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_svdph2020cz_1.xsd"));
-            XmlDocument wrapped = new XmlDocument();
-            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
-            wrapped.Schemas = schemas;
-            wrapped.Validate(null);
+            MeetsSchema(xml, "svdph2020cz_1");
         }
         // 3. EU summary statement: the templates of 2004 and 2009 take quarters only; choosing one
         // sets the quarterly period, and a monthly one is refused.
@@ -520,17 +371,10 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH9>("CALLAZA_FDSVDPH9", parameters);
             Assert.Equal(2, form.CALLAZA_p_Matrixes["CALLAZA_MS2"].CALLAZA_m_RowsCount());
 
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "svdph2009sk_1_*"))
-            {
-                File.Delete(old);
-            }
-            output = Run("click active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string first = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2009sk_1_1_*.fdf").Single());
+            string first = Print("svdph2009sk_1", "click active CALLAZA_BNH\n", "svdph2009sk_1_1_*.fdf");
             Assert.Contains("<< /T (ECN) /V (Firma s.r.o.) >>", first);
             Assert.Contains("<< /T (EZOS) /V (1) >>", first);
-            string pages = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2009sk_1_2_*.fdf").Single());
+            string pages = File.ReadAllText(Directory.GetFiles(OutputDir(), "svdph2009sk_1_2_*.fdf").Single());
             Assert.Contains("<< /T (EIC) /V (SK2020000001) >>", pages);
             Assert.Contains("<< /T (R01I) /V (U12345678) >>", pages);
             Assert.Contains("<< /T (R01T) /V (2500,5) >>", pages);
@@ -548,36 +392,16 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Run("set active CALLAZA_CSAB svdph2010cz_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 06\nset active CALLAZA_CR 2012\nclick active CALLAZA_BGZ\n");
             Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "11223344", "CALLAZA_ECN", "Výroba s.r.o.", "CALLAZA_EZOM", "06", "CALLAZA_EZOR", "2012", "CALLAZA_EDP", "20120725"));
             Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }, new[] { "SK", "2021000000", "7000.00", "0", "4", "1" }));
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ>("CALLAZA_FDSVDPHCZ", parameters);
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ>("CALLAZA_FDSVDPHCZ", parameters);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "svdph2010cz_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</DPHSHV>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(Save(form, "svdph2010cz_1.xml", "click active CALLAZA_BXML\n", "</DPHSHV>"));
             Assert.Equal("01.02", xml.DocumentElement.GetAttribute("verzePis"));
             Assert.Equal("25.07.2012", ((XmlElement)xml.SelectSingleNode("/DPHSHV/VetaD")).GetAttribute("d_poddp"));
             Assert.Equal("7000", ((XmlElement)xml.SelectSingleNode("/DPHSHV/VetaR")).GetAttribute("pln_hodnota"));
-            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
-            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_svdph2010cz_1.xsd"));
-            XmlDocument wrapped = new XmlDocument();
-            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
-            wrapped.Schemas = schemas;
-            wrapped.Validate(null);
+            MeetsSchema(xml, "svdph2010cz_1");
 
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "svdph2010cz_1_*.fdf"))
-            {
-                File.Delete(old);
-            }
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", Run("click active CALLAZA_BNH\n"));
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2010cz_1_*.fdf").Single());
+            string fdf = Print("svdph2010cz_1", "click active CALLAZA_BNH\n", "svdph2010cz_1_*.fdf");
             Assert.Contains("<< /T (EIC2) /V (CZ11223344) >>", fdf);
             Assert.Contains("<< /T (A01I) /V (2021000000) >>", fdf);
             Assert.Contains("<< /T (A02I) /V () >>", fdf);
@@ -592,7 +416,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             StatementsOpenCz25();
             string output = Run("click active CALLAZA_BD\n");
             Assert.Matches(@"\[status error\] .*sp_CALLAZA_LV_SVDPH_1.* does not exist", output);
-            CloseForms();
+            callaza_i_fixture.CloseForms();
             StatementsOpenCz25();
             output = Run("click active CALLAZA_BZD\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_SVDPH_1.* does not exist", output);

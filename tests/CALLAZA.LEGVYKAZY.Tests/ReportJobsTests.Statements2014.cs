@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -34,48 +33,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 new[] { "3", "", "", "3", "2489.75", "2400" });
         }
 
-        // Saves the open statement form's XML where the user says (button CALLAZA_BXML) and gives it.
-        private XmlDocument StatementsSave(object form, string fileName)
-        {
-            string xmlFile = Path.Combine(callaza_i_sDir, fileName);
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
-            return xml;
-        }
-
-        // Loads the statement again from the file (button CALLAZA_BNS) until the item shows the value.
-        private void StatementsLoad(CALLAZA.Base.Form.CALLAZA_Form form, string fileName, string item, string value)
-        {
-            AnswerFileDialog(Path.Combine(callaza_i_sDir, fileName));
-            Run("click active CALLAZA_BNS\n");
-            for (int i = 0; i < 100 && form.CALLAZA_p_Items[item].CALLAZA_p_Value != value; i++)
-            {
-                Thread.Sleep(100);
-            }
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
-        }
-
         // The FDF a print wrote for a template (the old ones go first).
         private string StatementsPrint(string template)
         {
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, template + "_*"))
-            {
-                File.Delete(old);
-            }
-            string output = Run("click active CALLAZA_BPRNT\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            Assert.Single(Directory.GetFiles(outputDir, template + "_*.pdf"));
-            return File.ReadAllText(Directory.GetFiles(outputDir, template + "_*.fdf").Single());
+            string fdf = Print(template, "click active CALLAZA_BPRNT\n", template + "_*.fdf");
+            Assert.Single(Directory.GetFiles(OutputDir(), template + "_*.pdf"));
+            return fdf;
         }
 
         // 5. Financial statements 2014 (SK, entrepreneurs): the parameter form runs the balance
@@ -114,7 +77,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string pdf = Directory.GetFiles(OutputDir(), "uzpod2014sk_1_*.pdf").Single();
             Assert.Contains(Path.GetFileName(pdf) + ")", fdf.Substring(fdf.IndexOf("/F (")));
 
-            XmlDocument xml = StatementsSave(form, "uzpod2014sk_1.xml");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, "uzpod2014sk_1.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("uzpod2014sk_1", xml.SelectSingleNode("/ucPod1/hlavicka/sablona").InnerText);
             Assert.Equal("1300.00", xml.SelectSingleNode("/ucPod1/ucPod1Suvaha/a01s3").InnerText);
             Assert.Equal("1100.00", xml.SelectSingleNode("/ucPod1/ucPod1Suvaha/p01s6").InnerText);
@@ -126,7 +90,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             form.CALLAZA_p_Matrixes["CALLAZA_MVZS"].CALLAZA_m_SetCellValue("ColZSE1", 3, "1");
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
             form.CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value = "";
-            StatementsLoad(form, "uzpod2014sk_1.xml", "CALLAZA_EICO", "12345678");
+            Load(form, "uzpod2014sk_1.xml", "CALLAZA_EICO", "12345678");
             Assert.Equal("02", form.CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value);
             Assert.Equal("24", form.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value);
             Assert.Equal("12345678", form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value);
@@ -177,11 +141,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (A03S3) /V (600.00) >>", fdf);
             Assert.Contains("<< /T (V01S2) /V (2400.00) >>", fdf);
 
-            XmlDocument xml = StatementsSave(form, "uzmuj2014sk_1.xml");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, "uzmuj2014sk_1.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("450.00", xml.SelectSingleNode("/ucMuj1/ucMuj1Suvaha/a03s4").InnerText);
             form.CALLAZA_p_Matrixes["CALLAZA_MSUVP"].CALLAZA_m_SetCellValue("ColSPE5", 1, "1");
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
-            StatementsLoad(form, "uzmuj2014sk_1.xml", "CALLAZA_EICO", "12345678");
+            Load(form, "uzmuj2014sk_1.xml", "CALLAZA_EICO", "12345678");
             Assert.Equal("1300.00", form.CALLAZA_p_Matrixes["CALLAZA_MSUVP"].CALLAZA_m_GetCellValue("ColSPE5", 1));
 
             // a file saved from the other template has not its table: it is refused
@@ -214,12 +179,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string pdf = Directory.GetFiles(OutputDir(), "QUAMEZOROZVAHACZ2018_*.pdf").Single();
             Assert.Contains("/F (" + Path.GetFileName(pdf) + ")", fdf);
 
-            XmlDocument xml = StatementsSave(form, "rozvaha.xml");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, "rozvaha.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("QUAMEZO ROZVAHA CZ 2018", xml.SelectSingleNode("/rozvaha/hlavicka/sablona").InnerText);
             Assert.Equal("-20.00", xml.SelectSingleNode("/rozvaha/ucPod1Suvaha/p02s5").InnerText);
             form.CALLAZA_p_Matrixes["CALLAZA_MSUVA"].CALLAZA_m_SetCellValue("ColSAE4", 3, "1");
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
-            StatementsLoad(form, "rozvaha.xml", "CALLAZA_EICO", "12345678");
+            Load(form, "rozvaha.xml", "CALLAZA_EICO", "12345678");
             Assert.Equal("450.00", form.CALLAZA_p_Matrixes["CALLAZA_MSUVA"].CALLAZA_m_GetCellValue("ColSAE4", 3));
         }
 
@@ -254,11 +220,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (V03S1) /V (2989.00) >>", fdf);
             Assert.Contains("<< /T (V02S2) /V () >>", fdf);
 
-            XmlDocument xml = StatementsSave(form, "vysledovka.xml");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, "vysledovka.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("2989.00", xml.SelectSingleNode("/vysledovka/ucPod1Suvaha/v03s1").InnerText);
             form.CALLAZA_p_Matrixes["CALLAZA_MVZS"].CALLAZA_m_SetCellValue("ColZSE2", 1, "5");
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
-            StatementsLoad(form, "vysledovka.xml", "CALLAZA_EICO", "87654321");
+            Load(form, "vysledovka.xml", "CALLAZA_EICO", "87654321");
             Assert.Equal("2400.00", form.CALLAZA_p_Matrixes["CALLAZA_MVZS"].CALLAZA_m_GetCellValue("ColZSE2", 1));
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -14,39 +13,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // result row.
         private CALLAZA.Base.Form.CALLAZA_Form VatCzPlOpenReturn(string template = "dph2025cz_1", string formName = "CALLAZA_FDDPHCZ25")
         {
-            Template(template, 1, "CZ", formName);
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters(template);
-            string output = Run("click active CALLAZA_BGZ\n");
-            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá", "CALLAZA_ECUL", "5", "CALLAZA_EPSC", "11000",
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "CZ", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá", "CALLAZA_ECUL", "5", "CALLAZA_EPSC", "11000",
                 "CALLAZA_EMES", "Praha", "CALLAZA_EIC", "CZ12345678", "CALLAZA_EFU", "451", "CALLAZA_EFUP", "2001", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
-                "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"));
-            return Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, parameters);
-        }
-
-        // The XML file that a form writes on its own thread, once whole.
-        private static XmlDocument VatCzPlReadXml(string xmlFile, string end)
-        {
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains(end); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
-            XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
-            return xml;
-        }
-
-        // The file meets the template's schema (its data set's own element put back).
-        private void VatCzPlMeetsSchema(XmlDocument xml, string template)
-        {
-            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
-            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_" + template + ".xsd"));
-            XmlDocument wrapped = new XmlDocument();
-            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
-            wrapped.Schemas = schemas;
-            wrapped.Validate(null);
+                "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"), out string output);
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
+            return form;
         }
 
         // 1. VAT return (CZ, 2025): the detail form writes the file for the tax office from its
@@ -55,26 +26,18 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void CzVatReturn2025WritesItsXmlAndNeedsTheKhModule()
         {
-            VatCzPlOpenReturn();
-            string xmlFile = Path.Combine(callaza_i_sDir, "dph2025cz_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            XmlDocument xml = VatCzPlReadXml(xmlFile, "</DPHDP3>");
+            CALLAZA.Base.Form.CALLAZA_Form form = VatCzPlOpenReturn();
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, "dph2025cz_1.xml", "click active CALLAZA_BXML\n", "</DPHDP3>"));
             Assert.Equal("DPH", ((XmlElement)xml.SelectSingleNode("/DPHDP3/VetaD")).GetAttribute("k_uladis"));
             Assert.Equal("15.02.2024", ((XmlElement)xml.SelectSingleNode("/DPHDP3/VetaD")).GetAttribute("d_poddp"));
             Assert.Equal("1000", ((XmlElement)xml.SelectSingleNode("/DPHDP3/Veta1")).GetAttribute("obrat23"));
             Assert.Equal("500", ((XmlElement)xml.SelectSingleNode("/DPHDP3/Veta4")).GetAttribute("pln23"));
-            VatCzPlMeetsSchema(xml, "dph2025cz_1");
+            MeetsSchema(xml, "dph2025cz_1");
 
             // the print: the template's FDF filled from the map (whole crowns), beside its PDF
+            string fdf = Print("dph2025cz_1", "click active CALLAZA_BNH\n", "dph2025cz_1_*.fdf");
             string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "dph2025cz_1_*"))
-            {
-                File.Delete(old);
-            }
-            string output = Run("click active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "dph2025cz_1_*.fdf").Single());
             Assert.Contains("<< /T (R1) /V (1000) >>", fdf);
             Assert.Contains("<< /T (R2) /V () >>", fdf);
             Assert.Contains("<< /T (EDP) /V (15022024) >>", fdf);
@@ -82,7 +45,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string pdf = Directory.GetFiles(outputDir, "dph2025cz_1_*.pdf").Single();
             Assert.Contains("/F (" + Path.GetFileName(pdf) + ")", fdf);
 
-            output = Run("click active CALLAZA_BFKH\n");
+            string output = Run("click active CALLAZA_BFKH\n");
             Assert.Contains("[message] Modul KHDPHCZ nie je povolený.", output);
             Assert.DoesNotContain("DPH_KH", output);
             Assert.Equal("CALLAZA_FDDPHCZ25", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
@@ -130,15 +93,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(template, statement.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
             Assert.Equal("CZ12345678", statement.CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, template + ".xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            XmlDocument xml = VatCzPlReadXml(xmlFile, "</DPHKH1>");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(statement, template + ".xml", "click active CALLAZA_BXML\n", "</DPHKH1>"));
             XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHKH1/VetaD");
             Assert.Equal(new[] { "KH1", "DPH", "2024", "01", "15.02.2024", "451" }, new[] { d.GetAttribute("dokument"), d.GetAttribute("k_uladis"), d.GetAttribute("rok"), d.GetAttribute("mesic"), d.GetAttribute("d_poddp"), d.GetAttribute("c_ufo_cil") });
             XmlElement p = (XmlElement)xml.SelectSingleNode("/DPHKH1/VetaP");
             Assert.Equal(new[] { "CZ12345678", "Firma s.r.o.", "Dlouhá", "5" }, new[] { p.GetAttribute("dic"), p.GetAttribute("zkrobchjm"), p.GetAttribute("ulice"), p.GetAttribute("c_pop") });
-            VatCzPlMeetsSchema(xml, template);
+            MeetsSchema(xml, template);
         }
 
         // 1. VAT return (CZ, 2010, 2011, 2013; each form has its own export code): the detail form
@@ -150,24 +111,18 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [InlineData("dph2013cz_1", "CALLAZA_FDDPHCZ13", "DPHDP3")]
         public void OlderCzVatReturnsWriteTheirXml(string template, string formName, string document)
         {
-            Template(template, 1, "CZ", formName);
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters(template);
-            Run("click active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
-                "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"));
-            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, parameters);
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "CZ", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
+                "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"), out _);
             Assert.Equal(formName, callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, template + ".xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            XmlDocument xml = VatCzPlReadXml(xmlFile, "</" + document + ">");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, template + ".xml", "click active CALLAZA_BXML\n", "</" + document + ">"));
             Assert.Equal(document, xml.DocumentElement.Name);
             Assert.Equal(new[] { "2024", "01", "DPH" }, new[] { "rok", "mesic", "k_uladis" }.Select(a => ((XmlElement)xml.SelectSingleNode("/" + document + "/VetaD")).GetAttribute(a)));
             Assert.Equal("Dlouhá 5", ((XmlElement)xml.SelectSingleNode("/" + document + "/VetaP")).GetAttribute("ulice"));
             Assert.Equal("210", ((XmlElement)xml.SelectSingleNode("/" + document + "/Veta1")).GetAttribute("dan23"));
             Assert.Equal("500", ((XmlElement)xml.SelectSingleNode("/" + document + "/Veta4")).GetAttribute("pln23"));
-            VatCzPlMeetsSchema(xml, template);
+            MeetsSchema(xml, template);
         }
 
         // 1. VAT return (PL, 2011 and 2014): the detail form given the procedure's values lists
@@ -178,33 +133,24 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [InlineData("dph2014pl_1", "CALLAZA_FDDPHPL14")]
         public void PlVatReturnDocumentListStopsAtItsProcedure(string template, string formName)
         {
-            Template(template, 1, "PL", formName);
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters(template);
-            Run("click active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma sp. z o.o.", "CALLAZA_EZOS", "1", "CALLAZA_EZOR", "2024"));
-            CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, parameters);
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "PL", formName, Row("CALLAZA_ECN", "Firma sp. z o.o.", "CALLAZA_EZOS", "1", "CALLAZA_EZOR", "2024"), out _);
             Assert.Equal(template, form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
             Assert.Equal("Firma sp. z o.o.", form.CALLAZA_p_Items["CALLAZA_ECN"].CALLAZA_p_Value);
             string output = Run("click active CALLAZA_BZD\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH(CM)?_1.* does not exist", output);
         }
 
-        // 1. VAT return (CZ, 2011 and 2013; each prints by its own code): the print fills the
+        // 1. VAT return (CZ, 2011, 2013 and 2019; each prints by its own code): the print fills the
         // template's FDF from the map (whole crowns, the day of filing as ddMMyyyy) beside its PDF.
         [Theory]
         [InlineData("dph2011cz_1", "CALLAZA_FDDPHCZ11")]
         [InlineData("dph2013cz_1", "CALLAZA_FDDPHCZ13")]
+        [InlineData("dph2019cz_1", "CALLAZA_FDDPHCZ19")]
         public void OlderCzVatReturnsArePrinted(string template, string formName)
         {
             VatCzPlOpenReturn(template, formName);
+            string fdf = Print(template, "click active CALLAZA_BNH\n", template + "_*.fdf");
             string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, template + "_*"))
-            {
-                File.Delete(old);
-            }
-            string output = Run("click active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, template + "_*.fdf").Single());
             Assert.Contains("<< /T (R1D) /V (210) >>", fdf);
             Assert.Contains("<< /T (EDP) /V (15022024) >>", fdf);
             Assert.Contains("<< /T (EMES) /V (Praha) >>", fdf);

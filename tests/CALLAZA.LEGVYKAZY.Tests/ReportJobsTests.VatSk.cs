@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -19,14 +18,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // (With the conversion of foreign currencies, the list of recomputed documents can be printed.)
         private CALLAZA.LEGVYKAZY.CALLAZA_FDDPH25 VatSkOpenReturn25(bool conversion = false)
         {
-            Template("dph2025sk_1", 1, "SK", "CALLAZA_FDDPH25");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters("dph2025sk_1");
-            string output = Run((conversion ? "click active CALLAZA_HPCM\n" : "") + "click active CALLAZA_BGZ\n");
-            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Hlavna", "CALLAZA_ECUL", "7", "CALLAZA_EPSC", "81101",
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn("dph2025sk_1", "SK", "CALLAZA_FDDPH25", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Hlavna", "CALLAZA_ECUL", "7", "CALLAZA_EPSC", "81101",
                 "CALLAZA_EMES", "Bratislava", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EIC", "", "CALLAZA_ERC", "8001011234",
-                "CALLAZA_EK01", "2000", "CALLAZA_EK02", "460", "CALLAZA_EK32", "1234.56", "CALLAZA_EK35", "-15.5"));
-            return Open<CALLAZA.LEGVYKAZY.CALLAZA_FDDPH25>("CALLAZA_FDDPH25", parameters);
+                "CALLAZA_EK01", "2000", "CALLAZA_EK02", "460", "CALLAZA_EK32", "1234.56", "CALLAZA_EK35", "-15.5"), out string output, conversion ? "click active CALLAZA_HPCM\n" : "");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
+            return (CALLAZA.LEGVYKAZY.CALLAZA_FDDPH25)form;
         }
 
         // 1. VAT return (SK, 2025): the detail form given the procedure's values prints the return
@@ -38,17 +34,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             CALLAZA.LEGVYKAZY.CALLAZA_FDDPH25 form = VatSkOpenReturn25();
             Assert.Equal("dph2025sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "dph2025sk_1_*"))
-            {
-                File.Delete(old);
-            }
+            string outputDir = OutputDir("dph2025sk_1");
 
             string output = Run("click active CALLAZA_BNH\n");
             Assert.Contains("[message] Vyberte, kto podáva priznanie.", output);
-            output = Run("click active CALLAZA_OPD\nclick active CALLAZA_ODPR\nclick active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "dph2025sk_1_2*.fdf").Single());
+            string fdf = Print("dph2025sk_1", "click active CALLAZA_OPD\nclick active CALLAZA_ODPR\nclick active CALLAZA_BNH\n", "dph2025sk_1_2*.fdf");
             Assert.Contains("<< /T (R01) /V (2000) >>", fdf);
             Assert.Contains("<< /T (R02) /V (460) >>", fdf);
             Assert.Contains("<< /T (R32) /V (1234) >>", fdf);
@@ -66,11 +56,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (R35) /V (-15,5) >>", confirmation);
             Assert.True(File.Exists(Directory.GetFiles(outputDir, "dph2025sk_1_Potvrdenie_*.pdf").Single()));
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "dph2025sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("set active CALLAZA_ED 31\nset active CALLAZA_EM 01\nset active CALLAZA_ER 2025\nclick active CALLAZA_BXML\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "dph2025sk_1.xml", "set active CALLAZA_ED 31\nset active CALLAZA_EM 01\nset active CALLAZA_ER 2025\nclick active CALLAZA_BXML\n"));
             Assert.Equal("2000.00", xml.SelectSingleNode("/dokument/telo/r01").InnerText);
             Assert.Equal("-15.50", xml.SelectSingleNode("/dokument/telo/r35").InnerText);
             Assert.Equal("1", xml.SelectSingleNode("/dokument/hlavicka/druhPriznania/riadne").InnerText);
@@ -129,23 +116,17 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [InlineData("CALLAZA_FDDPH20", "dph2020sk_1", "DPH_1", "click active CALLAZA_OPD\nclick active CALLAZA_ODPD\n", "<< /T (ODPR3) /V (x) >>", "<< /T (R28) /V (100,25) >>")]
         public void OlderVatReturnsArePrintedThroughTheirTemplates(string formName, string template, string procedure, string choices, string field, string confirmationField)
         {
-            Template(template, 1, "SK", formName);
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters(template);
-            string output = Run("click active CALLAZA_BGZ\n");
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "SK", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EK01", "1500.5", "CALLAZA_EK02", "-20",
+                "CALLAZA_EIC", "", "CALLAZA_ERC", "8001011234", "CALLAZA_EK28", "100.25"), out string output);
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_" + procedure + @"\(.* does not exist", output);
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EK01", "1500.5", "CALLAZA_EK02", "-20",
-                "CALLAZA_EIC", "", "CALLAZA_ERC", "8001011234", "CALLAZA_EK28", "100.25"));
-            CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, parameters);
             Assert.Equal(template, form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, template + "_*").Concat(Directory.GetFiles(outputDir, "dph20*_Potvrdenie_*")))
+            string outputDir = OutputDir(template);
+            foreach (string old in Directory.GetFiles(outputDir, "dph20*_Potvrdenie_*"))
             {
                 File.Delete(old);
             }
 
-            output = Run(choices + "click active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, template + "_2*.fdf").Single());
+            string fdf = Print(template, choices + "click active CALLAZA_BNH\n", template + "_2*.fdf");
             Assert.Contains("<< /T (ECN) /V (Firma s.r.o.) >>", fdf);
             Assert.Contains(field, fdf);
             Assert.DoesNotMatch(@"\[[A-Z0-9]+\]", fdf);
@@ -181,16 +162,9 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [InlineData("CALLAZA_FDDPH20", "dph2020sk_1", "click active CALLAZA_OPD\nclick active CALLAZA_ODPO\n" + callaza_c_sVatSkDated, "utf-8")]
         public void OlderVatReturnsWriteTheirXml(string formName, string template, string choices, string encoding)
         {
-            Template(template, 1, "SK", formName);
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters(template);
-            Run("click active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EK01", "1500.5", "CALLAZA_EK02", "-20"));
-            Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, parameters);
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "SK", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EK01", "1500.5", "CALLAZA_EK02", "-20"), out _);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, template + ".xml");
-            AnswerFileDialog(xmlFile);
-            Run(choices + "click active CALLAZA_BXML\n");
-            string text = WaitForFile(xmlFile);
+            string text = Save(form, template + ".xml", choices + "click active CALLAZA_BXML\n");
             Assert.StartsWith("<?xml version=\"1.0\" encoding=\"" + encoding + "\"?>", text.TrimStart('\uFEFF'));
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(text.Substring(text.IndexOf("<dokument>")));

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using Xunit;
@@ -33,7 +35,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void Dispose()
         {
             callaza_i_bDisposed = true;
-            CloseForms();
+            callaza_i_fixture.CloseForms();
             foreach (string code in callaza_i_alTemplates)
             {
                 callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", code);
@@ -128,12 +130,19 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 code, kind, country, form, ofReturn, validFrom);
         }
 
-        // Where the reports are written: the settings' output folder, else the add-on's reports folder.
-        private string OutputDir()
+        // Where the reports are written: the settings' output folder, else the add-on's reports
+        // folder; given a template, without the files of its earlier prints (template_... and
+        // CALLAZA_template...).
+        private string OutputDir(string template = null)
         {
             string dir = Legv.CALLAZA_p_Bussiness.CALLAZA_m_GetOutputDir().Replace('\\', '/');
             dir = dir == "" ? Legv.CALLAZA_p_ReportsDirectoryPath : dir;
             Directory.CreateDirectory(dir);
+            foreach (string old in Directory.GetFiles(dir).Where(f => template != null && (Path.GetFileName(f).StartsWith(template + "_", StringComparison.OrdinalIgnoreCase)
+                || Path.GetFileName(f).StartsWith("CALLAZA_" + template, StringComparison.OrdinalIgnoreCase))))
+            {
+                File.Delete(old);
+            }
             return dir;
         }
 
@@ -179,36 +188,109 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return answer;
         }
 
-        private static string WaitForFile(string path)
+        // The text of a file that a job writes on its own thread (a name with wildcards: the one
+        // file that matches), at most 20 s; given its end (an XML's end tag), once whole.
+        private static string WaitForFile(string path, string end = "")
         {
-            for (int i = 0; i < 200 && !File.Exists(path); i++)
+            string dir = Path.GetDirectoryName(path);
+            string name = Path.GetFileName(path);
+            for (int i = 0; i < 200 && Directory.GetFiles(dir, name).Length == 0; i++)
             {
                 Thread.Sleep(100);
             }
             Thread.Sleep(200);
-            Assert.True(File.Exists(path), path + " was not written");
-            return File.ReadAllText(path);
+            Assert.True(Directory.GetFiles(dir, name).Length > 0, path + " was not written");
+            string file = Directory.GetFiles(dir, name).Single();
+            string text = File.ReadAllText(file);
+            for (int i = 0; i < 50 && !text.Contains(end); i++)
+            {
+                Thread.Sleep(100);
+                text = File.ReadAllText(file);
+            }
+            return text;
         }
 
-        private void CloseForms()
+        // The file meets the template's schema (its data set's own element put back).
+        private void MeetsSchema(XmlDocument xml, string template)
         {
-            List<SAPbouiCOM.Form> forms = new List<SAPbouiCOM.Form>();
-            foreach (SAPbouiCOM.Form form in callaza_i_fixture.App.Forms)
+            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
+            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_" + template + ".xsd"));
+            XmlDocument wrapped = new XmlDocument();
+            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
+            wrapped.Schemas = schemas;
+            wrapped.Validate(null);
+        }
+
+        // Until a form's save or load thread has ended (its flag callaza_i_bThread), at most 5 s.
+        private static void WaitForThread(object form)
+        {
+            System.Reflection.FieldInfo info = form.GetType().GetField("callaza_i_bThread", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Thread.Sleep(200);
+            for (int i = 0; i < 50 && info != null && (bool)info.GetValue(form); i++)
             {
-                forms.Add(form);
+                Thread.Sleep(100);
             }
-            forms.Reverse();
-            foreach (SAPbouiCOM.Form form in forms)
+        }
+
+        // Saves the open form's report (the actions end with the click of its save button) where
+        // the user says in the save dialog, and gives the file's text (given its end, once whole)
+        // once the save thread has ended.
+        private string Save(object form, string fileName, string actions, string end = "")
+        {
+            string xmlFile = Path.Combine(callaza_i_sDir, fileName);
+            AnswerFileDialog(xmlFile);
+            Run(actions);
+            string text = WaitForFile(xmlFile, end);
+            WaitForThread(form);
+            return text;
+        }
+
+        // Loads a statement again from the file (button CALLAZA_BNS) until the item shows the value.
+        private void Load(CALLAZA.Base.Form.CALLAZA_Form form, string fileName, string item, string value)
+        {
+            AnswerFileDialog(Path.Combine(callaza_i_sDir, fileName));
+            Run("click active CALLAZA_BNS\n");
+            for (int i = 0; i < 100 && form.CALLAZA_p_Items[item].CALLAZA_p_Value != value; i++)
             {
-                try
-                {
-                    form.Close();
-                }
-                catch (Exception)
-                {
-                }
+                Thread.Sleep(100);
             }
-            callaza_i_fixture.TakeOutput();
+            WaitForThread(form);
+        }
+
+        // Prints a report through the template's FDF (the actions end with the click of the print
+        // button; the template's earlier prints go first): the user is told that the PDF viewer is
+        // missing; gives the text of the FDF written (its name's pattern given).
+        private string Print(string template, string actions, string fdfFile)
+        {
+            string outputDir = OutputDir(template);
+            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", Run(actions));
+            return File.ReadAllText(Directory.GetFiles(outputDir, fdfFile).Single());
+        }
+
+        // The text a PDF of the report renderer shows: the strings of its text operators, a line
+        // each (lines the writer wrapped joined again).
+        private static string PdfText(string file)
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (Match m in Regex.Matches(File.ReadAllText(file, Encoding.ASCII), @"\(((?:\\.|[^\\)])*)\) Tj"))
+            {
+                text.Append('\n').Append(Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
+            }
+            return text.ToString().Replace("\n    ", "");
+        }
+
+        // The parameter form of the balance sheet (templates suvaha...) or of the profit and loss
+        // statement, given what its run of the statement's procedure would have left: the
+        // template, rounding and the result row.
+        private CALLAZA.Base.Form.CALLAZA_Form Parameters(string template, bool rounded, DataTable result)
+        {
+            bool balanceSheet = template.StartsWith("suvaha", StringComparison.Ordinal);
+            string statement = balanceSheet ? "Suvaha" : "VZS";
+            CALLAZA.Base.Form.CALLAZA_Form parameters = Open<CALLAZA.Base.Form.CALLAZA_Form>(balanceSheet ? "CALLAZA_FDPSUV" : "CALLAZA_FDPVZS", null);
+            Give(parameters, "callaza_i_sTemplate" + statement, template);
+            Give(parameters, "callaza_i_bZaokruhlovanie", rounded);
+            Give(parameters, "callaza_i_dtResult" + statement, result);
+            return parameters;
         }
 
         // The VAT return's parameter form with a template and a period chosen (January 2024).
@@ -242,16 +324,24 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("[message] Šablóna priznania nie je zaregistrovaná.", output);
         }
 
-        // The SK VAT return 2021 for January 2024, given the values of the procedure's result row
-        // (its columns are the detail form's items) as its load step takes them.
+        // A VAT return for January 2024: its template registered, the parameter form (the actions
+        // given done first) stops at the return's procedure (not shipped; output: what the client
+        // printed), and the template's detail form is given the values of the procedure's result
+        // row (its columns are the detail form's items) as its load step takes them.
+        private CALLAZA.Base.Form.CALLAZA_Form OpenVatReturn(string template, string country, string formName, DataTable result, out string output, string actions = "")
+        {
+            Template(template, 1, country, formName);
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters(template);
+            output = Run(actions + "click active CALLAZA_BGZ\n");
+            Give(parameters, "callaza_i_dtResultDPH", result);
+            return Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, parameters);
+        }
+
+        // The SK VAT return 2021 for January 2024.
         private CALLAZA.LEGVYKAZY.CALLAZA_FDDPH21 OpenVatReturn()
         {
-            Template("dph2021sk_1", 1, "SK", "CALLAZA_FDDPH21");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters("dph2021sk_1");
-            Run("click active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma & syn s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
-                "CALLAZA_EIC", "SK2020000001", "CALLAZA_EK01", "1000", "CALLAZA_EK02", "150", "CALLAZA_EK37", "-12.345"));
-            return Open<CALLAZA.LEGVYKAZY.CALLAZA_FDDPH21>("CALLAZA_FDDPH21", parameters);
+            return (CALLAZA.LEGVYKAZY.CALLAZA_FDDPH21)OpenVatReturn("dph2021sk_1", "SK", "CALLAZA_FDDPH21", Row("CALLAZA_ECN", "Firma & syn s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
+                "CALLAZA_EIC", "SK2020000001", "CALLAZA_EK01", "1000", "CALLAZA_EK02", "150", "CALLAZA_EK37", "-12.345"), out _);
         }
 
         // 1. VAT return (SK, 2021): the detail form given the procedure's values recomputes its
@@ -270,19 +360,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Give(form, "callaza_i_bValuesPtab", true);
             Run("set active CALLAZA_EK01 1002.5\n");
             Assert.Equal(200.5m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_EK02"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "dph2021sk_1_*"))
-            {
-                File.Delete(old);
-            }
+            string outputDir = OutputDir("dph2021sk_1");
 
             // the print: a kind of return must be chosen first
             string output = Run("click active CALLAZA_BNH\n");
             Assert.Contains("[message] Vyberte, kto podáva priznanie.", output);
-            output = Run("click active CALLAZA_OPD\nclick active CALLAZA_ODPO\nclick active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdfFile = Directory.GetFiles(outputDir, "dph2021sk_1_*.fdf").Single();
-            string fdf = File.ReadAllText(fdfFile);
+            string fdf = Print("dph2021sk_1", "click active CALLAZA_OPD\nclick active CALLAZA_ODPO\nclick active CALLAZA_BNH\n", "dph2021sk_1_*.fdf");
             Assert.Contains("<< /T (R01) /V (1002) >>", fdf);
             Assert.Contains("<< /T (R02) /V (200) >>", fdf);
             Assert.Contains("<< /T (R37) /V (-12) >>", fdf);
@@ -294,11 +377,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains(Path.GetFileName(pdf) + ")", fdf.Substring(fdf.IndexOf("/F (")));
 
             // the XML for the tax office: saved where the user says in the save dialog
-            string xmlFile = Path.Combine(callaza_i_sDir, "dph2021sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("set active CALLAZA_ED 15\nset active CALLAZA_EM 02\nset active CALLAZA_ER 2024\nclick active CALLAZA_BXML\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "dph2021sk_1.xml", "set active CALLAZA_ED 15\nset active CALLAZA_EM 02\nset active CALLAZA_ER 2024\nclick active CALLAZA_BXML\n"));
             Assert.Equal("1002.50", xml.SelectSingleNode("/dokument/telo/r01").InnerText);
             Assert.Equal("200.50", xml.SelectSingleNode("/dokument/telo/r02").InnerText);
             Assert.Equal("", xml.SelectSingleNode("/dokument/telo/r03").InnerText);
@@ -315,25 +395,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void CzVatReturnWritesItsXmlFromTheSchema()
         {
-            Template("dph2019cz_1", 1, "CZ", "CALLAZA_FDDPHCZ19");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH parameters = OpenVatReturnParameters("dph2019cz_1");
-            string output = Run("click active CALLAZA_BGZ\n");
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn("dph2019cz_1", "CZ", "CALLAZA_FDDPHCZ19", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EPSC", "11000", "CALLAZA_EMES", "Praha",
+                "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"), out string output);
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
-            Give(parameters, "callaza_i_dtResultDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EPSC", "11000", "CALLAZA_EMES", "Praha",
-                "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"));
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDDPHCZ19>("CALLAZA_FDDPHCZ19", parameters);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "dph2019cz_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
-            string text = WaitForFile(xmlFile);
-            for (int i = 0; i < 50 && !text.Contains("</DPHDP3>"); i++)
-            {
-                Thread.Sleep(100);
-                text = File.ReadAllText(xmlFile);
-            }
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(text);
+            xml.LoadXml(Save(form, "dph2019cz_1.xml", "click active CALLAZA_BXML\n", "</DPHDP3>"));
             Assert.Equal("DPHDP3", xml.DocumentElement.Name);
             Assert.Equal("01.02", xml.DocumentElement.GetAttribute("verzePis"));
             XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHDP3/VetaD");
@@ -346,12 +413,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("500", ((XmlElement)xml.SelectSingleNode("/DPHDP3/Veta4")).GetAttribute("pln23"));
 
             // the file meets the schema the code names (its data set's own element put back)
-            System.Xml.Schema.XmlSchemaSet schemas = new System.Xml.Schema.XmlSchemaSet();
-            schemas.Add("", Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_dph2019cz_1.xsd"));
-            XmlDocument wrapped = new XmlDocument();
-            wrapped.LoadXml("<Pisemnost>" + xml.DocumentElement.OuterXml + "</Pisemnost>");
-            wrapped.Schemas = schemas;
-            wrapped.Validate(null);
+            MeetsSchema(xml, "dph2019cz_1");
         }
 
         // 2. SK control statement: computed from the return (its procedure, not shipped: the job
@@ -385,16 +447,17 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return table;
         }
 
-        // The EU VAT number service's replacement on this machine (setting CALLAZA_VAT_SERVICE_URL):
-        // it answers checkVat for the numbers given as valid with true, for the others with false.
-        private static System.Net.HttpListener VatService(params string[] valid)
+        // A small server of the test on this machine (a free port), at the address that the
+        // setting names (the test clears the setting and stops the server when it ends): it
+        // answers each request with the body that answer gives.
+        private static System.Net.HttpListener LocalServer(string setting, string path, Func<System.Net.HttpListenerContext, byte[]> answer)
         {
             System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             probe.Start();
             int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             System.Net.HttpListener server = new System.Net.HttpListener();
-            server.Prefixes.Add("http://localhost:" + port + "/checkVatService/");
+            server.Prefixes.Add("http://localhost:" + port + path);
             server.Start();
             Thread serve = new Thread(() =>
             {
@@ -403,13 +466,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                     while (server.IsListening)
                     {
                         System.Net.HttpListenerContext context = server.GetContext();
-                        XmlDocument request = new XmlDocument();
-                        request.Load(context.Request.InputStream);
-                        string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
-                        byte[] body = System.Text.Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
-                            + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (Array.IndexOf(valid, number) >= 0 ? "true" : "false")
-                            + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
-                        context.Response.ContentType = "text/xml; charset=utf-8";
+                        byte[] body = answer(context);
                         context.Response.OutputStream.Write(body, 0, body.Length);
                         context.Response.Close();
                     }
@@ -420,8 +477,43 @@ namespace CALLAZA.LEGVYKAZY.Tests
             });
             serve.IsBackground = true;
             serve.Start();
-            Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", "http://localhost:" + port + "/checkVatService/");
+            Environment.SetEnvironmentVariable(setting, "http://localhost:" + port + path);
             return server;
+        }
+
+        // The partners' VAT numbers of the open form checked (button CALLAZA_BOIC) at the EU VAT
+        // number service's replacement on this machine (setting CALLAZA_VAT_SERVICE_URL), which
+        // answers checkVat for the number given as valid with true, for the others with false;
+        // the user answers the question (its words given) to write the others into the list
+        // (file <form>_ICDPH_*.txt) that the user is offered. Gives what the client printed.
+        private string CheckVatNumbers(string formName, string valid, string question, out string list)
+        {
+            System.Net.HttpListener service = LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
+            {
+                XmlDocument request = new XmlDocument();
+                request.Load(context.Request.InputStream);
+                string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
+                context.Response.ContentType = "text/xml; charset=utf-8";
+                return Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                    + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (number == valid ? "true" : "false")
+                    + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
+            });
+            try
+            {
+                foreach (string old in Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, formName + "_ICDPH_*"))
+                {
+                    File.Delete(old);
+                }
+                string output = WaitFor(Run("click active CALLAZA_BOIC\n"), question);
+                // (the list is written only after the answer)
+                list = WaitForFile(Path.Combine(Legv.CALLAZA_p_ReportsDirectoryPath, formName + "_ICDPH_*.txt"));
+                return output;
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
+                service.Stop();
+            }
         }
 
         // 3. EU summary statement (SK, 2020): the parameter form stops at the statement's
@@ -442,11 +534,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH20 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH20>("CALLAZA_FDSVDPH20", parameters);
             Assert.Equal(2, form.CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount());
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "svdph2020sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BXML\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "svdph2020sk_1.xml", "click active CALLAZA_BXML\n"));
             Assert.Equal("2024", xml.SelectSingleNode("/suhrnnyVykaz/hlavicka/obdobie/rok").InnerText);
             XmlNodeList rows = xml.SelectNodes("/suhrnnyVykaz/telo/strana/riadok");
             Assert.Equal(12, rows.Count);
@@ -455,14 +544,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("", rows[2].InnerText);
 
             // the print: the first page and the pages of rows, each an FDF beside its PDF
+            Assert.Contains("<< /T (ECN) /V (Firma s.r.o.) >>", Print("svdph2020sk_1", "click active CALLAZA_BNH\n", "svdph2020sk_1_1_*.fdf"));
             string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "svdph2020sk_1_*"))
-            {
-                File.Delete(old);
-            }
-            output = Run("click active CALLAZA_BNH\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            Assert.Contains("<< /T (ECN) /V (Firma s.r.o.) >>", File.ReadAllText(Directory.GetFiles(outputDir, "svdph2020sk_1_1_*.fdf").Single()));
             string pages = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2020sk_1_2_*.fdf").Single());
             Assert.Contains("<< /T (R01T) /V (1500,5) >>", pages);
             Assert.Contains("<< /T (R02I) /V (999999999) >>", pages);
@@ -471,25 +554,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
             // the VAT numbers: CZ12345678 is valid, DE999999999 is not; the invalid one is written
             // into the list the user is offered
-            System.Net.HttpListener service = VatService("CZ12345678");
-            try
-            {
-                foreach (string old in Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_FDSVDPH20_ICDPH_*"))
-                {
-                    File.Delete(old);
-                }
-                output = WaitFor(Run("click active CALLAZA_BOIC\n"), "Zapísať ich");
-                Assert.Contains("[message] Niektoré IČ DPH nie sú platné.", output);
-                Assert.Contains("CZ12345678", Legv.CALLAZA_p_PlatneICDPH.Cast<object>().Select(o => o.ToString()));
-                string list = File.ReadAllText(Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_FDSVDPH20_ICDPH_*.txt").Single());
-                Assert.Contains("DE999999999", list);
-                Assert.DoesNotContain("CZ12345678", list);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
-                service.Stop();
-            }
+            string list;
+            output = CheckVatNumbers("CALLAZA_FDSVDPH20", "CZ12345678", "Zapísať ich", out list);
+            Assert.Contains("[message] Niektoré IČ DPH nie sú platné.", output);
+            Assert.Contains("CZ12345678", Legv.CALLAZA_p_PlatneICDPH.Cast<object>().Select(o => o.ToString()));
+            Assert.Contains("DE999999999", list);
+            Assert.DoesNotContain("CZ12345678", list);
         }
 
         // 4. §25a receivables (and §53b payables, the same form on the other list): the menu
@@ -544,14 +614,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CALLAZA.LEGVYKAZY.CALLAZA_FDSUV9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUV9>("CALLAZA_FDSUV9", parameters);
             Assert.Equal("suvaha2009sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
 
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "suvaha2009sk_1_*"))
-            {
-                File.Delete(old);
-            }
-            output = Run("click active CALLAZA_BPRNT\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "suvaha2009sk_1_*.fdf").Single());
+            string fdf = Print("suvaha2009sk_1", "click active CALLAZA_BPRNT\n", "suvaha2009sk_1_*.fdf");
             Assert.Contains("<< /T (EICO) /V (12345678) >>", fdf);
             Assert.Contains("<< /T (R0011) /V (1500.00) >>", fdf);
             Assert.Contains("<< /T (R0012) /V (200.50) >>", fdf);
@@ -561,25 +624,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("Templates/suvaha2009sk_1.pdf)", fdf.Replace("\\\\", "/"));
 
             // saved where the user says, changed, and loaded again from the file
-            string xmlFile = Path.Combine(callaza_i_sDir, "suvaha2009sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BUS\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "suvaha2009sk_1.xml", "click active CALLAZA_BUS\n"));
             Assert.Equal("suvaha2009sk_1", xml.SelectSingleNode("/CALLAZA_SUVAHA/CALLAZA_V_SUVAHA/template").InnerText);
             Assert.Equal("200.50", xml.SelectSingleNode("/CALLAZA_SUVAHA/CALLAZA_MAP[sboItem='CALLAZA_E0012']/tmpValue").InnerText);
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
             form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value = "999";
             form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNS\n");
-            for (int i = 0; i < 100 && form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value == ""; i++)
-            {
-                Thread.Sleep(100);
-            }
+            Load(form, "suvaha2009sk_1.xml", "CALLAZA_EICO", "12345678");
             Assert.Equal("12345678", form.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value);
             Assert.Equal("200.50", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
         }
@@ -590,54 +641,25 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void ProfitAndLossIsPrintedSavedAndLoadedAgain()
         {
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPVZS>("CALLAZA_FDPVZS", null);
-            Give(parameters, "callaza_i_sTemplateVZS", "vykazZiSt2009sk_1");
-            Give(parameters, "callaza_i_bZaokruhlovanie", true);
-            Give(parameters, "callaza_i_dtResultVZS", Row("CALLAZA_EICO", "87654321", "CALLAZA_EUL", "Dlhá 2",
-                "CALLAZA_E0011", "2500", "CALLAZA_E0012", "10.25", "CALLAZA_E0034", "-3"));
-            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS9>("CALLAZA_FDVZS9", parameters);
+            DataTable result = Row("CALLAZA_EICO", "87654321", "CALLAZA_EUL", "Dlhá 2",
+                "CALLAZA_E0011", "2500", "CALLAZA_E0012", "10.25", "CALLAZA_E0034", "-3");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDVZS9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDVZS9>("CALLAZA_FDVZS9", Parameters("vykazZiSt2009sk_1", true, result));
             Assert.Equal("vykazZiSt2009sk_1", form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value);
 
-            string outputDir = OutputDir();
-            foreach (string old in Directory.GetFiles(outputDir, "vykazZiSt2009sk_1_*"))
-            {
-                File.Delete(old);
-            }
-            string output = Run("click active CALLAZA_BPRNT\n");
-            Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", output);
-            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "vykazZiSt2009sk_1_*.fdf").Single());
+            string fdf = Print("vykazZiSt2009sk_1", "click active CALLAZA_BPRNT\n", "vykazZiSt2009sk_1_*.fdf");
             Assert.Contains("<< /T (EICO) /V (87654321) >>", fdf);
             Assert.Contains("<< /T (R0011) /V (2500.00) >>", fdf);
             Assert.Contains("<< /T (R0012) /V (10.25) >>", fdf);
             Assert.Contains("<< /T (R0034) /V (-3.00) >>", fdf);
             Assert.Contains("<< /T (R0021) /V () >>", fdf);
 
-            string xmlFile = Path.Combine(callaza_i_sDir, "vykazZiSt2009sk_1.xml");
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BUS\n");
             XmlDocument xml = new XmlDocument();
-            xml.LoadXml(WaitForFile(xmlFile));
+            xml.LoadXml(Save(form, "vykazZiSt2009sk_1.xml", "click active CALLAZA_BUS\n"));
             Assert.Equal("vykazZiSt2009sk_1", xml.SelectSingleNode("/CALLAZA_VZS/CALLAZA_V_VZS/template").InnerText);
             Assert.Equal("10.25", xml.SelectSingleNode("/CALLAZA_VZS/CALLAZA_MAP[sboItem='CALLAZA_E0012']/tmpValue").InnerText);
-            for (int i = 0; i < 50 && IsSaving(form); i++)
-            {
-                Thread.Sleep(100);
-            }
             form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value = "999";
-            AnswerFileDialog(xmlFile);
-            Run("click active CALLAZA_BNS\n");
-            for (int i = 0; i < 100 && form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value != "10.25"; i++)
-            {
-                Thread.Sleep(100);
-            }
+            Load(form, "vykazZiSt2009sk_1.xml", "CALLAZA_E0012", "10.25");
             Assert.Equal("10.25", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
-        }
-
-        // Whether a form's save thread still runs (its flag callaza_i_bThread).
-        private static bool IsSaving(object form)
-        {
-            System.Reflection.FieldInfo info = form.GetType().GetField("callaza_i_bThread", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            return info != null && (bool)info.GetValue(form);
         }
 
         // 3. OSS return: before computing the return, the parameter form downloads the ECB rates
@@ -649,42 +671,20 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             Template("oss_21", 8, "SK", "CALLAZA_FDOSSSK21");
             callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VKURZ\" WHERE \"U_CALLAZA_ROK\" = '2024'");
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            System.Net.HttpListener server = new System.Net.HttpListener();
-            server.Prefixes.Add("http://localhost:" + port + "/");
-            server.Start();
             List<string> asked = new List<string>();
-            Thread serve = new Thread(() =>
+            System.Net.HttpListener server = LocalServer("CALLAZA_ECB_SERVER", "/", context =>
             {
-                try
+                lock (asked)
                 {
-                    while (server.IsListening)
-                    {
-                        System.Net.HttpListenerContext context = server.GetContext();
-                        lock (asked)
-                        {
-                            asked.Add(context.Request.Url.AbsolutePath);
-                        }
-                        byte[] body = System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?>"
-                            + "<gesmes:Envelope xmlns:gesmes=\"http://www.gesmes.org/xml/2002-08-01\" xmlns=\"http://www.ecb.int/vocabulary/2002-08-01/eurofxref\"><Cube>"
-                            + "<Cube time=\"2024-04-02\"><Cube currency=\"USD\" rate=\"1.0749\"/><Cube currency=\"CZK\" rate=\"25.305\"/></Cube>"
-                            + "<Cube time=\"2024-04-01\"><Cube currency=\"USD\" rate=\"1.0811\"/><Cube currency=\"CZK\" rate=\"25.312\"/></Cube>"
-                            + "<Cube time=\"2024-03-28\"><Cube currency=\"USD\" rate=\"1.0811\"/><Cube currency=\"CZK\" rate=\"25.304\"/></Cube>"
-                            + "</Cube></gesmes:Envelope>");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
+                    asked.Add(context.Request.Url.AbsolutePath);
                 }
-                catch (Exception)
-                {
-                }
+                return Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?>"
+                    + "<gesmes:Envelope xmlns:gesmes=\"http://www.gesmes.org/xml/2002-08-01\" xmlns=\"http://www.ecb.int/vocabulary/2002-08-01/eurofxref\"><Cube>"
+                    + "<Cube time=\"2024-04-02\"><Cube currency=\"USD\" rate=\"1.0749\"/><Cube currency=\"CZK\" rate=\"25.305\"/></Cube>"
+                    + "<Cube time=\"2024-04-01\"><Cube currency=\"USD\" rate=\"1.0811\"/><Cube currency=\"CZK\" rate=\"25.312\"/></Cube>"
+                    + "<Cube time=\"2024-03-28\"><Cube currency=\"USD\" rate=\"1.0811\"/><Cube currency=\"CZK\" rate=\"25.304\"/></Cube>"
+                    + "</Cube></gesmes:Envelope>");
             });
-            serve.IsBackground = true;
-            serve.Start();
-            Environment.SetEnvironmentVariable("CALLAZA_ECB_SERVER", "http://localhost:" + port + "/");
             try
             {
                 Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPOSS>("CALLAZA_FDPOSS", null);
