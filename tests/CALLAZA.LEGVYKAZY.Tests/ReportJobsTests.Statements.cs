@@ -381,6 +381,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (R02S) /V (HU) >>", pages);
             Assert.Contains("<< /T (R03S) /V () >>", pages);
             Assert.DoesNotMatch(@"\[R[0-9]+[A-Z]\]", pages);
+            // its document list comes from the template's own procedure, which is not shipped
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_svdph2009sk_1_TlacDoklady.* does not exist", Run("click active CALLAZA_BZD\n"));
         }
         // 3. EU summary statement (CZ, 2010: one list of rows): the file for the tax office from
         // the schema and the print through the FDF templates (40 rows a page).
