@@ -44,29 +44,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture.Legv.CALLAZA_m_CreateForm(formName, callaza_i_fixture.Legv.CALLAZA_p_Menu);
         }
 
-        private DataTable Query(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)callaza_i_fixture.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            DataTable dt = new DataTable();
-            for (int i = 0; i < rs.Fields.Count; i++)
-            {
-                dt.Columns.Add(rs.Fields.Item(i).Name);
-            }
-            rs.MoveFirst();
-            while (!rs.EoF)
-            {
-                DataRow row = dt.NewRow();
-                for (int i = 0; i < rs.Fields.Count; i++)
-                {
-                    row[i] = Convert.ToString(rs.Fields.Item(i).Value);
-                }
-                dt.Rows.Add(row);
-                rs.MoveNext();
-            }
-            return dt;
-        }
-
         private void CloseForms()
         {
             System.Collections.ArrayList forms = new System.Collections.ArrayList();
@@ -88,7 +65,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string output = Run("menu CALLAZA_LV_NastaveniaS\nset active CALLAZA_EOUT " + dir + "\nset active CALLAZA_CSAB1 dph2011sk_1\nclick active 1\n");
             Assert.Equal("CALLAZA_FDLVNAS", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
             Assert.True(!output.Contains("[host error]") && !output.Contains("[message]"), output);
-            DataTable dt = Query("SELECT \"U_CALLAZA_OUT\", \"U_CALLAZA_SAB1\" FROM \"@CALLAZA_VNAS\"");
+            DataTable dt = callaza_i_fixture.Query("SELECT \"U_CALLAZA_OUT\", \"U_CALLAZA_SAB1\" FROM \"@CALLAZA_VNAS\"");
             Assert.Equal(1, dt.Rows.Count);
             Assert.Equal(dir, dt.Rows[0][0]);
             Assert.Equal("dph2011sk_1", dt.Rows[0][1]);
@@ -198,8 +175,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void BankAccountListsAreLoadedFromTheServerOfTheSetting()
         {
-            Query("DELETE FROM \"OCRD\" WHERE \"CardCode\" = 'LVS001'");
-            Query("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES ('LVS001', 'Dodavatel', 'S', 'SK2020000001')");
+            callaza_i_fixture.Query("DELETE FROM \"OCRD\" WHERE \"CardCode\" = 'LVS001'");
+            callaza_i_fixture.Query("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES ('LVS001', 'Dodavatel', 'S', 'SK2020000001')");
             string reports = callaza_i_fixture.Legv.CALLAZA_p_ReportsDirectoryPath;
             foreach (string old in Directory.GetFiles(reports, "ds_dph_*"))
             {
@@ -248,17 +225,17 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 callaza_i_fixture.Legv.CALLAZA_p_Bussiness.CALLAZA_m_LoadBankAccounts();
                 string output = WaitFor(callaza_i_fixture.TakeOutput(), "Zapísať výsledok");
                 Assert.Matches(@"\[message\] .*sp_CALLAZA_AB_BulkVerifyBankAccounts.* does not exist", output);
-                DataTable iban = Query("SELECT \"U_CALLAZA_ICDPH\", \"U_CALLAZA_IBAN\", \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\"");
+                DataTable iban = callaza_i_fixture.Query("SELECT \"U_CALLAZA_ICDPH\", \"U_CALLAZA_IBAN\", \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\"");
                 Assert.Equal(1, iban.Rows.Count);
                 Assert.Equal("SK3112000000198742637541", iban.Rows[0][1]);
                 Assert.Equal("20261215", iban.Rows[0][2]);
-                Assert.Equal(1, Query("SELECT 1 FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_IBAN\" = 'SK5581800000007000123456'").Rows.Count);
+                Assert.Equal(1, callaza_i_fixture.Query("SELECT 1 FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_IBAN\" = 'SK5581800000007000123456'").Rows.Count);
             }
             finally
             {
                 Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", null);
                 server.Stop();
-                Query("DELETE FROM \"OCRD\" WHERE \"CardCode\" = 'LVS001'");
+                callaza_i_fixture.Query("DELETE FROM \"OCRD\" WHERE \"CardCode\" = 'LVS001'");
             }
         }
     

@@ -24,7 +24,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public ReportExportTests(LegvFixture fixture)
         {
             callaza_i_fixture = fixture;
-            callaza_i_dtSettings = Query("SELECT \"Code\", \"U_CALLAZA_OUT\" FROM \"@CALLAZA_VNAS\"");
+            callaza_i_dtSettings = callaza_i_fixture.Query("SELECT \"Code\", \"U_CALLAZA_OUT\" FROM \"@CALLAZA_VNAS\"");
             fixture.Exec("DELETE FROM \"OCRD\" WHERE \"CardCode\" = @p0", callaza_c_sPartner);
             fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"Address\", \"ZipCode\", \"City\", \"Country\", \"AddID\", \"LicTradNum\") VALUES (@p0, 'Hotovost Partner s.r.o.', 'C', 'Hlavna 12', '81101', 'Bratislava', 'AT', '36123456', 'SK2020123456')", callaza_c_sPartner);
         }
@@ -56,33 +56,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return forms.ToArray();
         }
 
-        private DataTable Query(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)callaza_i_fixture.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            DataTable dt = new DataTable();
-            for (int i = 0; i < rs.Fields.Count; i++)
-            {
-                dt.Columns.Add(rs.Fields.Item(i).Name);
-            }
-            for (rs.MoveFirst(); !rs.EoF; rs.MoveNext())
-            {
-                DataRow row = dt.NewRow();
-                for (int i = 0; i < rs.Fields.Count; i++)
-                {
-                    row[i] = Convert.ToString(rs.Fields.Item(i).Value);
-                }
-                dt.Rows.Add(row);
-            }
-            return dt;
-        }
-
         // The output folder of the segment's settings ("": the add-on's reports folder); a settings
         // row is made when there is none.
         private void OutputFolder(string folder)
         {
             callaza_i_fixture.Exec("UPDATE \"@CALLAZA_VNAS\" SET \"U_CALLAZA_OUT\" = @p0", folder);
-            if (folder != "" && Query("SELECT 1 FROM \"@CALLAZA_VNAS\"").Rows.Count == 0)
+            if (folder != "" && callaza_i_fixture.Query("SELECT 1 FROM \"@CALLAZA_VNAS\"").Rows.Count == 0)
             {
                 callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VNAS\" (\"Code\", \"Name\", \"U_CALLAZA_OUT\") VALUES ('LVRT', 'LVRT', @p0)", folder);
             }
@@ -178,7 +157,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
             OutputFolder("");
             int entry = AddPayment(150.5, 0);
-            string docNum = Query("SELECT \"DocNum\" FROM \"ORCT\" WHERE \"DocEntry\" = @p0", entry).Rows[0][0].ToString();
+            string docNum = callaza_i_fixture.Query("SELECT \"DocNum\" FROM \"ORCT\" WHERE \"DocEntry\" = @p0", entry).Rows[0][0].ToString();
             string output = PrintVoucher(OpenPaymentForm(entry));
             Assert.DoesNotMatch(@"\[message\] (?!PDF je uložené, ale nedá sa otvoriť)", output);
             string text = PdfText(Path.Combine(Legv.CALLAZA_p_ReportsDirectoryPath, "CALLAZA_PrijmovyPD000.pdf"));

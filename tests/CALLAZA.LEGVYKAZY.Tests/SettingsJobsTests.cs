@@ -92,29 +92,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return ((SAPbouiCOM.Matrix)Form(uid).Items.Item(matrix).Specific).RowCount;
         }
 
-        private DataTable Query(string sql, params object[] values)
-        {
-            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)callaza_i_fixture.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql, values);
-            DataTable dt = new DataTable();
-            for (int i = 0; i < rs.Fields.Count; i++)
-            {
-                dt.Columns.Add(rs.Fields.Item(i).Name);
-            }
-            rs.MoveFirst();
-            while (!rs.EoF)
-            {
-                DataRow row = dt.NewRow();
-                for (int i = 0; i < rs.Fields.Count; i++)
-                {
-                    row[i] = Convert.ToString(rs.Fields.Item(i).Value);
-                }
-                dt.Rows.Add(row);
-                rs.MoveNext();
-            }
-            return dt;
-        }
-
         // The report templates, lines, tax groups and accounts that the settings forms list.
         private void Templates()
         {
@@ -127,21 +104,21 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 new[] { "vykazZiStROPO2006sk_1", "3", "SK", "EUR", "", "0" } };
             foreach (string[] t in templates)
             {
-                Query("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", t[0]);
-                Query("INSERT INTO \"@CALLAZA_VSAB\" (\"Code\", \"Name\", \"U_CALLAZA_TLAC\", \"U_CALLAZA_STAT\", \"U_CALLAZA_MENA\", \"U_CALLAZA_PRT\", \"U_CALLAZA_KKV\") VALUES (@p0, @p0, @p1, @p2, @p3, @p4, @p5)", t);
+                callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", t[0]);
+                callaza_i_fixture.Query("INSERT INTO \"@CALLAZA_VSAB\" (\"Code\", \"Name\", \"U_CALLAZA_TLAC\", \"U_CALLAZA_STAT\", \"U_CALLAZA_MENA\", \"U_CALLAZA_PRT\", \"U_CALLAZA_KKV\") VALUES (@p0, @p0, @p1, @p2, @p3, @p4, @p5)", t);
             }
-            Query("DELETE FROM \"@CALLAZA_VKOL\"");
-            Query("INSERT INTO \"@CALLAZA_VKOL\" (\"Code\", \"Name\", \"U_CALLAZA_SAB\", \"U_CALLAZA_STAT\", \"U_CALLAZA_DRUH\", \"U_CALLAZA_RIAD\") VALUES ('1', 'Základ 20 %', '', 'SK', 'Z', '03'), ('2', 'Daň 20 %', '', 'SK', 'D', '04')");
-            Query("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"U_CALLAZA_RPT\" = '50'");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VKOL\"");
+            callaza_i_fixture.Query("INSERT INTO \"@CALLAZA_VKOL\" (\"Code\", \"Name\", \"U_CALLAZA_SAB\", \"U_CALLAZA_STAT\", \"U_CALLAZA_DRUH\", \"U_CALLAZA_RIAD\") VALUES ('1', 'Základ 20 %', '', 'SK', 'Z', '03'), ('2', 'Daň 20 %', '', 'SK', 'D', '04')");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"U_CALLAZA_RPT\" = '50'");
             foreach (string line in new[] { "A.1", "A.2", "C.1" })
             {
-                Query("INSERT INTO \"@CALLAZA_VTXT\" (\"Code\", \"Name\", \"U_CALLAZA_RPT\", \"U_CALLAZA_LNG\", \"U_CALLAZA_ITM\", \"U_CALLAZA_OBS\") VALUES (@p0, @p0, '50', @p1, @p2, @p2)",
+                callaza_i_fixture.Query("INSERT INTO \"@CALLAZA_VTXT\" (\"Code\", \"Name\", \"U_CALLAZA_RPT\", \"U_CALLAZA_LNG\", \"U_CALLAZA_ITM\", \"U_CALLAZA_OBS\") VALUES (@p0, @p0, '50', @p1, @p2, @p2)",
                     "KV" + line, CALLAZA.Base.CALLAZA_Lang.CALLAZA_p_MessagesLng, line);
             }
-            Query("DELETE FROM \"OVTG\" WHERE \"Code\" IN ('V20', 'U20')");
-            Query("INSERT INTO \"OVTG\" (\"Code\", \"Name\", \"Category\", \"Rate\") VALUES ('V20', 'Výstup 20 %', 'O', 20), ('U20', 'Vstup 20 %', 'I', 20)");
-            Query("DELETE FROM \"OACT\" WHERE \"AcctCode\" IN ('021000', '501000', '501100', '601000')");
-            Query("INSERT INTO \"OACT\" (\"AcctCode\", \"AcctName\", \"Postable\", \"Levels\") VALUES ('021000', 'Stavby', 'Y', 1), ('501000', 'Materiál', 'Y', 1), ('501100', 'Materiál II', 'Y', 1), ('601000', 'Tržby', 'Y', 1)");
+            callaza_i_fixture.Query("DELETE FROM \"OVTG\" WHERE \"Code\" IN ('V20', 'U20')");
+            callaza_i_fixture.Query("INSERT INTO \"OVTG\" (\"Code\", \"Name\", \"Category\", \"Rate\") VALUES ('V20', 'Výstup 20 %', 'O', 20), ('U20', 'Vstup 20 %', 'I', 20)");
+            callaza_i_fixture.Query("DELETE FROM \"OACT\" WHERE \"AcctCode\" IN ('021000', '501000', '501100', '601000')");
+            callaza_i_fixture.Query("INSERT INTO \"OACT\" (\"AcctCode\", \"AcctName\", \"Postable\", \"Levels\") VALUES ('021000', 'Stavby', 'Y', 1), ('501000', 'Materiál', 'Y', 1), ('501100', 'Materiál II', 'Y', 1), ('601000', 'Tržby', 'Y', 1)");
         }
 
         // VAT line settings: a row of a tax group of the chosen template is saved into @CALLAZA_VNDS and
@@ -149,11 +126,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void VatGroupSettingsAreSavedPerTemplate()
         {
-            Query("DELETE FROM \"@CALLAZA_VNDS\" WHERE \"U_CALLAZA_SAB\" = 'dph2011sk_1'");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VNDS\" WHERE \"U_CALLAZA_SAB\" = 'dph2011sk_1'");
             string output = Run("menu CALLAZA_LV_NastavSkupDPH\nset active CALLAZA_CDSAB dph2011sk_1\nset active CALLAZA_CDDS V20\nset active CALLAZA_CZD 03\nset active CALLAZA_CDAN 04\nclick active CALLAZA_BPR\n");
             Assert.Equal("CALLAZA_FDNSDPH", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
             Assert.False(output.Contains("[message]"), output);
-            DataTable dt = Query("SELECT \"U_CALLAZA_DS\", \"U_CALLAZA_ZD\", \"U_CALLAZA_DAN\", \"U_CALLAZA_KP\" FROM \"@CALLAZA_VNDS\" WHERE \"U_CALLAZA_SAB\" = 'dph2011sk_1'");
+            DataTable dt = callaza_i_fixture.Query("SELECT \"U_CALLAZA_DS\", \"U_CALLAZA_ZD\", \"U_CALLAZA_DAN\", \"U_CALLAZA_KP\" FROM \"@CALLAZA_VNDS\" WHERE \"U_CALLAZA_SAB\" = 'dph2011sk_1'");
             Assert.Equal(1, dt.Rows.Count);
             Assert.Equal(new object[] { "V20", "03", "04", "1" }, dt.Rows[0].ItemArray);
             string uid = callaza_i_fixture.App.Forms.ActiveForm.UniqueID;
@@ -165,15 +142,15 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void VatGroupSettingsNeedATaxGroupAndAskBeforeOverwriting()
         {
-            Query("DELETE FROM \"@CALLAZA_VNDS\" WHERE \"U_CALLAZA_SAB\" = 'dph2011sk_1'");
-            Query("INSERT INTO \"@CALLAZA_VNDS\" (\"Code\", \"Name\", \"U_CALLAZA_SAB\", \"U_CALLAZA_DS\", \"U_CALLAZA_ZD\") VALUES ('90000001', '90000001', 'dph2011sk_1', 'V20', '')");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VNDS\" WHERE \"U_CALLAZA_SAB\" = 'dph2011sk_1'");
+            callaza_i_fixture.Query("INSERT INTO \"@CALLAZA_VNDS\" (\"Code\", \"Name\", \"U_CALLAZA_SAB\", \"U_CALLAZA_DS\", \"U_CALLAZA_ZD\") VALUES ('90000001', '90000001', 'dph2011sk_1', 'V20', '')");
             string output = Run("menu CALLAZA_LV_NastavSkupDPH\nset active CALLAZA_CDSAB dph2011sk_1\nclick active CALLAZA_BPR\n");
             Assert.Contains("[message] Vyberte daňovú skupinu.", output);
             output = Run("set active CALLAZA_CDDS V20\nset active CALLAZA_CZD 03\nanswer 2\nclick active CALLAZA_BPR\n");
             Assert.Contains("[message] Nastavenie pre túto daňovú skupinu je už uložené. Prepísať ho? [Prepísať|Zrušiť] -> 2", output);
-            Assert.Equal("", Query("SELECT \"U_CALLAZA_ZD\" FROM \"@CALLAZA_VNDS\" WHERE \"Code\" = '90000001'").Rows[0][0]);
+            Assert.Equal("", callaza_i_fixture.Query("SELECT \"U_CALLAZA_ZD\" FROM \"@CALLAZA_VNDS\" WHERE \"Code\" = '90000001'").Rows[0][0]);
             Run("answer 1\nclick active CALLAZA_BPR\n");
-            Assert.Equal("03", Query("SELECT \"U_CALLAZA_ZD\" FROM \"@CALLAZA_VNDS\" WHERE \"Code\" = '90000001'").Rows[0][0]);
+            Assert.Equal("03", callaza_i_fixture.Query("SELECT \"U_CALLAZA_ZD\" FROM \"@CALLAZA_VNDS\" WHERE \"Code\" = '90000001'").Rows[0][0]);
         }
 
         // Copying the settings to another template is done by a stored procedure, which is not
@@ -215,11 +192,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void BalanceSheetRowIsSavedAndListed()
         {
-            Query("DELETE FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2014sk_1'");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2014sk_1'");
             string uid = Open("CALLAZA_FDSUVE");
             string output = Run("set " + uid + " CALLAZA_CSAB suvaha2014sk_1\nset " + uid + " CALLAZA_ECR 2\nset " + uid + " CALLAZA_EOR Stavby\nset " + uid + " CALLAZA_EAKT1 021\nclick " + uid + " CALLAZA_BPR\n");
             Assert.False(output.Contains("[message]"), output);
-            DataTable dt = Query("SELECT \"U_CALLAZA_CR\", \"U_CALLAZA_OR\", \"U_CALLAZA_AKT1\", \"U_CALLAZA_PSR\", \"U_CALLAZA_PZ\" FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2014sk_1'");
+            DataTable dt = callaza_i_fixture.Query("SELECT \"U_CALLAZA_CR\", \"U_CALLAZA_OR\", \"U_CALLAZA_AKT1\", \"U_CALLAZA_PSR\", \"U_CALLAZA_PZ\" FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2014sk_1'");
             Assert.Equal(1, dt.Rows.Count);
             Assert.Equal(new object[] { "2", "Stavby", "021", "0", "N" }, dt.Rows[0].ItemArray);
             Assert.Equal(1, Rows(uid, "CALLAZA_MPSUV"));
@@ -249,8 +226,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void BalanceSheetRowKeepsThePickedAccounts()
         {
-            Query("DELETE FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1'");
-            Query("DELETE FROM \"@CALLAZA_VPNU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1'");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1'");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VPNU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1'");
             string uid = Open("CALLAZA_FDSUVE");
             string output = Run("set " + uid + " CALLAZA_CSAB suvaha2020sk_1\nset " + uid + " CALLAZA_ECR 5\nset " + uid + " CALLAZA_EAKT1 501\nclick " + uid + " CALLAZA_BAKT1\n");
             Assert.Contains("[message] Účty sa vyberajú len k účtu, ktorý sa končí písmenom A.", output);
@@ -260,9 +237,9 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("501100", Cell(picker.UniqueID, "CALLAZA_MUCT", "Col2", 2));
             output += Run("select " + picker.UniqueID + " CALLAZA_MUCT 2 Col1\nclick " + picker.UniqueID + " 1\nclick " + uid + " CALLAZA_BPR\n");
             Assert.False(output.Contains("[message]"), output);
-            DataTable row = Query("SELECT \"Code\" FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1' AND \"U_CALLAZA_AKT1\" = '501A'");
+            DataTable row = callaza_i_fixture.Query("SELECT \"Code\" FROM \"@CALLAZA_VPSU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1' AND \"U_CALLAZA_AKT1\" = '501A'");
             Assert.Equal(1, row.Rows.Count);
-            DataTable accounts = Query("SELECT \"U_CALLAZA_PSU\", \"U_CALLAZA_CR\", \"U_CALLAZA_VYK\", \"U_CALLAZA_CAST\", \"U_CALLAZA_UCET\" FROM \"@CALLAZA_VPNU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1'");
+            DataTable accounts = callaza_i_fixture.Query("SELECT \"U_CALLAZA_PSU\", \"U_CALLAZA_CR\", \"U_CALLAZA_VYK\", \"U_CALLAZA_CAST\", \"U_CALLAZA_UCET\" FROM \"@CALLAZA_VPNU\" WHERE \"U_CALLAZA_SAB\" = 'suvaha2020sk_1'");
             Assert.Equal(1, accounts.Rows.Count);
             Assert.Equal(new object[] { row.Rows[0][0], "5", "SUV", "AKT1", "501100" }, accounts.Rows[0].ItemArray);
         }
@@ -272,11 +249,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void ProfitAndLossRowIsSavedAndUntakenAccountsListed()
         {
-            Query("DELETE FROM \"@CALLAZA_VPVZS\" WHERE \"U_CALLAZA_SAB\" = 'vzs2014sk_1'");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VPVZS\" WHERE \"U_CALLAZA_SAB\" = 'vzs2014sk_1'");
             string uid = Open("CALLAZA_FDVZSE");
             string output = Run("set " + uid + " CALLAZA_CSAB vzs2014sk_1\nset " + uid + " CALLAZA_ECR 1\nset " + uid + " CALLAZA_EOR Tržby\nset " + uid + " CALLAZA_ECU 601\nclick " + uid + " CALLAZA_BPR\n");
             Assert.False(output.Contains("[message]"), output);
-            DataTable dt = Query("SELECT \"U_CALLAZA_CR\", \"U_CALLAZA_OR\", \"U_CALLAZA_CU\", \"U_CALLAZA_PSR\" FROM \"@CALLAZA_VPVZS\" WHERE \"U_CALLAZA_SAB\" = 'vzs2014sk_1'");
+            DataTable dt = callaza_i_fixture.Query("SELECT \"U_CALLAZA_CR\", \"U_CALLAZA_OR\", \"U_CALLAZA_CU\", \"U_CALLAZA_PSR\" FROM \"@CALLAZA_VPVZS\" WHERE \"U_CALLAZA_SAB\" = 'vzs2014sk_1'");
             Assert.Equal(1, dt.Rows.Count);
             Assert.Equal(new object[] { "1", "Tržby", "601", "0" }, dt.Rows[0].ItemArray);
             Run("click " + uid + " CALLAZA_BNNU\n");
@@ -311,7 +288,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.False(output.Contains("[message]"), output);
             SAPbouiCOM.Matrix accounts = (SAPbouiCOM.Matrix)Form(uid).Items.Item("CALLAZA_MUCT").Specific;
             List<string> marked = new List<string>();
-            DataTable all = Query("SELECT \"AcctCode\" FROM \"OACT\" ORDER BY \"AcctCode\"");
+            DataTable all = callaza_i_fixture.Query("SELECT \"AcctCode\" FROM \"OACT\" ORDER BY \"AcctCode\"");
             for (int row = 1; row <= accounts.RowCount; row++)
             {
                 if (Cell(uid, "CALLAZA_MUCT", "Col1", row) == "x")
@@ -327,13 +304,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void CorrectingDocumentKindsAreKept()
         {
-            Query("DELETE FROM \"@CALLAZA_VNOD\"");
-            Query("DELETE FROM \"NNM1\" WHERE \"Series\" = 914");
-            Query("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\") VALUES (914, '14', 'DOBR', 1)");
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VNOD\"");
+            callaza_i_fixture.Query("DELETE FROM \"NNM1\" WHERE \"Series\" = 914");
+            callaza_i_fixture.Query("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\") VALUES (914, '14', 'DOBR', 1)");
             string uid = Open("CALLAZA_FDDDPH");
             string output = Run("click " + uid + " 17\nset " + uid + " CALLAZA_CODD 914\nclick " + uid + " 17\n");
             Assert.False(output.Contains("[message]"), output);
-            DataTable dt = Query("SELECT \"U_CALLAZA_DM\", \"U_CALLAZA_DMD\" FROM \"@CALLAZA_VNOD\"");
+            DataTable dt = callaza_i_fixture.Query("SELECT \"U_CALLAZA_DM\", \"U_CALLAZA_DMD\" FROM \"@CALLAZA_VNOD\"");
             Assert.Equal(1, dt.Rows.Count);
             Assert.Equal(new object[] { "914", "DOBR" }, dt.Rows[0].ItemArray);
             SAPbouiCOM.ValidValues offered = ((SAPbouiCOM.ComboBox)Form(uid).Items.Item("CALLAZA_CODD").Specific).ValidValues;
@@ -342,8 +319,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 Assert.NotEqual("914", offered.Item(i).Value);
             }
             Run("select " + uid + " CALLAZA_MODD 1\nclick " + uid + " 5\n");
-            Assert.Equal(0, Query("SELECT 1 FROM \"@CALLAZA_VNOD\"").Rows.Count);
-            Query("DELETE FROM \"NNM1\" WHERE \"Series\" = 914");
+            Assert.Equal(0, callaza_i_fixture.Query("SELECT 1 FROM \"@CALLAZA_VNOD\"").Rows.Count);
+            callaza_i_fixture.Query("DELETE FROM \"NNM1\" WHERE \"Series\" = 914");
         }
 
         // The units of the KV statement are edited in the client's own window of the user table,
@@ -409,8 +386,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
         private void ImportModule(string headRow)
         {
-            Query("DELETE FROM \"@CALLAZA_VPAR\" WHERE \"U_CALLAZA_GRP\" = 'ImportMzdy'");
-            Query("INSERT INTO \"@CALLAZA_VPAR\" (\"Code\", \"Name\", \"U_CALLAZA_GRP\", \"U_CALLAZA_KEY\", \"U_CALLAZA_VAL\") VALUES ('IM1', 'IM1', 'ImportMzdy', 'Active', '1'), ('IM2', 'IM2', 'ImportMzdy', 'HeadRow', @p0)", headRow);
+            callaza_i_fixture.Query("DELETE FROM \"@CALLAZA_VPAR\" WHERE \"U_CALLAZA_GRP\" = 'ImportMzdy'");
+            callaza_i_fixture.Query("INSERT INTO \"@CALLAZA_VPAR\" (\"Code\", \"Name\", \"U_CALLAZA_GRP\", \"U_CALLAZA_KEY\", \"U_CALLAZA_VAL\") VALUES ('IM1', 'IM1', 'ImportMzdy', 'Active', '1'), ('IM2', 'IM2', 'ImportMzdy', 'HeadRow', @p0)", headRow);
         }
 
         // The journal entry form gets the payroll import button when the module ImportMzdy is on;
@@ -480,7 +457,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void GeneralSettingsAreReadAgainWhenConfirmed()
         {
-            Query("UPDATE \"OADM\" SET \"DecSep\" = ',', \"ThousSep\" = ' '");
+            callaza_i_fixture.Query("UPDATE \"OADM\" SET \"DecSep\" = ',', \"ThousSep\" = ' '");
             try
             {
                 SAPbouiCOM.Form form = OpenClientForm("138", "", "1");
@@ -490,7 +467,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
             finally
             {
-                Query("UPDATE \"OADM\" SET \"DecSep\" = '.', \"ThousSep\" = ','");
+                callaza_i_fixture.Query("UPDATE \"OADM\" SET \"DecSep\" = '.', \"ThousSep\" = ','");
                 Legv.CALLAZA_m_HandleVseobecneNastavenia();
             }
         }

@@ -87,6 +87,28 @@ namespace CALLAZA.Tests
             return value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value);
         }
 
+        /// <summary>The rows of a query on the company database, every value as text.</summary>
+        public System.Data.DataTable Query(string sql, params object[] values)
+        {
+            SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)callaza_i_company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql, values);
+            System.Data.DataTable dt = new System.Data.DataTable();
+            for (int i = 0; i < rs.Fields.Count; i++)
+            {
+                dt.Columns.Add(rs.Fields.Item(i).Name);
+            }
+            for (rs.MoveFirst(); !rs.EoF; rs.MoveNext())
+            {
+                System.Data.DataRow row = dt.NewRow();
+                for (int i = 0; i < rs.Fields.Count; i++)
+                {
+                    row[i] = Convert.ToString(rs.Fields.Item(i).Value);
+                }
+                dt.Rows.Add(row);
+            }
+            return dt;
+        }
+
         /// <summary>Closes every open form of the client, the last opened first.</summary>
         public void CloseForms()
         {
