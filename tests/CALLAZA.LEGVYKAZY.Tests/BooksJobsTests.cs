@@ -188,36 +188,12 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 new[] { "SK2020000099", "99999999", "SK0000000000000000000099", "Iny platitel" } });
             files["/ds_dph_oud.zip"] = ListZip("ds_dph_oud", "ZoznamPlatitDPHsOUD", "15122026", new[] {
                 new[] { "SK2020000001", "11111111", "SK5581800000007000123456", "Dodavatel" } });
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            System.Net.HttpListener server = new System.Net.HttpListener();
-            server.Prefixes.Add("http://localhost:" + port + "/");
-            server.Start();
-            System.Threading.Thread serve = new System.Threading.Thread(() =>
+            System.Net.HttpListener server = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_FS_SERVER", "/", context =>
             {
-                try
-                {
-                    while (server.IsListening)
-                    {
-                        System.Net.HttpListenerContext context = server.GetContext();
-                        byte[] body;
-                        context.Response.StatusCode = files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
-                        if (body != null)
-                        {
-                            context.Response.OutputStream.Write(body, 0, body.Length);
-                        }
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
+                byte[] body;
+                context.Response.StatusCode = files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
+                return body ?? new byte[0];
             });
-            serve.IsBackground = true;
-            serve.Start();
-            Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", "http://localhost:" + port + "/");
             try
             {
                 callaza_i_fixture.TakeOutput();

@@ -447,40 +447,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return table;
         }
 
-        // A small server of the test on this machine (a free port), at the address that the
-        // setting names (the test clears the setting and stops the server when it ends): it
-        // answers each request with the body that answer gives.
-        private static System.Net.HttpListener LocalServer(string setting, string path, Func<System.Net.HttpListenerContext, byte[]> answer)
-        {
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            System.Net.HttpListener server = new System.Net.HttpListener();
-            server.Prefixes.Add("http://localhost:" + port + path);
-            server.Start();
-            Thread serve = new Thread(() =>
-            {
-                try
-                {
-                    while (server.IsListening)
-                    {
-                        System.Net.HttpListenerContext context = server.GetContext();
-                        byte[] body = answer(context);
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            });
-            serve.IsBackground = true;
-            serve.Start();
-            Environment.SetEnvironmentVariable(setting, "http://localhost:" + port + path);
-            return server;
-        }
-
         // The partners' VAT numbers of the open form checked (button CALLAZA_BOIC) at the EU VAT
         // number service's replacement on this machine (setting CALLAZA_VAT_SERVICE_URL), which
         // answers checkVat for the number given as valid with true, for the others with false;
@@ -488,7 +454,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // (file <form>_ICDPH_*.txt) that the user is offered. Gives what the client printed.
         private string CheckVatNumbers(string formName, string valid, string question, out string list)
         {
-            System.Net.HttpListener service = LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
+            System.Net.HttpListener service = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
             {
                 XmlDocument request = new XmlDocument();
                 request.Load(context.Request.InputStream);
@@ -672,7 +638,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Template("oss_21", 8, "SK", "CALLAZA_FDOSSSK21");
             callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VKURZ\" WHERE \"U_CALLAZA_ROK\" = '2024'");
             List<string> asked = new List<string>();
-            System.Net.HttpListener server = LocalServer("CALLAZA_ECB_SERVER", "/", context =>
+            System.Net.HttpListener server = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_ECB_SERVER", "/", context =>
             {
                 lock (asked)
                 {

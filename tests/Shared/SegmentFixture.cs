@@ -109,6 +109,42 @@ namespace CALLAZA.Tests
             return dt;
         }
 
+        /// <summary>
+        /// A small server of the test on this machine (a free port), at the address that the
+        /// setting names (the test clears the setting and stops the server when it ends): it
+        /// answers each request with the body that answer gives.
+        /// </summary>
+        public static System.Net.HttpListener LocalServer(string setting, string path, Func<System.Net.HttpListenerContext, byte[]> answer)
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            System.Net.HttpListener server = new System.Net.HttpListener();
+            server.Prefixes.Add("http://localhost:" + port + path);
+            server.Start();
+            Thread serve = new Thread(() =>
+            {
+                try
+                {
+                    while (server.IsListening)
+                    {
+                        System.Net.HttpListenerContext context = server.GetContext();
+                        byte[] body = answer(context);
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            });
+            serve.IsBackground = true;
+            serve.Start();
+            Environment.SetEnvironmentVariable(setting, "http://localhost:" + port + path);
+            return server;
+        }
+
         /// <summary>Closes every open form of the client, the last opened first.</summary>
         public void CloseForms()
         {
