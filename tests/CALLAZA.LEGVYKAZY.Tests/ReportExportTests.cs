@@ -128,9 +128,9 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
-        // The text a PDF shows: the strings of its text operators, a line each (lines the writer
-        // wrapped joined again).
-        private static string PdfText(string file)
+        // The text a PDF of the report renderer shows: the strings of its text operators, a line
+        // each (lines the writer wrapped joined again).
+        internal static string PdfText(string file)
         {
             StringBuilder text = new StringBuilder();
             foreach (Match m in Regex.Matches(File.ReadAllText(file, Encoding.ASCII), @"\(((?:\\.|[^\\)])*)\) Tj"))

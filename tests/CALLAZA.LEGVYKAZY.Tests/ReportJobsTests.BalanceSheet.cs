@@ -116,7 +116,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
             string output = Run("set active CALLAZA_EMA info@luka.sk\nclick active CALLAZA_OSPM\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1000.pdf"));
+            string text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1000.pdf"));
             Assert.Contains("\nReport: CALLAZA_suvahaNUJ2008sk_1\n", text);
             Assert.Matches(@"\nData SuvahaNUJ: 1 rows\n.*\n  (?:[^|]*\| ){8}01 \| 2024 \| 12 \| 2024 \|  \| x \|  \| 44556677 \| 2021987654 \| Nadacia Luka \| .* \| Lucna 4 \| 04001 \| Kosice \| .* \| info@luka\.sk \|", text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Dlhodoby majetok \| Obezny majetok \|  \|", text);
@@ -130,7 +130,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Load(form, "suvahaNUJ2008sk_1.xml", "CALLAZA_E0011", "4000.00");
             Assert.Equal("4000.00", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
             Run("click active CALLAZA_BPRNT\n");
-            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  4000 \| -10 \|", PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1001.pdf")));
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  4000 \| -10 \|", ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1001.pdf")));
         }
 
         // 5. Balance sheet of public bodies (SK, 2007): the form shows the rows' markings and texts
@@ -146,7 +146,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string outputDir = OutputDir("suvahaROPO2007sk_1");
             string output = Run("click active CALLAZA_OUZM\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = PdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1000.pdf"));
+            string text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1000.pdf"));
             Assert.Contains("\nParameter @Zaokruhlenie = True\n", text);
             Assert.Matches(@"\nData SuvahaROPO: 1 rows\n.*\n  (?:[^|]*\| ){3} \| x \| 00151742 \| .*\| Obec Luky \| .* \| Hlavna 1 \| 02001 \| Luky \|", text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  A\. \| Neobezny majetok \| B\. \| Obezny majetok \| C\. \| Vlastne imanie \|", text);
@@ -155,7 +155,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
             Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", Parameters("suvahaROPO2007sk_1", false, result));
             Run("answer 1\nclick active CALLAZA_BPRNT\n");
-            text = PdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1001.pdf"));
+            text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_suvahaROPO2007sk_1001.pdf"));
             Assert.Contains("\nParameter @Zaokruhlenie = False\n", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1999\.9 \| (?:[^|]*\| ){6}-5\.5 \|", text);
         }
@@ -209,7 +209,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVNUJ>("CALLAZA_FDSUVNUJ", Parameters("suvahaNUJ2006sk_1", true, result));
             string outputDir = OutputDir("SuvahaNUJ2006sk_1");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", Run("click active CALLAZA_OSPO\nclick active CALLAZA_BPRNT\n"));
-            string text = PdfText(Path.Combine(outputDir, "CALLAZA_SuvahaNUJ2006sk_1000.pdf"));
+            string text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_SuvahaNUJ2006sk_1000.pdf"));
             Assert.Matches(@"\nData SuvahaNUJ: 1 rows\n.*\n  (?:[^|]*\| ){7} \| x \|  \| 36111222 \| Spolok Jar \|", text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Dlhodoby majetok \|  \| Vlastne imanie \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  250 \| (?:[^|]*\| ){7}-99 \|", text);
@@ -218,7 +218,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP>("CALLAZA_FDSUVRP", Parameters("suvahaROPO2006sk_1", true, result));
             outputDir = OutputDir("SuvahaROPO2006sk_1");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", Run("click active CALLAZA_BPRNT\n"));
-            text = PdfText(Path.Combine(outputDir, "CALLAZA_SuvahaROPO2006sk_1000.pdf"));
+            text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_SuvahaROPO2006sk_1000.pdf"));
             Assert.Matches(@"\nData SuvahaROPO2003sk_1: 1 rows\n.*\n  (?:[^|]*\| ){3}36111222 \| (?:[^|]*\| ){2}Senec \| Senec \| Spolok Jar \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  250 \| (?:[^|]*\| ){7}-99 \|", text);
         }

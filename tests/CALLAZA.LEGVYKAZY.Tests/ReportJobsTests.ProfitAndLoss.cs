@@ -62,7 +62,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
             string output = Run("set active CALLAZA_EM Jana Nová\nclick active CALLAZA_OSPV2\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1000.pdf"));
+            string text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1000.pdf"));
             Assert.Contains("\nReport: CALLAZA_vykazZiStNUJ2008sk_1\n", text);
             // (the renderer's PDF shows letters without their accents; a row's text is listed
             // for the rows in the procedure's result)
@@ -77,7 +77,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Load(form, "vykazZiStNUJ2008sk_1.xml", "CALLAZA_E0011", "2000.00");
             Assert.Equal("2000.00", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
             Run("click active CALLAZA_BPRNT\n");
-            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  2000 \| -1067 \|", PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1001.pdf")));
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  2000 \| -1067 \|", ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1001.pdf")));
         }
         // 5. Profit and loss of ROPO units (SK, 2009): the detail form shows the rows' accounts and
         // texts of the 2007 template's _p.xml; the printer fills the data set of the template's
@@ -98,7 +98,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
             string output = Run("click active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStROPO2009sk_1000.pdf"));
+            string text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStROPO2009sk_1000.pdf"));
             Assert.Contains("\nReport: CALLAZA_vykazZiStROPO2009sk_1\n", text);
             Assert.Contains("\nParameter @Zaokruhlenie = True\n", text);
             Assert.Matches(@"\nData VykazZiStROPO: 1 rows\n.*\n  (?:[^|]*\| ){3}x \|  \| 99887766 \| (?:[^|]*\| ){6}Hlavna 9 \| 04001 \| Kosice \| 055/111 \|  \| info@obec\.sk \|", text);
@@ -125,7 +125,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
             string output = Run("click active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
-            string text = PdfText(Directory.GetFiles(outputDir, report + "0*.pdf").Single());
+            string text = ReportExportTests.PdfText(Directory.GetFiles(outputDir, report + "0*.pdf").Single());
             Assert.Contains("\nReport: " + report + "\n", text);
             Assert.Matches(firstPage, text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Trzby z predaja tovaru \| 604 \| Naklady vynalozene na obstaranie predaneho tovaru \| 504 \|", text);

@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using Xunit;
@@ -265,18 +264,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string outputDir = OutputDir(template);
             Assert.Contains("[message] Program na zobrazenie PDF (Adobe Reader) sa nenašiel.", Run(actions));
             return File.ReadAllText(Directory.GetFiles(outputDir, fdfFile).Single());
-        }
-
-        // The text a PDF of the report renderer shows: the strings of its text operators, a line
-        // each (lines the writer wrapped joined again).
-        private static string PdfText(string file)
-        {
-            StringBuilder text = new StringBuilder();
-            foreach (Match m in Regex.Matches(File.ReadAllText(file, Encoding.ASCII), @"\(((?:\\.|[^\\)])*)\) Tj"))
-            {
-                text.Append('\n').Append(Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
-            }
-            return text.ToString().Replace("\n    ", "");
         }
 
         // The parameter form of the balance sheet (templates suvaha...) or of the profit and loss
