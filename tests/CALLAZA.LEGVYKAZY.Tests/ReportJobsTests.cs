@@ -21,6 +21,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
     {
         private readonly LegvFixture callaza_i_fixture;
         private readonly string callaza_i_sDir;
+        private readonly DataTable callaza_i_dtSettings;
         private readonly List<string> callaza_i_alTemplates = new List<string>();
         private volatile bool callaza_i_bDisposed;
 
@@ -29,6 +30,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture = fixture;
             callaza_i_sDir = Path.Combine(Path.GetTempPath(), "legv-reports-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(callaza_i_sDir);
+            // the segment's output folder is the test's own (a settings row is made when there is none)
+            callaza_i_dtSettings = fixture.Query("SELECT \"Code\", \"U_CALLAZA_OUT\" FROM \"@CALLAZA_VNAS\"");
+            fixture.Exec("UPDATE \"@CALLAZA_VNAS\" SET \"U_CALLAZA_OUT\" = @p0", callaza_i_sDir);
+            if (callaza_i_dtSettings.Rows.Count == 0)
+            {
+                fixture.Exec("INSERT INTO \"@CALLAZA_VNAS\" (\"Code\", \"Name\", \"U_CALLAZA_OUT\") VALUES ('LVRJ', 'LVRJ', @p0)", callaza_i_sDir);
+            }
         }
 
         public void Dispose()
@@ -38,6 +46,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
             foreach (string code in callaza_i_alTemplates)
             {
                 callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VSAB\" WHERE \"Code\" = @p0", code);
+            }
+            callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VNAS\" WHERE \"Code\" = 'LVRJ'");
+            foreach (DataRow row in callaza_i_dtSettings.Rows)
+            {
+                callaza_i_fixture.Exec("UPDATE \"@CALLAZA_VNAS\" SET \"U_CALLAZA_OUT\" = @p0 WHERE \"Code\" = @p1", row[1], row[0]);
             }
             try
             {
