@@ -906,6 +906,13 @@ namespace CALLAZA.BANKA
                                                     false);
                 callaza_l_combo.ExpandType = BoExpandType.et_DescriptionOnly;
 
+                // the company's outgoing payment methods (also the partners' ones of filter mode D) and its currencies
+                string callaza_l_sSelectVV_PM = CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(CALLAZA_p_SqlSourceFileName, 92);
+                base.CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CMet"].CALLAZA_p_SboComboBox, callaza_l_sSelectVV_PM, false);
+                base.CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CDodPM"].CALLAZA_p_SboComboBox, callaza_l_sSelectVV_PM, false);
+                base.CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_COdbPM"].CALLAZA_p_SboComboBox, callaza_l_sSelectVV_PM, false);
+                base.CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CMen"].CALLAZA_p_SboComboBox, CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(CALLAZA_p_SqlSourceFileName, 95), false);
+
                 // The supplier pickers are limited to CardType S. The customer pickers below use C
                 // and are created only when the customer filter is available.
                 callaza_i_sboCFL_DodOd = base.CALLAZA_m_SetCFL_Item(this.CALLAZA_p_SboForm, "CALLAZA_EDodOd", "CALLAZA_CFL_DodOd", "2", "CardCode", BoConditionOperation.co_EQUAL, "CardType", "S");

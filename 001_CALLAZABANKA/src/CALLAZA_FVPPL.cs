@@ -213,6 +213,9 @@ namespace CALLAZA.BANKA
             {
                 CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
 
+                // the company's outgoing payment methods and its currencies
+                CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CMET"].CALLAZA_p_SboComboBox, CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(CALLAZA_p_SqlSourceFileName, 92), false);
+                CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CMEN"].CALLAZA_p_SboComboBox, CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(CALLAZA_p_SqlSourceFileName, 95), false);
                 CALLAZA_p_Items["CALLAZA_CMEN"].CALLAZA_p_ValueConverted = CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency;
 
                 CALLAZA_p_Items["CALLAZA_HPRP"].CALLAZA_p_ValueConverted = "Y";

@@ -16,8 +16,7 @@ namespace CALLAZA.BANKA.Tests
     // which no method passes here: the module list is an encrypted resource. A test shows the
     // refusal, then goes on behind the check with the form's own next step (its private continue
     // method, as the OK button would call it). The payment methods and currencies are company data
-    // that the filter forms' combo boxes list; neither the code nor the form files fill those
-    // lists, so a test puts the entries it picks into them, as the client would show them.
+    // (OPYM, OCRN) that the filter forms' combo boxes list; a test picks its own method there.
     // A new batch takes its number from the stored procedure AllocateBABO1 and a bank file its
     // name from GetNextFile; both are in the encrypted SP resource and not written, so the jobs stop
     // there with the database's error, which the tests check. The data a job needs (bank, payment
@@ -264,18 +263,6 @@ namespace CALLAZA.BANKA.Tests
         {
             string code = "TC" + callaza_s_sRun;
             callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BPYM\" WHERE \"Code\" LIKE 'TC%'");
-            // the valid values of the direction and the currency type (the code list's matrix takes both
-            // columns from one list of its own)
-            string[][] values = { new[] { "CALLAZA_FDCIS", "CALLAZA_CDIR1", "O", "Odchádzajúce" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CDIR1", "I", "Prichádzajúce" },
-                new[] { "CALLAZA_FDCIS", "CALLAZA_CCT1", "T", "Tuzemská" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CCT1", "Z", "Zahraničná" }, new[] { "CALLAZA_FDCIS", "CALLAZA_CCT1", "G", "Všeobecná" },
-                new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "O", "Odchádzajúce" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "I", "Prichádzajúce" },
-                new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "T", "Tuzemská" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "Z", "Zahraničná" }, new[] { "CALLAZA_FZCIS", "CALLAZA_MPYM", "G", "Všeobecná" } };
-            for (int i = 0; i < values.Length; i++)
-            {
-                callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BVV\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_ITEM\", \"U_CALLAZA_VAL\", \"U_CALLAZA_DSK\", \"U_WELRILIO_VV\") "
-                    + "SELECT @p0, @p0, @p1, @p2, @p3, @p4, @p5 WHERE NOT EXISTS (SELECT 1 FROM \"@WELRILIO_BVV\" WHERE \"Code\" = @p6)",
-                    "PYM" + i, values[i][0], values[i][1], values[i][2], values[i][3], i, "PYM" + i);
-            }
             callaza_i_fixture.Exec("INSERT INTO \"ODSC\" (\"AbsEntry\", \"BankCode\", \"BankName\", \"SwiftNum\", \"CountryCod\") SELECT 1100, '1100', 'Test bank', 'TESTSKBX', 'SK' WHERE NOT EXISTS (SELECT 1 FROM \"ODSC\" WHERE \"BankCode\" = '1100')");
             callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\") "
                 + "VALUES (@p0, @p0, 'O', 'G01', 'Gemini', 'T', '1100', 'Test bank')", code);

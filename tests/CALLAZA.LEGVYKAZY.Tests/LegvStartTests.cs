@@ -169,7 +169,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CALLAZA.LEGVYKAZY.CALLAZA_AddOn legv = callaza_i_fixture.Legv;
             Assert.Contains("Add-on LEGVYKAZY started", callaza_i_fixture.StartOutput);
             // the segment's info came from its resource, its database objects are up to date
-            Assert.Equal("1.0.0", legv.CALLAZA_p_AddOnVersion);
+            Assert.Equal("1.0.1", legv.CALLAZA_p_AddOnVersion);
             Assert.True(legv.CALLAZA_p_AddOnAllOK, "LEGVYKAZY's database objects are not up to date");
             Assert.True(legv.CALLAZA_p_AddOnActive, "LEGVYKAZY is not active");
             // the constructor ran to its end: company info, then the menu handler and the hook on
@@ -219,15 +219,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 foreach (string[] form in callaza_s_aForms)
                 {
                     callaza_i_fixture.TakeOutput();
-                    if (form[0] == "CALLAZA_FSK2007")
-                    {
-                        // its constructor reads the report texts (@CALLAZA_VTXT), which come from the
-                        // add-on's hidden data resource: without them it fails before the form opens
-                        Assert.Contains("Index was outside", Record.Exception(() => Open(form[0])).Message);
-                        Assert.False(IsOpen(form[0]));
-                        callaza_i_fixture.CloseForms();
-                        continue;
-                    }
                     try
                     {
                         Open(form[0]);

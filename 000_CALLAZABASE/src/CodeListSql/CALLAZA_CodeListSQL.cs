@@ -49,7 +49,8 @@ namespace CALLAZA.Base.CodeListSql
     ///   &lt;/CodeLists&gt;
     /// Only the tables whose name holds the add-on's prefix are filled. The code-list rows carry a
     /// mark column (e.g. U_CALLAZA_CALLAZA = 'CALLAZA'); deleting removes the marked rows only, so
-    /// the user's own rows stay.
+    /// the user's own rows stay. A table without the mark column (e.g. the valid values) keeps its
+    /// rows; its code-list rows are added or updated by their Code.
     /// </summary>
     public class CALLAZA_CodeListSQL : CALLAZA.Base.CALLAZA_GenProcess
     {
@@ -130,6 +131,11 @@ namespace CALLAZA.Base.CodeListSql
                 }
                 try
                 {
+                    callaza_l_rs.DoQuery("SELECT 1 FROM \"CUFD\" WHERE \"TableID\" = @p0 AND \"AliasID\" = @p1", "@" + callaza_l_sTable.TrimStart('@'), callaza_a_sField.Replace("\"", "").Substring(2));
+                    if (callaza_l_rs.RecordCount == 0)
+                    {
+                        continue;
+                    }
                     callaza_l_rs.DoQuery("DELETE FROM \"@" + callaza_l_sTable.TrimStart('@') + "\" WHERE \"" + callaza_a_sField.Replace("\"", "") + "\" = @p0", callaza_a_sValue);
                     CALLAZA_m_Log("DELETE @" + callaza_l_sTable.TrimStart('@'), CALLAZA_p_GenOK);
                 }
