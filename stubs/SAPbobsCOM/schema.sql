@@ -181,6 +181,7 @@ ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "BankCountr" varchar(3);
 ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "DflAccount" varchar(50);
 ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "DflIBAN" varchar(50);
 ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "E_Mail" varchar(100);
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "validFor" char(1) DEFAULT 'Y';
 CREATE TABLE IF NOT EXISTS "DSC1" ("AbsEntry" integer PRIMARY KEY, "BankCode" varchar(30), "Country" varchar(3), "Account" varchar(50), "IBAN" varchar(50), "Branch" varchar(50));
 
 -- (banka-other) Cash desk: the account lines of incoming/outgoing payments (RCT4/VPM4, keyed by
@@ -314,3 +315,13 @@ ALTER TABLE "QUT1" ADD COLUMN IF NOT EXISTS "DiscPrcnt" numeric(19,6) DEFAULT 0;
 
 -- (legv-reports oss) lines of the A/R credit memos (the OSS return's document list, CALLAZA_FZDOSS / FZOSSPU).
 CREATE TABLE IF NOT EXISTS "RIN1" (LIKE "INV1" INCLUDING ALL);
+
+-- The kind of a document (I items, S services): the payment order's constant symbol by it.
+ALTER TABLE "OINV" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "OPCH" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "ODPO" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "ORPC" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "ORIN" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "OCPI" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "OCSI" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
+ALTER TABLE "ODRF" ADD COLUMN IF NOT EXISTS "DocType" char(1) DEFAULT 'I';
