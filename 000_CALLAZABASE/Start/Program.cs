@@ -38,6 +38,8 @@ namespace CALLAZA.Start
             }
             callaza_l_sboApplication.Company.SetDICompany(callaza_l_sboCompany);
             callaza_l_clsMainAddOn.CALLAZA_p_SboApplication = callaza_l_sboApplication;
+            // the answers at the head of the input go to the message boxes shown while the add-ons start
+            SAPbouiCOM.Host.TakeAnswers(callaza_l_sboApplication, Console.In);
 
             if (!CALLAZA_m_StartAddOns(callaza_l_clsMainAddOn, callaza_l_sStartUp))
             {

@@ -1,20 +1,16 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Reflection;
 using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
     // BANKA's prescribed prices (menus CALLAZA_KB_PrecMan / PrecDok / PrecDop: the form FDPREC in
     // its modes M, P and D), from the program's start: the add-on's menu handler, its form and
-    // buttons, driven through the client stand-in's host actions as a user would do it. The
-    // client's key press (Enter in a line's catalogue number) and its choose-from-list (a document
-    // chosen in P) have no host action: the test raises them as the client does, to every handler
-    // of the client's item event, before and after. A document added writes its new prices into
-    // the item prices of the price list (ITM1). The object's number series, the items, their
-    // catalogue numbers and prices and the source documents are made by the test (items PRC...).
+    // buttons, driven through the client stand-in's host actions as a user would do it (a catalogue
+    // number typed with Enter, a catalogue number or a document chosen from its list). A document
+    // added writes its new prices into the item prices of the price list (ITM1). The object's
+    // number series, the items, their catalogue numbers and prices and the source documents are
+    // made by the test (items PRC...).
     [Collection("BANKA")]
     public class PriceJobsTests
     {
@@ -48,8 +44,7 @@ namespace CALLAZA.BANKA.Tests
         {
             string item = NewItem(10m, "8580" + callaza_s_sRun + "1");
             callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6",
-                "cell active CALLAZA_M U_KELAR_EA 1 8580" + callaza_s_sRun + "1");
-            Assert.True(Key("CALLAZA_M", "U_KELAR_EA", 1, 13), "the add-on did not take the Enter key");
+                "type active CALLAZA_M U_KELAR_EA 1 8580" + callaza_s_sRun + "1{ENTER}");
             string output = callaza_i_fixture.Drive("print active");
             Assert.Contains(item, output);
             callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_AC 1 12.50", "click active 1");
@@ -64,8 +59,7 @@ namespace CALLAZA.BANKA.Tests
             string barcode = "8583" + callaza_s_sRun;
             string item = NewItem(7m, barcode);
             callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6");
-            Choose("CALLAZA_M", "CALLAZA_CFL_EA", "SELECT \"ItemCode\", \"Substitute\" FROM \"OSCN\" WHERE \"Substitute\" = '" + barcode + "'", "Substitute", "U_KELAR_EA", 1);
-            Assert.Contains("| " + barcode + " | " + item + " | Tovar " + item + " | 7 | 0 | EUR | 7 | EUR", callaza_i_fixture.Drive("print active"));
+            Assert.Contains("| " + barcode + " | " + item + " | Tovar " + item + " | 7 | 0 | EUR | 7 | EUR", callaza_i_fixture.Drive("choose active CALLAZA_M U_KELAR_EA 1 " + barcode, "print active"));
         }
 
         [Fact]
@@ -73,8 +67,7 @@ namespace CALLAZA.BANKA.Tests
         {
             string a = NewItem(10m, ""), b = NewItem(20m, "");
             string doc = Invoice(DateTime.Today, a, 6m, 0m, b, 15m, 0m);
-            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18");
-            Choose("CALLAZA_ECDNX", "CALLAZA_CFL_Doc18", "SELECT \"DocEntry\", \"DocNum\" FROM \"OPCH\" WHERE \"DocEntry\" = " + doc, "DocNum");
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18", "choose active CALLAZA_ECDNX " + doc);
             // the invoice's price and the list's price of each line, their difference and margin
             string output = callaza_i_fixture.Drive("print active");
             Assert.Contains("| Y | 4 | 40 | 0 | 1 |  | " + a + " | Tovar " + a + " | 6 | ", output);
@@ -89,8 +82,7 @@ namespace CALLAZA.BANKA.Tests
         public void DocumentModeShowsThatAChosenDocumentHasNoItemLines()
         {
             string doc = Invoice(DateTime.Today);
-            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18");
-            string output = Capture(() => Choose("CALLAZA_ECDNX", "CALLAZA_CFL_Doc18", "SELECT \"DocEntry\", \"DocNum\" FROM \"OPCH\" WHERE \"DocEntry\" = " + doc, "DocNum"));
+            string output = callaza_i_fixture.Drive("menu CALLAZA_KB_PrecDok", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "set active CALLAZA_CTD 18", "choose active CALLAZA_ECDNX " + doc);
             Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_SetMatrixFromP_01"), output);
             Assert.Contains("CALLAZA_M: matrix, 0 rows", callaza_i_fixture.Drive("print active"));
         }
@@ -121,11 +113,9 @@ namespace CALLAZA.BANKA.Tests
             string barcode = "8581" + callaza_s_sRun;
             NewItem(10m, barcode);
             NewItem(11m, barcode);
-            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "cell active CALLAZA_M U_KELAR_EA 1 0000" + callaza_s_sRun);
-            string output = Capture(() => Key("CALLAZA_M", "U_KELAR_EA", 1, 13));
+            string output = callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "type active CALLAZA_M U_KELAR_EA 1 0000" + callaza_s_sRun + "{ENTER}");
             Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_FillMatrixRowM_01"), output);
-            callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_EA 1 " + barcode);
-            output = Capture(() => Key("CALLAZA_M", "U_KELAR_EA", 1, 13));
+            output = callaza_i_fixture.Drive("type active CALLAZA_M U_KELAR_EA 1 " + barcode + "{ENTER}");
             Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_FillMatrixRowM_02"), output);
             // the line stays without an item, its wrong catalogue number cleared
             Assert.Contains("    1 | 1 | Y | 0 | 0 |  | 1 |  |  |", callaza_i_fixture.Drive("print active"));
@@ -146,8 +136,7 @@ namespace CALLAZA.BANKA.Tests
         {
             string barcode = "8582" + callaza_s_sRun;
             string item = NewItem(10m, barcode);
-            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "cell active CALLAZA_M U_KELAR_EA 1 " + barcode);
-            Key("CALLAZA_M", "U_KELAR_EA", 1, 13);
+            callaza_i_fixture.Drive("menu CALLAZA_KB_PrecMan", "set active CALLAZA_CSER " + Series, "set active CALLAZA_CCEN 1", "click active 6", "type active CALLAZA_M U_KELAR_EA 1 " + barcode + "{ENTER}");
             string output = callaza_i_fixture.Drive("cell active CALLAZA_M U_KELAR_AC 1 14", "cell active CALLAZA_M U_KELAR_AM 1 ", "click active 1");
             Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDPREC", "CALLAZA_m_CompleteITM1_02"), output);
             Assert.Equal("10.00;EUR", callaza_i_fixture.Value("SELECT TO_CHAR(\"Price\", 'FM990.00') || ';' || \"Currency\" FROM \"ITM1\" WHERE \"ItemCode\" = @p0 AND \"PriceList\" = 1", item));
@@ -204,92 +193,6 @@ namespace CALLAZA.BANKA.Tests
                     int.Parse(entry, CultureInfo.InvariantCulture), i / 3, lines[i], lines[i + 1], lines[i + 2]);
             }
             return entry;
-        }
-
-        /// <summary>
-        /// A row chosen in the choose-from-list of an item of the active form, as the client does
-        /// it: et_CHOOSE_FROM_LIST before the list opens, then the chosen row's alias in the item
-        /// and the event after, with the chosen rows of the object (SelectedObjects).
-        /// </summary>
-        private void Choose(string item, string cfl, string sql, string alias, string column = "", int row = -1)
-        {
-            SAPbouiCOM.Form form = App.Forms.ActiveForm;
-            SAPbouiCOM.DataTable chosen = form.DataSources.DataTables.Add("CFL" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            chosen.ExecuteQuery(sql);
-            SAPbouiCOM.ItemEvent pVal = Event(form, SAPbouiCOM.BoEventTypes.et_CHOOSE_FROM_LIST, item, column, row);
-            pVal.ChooseFromListUID = cfl;
-            Assert.True(Raise(pVal, () =>
-            {
-                object target = column == "" ? form.Items.Item(item).Specific : ((SAPbouiCOM.Matrix)form.Items.Item(item).Specific).Columns.Item(column).Cells.Item(row).Specific;
-                ((SAPbouiCOM.EditText)target).Value = Convert.ToString(chosen.GetValue(alias, 0), CultureInfo.InvariantCulture);
-                pVal.SelectedObjects = chosen;
-            }));
-        }
-
-        /// <summary>What the client printed (message boxes, status bar) while an action ran.</summary>
-        private static string Capture(Action action)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter before = SAPbouiCOM.Application.Out;
-            SAPbouiCOM.Application.Out = output;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                SAPbouiCOM.Application.Out = before;
-            }
-            return output.ToString();
-        }
-
-        /// <summary>
-        /// The client's item event, as the client raises it: to every handler registered on the
-        /// client's ItemEvent, before the action and, when no handler cancelled it, after it.
-        /// False when a handler cancelled it.
-        /// </summary>
-        private bool Raise(SAPbouiCOM.ItemEvent pVal, Action action)
-        {
-            Delegate handlers = (Delegate)typeof(SAPbouiCOM.Application).GetField("ItemEvent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(App);
-            pVal.BeforeAction = true;
-            pVal.ActionSuccess = false;
-            if (!Handle(handlers, pVal))
-            {
-                return false;
-            }
-            if (action != null)
-            {
-                action();
-            }
-            pVal.BeforeAction = false;
-            pVal.ActionSuccess = true;
-            Handle(handlers, pVal);
-            return true;
-        }
-
-        private static bool Handle(Delegate handlers, SAPbouiCOM.ItemEvent pVal)
-        {
-            bool bubble = true;
-            foreach (SAPbouiCOM._IApplicationEvents_ItemEventEventHandler h in handlers.GetInvocationList())
-            {
-                bool b;
-                h(pVal.FormUID, ref pVal, out b);
-                bubble &= b;
-            }
-            return bubble;
-        }
-
-        /// <summary>A key pressed in a matrix cell of the active form (et_KEY_DOWN with CharPressed); true when the add-on took it.</summary>
-        private bool Key(string matrix, string column, int row, int key)
-        {
-            SAPbouiCOM.Form form = App.Forms.ActiveForm;
-            return !Raise(Event(form, SAPbouiCOM.BoEventTypes.et_KEY_DOWN, matrix, column, row, key), null);
-        }
-
-        /// <summary>An event of the client on a form.</summary>
-        private static SAPbouiCOM.ItemEvent Event(SAPbouiCOM.Form form, SAPbouiCOM.BoEventTypes type, string item, string column = "", int row = -1, int key = 0)
-        {
-            return new SAPbouiCOM.ItemEvent { FormUID = form.UniqueID, FormTypeEx = form.TypeEx, FormTypeCount = form.TypeCount, FormMode = (int)form.Mode, EventType = type, ItemUID = item, ColUID = column, Row = row, CharPressed = key };
         }
 
         #endregion

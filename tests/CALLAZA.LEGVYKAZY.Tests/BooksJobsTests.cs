@@ -73,16 +73,51 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
     
-        // The password form opened from the settings: a password shorter than 4 characters is refused
-        // and the form stays open. (A valid one is encrypted before it is stored; no key ships, so
-        // that job stops at CALLAZA_m_EncryptDataG.)
+        // The password form opened from the settings, the password typed key by key: one shorter
+        // than 4 characters is refused and the form stays open; a longer one passes that check and
+        // is encrypted before it is stored: no key ships, so that job stops at CALLAZA_m_EncryptDataG.
         [Fact]
-        public void ShortSettingsPasswordIsRefused()
+        public void SettingsPasswordIsCheckedForItsLengthAndStopsAtTheMissingKey()
         {
-            string output = Run("menu CALLAZA_LV_NastaveniaS\nclick active CALLAZA_BPASS\nclick active 1\n");
+            string output = Run("menu CALLAZA_LV_NastaveniaS\nclick active CALLAZA_BPASS\ntype active CALLAZA_EPAS1 abc\ntype active CALLAZA_EPAS2 abc\nclick active 1\n");
             Assert.Equal("CALLAZA_FPASS", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
             Assert.Contains("[message] Heslo musí mať aspoň 4 znaky.", output);
+            output = Run("type active CALLAZA_EPAS1 def\ntype active CALLAZA_EPAS2 def\nprint active\nclick active 1\n");
+            Assert.Contains("CALLAZA_EPAS2: ******", output);
+            Assert.DoesNotContain("Heslo musí mať", output);
+            Assert.Contains(CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, output);
             CloseForms();
+        }
+
+        // The general ledger's branch picker (a company with branches) lists the branches of the
+        // client user, each with its code and name in the matrix's columns, and ticks none.
+        [Fact]
+        public void LedgerBranchPickerListsTheUsersBranches()
+        {
+            callaza_i_fixture.Exec("DELETE FROM \"USR6\" WHERE \"BPLId\" = 901");
+            callaza_i_fixture.Exec("DELETE FROM \"OBPL\" WHERE \"BPLId\" = 901");
+            callaza_i_fixture.Exec("INSERT INTO \"OBPL\" (\"BPLId\", \"BPLName\") VALUES (901, 'Pobočka Žilina')");
+            callaza_i_fixture.Exec("INSERT INTO \"USR6\" (\"UserCode\", \"BPLId\") VALUES (@p0, 901)", callaza_i_fixture.Company.UserName);
+            callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"MltpBrnchs\" = 'Y'");
+            try
+            {
+                Open("CALLAZA_FHK");
+                Run("click active CALLAZA_BPob\n");
+                Assert.Equal("CALLAZA_FZPOB", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+                SAPbouiCOM.Matrix matrix = (SAPbouiCOM.Matrix)callaza_i_fixture.App.Forms.ActiveForm.Items.Item("CALLAZA_M").Specific;
+                Assert.Equal(int.Parse(callaza_i_fixture.Value("SELECT COUNT(*) FROM \"USR6\" WHERE \"UserCode\" = @p0", callaza_i_fixture.Company.UserName)), matrix.RowCount);
+                int row = matrix.RowCount;
+                Assert.Equal("901", ((SAPbouiCOM.EditText)matrix.Columns.Item("Col1").Cells.Item(row).Specific).Value);
+                Assert.Equal("Pobočka Žilina", ((SAPbouiCOM.EditText)matrix.Columns.Item("Col2").Cells.Item(row).Specific).Value);
+                Assert.False(((SAPbouiCOM.CheckBox)matrix.Columns.Item("Col7").Cells.Item(row).Specific).Checked);
+            }
+            finally
+            {
+                CloseForms();
+                callaza_i_fixture.Exec("UPDATE \"OADM\" SET \"MltpBrnchs\" = 'N'");
+                callaza_i_fixture.Exec("DELETE FROM \"USR6\" WHERE \"BPLId\" = 901");
+                callaza_i_fixture.Exec("DELETE FROM \"OBPL\" WHERE \"BPLId\" = 901");
+            }
         }
 
         // 2. General ledger and trial balance: the form computes the report's header and texts and

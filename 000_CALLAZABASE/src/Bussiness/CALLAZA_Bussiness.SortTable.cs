@@ -38,7 +38,8 @@ namespace CALLAZA.Base.Bussiness
 
         /// <summary>
         /// The default sorting of a form (its ORDER BY text and shown text); a form that has none
-        /// gets the given one (named by the column) as its default.
+        /// gets the given one (named by the column) as its default: its sorting with that ORDER BY
+        /// text when it has one (its default was deleted), else a new one.
         /// </summary>
         public bool m_SortTableGetDflt(string callaza_a_sForm, string callaza_a_sName, string callaza_a_sSort, string callaza_a_sSortShown, out string callaza_a_sDfltSort, out string callaza_a_sDfltSortShown)
         {
@@ -49,9 +50,13 @@ namespace CALLAZA.Base.Bussiness
                 callaza_a_sDfltSortShown = callaza_l_dt.Rows[0][1].ToString();
                 return true;
             }
-            string callaza_l_sErrMsg;
+            string callaza_l_sErrMsg, callaza_l_sCode, callaza_l_sName;
             callaza_a_sDfltSort = callaza_a_sSort;
             callaza_a_sDfltSortShown = callaza_a_sSortShown;
+            if (m_SortTableTestColsC(callaza_a_sForm, callaza_a_sSort, out callaza_l_sCode, out callaza_l_sName) == 2)
+            {
+                return m_SortTableSetDflt(callaza_a_sForm, callaza_l_sCode, out callaza_l_sErrMsg);
+            }
             return m_SortTableUpSert(callaza_a_sForm, callaza_a_sName, callaza_a_sSort, callaza_a_sSortShown, true, false, "", out callaza_l_sErrMsg);
         }
 

@@ -106,7 +106,8 @@ namespace CALLAZA.Base.Form
 
         /// <summary>
         /// Passes a menu event of the client's record and row menus to the form's handler; false
-        /// when the menu is not one of them.
+        /// when the menu is not one of them. The form's own context menu entries CALLAZA_1292,
+        /// CALLAZA_1293 and CALLAZA_1294 go to the handlers of the row menus 1292, 1293 and 1294.
         /// </summary>
         internal bool CALLAZA_m_MenuEventDispatch(SAPbouiCOM.Form callaza_a_sboForm, ref MenuEvent pVal, out bool BubbleEvent)
         {
@@ -132,12 +133,15 @@ namespace CALLAZA.Base.Form
                     if (pVal.BeforeAction) CALLAZA_m_RecordLast_BeforeActionTRUE(ref pVal, out BubbleEvent); else CALLAZA_m_RecordLast_BeforeActionFALSE(ref pVal, out BubbleEvent);
                     return true;
                 case "1292":
+                case "CALLAZA_1292":
                     if (pVal.BeforeAction) CALLAZA_m_RowAdd_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent); else CALLAZA_m_RowAdd_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                     return true;
                 case "1293":
+                case "CALLAZA_1293":
                     if (pVal.BeforeAction) CALLAZA_m_RowDelete_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent); else CALLAZA_m_RowDelete_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                     return true;
                 case "1294":
+                case "CALLAZA_1294":
                     if (pVal.BeforeAction) CALLAZA_m_RowDuplicate_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent); else CALLAZA_m_RowDuplicate_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                     return true;
                 case "1296":

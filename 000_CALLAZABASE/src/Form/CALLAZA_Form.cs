@@ -33,8 +33,7 @@ namespace CALLAZA.Base.Form
         private CALLAZA_FormDataSupply callaza_i_clsFormDataSupply;
         private Hashtable callaza_i_htFormParams = new Hashtable();
         private Hashtable callaza_i_htContextMenus = new Hashtable();
-        private CALLAZA_Form callaza_i_clsCallerForm;
-        private bool callaza_i_bCallerFormSet;
+        private static readonly Hashtable callaza_s_htCallerForms = new Hashtable();
 
         #endregion
 
@@ -96,13 +95,14 @@ namespace CALLAZA.Base.Form
         public object CALLAZA_p_ParentObject { get { return callaza_i_oParentObject; } }
 
         /// <summary>
-        /// The form this form works for: the form that opened it unless set otherwise (null when it
-        /// was not opened by a form).
+        /// The form that waits for a form it opens (a dialog of the add-on or a form of the
+        /// client): one value of the add-on, set by that form (CALLAZA_p_CallerForm = this) and
+        /// read by the form it opened or by the hook on the client's forms; null when none waits.
         /// </summary>
         public CALLAZA_Form CALLAZA_p_CallerForm
         {
-            get { return callaza_i_bCallerFormSet ? callaza_i_clsCallerForm : callaza_i_oParentObject as CALLAZA_Form; }
-            set { callaza_i_clsCallerForm = value; callaza_i_bCallerFormSet = true; }
+            get { return (CALLAZA_Form)callaza_s_htCallerForms[callaza_i_clsAddOn]; }
+            set { callaza_s_htCallerForms[callaza_i_clsAddOn] = value; }
         }
 
         /// <summary>The form was opened as a dialog of its caller.</summary>
