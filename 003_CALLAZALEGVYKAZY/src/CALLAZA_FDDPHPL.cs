@@ -322,7 +322,7 @@ namespace CALLAZA.LEGVYKAZY
 			{
 				try
 				{
-					int.Parse(pVal.ItemUID.Substring(6, 1));
+					int.Parse(pVal.ItemUID.Substring(10, 1));
 					CALLAZA_m_PrepocetHodnot(pVal.ItemUID);
 				}
 				catch
@@ -590,10 +590,10 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						try
 						{
-							// The parse acts as a filter. Items whose seventh UID character is not
-							// a digit throw, and the empty catch skips them, so those items are
-							// left out of the snapshot.
-							int.Parse(callaza_l_item.CALLAZA_p_SboItem.UniqueID.Substring(6, 1));
+							// The parse acts as a filter. Items whose UID character after
+							// "CALLAZA_EP" is not a digit (CALLAZA_EPSC) throw, and the empty catch
+							// skips them, so those items are left out of the snapshot.
+							int.Parse(callaza_l_item.CALLAZA_p_SboItem.UniqueID.Substring(10, 1));
 							DataRow callaza_l_dr = callaza_i_dtValuesItemsOld.NewRow();
 							callaza_l_dr["ItemUID"] = callaza_l_item.CALLAZA_p_SboItem.UniqueID;
 							callaza_l_dr["Value"] = callaza_l_item.CALLAZA_p_ValueConverted;

@@ -225,7 +225,8 @@ namespace CALLAZA.LEGVYKAZY
 
         /// <summary>
         /// Every validated item is flagged as changed. Recalculation runs only for "CALLAZA_EP"
-        /// items whose value actually changed and whose seventh character parses as a digit.
+        /// items whose value actually changed and whose character after that prefix parses as a
+        /// digit.
         /// </summary>
         protected override void CALLAZA_m_VALIDATE_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
         {
@@ -236,10 +237,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     try
                     {
-                        // With the "CALLAZA_EP" prefix, the seventh character is always "_", so
-                        // this parse throws. The empty catch swallows that, and
-                        // CALLAZA_m_PrepocetHodnot is not reached from here.
-                        int.Parse(pVal.ItemUID.Substring(6, 1));
+                        int.Parse(pVal.ItemUID.Substring(10, 1));
                         this.CALLAZA_m_PrepocetHodnot(pVal.ItemUID);
                     }
                     catch { }
@@ -458,7 +456,7 @@ namespace CALLAZA.LEGVYKAZY
             }
         }
         /// <summary>
-        /// Rebuilds the snapshot of "CALLAZA_EP" items whose seventh UID character is a digit.
+        /// Rebuilds the snapshot of "CALLAZA_EP" items whose UID character after that prefix is a digit.
         /// Recalculation reads old values from it and requires every referenced item to have a row.
         /// </summary>
         private void CALLAZA_m_NacitanieHodnot()
@@ -478,7 +476,7 @@ namespace CALLAZA.LEGVYKAZY
                         {
                             // Only used as a filter: items that fail this parse throw into the
                             // empty catch and get no row.
-                            int i = int.Parse(callaza_l_Item.CALLAZA_p_SboItem.UniqueID.Substring(6, 1));
+                            int i = int.Parse(callaza_l_Item.CALLAZA_p_SboItem.UniqueID.Substring(10, 1));
                             System.Data.DataRow drDataRow = callaza_i_dtValuesItemsOld.NewRow();
                             drDataRow["ItemUID"] = callaza_l_Item.CALLAZA_p_SboItem.UniqueID;
                             drDataRow["Value"] = callaza_l_Item.CALLAZA_p_ValueConverted;

@@ -15,7 +15,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "CZ", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá", "CALLAZA_ECUL", "5", "CALLAZA_EPSC", "11000",
                 "CALLAZA_EMES", "Praha", "CALLAZA_EIC", "CZ12345678", "CALLAZA_EFU", "451", "CALLAZA_EFUP", "2001", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
-                "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"), out string output);
+                "CALLAZA_EDP", "20240215", "CALLAZA_ER1Z", "1000.00", "CALLAZA_ER1", "210.00", "CALLAZA_ER40Z", "500.40"), out string output);
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
             return form;
         }
@@ -112,7 +112,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void OlderCzVatReturnsWriteTheirXml(string template, string formName, string document)
         {
             CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "CZ", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
-                "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"), out _);
+                "CALLAZA_ER1Z", "1000.00", "CALLAZA_ER1", "210.00", "CALLAZA_ER40", "500.40"), out _);
             Assert.Equal(formName, callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
 
             XmlDocument xml = new XmlDocument();
@@ -121,7 +121,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(new[] { "2024", "01", "DPH" }, new[] { "rok", "mesic", "k_uladis" }.Select(a => ((XmlElement)xml.SelectSingleNode("/" + document + "/VetaD")).GetAttribute(a)));
             Assert.Equal("Dlouhá 5", ((XmlElement)xml.SelectSingleNode("/" + document + "/VetaP")).GetAttribute("ulice"));
             Assert.Equal("210", ((XmlElement)xml.SelectSingleNode("/" + document + "/Veta1")).GetAttribute("dan23"));
-            Assert.Equal("500", ((XmlElement)xml.SelectSingleNode("/" + document + "/Veta4")).GetAttribute("pln23"));
+            Assert.Equal("500", ((XmlElement)xml.SelectSingleNode("/" + document + "/Veta4")).GetAttribute("odp_tuz23_nes"));
             MeetsSchema(xml, template);
         }
 

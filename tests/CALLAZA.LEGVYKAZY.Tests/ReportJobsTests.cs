@@ -396,7 +396,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void CzVatReturnWritesItsXmlFromTheSchema()
         {
             CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn("dph2019cz_1", "CZ", "CALLAZA_FDDPHCZ19", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá 5", "CALLAZA_EPSC", "11000", "CALLAZA_EMES", "Praha",
-                "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EDP", "20240215", "CALLAZA_ER1", "1000.00", "CALLAZA_ER1Z", "210.00", "CALLAZA_ER40", "500.40"), out string output);
+                "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024", "CALLAZA_EDP", "20240215", "CALLAZA_ER1Z", "1000.00", "CALLAZA_ER1", "210.00", "CALLAZA_ER40Z", "500.40"), out string output);
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_1.* does not exist", output);
 
             XmlDocument xml = new XmlDocument();
