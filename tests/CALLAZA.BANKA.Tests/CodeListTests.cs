@@ -33,10 +33,10 @@ namespace CALLAZA.BANKA.Tests
             string code = "CL" + callaza_s_sRun;
             callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BVV\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPOKL'");
             callaza_i_fixture.Exec("UPDATE \"@CALLAZA_SEGMXX\" SET \"U_CALLAZA_VSG\" = '1.0.0', \"U_CALLAZA_VCL\" = '' WHERE \"Code\" = (SELECT MAX(\"Code\") FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'KB')");
-            Restart();
+            callaza_i_fixture.Restart();
             Assert.False(callaza_i_fixture.Banka.CALLAZA_p_AddOnAllOK);
-            typeof(CALLAZA.Tests.SegmentFixture).GetMethod("RunMainAddOnForm", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callaza_i_fixture, new object[] { "CALLAZA_AB_UpgradeN" });
-            Restart();
+            callaza_i_fixture.RunMainAddOnForm("CALLAZA_AB_UpgradeN");
+            callaza_i_fixture.Restart();
             Assert.True(callaza_i_fixture.Banka.CALLAZA_p_AddOnAllOK && callaza_i_fixture.Banka.CALLAZA_p_AddOnActive);
             Assert.Equal("1.0.1/1.0.0", callaza_i_fixture.Value("SELECT \"U_CALLAZA_VSG\" || '/' || \"U_CALLAZA_VCL\" FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'KB' ORDER BY \"Code\" DESC LIMIT 1"));
             try
@@ -121,13 +121,6 @@ namespace CALLAZA.BANKA.Tests
                 callaza_i_fixture.Exec("DELETE FROM \"OCRD\" WHERE \"CardCode\" = @p0", partner);
                 callaza_i_fixture.Exec("DELETE FROM \"OPYM\" WHERE \"PayMethCod\" = @p0", method);
             }
-        }
-
-        // The add-ons start again on the company database, as the fixture starts them.
-        private void Restart()
-        {
-            typeof(CALLAZA.Tests.SegmentFixture).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callaza_i_fixture, null);
-            callaza_i_fixture.TakeOutput();
         }
 
         private static string Values(SAPbouiCOM.ValidValues values)

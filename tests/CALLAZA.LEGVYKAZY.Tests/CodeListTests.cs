@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
@@ -28,10 +27,10 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"U_CALLAZA_RPT\" = 'SaldoKonto'");
             callaza_i_fixture.Exec("UPDATE \"@CALLAZA_SEGMXX\" SET \"U_CALLAZA_VSG\" = '1.0.0', \"U_CALLAZA_VCL\" = '' WHERE \"Code\" = (SELECT MAX(\"Code\") FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'LV')");
-            Restart();
+            callaza_i_fixture.Restart();
             Assert.False(callaza_i_fixture.Legv.CALLAZA_p_AddOnAllOK);
-            typeof(CALLAZA.Tests.SegmentFixture).GetMethod("RunMainAddOnForm", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callaza_i_fixture, new object[] { "CALLAZA_AB_UpgradeN" });
-            Restart();
+            callaza_i_fixture.RunMainAddOnForm("CALLAZA_AB_UpgradeN");
+            callaza_i_fixture.Restart();
             Assert.True(callaza_i_fixture.Legv.CALLAZA_p_AddOnAllOK && callaza_i_fixture.Legv.CALLAZA_p_AddOnActive);
             Assert.Equal("1.0.1/1.0.0", callaza_i_fixture.Value("SELECT \"U_CALLAZA_VSG\" || '/' || \"U_CALLAZA_VCL\" FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'LV' ORDER BY \"Code\" DESC LIMIT 1"));
             Assert.Equal("CZ 36|EN 36|SK 36", callaza_i_fixture.Value("SELECT STRING_AGG(\"U_CALLAZA_LNG\" || ' ' || \"N\", '|' ORDER BY \"U_CALLAZA_LNG\") FROM (SELECT \"U_CALLAZA_LNG\", COUNT(*) AS \"N\" FROM \"@CALLAZA_VTXT\" WHERE \"U_CALLAZA_RPT\" = 'SaldoKonto' GROUP BY \"U_CALLAZA_LNG\") T"));
@@ -46,13 +45,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             {
                 callaza_i_fixture.CloseForms();
             }
-        }
-
-        // The add-ons start again on the company database, as the fixture starts them.
-        private void Restart()
-        {
-            typeof(CALLAZA.Tests.SegmentFixture).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callaza_i_fixture, null);
-            callaza_i_fixture.TakeOutput();
         }
     }
 }

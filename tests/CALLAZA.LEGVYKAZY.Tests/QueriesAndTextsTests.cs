@@ -18,23 +18,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture.CloseForms();
         }
 
-        private string Run(string actions)
-        {
-            callaza_i_fixture.TakeOutput();
-            SAPbouiCOM.Host.Run(callaza_i_fixture.App, new StringReader(actions), SAPbouiCOM.Application.Out);
-            return callaza_i_fixture.TakeOutput();
-        }
-
-        private string WaitFor(string output, string text)
-        {
-            for (int i = 0; i < 200 && !output.Contains(text); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-                output += callaza_i_fixture.TakeOutput();
-            }
-            return output;
-        }
-
         // The bank statement takes the dates a user types (its date fields are dates, which the
         // check against 1753 reads as yyyyMMdd) and prints up to the report viewer, which stops at
         // the report user's password (no key); a date before 1753 is refused with its text.
@@ -42,14 +25,14 @@ namespace CALLAZA.LEGVYKAZY.Tests
         public void BankStatementTakesTypedDatesUpToTheReportPassword()
         {
             callaza_i_fixture.Legv.CALLAZA_m_CreateForm("CALLAZA_FVBV", callaza_i_fixture.Legv.CALLAZA_p_Menu);
-            string output = Run("set active CALLAZA_EDF 01.02.2026\nset active CALLAZA_EDT 28.02.2026\n");
+            string output = callaza_i_fixture.Run("set active CALLAZA_EDF 01.02.2026\nset active CALLAZA_EDT 28.02.2026\n");
             Assert.DoesNotContain("[message]", output);
             SAPbouiCOM.Form form = callaza_i_fixture.App.Forms.ActiveForm;
             Assert.Equal("20260201", form.DataSources.UserDataSources.Item("EDF").ValueEx);
             Assert.Equal("20260228", form.DataSources.UserDataSources.Item("EDT").ValueEx);
-            output = Run("set active CALLAZA_EDF 01.02.1700\n");
+            output = callaza_i_fixture.Run("set active CALLAZA_EDF 01.02.1700\n");
             Assert.Contains("[message] " + callaza_i_fixture.Text("CALLAZA_Bussiness", "m_VerifySqlDateTime_01"), output);
-            output = WaitFor(Run("set active CALLAZA_EDF 01.02.2026\nclick active CALLAZA_BPRNT\n"), "ThreadTlac");
+            output = callaza_i_fixture.WaitFor(callaza_i_fixture.Run("set active CALLAZA_EDF 01.02.2026\nclick active CALLAZA_BPRNT\n"), "ThreadTlac");
             Assert.Contains("[message] CALLAZA_FVBV.CALLAZA_m_ThreadTlac: " + CALLAZA.Base.CALLAZA_Crypting.CALLAZA_c_NoKey, output);
             callaza_i_fixture.CloseForms();
         }
@@ -67,7 +50,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 // the menu's entry of the received invoices' book sets the kind before it opens the form
                 kind.SetValue(callaza_i_fixture.Legv.CALLAZA_p_Menu, "D");
                 callaza_i_fixture.Legv.CALLAZA_m_CreateForm("CALLAZA_FVKF", callaza_i_fixture.Legv.CALLAZA_p_Menu);
-                string output = Run("set active CALLAZA_EDF 01.02.2026\nset active CALLAZA_EDT 28.02.2026\nclick active CALLAZA_OTVF\nclick active CALLAZA_BGZ\n");
+                string output = callaza_i_fixture.Run("set active CALLAZA_EDF 01.02.2026\nset active CALLAZA_EDT 28.02.2026\nclick active CALLAZA_OTVF\nclick active CALLAZA_BGZ\n");
                 Assert.Equal("CALLAZA_FZKF", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
                 Assert.DoesNotContain(callaza_i_fixture.Text("CALLAZA_FZKF", "m_GridSettingBefore_01").Replace("%par1%", ""), output);
                 Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_KnihaDF.*does not exist", output);

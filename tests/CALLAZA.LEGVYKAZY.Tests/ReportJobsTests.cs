@@ -67,20 +67,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // client printed meanwhile.
         private string Run(string actions)
         {
-            callaza_i_fixture.TakeOutput();
-            SAPbouiCOM.Host.Run(callaza_i_fixture.App, new StringReader(actions), SAPbouiCOM.Application.Out);
-            return callaza_i_fixture.TakeOutput();
+            return callaza_i_fixture.Run(actions);
         }
 
         // What the client prints until a text shows (a job that ends on its own thread), at most 20 s.
         private string WaitFor(string output, string text)
         {
-            for (int i = 0; i < 200 && !output.Contains(text); i++)
-            {
-                Thread.Sleep(100);
-                output += callaza_i_fixture.TakeOutput();
-            }
-            return output;
+            return callaza_i_fixture.WaitFor(output, text);
         }
 
         // Makes a form through the add-on's own loader with the parent that opens it in the code.

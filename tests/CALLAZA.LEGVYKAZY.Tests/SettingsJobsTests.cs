@@ -42,9 +42,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // client printed meanwhile; every action must be one the user can do.
         private string Run(string actions)
         {
-            callaza_i_fixture.TakeOutput();
-            SAPbouiCOM.Host.Run(callaza_i_fixture.App, new StringReader(actions), SAPbouiCOM.Application.Out);
-            string output = callaza_i_fixture.TakeOutput();
+            string output = callaza_i_fixture.Run(actions);
             Assert.False(output.Contains("[host error]"), output);
             return output;
         }

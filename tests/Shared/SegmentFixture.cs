@@ -157,10 +157,39 @@ namespace CALLAZA.Tests
             TakeOutput();
         }
 
+        /// <summary>
+        /// Runs client actions (one a line, as the start program reads them) and gives what the
+        /// client printed meanwhile.
+        /// </summary>
+        public string Run(string actions)
+        {
+            TakeOutput();
+            SAPbouiCOM.Host.Run(App, new StringReader(actions), SAPbouiCOM.Application.Out);
+            return TakeOutput();
+        }
+
+        /// <summary>What the client prints until a text shows (a job that ends on its own thread), at most 20 s.</summary>
+        public string WaitFor(string output, string text)
+        {
+            for (int i = 0; i < 200 && !output.Contains(text); i++)
+            {
+                Thread.Sleep(100);
+                output += TakeOutput();
+            }
+            return output;
+        }
+
         /// <summary>What the client printed since the last call (message boxes, status bar).</summary>
         public string TakeOutput()
         {
             return callaza_i_out.Take();
+        }
+
+        /// <summary>The add-ons start again on the company database, as the fixture starts them.</summary>
+        public void Restart()
+        {
+            Start();
+            TakeOutput();
         }
 
         protected void Start()
@@ -191,7 +220,7 @@ namespace CALLAZA.Tests
 
         // Opens a form of the main add-on by its menu, ticks the segment's row, presses OK and waits
         // for the form's work to end (the upgrade runs on a thread of the form).
-        protected void RunMainAddOnForm(string menuUID)
+        public void RunMainAddOnForm(string menuUID)
         {
             App.ActivateMenuItem(menuUID);
             SAPbouiCOM.Form form = App.Forms.ActiveForm;
