@@ -34,6 +34,8 @@ namespace CALLAZA.LEGVYKAZY
         private CALLAZA_FDPUZPOD _clsFDPUZPOD;
         private CALLAZA_FS _clsFS;
         private CALLAZA_FVKF _clsFVKF;
+        private CALLAZA_FDPROZCZ _clsFDPROZCZ;
+        private CALLAZA_FDPVZSCZ _clsFDPVZSCZ;
 
         public CALLAZA_FZPOB(CALLAZA_AddOn callaza_a_clsAddOn,
                          string callaza_a_sFormName,
@@ -45,7 +47,7 @@ namespace CALLAZA.LEGVYKAZY
             //Globální parametry pøedané do formuláøe
             if (callaza_a_ParentObject != null)
             {
-                // Only these four parent types are handled. With any other parent, _htFHK_FZPOB
+                // Only these parent types are handled. With any other parent, _htFHK_FZPOB
                 // stays null and loading fails with a message box.
                 switch (CALLAZA_p_ParentObject.GetType().FullName)
                 {
@@ -64,6 +66,14 @@ namespace CALLAZA.LEGVYKAZY
                     case "CALLAZA.LEGVYKAZY.CALLAZA_FVKF":
                         _clsFVKF = (CALLAZA_FVKF)CALLAZA_p_ParentObject;
                         _htFHK_FZPOB = _clsFVKF.CALLAZA_p_FParamsFZPOB;
+                        break;
+                    case "CALLAZA.LEGVYKAZY.CALLAZA_FDPROZCZ":
+                        _clsFDPROZCZ = (CALLAZA_FDPROZCZ)CALLAZA_p_ParentObject;
+                        _htFHK_FZPOB = _clsFDPROZCZ.CALLAZA_p_FParamsFZPOB;
+                        break;
+                    case "CALLAZA.LEGVYKAZY.CALLAZA_FDPVZSCZ":
+                        _clsFDPVZSCZ = (CALLAZA_FDPVZSCZ)CALLAZA_p_ParentObject;
+                        _htFHK_FZPOB = _clsFDPVZSCZ.CALLAZA_p_FParamsFZPOB;
                         break;
                 }
             }
@@ -172,6 +182,34 @@ namespace CALLAZA.LEGVYKAZY
 
                                 CALLAZA_p_SboForm.Close();
 
+                                break;
+                        }
+                        break;
+                    case "CALLAZA.LEGVYKAZY.CALLAZA_FDPROZCZ":
+                        switch (pVal.ItemUID)
+                        {
+                            case "CALLAZA_B1":
+                                m_GetMatrix();
+                                _clsFDPROZCZ.CALLAZA_p_ActiveFZPOB = true;
+                                CALLAZA_p_SboForm.Close();
+                                break;
+                            case "CALLAZA_B2":
+                                _clsFDPROZCZ.CALLAZA_p_ActiveFZPOB = false;
+                                CALLAZA_p_SboForm.Close();
+                                break;
+                        }
+                        break;
+                    case "CALLAZA.LEGVYKAZY.CALLAZA_FDPVZSCZ":
+                        switch (pVal.ItemUID)
+                        {
+                            case "CALLAZA_B1":
+                                m_GetMatrix();
+                                _clsFDPVZSCZ.CALLAZA_p_ActiveFZPOB = true;
+                                CALLAZA_p_SboForm.Close();
+                                break;
+                            case "CALLAZA_B2":
+                                _clsFDPVZSCZ.CALLAZA_p_ActiveFZPOB = false;
+                                CALLAZA_p_SboForm.Close();
                                 break;
                         }
                         break;

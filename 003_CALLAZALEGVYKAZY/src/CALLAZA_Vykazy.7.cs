@@ -274,10 +274,7 @@ namespace CALLAZA.LEGVYKAZY
 												//odstranenie desatinnych miest
 												if (sNumNoDecimals == "Y")
 												{
-													// This assumes a dot in the value. Without one,
-													// IndexOf returns -1 and Substring throws.
-													int semicolonIndex = callaza_i_sValue.IndexOf(".");
-													callaza_i_sValue = callaza_i_sValue.Substring(0, semicolonIndex);
+													callaza_i_sValue = callaza_i_sValue.Split('.')[0];
 												}
 												else
 												{
@@ -840,8 +837,7 @@ namespace CALLAZA.LEGVYKAZY
 													//odstranenie desatinnych miest
 													if (sNumNoDecimals == "Y")
 													{
-														int semicolonIndex = callaza_i_sValue.IndexOf(".");
-														callaza_i_sValue = callaza_i_sValue.Substring(0, semicolonIndex);
+														callaza_i_sValue = callaza_i_sValue.Split('.')[0];
 													}
 													else
 													{

@@ -411,16 +411,19 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
         // 2. SK control statement: computed from the return (its procedure, not shipped: the job
         // stops there), and opened for the return's period (2024: the 2023 form), where each
-        // section's rows come from the procedure: the form stops at the first section with the
-        // procedure's error and closes.
+        // section of its template (a line of the report texts) has its rows from the procedure:
+        // the form stops at the first section with the procedure's error and closes.
         [Fact]
         public void ControlStatementStopsAtItsSectionProcedure()
         {
             OpenVatReturn();
             Template("kvdph2023sk_1", 5, "SK", "CALLAZA_FDKVDPH23", "dph2021sk_1", "20230701");
+            callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"Code\" = 'KV23A1'");
+            callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VTXT\" (\"Code\", \"Name\", \"U_CALLAZA_RPT\", \"U_CALLAZA_ITM\") VALUES ('KV23A1', 'KV23A1', 'kvdph2023sk_1', 'A.1')");
             string output = Run("click active CALLAZA_BFKV\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH_KV.* does not exist", output);
             output = Run("click active CALLAZA_BOKV\n");
+            callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"Code\" = 'KV23A1'");
             Assert.Matches(@"\[message\] CALLAZA_FDKVDPH23\.CALLAZA_m_LoadForm :: .*sp_CALLAZA_LV_DPH_KV.* does not exist", output);
             Assert.Equal("CALLAZA_FDDPH21", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
         }

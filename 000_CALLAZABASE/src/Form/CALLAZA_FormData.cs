@@ -221,7 +221,7 @@ namespace CALLAZA.Base.Form
                 callaza_a_sKey = CALLAZA_m_NextCode(callaza_a_sTable);
                 CALLAZA_Record callaza_l_clsRecord = CALLAZA_m_Record(callaza_a_sTable, callaza_a_sKey, callaza_a_clsItems, callaza_a_clsAdditiveValues);
                 CALLAZA_RecordResult callaza_l_clsResult = callaza_l_clsRecord.CALLAZA_m_Add();
-                CALLAZA_m_Saved(callaza_l_clsResult, callaza_a_clsItems);
+                CALLAZA_m_Saved(callaza_l_clsResult);
                 return callaza_l_clsResult;
             }
             catch (Exception callaza_l_e)
@@ -238,7 +238,7 @@ namespace CALLAZA.Base.Form
                 CALLAZA_Record callaza_l_clsRecord = CALLAZA_m_Record(callaza_a_sTable, callaza_a_sKey, callaza_a_clsItems, callaza_a_clsAdditiveValues);
                 callaza_l_clsRecord.CALLAZA_p_Name = "";
                 CALLAZA_RecordResult callaza_l_clsResult = callaza_l_clsRecord.CALLAZA_m_Update();
-                CALLAZA_m_Saved(callaza_l_clsResult, callaza_a_clsItems);
+                CALLAZA_m_Saved(callaza_l_clsResult);
                 return callaza_l_clsResult;
             }
             catch (Exception callaza_l_e)
@@ -360,15 +360,15 @@ namespace CALLAZA.Base.Form
             return callaza_l_clsRecord;
         }
 
-        private void CALLAZA_m_Saved(CALLAZA_RecordResult callaza_a_clsResult, CALLAZA_Items callaza_a_clsItems)
+        /// <summary>
+        /// The items' changed marks stay: a form saves its changed items into more rows (the settings'
+        /// country rows) and reads them after its save; they go when the form shows its record again.
+        /// </summary>
+        private void CALLAZA_m_Saved(CALLAZA_RecordResult callaza_a_clsResult)
         {
             if (!callaza_a_clsResult.CALLAZA_p_IsError)
             {
                 CALLAZA_p_RecordOnlyEstablished = false;
-                if (callaza_a_clsItems != null)
-                {
-                    callaza_a_clsItems.CALLAZA_m_ResetItemsChangedProperty();
-                }
             }
         }
 

@@ -1,0 +1,104 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Xml;
+using Xunit;
+
+namespace CALLAZA.LEGVYKAZY.Tests
+{
+    // Issue 26, slips found by use in the reports: each job run behind the demo check as the other
+    // report tests reach it, on input of its own.
+    public partial class ReportJobsTests
+    {
+        // a. VAT return (CZ, 2019 and 2025): a box given a whole number (no decimal point) is
+        // written to the file for the tax office in whole crowns like any other.
+        [Theory]
+        [InlineData("dph2019cz_1", "CALLAZA_FDDPHCZ19")]
+        [InlineData("dph2025cz_1", "CALLAZA_FDDPHCZ25")]
+        public void SlipsCzVatReturnWritesAWholeNumberBox(string template, string formName)
+        {
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "CZ", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
+                "CALLAZA_EDP", "20240215", "CALLAZA_ER1Z", "10000", "CALLAZA_ER1", "2100.00"), out _);
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, template + ".xml", "set active CALLAZA_ER3Z 301\nclick active CALLAZA_BXML\n", "</DPHDP3>"));
+            XmlElement v1 = (XmlElement)xml.SelectSingleNode("/DPHDP3/Veta1");
+            Assert.Equal(new[] { "10000", "2100", "301" }, new[] { v1.GetAttribute("obrat23"), v1.GetAttribute("dan23"), v1.GetAttribute("p_zb23") });
+        }
+
+        // b. Balance sheet of public bodies (SK, 2007 and 2009): the form's own saved file keeps
+        // the rounding it was made with, so loading it again asks nothing.
+        [Theory]
+        [InlineData("suvahaROPO2007sk_1")]
+        [InlineData("suvahaROPO2009sk_1")]
+        public void SlipsPublicBodyBalanceSheetReloadsWithItsRounding(string template)
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", Parameters(template, true,
+                Row("CALLAZA_EICO", "00151742", "CALLAZA_EOM1", "Obec Luky", "CALLAZA_E0011", "1999")));
+            string saved = Save(form, template + ".xml", "click active CALLAZA_BUS\n");
+            form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value = "5";
+            callaza_i_fixture.TakeOutput();
+            Load(form, template + ".xml", "CALLAZA_E0011", "1999");
+            Assert.DoesNotContain("zaokrúhl", callaza_i_fixture.TakeOutput());
+            Assert.Equal("1999", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
+            Assert.Contains("<CALLAZA_MAP><sboItem>CALLAZA_HZAO</sboItem><tmpValue>Y</tmpValue></CALLAZA_MAP>", saved);
+        }
+
+        // c. EU summary statement (SK, 2020): the year the user gives beside the label "20" reaches
+        // the file for the tax office.
+        [Fact]
+        public void SlipsSummaryStatement2020WritesItsSecondYear()
+        {
+            Template("svdph2020sk_1", 4, "SK", "CALLAZA_FDSVDPH20");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
+            Run("set active CALLAZA_CSAB svdph2020sk_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 03\nset active CALLAZA_CR 2024\nclick active CALLAZA_BGZ\n");
+            Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "03", "CALLAZA_EZOR", "2024"));
+            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }, new[] { "AT", "U12345678", "700", "", "", "1" }));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH20 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH20>("CALLAZA_FDSVDPH20", parameters);
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(Save(form, "svdph2020sk_1.xml", "set active CALLAZA_ER 24\nclick active CALLAZA_BXML\n"));
+            Assert.Equal("2024", xml.SelectSingleNode("/suhrnnyVykaz/hlavicka/rokVyhotovenia").InnerText);
+        }
+
+        // d. SK control statement 2023: its sections are the lines of its own template in the report
+        // texts (not those of the 2021 template of the same return); without lines it has none to
+        // compute and opens, with them it computes each by the procedure, which is not shipped.
+        [Fact]
+        public void SlipsControlStatement2023ReadsTheSectionsOfItsTemplate()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDDPH21 vatReturn = OpenVatReturn();
+            Template("kvdph2021sk_1", 5, "SK", "CALLAZA_FDKVDPH21", "dph2021sk_1", "20210101");
+            Template("kvdph2023sk_1", 5, "SK", "CALLAZA_FDKVDPH23", "dph2021sk_1", "20230701");
+            callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"U_CALLAZA_RPT\" IN ('kvdph2021sk_1', 'kvdph2023sk_1')");
+            try
+            {
+                callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VTXT\" (\"Code\", \"Name\", \"U_CALLAZA_RPT\", \"U_CALLAZA_ITM\") VALUES ('KV21A1', 'KV21A1', 'kvdph2021sk_1', 'A.1')");
+                callaza_i_fixture.TakeOutput();
+                Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH23>("CALLAZA_FDKVDPH23", vatReturn);
+                Assert.DoesNotContain("[message]", callaza_i_fixture.TakeOutput());
+                Assert.Equal("CALLAZA_FDKVDPH23", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+                callaza_i_fixture.App.Forms.ActiveForm.Close();
+
+                callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VTXT\" (\"Code\", \"Name\", \"U_CALLAZA_RPT\", \"U_CALLAZA_ITM\") VALUES ('KV23B3', 'KV23B3', 'kvdph2023sk_1', 'B.3')");
+                CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH23 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH23>("CALLAZA_FDKVDPH23", vatReturn);
+                Assert.Matches(@"\[message\] CALLAZA_FDKVDPH23\.CALLAZA_m_LoadForm :: .*sp_CALLAZA_LV_DPH_KV.* does not exist", callaza_i_fixture.TakeOutput());
+                DataTable sections = (DataTable)form.GetType().GetField("callaza_i_dtSekcie", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+                Assert.Equal(new[] { "B.3" }, sections.Rows.Cast<DataRow>().Select(r => r["Sekcia"].ToString()));
+            }
+            finally
+            {
+                callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"Code\" IN ('KV21A1', 'KV23B3')");
+            }
+        }
+
+        // e. Summary statement's parameter form: a mandatory item left empty is named by its label.
+        [Fact]
+        public void SlipsMandatoryItemIsNamedByItsLabel()
+        {
+            Template("svdph2020sk_1", 4, "SK", "CALLAZA_FDSVDPH20");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
+            string output = Run("set active CALLAZA_CSAB svdph2020sk_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2024\nset active CALLAZA_CDV\nclick active CALLAZA_BGZ\n");
+            Assert.Contains("Vyplňte povinnú položku Druh výkazu.", output);
+            Assert.DoesNotContain("SVDPH_1", output);
+        }
+    }
+}
