@@ -451,8 +451,9 @@ namespace CALLAZA.BANKA
                             // The register is searched by the supplier's VAT number, which is
                             // already known to start with "SK" and be at least two characters
                             // long; the query asks for the first page only.
+                            // The register's search service: the setting CALLAZA_FS_API_SERVER, by default this machine.
                             string lQuery = "?page=1&column=ic_dph&search=(ICDPH)".Replace("(ICDPH)", lICDPH);
-                            lDTQRY = CALLAZA_p_Bussiness.m_CallWebServiceGET("https://iz.opendata.financnasprava.sk/api/data/", "ds_dph_iban/search", lQuery, "root", "data", ref callaza_i_sErrMsg);
+                            lDTQRY = CALLAZA_p_Bussiness.m_CallWebServiceGET(Environment.GetEnvironmentVariable("CALLAZA_FS_API_SERVER") ?? "http://localhost:8180/api/data/", "ds_dph_iban/search", lQuery, "root", "data", ref callaza_i_sErrMsg);
 
                             string lAIBANOver = "";
                             string lAIBANNeover = "";
@@ -579,7 +580,7 @@ namespace CALLAZA.BANKA
                                     lIBANOUD == "" &&
                                     CALLAZA_p_Bussiness.CALLAZA_m_GetNastaveniaMain("U_CALLAZA_DOUD") == "Y")
                                 {
-                                    lDTQRY = CALLAZA_p_Bussiness.m_CallWebServiceGET("https://iz.opendata.financnasprava.sk/api/data/", "ds_dph_oud/search", lQuery, "root", "data", ref callaza_i_sErrMsg);
+                                    lDTQRY = CALLAZA_p_Bussiness.m_CallWebServiceGET(Environment.GetEnvironmentVariable("CALLAZA_FS_API_SERVER") ?? "http://localhost:8180/api/data/", "ds_dph_oud/search", lQuery, "root", "data", ref callaza_i_sErrMsg);
 
                                     if (callaza_i_sErrMsg == "")
                                     {

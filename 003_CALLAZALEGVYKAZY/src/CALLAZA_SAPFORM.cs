@@ -1350,9 +1350,10 @@ namespace CALLAZA.LEGVYKAZY
                         {
                             // The register is searched by the partner's VAT ID, and the result is
                             // read from the "data" element.
+                            // The register's search service: the setting CALLAZA_FS_API_SERVER, by default this machine.
                             string callaza_l_sRequestURIParams = "?page=1&column=ic_dph&search=(ICDPH)";
                             callaza_l_sRequestURIParams = callaza_l_sRequestURIParams.Replace("(ICDPH)", callaza_l_sICDPH);
-                            callaza_l_dtbRecord = CALLAZA_p_Bussiness.m_CallWebServiceGET("https://iz.opendata.financnasprava.sk/api/data/", "ds_dph_iban/search", callaza_l_sRequestURIParams,
+                            callaza_l_dtbRecord = CALLAZA_p_Bussiness.m_CallWebServiceGET(Environment.GetEnvironmentVariable("CALLAZA_FS_API_SERVER") ?? "http://localhost:8180/api/data/", "ds_dph_iban/search", callaza_l_sRequestURIParams,
                                                                                   "root", "data", ref callaza_i_sErrMsg);
                             string callaza_l_sIbanOver = "";
                             string callaza_l_sIbanNoOver = "";
@@ -1454,7 +1455,7 @@ namespace CALLAZA.LEGVYKAZY
                                 // the same VAT ID search.
                                 if (callaza_l_iPocetOver == 0 && callaza_l_sIBANOUD == "" && CALLAZA_p_Bussiness.CALLAZA_m_GetNastaveniaMain("U_CALLAZA_DOUD") == "Y")
                                 {
-                                    callaza_l_dtbRecord = CALLAZA_p_Bussiness.m_CallWebServiceGET("https://iz.opendata.financnasprava.sk/api/data/", "ds_dph_oud/search", callaza_l_sRequestURIParams,
+                                    callaza_l_dtbRecord = CALLAZA_p_Bussiness.m_CallWebServiceGET(Environment.GetEnvironmentVariable("CALLAZA_FS_API_SERVER") ?? "http://localhost:8180/api/data/", "ds_dph_oud/search", callaza_l_sRequestURIParams,
                                                                                           "root", "data", ref callaza_i_sErrMsg);
                                     if (callaza_i_sErrMsg == "")
                                     {

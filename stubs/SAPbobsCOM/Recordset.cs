@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.Text;
 using Npgsql;
 
+// The client's own DB data sources (SAPbouiCOM) read a NULL as empty, not as the data API's 0.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SAPbouiCOM")]
+
 namespace SAPbobsCOM
 {
     public class Recordset
@@ -111,6 +114,9 @@ namespace SAPbobsCOM
             if (EoF) return Field.CALLAZA_m_Empty(callaza_i_lsTypes[i]);
             return Field.CALLAZA_m_Client(callaza_i_lsRows[callaza_i_iPos][i], callaza_i_lsTypes[i]);
         }
+
+        /// <summary>Whether a column of the current row is NULL in the database.</summary>
+        internal bool CALLAZA_m_IsNull(int i) { return !EoF && callaza_i_lsRows[callaza_i_iPos][i] == null; }
 
         #region Name folding
 

@@ -232,7 +232,7 @@ namespace SAPbouiCOM
         {
             var args = new List<object>();
             string where = Conditions == null ? "" : Db.Where(Conditions, args, FieldType);
-            Load(Db.Table("SELECT * FROM " + Db.Quote(TableName) + (where != "" ? " WHERE " + where : ""), args.ToArray()));
+            Load(Db.Records("SELECT * FROM " + Db.Quote(TableName) + (where != "" ? " WHERE " + where : ""), args.ToArray()));
         }
 
         internal void Load(DataTable t)
@@ -263,6 +263,14 @@ namespace SAPbouiCOM
         {
             var t = new DataTable(null, "");
             t.Fill(sql, args);
+            return t;
+        }
+
+        /// <summary>A table's records as a DB data source reads them: a NULL stays empty (not 0).</summary>
+        internal static DataTable Records(string sql, params object[] args)
+        {
+            var t = new DataTable(null, "");
+            t.Fill(sql, args, true);
             return t;
         }
 

@@ -82,7 +82,7 @@ namespace SAPbouiCOM
             Fill(QueryStr, null);
         }
 
-        internal void Fill(string sql, object[] args)
+        internal void Fill(string sql, object[] args, bool nulls = false)
         {
             SAPbobsCOM.Recordset rs = Db.Run(sql, args);
             Clear();
@@ -102,7 +102,7 @@ namespace SAPbouiCOM
             for (rs.MoveFirst(); !rs.EoF; rs.MoveNext())
             {
                 var row = new object[Columns.Count];
-                for (int i = 0; i < row.Length; i++) row[i] = rs.Fields.Item(i).Value;
+                for (int i = 0; i < row.Length; i++) row[i] = nulls && rs.CALLAZA_m_IsNull(i) ? null : rs.Fields.Item(i).Value;
                 RowList.Add(row);
             }
         }

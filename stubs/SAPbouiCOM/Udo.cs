@@ -156,9 +156,9 @@ namespace SAPbouiCOM
         {
             DBDataSource h = Header(f);
             string key = KeyField(h);
-            h.Load(Db.Table("SELECT * FROM " + Db.Quote(h.TableName) + " WHERE " + Db.Quote(key) + " = @p0", keyValue));
+            h.Load(Db.Records("SELECT * FROM " + Db.Quote(h.TableName) + " WHERE " + Db.Quote(key) + " = @p0", keyValue));
             foreach (DBDataSource d in Lines(f, key))
-                d.Load(Db.Table("SELECT * FROM " + Db.Quote(d.TableName) + " WHERE " + Db.Quote(key) + " = @p0" + (d.Fields.IndexOf("LineId") >= 0 ? " ORDER BY \"LineId\"" : ""), keyValue));
+                d.Load(Db.Records("SELECT * FROM " + Db.Quote(d.TableName) + " WHERE " + Db.Quote(key) + " = @p0" + (d.Fields.IndexOf("LineId") >= 0 ? " ORDER BY \"LineId\"" : ""), keyValue));
         }
 
         /// <summary>The record-browsing menus: 1288 next, 1289 previous, 1290 first, 1291 last.</summary>

@@ -66,7 +66,7 @@ namespace CALLAZA.BANKA.Tests
             CALLAZA.BANKA.CALLAZA_AddOn banka = callaza_i_fixture.Banka;
             Assert.Contains("Add-on BANKA started", callaza_i_fixture.StartOutput);
             // the segment's info came from its resource, its database objects are up to date
-            Assert.Equal("1.0.1", banka.CALLAZA_p_AddOnVersion);
+            Assert.Equal("1.0.2", banka.CALLAZA_p_AddOnVersion);
             Assert.True(banka.CALLAZA_p_AddOnAllOK, "BANKA's database objects are not up to date:\n" + callaza_i_fixture.StartOutput);
             Assert.True(banka.CALLAZA_p_AddOnActive, "BANKA is not active");
             // the constructor ran to its end (company info is its last step), then made its menu

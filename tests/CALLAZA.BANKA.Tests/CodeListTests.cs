@@ -38,7 +38,7 @@ namespace CALLAZA.BANKA.Tests
             callaza_i_fixture.RunMainAddOnForm("CALLAZA_AB_UpgradeN");
             callaza_i_fixture.Restart();
             Assert.True(callaza_i_fixture.Banka.CALLAZA_p_AddOnAllOK && callaza_i_fixture.Banka.CALLAZA_p_AddOnActive);
-            Assert.Equal("1.0.1/1.0.0", callaza_i_fixture.Value("SELECT \"U_CALLAZA_VSG\" || '/' || \"U_CALLAZA_VCL\" FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'KB' ORDER BY \"Code\" DESC LIMIT 1"));
+            Assert.Equal("1.0.2/1.0.1", callaza_i_fixture.Value("SELECT \"U_CALLAZA_VSG\" || '/' || \"U_CALLAZA_VCL\" FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'KB' ORDER BY \"Code\" DESC LIMIT 1"));
             try
             {
                 callaza_i_fixture.Drive("menu CALLAZA_KB_Pokladna", "click active CALLAZA_BADD");

@@ -456,19 +456,22 @@ namespace CALLAZA.BANKA.Tests
             }
             int reportsBefore = Directory.GetFiles(reports, "HOBU_*.txt").Length;
 
-            // the register's replacement server on this machine, its address in the add-on's setting
-            using (RegisterServer server = new RegisterServer(vatId))
+            // the register's replacement on this machine (stubs/OutsideServers), serving a folder with
+            // the two published lists, its address in the add-on's setting
+            string folder = Path.Combine(Path.GetTempPath(), "callaza-register-" + callaza_s_sRun);
+            CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_iban", "ZoznamPlatitDPHIBAN", "15032024", new[] { vatId, "12345678", "SK3100000000000000000001", "Dodávateľ s.r.o." }, new[] { "SK0000000000", "1", "SK0000", "Iný" });
+            CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_oud", "ZoznamPlatitDPHsOUD", "15032024", new[] { vatId, "12345678", "SK4381800000007000000001", "Dodávateľ s.r.o." }, new[] { "SK0000000000", "1", "SK0000", "Iný" });
+            System.Net.HttpListener server = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_FS_SERVER", "/", context => OutsideServers.Program.Answer(context.Request, context.Response, folder));
+            try
             {
-                Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", server.Address);
                 string output = Capture(() =>
                 {
                     callaza_i_fixture.Drive("answer 1", "menu CALLAZA_KB_HOBU");
                     WaitFor(() => Directory.GetFiles(reports, "HOBU_*.txt").Length > reportsBefore);
                     System.Threading.Thread.Sleep(300);
                 });
-                Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", null);
-                Assert.Equal(new[] { "/ds_dph_iban.zip", "/ds_dph_oud.zip" }, server.Requests.ToArray());
                 Assert.True(File.Exists(Path.Combine(reports, "ds_dph_iban" + today + ".zip")));
+                Assert.True(File.Exists(Path.Combine(reports, "ds_dph_oud" + today + ".zip")));
 
                 // the supplier's published account and special account are loaded, with the list's date
                 Assert.Equal("SK3100000000000000000001|20240315", callaza_i_fixture.Value("SELECT \"U_CALLAZA_IBAN\" || '|' || \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
@@ -478,98 +481,15 @@ namespace CALLAZA.BANKA.Tests
                 Assert.Contains("sp_CALLAZA_AB_BulkVerifyBankAccounts", output);
                 Assert.Equal(reportsBefore + 1, Directory.GetFiles(reports, "HOBU_*.txt").Length);
             }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", null);
+                server.Stop();
+            }
 
             // the list loaded, as the form of the published accounts shows it
             callaza_i_fixture.Drive("menu CALLAZA_KB_OBUIban");
             Assert.Contains(vatId, callaza_i_fixture.Drive("print active"));
-        }
-
-        /// <summary>
-        /// The replacement of the financial administration's server: an HTTP listener on this
-        /// machine that serves the two published lists (zip files with the list's XML and schema),
-        /// each with one item of the VAT id given.
-        /// </summary>
-        private sealed class RegisterServer : IDisposable
-        {
-            private readonly System.Net.HttpListener callaza_i_listener = new System.Net.HttpListener();
-            private readonly Dictionary<string, byte[]> callaza_i_files = new Dictionary<string, byte[]>();
-
-            public RegisterServer(string vatId)
-            {
-                callaza_i_files["/ds_dph_iban.zip"] = List("ds_dph_iban", "ZoznamPlatitDPHIBAN", vatId, "SK3100000000000000000001");
-                callaza_i_files["/ds_dph_oud.zip"] = List("ds_dph_oud", "ZoznamPlatitDPHsOUD", vatId, "SK4381800000007000000001");
-                System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                Address = "http://localhost:" + port + "/";
-                callaza_i_listener.Prefixes.Add(Address);
-                callaza_i_listener.Start();
-                System.Threading.Thread serve = new System.Threading.Thread(Serve) { IsBackground = true };
-                serve.Start();
-            }
-
-            public string Address { get; private set; }
-
-            public List<string> Requests { get; } = new List<string>();
-
-            private void Serve()
-            {
-                try
-                {
-                    while (callaza_i_listener.IsListening)
-                    {
-                        System.Net.HttpListenerContext context = callaza_i_listener.GetContext();
-                        string path = context.Request.Url.AbsolutePath;
-                        lock (Requests)
-                        {
-                            Requests.Add(path);
-                        }
-                        byte[] body;
-                        context.Response.StatusCode = callaza_i_files.TryGetValue(path, out body) ? 200 : 404;
-                        if (body != null)
-                        {
-                            context.Response.ContentType = "application/zip";
-                            context.Response.OutputStream.Write(body, 0, body.Length);
-                        }
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                    // the listener was stopped
-                }
-            }
-
-            private static byte[] List(string name, string root, string vatId, string iban)
-            {
-                string xsd = "<?xml version=\"1.0\" encoding=\"utf-8\"?><xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"" + root + "\"><xs:complexType><xs:sequence>"
-                    + "<xs:element name=\"ITEM\" minOccurs=\"0\" maxOccurs=\"unbounded\"><xs:complexType><xs:sequence><xs:element name=\"IC_DPH\" type=\"xs:string\"/>"
-                    + "<xs:element name=\"ICO\" type=\"xs:string\"/><xs:element name=\"IBAN\" type=\"xs:string\"/><xs:element name=\"NAZOV_SUBJEKTU\" type=\"xs:string\"/>"
-                    + "</xs:sequence></xs:complexType></xs:element></xs:sequence><xs:attribute name=\"DatumAktualizacieZoznamu\" type=\"xs:string\"/></xs:complexType></xs:element></xs:schema>";
-                string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><" + root + " DatumAktualizacieZoznamu=\"15032024\"><ITEM><IC_DPH>" + vatId + "</IC_DPH><ICO>12345678</ICO><IBAN>"
-                    + iban + "</IBAN><NAZOV_SUBJEKTU>Dodávateľ s.r.o.</NAZOV_SUBJEKTU></ITEM><ITEM><IC_DPH>SK0000000000</IC_DPH><ICO>1</ICO><IBAN>SK0000</IBAN><NAZOV_SUBJEKTU>Iný</NAZOV_SUBJEKTU></ITEM></" + root + ">";
-                using (MemoryStream zip = new MemoryStream())
-                {
-                    using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
-                    {
-                        foreach (KeyValuePair<string, string> entry in new Dictionary<string, string> { { name + ".xml", xml }, { name + ".xsd", xsd } })
-                        {
-                            using (StreamWriter writer = new StreamWriter(archive.CreateEntry(entry.Key).Open(), new System.Text.UTF8Encoding(false)))
-                            {
-                                writer.Write(entry.Value);
-                            }
-                        }
-                    }
-                    return zip.ToArray();
-                }
-            }
-
-            public void Dispose()
-            {
-                callaza_i_listener.Stop();
-                callaza_i_listener.Close();
-            }
         }
 
         #endregion

@@ -163,41 +163,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
     
-        // A published list as the financial administration's server gives it: a zip with the
-        // list's XML and its schema (the schema comes with the list).
-        private static byte[] ListZip(string name, string root, string date, string[][] items)
-        {
-            string xsd = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<xs:schema id=\"" + name + "\" xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">\n"
-                + "  <xs:element name=\"" + root + "\"><xs:complexType><xs:sequence>\n"
-                + "    <xs:element name=\"DatumAktualizacieZoznamu\" type=\"xs:string\"/>\n"
-                + "    <xs:element name=\"ITEM\" minOccurs=\"0\" maxOccurs=\"unbounded\"><xs:complexType><xs:sequence>\n"
-                + "      <xs:element name=\"IC_DPH\" type=\"xs:string\"/><xs:element name=\"ICO\" type=\"xs:string\"/>\n"
-                + "      <xs:element name=\"IBAN\" type=\"xs:string\"/><xs:element name=\"NAZOV_SUBJEKTU\" type=\"xs:string\"/>\n"
-                + "    </xs:sequence></xs:complexType></xs:element>\n  </xs:sequence></xs:complexType></xs:element>\n</xs:schema>\n";
-            System.Text.StringBuilder xml = new System.Text.StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<" + root + "><DatumAktualizacieZoznamu>" + date + "</DatumAktualizacieZoznamu>");
-            foreach (string[] item in items)
-            {
-                xml.Append("<ITEM><IC_DPH>" + item[0] + "</IC_DPH><ICO>" + item[1] + "</ICO><IBAN>" + item[2] + "</IBAN><NAZOV_SUBJEKTU>" + item[3] + "</NAZOV_SUBJEKTU></ITEM>");
-            }
-            xml.Append("</" + root + ">\n");
-            using (MemoryStream zip = new MemoryStream())
-            {
-                using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
-                {
-                    foreach (string[] entry in new[] { new[] { name + ".xml", xml.ToString() }, new[] { name + ".xsd", xsd } })
-                    {
-                        using (StreamWriter writer = new StreamWriter(archive.CreateEntry(entry[0]).Open()))
-                        {
-                            writer.Write(entry[1]);
-                        }
-                    }
-                }
-                return zip.ToArray();
-            }
-        }
-
         // 5. VAT payers' bank accounts: the lists are downloaded from the server named by the
-        // setting CALLAZA_FS_SERVER (here a small server of the test on this machine), unpacked and
+        // setting CALLAZA_FS_SERVER (here stubs/OutsideServers on a folder of the test), unpacked and
         // kept for the suppliers; then the accounts are checked by a stored procedure that is not
         // shipped: the job stops there with its error.
         [Fact]
@@ -210,18 +177,11 @@ namespace CALLAZA.LEGVYKAZY.Tests
             {
                 File.Delete(old);
             }
-            System.Collections.Generic.Dictionary<string, byte[]> files = new System.Collections.Generic.Dictionary<string, byte[]>();
-            files["/ds_dph_iban.zip"] = ListZip("ds_dph_iban", "ZoznamPlatitDPHIBAN", "15122026", new[] {
-                new[] { "SK2020000001", "11111111", "SK3112000000198742637541", "Dodavatel" },
-                new[] { "SK2020000099", "99999999", "SK0000000000000000000099", "Iny platitel" } });
-            files["/ds_dph_oud.zip"] = ListZip("ds_dph_oud", "ZoznamPlatitDPHsOUD", "15122026", new[] {
-                new[] { "SK2020000001", "11111111", "SK5581800000007000123456", "Dodavatel" } });
-            System.Net.HttpListener server = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_FS_SERVER", "/", context =>
-            {
-                byte[] body;
-                context.Response.StatusCode = files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
-                return body ?? new byte[0];
-            });
+            string folder = Path.Combine(Path.GetTempPath(), "callaza-register-legv");
+            CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_iban", "ZoznamPlatitDPHIBAN", "15122026",
+                new[] { "SK2020000001", "11111111", "SK3112000000198742637541", "Dodavatel" }, new[] { "SK2020000099", "99999999", "SK0000000000000000000099", "Iny platitel" });
+            CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_oud", "ZoznamPlatitDPHsOUD", "15122026", new[] { "SK2020000001", "11111111", "SK5581800000007000123456", "Dodavatel" });
+            System.Net.HttpListener server = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_FS_SERVER", "/", context => OutsideServers.Program.Answer(context.Request, context.Response, folder));
             try
             {
                 callaza_i_fixture.TakeOutput();

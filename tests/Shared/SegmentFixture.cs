@@ -145,6 +145,36 @@ namespace CALLAZA.Tests
             return server;
         }
 
+        /// <summary>
+        /// Writes a list of VAT payers' accounts into the folder as the financial administration
+        /// publishes it: name.zip with name.xml (the root with the list's date, an ITEM of IC_DPH,
+        /// ICO, IBAN, NAZOV_SUBJEKTU for each item) and its schema name.xsd. The replacement of
+        /// the outside servers (stubs/OutsideServers) serves it and answers searches from it.
+        /// </summary>
+        public static void PublishedList(string folder, string name, string root, string date, params string[][] items)
+        {
+            string xsd = "<?xml version=\"1.0\" encoding=\"utf-8\"?><xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"" + root + "\"><xs:complexType><xs:sequence>"
+                + "<xs:element name=\"ITEM\" minOccurs=\"0\" maxOccurs=\"unbounded\"><xs:complexType><xs:sequence><xs:element name=\"IC_DPH\" type=\"xs:string\"/>"
+                + "<xs:element name=\"ICO\" type=\"xs:string\"/><xs:element name=\"IBAN\" type=\"xs:string\"/><xs:element name=\"NAZOV_SUBJEKTU\" type=\"xs:string\"/>"
+                + "</xs:sequence></xs:complexType></xs:element></xs:sequence><xs:attribute name=\"DatumAktualizacieZoznamu\" type=\"xs:string\"/></xs:complexType></xs:element></xs:schema>";
+            StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><" + root + " DatumAktualizacieZoznamu=\"" + date + "\">");
+            foreach (string[] item in items)
+            {
+                xml.Append("<ITEM><IC_DPH>" + item[0] + "</IC_DPH><ICO>" + item[1] + "</ICO><IBAN>" + item[2] + "</IBAN><NAZOV_SUBJEKTU>" + item[3] + "</NAZOV_SUBJEKTU></ITEM>");
+            }
+            Directory.CreateDirectory(folder);
+            using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(File.Create(Path.Combine(folder, name + ".zip")), System.IO.Compression.ZipArchiveMode.Create))
+            {
+                foreach (string[] entry in new[] { new[] { name + ".xml", xml + "</" + root + ">" }, new[] { name + ".xsd", xsd } })
+                {
+                    using (StreamWriter writer = new StreamWriter(archive.CreateEntry(entry[0]).Open(), new UTF8Encoding(false)))
+                    {
+                        writer.Write(entry[1]);
+                    }
+                }
+            }
+        }
+
         /// <summary>Closes every open form of the client, the last opened first.</summary>
         public void CloseForms()
         {

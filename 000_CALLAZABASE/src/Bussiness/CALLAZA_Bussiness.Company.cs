@@ -440,9 +440,11 @@ namespace CALLAZA.Base.Bussiness
         /// </summary>
         public System.Data.DataTable m_CallWebServiceGET(string callaza_a_sBaseUrl, string callaza_a_sPath, string callaza_a_sQuery, string callaza_a_sRoot, string callaza_a_sTable, ref string callaza_a_sErrMsg)
         {
+            // the callers read an empty error text as a successful call
+            callaza_a_sErrMsg = "";
             try
             {
-                string callaza_l_sUrl = callaza_a_sBaseUrl + callaza_a_sPath + (string.IsNullOrEmpty(callaza_a_sQuery) ? "" : "?" + callaza_a_sQuery);
+                string callaza_l_sUrl = callaza_a_sBaseUrl + callaza_a_sPath + (string.IsNullOrEmpty(callaza_a_sQuery) ? "" : "?" + callaza_a_sQuery.TrimStart('?'));
                 byte[] callaza_l_baJson;
                 using (WebClient callaza_l_web = new WebClient())
                 {

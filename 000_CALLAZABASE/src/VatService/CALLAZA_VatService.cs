@@ -9,7 +9,7 @@ namespace CALLAZA.Base.VatService
     /// <summary>
     /// Checks a VAT registration number at the EU VAT number service (its checkVat SOAP call).
     /// The service address comes from the setting CALLAZA_VAT_SERVICE_URL (default: this
-    /// machine, http://localhost/checkVatService).
+    /// machine, http://localhost:8180/checkVatService).
     /// </summary>
     public class CALLAZA_VatService
     {
@@ -18,7 +18,7 @@ namespace CALLAZA.Base.VatService
             get
             {
                 string callaza_l_sUrl = Environment.GetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL");
-                return string.IsNullOrEmpty(callaza_l_sUrl) ? "http://localhost/checkVatService" : callaza_l_sUrl;
+                return string.IsNullOrEmpty(callaza_l_sUrl) ? "http://localhost:8180/checkVatService" : callaza_l_sUrl;
             }
         }
 
