@@ -175,6 +175,44 @@ namespace CALLAZA.Tests
             }
         }
 
+        /// <summary>
+        /// The partner account check of an add-on's hook on the client's partner form (134): a
+        /// supplier (card code, VAT id) with two accounts, of which the register publishes the first
+        /// (stubs/OutsideServers on a folder with the published list, setting CALLAZA_FS_API_SERVER).
+        /// The form's button is behind the module check OBU, which no module passes here: it is added
+        /// by the hook's own method, as its form-load handler does behind the check, and clicked.
+        /// check gets the click's output while the supplier's rows are still there.
+        /// </summary>
+        public void PartnerAccountCheck(CALLAZA.Base.AddOn.CALLAZA_AddOn addOn, string button, string supplier, string vatId, string published, string other, Action<string> check)
+        {
+            Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES (@p0, 'Dodávateľ s.r.o.', 'S', @p1)", supplier, vatId);
+            int entry = int.Parse(Value("SELECT COALESCE(MAX(\"AbsEntry\"), 0) + 1 FROM \"OCRB\""), CultureInfo.InvariantCulture);
+            Exec("INSERT INTO \"OCRB\" (\"AbsEntry\", \"CardCode\", \"Country\", \"Account\", \"IBAN\") VALUES (@p0, @p1, 'SK', @p2, @p2), (@p0 + 1, @p1, 'SK', @p3, @p3)", entry, supplier, published, other);
+            string folder = Path.Combine(Path.GetTempPath(), "callaza-register-" + supplier);
+            PublishedList(folder, "ds_dph_iban", "ZoznamPlatitDPHIBAN", "01042026", new[] { vatId, "12345678", published, "Dodávateľ s.r.o." }, new[] { "SK2000000000", "1", other, "Iný" });
+            System.Net.HttpListener server = LocalServer("CALLAZA_FS_API_SERVER", "/api/data/", context => OutsideServers.Program.Answer(context.Request, context.Response, folder));
+            try
+            {
+                string uid = "F134_" + supplier;
+                string xml = "<Application><forms><action type=\"add\"><form FormType=\"134\" type=\"0\" uid=\"" + uid + "\" title=\"Partner\" mode=\"1\"><items><action type=\"add\">"
+                    + "<item uid=\"1\" type=\"4\" left=\"5\" top=\"350\" width=\"65\" height=\"20\"><specific caption=\"OK\"/></item><item uid=\"2\" type=\"4\" left=\"75\" top=\"350\" width=\"65\" height=\"20\"><specific caption=\"Zrušiť\"/></item>"
+                    + "<item uid=\"5\" type=\"16\" left=\"5\" top=\"5\" width=\"80\" height=\"15\"><specific/></item></action></items></form></action></forms></Application>";
+                App.LoadBatchActions(ref xml);
+                Drive("set " + uid + " 5 " + supplier, "mode " + uid + " ok");
+                object hook = typeof(CALLAZA.Base.AddOn.CALLAZA_AddOn).GetField("callaza_i_clsSapForm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(addOn);
+                hook.GetType().GetMethod("m_CreateButtonOverIBAN", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(hook, new object[] { new SAPbouiCOM.ItemEvent { FormUID = uid, FormTypeEx = "134" } });
+                check(Drive("click " + uid + " " + button));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_FS_API_SERVER", null);
+                server.Stop();
+                CloseForms();
+                Exec("DELETE FROM \"OCRB\" WHERE \"CardCode\" = @p0", supplier);
+                Exec("DELETE FROM \"OCRD\" WHERE \"CardCode\" = @p0", supplier);
+            }
+        }
+
         /// <summary>Closes every open form of the client, the last opened first.</summary>
         public void CloseForms()
         {
