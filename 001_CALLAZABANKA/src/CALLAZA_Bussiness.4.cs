@@ -191,8 +191,11 @@ namespace CALLAZA.BANKA {
 						callaza_i_tFHIVThread = new Thread(CALLAZA_m_Thread_BulkInternalReconciliations);
 						callaza_i_tFHIVThread.Start();
 					}
-					// The last worker is not waited for before the progress form closes; the
-					// finally block aborts it if it is still running.
+					// The last worker ends before the progress form that it writes to is closed.
+					if (callaza_i_tFHIVThread != null) {
+						while (callaza_i_tFHIVThread.IsAlive)
+							System.Threading.Thread.Sleep(100);
+					}
 					callaza_i_clsFDBGND.CALLAZA_p_SboForm.Close();
 					CALLAZA_m_BlokujFaktor(callaza_a_sboForm, callaza_a_sDocEntry, false);
 					if (callaza_i_bFHIVCanceled) {

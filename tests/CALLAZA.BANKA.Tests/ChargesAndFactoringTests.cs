@@ -122,10 +122,29 @@ namespace CALLAZA.BANKA.Tests
                 callaza_i_fixture.Drive("menu CALLAZA_KB_Faktor", "menu 1291", "click active CALLAZA_BALL");
                 SAPbouiCOM.Matrix lines = (SAPbouiCOM.Matrix)App.Forms.ActiveForm.Items.Item("CALLAZA_M").Specific;
                 Assert.True(((SAPbouiCOM.CheckBox)lines.Columns.Item("Col9").Cells.Item(1).Specific).Checked);
-                // the marked form stays in OK mode: "Zaúčtovať" checks the block (query 81) and asks;
-                // declined, the document is unblocked again (query 82)
-                output = callaza_i_fixture.Drive("answer 2", "click active CALLAZA_BHIV");
-                Assert.Contains(callaza_i_fixture.Text("CALLAZA_Bussiness", "CALLAZA_m_BulkInternalReconciliations_03"), output);
+                // the marked form stays in OK mode: "Zaúčtovať" asks; "Áno" blocks the document (its
+                // flag shown on the form as it closes), counts the lines on the progress form (its last
+                // line's worker done before it closes) and unblocks the document at the end
+                List<string> seen = new List<string>();
+                SAPbouiCOM._IApplicationEvents_ItemEventEventHandler handler = (string uid, ref SAPbouiCOM.ItemEvent pVal, out bool bubble) =>
+                {
+                    bubble = true;
+                    if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_FORM_CLOSE && pVal.BeforeAction && pVal.FormTypeEx == "CALLAZA_FDFAKT")
+                        seen.Add(((SAPbouiCOM.CheckBox)App.Forms.Item(uid).Items.Item("CALLAZA_EBLK").Specific).Checked + " " + callaza_i_fixture.Value("SELECT \"U_Blk\" FROM \"@WELRILIO_BFAKT\" WHERE \"DocEntry\" = @p0", entry));
+                    if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_FORM_CLOSE && pVal.BeforeAction && pVal.FormTypeEx == "CALLAZA_FDBGND")
+                        seen.Add(((SAPbouiCOM.EditText)App.Forms.Item(uid).Items.Item("CALLAZA_EPB").Specific).Value);
+                };
+                App.ItemEvent += handler;
+                try
+                {
+                    output = callaza_i_fixture.Drive("answer 1", "click active CALLAZA_BHIV");
+                }
+                finally
+                {
+                    App.ItemEvent -= handler;
+                }
+                Assert.Equal(new[] { "True Y", "1/1" }, seen);
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_Bussiness", "CALLAZA_m_BulkInternalReconciliations_04").Replace("%par1%", "\n") + entry, output.Replace("\r", ""));
                 Assert.Equal("N", callaza_i_fixture.Value("SELECT \"U_Blk\" FROM \"@WELRILIO_BFAKT\" WHERE \"DocEntry\" = @p0", entry));
             }
             finally

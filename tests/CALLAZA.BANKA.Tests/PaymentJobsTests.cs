@@ -305,6 +305,10 @@ namespace CALLAZA.BANKA.Tests
 
             Continue(fvpzp);
             Assert.Equal("CALLAZA_FDPZP", App.Forms.ActiveForm.TypeEx);
+            // each column under the title of what the order reads from it
+            output = callaza_i_fixture.Drive("print active");
+            Assert.Contains("Col5 (VS) | Col6 (KS) | Col7 (ŠS)", output);
+            Assert.Contains("Col10 (Kód banky)", output);
             // the payee typed in, without his account: refused with the reason of the row
             output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col3 1 Test payee",
                 "cell active CALLAZA_MFakt Col10 1 1100|SK",
