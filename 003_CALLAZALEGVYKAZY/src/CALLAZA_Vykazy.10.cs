@@ -315,10 +315,7 @@ namespace CALLAZA.LEGVYKAZY
 										{
 											if (sNumValNoDecimal == "Y")
 											{
-												// The integer part is taken from the dot onward; a
-												// value with no dot gives -1 and Substring throws.
-												int iDecimalPointPosition = callaza_i_sValue.IndexOf(".");
-												callaza_i_sValue = callaza_i_sValue.Substring(0, iDecimalPointPosition);
+												callaza_i_sValue = callaza_i_sValue.Split('.')[0];
 											}
 											else
 											{
@@ -574,8 +571,7 @@ namespace CALLAZA.LEGVYKAZY
 									{
 										if (sNumValNoDecimal == "Y")
 										{
-											int iDecimalPointPosition = callaza_i_sValue.IndexOf(".");
-											callaza_i_sValue = callaza_i_sValue.Substring(0, iDecimalPointPosition);
+											callaza_i_sValue = callaza_i_sValue.Split('.')[0];
 										}
 										else
 										{

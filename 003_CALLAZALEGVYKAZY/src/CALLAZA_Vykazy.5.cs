@@ -357,12 +357,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 if (callaza_l_sNumber_1 == "Y")
                                                 {
-                                                    // The integer part is kept by cutting at the dot. A
-                                                    // value without a dot gives IndexOf -1, and
-                                                    // Substring then throws.
-                                                    int zIndex = callaza_i_sValue.IndexOf(".");
-
-                                                    callaza_i_sValue = callaza_i_sValue.Substring(0, zIndex);
+                                                    callaza_i_sValue = callaza_i_sValue.Split('.')[0];
                                                 }
                                                 else
                                                 {
@@ -682,9 +677,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (callaza_l_sNumber_1 == "Y")
                                         {
-                                            int zIndex = callaza_i_sValue.IndexOf(".");
-
-                                            callaza_i_sValue = callaza_i_sValue.Substring(0, zIndex);
+                                            callaza_i_sValue = callaza_i_sValue.Split('.')[0];
                                         }
                                         else
                                         {

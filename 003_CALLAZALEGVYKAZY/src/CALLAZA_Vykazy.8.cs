@@ -655,11 +655,7 @@ namespace CALLAZA.LEGVYKAZY
 												{
 													if (sIsNumNoDecimal == "Y")
 													{
-														// Cutting the decimals assumes a "." is present.
-														// Without one, IndexOf returns -1 and Substring
-														// throws.
-														int		sDotPos	= callaza_i_sValue.IndexOf(".");
-														callaza_i_sValue			= callaza_i_sValue.Substring(0, sDotPos);
+														callaza_i_sValue			= callaza_i_sValue.Split('.')[0];
 													}
 													else
 													{
