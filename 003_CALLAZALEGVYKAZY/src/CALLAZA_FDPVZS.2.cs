@@ -873,8 +873,9 @@ namespace CALLAZA.LEGVYKAZY
 
                             // The QUAMEZO report name is the template name with spaces removed, e.g.
                             // "QUAMEZO VYSLEDOVKA CZ 2018" gives "AB1AVYSLEDOVKACZ2018". The location
-                            // field keeps its previous value.
+                            // is set on every run, as in the other branch.
                             this.callaza_i_sNameRpt = callaza_a_sTemplateVysledovka.Replace(" ", "");
+                            this.callaza_i_sLocation = "Vysledovka";
                         }
 
                         // The parameters are stored in fields because the print thread reads them.
