@@ -904,16 +904,16 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_m_GetValuesPVZS(CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
                 }
 
+                // The edited value goes into the result row before the pass starts, so
+                // printing and saving see the typed number even when nothing depends on it.
+                callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 // With no dependency rows nothing is recalculated. The form is then neither frozen
                 // nor unfrozen, and the status bar text is left as it was.
                 if (callaza_i_dtValuesPVZS != null && callaza_i_dtValuesPVZS.Rows.Count > 0)
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
-
-                    // The edited value goes into the result row before the pass starts, so
-                    // printing and saving see the typed number even when nothing depends on it.
-                    callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
                     //predchadzajuci stlpec pre dany typ - pouziva sa pri A9 a 94
                     if (callaza_lt_sTyp == "1" || callaza_lt_sTyp == "2" || callaza_lt_sTyp == "3" || callaza_lt_sTyp == "4" || callaza_lt_sTyp == "9" || callaza_lt_sTyp == "A")
@@ -923,8 +923,8 @@ namespace CALLAZA.LEGVYKAZY
                         // matched against this prefix.
                         callaza_lt_arrItemIN.Add(callaza_a_sItemUID.Substring(0, 12));
 						// The previous column starts as the edited column itself. So for rows 994
-						// and 995 the separate absolute-value total is written to this same
-						// column.
+						// and 995 the separate absolute-value total is not written over the
+						// column's own total.
 						callaza_lt_sColPredchadzajuci = callaza_lt_sTyp;
                     }
 
@@ -986,7 +986,7 @@ namespace CALLAZA.LEGVYKAZY
                                 callaza_lt_decimalValueOUT = 0;
 
                                 //prepocet 94 zavisi od 95
-                                if (callaza_lt_oDataRow["ItemOUT"].ToString() == "CALLAZA_E994" || callaza_lt_oDataRow["ItemOUT"].ToString() == "CALLAZA_E995" && callaza_lt_sTyp != callaza_lt_sColPredchadzajuci)
+                                if ((callaza_lt_oDataRow["ItemOUT"].ToString() == "CALLAZA_E994" || callaza_lt_oDataRow["ItemOUT"].ToString() == "CALLAZA_E995") && callaza_lt_sTyp != callaza_lt_sColPredchadzajuci)
                                 {
                                     CALLAZA_p_Items[callaza_lt_oDataRow["ItemOUT"].ToString() + callaza_lt_sColPredchadzajuci].CALLAZA_p_ValueConverted = callaza_lt_decimalValueCol.ToString();									
                                     callaza_i_drResultVykazZiSt[callaza_lt_oDataRow["ItemOUT"].ToString() + callaza_lt_sColPredchadzajuci] = (double)callaza_lt_decimalValueCol;
