@@ -796,6 +796,10 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_m_GetValuesPSU(this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                 }
+                // The edited value goes into the cached row first, so that later totals and
+                // printing see it.
+                this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+
                 if (this.callaza_i_dtValuesPSU != null && this.callaza_i_dtValuesPSU.Rows.Count > 0)
                 {
                     // nastavi sa status bar
@@ -804,9 +808,6 @@ namespace CALLAZA.LEGVYKAZY
                     // the loop, the form stays frozen.
                     this.CALLAZA_p_SboForm.Freeze(true);
                     alVykazRiadokTmp.Add(callaza_a_sItemUID);
-                    // The edited value goes into the cached row first, so that later totals and
-                    // printing see it.
-                    this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
                     //azda interne dopocitanie riadkov na zaklade der. prac.
                     if (callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2")
                     {

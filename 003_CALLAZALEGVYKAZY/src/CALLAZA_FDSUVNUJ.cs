@@ -952,6 +952,10 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_m_GetValuesPSU(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                 }
 
+                // The edited value goes into the result row before the dependent rows are
+                // computed from the form items.
+                callaza_i_drResultSuvaha[callaza_a_sItemUID] = (CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted);
+
                 if (callaza_i_dtValuesPSU != null && callaza_i_dtValuesPSU.Rows.Count > 0)
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"),
@@ -960,9 +964,6 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboForm.Freeze(true);
 
                     alParametresSP.Add(callaza_a_sItemUID); //Zadané ItemUID polozky, ktora sa upravila a je zdrojom pre z nej sa volajúci prepocet na vsetky ostatné naviazané polozky
-                    // The edited value goes into the result row before the dependent rows are
-                    // computed from the form items.
-                    callaza_i_drResultSuvaha[callaza_a_sItemUID] = (CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted);
 
                     #region Prepocet Sumacnych riadkov
                     // An edit in column 1 or 2 first updates the same row's difference. The

@@ -992,6 +992,10 @@ namespace CALLAZA.LEGVYKAZY
                 // Ak nie su zadefinovane values tak load
                 if (!this.callaza_i_bValuesPSU) this.CALLAZA_m_GetValuesPSU(this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
 
+                // The form value is copied into the result row first, so later sums read the
+                // same number that the form displays.
+                this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+
                 if (this.callaza_i_dtValuesPSU != null && this.callaza_i_dtValuesPSU.Rows.Count > 0)
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
@@ -999,9 +1003,6 @@ namespace CALLAZA.LEGVYKAZY
 
                     // Naplnenie arraylistu s hodnotami itemov ktore sa prepocitali
                     arsS.Add(callaza_a_sItemUID);
-                    // The form value is copied into the result row first, so later sums read the
-                    // same number that the form displays.
-                    this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
 
                     // Nastavit item s prefixom
                     sItemCOut = callaza_a_sItemUID.Substring(0, 8);

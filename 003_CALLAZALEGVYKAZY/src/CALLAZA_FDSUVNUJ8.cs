@@ -994,15 +994,16 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_m_GetValuesPSU(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                 }
 
+				// The edited value goes into the result row first, so printing and the later
+				// sums read the user's figure and not the ledger figure.
+				callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
 				if(callaza_i_dtValuesPSU != null && callaza_i_dtValuesPSU.Rows.Count > 0)
 				{
 					this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 					this.CALLAZA_p_SboForm.Freeze(true);
 					
 					arlItemUID.Add(callaza_a_sItemUID);
-					// The edited value goes into the result row first, so printing and the later
-					// sums read the user's figure and not the ledger figure.
-					callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 					
 					// The first twelve characters identify the row without its column suffix. They
 					// are used to look up whether this row is itself a computed output.

@@ -723,6 +723,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_m_GetValuesPSU(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                 }
+                //Zapis editovanu hodnotu do datarow pre opatovny export
+                callaza_i_drResultSuvaha[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 if (callaza_i_dtValuesPSU != null && callaza_i_dtValuesPSU.Rows.Count > 0)
                 {
                     //Nastavenie Statusbar a zablokovania formulara
@@ -733,8 +736,6 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboForm.Freeze(true);
                     //Pridanie zmenenej bunky do zoznamu prepoctov
                     callaza_Cube1.Add(callaza_a_sItemUID);
-                    //Zapis editovanu hodnotu do datarow pre opatovny export
-                    callaza_i_drResultSuvaha[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
                     //Nacitanie ItemOUT podla zmenenej bunky
                     callaza_s1 = callaza_a_sItemUID.Substring(0, 8);
                     //Vypocet Firemna mena - Systemova mena = Rozdiel SyM alebo Systemova mena - Firemna mena = Rozdiel FM

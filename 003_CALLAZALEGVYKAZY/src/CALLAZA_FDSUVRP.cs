@@ -817,15 +817,16 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_m_GetValuesPSU(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                 }
 
+                // The edited value is stored first, so that printing sees it even when no
+                // total depends on it.
+                callaza_i_drResultSuvaha[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 if (callaza_i_dtValuesPSU != null && callaza_i_dtValuesPSU.Rows.Count > 0)
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
 
                     lc_ItemUIDForChange.Add(callaza_a_sItemUID);
-                    // The edited value is stored first, so that printing sees it even when no
-                    // total depends on it.
-                    callaza_i_drResultSuvaha[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
                     // hodnoty riadkov 003
                     lc_sRowCalc5 = callaza_a_sItemUID.Substring(0, 12);

@@ -1029,6 +1029,11 @@ namespace CALLAZA.LEGVYKAZY
                 if (callaza_i_bValuesPSU == false)
                     CALLAZA_m_GetValuesPSU(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
 
+                // The edited cell is stored in the result row before anything else, so that
+                // the printed and saved output already holds the new value when its dependants
+                // are summed.
+                callaza_i_drResultSuvaha[callaza_a_sItemUID] =  base.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 if (callaza_i_dtValuesPSU != null && callaza_i_dtValuesPSU.Rows.Count > 0)
                 {
 
@@ -1036,11 +1041,7 @@ namespace CALLAZA.LEGVYKAZY
                         "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     base.CALLAZA_p_SboForm.Freeze(true);
 
-                    // The edited cell is stored in the result row before anything else, so that
-                    // the printed and saved output already holds the new value when its dependants
-                    // are summed.
                     Alist.Add(callaza_a_sItemUID);
-                    callaza_i_drResultSuvaha[callaza_a_sItemUID] =  base.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
                     string sItemOUT;
 

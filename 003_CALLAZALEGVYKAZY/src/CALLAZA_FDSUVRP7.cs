@@ -881,6 +881,10 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_m_GetValuesPSU(this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                 }
+                // The edited value goes into the result row before any total is computed, so
+                // export and print see it even when no rule depends on it.
+                this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 // When the procedure failed or returned no rows, nothing is recalculated and only
                 // the edited value has been kept.
                 if (this.callaza_i_dtValuesPSU != null && this.callaza_i_dtValuesPSU.Rows.Count > 0)
@@ -891,9 +895,6 @@ namespace CALLAZA.LEGVYKAZY
                     // released only after all waves are done.
                     this.CALLAZA_p_SboForm.Freeze(true);
                     callaza_l_alItemUID.Add(callaza_a_sItemUID);
-                    // The edited value goes into the result row before any total is computed, so
-                    // export and print see it even when no rule depends on it.
-                    this.callaza_i_drResultSuvaha[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
                     //3,4,7,8
                     callaza_l_sSumacnaPol = callaza_a_sItemUID.Substring(0, 12);
                     // This handles an item in column 1 or 2 that is not itself a total. Its

@@ -655,12 +655,13 @@ namespace CALLAZA.LEGVYKAZY
 				// not fetch it; if the stored procedure fails, the table stays null and nothing is
 				// recalculated.
 				if(!callaza_i_bValuesPVZS) CALLAZA_m_GetValuesPVZS(CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
+            //aktualizácia dátasetu
+            callaza_i_drResultVykazZiSt[callaza_a_sItemUID]=CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+
             if(callaza_i_dtValuesPVZS!=null && callaza_i_dtValuesPVZS.Rows.Count>0)
             {
                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,"CALLAZA_LOAD","CALLAZA_m_LoadingBegin_03"),BoMessageTime.bmt_Medium,BoStatusBarMessageType.smt_Warning);
                CALLAZA_p_SboForm.Freeze(true);
-               //aktualizácia dátasetu
-               callaza_i_drResultVykazZiSt[callaza_a_sItemUID]=CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
 
                if(callaza_loc_strItemSub3_4_A_9=="1" || callaza_loc_strItemSub3_4_A_9=="2" ||
                   callaza_loc_strItemSub3_4_A_9=="3" || callaza_loc_strItemSub3_4_A_9=="4" ||

@@ -921,6 +921,9 @@ namespace CALLAZA.LEGVYKAZY
 					this.CALLAZA_m_GetValuesPVZS(this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
 				}
 
+				// nastavenie hodnoty
+				this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
 				// ak existujú r7adky z Parametrov
 				if (this.callaza_i_dtValuesPVZS != null && this.callaza_i_dtValuesPVZS.Rows.Count > 0)
 				{
@@ -929,9 +932,6 @@ namespace CALLAZA.LEGVYKAZY
 
 					// zamrznutie formulára
 					this.CALLAZA_p_SboForm.Freeze(true);
-
-					// nastavenie hodnoty
-					this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
 					if (sFieldName == "1" || sFieldName == "2" || sFieldName == "3" || sFieldName == "4" || sFieldName == "9" || sFieldName == "A")
 					{

@@ -836,6 +836,11 @@ namespace CALLAZA.LEGVYKAZY
 					this.CALLAZA_m_GetValuesPVZS(this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
 				}
 
+				// The edited value is stored in the result row before the walk, because later
+				// passes read sibling cells from the form items while the printed and saved
+				// output reads from this row.
+				callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+
 				if (callaza_i_dtValuesPVZS != null && callaza_i_dtValuesPVZS.Rows.Count > 0)
 				{
 					//v priebehu
@@ -843,10 +848,6 @@ namespace CALLAZA.LEGVYKAZY
 
 					// Nastavenie formularu do stavu cakania
 					this.CALLAZA_p_SboForm.Freeze(true);
-					// The edited value is stored in the result row before the walk, because later
-					// passes read sibling cells from the form items while the printed and saved
-					// output reads from this row.
-					callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
 					if (sItemInUID == "1" || sItemInUID == "2" || sItemInUID == "3" || sItemInUID == "4" || sItemInUID == "9" || sItemInUID == "A")
 					{
 						arWhere.Add(callaza_a_sItemUID.Substring(0, 8));

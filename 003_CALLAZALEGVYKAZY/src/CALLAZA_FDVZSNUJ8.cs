@@ -880,14 +880,15 @@ namespace CALLAZA.LEGVYKAZY
                 if (!this.callaza_i_bValuesPVZS)
                 { this.CALLAZA_m_GetValuesPVZS(CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS); }
 
+                // The edited value is written into the result row first, because the report
+                // and later saves read from this row, not from the form.
+                this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 if (this.callaza_i_dtValuesPVZS != null && callaza_i_dtValuesPVZS.Rows.Count > 0)
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Success);
 
                     this.CALLAZA_p_SboForm.Freeze(true);
-                    // The edited value is written into the result row first, because the report
-                    // and later saves read from this row, not from the form.
-                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
                     // Only column suffixes 1, 2, 3, 4, 9 and A take part in recalculation. For any
                     // other suffix only the edited value is stored, the list stays empty and the

@@ -1002,14 +1002,14 @@ namespace CALLAZA.LEGVYKAZY
                 }
 
 
+                // The edited value is written into the result row before the totals are
+                // computed, so the sums read the new value.
+                this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+
                 if (this.callaza_i_dtValuesPVZS != null && this.callaza_i_dtValuesPVZS.Rows.Count > 0)
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
-
-                    // The edited value is written into the result row before the totals are
-                    // computed, so the sums read the new value.
-                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
 
                     // Only the known column suffixes start a propagation. For any other suffix the
                     // list stays empty and only the edited cell is stored.
@@ -1075,9 +1075,10 @@ namespace CALLAZA.LEGVYKAZY
                                 this.callaza_i_drResultVykazZiSt[callaza_lc_sPocetnyItem] = (double)callaza_lc_dSucet;
                                 callaza_lc_dSucet = 0;
 
-                                // The second sum is written to the column of the edited item. It
-                                // is then reset so the next total starts again from zero.
-                                if (callaza_lc_drKonfig["ItemOUT"].ToString() == "CALLAZA_E994" || (callaza_lc_drKonfig["ItemOUT"].ToString() == "CALLAZA_E995" && callaza_lc_Stlpec != callaza_lc_sIndex))
+                                // The second sum of rows 994 and 995 is written to the previous
+                                // column when that differs from the edited one. It is then reset
+                                // so the next total starts again from zero.
+                                if ((callaza_lc_drKonfig["ItemOUT"].ToString() == "CALLAZA_E994" || callaza_lc_drKonfig["ItemOUT"].ToString() == "CALLAZA_E995") && callaza_lc_Stlpec != callaza_lc_sIndex)
                                 {
                                     this.CALLAZA_p_Items.Item(callaza_lc_drKonfig["ItemOUT"].ToString() + callaza_lc_sIndex).CALLAZA_p_ValueConverted = callaza_lc_dSucet1.ToString();
                                     this.callaza_i_drResultVykazZiSt[callaza_lc_drKonfig["ItemOUT"].ToString() + callaza_lc_sIndex] = (double)callaza_lc_dSucet1;

@@ -720,14 +720,14 @@ namespace CALLAZA.LEGVYKAZY
 				if (!this.callaza_i_bValuesPVZS)
 					CALLAZA_m_GetValuesPVZS(this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
 
+				//--- Ulozi hodnotu do results DataTable
+				callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = base.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
 				if (callaza_i_dtValuesPVZS != null && callaza_i_dtValuesPVZS.Rows.Count > 0)
 				{
 					//--- Informovanie in statusbar-e o vykonavani procesoru
 					base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 					CALLAZA_p_SboForm.Freeze(true);
-
-					//--- Ulozi hodnotu do results DataTable
-					callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = base.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
 					// The trailing character of the edited item decides which section starts the
 					// walk: 1-4, 9 and A start in section A, 5, 6, B and C start in section B, and

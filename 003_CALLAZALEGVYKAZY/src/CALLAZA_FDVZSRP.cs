@@ -833,15 +833,15 @@ namespace CALLAZA.LEGVYKAZY
 					CALLAZA_m_GetValuesPVZS(this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
 				}
 					
+				// The edited value is stored in the result row first, so sums that read it see
+				// the new value.
+				callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
 				if ((callaza_i_dtValuesPVZS != null) && (callaza_i_dtValuesPVZS.Rows.Count > 0))
 				{
 					this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,"CALLAZA_LOAD","CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 					this.CALLAZA_p_SboForm.Freeze(true);						
 				
-					// The edited value is stored in the result row first, so sums that read it see
-					// the new value.
-					callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
-							
 					//Vyber položiek podľa typu prepísanej položky
 					switch (callaza_l_sCastTable)
 					{

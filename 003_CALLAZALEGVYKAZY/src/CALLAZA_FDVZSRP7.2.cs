@@ -879,15 +879,15 @@ namespace CALLAZA.LEGVYKAZY
           this.CALLAZA_m_GetValuesPVZS(this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
         }
 
+        // The edited value goes into the data row before any sum is built.
+        this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+
         if (this.callaza_i_dtValuesPVZS != null)
         {
           if (this.callaza_i_dtValuesPVZS.Rows.Count > 0)
           {
             this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
             this.CALLAZA_p_SboForm.Freeze(true);               
-
-            // The edited value goes into the data row before any sum is built.
-            this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
 
             if ((callaza_l_sMena == "1") || (callaza_l_sMena == "2") || (callaza_l_sMena == "3") || (callaza_l_sMena == "4") || (callaza_l_sMena == "9") || (callaza_l_sMena == "A"))
             {

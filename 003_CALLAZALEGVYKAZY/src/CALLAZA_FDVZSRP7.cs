@@ -907,6 +907,10 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_m_GetValuesPVZS(CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_TemplateVZS);
                 }
+                // The edited value is copied into the result row before totals are computed,
+                // so printing and saving see it even if recalculation stops partway.
+                callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
+
                 if (callaza_i_dtValuesPVZS != null && callaza_i_dtValuesPVZS.Rows.Count > 0)
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(
@@ -916,9 +920,6 @@ namespace CALLAZA.LEGVYKAZY
                     // Freeze is released only on the normal path. If anything throws, the form
                     // stays frozen.
                     CALLAZA_p_SboForm.Freeze(true);
-                    // The edited value is copied into the result row before totals are computed,
-                    // so printing and saving see it even if recalculation stops partway.
-                    callaza_i_drResultVykazZiSt[callaza_a_sItemUID] = CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_ValueConverted;
 
                     // Only these column suffixes take part in recalculation. Any other edited
                     // column is stored but triggers no totals.
