@@ -760,6 +760,7 @@ namespace CALLAZA.LEGVYKAZY
 							// name, for example "QUAMEZO ROZVAHA CZ 2018" becomes
 							// "AB1AROZVAHACZ2018".
 							callaza_i_sNameRpt = callaza_a_sTemplateSuvaha.Replace(" ","");
+							callaza_i_sLocation = "Rozvaha";
 						}
 
 						// The parameters are handed to the print thread through fields. Starting a

@@ -673,9 +673,10 @@ namespace CALLAZA.LEGVYKAZY
                             callaza_l_htParams.Add("Rozvaha@", callaza_l_sRozvahaVykaz);
                             callaza_l_htParams.Add("PredmetPodnikani", callaza_l_sPredmetPodnikania);
                             // Spaces are removed from the report name, so "QUAMEZO ROZVAHA CZ 2016"
-                            // opens report "AB1AROZVAHACZ2016". callaza_i_sLocation keeps whatever
-                            // it held before.
+                            // opens report "AB1AROZVAHACZ2016". callaza_i_sLocation is set on
+                            // every run, as in the other branch.
                             this.callaza_i_sNameRpt = callaza_a_sTemplateSuvaha.Replace(" ", "");
+                            this.callaza_i_sLocation = "Rozvaha";
                         }
 
                         // The parameters go into fields because the report thread cannot take

@@ -650,6 +650,7 @@ namespace CALLAZA.LEGVYKAZY
                             // Spaces are removed so the template name can be used as the report
                             // name.
                             callaza_i_sNameRpt = callaza_a_sTemplateVysledovka.Replace(" ", "");
+                            callaza_i_sLocation = "Vysledovka";
                         }
                         this.callaza_i_htParams = callaza_l_htParams;
 
