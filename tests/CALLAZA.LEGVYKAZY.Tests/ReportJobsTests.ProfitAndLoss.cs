@@ -108,8 +108,9 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // 5. The older statements of non-profit and ROPO units (NUJ 2006, NUJ with long-term
         // assets on summary accounts 2009, ROPO 2006), each with its own printer and schema: the
         // first page the form keeps (the year as its label's century and combo, the period from
-        // the parameter form), the rows' texts of its labels and the row's amounts in whole euros
-        // reach the report, which the renderer exports to a PDF.
+        // the parameter form), the rows' texts of its labels and the row's amounts in whole euros,
+        // with one edited on the form while the template's sums are not to be had, reach the
+        // report, which the renderer exports to a PDF.
         [Theory]
         [InlineData("CALLAZA_FDVZSNUJ", "vykazZiStNUJ2006sk_1", "CALLAZA_VykazZiStNUJ2006sk_1", @"\nData VykazZiStNUJ: 1 rows\n.*\n  (?:[^|]*\| ){2}20 \| 01 \| 2026 \| 12 \| 2026 \| (?:[^|]*\| ){3}44556677 \| Mesto \| ")]
         [InlineData("CALLAZA_FDVZSNUJ84", "vykazZiStNUJ2009sk_4", "CALLAZA_vykazZiStNUJ2009sk_4", @"\nData VykazZiStNUJ: 1 rows\n.*\n  (?:[^|]*\| ){4}01 \| 2026 \| 12 \| 2026 \| 02 \| 2025 \| 03 \| 2025 \| (?:[^|]*\| ){1}44556677 \| 2021111111 \| .* \| kontakt@mesto\.sk \| ")]
@@ -123,13 +124,13 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Open<CALLAZA.Base.Form.CALLAZA_Form>(formName, Parameters(template, true, result));
             string outputDir = OutputDir(template);
 
-            string output = Run("click active CALLAZA_BPRNT\n");
+            string output = Run("set active CALLAZA_E0012 -25\nclick active CALLAZA_BPRNT\n");
             Assert.Contains("[message] PDF je uložené, ale nedá sa otvoriť", output);
             string text = ReportExportTests.PdfText(Directory.GetFiles(outputDir, report + "0*.pdf").Single());
             Assert.Contains("\nReport: " + report + "\n", text);
             Assert.Matches(firstPage, text);
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Trzby z predaja tovaru \| 604 \| Naklady vynalozene na obstaranie predaneho tovaru \| 504 \|", text);
-            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -20 \|  \|  \| 3 \|", text);
+            Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -25 \|  \|  \| 3 \|", text);
         }
         // 5. Profit and loss (SK, 2003 and 2007): the same print as 2009 on their own forms and
         // templates (the FDF points at the template's PDF).
