@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
-    // Bank files (issue 10 item 2): CALLAZA_Bussiness.CALLAZA_m_CreateFileToBank, the business
+    // Bank files: CALLAZA_Bussiness.CALLAZA_m_CreateFileToBank, the business
     // object's own code that the payment jobs call, on a batch of two payment order lines that the
     // test puts in the database, for a payment method whose output directory is a folder of the test.
     // Every writer reads its batch rows (and its per-format totals), then asks the stored procedure

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
-    // Issue 28: the charges of a payment format that the payment forms ask for (BANKA's code list
+    // The charges of a payment format that the payment forms ask for (BANKA's code list
     // holds them for each such format), and the factoring lines not yet reconciled (their empty
     // reconciliation reads empty), each from the program's start as in PaymentJobsTests /
     // ContextMenuTests: the payment forms open behind the payment method's sub-module check (their

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
-    // Issue 18: BANKA's code list (CodeList/CodeList_<CLC>.xml, its version in the clversion rows of
+    // BANKA's code list (CodeList/CodeList_<CLC>.xml, its version in the clversion rows of
     // Resources/CALLAZA_Addon.xml), which the main add-on's upgrade imports into the valid-values
     // table, fills the combo boxes of the forms; the filters of the payment jobs list the company's
     // payment methods and currencies.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
-    // BANKA's jobs of issue 11 (cash desk, offsetting, factoring, prescribed prices, printing, JE
+    // BANKA's other jobs (cash desk, offsetting, factoring, prescribed prices, printing, JE
     // from a CSV file, reversal, VAT payers' bank accounts, settings and the smaller hooks), each
     // from the program's start: the add-on's menu handler, its forms and buttons, driven through
     // the client stand-in's host actions as a user would do it. The client's own forms (payments,

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
-    // BANKA's payment jobs of issue 10 (payment proposal, payment preparation, direct payment
+    // BANKA's payment jobs (payment proposal, payment preparation, direct payment
     // order, overview of payment batches, payment methods and formats, demo limits), each from the
     // program's start: the add-on's menu handler, its forms and buttons, driven through the client
     // stand-in's host actions as a user would do it.

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CALLAZA.BANKA.Tests
 {
-    // Issue 19: BANKA's jobs that stopped at a missing query or showed a bare message key.
+    // BANKA's jobs that stopped at a missing query or showed a bare message key.
     [Collection("BANKA")]
     public class QueriesAndTextsTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 12: LEGVYKAZY's settings, ledgers, books and client-form buttons, each driven as a user
+    // LEGVYKAZY's settings, ledgers, books and client-form buttons, each driven as a user
     // drives the client (the stand-in's host actions), from the menu handler or, behind the demo
     // check (no licence here), from the form the add-on's own loader makes.
     [Collection("LEGVYKAZY")]
@@ -50,7 +50,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 1. Settings: the menu opens CALLAZA_FDLVNAS (no demo check), OK saves the settings row.
+        // Settings: the menu opens CALLAZA_FDLVNAS (no demo check), OK saves the settings row.
         [Fact]
         public void SettingsAreSavedIntoTheSettingsRow()
         {
@@ -113,7 +113,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 2. General ledger and trial balance: the form computes the report's header and texts and
+        // General ledger and trial balance: the form computes the report's header and texts and
         // starts the report viewer, which first decrypts the report user's password: no key ships,
         // so the job stops there with the framework's error.
         [Theory]
@@ -127,7 +127,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
     
-        // 3. Open items per partner: the parameters form starts the computation (here in the
+        // Open items per partner: the parameters form starts the computation (here in the
         // background) through the stored procedure, which is not shipped: the job stops there.
         [Fact]
         public void OpenItemsStopAtTheirStoredProcedure()
@@ -139,7 +139,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
 
-        // 4. Cash journal: the journal's rows come from a stored procedure that is not shipped; the
+        // Cash journal: the journal's rows come from a stored procedure that is not shipped; the
         // print stops there with the procedure's error (code and text as the code joins them).
         [Fact]
         public void CashJournalStopsAtItsStoredProcedure()
@@ -150,7 +150,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
 
-        // 4. Bank statement and invoice book prints go to the report viewer, which stops at the
+        // Bank statement and invoice book prints go to the report viewer, which stops at the
         // report user's password (no key).
         [Theory]
         [InlineData("CALLAZA_FVBV", "click active CALLAZA_BPRNT")]
@@ -163,7 +163,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
     
-        // 5. VAT payers' bank accounts: the lists are downloaded from the server named by the
+        // VAT payers' bank accounts: the lists are downloaded from the server named by the
         // setting CALLAZA_FS_SERVER (here stubs/OutsideServers on a folder of the test), unpacked and
         // kept for the suppliers; then the accounts are checked by a stored procedure that is not
         // shipped: the job stops there with its error.
@@ -215,7 +215,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture.App.Forms.AddEx(new SAPbouiCOM.FormCreationParams { XmlData = xml });
         }
 
-        // 6. Client forms: the bank statement form (12000004) gets the button that starts
+        // Client forms: the bank statement form (12000004) gets the button that starts
         // fromSEPAtrans.exe from the add-ons' folder; without the program there, the user is told.
         [Fact]
         public void SepaButtonOnTheBankStatementFormNeedsTheProgram()
@@ -227,7 +227,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             CloseForms();
         }
 
-        // 6. Client forms: the incoming payment form (170) gets the cash voucher button; without a
+        // Client forms: the incoming payment form (170) gets the cash voucher button; without a
         // licence the demo check refuses the client-form hook, and the voucher is not printed.
         [Fact]
         public void CashVoucherButtonIsRefusedInDemoMode()

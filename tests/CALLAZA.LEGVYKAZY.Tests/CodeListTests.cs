@@ -3,7 +3,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 18: LEGVYKAZY's code list (CodeList/CodeList_<CLC>.xml, its version in the clversion rows
+    // LEGVYKAZY's code list (CodeList/CodeList_<CLC>.xml, its version in the clversion rows
     // of Resources/CALLAZA_Addon.xml), which the main add-on's upgrade imports into the report texts,
     // holds the texts of the open items in each language of the client.
     [Collection("LEGVYKAZY")]

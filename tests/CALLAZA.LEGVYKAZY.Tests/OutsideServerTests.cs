@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 27: LEGVYKAZY's the partner account check on the client's partner form (134) searches the register
+    // LEGVYKAZY's partner account check on the client's partner form (134) searches the register
     // (setting CALLAZA_FS_API_SERVER; here the replacement of the outside servers, stubs/OutsideServers)
     // for the supplier's VAT id and marks each of its accounts published or not (SegmentFixture.PartnerAccountCheck).
     [Collection("LEGVYKAZY")]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 26: the branch picker of the CZ balance sheet and P&L, and a value on a country tab of
+    // The branch picker of the CZ balance sheet and P&L, and a value on a country tab of
     // the settings, each driven as a user drives the client (the stand-in's host actions).
     [Collection("LEGVYKAZY")]
     public class PickerAndSettingsTests : IDisposable

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 19: LEGVYKAZY's jobs that stopped at a missing form file, a date field bound to no date
+    // LEGVYKAZY's jobs that stopped at a missing form file, a date field bound to no date
     // or a bare message key. The forms open through the add-on's own loader, as the menu handler
     // does behind its demo check (no licence here).
     [Collection("LEGVYKAZY")]

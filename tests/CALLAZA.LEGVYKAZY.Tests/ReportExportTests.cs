@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 5 (a report exported through the project's report code) and issue 12 job 6: the cash
+    // A report exported through the project's report code: the cash
     // voucher of the client's incoming payment form (170), printed as a PDF through
     // CALLAZA_TlacPrijmovyPD and CALLAZA_ReportPDF on the report renderer stand-in. Without a licence
     // the demo check refuses the form's button (BooksJobsTests); these tests start behind it: they

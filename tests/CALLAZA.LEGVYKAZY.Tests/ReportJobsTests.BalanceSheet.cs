@@ -7,13 +7,13 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // 5. The SK balance sheet's other detail forms: each is made through the add-on's loader with
+    // The SK balance sheet's other detail forms: each is made through the add-on's loader with
     // its parameter form as parent, given the template and the result row of the balance sheet's
     // procedure (not shipped), and does its own work: the FDF print, the XML for filing, saving and
     // loading again, and the PDF printers of the non-profit units' and public bodies' sheets.
     public partial class ReportJobsTests
     {
-        // 5. Balance sheet (SK, 2011): without rounding the print asks first (No prints nothing);
+        // Balance sheet (SK, 2011): without rounding the print asks first (No prints nothing);
         // the print fills the FDF beside a copy of the template's PDF, and the balance sheet is
         // written for electronic filing in whole euros from the template's _E map.
         [Fact]
@@ -80,7 +80,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return rows;
         }
 
-        // 5. Balance sheet (SK, 2011): a changed amount recomputes, by the template's summing
+        // Balance sheet (SK, 2011): a changed amount recomputes, by the template's summing
         // rules, its row's net column (column 1 less column 2) and the totals the row feeds
         // (row 3 = row 1 + row 2), their net column too.
         [Fact]
@@ -98,7 +98,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(500m, value("CALLAZA_E0021"));
         }
 
-        // 5. Balance sheet of non-profit units (SK, 2008): the detail form gives the printer the
+        // Balance sheet of non-profit units (SK, 2008): the detail form gives the printer the
         // first page it keeps, the rows' texts of its labels and the procedure's row; the printer
         // fills the data set of the template's schema (amounts in whole euros) and the report
         // renderer exports it to a PDF (its text in plain letters). A balance sheet saved to XML
@@ -133,7 +133,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  4000 \| -10 \|", ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_suvahaNUJ2008sk_1001.pdf")));
         }
 
-        // 5. Balance sheet of public bodies (SK, 2007): the form shows the rows' markings and texts
+        // Balance sheet of public bodies (SK, 2007): the form shows the rows' markings and texts
         // of the template's _p file, and the printer takes them, the rounding as the report's
         // parameter and the amounts in whole euros when rounded, as they are when not.
         [Fact]
@@ -160,7 +160,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1999\.9 \| (?:[^|]*\| ){6}-5\.5 \|", text);
         }
 
-        // 5. Balance sheets (SK, 2003 and 2007): each prints its FDF filled from the template's
+        // Balance sheets (SK, 2003 and 2007): each prints its FDF filled from the template's
         // map, pointing at the template's PDF. A balance sheet keeps its values for the prior
         // period (button BUPO, the template's _VV file; here the 2011 one), which is no balance
         // sheet of the template to load again, and the parameter form's prior-period data "3"
@@ -197,7 +197,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("Dlha 8", form.CALLAZA_p_Items["CALLAZA_EUL"].CALLAZA_p_Value);
         }
 
-        // 5. Balance sheets of non-profit units and public bodies (SK, 2006): each form gives its
+        // Balance sheets of non-profit units and public bodies (SK, 2006): each form gives its
         // printer the first page, the rows' texts of its labels and the procedure's row, which the
         // report renderer exports to a PDF (amounts in whole euros).
         [Fact]
@@ -223,7 +223,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  250 \| (?:[^|]*\| ){7}-99 \|", text);
         }
 
-        // 5. A balance sheet printer writes only into an output folder that exists: with the
+        // A balance sheet printer writes only into an output folder that exists: with the
         // settings' folder missing, the user is told its path and no PDF is written.
         [Fact]
         public void BalanceSheetPrinterNeedsTheOutputFolder()

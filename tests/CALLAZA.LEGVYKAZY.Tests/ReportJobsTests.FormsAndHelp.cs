@@ -2,7 +2,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issues 22 and 23: the forms' captions that the code reads, the 2011 statements reached from
+    // The forms' captions that the code reads, the 2011 statements reached from
     // their parameter forms, and the control statements' help window.
     public partial class ReportJobsTests
     {
@@ -16,7 +16,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (EIC) /V (CZ12345678) >>", fdf);
         }
 
-        // 5. Balance sheet and profit and loss (SK, 2011): a template of the registry is taken in
+        // Balance sheet and profit and loss (SK, 2011): a template of the registry is taken in
         // its parameter form's list and opens its detail form (after the statement's procedure,
         // which is not shipped, has shown its error).
         [Theory]
@@ -32,7 +32,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(formName, callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
         }
 
-        // Issue 23: a help button of a section of the SK (2025) and of the CZ (2025) control
+        // A help button of a section of the SK (2025) and of the CZ (2025) control
         // statement opens the help window with its title and that section's help text.
         [Fact]
         public void ControlStatementHelpButtonsOpenTheHelpWindow()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // 3. OSS return (menu CALLAZA_LV_DPH_OSS): the parameter form CALLAZA_FDPOSS, the SK and CZ
+    // OSS return (menu CALLAZA_LV_DPH_OSS): the parameter form CALLAZA_FDPOSS, the SK and CZ
     // detail forms given the results of the return's procedure (not shipped), their document list
     // and supporting data, and the print of the document list.
     public partial class ReportJobsTests
@@ -23,7 +23,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return parameters;
         }
 
-        // 3. OSS return: with the quarter's rates kept, the parameter form finds the template's
+        // OSS return: with the quarter's rates kept, the parameter form finds the template's
         // detail form in the registry and computes the return by the procedure OSS_1, which is not
         // shipped: the job stops there and no detail form opens. A period not over yet asks first; a
         // template that the registry doesn't know is refused.
@@ -78,7 +78,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return parameters;
         }
 
-        // 3. OSS return (SK, 2021): the detail form shows the procedure's parts and totals, writes
+        // OSS return (SK, 2021): the detail form shows the procedure's parts and totals, writes
         // the file for the tax office from the template (a matrix row a copy of its part), and its
         // print of the document list stops at the procedure that gives the documents (not shipped).
         [Fact]
@@ -122,7 +122,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_OSS_1.* does not exist", output);
         }
 
-        // 3. OSS return (CZ, 2021): the detail form writes the file for the tax office from its data
+        // OSS return (CZ, 2021): the detail form writes the file for the tax office from its data
         // set (the template's schema), filled by the template's map from its items and matrix rows
         // and by the fixed values of its SQL; the file meets the schema.
         [Fact]
@@ -147,7 +147,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, "oss2021cz_1");
         }
 
-        // 3. OSS return: the list of the documents and the supporting data show the lines of the
+        // OSS return: the list of the documents and the supporting data show the lines of the
         // period's A/R invoices and credit memos whose VAT group is an OSS group of the template
         // (a state of consumption set), not the other lines, nor the documents of another period.
         [Fact]
@@ -199,7 +199,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 3. OSS return of a VAT group (SK): the detail form offers the company and the group's
+        // OSS return of a VAT group (SK): the detail form offers the company and the group's
         // company; the supporting data open for the company chosen there, and the document list
         // shows the column of the company of each row.
         [Fact]

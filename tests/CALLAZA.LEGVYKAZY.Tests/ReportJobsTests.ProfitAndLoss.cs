@@ -7,12 +7,12 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // 5. The SK profit and loss statement's other detail forms: each is made through the add-on's
+    // The SK profit and loss statement's other detail forms: each is made through the add-on's
     // loader with its parameter form as parent, given the template and the result row of the
     // statement's procedure (not shipped), and does its own work.
     public partial class ReportJobsTests
     {
-        // 5. Profit and loss (SK, 2011): without rounding the print asks first (No prints nothing);
+        // Profit and loss (SK, 2011): without rounding the print asks first (No prints nothing);
         // the print fills the FDF beside a copy of the template's PDF, and the statement is
         // written for electronic filing in whole euros from the template's _E map.
         [Fact]
@@ -45,7 +45,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("5", xml.SelectSingleNode("/dokument/telo/r003/s2").InnerText);
             Assert.Equal("", xml.SelectSingleNode("/dokument/telo/r002/s1").InnerText);
         }
-        // 5. Profit and loss of non-profit units (SK, 2008): the detail form gives the printer the
+        // Profit and loss of non-profit units (SK, 2008): the detail form gives the printer the
         // first page it keeps, the rows' texts of its labels and the procedure's row; the printer
         // fills the data set of the template's schema (amounts in whole euros) and the report
         // renderer exports it to a PDF. A statement saved to XML and loaded again is what prints.
@@ -79,7 +79,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Run("click active CALLAZA_BPRNT\n");
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  2000 \| -1067 \|", ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1001.pdf")));
         }
-        // 5. Profit and loss of ROPO units (SK, 2009): the detail form shows the rows' accounts and
+        // Profit and loss of ROPO units (SK, 2009): the detail form shows the rows' accounts and
         // texts of the 2007 template's _p.xml; the printer fills the data set of the template's
         // schema with them, the first page and the procedure's row (the company's head from the
         // row in 2009) and the report renderer exports it with the rounding parameter, which the
@@ -105,7 +105,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  604 \| Trzby z predaja tovaru \| 642 \| Predany material \| 501 \| Spotreba materialu \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -20 \|  \|  \| 3 \|", text);
         }
-        // 5. The older statements of non-profit and ROPO units (NUJ 2006, NUJ with long-term
+        // The older statements of non-profit and ROPO units (NUJ 2006, NUJ with long-term
         // assets on summary accounts 2009, ROPO 2006), each with its own printer and schema: the
         // first page the form keeps (the year as its label's century and combo, the period from
         // the parameter form), the rows' texts of its labels and the row's amounts in whole euros,
@@ -132,7 +132,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\nData Popisy: 1 rows\n.*\n  Trzby z predaja tovaru \| 604 \| Naklady vynalozene na obstaranie predaneho tovaru \| 504 \|", text);
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| -25 \|  \|  \| 3 \|", text);
         }
-        // 5. Profit and loss (SK, 2003 and 2007): the same print as 2009 on their own forms and
+        // Profit and loss (SK, 2003 and 2007): the same print as 2009 on their own forms and
         // templates (the FDF points at the template's PDF).
         [Theory]
         [InlineData("CALLAZA_FDVZS", "vykazZiSt2003sk_1")]
@@ -147,7 +147,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("Templates/" + template + ".pdf)", fdf.Replace("\\\\", "/"));
         }
 
-        // 5. Profit and loss (SK, 2011): the statement kept for the Po statement (button
+        // Profit and loss (SK, 2011): the statement kept for the Po statement (button
         // CALLAZA_BUPO, its _VV template) is loaded into the form when the parameter form says
         // the Po statement's data come from that file.
         [Fact]
@@ -167,7 +167,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("480.50", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
             Assert.Equal("-2.00", form.CALLAZA_p_Items["CALLAZA_E0024"].CALLAZA_p_Value);
         }
-        // 5. A statement saved from one template (NUJ 2008 with long-term assets on summary
+        // A statement saved from one template (NUJ 2008 with long-term assets on summary
         // accounts) is not loaded into the form of another (its 2009 version): the user is told
         // and the form keeps its values.
         [Fact]
@@ -186,7 +186,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("[message] Súbor nie je uložený zo šablóny vykazZiStNUJ2009sk_4!", output);
             Assert.Equal("5", form.CALLAZA_p_Items["CALLAZA_E0011"].CALLAZA_p_Value);
         }
-        // 5. Profit and loss: the parameter form finds the template's detail form in the template
+        // Profit and loss: the parameter form finds the template's detail form in the template
         // registry, computes the statement by the template's procedure, which is not shipped (the
         // job shows its error there), and opens the detail form, here without values.
         [Fact]
@@ -198,7 +198,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_vykazZiStNUJ2006sk_1.* does not exist", output);
             Assert.Equal("CALLAZA_FDVZSNUJ", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
         }
-        // 5. Profit and loss (SK, 2011): a changed amount recomputes the rows the template's sums
+        // Profit and loss (SK, 2011): a changed amount recomputes the rows the template's sums
         // build from it (the result of sp_..._vykazZiSt2003sk_1_Ptab, not shipped: without it
         // the edit shows the procedure's error), in the same column: row 003 = 001 - 002.
         [Fact]

@@ -6,11 +6,11 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 21, slips seen to give wrong results in the reports, and issue 22, the template maps
+    // Slips seen to give wrong results in the reports, and the template maps
     // completed for the forms' boxes, tax numbers, contacts and signatories.
     public partial class ReportJobsTests
     {
-        // 1. VAT return (PL, 2011 and 2014): a box changed by the user recomputes the boxes that
+        // VAT return (PL, 2011 and 2014): a box changed by the user recomputes the boxes that
         // the template's formulas derive from it, each from its value before the change (the kept
         // old values), and the next change starts from the values the last one left.
         [Theory]
@@ -39,7 +39,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return decimal.Parse(form.CALLAZA_p_Items[item].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        // 1. VAT return (CZ, 2025) and its control statement: every box of the return (ER<row>Z
+        // VAT return (CZ, 2025) and its control statement: every box of the return (ER<row>Z
         // the base, ER<row> its tax) and the persons of the return (the one entitled to sign, the
         // one who filled it in) reach the file for the tax office and the print; the control
         // statement opened from the return writes the return's bases it is checked against.
@@ -82,7 +82,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, "khdph2025cz_1");
         }
 
-        // 5. Profit and loss of non-profit units (SK, 2008): a box given 0 is saved as 0 with the
+        // Profit and loss of non-profit units (SK, 2008): a box given 0 is saved as 0 with the
         // cover page the user filled in, and, loaded again, prints (the renderer reads every box
         // as a number).
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 13, groups 2 and 3: the SK control statement's detail forms (FDKVDPH21, FDKVDPH25) and
+    // The SK control statement's detail forms (FDKVDPH21, FDKVDPH25) and
     // the EU summary statement's CZ detail forms (FDSVDPHCZ20, FDSVDPHCZ25).
     public partial class ReportJobsTests
     {
@@ -59,7 +59,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 2. SK control statement 2025: the statement's sections are the lines of its template
+        // SK control statement 2025: the statement's sections are the lines of its template
         // that the report texts register (the add-on's hidden data); given them, each section's
         // rows come from the procedure, which is not shipped: the form stops at the first one.
         [Fact]
@@ -83,7 +83,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 2. SK control statement 2025, given its sections' rows: the values are checked (a row
+        // SK control statement 2025, given its sections' rows: the values are checked (a row
         // without its invoice number is listed, and the user may save anyway), the XML for the
         // tax office is written from the schema and the template's map and meets the schema, a
         // saved XML is loaded back into the grids, and the partners' VAT numbers are checked at
@@ -153,7 +153,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("DE999999999", list);
             Assert.DoesNotContain("CZ12345678", list);
         }
-        // 2. SK control statement 2021 (its own form, for periods before July 2023): given its
+        // SK control statement 2021 (its own form, for periods before July 2023): given its
         // sections' rows it writes the XML of the 2021 schema and loads it again.
         [Fact]
         public void ControlStatement2021WritesItsXmlAndLoadsItAgain()
@@ -177,7 +177,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("SK2020000001", form.CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value);
         }
 
-        // 2. SK control statement 2017 (opened from the VAT return 2020 for 2024 here): given its
+        // SK control statement 2017 (opened from the VAT return 2020 for 2024 here): given its
         // sections' rows it writes the XML of the 2017 schema and loads it again.
         [Fact]
         public void ControlStatement2017WritesItsXmlAndLoadsItAgain()
@@ -237,7 +237,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return vatReturn;
         }
 
-        // 2. SK control statements 2014 (one section B.3) and 2016: the XML of their schemas.
+        // SK control statements 2014 (one section B.3) and 2016: the XML of their schemas.
         [Fact]
         public void ControlStatements2014And2016WriteTheirXml()
         {
@@ -273,7 +273,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
         }
 
-        // 3. EU summary statement (CZ, 2025): the parameter form stops at the statement's procedure;
+        // EU summary statement (CZ, 2025): the parameter form stops at the statement's procedure;
         // the detail form given its result (header row, the rows of the supplies and of the goods
         // moved to a call-off stock) writes the file for the tax office from its data set (the
         // template's schema), filled by the template's map and the fixed values of its SQL; the
@@ -322,7 +322,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("ATU12345678", list);
             Assert.DoesNotContain("SK2020123456", list);
         }
-        // 3. EU summary statement (CZ, 2020: its own form): the file for the tax office from the
+        // EU summary statement (CZ, 2020: its own form): the file for the tax office from the
         // 2020 schema, with the rows of both lists.
         [Fact]
         public void CzSummaryStatement2020WritesItsXml()
@@ -343,7 +343,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("87654321", ((XmlElement)xml.SelectSingleNode("/DPHSHV/VetaS")).GetAttribute("c_vat_puv"));
             MeetsSchema(xml, "svdph2020cz_1");
         }
-        // 3. EU summary statement: the templates of 2004 and 2009 take quarters only; choosing one
+        // EU summary statement: the templates of 2004 and 2009 take quarters only; choosing one
         // sets the quarterly period, and a monthly one is refused.
         [Fact]
         public void OldSummaryStatementIsQuarterly()
@@ -356,7 +356,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("[message] Súhrnný výkaz podľa tejto šablóny sa podáva len za štvrťrok.", output);
             Assert.DoesNotContain("sp_CALLAZA_LV_", output);
         }
-        // 3. EU summary statement (SK, 2009, quarterly): the procedure's result (one table: the
+        // EU summary statement (SK, 2009, quarterly): the procedure's result (one table: the
         // taxpayer in its first row, the statement's rows) is printed through the FDF templates:
         // the first page, then the pages of 27 rows.
         [Fact]
@@ -384,7 +384,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             // its document list comes from the template's own procedure, which is not shipped
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_svdph2009sk_1_TlacDoklady.* does not exist", Run("click active CALLAZA_BZD\n"));
         }
-        // 3. EU summary statement (CZ, 2010: one list of rows): the file for the tax office from
+        // EU summary statement (CZ, 2010: one list of rows): the file for the tax office from
         // the schema and the print through the FDF templates (40 rows a page).
         [Fact]
         public void CzSummaryStatement2010WritesItsXmlAndIsPrinted()
@@ -409,7 +409,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (A02I) /V () >>", fdf);
             Assert.Contains("<< /T (EKSM21) /V (7000,00) >>", fdf);
         }
-        // 3. EU summary statement (CZ, 2025): the documents of the statement (the list on screen,
+        // EU summary statement (CZ, 2025): the documents of the statement (the list on screen,
         // which shows the error on the status bar, and its print) come from the statement's
         // procedure, which is not shipped: both stop there.
         [Fact]

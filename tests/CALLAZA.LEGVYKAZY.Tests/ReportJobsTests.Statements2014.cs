@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 13, group 5: the SK financial statements 2014 (entrepreneurs, micro entities), the CZ
+    // The SK financial statements 2014 (entrepreneurs, micro entities), the CZ
     // balance sheet and profit and loss, and the report PU.
     public partial class ReportJobsTests
     {
@@ -41,7 +41,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return fdf;
         }
 
-        // 5. Financial statements 2014 (SK, entrepreneurs): the parameter form runs the balance
+        // Financial statements 2014 (SK, entrepreneurs): the parameter form runs the balance
         // sheet's and the profit and loss's procedures (not shipped: their errors) and opens the
         // template's detail form; given their results it shows the balance sheet and the profit and
         // loss, prints the FDF from the template, saves the statements to XML, loads them again and
@@ -116,7 +116,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(1500m, decimal.Parse(assets.CALLAZA_m_GetCellValueConverted("ColSAE3", 1), System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        // 5. Financial statements 2014 of micro entities: their template needs the licence module
+        // Financial statements 2014 of micro entities: their template needs the licence module
         // UZMUJ, which the parameter form refuses without it (the template chosen before stays);
         // the detail form (made through the add-on's loader, behind that check) given the
         // procedures' results prints, saves and loads its statements (their own table
@@ -155,7 +155,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("[message] Súbor nemá menný priestor !", WaitFor(Run("click active CALLAZA_BNS\n"), "menný priestor"));
         }
 
-        // 6. CZ balance sheet (2018): the parameter form stops at the balance sheet's procedure
+        // CZ balance sheet (2018): the parameter form stops at the balance sheet's procedure
         // (not shipped: no detail form opens); the detail form given its result prints the FDF of
         // the template named without its spaces, saves the balance sheet to XML and loads it again.
         [Fact]
@@ -189,7 +189,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("450.00", form.CALLAZA_p_Matrixes["CALLAZA_MSUVA"].CALLAZA_m_GetCellValue("ColSAE4", 3));
         }
 
-        // 6. CZ profit and loss (2018): the parameter form stops at the statement's procedure; the
+        // CZ profit and loss (2018): the parameter form stops at the statement's procedure; the
         // detail form given its result recomputes the total rows by the template's rules (from
         // their procedure, not shipped: the first change shows its error; here given), prints,
         // saves and loads the statement.
@@ -229,7 +229,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("2400.00", form.CALLAZA_p_Matrixes["CALLAZA_MVZS"].CALLAZA_m_GetCellValue("ColZSE2", 1));
         }
 
-        // 7. Report PU: the parameter form opens the report, whose query runs the segment's
+        // Report PU: the parameter form opens the report, whose query runs the segment's
         // procedure (not shipped): the report stops at it. Given the procedure's rows (its query
         // replaced by their values before its load step runs), the report shows them: the periods
         // as the column titles, a "|" in a row's text as a new line.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 13, the CZ and PL VAT returns' detail forms and the CZ control statement (KH).
+    // The CZ and PL VAT returns' detail forms and the CZ control statement (KH).
     public partial class ReportJobsTests
     {
         // The CZ VAT return (by default 2025) for January 2024, given the values of the procedure's
@@ -20,7 +20,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return form;
         }
 
-        // 1. VAT return (CZ, 2025): the detail form writes the file for the tax office from its
+        // VAT return (CZ, 2025): the detail form writes the file for the tax office from its
         // data set (the template's schema), which meets the schema; the control statement's
         // computation needs the licence module KHDPHCZ, which the demo lacks: it stops there.
         [Fact]
@@ -51,7 +51,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("CALLAZA_FDDPHCZ25", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
         }
 
-        // 2. CZ control statement (2025), opened from the return (its results, computed before):
+        // CZ control statement (2025), opened from the return (its results, computed before):
         // with the sections of its template (lines of the report texts) each section's rows come
         // from the procedure DPH_KH, which is not shipped: the form stops at the first section with
         // the procedure's error and closes.
@@ -74,7 +74,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 2. CZ control statement (2016 from the return 2013, 2019, 2025) of a template without
+        // CZ control statement (2016 from the return 2013, 2019, 2025) of a template without
         // sections: the form takes the return's header and writes the file for the tax office
         // from its data set (the KH template's schema).
         [Theory]
@@ -102,7 +102,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, template);
         }
 
-        // 1. VAT return (CZ, 2010, 2011, 2013; each form has its own export code): the detail form
+        // VAT return (CZ, 2010, 2011, 2013; each form has its own export code): the detail form
         // given the procedure's values writes the file for the tax office from its data set (the
         // template's schema), which meets the schema.
         [Theory]
@@ -125,7 +125,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, template);
         }
 
-        // 1. VAT return (PL, 2011 and 2014): the detail form given the procedure's values lists
+        // VAT return (PL, 2011 and 2014): the detail form given the procedure's values lists
         // the return's documents; the list comes from the template's procedure, which is not
         // shipped: it stops there with the procedure's error.
         [Theory]
@@ -140,7 +140,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_DPH(CM)?_1.* does not exist", output);
         }
 
-        // 1. VAT return (CZ, 2011, 2013 and 2019; each prints by its own code): the print fills the
+        // VAT return (CZ, 2011, 2013 and 2019; each prints by its own code): the print fills the
         // template's FDF from the map (whole crowns, the day of filing as ddMMyyyy) beside its PDF.
         [Theory]
         [InlineData("dph2011cz_1", "CALLAZA_FDDPHCZ11")]

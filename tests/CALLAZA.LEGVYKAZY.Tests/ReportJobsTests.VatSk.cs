@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 13, group 1: the SK VAT return's other detail forms (FDDPH25 the current one, and the
+    // The SK VAT return's other detail forms (FDDPH25 the current one, and the
     // older versions) and its lists of documents (on screen FZDDPH, printed through the report
     // renderer by CALLAZA_TlacDPHZoznamDokladov and CALLAZA_TlacDPHZoznamPrepocDokladov).
     public partial class ReportJobsTests
@@ -25,7 +25,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return (CALLAZA.LEGVYKAZY.CALLAZA_FDDPH25)form;
         }
 
-        // 1. VAT return (SK, 2025): the detail form given the procedure's values prints the return
+        // VAT return (SK, 2025): the detail form given the procedure's values prints the return
         // through its template (FDF beside the copied PDF), prints the confirmation of the filing
         // (the rows to pay or to deduct, the street with its number, the birth number when the
         // company has no ID) and writes the XML for the tax office from the same map.
@@ -64,7 +64,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("31.01.2025", xml.SelectSingleNode("/dokument/hlavicka/datumVyhotovenia").InnerText);
         }
 
-        // 1. VAT return (SK, 2025), its lists of documents: a line's button opens the documents of
+        // VAT return (SK, 2025), its lists of documents: a line's button opens the documents of
         // the line on screen (the lines of the template to choose from), the buttons of the
         // printed lists run the return's procedure for the documents; the procedure is not
         // shipped, so each stops there with its error. The list of recomputed documents is not
@@ -100,7 +100,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 1. VAT return (SK), the older versions: each template's parameter form stops at the
+        // VAT return (SK), the older versions: each template's parameter form stops at the
         // return's procedure (the old templates have their own, the later ones DPH_1), and the
         // template's detail form given the procedure's values prints the return through the
         // template (from 2009 each row split into whole and fraction), and its confirmation of the
@@ -150,7 +150,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // The day the return is made (from 2012 in the file for the tax office).
         private const string callaza_c_sVatSkDated = "set active CALLAZA_ED 15\nset active CALLAZA_EM 02\nset active CALLAZA_ER 2024\n";
 
-        // 1. VAT return (SK), the older versions' file for the tax office (from 2010): written from
+        // VAT return (SK), the older versions' file for the tax office (from 2010): written from
         // the template's map where the user says; 2010 and 2011 also in the Windows code page
         // (the template's _ANSI variant), from 2012 with the kind of the return and the day it
         // was made.

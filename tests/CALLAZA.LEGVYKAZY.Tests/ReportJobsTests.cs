@@ -10,7 +10,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 13: LEGVYKAZY's statutory reports. The computing stored procedures are not shipped, so
+    // LEGVYKAZY's statutory reports. The computing stored procedures are not shipped, so
     // each job runs up to them and shows their error; the detail forms are then made through the
     // add-on's own loader (behind the demo check, with the parameter form that opens them in the
     // code as their parent) and given the values their load step would take from the procedure,
@@ -294,7 +294,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             return parameters;
         }
 
-        // 1. VAT return: the parameter form finds the template's detail form in the template
+        // VAT return: the parameter form finds the template's detail form in the template
         // registry and computes the return by the stored procedure of the template's currency,
         // which is not shipped: the job stops there with its error and no detail form opens.
         [Fact]
@@ -307,7 +307,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("CALLAZA_FDPDPH", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
         }
 
-        // 1. VAT return: a template that the registry doesn't know is refused.
+        // VAT return: a template that the registry doesn't know is refused.
         [Fact]
         public void VatReturnNeedsARegisteredTemplate()
         {
@@ -337,7 +337,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 "CALLAZA_EIC", "SK2020000001", "CALLAZA_EK01", "1000", "CALLAZA_EK02", "150", "CALLAZA_EK37", "-12.345"), out _);
         }
 
-        // 1. VAT return (SK, 2021): the detail form given the procedure's values recomputes its
+        // VAT return (SK, 2021): the detail form given the procedure's values recomputes its
         // boxes by the template's formulas, prints the return through the template (FDF filled
         // from the map, the PDF copied beside it) and writes the XML for the tax office from the
         // same map.
@@ -382,7 +382,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("Firma & syn s.r.o.", xml.SelectSingleNode("/dokument/hlavicka/obchodneMeno/riadok").InnerText);
         }
 
-        // 1. VAT return (CZ, 2019): the detail form given the procedure's values writes the file
+        // VAT return (CZ, 2019): the detail form given the procedure's values writes the file
         // for the tax office from its data set (the template's schema), filled by the template's
         // map from its items and by the fixed values of its SQL; the file meets the schema.
         [Fact]
@@ -409,7 +409,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, "dph2019cz_1");
         }
 
-        // 2. SK control statement: computed from the return (its procedure, not shipped: the job
+        // SK control statement: computed from the return (its procedure, not shipped: the job
         // stops there), and opened for the return's period (2024: the 2023 form), where each
         // section of its template (a line of the report texts) has its rows from the procedure:
         // the form stops at the first section with the procedure's error and closes.
@@ -478,7 +478,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 3. EU summary statement (SK, 2020): the parameter form stops at the statement's
+        // EU summary statement (SK, 2020): the parameter form stops at the statement's
         // procedure; the detail form given its result (header row, rows of the statement) writes
         // the file for the tax office from the templates (header, a page of 12 rows, end), prints
         // through the FDF templates, and checks the partners' VAT numbers at the VAT number
@@ -524,7 +524,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.DoesNotContain("CZ12345678", list);
         }
 
-        // 4. §25a receivables (and §53b payables, the same form on the other list): the menu
+        // §25a receivables (and §53b payables, the same form on the other list): the menu
         // handler, behind its demo check, tells the parameter form which list ("P" receivables);
         // the list shows the A/R invoices still not paid 100 days after their due date, when that
         // day falls in the period (February 2024).
@@ -558,7 +558,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // 5. Balance sheet (SK, 2009): the parameter form stops at the balance sheet's procedure
+        // Balance sheet (SK, 2009): the parameter form stops at the balance sheet's procedure
         // and opens its detail form; given the procedure's result it prints the FDF, saves the
         // balance sheet to an XML file and loads it again into the form.
         [Fact]
@@ -597,7 +597,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("200.50", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
         }
 
-        // 5. Profit and loss (SK, 2009): its detail form, given through its parameter form the
+        // Profit and loss (SK, 2009): its detail form, given through its parameter form the
         // result of the statement's procedure (not shipped), prints the FDF, saves the statement
         // to an XML file and loads it again.
         [Fact]
@@ -624,7 +624,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("10.25", form.CALLAZA_p_Items["CALLAZA_E0012"].CALLAZA_p_Value);
         }
 
-        // 3. OSS return: before computing the return, the parameter form downloads the ECB rates
+        // OSS return: before computing the return, the parameter form downloads the ECB rates
         // after the period's end (from the server of the setting CALLAZA_ECB_SERVER, here a small
         // one of the test on this machine) when none are kept for the period, and hands them to
         // the procedure that keeps them, which is not shipped: the job stops there.

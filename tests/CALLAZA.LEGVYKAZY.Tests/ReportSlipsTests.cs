@@ -6,11 +6,11 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 26, slips found by use in the reports: each job run behind the demo check as the other
+    // Slips found by use in the reports: each job run behind the demo check as the other
     // report tests reach it, on input of its own.
     public partial class ReportJobsTests
     {
-        // a. VAT return (CZ, 2019 and 2025): a box given a whole number (no decimal point) is
+        // VAT return (CZ, 2019 and 2025): a box given a whole number (no decimal point) is
         // written to the file for the tax office in whole crowns like any other.
         [Theory]
         [InlineData("dph2019cz_1", "CALLAZA_FDDPHCZ19")]
@@ -25,7 +25,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(new[] { "10000", "2100", "301" }, new[] { v1.GetAttribute("obrat23"), v1.GetAttribute("dan23"), v1.GetAttribute("p_zb23") });
         }
 
-        // b. Balance sheet of public bodies (SK, 2007 and 2009): the form's own saved file keeps
+        // Balance sheet of public bodies (SK, 2007 and 2009): the form's own saved file keeps
         // the rounding it was made with, so loading it again asks nothing.
         [Theory]
         [InlineData("suvahaROPO2007sk_1")]
@@ -43,7 +43,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<CALLAZA_MAP><sboItem>CALLAZA_HZAO</sboItem><tmpValue>Y</tmpValue></CALLAZA_MAP>", saved);
         }
 
-        // c. EU summary statement (SK, 2020): the year the user gives beside the label "20" reaches
+        // EU summary statement (SK, 2020): the year the user gives beside the label "20" reaches
         // the file for the tax office.
         [Fact]
         public void SlipsSummaryStatement2020WritesItsSecondYear()
@@ -59,7 +59,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal("2024", xml.SelectSingleNode("/suhrnnyVykaz/hlavicka/rokVyhotovenia").InnerText);
         }
 
-        // d. SK control statement 2023: its sections are the lines of its own template in the report
+        // SK control statement 2023: its sections are the lines of its own template in the report
         // texts (not those of the 2021 template of the same return); without lines it has none to
         // compute and opens, with them it computes each by the procedure, which is not shipped.
         [Fact]
@@ -90,7 +90,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             }
         }
 
-        // e. Summary statement's parameter form: a mandatory item left empty is named by its label.
+        // Summary statement's parameter form: a mandatory item left empty is named by its label.
         [Fact]
         public void SlipsMandatoryItemIsNamedByItsLabel()
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Issue 12, the rest: the settings forms of LEGVYKAZY (VAT line and group settings per template,
+    // The settings forms of LEGVYKAZY (VAT line and group settings per template,
     // balance-sheet and P&L rows with their account pickers, correcting-document kinds, units table)
     // and the buttons on the client's journal entry (392), partner (134) and general settings (138)
     // forms. The menus without a demo check are opened by their UID; behind the demo check the forms
