@@ -86,7 +86,7 @@ namespace CALLAZA.BANKA
 
 
                 // test spravnosti a, ak je chyba, potom koniec
-                if (callaza_l_objDataTablePLPR != null && callaza_l_objDataTablePLPR.Rows.Count == 1 && callaza_l_objDataTablePLPR.Columns.Count == 1 && (string)(callaza_l_objDataTablePLPR.Columns[0].ColumnName) == "ERR")
+                if (callaza_l_objDataTablePLPR != null && callaza_l_objDataTablePLPR.Rows.Count == 1 && callaza_l_objDataTablePLPR.Columns.Count == 1 && callaza_l_objDataTablePLPR.Columns[0].ColumnName == "ERR")
                 {
                     callaza_l_sControlSMgsg = callaza_l_objDataTablePLPR.Rows[0][0].ToString();
                     callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", callaza_l_sControlSMgsg);
@@ -568,7 +568,7 @@ namespace CALLAZA.BANKA
 
 
 
-                if (callaza_l_objDataTable != null && callaza_l_objDataTable.Rows.Count == 1 && callaza_l_objDataTable.Columns.Count == 1 && (string)(callaza_l_objDataTable.Columns[0].ColumnName) == "ERR")
+                if (callaza_l_objDataTable != null && callaza_l_objDataTable.Rows.Count == 1 && callaza_l_objDataTable.Columns.Count == 1 && callaza_l_objDataTable.Columns[0].ColumnName == "ERR")
                 {
                     string callaza_l_sValueEncoded = callaza_l_objDataTable.Rows[0][0].ToString();
                     callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", callaza_l_sValueEncoded);
@@ -795,7 +795,7 @@ namespace CALLAZA.BANKA
 
 
 
-                if (callaza_l_objDataTable != null && callaza_l_objDataTable.Rows.Count == 1 && callaza_l_objDataTable.Columns.Count == 1 && (string)(callaza_l_objDataTable.Columns[0].ColumnName) == "ERR")
+                if (callaza_l_objDataTable != null && callaza_l_objDataTable.Rows.Count == 1 && callaza_l_objDataTable.Columns.Count == 1 && callaza_l_objDataTable.Columns[0].ColumnName == "ERR")
                 {
                     string callaza_l_sValueEncoded = callaza_l_objDataTable.Rows[0][0].ToString();
                     callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", callaza_l_sValueEncoded);

@@ -16,8 +16,7 @@ namespace CALLAZA.BANKA
         {
             Keyboard k = _computer.Keyboard;
             bool numLock = k.NumLock;
-            bool ctrldown = k.CtrlKeyDown;
-            return ctrldown;
+            return k.CtrlKeyDown;
         }
     }
 }

@@ -56,7 +56,7 @@ namespace CALLAZA.BANKA
         {
             get
             {
-                return (CALLAZA_Bussiness)CALLAZA_p_AddOn.CALLAZA_p_Bussiness;
+                return CALLAZA_p_AddOn.CALLAZA_p_Bussiness;
             }
         }
 

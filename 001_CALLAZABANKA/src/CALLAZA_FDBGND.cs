@@ -31,7 +31,7 @@ namespace CALLAZA.BANKA
         {
             get
             {
-                return (CALLAZA_Bussiness)CALLAZA_p_AddOn.CALLAZA_p_Bussiness;
+                return CALLAZA_p_AddOn.CALLAZA_p_Bussiness;
             }
         }
         // خاصيه معرفه واستبدال قيمه تفعيل مدي النمط الموظف

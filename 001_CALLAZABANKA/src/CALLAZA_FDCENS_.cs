@@ -139,7 +139,7 @@ public partial class CALLAZA_FDCENS : CALLAZA_Form
         {
             // Saving happens only in update mode (2). When the save returns false, the event is
             // cancelled and the form keeps its edits.
-            if (pVal.ItemUID == "1" && pVal.FormMode == 2)
+            if (pVal.ItemUID == "1" && pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
                 BubbleEvent = CALLAZA_m_UpdatePriceList();
         }
         catch (Exception ex) { string x = ex.Message; }

@@ -103,7 +103,7 @@ namespace CALLAZA.BANKA
         {
             get
             {
-                return (CALLAZA_AddOn)callaza_i_clsAddOn;
+                return callaza_i_clsAddOn;
             }
         }
         /// <summary>

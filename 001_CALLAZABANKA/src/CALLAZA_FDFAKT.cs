@@ -1555,7 +1555,7 @@ namespace CALLAZA.BANKA
 				{
 					// When FSO is set, the customer selection lists are limited to that customer
 					// group. A missing or zero group leaves only the CardType = C filter.
-					iGC = CALLAZA_m_ParseInt(CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(((string)callaza_i_sSelectFSO).Replace("callaza_parameter1",sFSO)));
+					iGC = CALLAZA_m_ParseInt(CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(callaza_i_sSelectFSO.Replace("callaza_parameter1",sFSO)));
 				}
 
 				ArrayList oCFL_Items = new ArrayList();
@@ -2091,7 +2091,7 @@ namespace CALLAZA.BANKA
 
 			try
 			{
-				string sField = ((object)(CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_EDE"))).ToString();
+				string sField = CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_EDE").ToString();
 				int iDocEntry;
 
 				// Only an integer DocEntry is used in the query, and it is re-formatted

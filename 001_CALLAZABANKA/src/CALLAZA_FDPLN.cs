@@ -143,7 +143,7 @@ namespace CALLAZA.BANKA
             if (callaza_a_ParentObject != null
                 && CALLAZA_p_ParentObject.GetType().FullName == "CALLAZA.BANKA.CALLAZA_FVPLN")
             {
-                callaza_i_clsFVPLN = (CALLAZA_FVPLN)(object)CALLAZA_p_ParentObject;
+                callaza_i_clsFVPLN = (CALLAZA_FVPLN)CALLAZA_p_ParentObject;
             }
 
             //Načtení SQL dotazů z xml souboru
@@ -587,9 +587,7 @@ namespace CALLAZA.BANKA
                     string callaza_l_sPrefix = callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col6"
                         , pVal.Row).Substring(0, 2);
                     LinkedButton oLnk = (LinkedButton)
-                        ((Column)
-                        (callaza_i_sboMatrixFakt.Columns.Item("Col2"))
-                        ).ExtendedObject;
+                        callaza_i_sboMatrixFakt.Columns.Item("Col2").ExtendedObject;
                     if (callaza_l_sPrefix == "JX")
                     {
                         oLnk.LinkedObject = BoLinkedObject.lf_GLAccounts;
@@ -2322,7 +2320,7 @@ namespace CALLAZA.BANKA
                 if (callaza_i_bDle)
                 {
                     //Datum splatnosti dokladu
-                    String sDSpl = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql((String)callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue(
+                    String sDSpl = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue(
                         _sZDS != "0" ? "Col8_1" : "Col8"
                         , callaza_a_iRow)
                         , false, CALLAZA_p_SboCompany);
@@ -2574,7 +2572,7 @@ namespace CALLAZA.BANKA
                 CALLAZA_p_SboForm.Freeze(true);
 
                 string sSortExp = "";
-                SAPbouiCOM.ValidValues callaza_l_ohtValues = (SAPbouiCOM.ValidValues)callaza_a_sboMatrix996.Columns.Item(1).ValidValues;
+                SAPbouiCOM.ValidValues callaza_l_ohtValues = callaza_a_sboMatrix996.Columns.Item(1).ValidValues;
 
                 //Prevedla jsem na jmena sloupcu
                 int rowCount = callaza_a_sboMatrix996.RowCount;
@@ -2584,7 +2582,7 @@ namespace CALLAZA.BANKA
                     if (callaza_a_sboUDS1.ValueEx != ""
                         && callaza_a_sboUDS1.ValueEx != callaza_l_ohtValues.Item(0).Value)
                     {
-                        string sColName = (string)(callaza_i_sboMatrixFakt.Columns.Item(callaza_a_sboUDS1.ValueEx).DataBind.Alias);
+                        string sColName = callaza_i_sboMatrixFakt.Columns.Item(callaza_a_sboUDS1.ValueEx).DataBind.Alias;
                         string sOrder = (callaza_a_sboUDS2.ValueEx == "2") ? "DESC" : "ASC";
                         sSortExp = sSortExp + sColName + " " + sOrder + ",";
                     }
@@ -2666,7 +2664,7 @@ namespace CALLAZA.BANKA
                 string sS2SLSortExp = "";
                 string sOrder, sPar;
 
-                SAPbouiCOM.ValidValues callaza_l_ohtValues = (SAPbouiCOM.ValidValues)a_sboMatrix996.Columns.Item(1).ValidValues;
+                SAPbouiCOM.ValidValues callaza_l_ohtValues = a_sboMatrix996.Columns.Item(1).ValidValues;
 
                 //Prevedla jsem na jmena sloupcu
                 int rowCount = a_sboMatrix996.RowCount;
@@ -2839,7 +2837,7 @@ namespace CALLAZA.BANKA
 
                 //Kontrola meny a formatu
                 string sCurrTypeSel = callaza_i_htStr["CurrType"].ToString();
-                string sCurrTypeSQL = (String)CALLAZA_p_Items.get_Item("CALLAZA_EMena").CALLAZA_p_ValueConverted
+                string sCurrTypeSQL = CALLAZA_p_Items.get_Item("CALLAZA_EMena").CALLAZA_p_ValueConverted
                     == CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency ? "T" : "Z";
                 if (sCurrTypeSQL != sCurrTypeSel)
                 {
@@ -2883,7 +2881,7 @@ namespace CALLAZA.BANKA
                 }
                 
                 //Předpřípravy
-                String sMena = (string)CALLAZA_p_Items.get_Item("CALLAZA_EMena").CALLAZA_p_ValueConverted;
+                String sMena = CALLAZA_p_Items.get_Item("CALLAZA_EMena").CALLAZA_p_ValueConverted;
                 String sUcet = CALLAZA_p_Bussiness.CALLAZA_m_GetAccountNumber(callaza_i_sMet, callaza_i_sStrOut == "M04O")
                     + "/"
                     + callaza_i_htStr["BankCode"].ToString();

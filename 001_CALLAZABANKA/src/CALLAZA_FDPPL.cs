@@ -1050,8 +1050,7 @@ namespace CALLAZA.BANKA {
 						} else {
 							callaza_l_sCharges = "";
 						}
-						string callaza_l_sBABO_DueDate_SS = callaza_i_sDSpl;
-						callaza_l_sBABO_DueDate = callaza_l_sBABO_DueDate_SS;
+						callaza_l_sBABO_DueDate = callaza_i_sDSpl;
 						callaza_l_edtControl = ((EditText) callaza_i_sboMatrixFakt.Columns.Item("Col13").Cells.Item(callaza_l_iRow).Specific);
 						callaza_l_sBABO_Pozn = CALLAZA_p_Bussiness.CALLAZA_m_GetPrefixAndAccountFromComplex(callaza_l_edtControl.String);
 						callaza_l_sSql = callaza_i_sSelectInsertBABO1.Replace("callaza_parameter(CardCode)", CALLAZA_m_SqlText(callaza_l_sBABO_CardCode));

@@ -251,7 +251,7 @@ namespace CALLAZA.BANKA
                 // The series is inserted into the SQL text as is, so a series "A1" turns every
                 // callaza_parameter into A1.
                 string strSelect = callaza_i_sSelectMatrix.Replace("callaza_parameter", ser);
-                CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply((SAPbouiCOM.Form)CALLAZA_p_SboForm, "CALLAZA_MPLN1", strSelect);
+                CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(CALLAZA_p_SboForm, "CALLAZA_MPLN1", strSelect);
                 CALLAZA_p_Matrixes.Item("CALLAZA_MPLN1").CALLAZA_p_SboMatrix.AutoResizeColumns();
 
                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_FormLoadEvent_01");

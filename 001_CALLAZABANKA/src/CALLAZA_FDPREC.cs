@@ -197,7 +197,7 @@ namespace CALLAZA.BANKA
 							{
 								if (callaza_i_iCFLRow != 0)
 								{
-									((Cell)callaza_i_sboMatrix.Columns.Item("U_KELAR_AC").Cells.Item(callaza_i_iCFLRow)).Click(BoCellClickType.ct_Regular, 0);
+									callaza_i_sboMatrix.Columns.Item("U_KELAR_AC").Cells.Item(callaza_i_iCFLRow).Click(BoCellClickType.ct_Regular, 0);
 
 									CALLAZA_m_SwitchItemEnable("6", true);
 									CALLAZA_p_SboForm.DefButton = "6";
@@ -1944,7 +1944,7 @@ namespace CALLAZA.BANKA
 				CALLAZA_p_SboForm.DefButton = "";
 				CALLAZA_m_SwitchItemEnable("6", false);
 
-				((Cell)callaza_i_sboMatrix.Columns.Item("U_KELAR_EA").Cells.Item(iNewRow)).Click(BoCellClickType.ct_Regular, 0);
+				callaza_i_sboMatrix.Columns.Item("U_KELAR_EA").Cells.Item(iNewRow).Click(BoCellClickType.ct_Regular, 0);
 				CALLAZA_p_CallerForm = this;
 			}
 		}
@@ -2531,7 +2531,7 @@ namespace CALLAZA.BANKA
 						callaza_i_sboDBDataSourcePREC1.Offset = iDSOffset;
 
 						// cursor to next field
-						((Cell)callaza_i_sboMatrix.Columns.Item("U_KELAR_AC").Cells.Item(pVal.Row)).Click(BoCellClickType.ct_Regular, 0);
+						callaza_i_sboMatrix.Columns.Item("U_KELAR_AC").Cells.Item(pVal.Row).Click(BoCellClickType.ct_Regular, 0);
 
 						CALLAZA_m_SwitchItemEnable("6", true);
 						CALLAZA_p_SboForm.DefButton = "6";

@@ -296,16 +296,16 @@ namespace CALLAZA.BANKA
                 {
                     if (oDataTable != null)
                     {
-                        string sCardCode = ((dynamic)oDataTable.GetValue("CardCode", 0)).ToString();
+                        string sCardCode = oDataTable.GetValue("CardCode", 0).ToString();
                         if (callaza_i_sboMatrixFakt.RowCount == pVal.Row) CALLAZA_p_CallerForm = this;
                         try
                         {
-                            callaza_i_clsMatrixFakt.CALLAZA_m_SetCellValue("Col3", pVal.Row, ((dynamic)oDataTable.GetValue("CardName", 0)).ToString());
+                            callaza_i_clsMatrixFakt.CALLAZA_m_SetCellValue("Col3", pVal.Row, oDataTable.GetValue("CardName", 0).ToString());
                             callaza_i_clsMatrixFakt.CALLAZA_m_SetCellValue("Col2", pVal.Row, sCardCode);
-                            string sBankKeyC = ((dynamic)oDataTable.GetValue("BankCode", 0)).ToString().Trim();
-                            string sAccountC = ((dynamic)oDataTable.GetValue("DflAccount", 0)).ToString().Trim();
-                            string sContryC = ((dynamic)oDataTable.GetValue("BankCountr", 0)).ToString().Trim();
-                            string sAcctIBAN = ((dynamic)oDataTable.GetValue("DflIBAN", 0)).ToString().Trim();
+                            string sBankKeyC = oDataTable.GetValue("BankCode", 0).ToString().Trim();
+                            string sAccountC = oDataTable.GetValue("DflAccount", 0).ToString().Trim();
+                            string sContryC = oDataTable.GetValue("BankCountr", 0).ToString().Trim();
+                            string sAcctIBAN = oDataTable.GetValue("DflIBAN", 0).ToString().Trim();
                             string sNewValue = sBankKeyC + "|" + sContryC;
 
                             if(callaza_i_bZahrMet || callaza_i_bVseobMet)
@@ -1322,12 +1322,12 @@ namespace CALLAZA.BANKA
         /// </summary>
         private void CALLAZA_m_AddEmptyUserMatrixRow()
         {
-            SAPbouiCOM.Matrix sbwMatrix = callaza_i_sboMatrixFakt;
-            CALLAZA_Matrix callaza_sbwMatrix = callaza_i_clsMatrixFakt;
+            SAPbouiCOM.Matrix sboMatrix = callaza_i_sboMatrixFakt;
+            CALLAZA_Matrix callaza_clsMatrix = callaza_i_clsMatrixFakt;
             try
             {
-                callaza_sbwMatrix.CALLAZA_m_AddRow();
-                sbwMatrix.Columns.Item("Col3").Cells.Item(callaza_i_sboMatrixFakt.RowCount).Click();
+                callaza_clsMatrix.CALLAZA_m_AddRow();
+                sboMatrix.Columns.Item("Col3").Cells.Item(callaza_i_sboMatrixFakt.RowCount).Click();
             }
             catch (Exception ex)
             {
@@ -1340,14 +1340,14 @@ namespace CALLAZA.BANKA
         /// </summary>
         private void CALLAZA_m_DeleteUserMatrixRow()
         {
-            SAPbouiCOM.Matrix sbwMatrix = callaza_i_sboMatrixFakt;
+            SAPbouiCOM.Matrix sboMatrix = callaza_i_sboMatrixFakt;
             string callaza_a_sMatrixUID = callaza_i_sMatrixFakt;
             int callaza_a_iRow = callaza_i_iMatrixRowFakt;
             if (callaza_a_iRow > 0)
             {
                 try
                 {
-                    if (CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(sbwMatrix, "Col3", callaza_a_iRow) != "")
+                    if (CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(sboMatrix, "Col3", callaza_a_iRow) != "")
                     {
                         callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_DeleteMatrixRow_01");
 
@@ -1358,9 +1358,9 @@ namespace CALLAZA.BANKA
                             "") == 1)
                         {
                             callaza_i_sboMatrixFakt.DeleteRow(callaza_a_iRow);
-                            for (int i = callaza_a_iRow; i <= sbwMatrix.RowCount; i++)
+                            for (int i = callaza_a_iRow; i <= sboMatrix.RowCount; i++)
                             {
-                                CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixCellValue(sbwMatrix, "Col0", i, i.ToString());
+                                CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixCellValue(sboMatrix, "Col0", i, i.ToString());
                             }
                             CALLAZA_p_SboForm.Items.Item(callaza_a_sMatrixUID).Update();
                             if (CALLAZA_p_SboForm.Mode != BoFormMode.fm_ADD_MODE)
@@ -1385,7 +1385,7 @@ namespace CALLAZA.BANKA
                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_DeleteMatrixRow_02");
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
             }
-            sbwMatrix.ClearSelections();
+            sboMatrix.ClearSelections();
             callaza_i_iMatrixRowFakt = 0;
         }
 

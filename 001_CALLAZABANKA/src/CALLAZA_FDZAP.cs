@@ -61,7 +61,7 @@ namespace CALLAZA.BANKA
             // Only a CALLAZA_SAPFORM caller supplies FormSAPUID and NumOsdh. That caller opens the
             // form in ADD mode, prefilled for that reconciliation. Any other caller leaves both
             // values empty.
-            if (callaza_a_ParentObject != null && ((Object)this.CALLAZA_p_ParentObject).GetType().FullName == "CALLAZA.BANKA.CALLAZA_SAPFORM")
+            if (callaza_a_ParentObject != null && this.CALLAZA_p_ParentObject.GetType().FullName == "CALLAZA.BANKA.CALLAZA_SAPFORM")
             {
                 this.callaza_i_clsSPAFORM = (CALLAZA_SAPFORM)this.CALLAZA_p_ParentObject;
                 this.callaza_i_sFormSAPUID = this.callaza_i_clsSPAFORM.CALLAZA_p_FormParamsZAP["FormSAPUID"].ToString();
@@ -169,13 +169,13 @@ namespace CALLAZA.BANKA
                 {
                     // These values are read before any layout change, so they are the designed
                     // positions.
-                    this.callaza_i_htResize.Add((object)"CALLAZA_ECN_T", (object)((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_ECN").Top);
-                    this.callaza_i_htResize.Add((object)"CALLAZA_TADR_T", (object)((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TADR").Top);
-                    this.callaza_i_htResize.Add((object)"CALLAZA_LHRDT_T", (object)((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Top);
-                    this.callaza_i_htResize.Add((object)"CALLAZA_LHRDT_L", (object)((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Left);
+                    this.callaza_i_htResize.Add("CALLAZA_ECN_T", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_ECN").Top);
+                    this.callaza_i_htResize.Add("CALLAZA_TADR_T", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TADR").Top);
+                    this.callaza_i_htResize.Add("CALLAZA_LHRDT_T", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Top);
+                    this.callaza_i_htResize.Add("CALLAZA_LHRDT_L", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Left);
                     // TDSRC_B is the bottom margin. For example, with a ClientHeight of 500, a Top
                     // of 300 and a Height of 150, it is 50.
-                    this.callaza_i_htResize.Add((object)"CALLAZA_TDSRC_B", (object)(((IForm)this.CALLAZA_p_SboForm).ClientHeight - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Top - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Height));
+                    this.callaza_i_htResize.Add("CALLAZA_TDSRC_B", ((IForm)this.CALLAZA_p_SboForm).ClientHeight - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Top - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Height);
                     this.callaza_i_bResize = true;
                 }
             }

@@ -110,7 +110,7 @@ namespace CALLAZA.BANKA
                     // The key field and the item to click come from the KEY and CLICK parameters
                     // read at load time.
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(callaza_i_sboParentForm, callaza_i_sParentKey, sK);
-                    ((Item)callaza_i_sboParentForm.Items.Item(callaza_i_sParentClick)).Click(BoCellClickType.ct_Regular);
+                    callaza_i_sboParentForm.Items.Item(callaza_i_sParentClick).Click(BoCellClickType.ct_Regular);
 
                 }
             }
@@ -124,7 +124,7 @@ namespace CALLAZA.BANKA
         {
             // Tracks whether Freeze(true) ran, so the finally block only unfreezes a form this
             // handler froze.
-            bool tms = false;
+            bool bFrozen = false;
             try
             {
                 // The search button rebuilds the grid from the four filter fields and the SELECT
@@ -132,7 +132,7 @@ namespace CALLAZA.BANKA
                 if (pVal.ItemUID == "CALLAZA_BFIND")
                 {
                     CALLAZA_p_SboForm.Freeze(true);
-                    tms = true;
+                    bFrozen = true;
 
                     callaza_i_clsMatrix.CALLAZA_m_Clear();
 
@@ -376,7 +376,7 @@ namespace CALLAZA.BANKA
             }
             finally
             {
-                if (tms) { CALLAZA_p_SboForm.Freeze(false); }
+                if (bFrozen) { CALLAZA_p_SboForm.Freeze(false); }
             }
 
             //base metoda musi by na konci
@@ -464,7 +464,7 @@ namespace CALLAZA.BANKA
                 // The cursor is placed in the first filter field only when that field is shown.
                 if (callaza_i_htParams.ContainsKey("F1L"))
                 {
-                    ((Item)CALLAZA_p_Items["CALLAZA_EF1"].CALLAZA_p_SboItem).Click(BoCellClickType.ct_Regular);
+                    CALLAZA_p_Items["CALLAZA_EF1"].CALLAZA_p_SboItem.Click(BoCellClickType.ct_Regular);
                 }
             }
             catch (Exception ex)

@@ -23,7 +23,7 @@ namespace CALLAZA.BANKA
         private string callaza_i_sFPM, callaza_i_sSelectFPM, callaza_i_sSelectMatrixFilt, callaza_i_sSelectMatrixFiltFOZD, callaza_i_sSelectOCRG;
 
         public CALLAZA_FVFAKT(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) :
-             base((CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
+             base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sFormName = "CALLAZA_FVFAKT";
             callaza_i_sErrMsg = String.Empty;

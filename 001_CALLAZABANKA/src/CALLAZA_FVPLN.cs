@@ -134,7 +134,7 @@ namespace CALLAZA.BANKA
         {
             get
             {
-                return ((CALLAZA_AddOn)callaza_i_clsAddOn).CALLAZA_p_Bussiness;
+                return callaza_i_clsAddOn.CALLAZA_p_Bussiness;
             }
         }
 

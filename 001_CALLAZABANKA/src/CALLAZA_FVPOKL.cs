@@ -371,8 +371,7 @@ namespace CALLAZA.BANKA
                 callaza_l_sSelectCisPokl = callaza_l_sSelectCisPokl.Replace("callaza_parameter2", callaza_i_clsAddOn.CALLAZA_p_AccountSegmentsSeparator);
                 callaza_i_dtCiselnikPokladen = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sSelectCisPokl);
 
-                string sSelect = callaza_i_sSelectPoklOper;
-                callaza_i_dtPokladniOperace = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSelect);
+                callaza_i_dtPokladniOperace = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectPoklOper);
                 // The option value is read and defaulted to "0" when empty, but the result is not
                 // passed on to the cash-desk initialisation.
                 string callaza_l_sMesecTimer = CALLAZA_p_Bussiness.CALLAZA_m_GetOption("POKL", "MesecTimer");

@@ -294,7 +294,7 @@ namespace CALLAZA.BANKA
             a_sboForm.Freeze(true);
             try
             {
-                SAPbouiCOM.Item item = (SAPbouiCOM.Item)a_sboForm.Items.Item(a_sGrid);
+                SAPbouiCOM.Item item = a_sboForm.Items.Item(a_sGrid);
                 SAPbouiCOM.Grid vGrid = (SAPbouiCOM.Grid)item.Specific;
                 // The grid is hidden while its data and columns change and shown again at the end.
                 item.Visible = false;

@@ -25,7 +25,7 @@ namespace CALLAZA.BANKA
         {
             callaza_i_sErrMsg = string.Empty;
 
-            callaza_i_clsAddOn = (CALLAZA_AddOn)callaza_a_clsAddOn;
+            callaza_i_clsAddOn = callaza_a_clsAddOn;
 
             // Only a CALLAZA_FVPLN parent supplies the parameter table; with any other parent
             // _clsFVPLN and _htFVPLN_FZPOB stay unset and loading or pressing a button will fail.
@@ -41,12 +41,12 @@ namespace CALLAZA.BANKA
         #region Properties
         public CALLAZA_AddOn CALLAZA_p_AddOn
         {
-            get { return (CALLAZA_AddOn)callaza_i_clsAddOn; }
+            get { return callaza_i_clsAddOn; }
         }
 
         public CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
-            get { return ((CALLAZA_AddOn)callaza_i_clsAddOn).CALLAZA_p_Bussiness; }
+            get { return callaza_i_clsAddOn.CALLAZA_p_Bussiness; }
         }
 
         #endregion Properties
@@ -116,7 +116,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).MessageBox(ex.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
             }
         }
 

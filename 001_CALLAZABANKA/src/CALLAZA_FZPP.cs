@@ -33,7 +33,7 @@ namespace CALLAZA.BANKA
             callaza_i_sSelectDuplDoklad1 = "";
             callaza_i_sSelectDuplDoklad2 = "";
 
-            callaza_i_clsAddOn = (CALLAZA_AddOn)callaza_a_clsAddOn;
+            callaza_i_clsAddOn = callaza_a_clsAddOn;
 
             if (callaza_a_ParentObject != null && CALLAZA_p_ParentObject.GetType().FullName == "CALLAZA.BANKA.CALLAZA_FVPLN")
             {
@@ -53,7 +53,7 @@ namespace CALLAZA.BANKA
         {
             get
             {
-                return (CALLAZA_AddOn)callaza_i_clsAddOn;
+                return callaza_i_clsAddOn;
             }
         }
 
@@ -118,7 +118,7 @@ namespace CALLAZA.BANKA
 
                         // Mode 2 is the form mode in which OK validates the selection; in other
                         // modes the press passes on unchanged.
-                        if (pVal.FormMode == 2)
+                        if (pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
                         {
                             if (_sboMatrix.RowCount > 0)
                             {
@@ -145,7 +145,7 @@ namespace CALLAZA.BANKA
                                             // and the break leaves the row loop.
                                             BubbleEvent = false;
                                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01");
-                                            ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                                            CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                             break;
                                         }
                                         else
@@ -179,7 +179,7 @@ namespace CALLAZA.BANKA
                                         callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", "\r\n");
                                         // Only the Yes button (1) lets the selection through; No
                                         // keeps the dialog open.
-                                        BubbleEvent = ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "") == 1;
+                                        BubbleEvent = CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "") == 1;
                                     }
 
                                     if (BubbleEvent)
@@ -255,7 +255,7 @@ namespace CALLAZA.BANKA
                 // from this form through CALLAZA_p_Series.
                 _sSeries = CALLAZA_p_Matrixes["CALLAZA_MPP"].CALLAZA_m_GetCellValue("Col1", pVal.Row);
 
-                CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDPPLN", (object)this);
+                CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDPPLN", this);
             }
             catch (Exception ex)
             {

@@ -15,13 +15,13 @@ namespace CALLAZA.BANKA
             {
                 // Looks up a field by name; a stored entry of any other type makes this cast
                 // throw, while a null entry is returned as null.
-                return (CALLAZA.BANKA.CALLAZA_SAPFORM.CALLAZA_IMPDOptions) OptionsItem[(object) callaza_a_sItem];
+                return (CALLAZA.BANKA.CALLAZA_SAPFORM.CALLAZA_IMPDOptions) OptionsItem[callaza_a_sItem];
             }
 
             public CALLAZA_IMPDOptions GetOptions(int callaza_a_iPosition)
             {
                 // Position keys are looked up as boxed ints, separately from the name lookup.
-                return (CALLAZA.BANKA.CALLAZA_SAPFORM.CALLAZA_IMPDOptions) OptionsPosition[(object) callaza_a_iPosition];
+                return (CALLAZA.BANKA.CALLAZA_SAPFORM.CALLAZA_IMPDOptions) OptionsPosition[callaza_a_iPosition];
             }
         }
         private partial class CALLAZA_IMPDOptions

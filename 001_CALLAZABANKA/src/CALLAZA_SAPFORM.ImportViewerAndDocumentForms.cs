@@ -133,7 +133,7 @@ namespace CALLAZA.BANKA
                                 }
 
                                 #region "Click"
-                                ((SAPbouiCOM.Item)callaza_l_sboForm.Items.Item("120000001")).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                                callaza_l_sboForm.Items.Item("120000001").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
                                 #endregion
 
                             }
@@ -223,7 +223,7 @@ namespace CALLAZA.BANKA
                                 // own item events during the Click call, and those handlers need
                                 // to see it.
                                 callaza_i_bF0Clik = true;
-                                ((SAPbouiCOM.Item)callaza_l_sboForm.Items.Item("120000001")).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                                callaza_l_sboForm.Items.Item("120000001").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
                                 #endregion
 
                             }
@@ -533,7 +533,7 @@ namespace CALLAZA.BANKA
                             if (callaza_l_sboForm.Items.Item("10000011").Enabled)
                             {
                                 #region "Click"
-                                ((SAPbouiCOM.Item)callaza_l_sboForm.Items.Item("10000011")).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                                callaza_l_sboForm.Items.Item("10000011").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
                                 #endregion
                                 callaza_l_ht["ResetOK"] = true;
                             }
@@ -610,7 +610,7 @@ namespace CALLAZA.BANKA
                                 break;
                         }
 
-                        ((SAPbouiCOM.Item)callaza_l_sboForm.Items.Item("1")).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                        callaza_l_sboForm.Items.Item("1").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
                         callaza_l_sboForm.Close();
                     }
                 }

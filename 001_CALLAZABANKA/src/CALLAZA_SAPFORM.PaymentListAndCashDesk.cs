@@ -241,7 +241,7 @@ namespace CALLAZA.BANKA
                          if (pVal.ItemUID == "CALLAZA_BFind")
                         {
                             // Find and sort are carried out only when the form is in mode 1.
-                            if (pVal.FormMode == 1)
+                            if (pVal.FormMode == (int)BoFormMode.fm_OK_MODE)
                             {
                                 SAPbouiCOM.Form sboForm = null;
                                 SAPbouiCOM.Matrix sboMatrix = null;
@@ -359,7 +359,7 @@ namespace CALLAZA.BANKA
                         }
                         else if (pVal.ItemUID == "CALLAZA_BSortA" || pVal.ItemUID == "CALLAZA_BSortD")
                         {
-                            if (pVal.FormMode == 1)
+                            if (pVal.FormMode == (int)BoFormMode.fm_OK_MODE)
                             {
                                 SAPbouiCOM.Form sboForm = null;
                                 SAPbouiCOM.Matrix sboMatrix = null;

@@ -66,15 +66,15 @@ namespace CALLAZA.BANKA
             try
             {
                 //znamienka poloiek menu, ktor upravujeme
-                callaza_i_alInfoNormal.Add((CALLAZA.BANKA.CALLAZA_e_MenuInfo)CALLAZA.BANKA.CALLAZA_e_MenuInfo.Normal);
-                callaza_i_alInfoNormal.Add((CALLAZA.BANKA.CALLAZA_e_MenuInfo)CALLAZA.BANKA.CALLAZA_e_MenuInfo.Licence);
+                callaza_i_alInfoNormal.Add(CALLAZA.BANKA.CALLAZA_e_MenuInfo.Normal);
+                callaza_i_alInfoNormal.Add(CALLAZA.BANKA.CALLAZA_e_MenuInfo.Licence);
 
                 //znamienka poloiek menu, ktor celpujeme
-                callaza_i_alInfoExtended.Add((CALLAZA.BANKA.CALLAZA_e_MenuInfo)CALLAZA.BANKA.CALLAZA_e_MenuInfo.Extended);
-                callaza_i_alInfoExtended.Add((CALLAZA.BANKA.CALLAZA_e_MenuInfo)CALLAZA.BANKA.CALLAZA_e_MenuInfo.LicenceExtended);
+                callaza_i_alInfoExtended.Add(CALLAZA.BANKA.CALLAZA_e_MenuInfo.Extended);
+                callaza_i_alInfoExtended.Add(CALLAZA.BANKA.CALLAZA_e_MenuInfo.LicenceExtended);
 
                 //znamienka poloiek menu, ktor upgradujeme
-                callaza_i_alInfoUpgrade.Add((CALLAZA.BANKA.CALLAZA_e_MenuInfo)CALLAZA.BANKA.CALLAZA_e_MenuInfo.Upgrade);
+                callaza_i_alInfoUpgrade.Add(CALLAZA.BANKA.CALLAZA_e_MenuInfo.Upgrade);
             }
             catch (Exception ex)
             {
@@ -273,12 +273,12 @@ namespace CALLAZA.BANKA
                     }
                     else
                     {
-                        ((SAPbouiCOM.Application)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox("Selected Language not found in Menu File!", 1, "", "", "");
+                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox("Selected Language not found in Menu File!", 1, "", "", "");
                     }
                 }
                 else
                 {
-                    ((SAPbouiCOM.Application)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox("Invalid Menu File!", 1, "", "", "");
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox("Invalid Menu File!", 1, "", "", "");
                 }
             }
             catch (Exception ex)
@@ -717,7 +717,7 @@ namespace CALLAZA.BANKA
             {
                 for (int l_i_Menus = (l_sbo_Menus.Count - 1); l_i_Menus > -1; l_i_Menus--)
                 {
-                    SAPbouiCOM.MenuItem l_sbo_MenuItem = (SAPbouiCOM.MenuItem)l_sbo_Menus.Item(l_i_Menus);
+                    SAPbouiCOM.MenuItem l_sbo_MenuItem = l_sbo_Menus.Item(l_i_Menus);
                     CALLAZA_m_DeleteMenuTree(callaza_a_sboMenuItem, l_sbo_MenuItem);
                 }
                 callaza_a_sboParentMenuItem.SubMenus.Remove(callaza_a_sboMenuItem);
@@ -755,7 +755,7 @@ namespace CALLAZA.BANKA
             if (l_al_selected.Count > 0)
             {
                 SAPbouiCOM.MenuItem l_sbo = callaza_a_sboParentMenuItem.SubMenus.Item(LsKey);
-                SAPbouiCOM.Menus l_sbo_Menus = (SAPbouiCOM.Menus)l_sbo.SubMenus;
+                SAPbouiCOM.Menus l_sbo_Menus = l_sbo.SubMenus;
 
                 if (l_sbo_Menus != null)
                 {
@@ -763,7 +763,7 @@ namespace CALLAZA.BANKA
                     // must not shift indices that have not been visited yet.
                     for (int l_i_Menus = (l_sbo_Menus.Count - 1); l_i_Menus > -1; l_i_Menus--)
                     {
-                        SAPbouiCOM.MenuItem l_sbo_MenuItem = (SAPbouiCOM.MenuItem)l_sbo_Menus.Item(l_i_Menus);
+                        SAPbouiCOM.MenuItem l_sbo_MenuItem = l_sbo_Menus.Item(l_i_Menus);
                         // A POPUP is removed with its whole subtree. A STRING item is removed by
                         // UID.
                         if (l_al_selected.Contains(l_sbo_MenuItem.UID))
@@ -802,13 +802,13 @@ namespace CALLAZA.BANKA
         /// <param name="callaza_a_alMenuSelected">zoznam celpench poloiek menu</param>
         private void CALLAZA_m_DeleteSelectedSubmenu(SAPbouiCOM.MenuItem callaza_a_sboParentMenuItem, SAPbouiCOM.MenuItem callaza_a_sboMenuItem, ArrayList callaza_a_alMenuSelected)
         {
-            SAPbouiCOM.Menus l_sbo_Menus = (SAPbouiCOM.Menus)callaza_a_sboMenuItem.SubMenus;
+            SAPbouiCOM.Menus l_sbo_Menus = callaza_a_sboMenuItem.SubMenus;
 
             if (l_sbo_Menus != null)
             {
                 for (int l_i_Menus = (l_sbo_Menus.Count - 1); l_i_Menus > -1; l_i_Menus--)
                 {
-                    SAPbouiCOM.MenuItem l_sbo_MenuItem = (SAPbouiCOM.MenuItem)l_sbo_Menus.Item(l_i_Menus);
+                    SAPbouiCOM.MenuItem l_sbo_MenuItem = l_sbo_Menus.Item(l_i_Menus);
                     if (callaza_a_alMenuSelected.Contains(l_sbo_MenuItem.UID))
                     {
                         if (l_sbo_MenuItem.Type == SAPbouiCOM.BoMenuType.mt_POPUP)
@@ -940,12 +940,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -957,7 +957,7 @@ namespace CALLAZA.BANKA
                                         //MAIN MENU modulu ak je ten v menu ine je uz vytvoren a len mu nastavm pointer
                                         else
                                         {
-                                            l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     case "2":
@@ -978,12 +978,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -994,7 +994,7 @@ namespace CALLAZA.BANKA
                                         //ak je iadne male menu vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     case "3":
@@ -1015,12 +1015,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1031,7 +1031,7 @@ namespace CALLAZA.BANKA
                                         //ak low je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     case "4":
@@ -1052,12 +1052,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1068,7 +1068,7 @@ namespace CALLAZA.BANKA
                                         //ak level4 je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     case "5":
@@ -1089,12 +1089,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1105,7 +1105,7 @@ namespace CALLAZA.BANKA
                                         //ak level5 je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     // Level 6 entries are added without checking whether they
@@ -1126,12 +1126,12 @@ namespace CALLAZA.BANKA
                                         callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                         if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                         {
-                                            l_sbo_MenuItemNiz = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                            l_sbo_MenuItemNiz = l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItemNiz = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                            l_sbo_MenuItemNiz = l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                         }
 
@@ -1177,12 +1177,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i_Level + 2].ToString(), callaza_l_alMenu[i_Level + 3].ToString(), callaza_l_alMenu[i_Level + 9].ToString());
                                             if (callaza_l_alMenu[i_Level + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1191,7 +1191,7 @@ namespace CALLAZA.BANKA
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
+                                            l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
                                         }
                                         break;
                                     case "2":
@@ -1221,12 +1221,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i_Level + 2].ToString(), callaza_l_alMenu[i_Level + 3].ToString(), callaza_l_alMenu[i_Level + 9].ToString());
                                             if (callaza_l_alMenu[i_Level + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1235,7 +1235,7 @@ namespace CALLAZA.BANKA
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
+                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
                                         }
                                         break;
                                     case "3":
@@ -1283,12 +1283,12 @@ namespace CALLAZA.BANKA
                                                         callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i2 + 2].ToString(), callaza_l_alMenu[i2 + 3].ToString(), callaza_l_alMenu[i2 + 9].ToString());
                                                         if (callaza_l_alMenu[i2 + 1].ToString() == "POPUP")
                                                         {
-                                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                         }
                                                         else
                                                         {
-                                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                         }
 
@@ -1297,7 +1297,7 @@ namespace CALLAZA.BANKA
                                                     }
                                                     else
                                                     {
-                                                        l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
+                                                        l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
                                                     }
                                                 }
                                             }
@@ -1313,12 +1313,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i_Level + 2].ToString(), callaza_l_alMenu[i_Level + 3].ToString(), callaza_l_alMenu[i_Level + 9].ToString());
                                             if (callaza_l_alMenu[i_Level + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1327,7 +1327,7 @@ namespace CALLAZA.BANKA
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
+                                            l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
                                         }
                                         break;
                                     case "4":
@@ -1368,12 +1368,12 @@ namespace CALLAZA.BANKA
                                                                 callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i2 + 2].ToString(), callaza_l_alMenu[i2 + 3].ToString(), callaza_l_alMenu[i2 + 9].ToString());
                                                                 if (callaza_l_alMenu[i2 + 1].ToString() == "POPUP")
                                                                 {
-                                                                    l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                                    l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                         callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                                 }
                                                                 else
                                                                 {
-                                                                    l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                                    l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                         callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                                 }
 
@@ -1382,7 +1382,7 @@ namespace CALLAZA.BANKA
                                                             }
                                                             else
                                                             {
-                                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
+                                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
                                                             }
                                                         }
                                                     }
@@ -1400,12 +1400,12 @@ namespace CALLAZA.BANKA
                                                         callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i3 + 2].ToString(), callaza_l_alMenu[i3 + 3].ToString(), callaza_l_alMenu[i3 + 9].ToString());
                                                         if (callaza_l_alMenu[i3 + 1].ToString() == "POPUP")
                                                         {
-                                                            l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
+                                                            l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                         }
                                                         else
                                                         {
-                                                            l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
+                                                            l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                         }
 
@@ -1414,7 +1414,7 @@ namespace CALLAZA.BANKA
                                                     }
                                                     else
                                                     {
-                                                        l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i3 + 2].ToString());
+                                                        l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i3 + 2].ToString());
                                                     }
                                                 }
                                             }
@@ -1430,12 +1430,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i_Level + 2].ToString(), callaza_l_alMenu[i_Level + 3].ToString(), callaza_l_alMenu[i_Level + 9].ToString());
                                             if (callaza_l_alMenu[i_Level + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1444,7 +1444,7 @@ namespace CALLAZA.BANKA
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
+                                            l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
                                         }
                                         break;
                                     case "5":
@@ -1491,12 +1491,12 @@ namespace CALLAZA.BANKA
                                                                         callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i2 + 2].ToString(), callaza_l_alMenu[i2 + 3].ToString(), callaza_l_alMenu[i2 + 9].ToString());
                                                                         if (callaza_l_alMenu[i2 + 1].ToString() == "POPUP")
                                                                         {
-                                                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                                         }
                                                                         else
                                                                         {
-                                                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                                         }
 
@@ -1505,7 +1505,7 @@ namespace CALLAZA.BANKA
                                                                     }
                                                                     else
                                                                     {
-                                                                        l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
+                                                                        l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
                                                                     }
                                                                 }
                                                             }
@@ -1523,12 +1523,12 @@ namespace CALLAZA.BANKA
                                                                 callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i3 + 2].ToString(), callaza_l_alMenu[i3 + 3].ToString(), callaza_l_alMenu[i3 + 9].ToString());
                                                                 if (callaza_l_alMenu[i3 + 1].ToString() == "POPUP")
                                                                 {
-                                                                    l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
+                                                                    l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
                                                                         callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                                 }
                                                                 else
                                                                 {
-                                                                    l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
+                                                                    l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
                                                                         callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                                 }
 
@@ -1537,7 +1537,7 @@ namespace CALLAZA.BANKA
                                                             }
                                                             else
                                                             {
-                                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i3 + 2].ToString());
+                                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i3 + 2].ToString());
                                                             }
                                                         }
                                                     }
@@ -1555,12 +1555,12 @@ namespace CALLAZA.BANKA
                                                         callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i4 + 2].ToString(), callaza_l_alMenu[i4 + 3].ToString(), callaza_l_alMenu[i4 + 9].ToString());
                                                         if (callaza_l_alMenu[i4 + 1].ToString() == "POPUP")
                                                         {
-                                                            l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
+                                                            l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                         }
                                                         else
                                                         {
-                                                            l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
+                                                            l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
                                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                         }
 
@@ -1569,7 +1569,7 @@ namespace CALLAZA.BANKA
                                                     }
                                                     else
                                                     {
-                                                        l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i4 + 2].ToString());
+                                                        l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i4 + 2].ToString());
                                                     }
                                                 }
                                             }
@@ -1585,12 +1585,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i_Level + 2].ToString(), callaza_l_alMenu[i_Level + 3].ToString(), callaza_l_alMenu[i_Level + 9].ToString());
                                             if (callaza_l_alMenu[i_Level + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                                l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1599,7 +1599,7 @@ namespace CALLAZA.BANKA
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
+                                            l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i_Level + 2].ToString());
                                         }
                                         break;
                                     case "6":
@@ -1653,12 +1653,12 @@ namespace CALLAZA.BANKA
                                                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i2 + 2].ToString(), callaza_l_alMenu[i2 + 3].ToString(), callaza_l_alMenu[i2 + 9].ToString());
                                                                             if (callaza_l_alMenu[i2 + 1].ToString() == "POPUP")
                                                                             {
-                                                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                                             }
                                                                             else
                                                                             {
-                                                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
+                                                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i2 + 2].ToString(),
                                                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                                             }
 
@@ -1667,7 +1667,7 @@ namespace CALLAZA.BANKA
                                                                         }
                                                                         else
                                                                         {
-                                                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
+                                                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i2 + 2].ToString());
                                                                         }
                                                                     }
                                                                 }
@@ -1685,12 +1685,12 @@ namespace CALLAZA.BANKA
                                                                     callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i3 + 2].ToString(), callaza_l_alMenu[i3 + 3].ToString(), callaza_l_alMenu[i3 + 9].ToString());
                                                                     if (callaza_l_alMenu[i3 + 1].ToString() == "POPUP")
                                                                     {
-                                                                        l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
+                                                                        l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
                                                                             callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                                     }
                                                                     else
                                                                     {
-                                                                        l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
+                                                                        l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i3 + 2].ToString(),
                                                                             callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                                     }
 
@@ -1699,7 +1699,7 @@ namespace CALLAZA.BANKA
                                                                 }
                                                                 else
                                                                 {
-                                                                    l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i3 + 2].ToString());
+                                                                    l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i3 + 2].ToString());
                                                                 }
                                                             }
                                                         }
@@ -1717,12 +1717,12 @@ namespace CALLAZA.BANKA
                                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i4 + 2].ToString(), callaza_l_alMenu[i4 + 3].ToString(), callaza_l_alMenu[i4 + 9].ToString());
                                                             if (callaza_l_alMenu[i4 + 1].ToString() == "POPUP")
                                                             {
-                                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
+                                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
                                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                             }
                                                             else
                                                             {
-                                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
+                                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i4 + 2].ToString(),
                                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                             }
 
@@ -1731,7 +1731,7 @@ namespace CALLAZA.BANKA
                                                         }
                                                         else
                                                         {
-                                                            l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i4 + 2].ToString());
+                                                            l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i4 + 2].ToString());
                                                         }
                                                     }
                                                 }
@@ -1749,12 +1749,12 @@ namespace CALLAZA.BANKA
                                                     callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i5 + 2].ToString(), callaza_l_alMenu[i5 + 3].ToString(), callaza_l_alMenu[i5 + 9].ToString());
                                                     if (callaza_l_alMenu[i5 + 1].ToString() == "POPUP")
                                                     {
-                                                        l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i5 + 2].ToString(),
+                                                        l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i5 + 2].ToString(),
                                                             callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                                     }
                                                     else
                                                     {
-                                                        l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i5 + 2].ToString(),
+                                                        l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i5 + 2].ToString(),
                                                             callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                                     }
 
@@ -1763,7 +1763,7 @@ namespace CALLAZA.BANKA
                                                 }
                                                 else
                                                 {
-                                                    l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i5 + 2].ToString());
+                                                    l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i5 + 2].ToString());
                                                 }
                                             }
                                         }
@@ -1782,12 +1782,12 @@ namespace CALLAZA.BANKA
                                         callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i_Level + 2].ToString(), callaza_l_alMenu[i_Level + 3].ToString(), callaza_l_alMenu[i_Level + 9].ToString());
                                         if (callaza_l_alMenu[i_Level + 1].ToString() == "POPUP")
                                         {
-                                            l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                            l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                         }
                                         else
                                         {
-                                            l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
+                                            l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i_Level + 2].ToString(),
                                                 callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                         }
 
@@ -1861,12 +1861,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1877,13 +1877,13 @@ namespace CALLAZA.BANKA
                                         //MAIN MENU modulu ak je ten v menu ine je uz vytvoren a len mu nastavm pointer
                                         else
                                         {
-                                            l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                         }
                                     }
                                     //MAIN MENU modulu ak je ten v menu ine je uz vytvoren a len mu nastavm pointer
                                     else
                                     {
-                                        l_sbo_MenuItem_Level2 = (SAPbouiCOM.MenuItem)callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                        l_sbo_MenuItem_Level2 = callaza_i_sboModuleMenuItem.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                     }
                                     break;
                                 case "2":
@@ -1910,12 +1910,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1926,7 +1926,7 @@ namespace CALLAZA.BANKA
                                         //ak je iadne male menu vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     }
@@ -1941,7 +1941,7 @@ namespace CALLAZA.BANKA
                                         }
                                         // A standard entry must already be present in the client,
                                         // because Item throws for a UID that does not exist.
-                                        l_sbo_MenuItem_Level3 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                        l_sbo_MenuItem_Level3 = l_sbo_MenuItem_Level2.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                         continue;
                                     }
 
@@ -1966,12 +1966,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -1982,7 +1982,7 @@ namespace CALLAZA.BANKA
                                         //ak low je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     }
@@ -1993,7 +1993,7 @@ namespace CALLAZA.BANKA
                                         {
                                             continue;
                                         }
-                                        l_sbo_MenuItem_Level4 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                        l_sbo_MenuItem_Level4 = l_sbo_MenuItem_Level3.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                         continue;
                                     }
 
@@ -2018,12 +2018,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -2034,7 +2034,7 @@ namespace CALLAZA.BANKA
                                         //ak level4 je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     }
@@ -2045,7 +2045,7 @@ namespace CALLAZA.BANKA
                                         {
                                             continue;
                                         }
-                                        l_sbo_MenuItem_Level5 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                        l_sbo_MenuItem_Level5 = l_sbo_MenuItem_Level4.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                         continue;
                                     }
 
@@ -2070,12 +2070,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -2086,7 +2086,7 @@ namespace CALLAZA.BANKA
                                         //ak level5 je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     }
@@ -2097,7 +2097,7 @@ namespace CALLAZA.BANKA
                                         {
                                             continue;
                                         }
-                                        l_sbo_MenuItem_Level6 = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                        l_sbo_MenuItem_Level6 = l_sbo_MenuItem_Level5.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                         continue;
                                     }
 
@@ -2121,12 +2121,12 @@ namespace CALLAZA.BANKA
                                             callaza_l_sMenuTxt = this.CALLAZA_m_SetMenuItemTxt(callaza_l_alMenu[i + 2].ToString(), callaza_l_alMenu[i + 3].ToString(), callaza_l_alMenu[i + 9].ToString());
                                             if (callaza_l_alMenu[i + 1].ToString() == "POPUP")
                                             {
-                                                l_sbo_MenuItemNiz = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItemNiz = l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_POPUP, l_i_Position);
                                             }
                                             else
                                             {
-                                                l_sbo_MenuItemNiz = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
+                                                l_sbo_MenuItemNiz = l_sbo_MenuItem_Level6.SubMenus.Add(callaza_l_alMenu[i + 2].ToString(),
                                                     callaza_l_sMenuTxt, SAPbouiCOM.BoMenuType.mt_STRING, l_i_Position);
                                             }
 
@@ -2137,7 +2137,7 @@ namespace CALLAZA.BANKA
                                         //ak level6 je vlastn CALLAZA
                                         else
                                         {
-                                            l_sbo_MenuItemNiz = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level6.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                            l_sbo_MenuItemNiz = l_sbo_MenuItem_Level6.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                             continue;
                                         }
                                     }
@@ -2147,7 +2147,7 @@ namespace CALLAZA.BANKA
                                         {
                                             continue;
                                         }
-                                        l_sbo_MenuItemNiz = (SAPbouiCOM.MenuItem)l_sbo_MenuItem_Level6.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
+                                        l_sbo_MenuItemNiz = l_sbo_MenuItem_Level6.SubMenus.Item(callaza_l_alMenu[i + 2].ToString());
                                         continue;
                                     }
                             }
@@ -2375,7 +2375,7 @@ namespace CALLAZA.BANKA
                 {
                     callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgMenu(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_EnabledMenuItem_01");
                     callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", CALLAZA_p_AddOn.CALLAZA_p_MainAddOn.CALLAZA_p_AddOnName);
-                    ((SAPbouiCOM.Application)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                 }
             }
             catch (Exception ex)
