@@ -29,7 +29,7 @@ namespace CALLAZA.QUAMEZO
             else
             {
                 callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter0", (callaza_l_clsAddSegm.CALLAZA_p_PrefixNamespace2 != "") ? callaza_l_clsAddSegm.CALLAZA_p_PrefixNamespace2 : callaza_l_clsAddSegm.CALLAZA_p_PrefixNamespace);
-                callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter1", (callaza_l_clsAddSegm.CALLAZA_p_TablePrefix == 2) ? callaza_l_clsAddSegm.CALLAZA_p_AddOnCode : callaza_l_clsAddSegm.CALLAZA_p_AddOnPrefix);
+                callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter1", (callaza_l_clsAddSegm.CALLAZA_p_TablePrefix == CALLAZA.Base.CALLAZA_e_TablePrefix.Addon) ? callaza_l_clsAddSegm.CALLAZA_p_AddOnCode : callaza_l_clsAddSegm.CALLAZA_p_AddOnPrefix);
             }
             return callaza_a_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSql, ref callaza_a_sErrorMessage);
         }

@@ -78,7 +78,7 @@ namespace CALLAZA.QUAMEZO
 				if (callaza_a_ParentObject.GetType().FullName == (callaza_i_clsAddOn.CALLAZA_p_ProjectNamespace + "CALLAZA_SAPMENUX"))
 				{
 					CALLAZA_SAPMENUX callaza_cls_Parent = (CALLAZA_SAPMENUX)callaza_a_ParentObject;
-					callaza_i_clsMainAddOn = (CALLAZA_MainAddOn)(object)callaza_cls_Parent.CALLAZA_p_AddOn.CALLAZA_p_MainAddOn;
+					callaza_i_clsMainAddOn = callaza_cls_Parent.CALLAZA_p_AddOn.CALLAZA_p_MainAddOn;
 					callaza_i_sMode = callaza_cls_Parent.CALLAZA_p_KodCiselnika;
 				}
 				else
@@ -870,7 +870,7 @@ namespace CALLAZA.QUAMEZO
 					string callaza_sActX = "";
 					string callaza_sAktX = "";
 					string callaza_sAct = "";
-					bool callaza_bExit = false;
+					bool callaza_bExist2007 = false;
 					DataTable callaza_tbVer2007 = null;
 					// When the segment has no row in the current table, the older VER table is
 					// checked instead. If a row is found there, it is moved out (VER2007) so it
@@ -878,7 +878,7 @@ namespace CALLAZA.QUAMEZO
 					if (callaza_bExist == false)
 					{
 						callaza_sTable = callaza_i_clsAddOn.CALLAZA_p_PrefixNamespace + "VER";
-						callaza_bExit = CALLAZA_p_Bussiness.CALLAZA_m_CheckVersionTable2007(callaza_sTable, callaza_sACod, ref callaza_htTemp);
+						callaza_bExist2007 = CALLAZA_p_Bussiness.CALLAZA_m_CheckVersionTable2007(callaza_sTable, callaza_sACod, ref callaza_htTemp);
 						callaza_sAVEREX = callaza_htTemp["ad"].ToString();
 						callaza_sCompFVX = callaza_htTemp["db"].ToString();
 						callaza_sSPFVX = callaza_htTemp["sp"].ToString();
@@ -889,7 +889,7 @@ namespace CALLAZA.QUAMEZO
 					}
 					if (callaza_bExist == false)
 					{
-						if (callaza_bExit == true)
+						if (callaza_bExist2007 == true)
 						{
 							callaza_tbVer2007 = CALLAZA_p_Bussiness.CALLAZA_m_MoveVersionTable2007(callaza_sTable, callaza_sACod);
 						}
@@ -984,7 +984,7 @@ namespace CALLAZA.QUAMEZO
 							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
 						}
 					}
-					if ((callaza_bExist == true) || (callaza_bExit == true))
+					if ((callaza_bExist == true) || (callaza_bExist2007 == true))
 					{
 						CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iTemp + "V1", callaza_sAVEREX);
 						callaza_alR.Add(callaza_sAVEREX);
@@ -1759,7 +1759,7 @@ namespace CALLAZA.QUAMEZO
 						callaza_arPar.Add((callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 != "") ? callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 : callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace);
 						callaza_arPar.Add(callaza_a_clsAddSegm.CALLAZA_p_AddOnCode);
 						callaza_arPar.Add(callaza_a_clsAddSegm.CALLAZA_p_AddOnPrefix);
-						callaza_arPar.Add((callaza_a_clsAddSegm.CALLAZA_p_TablePrefix == 2) ? callaza_a_clsAddSegm.CALLAZA_p_AddOnCode : callaza_a_clsAddSegm.CALLAZA_p_AddOnPrefix);
+						callaza_arPar.Add((callaza_a_clsAddSegm.CALLAZA_p_TablePrefix == CALLAZA_e_TablePrefix.Addon) ? callaza_a_clsAddSegm.CALLAZA_p_AddOnCode : callaza_a_clsAddSegm.CALLAZA_p_AddOnPrefix);
 					}
 					callaza_clsSPR = callaza_clsSP.CALLAZA_m_RunSP(callaza_sNameSP, callaza_arPar);
 					if (callaza_clsSPR.CALLAZA_p_IsError == true)
@@ -1857,8 +1857,7 @@ namespace CALLAZA.QUAMEZO
 				// can restore them.
 				if ((bool)callaza_a_htTemp["MAIN"] == false)
 				{
-					DataTable callaza_clsVCLST = callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_GetVCLS(callaza_a_clsAddSegm.CALLAZA_p_AddOnCode);
-					callaza_a_htTemp["CL_VCLSDT"] = callaza_clsVCLST;
+					callaza_a_htTemp["CL_VCLSDT"] = callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_GetVCLS(callaza_a_clsAddSegm.CALLAZA_p_AddOnCode);
 				}
 				// The code lists are deleted first and then filled again. If the delete fails, the
 				// fill is skipped.
@@ -2318,7 +2317,7 @@ namespace CALLAZA.QUAMEZO
 					else
 					{
 						callaza_arPar.Add((callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 != "") ? callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 : callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace);
-						callaza_arPar.Add((callaza_a_clsAddSegm.CALLAZA_p_TablePrefix == 2) ? callaza_a_clsAddSegm.CALLAZA_p_AddOnCode : callaza_a_clsAddSegm.CALLAZA_p_AddOnPrefix);
+						callaza_arPar.Add((callaza_a_clsAddSegm.CALLAZA_p_TablePrefix == CALLAZA_e_TablePrefix.Addon) ? callaza_a_clsAddSegm.CALLAZA_p_AddOnCode : callaza_a_clsAddSegm.CALLAZA_p_AddOnPrefix);
 						callaza_arPar.Add(callaza_a_clsAddSegm.CALLAZA_p_GlobalTablePrefix);
 					}
 					callaza_clsSPR = callaza_clsSP.CALLAZA_m_RunSP(callaza_sNameSP, callaza_arPar);

@@ -123,10 +123,10 @@ namespace CALLAZA.QUAMEZO
                 switch (pVal.ItemUID)
                 {
                     // Item "1" is the form's main button. Settings are saved only when the form is
-                    // in mode 2, before the standard handling continues.
+                    // in update mode, before the standard handling continues.
                     case "1":
                         {
-                            if (pVal.FormMode == 2)
+                            if (pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
                             {
                                 CALLAZA_m_AktualizujNastavenie();
                             }

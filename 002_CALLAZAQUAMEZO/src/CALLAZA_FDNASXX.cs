@@ -549,11 +549,11 @@ namespace CALLAZA.QUAMEZO
                             //3rd step: try execution of batch made action...
                             try
                             {                            
-                                string callaza_l_clsProcName = "sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace +
+                                string callaza_l_sProcName = "sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace +
                                 CALLAZA_p_AddOn.CALLAZA_p_AddOnCode +
                                 "_BatchActionsX";
-                                callaza_l_sSql = "IF EXISTS (SELECT 1 FROM sys.objects WHERE object_id=OBJECT_ID('[dbo].[" + callaza_l_clsProcName + "]') AND type='P') " +
-                                " EXECUTE [dbo].[" + callaza_l_clsProcName + "] "
+                                callaza_l_sSql = "IF EXISTS (SELECT 1 FROM sys.objects WHERE object_id=OBJECT_ID('[dbo].[" + callaza_l_sProcName + "]') AND type='P') " +
+                                " EXECUTE [dbo].[" + callaza_l_sProcName + "] "
                                 + "'" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + "'," + "'" + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "','" + CALLAZA_p_AddOn.CALLAZA_p_GlobalTablePrefix + "'";
 
                                 callaza_l_olCommand.CommandText = callaza_l_sSql;
@@ -754,10 +754,10 @@ namespace CALLAZA.QUAMEZO
                             //3rd step: try execution of batch made action...
                             try
                             {
-                                string callaza_l_clsProcName = callaza_l_sDatabase + "\"sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace +
+                                string callaza_l_sProcName = callaza_l_sDatabase + "\"sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace +
                                     CALLAZA_p_AddOn.CALLAZA_p_AddOnCode +
                                     "_BatchActionsX\"";
-                                callaza_l_sSql = "CALL " + callaza_l_clsProcName + " "
+                                callaza_l_sSql = "CALL " + callaza_l_sProcName + " "
                                     + "('" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + "'," + "'" + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "','" + CALLAZA_p_AddOn.CALLAZA_p_GlobalTablePrefix + "')";
 
                                 callaza_l_olCommand.CommandText = callaza_l_sSql;

@@ -24,7 +24,7 @@ namespace CALLAZA.QUAMEZO
         {
             callaza_i_sErrMsg = string.Empty;
             callaza_i_clsAddOn = callaza_a_clsAddOn;
-            callaza_i_clsMainAddOn = (CALLAZA_MainAddOn)callaza_a_clsAddOn.CALLAZA_p_MainAddOn;
+            callaza_i_clsMainAddOn = callaza_a_clsAddOn.CALLAZA_p_MainAddOn;
         }
 
         #region Property

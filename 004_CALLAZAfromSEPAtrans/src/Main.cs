@@ -91,7 +91,7 @@ namespace CALLAZA.fromSEPAtrans
                 _sDecSep = _clsCultureInfoDB.NumberFormat.NumberDecimalSeparator;
 
                 bool bOk = true;
-                bool bOKtotal = false;
+                bool bOKh = false;
                 bool bOKrr = false;
 
                 OpenFileDialog dlgOpen = new OpenFileDialog();
@@ -111,11 +111,11 @@ namespace CALLAZA.fromSEPAtrans
                         _sFileLog = Path.ChangeExtension(_sFileIn, ".log");
                         _sFileOut = Path.ChangeExtension(_sFileIn, ".txt");
 
-                        // Arguments bind by position: bOk arrives as bOKtotal (statement usable,
-                        // output written), bOKtotal as bOKh (header had no missing data), and
-                        // bOKrr as bOKrr (every entry complete). bOk must start true, because
+                        // bOk arrives as m_Transform's bOKtotal (statement usable, output
+                        // written), bOKh says the header had no missing data and bOKrr that
+                        // every entry is complete. bOk must start true, because
                         // m_Transform only ever clears that flag.
-                        m_Transform(_sFileIn, _sFileOut, _sFileLog, ref bOk, ref bOKtotal, ref bOKrr);
+                        m_Transform(_sFileIn, _sFileOut, _sFileLog, ref bOk, ref bOKh, ref bOKrr);
 
                         bEnd = !bOk;
 
@@ -123,7 +123,7 @@ namespace CALLAZA.fromSEPAtrans
                         // the output path is shown.
                         if (bOk)
                         {
-                            if (bOKtotal && bOKrr)
+                            if (bOKh && bOKrr)
                             {
                                 try { File.Delete(_sFileLog); }
                                 catch {  }
@@ -346,9 +346,7 @@ namespace CALLAZA.fromSEPAtrans
                                     // Local mode converts a value that has an offset or "Z" to
                                     // local time, so the day written can differ from the day in
                                     // the file.
-                                    DateTime dt = XmlConvert.ToDateTime(sValue, XmlDateTimeSerializationMode.Local);
-
-                                    _htHeader["Datum"] = dt;
+                                    _htHeader["Datum"] = XmlConvert.ToDateTime(sValue, XmlDateTimeSerializationMode.Local);
                                 }
                                 catch (Exception ex)
                                 {
@@ -497,9 +495,7 @@ namespace CALLAZA.fromSEPAtrans
                             {
                                 try
                                 {
-                                    decimal dVklady = CALLAZA_m_ParseDecimal(sValue);
-
-                                    _htHeader["Vklady"] = dVklady;
+                                    _htHeader["Vklady"] = CALLAZA_m_ParseDecimal(sValue);
                                 }
                                 catch (Exception ex)
                                 {
@@ -552,7 +548,7 @@ namespace CALLAZA.fromSEPAtrans
                         }
 
                         // Taken before m_CreateHeader overwrites _sErrMsg. This value becomes the
-                        // caller's bOKtotal.
+                        // caller's bOKh.
                         bOKh = (_sErrMsg == "");
 
                         if (bOKtotal)
@@ -606,9 +602,7 @@ namespace CALLAZA.fromSEPAtrans
                                         {
                                             try
                                             {
-                                                DateTime dt = XmlConvert.ToDateTime(sValue, XmlDateTimeSerializationMode.Local);
-
-                                                _htRow["DatumTran"] = dt;
+                                                _htRow["DatumTran"] = XmlConvert.ToDateTime(sValue, XmlDateTimeSerializationMode.Local);
                                             }
                                             catch (Exception ex)
                                             {
@@ -633,9 +627,7 @@ namespace CALLAZA.fromSEPAtrans
                                         {
                                             try
                                             {
-                                                DateTime dt = XmlConvert.ToDateTime(sValue, XmlDateTimeSerializationMode.Local);
-
-                                                _htRow["DatumVal"] = dt;
+                                                _htRow["DatumVal"] = XmlConvert.ToDateTime(sValue, XmlDateTimeSerializationMode.Local);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1541,9 +1533,7 @@ namespace CALLAZA.fromSEPAtrans
                                     int iMes = int.Parse(sParsedValue.Substring(4, 2));
                                     int iDen = int.Parse(sParsedValue.Substring(6, 2));
 
-                                    DateTime dtDatum = new DateTime(iRok, iMes, iDen);
-
-                                    sParsedValue = dtDatum.ToString();
+                                    sParsedValue = new DateTime(iRok, iMes, iDen).ToString();
                                 }
 
                                 oret = DateTime.Parse(sParsedValue, iFormatProvider);
@@ -1600,11 +1590,9 @@ namespace CALLAZA.fromSEPAtrans
             //CALLAZA_Convert another layer of CALLAZA_m_ParseValue
             //but with special parsing structure
 
-            DateTime dtRet;
             try
             {
-                dtRet = (DateTime)this.CALLAZA_m_ParseValue(a_sValue, callaza_enum_Parse.DateTime);
-                return dtRet;
+                return (DateTime)this.CALLAZA_m_ParseValue(a_sValue, callaza_enum_Parse.DateTime);
             }
             catch (Exception err)
             {
@@ -1616,7 +1604,6 @@ namespace CALLAZA.fromSEPAtrans
         {
             //CALLAZA_Convert another layer of CALLAZA_m_ParseValue
             //but with special parsing structure
-            decimal dRet;
 
             try
             {
@@ -1627,8 +1614,7 @@ namespace CALLAZA.fromSEPAtrans
                     a_sValue = "0";
                 }
 
-                dRet = (decimal)this.CALLAZA_m_ParseValue(a_sValue, callaza_enum_Parse.Decimal);
-                return dRet;
+                return (decimal)this.CALLAZA_m_ParseValue(a_sValue, callaza_enum_Parse.Decimal);
             }
             catch (Exception err)
             {

@@ -98,8 +98,7 @@ namespace SAPbouiCOM
                         try { d.ClearToOne(); }
                         catch (Exception) { } // no company yet: the data source stays empty
                     }
-                    int mode = I(fe, "mode", (int)BoFormMode.fm_OK_MODE);
-                    f.Mode = (BoFormMode)mode;
+                    f.Mode = (BoFormMode)I(fe, "mode", (int)BoFormMode.fm_OK_MODE);
                     app.Forms.Open(f);
                     result.Add(f);
                 }

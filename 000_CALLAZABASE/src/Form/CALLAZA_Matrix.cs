@@ -220,8 +220,7 @@ namespace CALLAZA.Base.Form
         /// </summary>
         public void CALLAZA_m_SetMatrixFromDataSupply(string callaza_a_sSelect)
         {
-            System.Data.DataTable callaza_l_dt = callaza_i_clsForm.CALLAZA_p_BussinessBase.CALLAZA_m_GetDataTable(callaza_a_sSelect);
-            CALLAZA_m_SetMatrixFromDataTable(callaza_l_dt, true);
+            CALLAZA_m_SetMatrixFromDataTable(callaza_i_clsForm.CALLAZA_p_BussinessBase.CALLAZA_m_GetDataTable(callaza_a_sSelect), true);
         }
 
         private static string CALLAZA_m_SourceColumn(System.Data.DataTable callaza_a_dt, Column callaza_a_sboColumn)
