@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Collections;
 using System.Windows.Forms;
-using sbo = CALLAZA.Base.CALLAZA_Lang;
+using Lang = CALLAZA.Base.CALLAZA_Lang;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Menu;

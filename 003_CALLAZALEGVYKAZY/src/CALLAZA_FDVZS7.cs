@@ -662,7 +662,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             ArrayList items = new ArrayList();
             ArrayList nextlevel = new ArrayList();
-            string mojasub = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
+            string stlpec = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
             string riadok = "";
             string bunka = "";
             double hodnota = 0;
@@ -708,7 +708,7 @@ namespace CALLAZA.LEGVYKAZY
                                         vysledok = row.ItemArray[2].ToString();
 
                                         //get result of operation for column.
-                                        riadok = row.ItemArray[2].ToString() + mojasub;
+                                        riadok = row.ItemArray[2].ToString() + stlpec;
                                         nextlevel.Add(row.ItemArray[2].ToString());
                                         hodnota = 0;
 
@@ -716,7 +716,7 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (rowInner.ItemArray[2].ToString() == row.ItemArray[2].ToString())
                                             {
-                                                bunka = rowInner.ItemArray[4].ToString() + mojasub;
+                                                bunka = rowInner.ItemArray[4].ToString() + stlpec;
 
                                                 // Operators other than "+" and "-" are ignored and
                                                 // add nothing to the sum.

@@ -243,15 +243,15 @@ namespace CALLAZA.LEGVYKAZY
                     switch (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_iTypOdDo)
                     {
                         case (1):
-                            ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EODD"]).CALLAZA_p_Value = this.callaza_i_sErrMsg + (string)((CALLAZA_OptionButton)this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Items["CALLAZA_OUCT"]).CALLAZA_p_SboOptionButton.Caption;
+                            ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EODD"]).CALLAZA_p_Value = this.callaza_i_sErrMsg + ((CALLAZA_OptionButton)this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Items["CALLAZA_OUCT"]).CALLAZA_p_SboOptionButton.Caption;
                             break;
 
                         case (2):
-                            ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EODD"]).CALLAZA_p_Value = this.callaza_i_sErrMsg + (string)((CALLAZA_OptionButton)this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Items["CALLAZA_ODOK"]).CALLAZA_p_SboOptionButton.Caption;
+                            ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EODD"]).CALLAZA_p_Value = this.callaza_i_sErrMsg + ((CALLAZA_OptionButton)this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Items["CALLAZA_ODOK"]).CALLAZA_p_SboOptionButton.Caption;
                             break;
 
                         case (3):
-                            ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EODD"]).CALLAZA_p_Value = this.callaza_i_sErrMsg + (string)((CALLAZA_OptionButton)this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Items["CALLAZA_ODPH"]).CALLAZA_p_SboOptionButton.Caption;
+                            ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EODD"]).CALLAZA_p_Value = this.callaza_i_sErrMsg + ((CALLAZA_OptionButton)this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Items["CALLAZA_ODPH"]).CALLAZA_p_SboOptionButton.Caption;
                             break;
                     }
 
@@ -354,8 +354,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // are in use, the widths stay as designed.
                                     if ((sCisloStlpca == htbItems["ColZSE1"].ToString()) || (sCisloStlpca == htbItems["ColZSE2"].ToString()))
                                     {
-                                        SAPbouiCOM.Column colViditelny = ((SAPbouiCOM.Columns)this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item((object)(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2"));
-                                        SAPbouiCOM.Column colSkryty = ((SAPbouiCOM.Columns)this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item((object)(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4"));
+                                        SAPbouiCOM.Column colViditelny = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2"));
+                                        SAPbouiCOM.Column colSkryty = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4"));
                                         if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_SystemovaMena == false)
                                         {
                                             colViditelny.Width = 305;
@@ -371,8 +371,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // ColZSE3/ColZSE4 stay visible and ColZSE1/ColZSE2 are hidden.
                                     if ((sCisloStlpca == htbItems["ColZSE3"].ToString()) || (sCisloStlpca == htbItems["ColZSE4"].ToString()))
                                     {
-                                        SAPbouiCOM.Column colViditelny = ((SAPbouiCOM.Columns)this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item((object)(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4"));
-                                        SAPbouiCOM.Column colSkryty = ((SAPbouiCOM.Columns)this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item((object)(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2"));
+                                        SAPbouiCOM.Column colViditelny = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4"));
+                                        SAPbouiCOM.Column colSkryty = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2"));
                                         if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_FiremnaMena == false)
                                         {
                                             colViditelny.Width = 305;
@@ -389,22 +389,22 @@ namespace CALLAZA.LEGVYKAZY
                     // when rounding is off. Printing is blocked only for the system currency.
                     if ((this.callaza_i_clsFDPVZSCZ.CALLAZA_p_SystemovaMena == true) || (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_Zaokruhlovanie == false))
                     {
-                        ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BNS"].CALLAZA_p_SboItem).Enabled = false;
+                        this.CALLAZA_p_Items["CALLAZA_BNS"].CALLAZA_p_SboItem.Enabled = false;
                         base.CALLAZA_m_SwitchItemEnable("CALLAZA_BXML", false);
                     }
 
 
                     if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_SystemovaMena == true)
                     {
-                        ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BPRNT"].CALLAZA_p_SboItem).Enabled = false;
+                        this.CALLAZA_p_Items["CALLAZA_BPRNT"].CALLAZA_p_SboItem.Enabled = false;
                     }
 
                     if ((this.callaza_i_clsFDPVZSCZ.CALLAZA_p_FiremnaMena == true) && (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_SystemovaMena == true))
                     {
-                        ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Visible = true;
+                        this.CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem.Visible = true;
+                        this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Visible = true;
+                        this.CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem.Visible = true;
+                        this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Visible = true;
                     }
                     else
                     {
@@ -413,19 +413,19 @@ namespace CALLAZA.LEGVYKAZY
                         // the hidden pair.
                         if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_SystemovaMena == true)
                         {
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Left - 153;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Width = 304;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Left - 153;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Width = 304;
+                            this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Visible = true;
+                            this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Visible = true;
+                            this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Left - 153;
+                            this.CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Width = 304;
+                            this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Left - 153;
+                            this.CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Width = 304;
                         }
                         if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_FiremnaMena == true)
                         {
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem).Width = 304;
-                            ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem).Width = 304;
+                            this.CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem.Visible = true;
+                            this.CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem.Visible = true;
+                            this.CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem.Width = 304;
+                            this.CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem.Width = 304;
                         }
 
                     }
@@ -637,7 +637,7 @@ namespace CALLAZA.LEGVYKAZY
                     // work on the visible items. ESAB is disabled again in finally.
                     this.CALLAZA_p_Items["CALLAZA_F1"].CALLAZA_m_Click();
 
-                    ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem).Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem.Enabled = true;
 
                     ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_ESAB"]).CALLAZA_m_Click();
 
@@ -666,7 +666,7 @@ namespace CALLAZA.LEGVYKAZY
 
                 ((CALLAZA_EditText)this.CALLAZA_p_Items["CALLAZA_EICO"]).CALLAZA_m_Click();
 
-                ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem).Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem.Enabled = false;
 
                 this.CALLAZA_p_SboForm.Update();
 

@@ -424,12 +424,12 @@ namespace CALLAZA.LEGVYKAZY
 					callaza_i_htPrvaStrana.Add("CALLAZA_EROD", this.CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value);
 
 					// Účtovná závierka zostavená za obdobie: (OS1)
-					callaza_i_htPrvaStrana.Add("CALLAZA_OSPV1", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
+					callaza_i_htPrvaStrana.Add("CALLAZA_OSPV1", this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
 
 					// Účtovná závierka zostavená ku dňu: (OS2)
-					callaza_i_htPrvaStrana.Add("CALLAZA_OSPV2", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
+					callaza_i_htPrvaStrana.Add("CALLAZA_OSPV2", this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
 					// Účtovná závierka zostavená ku dňu: (OS3)
-					callaza_i_htPrvaStrana.Add("CALLAZA_OSPV3", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV3"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
+					callaza_i_htPrvaStrana.Add("CALLAZA_OSPV3", this.CALLAZA_p_Items["CALLAZA_OSPV3"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
 
 					// Výkaz zostavený pre typ účtovnej jednotky:
 					// nastavenie investora
@@ -470,7 +470,7 @@ namespace CALLAZA.LEGVYKAZY
 					#region Ak nie je POVOLENÉ ZAOKRÚHĽOVANIE nastávajú tieto úpravy
 					if (!this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Zaokruhlovanie)
 					{
-						((StaticText)this.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDVZS", "CALLAZA_m_LoadForm_05");
+						this.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDVZS", "CALLAZA_m_LoadForm_05");
 					}
 					#endregion
 
@@ -814,9 +814,9 @@ namespace CALLAZA.LEGVYKAZY
 					callaza_clsVykazy.CALLAZA_m_LoadVykaz(this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, sFileVzsParam);
 
 					// nastavenie hodnôt pol s informáciou, ktoré Input-y sú zaplnené
-					callaza_i_htPrvaStrana["CALLAZA_OSPV1"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-					callaza_i_htPrvaStrana["CALLAZA_OSPV2"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-					callaza_i_htPrvaStrana["CALLAZA_OSPV3"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV3"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
+					callaza_i_htPrvaStrana["CALLAZA_OSPV1"] = this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+					callaza_i_htPrvaStrana["CALLAZA_OSPV2"] = this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+					callaza_i_htPrvaStrana["CALLAZA_OSPV3"] = this.CALLAZA_p_Items["CALLAZA_OSPV3"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
 
 					// naplnenie DataRow callaza_i_drResultVykazZiSt novými parametrami z formulára
 					foreach (CALLAZA_Item callaza_item in this.CALLAZA_p_Items)

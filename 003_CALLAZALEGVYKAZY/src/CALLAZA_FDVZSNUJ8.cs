@@ -359,13 +359,13 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_var_sRiadok = callaza_var_DataColumn.ColumnName.Substring(9, 3);
                                         callaza_var_drPopis = callaza_i_dtPopisy.NewRow();
                                         callaza_var_drPopis["Riadok"] = callaza_var_sRiadok + "A";
-                                        callaza_var_drPopis["Popis"] = ((StaticText)CALLAZA_p_Items["CALLAZA_LA" + callaza_var_sRiadok].CALLAZA_p_SboStaticText).Caption;
+                                        callaza_var_drPopis["Popis"] = CALLAZA_p_Items["CALLAZA_LA" + callaza_var_sRiadok].CALLAZA_p_SboStaticText.Caption;
 
                                         // These lines have no account label item, so their Ucet
                                         // stays empty.
                                         if (callaza_var_sRiadok != "038" && callaza_var_sRiadok != "994" && callaza_var_sRiadok != "074"
                                             && callaza_var_sRiadok != "075" && callaza_var_sRiadok != "078" && callaza_var_sRiadok != "995")
-                                        { callaza_var_drPopis["Ucet"] = ((StaticText)CALLAZA_p_Items["CALLAZA_LA" + callaza_var_sRiadok + "U"].CALLAZA_p_SboStaticText).Caption; }
+                                        { callaza_var_drPopis["Ucet"] = CALLAZA_p_Items["CALLAZA_LA" + callaza_var_sRiadok + "U"].CALLAZA_p_SboStaticText.Caption; }
 
                                         callaza_var_drPopis["NazovItemu"] = "CALLAZA_LA" + callaza_var_sRiadok;
                                         callaza_i_dtPopisy.Rows.Add(callaza_var_drPopis);
@@ -557,8 +557,8 @@ namespace CALLAZA.LEGVYKAZY
                 this.callaza_i_htPrvaStrana.Add("CALLAZA_EMOD", CALLAZA_p_Items["CALLAZA_EMOD"].CALLAZA_p_Value);
                 this.callaza_i_htPrvaStrana.Add("CALLAZA_EROD", CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value);
 
-                this.callaza_i_htPrvaStrana.Add("CALLAZA_OSPV1", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
-                this.callaza_i_htPrvaStrana.Add("CALLAZA_OSPV2", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
+                this.callaza_i_htPrvaStrana.Add("CALLAZA_OSPV1", this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
+                this.callaza_i_htPrvaStrana.Add("CALLAZA_OSPV2", this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
             }
             else
             {
@@ -567,8 +567,8 @@ namespace CALLAZA.LEGVYKAZY
                 this.callaza_i_htPrvaStrana["CALLAZA_EMOD"] = CALLAZA_p_Items["CALLAZA_EMOD"].CALLAZA_p_Value;
                 this.callaza_i_htPrvaStrana["CALLAZA_EROD"] = CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value;
 
-                this.callaza_i_htPrvaStrana["CALLAZA_OSPV1"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-                this.callaza_i_htPrvaStrana["CALLAZA_OSPV2"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
+                this.callaza_i_htPrvaStrana["CALLAZA_OSPV1"] = this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+                this.callaza_i_htPrvaStrana["CALLAZA_OSPV2"] = this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
             }
 
             if (callaza_a_bLoadForm)
@@ -579,13 +579,13 @@ namespace CALLAZA.LEGVYKAZY
                 switch (CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_iTypOdDo)
                 {
                     case 1:
-                        CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+                        CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
                         break;
                     case 2:
-                        CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+                        CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
                         break;
                     case 3:
-                        CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+                        CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
                         break;
                 }
 
@@ -795,8 +795,8 @@ namespace CALLAZA.LEGVYKAZY
 
                     // The option button states are read back after loading, and then the whole
                     // cover page is refreshed from the form.
-                    this.callaza_i_htPrvaStrana["CALLAZA_OSPV1"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-                    this.callaza_i_htPrvaStrana["CALLAZA_OSPV2"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
+                    this.callaza_i_htPrvaStrana["CALLAZA_OSPV1"] = this.CALLAZA_p_Items["CALLAZA_OSPV1"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+                    this.callaza_i_htPrvaStrana["CALLAZA_OSPV2"] = this.CALLAZA_p_Items["CALLAZA_OSPV2"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
                     CALLAZA_m_PrvaStrana(false);
 
                     // Every loaded form value that matches a result column is copied into the

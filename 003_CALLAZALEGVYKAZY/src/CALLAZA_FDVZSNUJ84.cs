@@ -491,7 +491,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         if (callaza_lt_sDistinctValue != callaza_lt_oDataRows[row_index].ItemArray[2].ToString())
                         {
-                            callaza_i_dtDistinctPVZS.ImportRow((DataRow)callaza_lt_oDataRows[row_index]);
+                            callaza_i_dtDistinctPVZS.ImportRow(callaza_lt_oDataRows[row_index]);
                             callaza_lt_sDistinctValue = callaza_lt_oDataRows[row_index].ItemArray[2].ToString();
                         }
                     }
@@ -698,9 +698,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_Vykazy callaza_lt_Vykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
                 callaza_lt_Vykazy.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
             }
-            catch (Exception callaza_lt_oRrr)
+            catch (Exception callaza_lt_Ex)
             {
-                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZS :: " + callaza_lt_oRrr.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZS :: " + callaza_lt_Ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -735,9 +735,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_Vykazy callaza_lt_Vykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
                 callaza_lt_Vykazy.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, callaza_lt_sTemplateVZS, callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
             }
-            catch (Exception callaza_lt_oRrr)
+            catch (Exception callaza_lt_Ex)
             {
-                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZSVV :: " + callaza_lt_oRrr.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZSVV :: " + callaza_lt_Ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -752,9 +752,9 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {                
-                Thread callaza_lt_tLoat = new Thread(CALLAZA_m_ThreadLoadVykazZS);
-                callaza_lt_tLoat.SetApartmentState(ApartmentState.STA);
-                callaza_lt_tLoat.Start();
+                Thread callaza_lt_tLoad = new Thread(CALLAZA_m_ThreadLoadVykazZS);
+                callaza_lt_tLoad.SetApartmentState(ApartmentState.STA);
+                callaza_lt_tLoad.Start();
             }
             catch (Exception callaza_lt_oException)
             {
@@ -982,14 +982,14 @@ namespace CALLAZA.LEGVYKAZY
                                 // The result row gets the numeric value, so printing reads a
                                 // number, not text.
                                 CALLAZA_p_Items[callaza_lt_sItemOUT].CALLAZA_p_ValueConverted = callaza_lt_decimalValueOUT.ToString();
-                                callaza_i_drResultVykazZiSt[callaza_lt_sItemOUT] = (double)callaza_lt_decimalValueOUT;
+                                callaza_i_drResultVykazZiSt[callaza_lt_sItemOUT] = callaza_lt_decimalValueOUT;
                                 callaza_lt_decimalValueOUT = 0;
 
                                 //prepocet 94 zavisi od 95
                                 if ((callaza_lt_oDataRow["ItemOUT"].ToString() == "CALLAZA_E994" || callaza_lt_oDataRow["ItemOUT"].ToString() == "CALLAZA_E995") && callaza_lt_sTyp != callaza_lt_sColPredchadzajuci)
                                 {
                                     CALLAZA_p_Items[callaza_lt_oDataRow["ItemOUT"].ToString() + callaza_lt_sColPredchadzajuci].CALLAZA_p_ValueConverted = callaza_lt_decimalValueCol.ToString();									
-                                    callaza_i_drResultVykazZiSt[callaza_lt_oDataRow["ItemOUT"].ToString() + callaza_lt_sColPredchadzajuci] = (double)callaza_lt_decimalValueCol;
+                                    callaza_i_drResultVykazZiSt[callaza_lt_oDataRow["ItemOUT"].ToString() + callaza_lt_sColPredchadzajuci] = callaza_lt_decimalValueCol;
                                     callaza_lt_decimalValueCol = 0;
                                 }
                             }

@@ -242,13 +242,13 @@ namespace CALLAZA.LEGVYKAZY
 							// The stored value is the label caption without its first character,
 							// followed by the selected value, and the printout uses it as is.
 							callaza_i_htPrvaStrana["CALLAZA_CR"] = 
-								((StaticText)CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText).Caption.Substring(1) 
+								CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText.Caption.Substring(1) 
 								+ CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value;
 							break;
 
 						case "CALLAZA_CRZ":
 							callaza_i_htPrvaStrana["CALLAZA_CRZ"] = 
-								((StaticText)CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText).Caption.Substring(1) 
+								CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText.Caption.Substring(1) 
 								+ CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value;
 							break;
 
@@ -304,13 +304,13 @@ namespace CALLAZA.LEGVYKAZY
 					switch (CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_iTypOdDo)
 					{
 						case 1:
-							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 						case 2:
-							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 						case 3:
-							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 					}
 					
@@ -320,7 +320,7 @@ namespace CALLAZA.LEGVYKAZY
 					callaza_i_htPrvaStrana.Add("CALLAZA_CM", this.CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value);
 					
 					callaza_i_htPrvaStrana.Add("CALLAZA_CR",
-						((StaticText)this.CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText).Caption.Substring(1) 
+						this.CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText.Caption.Substring(1) 
 						+ this.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value);
 
 					callaza_i_htPrvaStrana.Add("CALLAZA_EOM2", this.CALLAZA_p_Items["CALLAZA_EOM2"].CALLAZA_p_Value);
@@ -329,14 +329,14 @@ namespace CALLAZA.LEGVYKAZY
 					callaza_i_htPrvaStrana.Add("CALLAZA_CDZ", this.CALLAZA_p_Items["CALLAZA_CDZ"].CALLAZA_p_Value);
 					callaza_i_htPrvaStrana.Add("CALLAZA_CMZ", this.CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value);
 					callaza_i_htPrvaStrana.Add("CALLAZA_CRZ",
-						((StaticText)this.CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText).Caption.Substring(1) 
+						this.CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText.Caption.Substring(1) 
 						+ this.CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value);
 
 					callaza_i_htPrvaStrana.Add("CALLAZA_CPF", this.CALLAZA_p_Items["CALLAZA_CPF"].CALLAZA_p_Value);
 
 					if (!this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_Zaokruhlovanie)
 					{
-						((StaticText)this.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,"CALLAZA_FDVZS","CALLAZA_m_LoadForm_05");
+						this.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,"CALLAZA_FDVZS","CALLAZA_m_LoadForm_05");
 					}
 					
 					//Nastavenie pre druhú stranu výkazu z výsledkov
@@ -401,12 +401,12 @@ namespace CALLAZA.LEGVYKAZY
 												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(9, 3);
                                                 callaza_l_drPopisy = callaza_i_dtPopisy.NewRow();
 												callaza_l_drPopisy["Riadok"] =  callaza_l_sRiadok + "A";
-												callaza_l_drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LA" + callaza_l_sRiadok].CALLAZA_p_SboStaticText).Caption;
+												callaza_l_drPopisy["Popis"] = this.CALLAZA_p_Items["CALLAZA_LA" + callaza_l_sRiadok].CALLAZA_p_SboStaticText.Caption;
 												// These rows have no account label item (…U), so
 												// Ucet stays null for them.
 												if (callaza_l_sRiadok !="031" && callaza_l_sRiadok !="994" && callaza_l_sRiadok !="058" && callaza_l_sRiadok !="059" && callaza_l_sRiadok !="062" && callaza_l_sRiadok !="995")
 												{
-													callaza_l_drPopisy["Ucet"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LA" + callaza_l_sRiadok + "U"].CALLAZA_p_SboStaticText).Caption;
+													callaza_l_drPopisy["Ucet"] = this.CALLAZA_p_Items["CALLAZA_LA" + callaza_l_sRiadok + "U"].CALLAZA_p_SboStaticText.Caption;
 												}
 
 												callaza_l_drPopisy["NazovItemu"] = "CALLAZA_LA" + callaza_l_sRiadok;
@@ -418,10 +418,10 @@ namespace CALLAZA.LEGVYKAZY
 												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(9, 3);
                                                 callaza_l_drPopisy = callaza_i_dtPopisy.NewRow();
 												callaza_l_drPopisy["Riadok"] =  callaza_l_sRiadok + "B";
-												callaza_l_drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LB" + callaza_l_sRiadok].CALLAZA_p_SboStaticText).Caption;
+												callaza_l_drPopisy["Popis"] = this.CALLAZA_p_Items["CALLAZA_LB" + callaza_l_sRiadok].CALLAZA_p_SboStaticText.Caption;
 												if (callaza_l_sRiadok !="012" && callaza_l_sRiadok !="996")
 												{
-													callaza_l_drPopisy["Ucet"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LB" + callaza_l_sRiadok + "U"].CALLAZA_p_SboStaticText).Caption;
+													callaza_l_drPopisy["Ucet"] = this.CALLAZA_p_Items["CALLAZA_LB" + callaza_l_sRiadok + "U"].CALLAZA_p_SboStaticText.Caption;
 												}
 
 												callaza_l_drPopisy["NazovItemu"] = "CALLAZA_LB" + callaza_l_sRiadok;
@@ -433,10 +433,10 @@ namespace CALLAZA.LEGVYKAZY
 												callaza_l_sRiadok = callaza_l_dcColumna.ColumnName.Substring(9, 3);
                                                 callaza_l_drPopisy = callaza_i_dtPopisy.NewRow();
 												callaza_l_drPopisy["Riadok"] =  callaza_l_sRiadok + "C";
-												callaza_l_drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LC" + callaza_l_sRiadok].CALLAZA_p_SboStaticText).Caption;
+												callaza_l_drPopisy["Popis"] = this.CALLAZA_p_Items["CALLAZA_LC" + callaza_l_sRiadok].CALLAZA_p_SboStaticText.Caption;
 												if (callaza_l_sRiadok !="005" && callaza_l_sRiadok !="006" && callaza_l_sRiadok !="008" && callaza_l_sRiadok !="014")
 												{
-													callaza_l_drPopisy["Ucet"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LC" + callaza_l_sRiadok + "U"].CALLAZA_p_SboStaticText).Caption;
+													callaza_l_drPopisy["Ucet"] = this.CALLAZA_p_Items["CALLAZA_LC" + callaza_l_sRiadok + "U"].CALLAZA_p_SboStaticText.Caption;
 												}
 
 												callaza_l_drPopisy["NazovItemu"] = "CALLAZA_LC" + callaza_l_sRiadok;

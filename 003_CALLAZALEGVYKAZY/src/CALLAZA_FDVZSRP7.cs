@@ -394,18 +394,18 @@ namespace CALLAZA.LEGVYKAZY
                     // The descriptions file uses the 2007 name for 2009 templates, with the
                     // "_p.xml" suffix. This runs even when the parent produced no result rows.
                     callaza_i_dsUctyPopisy.ReadXml(CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + callaza_i_sTemplateVZS.Replace("2009", "2007") + "_p.xml");
-                    foreach (DataRow callaza_l_drzc in callaza_i_dsUctyPopisy.Tables["Popisy"].Rows)
+                    foreach (DataRow callaza_l_drPopis in callaza_i_dsUctyPopisy.Tables["Popisy"].Rows)
                     {
-                        string uct = callaza_l_drzc["UcetItem"].ToString();
-                        string pop = callaza_l_drzc["PopisItem"].ToString();
+                        string uct = callaza_l_drPopis["UcetItem"].ToString();
+                        string pop = callaza_l_drPopis["PopisItem"].ToString();
 
                         if (uct != "")
                         {
-                            CALLAZA_p_Items[uct].CALLAZA_p_Value = callaza_l_drzc["Ucet"].ToString();
+                            CALLAZA_p_Items[uct].CALLAZA_p_Value = callaza_l_drPopis["Ucet"].ToString();
                         }
                         if (pop != "")
                         {
-                            CALLAZA_p_Items[pop].CALLAZA_p_Value = callaza_l_drzc["Popis"].ToString();
+                            CALLAZA_p_Items[pop].CALLAZA_p_Value = callaza_l_drPopis["Popis"].ToString();
                         }
                     }
                     // This uses the field directly, not the property, so a missing parent throws
@@ -813,11 +813,11 @@ namespace CALLAZA.LEGVYKAZY
                     // fields, because the loader writes only to form items.
                     CALLAZA_m_PrvaStrana(false);
 
-                    foreach (CALLAZA_Item callaza_l_itz in this.CALLAZA_p_Items)
+                    foreach (CALLAZA_Item callaza_l_clsItem in this.CALLAZA_p_Items)
                     {
-                        if (callaza_i_drResultVykazZiSt.Table.Columns.Contains(callaza_l_itz.CALLAZA_p_ItemUID))
+                        if (callaza_i_drResultVykazZiSt.Table.Columns.Contains(callaza_l_clsItem.CALLAZA_p_ItemUID))
                         {
-                            callaza_i_drResultVykazZiSt[callaza_l_itz.CALLAZA_p_ItemUID] = callaza_l_itz.CALLAZA_p_ValueConverted;
+                            callaza_i_drResultVykazZiSt[callaza_l_clsItem.CALLAZA_p_ItemUID] = callaza_l_clsItem.CALLAZA_p_ValueConverted;
                         }
                     }
                 }
@@ -863,11 +863,11 @@ namespace CALLAZA.LEGVYKAZY
                 // "TRUE"/"FALSE", which CALLAZA_m_PrvaStrana(false) reads as false.
                 this.CALLAZA_p_Items["CALLAZA_HZAO"].CALLAZA_p_Value = callaza_i_bZaokruhlovanie.ToString().ToUpper();
 
-                foreach (CALLAZA_Item callaza_l_itz in this.CALLAZA_p_Items)
+                foreach (CALLAZA_Item callaza_l_clsItem in this.CALLAZA_p_Items)
                 {
-                    if (callaza_i_drResultVykazZiSt.Table.Columns.Contains(callaza_l_itz.CALLAZA_p_ItemUID))
+                    if (callaza_i_drResultVykazZiSt.Table.Columns.Contains(callaza_l_clsItem.CALLAZA_p_ItemUID))
                     {
-                        callaza_i_drResultVykazZiSt[callaza_l_itz.CALLAZA_p_ItemUID] = callaza_l_itz.CALLAZA_p_ValueConverted;
+                        callaza_i_drResultVykazZiSt[callaza_l_clsItem.CALLAZA_p_ItemUID] = callaza_l_clsItem.CALLAZA_p_ValueConverted;
                     }
                 }
             }

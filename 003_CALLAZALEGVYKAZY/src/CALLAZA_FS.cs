@@ -425,7 +425,7 @@ namespace CALLAZA.LEGVYKAZY
                         m_GetFZPOB();
                         break;
                     case "CALLAZA_HPob":
-                        if (((CheckBox)CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox).Checked)
+                        if (CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox.Checked)
                         {
                             m_GetFZPOB();
                         }

@@ -323,8 +323,7 @@ namespace CALLAZA.LEGVYKAZY
 		/// </summary>
 		protected override void CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
 		{
-			string uID1 = pVal.ItemUID;
-			if (uID1 == "CALLAZA_CUZ")
+			if (pVal.ItemUID == "CALLAZA_CUZ")
 			{
 				callaza_i_sboGridSK.CollapseLevel = int.Parse(base.CALLAZA_p_Items["CALLAZA_CUZ"].CALLAZA_p_ValueConverted);
 			}

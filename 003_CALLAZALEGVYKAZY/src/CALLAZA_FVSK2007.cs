@@ -702,13 +702,13 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         // The ID is typed freely, so apostrophes are doubled before it goes into
                         // the SQL text.
-                        string dfs_loc_sSelect = this.callaza_i_sSelectVyberICO.Replace("callaza_parameter2", this.CALLAZA_m_EscapeSql(this.CALLAZA_p_ICO));
-                        Base.DataSupply.CALLAZA_DataSupply dfs_loc_dfsOlu = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(dfs_loc_sSelect);
+                        string callaza_loc_sSelect = this.callaza_i_sSelectVyberICO.Replace("callaza_parameter2", this.CALLAZA_m_EscapeSql(this.CALLAZA_p_ICO));
+                        Base.DataSupply.CALLAZA_DataSupply callaza_loc_clsDataSupply = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_loc_sSelect);
 
                         // "*" or an ID with no match opens the selection form and clears the
                         // field. A non-empty ID that does match is left as typed. An empty field
                         // does nothing.
-                        if (this.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value.Equals("*") || dfs_loc_dfsOlu.CALLAZA_p_Rows.Count == 0)
+                        if (this.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value.Equals("*") || callaza_loc_clsDataSupply.CALLAZA_p_Rows.Count == 0)
                         {
                             this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm(FormName.CALLAZA_FVZ.ToString(), this);
                             this.CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_p_Value = "";

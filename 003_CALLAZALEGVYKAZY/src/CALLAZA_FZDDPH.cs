@@ -695,8 +695,7 @@ namespace CALLAZA.LEGVYKAZY {
 								sSelect = sSelect.Replace("callaza_Akcia", "4");
 							}
 						}// end else
-						string sIdent = "";
-						sSelect = sSelect.Replace("callaza_Identifikator", sIdent);
+						sSelect = sSelect.Replace("callaza_Identifikator", "");
 
 						string sSelectDB = sSelect.Replace("callaza_DatabazaSKUP1", CALLAZA_p_SboCompany.CompanyDB);
 						sSelectDB = sSelectDB.Replace("callaza_DatabazaSKUP2", callaza_i_bSkupinovaDPH ? $"#{CALLAZA_p_SboCompany.CompanyDB}" : "");
@@ -733,16 +732,16 @@ namespace CALLAZA.LEGVYKAZY {
 
 
 						if (!callaza_i_bSkupinovaDPH) {
-							((Column)CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col23")).Visible = false;
-							((Column)CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col24")).Visible = false;
+							CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col23").Visible = false;
+							CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col24").Visible = false;
 						}
 						switch (CALLAZA_p_ParentObject.GetType().FullName) {
 							case "CALLAZA.LEGVYKAZY.CALLAZA_FDDPHCZ19":
 							case "CALLAZA.LEGVYKAZY.CALLAZA_FDDPHCZ25":
-								((Column)CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col25")).Visible = true;
+								CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col25").Visible = true;
 								break;
 							default:
-								((Column)CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col25")).Visible = false;
+								CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col25").Visible = false;
 								break;
 						}
 						if (!callaza_a_bLoad) {

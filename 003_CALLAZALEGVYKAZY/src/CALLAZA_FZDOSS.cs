@@ -331,8 +331,8 @@ namespace CALLAZA.LEGVYKAZY
                 if (callaza_i_bSkupinovaDPH == false)
                 {
                     // ak nie je skupinova dph, tak stlpce zo skup. databazy sa nezobrazia
-                    ((Column)CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col23")).Visible = false;
-                    ((Column)CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col24")).Visible = false;
+                    CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col23").Visible = false;
+                    CALLAZA_p_Matrixes["CALLAZA_MDOK"].CALLAZA_p_SboMatrix.Columns.Item("Col24").Visible = false;
                 }
                 
                 if (callaza_a_bLoad == false)
@@ -351,7 +351,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                ((SAPbouiCOM.Form)CALLAZA_p_SboForm).Freeze(false);
+                CALLAZA_p_SboForm.Freeze(false);
             }
         }
     }

@@ -387,7 +387,7 @@ namespace CALLAZA.LEGVYKAZY
                 base.CALLAZA_p_Items["CALLAZA_LICD"].CALLAZA_p_SboStaticText.Caption = base.CALLAZA_p_Items["CALLAZA_LICD"].CALLAZA_p_SboStaticText.Caption.Replace("param1", callaza_l_sIcd);
                 base.CALLAZA_p_Items["CALLAZA_LICD"].CALLAZA_p_MandatoryErrMsg = base.CALLAZA_p_Items["CALLAZA_LICD"].CALLAZA_p_MandatoryErrMsg.Replace("param1", callaza_l_sIcd);
 
-                ((ColumnTitle)((Column)((Matrix)base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix).Columns.Item(callaza_i_sCol + "Col3")).TitleObject).Caption = callaza_l_sIcd;
+                base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix.Columns.Item(callaza_i_sCol + "Col3").TitleObject.Caption = callaza_l_sIcd;
 
                 // On pane 2 column 10 is retitled with a localisation-specific caption as well.
                 if (callaza_i_iPane == 2)
@@ -401,7 +401,7 @@ namespace CALLAZA.LEGVYKAZY
                             callaza_l_sIcd = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_LoadForm_04");//Typ 
                             break;
                     }
-                    ((ColumnTitle)((Column)((Matrix)base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix).Columns.Item("2Col10")).TitleObject).Caption = callaza_l_sIcd;
+                    base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix.Columns.Item("2Col10").TitleObject.Caption = callaza_l_sIcd;
                 }
             }
             catch (System.Exception ex)
@@ -641,8 +641,8 @@ namespace CALLAZA.LEGVYKAZY
                     // rows from several companies are merged.
                     if (callaza_i_bSkupinovaDPH == false)
                     {
-                        ((Column)((Matrix)base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix).Columns.Item(callaza_i_sCol + "Col13")).Visible = false;
-                        ((Column)((Matrix)base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix).Columns.Item(callaza_i_sCol + "Col14")).Visible = false;
+                        base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix.Columns.Item(callaza_i_sCol + "Col13").Visible = false;
+                        base.CALLAZA_p_Matrixes[callaza_i_sMatrix].CALLAZA_p_SboMatrix.Columns.Item(callaza_i_sCol + "Col14").Visible = false;
                     }
 
                     if (!callaza_a_bLoad)

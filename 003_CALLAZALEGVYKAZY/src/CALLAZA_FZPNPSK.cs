@@ -184,7 +184,7 @@ namespace CALLAZA.LEGVYKAZY
                                ref _i_sboDataTable, ref _i_dtDataTable, ref _i_htGridMapping, ref _i_drcGridParam);
 
                 //Nastavení sloupce sql selektu jako hledáèku
-                EditTextColumn SqlCol = ((EditTextColumn)(((Grid)(_i_sboGrid)).Columns.Item(_i_htGridMapping["S_CALLAZA_DOCE"].ToString())));
+                EditTextColumn SqlCol = ((EditTextColumn)(_i_sboGrid.Columns.Item(_i_htGridMapping["S_CALLAZA_DOCE"].ToString())));
 
                 // The link type depends on the pane. Pane 1 (receivables) links to object type 13
                 // and pane 2 (payables) to object type 18, so the arrow opens the matching source

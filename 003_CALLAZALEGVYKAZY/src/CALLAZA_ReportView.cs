@@ -372,7 +372,7 @@ namespace CALLAZA.LEGVYKAZY
 			// closed instead.
 			e.Handled  = true;
 			CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(e.Exception.Message);
-			((CrystalReportViewer)callaza_i_crCrystalReportViewer).ParentForm.Close();
+			callaza_i_crCrystalReportViewer.ParentForm.Close();
 		}
 
 		private void CALLAZA_m_SetConnectionInfo(ref CrystalDecisions.Shared.ConnectionInfo callaza_a_crConnectionInfo, ref string callaza_a_sRptUser, ref string callaza_a_sPassword, ref bool callaza_a_bIntegratedSecurity)

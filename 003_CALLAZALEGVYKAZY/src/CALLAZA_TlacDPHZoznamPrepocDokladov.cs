@@ -501,8 +501,8 @@ namespace CALLAZA.LEGVYKAZY
 		{
             try
             {
-                CALLAZA_ReportView callaza_i_dsRpt1 = new CALLAZA_ReportView(callaza_i_clsBusiness.CALLAZA_p_AddOn);
-                callaza_i_dsRpt1.CALLAZA_m_ShowReport(callaza_i_sNameRpt, "", null, callaza_i_dsData, false);
+                CALLAZA_ReportView callaza_l_clsReportView = new CALLAZA_ReportView(callaza_i_clsBusiness.CALLAZA_p_AddOn);
+                callaza_l_clsReportView.CALLAZA_m_ShowReport(callaza_i_sNameRpt, "", null, callaza_i_dsData, false);
             }
             catch (Exception callaza_e)
             {

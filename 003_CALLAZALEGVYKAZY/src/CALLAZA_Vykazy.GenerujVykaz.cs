@@ -139,7 +139,7 @@ namespace CALLAZA.LEGVYKAZY
             if (dataSboSTATIC == "Y")
             {
               // With SboSTATIC = "Y" the label caption is taken instead of the item value.
-              callaza_i_sValue = ((StaticText)callaza_a_clsForm.CALLAZA_p_Items[SboItem].CALLAZA_p_SboStaticText).Caption;
+              callaza_i_sValue = callaza_a_clsForm.CALLAZA_p_Items[SboItem].CALLAZA_p_SboStaticText.Caption;
             }
             else
             {

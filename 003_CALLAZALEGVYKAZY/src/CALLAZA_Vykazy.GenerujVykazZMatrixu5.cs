@@ -628,8 +628,7 @@ namespace CALLAZA.LEGVYKAZY
 							else if (sTemplateValue == callaza_i_sPdfPath && callaza_a_eTypVykazu == callaza_TypVykazu.fdf)
 							{
 								//Replace back slash in For Imposible Using Full Path Of Pdf File
-								string str = callaza_i_sTemplateDirPath.Replace(@"\", @"\\");
-								callaza_i_sValue = str + callaza_a_sTemplateName + callaza_i_sPdfExtension;
+								callaza_i_sValue = callaza_i_sTemplateDirPath.Replace(@"\", @"\\") + callaza_a_sTemplateName + callaza_i_sPdfExtension;
 							}
 							if (callaza_a_eTypVykazu == callaza_TypVykazu.xml || callaza_a_eTypVykazu == callaza_TypVykazu.xml1)
 							{

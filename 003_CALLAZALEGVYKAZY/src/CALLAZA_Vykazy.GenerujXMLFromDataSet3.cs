@@ -280,7 +280,7 @@ namespace CALLAZA.LEGVYKAZY
 
 										if (sSboSTATIC == "Y")
 										{
-											callaza_i_sValue = ((SAPbouiCOM.StaticText)callaza_a_clsForm.CALLAZA_p_Items[sControl].CALLAZA_p_SboStaticText).Caption;
+											callaza_i_sValue = callaza_a_clsForm.CALLAZA_p_Items[sControl].CALLAZA_p_SboStaticText.Caption;
 										}
 										else if (sIsDate == "Y")
 										{
@@ -371,7 +371,7 @@ namespace CALLAZA.LEGVYKAZY
 												// dataTables stays null until the first grid is
 												// fetched, so the first grid map row must have a
 												// control name that differs from the one before it.
-												dataTables = ((SAPbouiCOM.DataSource)callaza_a_clsForm.CALLAZA_p_SboForm.DataSources).DataTables.Item(sControl.Replace("CALLAZA_G",""));
+												dataTables = callaza_a_clsForm.CALLAZA_p_SboForm.DataSources.DataTables.Item(sControl.Replace("CALLAZA_G",""));
 											}
 
 											if (dataTables.Rows.Count > 0)

@@ -186,7 +186,7 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             // Static texts have no value, so their caption is read
                                             // instead.
-                                            callaza_i_sValue = ((StaticText)callaza_a_clsForm.CALLAZA_p_Items[sItemUID1].CALLAZA_p_SboStaticText).Caption;
+                                            callaza_i_sValue = callaza_a_clsForm.CALLAZA_p_Items[sItemUID1].CALLAZA_p_SboStaticText.Caption;
                                         }
                                         else
                                         {

@@ -366,8 +366,7 @@ namespace CALLAZA.LEGVYKAZY
 
 									foreach(DataRow row in rows)
 									{
-										var withBlock = callaza_l_dentry;
-										if (withBlock.Value.ToString() == "G")
+										if (callaza_l_dentry.Value.ToString() == "G")
 										{
 											// One new grid row is added per XML row before its
 											// cells are set, so callaza_l_nNrOutRow indexes the
