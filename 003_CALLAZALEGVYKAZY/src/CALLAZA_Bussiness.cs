@@ -189,7 +189,7 @@ namespace CALLAZA.LEGVYKAZY
 			{
 				try
 				{
-					callaza_t_clsAdminInfo = (AdminInfo) CALLAZA_p_SboCompany.GetCompanyService().GetAdminInfo();
+					callaza_t_clsAdminInfo = CALLAZA_p_SboCompany.GetCompanyService().GetAdminInfo();
 
 					switch (callaza_a_sCode)
 					{
@@ -1244,9 +1244,9 @@ namespace CALLAZA.LEGVYKAZY
                 string _date = "2021-08-27";
                 string pom = "";
 
-                XmlDocument callaza_i_xmlDocument = new XmlDocument();
-                callaza_i_xmlDocument.Load("https://www.ecb.europa.eu/stats/eurofxref/eurofxref-hist-90d.xml");
-                foreach (XmlNode callaza_t_ExchangeRate in callaza_i_xmlDocument.GetElementsByTagName("Cube")[0].ChildNodes)
+                XmlDocument callaza_l_xmlDocument = new XmlDocument();
+                callaza_l_xmlDocument.Load("https://www.ecb.europa.eu/stats/eurofxref/eurofxref-hist-90d.xml");
+                foreach (XmlNode callaza_t_ExchangeRate in callaza_l_xmlDocument.GetElementsByTagName("Cube")[0].ChildNodes)
                 {
                     foreach (XmlAttribute callaza_t_atribut in callaza_t_ExchangeRate.Attributes)
                     {
@@ -1256,9 +1256,9 @@ namespace CALLAZA.LEGVYKAZY
                         if (name == "time" && val == _date)
                         {
                             pom = callaza_t_ExchangeRate.InnerXml;
-                            XmlDocument callaza_i_Document = new XmlDocument();
-                            callaza_i_Document.LoadXml("<root>" + pom + "</root>");
-                            foreach (XmlNode child in callaza_i_Document.GetElementsByTagName("root")[0].ChildNodes)
+                            XmlDocument callaza_l_Document = new XmlDocument();
+                            callaza_l_Document.LoadXml("<root>" + pom + "</root>");
+                            foreach (XmlNode child in callaza_l_Document.GetElementsByTagName("root")[0].ChildNodes)
                             {
                                 foreach (XmlAttribute attr in child.Attributes)
                                 {

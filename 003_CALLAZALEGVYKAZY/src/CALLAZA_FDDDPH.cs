@@ -166,7 +166,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     // The shown description is stored in U_CALLAZA_DMD together with the chosen
                     // value.
-                    string sPopis = ((ComboBox)CALLAZA_p_Items["CALLAZA_CODD"].CALLAZA_p_SboComboBox).Selected.Description;
+                    string sPopis = CALLAZA_p_Items["CALLAZA_CODD"].CALLAZA_p_SboComboBox.Selected.Description;
                     CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_DMD", callaza_i_sUserTableName, "U_CALLAZA_DMD", sPopis);
 
                     CALLAZA_RecordResult oRes = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out sError, CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);

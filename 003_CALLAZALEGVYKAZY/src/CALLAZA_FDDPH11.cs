@@ -531,16 +531,16 @@ namespace CALLAZA.LEGVYKAZY
 
                 // The procedure name is "sp_" + prefix + add-on code + "_DPH_Ptab", and the
                 // template name is its only parameter.
-                CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_a_clsResultSP = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_DPH_Ptab", alParams, false);
+                CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_l_clsResultSP = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_DPH_Ptab", alParams, false);
 
-                if (!callaza_a_clsResultSP.CALLAZA_p_IsError)
+                if (!callaza_l_clsResultSP.CALLAZA_p_IsError)
                 {
-                    this.callaza_i_dtValuesPtab = callaza_a_clsResultSP.CALLAZA_p_ResultTable;
+                    this.callaza_i_dtValuesPtab = callaza_l_clsResultSP.CALLAZA_p_ResultTable;
                     this.callaza_i_bValuesPtab = true;
                 }
                 else
                 {
-                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_a_clsResultSP.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_clsResultSP.CALLAZA_p_ErrorDescription, 1, "", "", "");
                 }
             }
             catch (Exception callaza_a_clsExc)
@@ -1026,12 +1026,12 @@ namespace CALLAZA.LEGVYKAZY
 
                 // The ANSI output uses the template name plus "_ANSI", and UTF-8 uses the name as
                 // it is.
-                string callaza_a_sTemplateFile = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + (this.callaza_i_sTypVystupu != "" ? "_" : "") + this.callaza_i_sTypVystupu;
+                string callaza_l_sTemplateFile = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + (this.callaza_i_sTypVystupu != "" ? "_" : "") + this.callaza_i_sTypVystupu;
 
                 CALLAZA_Vykazy clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
                 clsVykaz.CALLAZA_p_Encoding = this.callaza_i_sTypVystupu;
 
-                clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml1, this, callaza_a_sTemplateFile, this.callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir, "", true, false);
+                clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml1, this, callaza_l_sTemplateFile, this.callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir, "", true, false);
             }
             catch (Exception callaza_a_clsExc)
             {
@@ -1046,13 +1046,13 @@ namespace CALLAZA.LEGVYKAZY
 
         private bool CALLAZA_m_KontrolaHodnot()
         {
-            bool callaza_a_bReturn = true;
+            bool callaza_l_bReturn = true;
 
             try
             {
                 if (this.CALLAZA_p_Items["CALLAZA_OPD"].CALLAZA_p_Value == "")
                 {
-                    callaza_a_bReturn = false;
+                    callaza_l_bReturn = false;
 
                     this.callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_KontrolaHodnot_01");
                     this.callaza_i_sErrMsg += this.CALLAZA_p_Items["CALLAZA_OPD"].CALLAZA_p_MandatoryErrMsg;
@@ -1064,7 +1064,7 @@ namespace CALLAZA.LEGVYKAZY
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_KontrolaHodnot :: " + callaza_a_clsExc.Message);
             }
 
-            return callaza_a_bReturn;
+            return callaza_l_bReturn;
         }
 
         #endregion

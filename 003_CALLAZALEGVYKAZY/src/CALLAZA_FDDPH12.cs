@@ -97,8 +97,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             if (base.CALLAZA_p_ParentObject != null)
             {
-                string callaza_a_sTypeFullName = base.CALLAZA_p_ParentObject.GetType().FullName;
-                switch (callaza_a_sTypeFullName)
+                string callaza_l_sTypeFullName = base.CALLAZA_p_ParentObject.GetType().FullName;
+                switch (callaza_l_sTypeFullName)
                 {
                     case "CALLAZA.LEGVYKAZY.CALLAZA_FDPDPH": 
                         callaza_i_clsFDPDPH = (CALLAZA_FDPDPH)base.CALLAZA_p_ParentObject;

@@ -403,9 +403,9 @@ namespace CALLAZA.LEGVYKAZY
           callaza_i_sSelectExecDPHCM              = callaza_i_sSelectExecDPHCM.Replace("callazaProcName","DPH_1");
           if (callaza_i_bSkupinovaDPH)
           {
-            ((ComboBox)CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB,((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB);
-            ((ComboBox)CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(callaza_i_sDatabazaSKUP,callaza_i_sDatabazaSKUP);
-            ((ComboBox)CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).Select(0, BoSearchKey.psk_Index);//vyberiem 1 polozku z combo CALLAZA_CSKDB
+            CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB,((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB);
+            CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_i_sDatabazaSKUP,callaza_i_sDatabazaSKUP);
+            CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_Index);//vyberiem 1 polozku z combo CALLAZA_CSKDB
           }// if (callaza_i_bSkupinovaDPH)
           else
           {

@@ -638,7 +638,7 @@ namespace CALLAZA.LEGVYKAZY
 
 				this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_CasovaZnacka;
 
-				this.callaza_i_sMenaSablony = (string) this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_MenaSablony;
+				this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_MenaSablony;
 
 				this.callaza_i_sStatSablony = this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_StatSablony;
 
@@ -663,7 +663,7 @@ namespace CALLAZA.LEGVYKAZY
 				#region CALLAZA_HSKDPH - skupinove DPH
 				this.CALLAZA_p_Items[callaza_c_ItemUIDGroupVat].CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_Items[callaza_c_ItemUIDGroupVat].CALLAZA_p_Value;
 				this.callaza_i_bSkupinovaDPH = (this.CALLAZA_p_Items[callaza_c_ItemUIDGroupVat].CALLAZA_p_Value == callaza_c_ValTak);
-				this.callaza_i_sDatabazaSKUP = (string) this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_DatabazaSKUP;
+				this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_DatabazaSKUP;
 
 				if (this.callaza_i_sMenaSablony == this.CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency)
 				{

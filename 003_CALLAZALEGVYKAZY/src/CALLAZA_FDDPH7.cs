@@ -252,15 +252,15 @@ namespace CALLAZA.LEGVYKAZY
 
                     if (CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_ResultDPH != null && CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_ResultDPH.Rows.Count > 0)
                     {
-                        DataRow callaza_a_drRowData = CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_ResultDPH.Rows[0];
+                        DataRow callaza_l_drRowData = CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_ResultDPH.Rows[0];
 
                         // Only result columns whose names match an item UID are copied. Other
                         // columns are ignored.
-                        foreach (DataColumn dcColumn in callaza_a_drRowData.Table.Columns)
+                        foreach (DataColumn dcColumn in callaza_l_drRowData.Table.Columns)
                         {
                             if (CALLAZA_p_Items.CALLAZA_m_Contains(dcColumn.ColumnName))
                             {
-                                CALLAZA_p_Items[dcColumn.ColumnName].CALLAZA_p_ValueConverted = callaza_a_drRowData[dcColumn.ColumnName].ToString();
+                                CALLAZA_p_Items[dcColumn.ColumnName].CALLAZA_p_ValueConverted = callaza_l_drRowData[dcColumn.ColumnName].ToString();
                             }
                         }
                     }
@@ -291,13 +291,13 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                ArrayList callaza_a_arParams = new ArrayList();
+                ArrayList callaza_l_arParams = new ArrayList();
 
-                callaza_a_arParams.Add(callaza_a_sTemplateDPH);
+                callaza_l_arParams.Add(callaza_a_sTemplateDPH);
 
                 // The procedure name is "sp_" followed by the namespace prefix, the add-on code
                 // and "_DPH_Ptab". It takes the template code as its only parameter.
-                CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_l_rspResult = CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_DPH_Ptab", callaza_a_arParams, false);
+                CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_l_rspResult = CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_DPH_Ptab", callaza_l_arParams, false);
 
                 if (!callaza_l_rspResult.CALLAZA_p_IsError)
                 {
@@ -460,26 +460,26 @@ namespace CALLAZA.LEGVYKAZY
                 // same number format that Double.Parse expects later.
                 CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
 
-                foreach (CALLAZA.Base.Form.CALLAZA_Item callaza_a_itItem in this.CALLAZA_p_Items)
+                foreach (CALLAZA.Base.Form.CALLAZA_Item callaza_l_itItem in this.CALLAZA_p_Items)
                 {
-                    if (callaza_a_itItem.CALLAZA_p_SboItem.UniqueID.IndexOf("CALLAZA_EK") > -1)
+                    if (callaza_l_itItem.CALLAZA_p_SboItem.UniqueID.IndexOf("CALLAZA_EK") > -1)
                     {
-                        DataRow callaza_a_drValueItemOld = callaza_i_dtValuesItemsOld.NewRow();
+                        DataRow callaza_l_drValueItemOld = callaza_i_dtValuesItemsOld.NewRow();
 
-                        callaza_a_drValueItemOld["ItemUID"] = callaza_a_itItem.CALLAZA_p_SboItem.UniqueID;
+                        callaza_l_drValueItemOld["ItemUID"] = callaza_l_itItem.CALLAZA_p_SboItem.UniqueID;
 
                         // Sign items are stored as -1 or 1 rather than "-" or "+". The validate
                         // handler compares against "-1" when it restores a sign.
-                        if (callaza_a_itItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_l_itItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
                         {
-                            callaza_a_drValueItemOld["Value"] = (callaza_a_itItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1);
+                            callaza_l_drValueItemOld["Value"] = (callaza_l_itItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1);
                         }
                         else
                         {
-                            callaza_a_drValueItemOld["Value"] = callaza_a_itItem.CALLAZA_p_ValueConverted;
+                            callaza_l_drValueItemOld["Value"] = callaza_l_itItem.CALLAZA_p_ValueConverted;
                         }
 
-                        callaza_i_dtValuesItemsOld.Rows.Add(callaza_a_drValueItemOld);
+                        callaza_i_dtValuesItemsOld.Rows.Add(callaza_l_drValueItemOld);
                     }
                 }
             }
@@ -513,9 +513,9 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         private void CALLAZA_m_PrepocetHodnot(string callaza_a_sItemUID)
         {
-            ArrayList callaza_a_arItemListIN = new ArrayList();
-            ArrayList callaza_a_arItemListOUT = new ArrayList();
-            string callaza_a_sItemUIDOUT = "";
+            ArrayList callaza_l_arItemListIN = new ArrayList();
+            ArrayList callaza_l_arItemListOUT = new ArrayList();
+            string callaza_l_sItemUIDOUT = "";
 
             string callaza_l_sVzorec = string.Empty;
             string callaza_l_sOldValueOut = string.Empty;
@@ -537,41 +537,41 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
 
-                    callaza_a_arItemListIN.Add(callaza_a_sItemUID);
+                    callaza_l_arItemListIN.Add(callaza_a_sItemUID);
 
                     // The loop never stops on its own if the formula rows form a cycle whose
                     // values keep changing.
-                    while (callaza_a_arItemListIN.Count > 0 && callaza_l_bTarget == false)
+                    while (callaza_l_arItemListIN.Count > 0 && callaza_l_bTarget == false)
                     {
-                        callaza_a_arItemListOUT.Clear();
+                        callaza_l_arItemListOUT.Clear();
 
-                        foreach (object callaza_a_clsItemIN in callaza_a_arItemListIN)
+                        foreach (object callaza_l_clsItemIN in callaza_l_arItemListIN)
                         {
                             // The empty input marks the last pass. It runs the rows that have no
                             // ItemIN, and the flag stops the loop after it.
-                            if (callaza_a_clsItemIN.ToString().Equals(string.Empty))
+                            if (callaza_l_clsItemIN.ToString().Equals(string.Empty))
                             {
                                 callaza_l_bTarget = true;
                             }
 
-                            foreach (DataRow callaza_a_drRow in callaza_i_dtValuesPtab.Select("ItemIN='" + callaza_a_clsItemIN.ToString() + "'", "IDRiadku"))
+                            foreach (DataRow callaza_l_drRow in callaza_i_dtValuesPtab.Select("ItemIN='" + callaza_l_clsItemIN.ToString() + "'", "IDRiadku"))
                             {
-                                callaza_a_sItemUIDOUT = callaza_a_drRow["ItemOUT"].ToString();
+                                callaza_l_sItemUIDOUT = callaza_l_drRow["ItemOUT"].ToString();
 
-                                if (!(callaza_a_drRow["Vzorec"].ToString().Equals(string.Empty)))
+                                if (!(callaza_l_drRow["Vzorec"].ToString().Equals(string.Empty)))
                                 {
                                     callaza_l_sOldValueIn = string.Empty;
                                     callaza_l_sOldZnamienkoINZ = string.Empty;
                                     callaza_l_sOldValueOutZ = string.Empty;
-                                    if (!callaza_a_clsItemIN.ToString().Equals(string.Empty))
+                                    if (!callaza_l_clsItemIN.ToString().Equals(string.Empty))
                                     {
-                                        callaza_l_sOldValueIn = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_a_clsItemIN.ToString() + "'")[0]["Value"].ToString();
+                                        callaza_l_sOldValueIn = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_clsItemIN.ToString() + "'")[0]["Value"].ToString();
                                     }
-                                    callaza_l_sOldValueOut = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_a_sItemUIDOUT + "'")[0]["Value"].ToString();
+                                    callaza_l_sOldValueOut = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_sItemUIDOUT + "'")[0]["Value"].ToString();
 
-                                    callaza_l_sVzorec = callaza_a_drRow["Vzorec"].ToString();
+                                    callaza_l_sVzorec = callaza_l_drRow["Vzorec"].ToString();
 
-                                    if (!callaza_a_clsItemIN.ToString().Equals(string.Empty))
+                                    if (!callaza_l_clsItemIN.ToString().Equals(string.Empty))
                                     {
                                         // The longer tokens must be replaced before "ItemIN",
                                         // because "ItemIN" is a prefix of "ItemINZold" and
@@ -581,68 +581,68 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             // The sign item of an input is the input UID with "Z"
                                             // appended, unless the UID already contains a "Z".
-                                            callaza_l_sOldZnamienkoINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_a_clsItemIN.ToString() + (callaza_a_clsItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sOldZnamienkoINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_clsItemIN.ToString() + (callaza_l_clsItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaVzorca(callaza_l_sOldZnamienkoINZ));
                                         }
 
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaVzorca(callaza_l_sOldValueIn));
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_a_clsItemIN.ToString()].CALLAZA_p_ValueConverted));
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_clsItemIN.ToString()].CALLAZA_p_ValueConverted));
 
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_a_clsItemIN.ToString() + (callaza_a_clsItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_clsItemIN.ToString() + (callaza_l_clsItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
                                     }
 
                                     // "ItemOUTold" is replaced before "ItemOUT" for the same
                                     // prefix reason.
                                     callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUTold", CALLAZA_m_HodnotaVzorca(callaza_l_sOldValueOut));
-                                    callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUT", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_a_sItemUIDOUT].CALLAZA_p_ValueConverted));
+                                    callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUT", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_sItemUIDOUT].CALLAZA_p_ValueConverted));
 
                                     // Up to five extra items, from columns Subst1 to Subst5, can
                                     // be referenced by UID.
                                     for (int callaza_l_iI = 1; callaza_l_iI <= 5; callaza_l_iI++)
                                     {
-                                        if (!callaza_a_drRow["Subst" + callaza_l_iI.ToString()].ToString().Equals(string.Empty))
+                                        if (!callaza_l_drRow["Subst" + callaza_l_iI.ToString()].ToString().Equals(string.Empty))
                                         {
                                             // The sign form is replaced first, before the plain
                                             // UID, which is its prefix. The appended "1" turns the
                                             // sign into a number: a "-" sign gives "-1" and a "+"
                                             // sign gives "+1".
-                                            if (callaza_l_sVzorec.IndexOf(callaza_a_drRow["Subst" + callaza_l_iI.ToString()].ToString() + "Z") > -1)
+                                            if (callaza_l_sVzorec.IndexOf(callaza_l_drRow["Subst" + callaza_l_iI.ToString()].ToString() + "Z") > -1)
                                             {
-                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_a_drRow["Subst" + callaza_l_iI.ToString()].ToString() + "Z", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_a_drRow["Subst" + callaza_l_iI.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_drRow["Subst" + callaza_l_iI.ToString()].ToString() + "Z", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_drRow["Subst" + callaza_l_iI.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
                                             }
 
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_a_drRow["Subst" + callaza_l_iI.ToString()].ToString(), CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_a_drRow["Subst" + callaza_l_iI.ToString()].ToString()].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_drRow["Subst" + callaza_l_iI.ToString()].ToString(), CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_drRow["Subst" + callaza_l_iI.ToString()].ToString()].CALLAZA_p_ValueConverted));
                                         }
                                     }
 
                                     // The substituted formula is run as a query. Its first row
                                     // must supply OutValue, Message and Znamienko.
-                                    DataTable callaza_a_dtData = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
+                                    DataTable callaza_l_dtData = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 
                                     double callaza_l_dOldValueOut = Double.Parse(callaza_l_sOldValueOut);
-                                    callaza_l_dOutValue = Double.Parse(callaza_a_dtData.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dOutValue = Double.Parse(callaza_l_dtData.Rows[0]["OutValue"].ToString());
                                     callaza_l_sOldValueOutZ = string.Empty;
 
-                                    if (callaza_a_dtData.Rows.Count > 0)
+                                    if (callaza_l_dtData.Rows.Count > 0)
                                     {
                                         // A non-empty Message is shown to the user, but the value
                                         // is still applied.
-                                        if (!callaza_a_dtData.Rows[0]["Message"].ToString().Equals(string.Empty))
+                                        if (!callaza_l_dtData.Rows[0]["Message"].ToString().Equals(string.Empty))
                                         {
-                                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_a_dtData.Rows[0]["Message"].ToString(), 1, "", "", "");
+                                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_dtData.Rows[0]["Message"].ToString(), 1, "", "", "");
                                         }
 
-                                        this.CALLAZA_p_Items[callaza_a_sItemUIDOUT].CALLAZA_p_ValueConverted = callaza_a_dtData.Rows[0]["OutValue"].ToString();
+                                        this.CALLAZA_p_Items[callaza_l_sItemUIDOUT].CALLAZA_p_ValueConverted = callaza_l_dtData.Rows[0]["OutValue"].ToString();
                                         // A non-empty Znamienko also overwrites the output's sign
                                         // item. The previous sign is kept so the change can be
                                         // detected.
-                                        if (!callaza_a_dtData.Rows[0]["Znamienko"].ToString().Equals(string.Empty))
+                                        if (!callaza_l_dtData.Rows[0]["Znamienko"].ToString().Equals(string.Empty))
                                         {
-                                            callaza_l_sOldValueOutZ = this.CALLAZA_p_Items[callaza_a_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted;
-                                            this.CALLAZA_p_Items[callaza_a_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted = callaza_a_dtData.Rows[0]["Znamienko"].ToString();
+                                            callaza_l_sOldValueOutZ = this.CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted;
+                                            this.CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted = callaza_l_dtData.Rows[0]["Znamienko"].ToString();
                                         }
                                     }
 
@@ -652,24 +652,24 @@ namespace CALLAZA.LEGVYKAZY
                                     // formulas that use the sign get re-run.
                                     if (!(callaza_l_dOldValueOut == callaza_l_dOutValue))
                                     {
-                                        callaza_a_arItemListOUT.Add(callaza_a_sItemUIDOUT);
+                                        callaza_l_arItemListOUT.Add(callaza_l_sItemUIDOUT);
                                     }
-                                    else if (!callaza_a_dtData.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sOldValueOutZ != this.CALLAZA_p_Items[callaza_a_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (!callaza_l_dtData.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sOldValueOutZ != this.CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
-                                        callaza_a_arItemListOUT.Add(callaza_a_sItemUIDOUT + "Z");
+                                        callaza_l_arItemListOUT.Add(callaza_l_sItemUIDOUT + "Z");
                                     }
                                 }
                             }
                         }
 
-                        callaza_a_arItemListIN.Clear();
-                        callaza_a_arItemListIN = (ArrayList)callaza_a_arItemListOUT.Clone();
+                        callaza_l_arItemListIN.Clear();
+                        callaza_l_arItemListIN = (ArrayList)callaza_l_arItemListOUT.Clone();
 
                         // After the changes stop spreading, the rows with an empty ItemIN run
                         // once, if any exist.
-                        if (callaza_a_arItemListIN.Count == 0 && callaza_l_bTarget == false && callaza_i_dtValuesPtab.Select("ItemIN=''", "IDRiadku").GetLength(0) > 0)
+                        if (callaza_l_arItemListIN.Count == 0 && callaza_l_bTarget == false && callaza_i_dtValuesPtab.Select("ItemIN=''", "IDRiadku").GetLength(0) > 0)
                         {
-                            callaza_a_arItemListIN.Add("");
+                            callaza_l_arItemListIN.Add("");
                         }
 
 

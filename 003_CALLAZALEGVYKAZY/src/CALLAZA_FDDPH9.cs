@@ -356,9 +356,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     if (!CALLAZA_p_ParentFormFDPDPH.CALLAZA_p_Zaokruhlovanie)
                     {
-                        string callaza_a_sTotalsAccuracy = "";
-                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref callaza_a_sTotalsAccuracy);
-                        callaza_i_iTotalsAccuracy = int.Parse(callaza_a_sTotalsAccuracy);
+                        string callaza_l_sTotalsAccuracy = "";
+                        CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref callaza_l_sTotalsAccuracy);
+                        callaza_i_iTotalsAccuracy = int.Parse(callaza_l_sTotalsAccuracy);
                     }
                     else
                         callaza_i_iTotalsAccuracy = 2;
@@ -633,16 +633,16 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
 
                 DataRow callaza_l_NewRow;
-                foreach (CALLAZA_Item callaza_i_ItemTemp in CALLAZA_p_Items)
+                foreach (CALLAZA_Item callaza_l_ItemTemp in CALLAZA_p_Items)
                 {
-                    if (callaza_i_ItemTemp.CALLAZA_p_SboItem.UniqueID.IndexOf("CALLAZA_EK") > -1)
+                    if (callaza_l_ItemTemp.CALLAZA_p_SboItem.UniqueID.IndexOf("CALLAZA_EK") > -1)
                     {
                         callaza_l_NewRow = callaza_i_dtValuesItemsOld.NewRow();
-                        callaza_l_NewRow["ItemUID"] = callaza_i_ItemTemp.CALLAZA_p_SboItem.UniqueID;
-                        if (callaza_i_ItemTemp.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
-                            callaza_l_NewRow["Value"] = callaza_i_ItemTemp.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
+                        callaza_l_NewRow["ItemUID"] = callaza_l_ItemTemp.CALLAZA_p_SboItem.UniqueID;
+                        if (callaza_l_ItemTemp.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                            callaza_l_NewRow["Value"] = callaza_l_ItemTemp.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
                         else
-                            callaza_l_NewRow["Value"] = callaza_i_ItemTemp.CALLAZA_p_ValueConverted;
+                            callaza_l_NewRow["Value"] = callaza_l_ItemTemp.CALLAZA_p_ValueConverted;
 
                         callaza_i_dtValuesItemsOld.Rows.Add(callaza_l_NewRow);
                     }

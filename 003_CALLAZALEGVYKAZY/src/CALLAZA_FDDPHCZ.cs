@@ -322,10 +322,10 @@ namespace CALLAZA.LEGVYKAZY
                 switch (pVal.ItemUID)
                 {
                     case "CALLAZA_FDPH1":
-                        ((SAPbouiCOM.Form)CALLAZA_p_SboForm).PaneLevel = 1;
+                        CALLAZA_p_SboForm.PaneLevel = 1;
                         break;
                     case "CALLAZA_FDPH2":
-                        ((SAPbouiCOM.Form)CALLAZA_p_SboForm).PaneLevel = 2;
+                        CALLAZA_p_SboForm.PaneLevel = 2;
                         break;
                 }
                 // The prefix test takes only 6 characters, but the literal it is compared against
@@ -348,7 +348,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(ex.Message, 1, "", "", "");
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
             }
             finally
             {
@@ -586,7 +586,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 else
                 {
-                    ((SAPbouiCOM.Application)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(clsResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(clsResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                 }
             }
             catch (Exception ex)
@@ -602,7 +602,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
+                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
                        SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
                 CALLAZA_Vykazy cVykazy = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
@@ -615,7 +615,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText("",
+                CALLAZA_p_SboApplication.StatusBar.SetText("",
                         SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
             }
         }
@@ -628,7 +628,7 @@ namespace CALLAZA.LEGVYKAZY
             CALLAZA_TlacDPHZoznamDokladov cTlac;
             try
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
+                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
                        SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                 cTlac = new CALLAZA_TlacDPHZoznamDokladov(CALLAZA_p_Bussiness);
                 cTlac.CALLAZA_p_TemplateDPH = CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
@@ -647,7 +647,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText("",
+                CALLAZA_p_SboApplication.StatusBar.SetText("",
                         SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
             }
         }
@@ -661,7 +661,7 @@ namespace CALLAZA.LEGVYKAZY
             CALLAZA_TlacDPHZoznamPrepocDokladov cTlac;
             try
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
+                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
                        SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                 cTlac = new CALLAZA_TlacDPHZoznamPrepocDokladov(CALLAZA_p_Bussiness);
                 cTlac.CALLAZA_p_TemplateDPH = CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
@@ -679,7 +679,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText("",
+                CALLAZA_p_SboApplication.StatusBar.SetText("",
                         SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
             }
         }
@@ -740,9 +740,9 @@ namespace CALLAZA.LEGVYKAZY
                 // still refreshed.
                 if ((callaza_i_dtValuesPtab != null) && (callaza_i_dtValuesPtab.Rows.Count > 0))
                 {
-                    ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"),
+                    CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"),
                                 SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
-                    ((SAPbouiCOM.Form)CALLAZA_p_SboForm).Freeze(true);
+                    CALLAZA_p_SboForm.Freeze(true);
                     arToChange.Add(callaza_a_sItemUID);
 
                     // This is a breadth-first walk over the formula rows: each pass evaluates
@@ -842,7 +842,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (!dtResult.Rows[0]["Message"].ToString().Equals(string.Empty))
                                         {
-                                            ((SAPbouiCOM.Application)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(dtResult.Rows[0]["Message"].ToString(), 1, "", "", "");
+                                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(dtResult.Rows[0]["Message"].ToString(), 1, "", "", "");
                                         }
 
                                         CALLAZA_p_Items[itemUIDOut].CALLAZA_p_ValueConverted = dtResult.Rows[0]["OutValue"].ToString();
@@ -867,9 +867,9 @@ namespace CALLAZA.LEGVYKAZY
                             arToChange.Add("");
                         }
                     }
-                    ((SAPbouiCOM.Form)CALLAZA_p_SboForm).Freeze(false);
-                    ((SAPbouiCOM.Form)CALLAZA_p_SboForm).Update();
-                    ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).StatusBar.SetText("",
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboForm.Update();
+                    CALLAZA_p_SboApplication.StatusBar.SetText("",
                                 SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                 }
                 // The snapshot is refreshed after every recalculation, so the "old" values used in
@@ -948,7 +948,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                ((SAPbouiCOM.Application)CALLAZA_p_SboApplication).MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveToXML :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveToXML :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {

@@ -268,8 +268,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             // Action "3" is substituted into a copy, so the stored template keeps its
             // "callaza_Akcia" placeholder.
-            string callaza_l_sSelect = callaza_i_sSelectExecDPHCM;
-            CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sSelect.Replace("callaza_Akcia", "3"));
+            CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectExecDPHCM.Replace("callaza_Akcia", "3"));
             base.CALLAZA_m_FORM_CLOSE_BeforeActionFALSE(ref pVal, out BubbleEvent);
         }
 
@@ -806,7 +805,7 @@ namespace CALLAZA.LEGVYKAZY
                 switch (callaza_a_sNastavit)
                 {
                     case "CALLAZA_EIC2":
-                        CALLAZA_p_Items[callaza_a_sNastavit].CALLAZA_p_Value = ((SAPbouiCOM.StaticText)CALLAZA_p_Items["CALLAZA_LIC"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value;
+                        CALLAZA_p_Items[callaza_a_sNastavit].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_LIC"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value;
                         break;
                     case "CALLAZA_EDP2":
                         callaza_l_sDen = CALLAZA_p_Items["CALLAZA_EDP"].CALLAZA_p_ValueConverted;

@@ -1213,15 +1213,15 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         void CALLAZA_m_ZapisDoSuboruChybne(String callaza_a_sOutputFile, ArrayList callaza_a_alChybne)
         {
-            StreamWriter callaza_a_swSw = null;
+            StreamWriter callaza_l_swSw = null;
             try
             {
-                callaza_a_swSw = new StreamWriter(callaza_a_sOutputFile);
+                callaza_l_swSw = new StreamWriter(callaza_a_sOutputFile);
 
                 for (Int32 callaza_l_iCntC = 0; callaza_l_iCntC <= callaza_a_alChybne.Count - 1; callaza_l_iCntC++)
                 {
                     string callaza_l_strRiadok = callaza_a_alChybne[callaza_l_iCntC].ToString();
-                    callaza_a_swSw.WriteLine(callaza_l_strRiadok);
+                    callaza_l_swSw.WriteLine(callaza_l_strRiadok);
                 }
             }
             catch (Exception callaza_e_CallException)
@@ -1230,9 +1230,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                if (callaza_a_swSw != null)
+                if (callaza_l_swSw != null)
                 {
-                    callaza_a_swSw.Close();
+                    callaza_l_swSw.Close();
                 }
             }
         }
@@ -1754,34 +1754,34 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         void CALLAZA_m_ZapisDoSuboruDIC(String callaza_a_sOutputFile, ref ArrayList callaza_a_alNeplatne, ref ArrayList callaza_a_alNeoverene)
         {
-            StreamWriter callaza_a_swSw = null;
+            StreamWriter callaza_l_swSw = null;
             try
             {
-                callaza_a_swSw = new StreamWriter(callaza_a_sOutputFile);
+                callaza_l_swSw = new StreamWriter(callaza_a_sOutputFile);
                 String callaza_l_strRiadok;
 
                 if (callaza_a_alNeplatne.Count > 0)
                 {
                     callaza_l_strRiadok = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_09");
-                    callaza_a_swSw.WriteLine(callaza_l_strRiadok);
+                    callaza_l_swSw.WriteLine(callaza_l_strRiadok);
                 }
 
                 for (Int32 callaza_l_iCntC = 0; callaza_l_iCntC <= callaza_a_alNeplatne.Count - 1; callaza_l_iCntC++)
                 {
                     callaza_l_strRiadok = callaza_a_alNeplatne[callaza_l_iCntC].ToString();
-                    callaza_a_swSw.WriteLine(callaza_l_strRiadok);
+                    callaza_l_swSw.WriteLine(callaza_l_strRiadok);
                 }
 
                 if (callaza_a_alNeoverene.Count > 0)
                 {
                     callaza_l_strRiadok = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_10");
-                    callaza_a_swSw.WriteLine(callaza_l_strRiadok);
+                    callaza_l_swSw.WriteLine(callaza_l_strRiadok);
                 }
 
                 for (Int32 callaza_l_iCntC = 0; callaza_l_iCntC <= callaza_a_alNeoverene.Count - 1; callaza_l_iCntC++)
                 {
                     callaza_l_strRiadok = callaza_a_alNeoverene[callaza_l_iCntC].ToString();
-                    callaza_a_swSw.WriteLine(callaza_l_strRiadok);
+                    callaza_l_swSw.WriteLine(callaza_l_strRiadok);
                 }
             }
             catch (Exception callaza_e_CallException)
@@ -1790,9 +1790,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                if (callaza_a_swSw != null)
+                if (callaza_l_swSw != null)
                 {
-                    callaza_a_swSw.Close();
+                    callaza_l_swSw.Close();
                 }
             }
         }

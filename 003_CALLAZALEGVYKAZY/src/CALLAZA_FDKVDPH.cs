@@ -685,8 +685,8 @@ namespace CALLAZA.LEGVYKAZY
             {
                 this.callaza_i_bThreadSaveToXML = true;
                 DataSet dsDataSet = new DataSet();
-                CALLAZA_Vykazy CALLAZA_Vykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                CALLAZA_Vykazy.CALLAZA_p_Encoding = this.callaza_i_sTypVystupu;
+                CALLAZA_Vykazy callaza_l_clsVykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                callaza_l_clsVykazy.CALLAZA_p_Encoding = this.callaza_i_sTypVystupu;
                 string sTemplateName = "";
                 string pathXMLSchema = "";
 
@@ -710,7 +710,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
                 }
 
-                CALLAZA_Vykazy.CALLAZA_m_GenerujXMLFromDataSet3(this, sTemplateName, callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir, dsDataSet, null, false, pathXMLSchema, false, 1);
+                callaza_l_clsVykazy.CALLAZA_m_GenerujXMLFromDataSet3(this, sTemplateName, callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir, dsDataSet, null, false, pathXMLSchema, false, 1);
             }
             catch (Exception ex)
             {
@@ -1117,18 +1117,18 @@ namespace CALLAZA.LEGVYKAZY
                 this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"),
                                                                   BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 
-                CALLAZA_TlacDPHZoznamDokladov CALLAZA_TlacDPHZoznamDokladov = new CALLAZA_TlacDPHZoznamDokladov(this.CALLAZA_p_Bussiness);
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_TemplateDPH = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_NazovFirmy = this.CALLAZA_p_NazovFirmy;
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_Adresa = this.CALLAZA_p_Adresa;
+                CALLAZA_TlacDPHZoznamDokladov callaza_l_clsTlacDPHZoznamDokladov = new CALLAZA_TlacDPHZoznamDokladov(this.CALLAZA_p_Bussiness);
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_TemplateDPH = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_NazovFirmy = this.CALLAZA_p_NazovFirmy;
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_Adresa = this.CALLAZA_p_Adresa;
                 // The template country is always "SK".
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_StatSablony = "SK";
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_FormNumber = this.callaza_i_iFormNumber;
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_CasovaZnacka = this.callaza_i_sCasovaZnacka;
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_p_Akcia2 = this.callaza_i_sAkcia2;
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_StatSablony = "SK";
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_FormNumber = this.callaza_i_iFormNumber;
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_CasovaZnacka = this.callaza_i_sCasovaZnacka;
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_p_Akcia2 = this.callaza_i_sAkcia2;
 
                 // The currency passed is always "EUR".
-                CALLAZA_TlacDPHZoznamDokladov.CALLAZA_m_TlacDPHZoznamDokladovKV(this.callaza_i_sDatumOd, this.callaza_i_sDatumDo, this.callaza_i_sPrepocetCM, "EUR", "");
+                callaza_l_clsTlacDPHZoznamDokladov.CALLAZA_m_TlacDPHZoznamDokladovKV(this.callaza_i_sDatumOd, this.callaza_i_sDatumDo, this.callaza_i_sPrepocetCM, "EUR", "");
 
                 return;
             }
@@ -1200,8 +1200,8 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_ThreadLoadFromXML_01"),
                                                                 BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 
-                    CALLAZA_Vykazy CALLAZA_Vykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                    CALLAZA_Vykazy.CALLAZA_m_LoadVykaz2(this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_l_sInputFile, "kv_dph_2014");
+                    CALLAZA_Vykazy callaza_l_clsVykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                    callaza_l_clsVykazy.CALLAZA_m_LoadVykaz2(this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_l_sInputFile, "kv_dph_2014");
 
                     for (int i = 0; i < this.callaza_i_dtSekcie.Rows.Count; i++)
                     {

@@ -648,9 +648,9 @@ namespace CALLAZA.LEGVYKAZY
                     // entry is selected.
                     if (callaza_i_bSkupinovaDPH)
                     {
-                        ((SAPbouiCOM.ComboBox)this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(this.CALLAZA_p_SboCompany.CompanyDB, this.CALLAZA_p_SboCompany.CompanyDB);
-                        ((SAPbouiCOM.ComboBox)this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(this.callaza_i_sDatabazaSKUP, this.callaza_i_sDatabazaSKUP);
-                        ((SAPbouiCOM.ComboBox)this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).Select(0, SAPbouiCOM.BoSearchKey.psk_ByDescription);
+                        this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(this.CALLAZA_p_SboCompany.CompanyDB, this.CALLAZA_p_SboCompany.CompanyDB);
+                        this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(this.callaza_i_sDatabazaSKUP, this.callaza_i_sDatabazaSKUP);
+                        this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(0, SAPbouiCOM.BoSearchKey.psk_ByDescription);
                     }
                     else
                     {
@@ -1657,9 +1657,9 @@ namespace CALLAZA.LEGVYKAZY
             {
                 this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_04"),
                    SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
-                ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem).Enabled = false;
-                ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem).Enabled = false;
-                ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;
 
                 Int64 callaza_iProgressMaxValue     = 0;
                 Int64 callaza_iProgressCurrentValue = 0;
@@ -1789,7 +1789,7 @@ namespace CALLAZA.LEGVYKAZY
                 Boolean callaza_bUpozornenieICDPH = false;
                 Boolean callaza_bCervenaDPH = false;
 
-                ((SAPbouiCOM.Form)this.CALLAZA_p_SboForm).Freeze(true);
+                this.CALLAZA_p_SboForm.Freeze(true);
 
                 for (int i = 0; i < this.callaza_i_dtSekcie.Rows.Count; i++)
                 {
@@ -1811,7 +1811,7 @@ namespace CALLAZA.LEGVYKAZY
                         case "B.3.2":
                         {
                             callaza_sTable = callaza_sSekcia.Replace(".", "");
-                            Grid callaza_clsGrid = (Grid)((SAPbouiCOM.Item)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_G" + callaza_sTable)).Specific;
+                            Grid callaza_clsGrid = (Grid)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_G" + callaza_sTable).Specific;
                             callaza_clsDT  = this.CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_sTable);
 
                             callaza_sText           = "";
@@ -1939,9 +1939,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboForm.Freeze(false);
                     this.callaza_i_bThreadOverenieICDPH   = false;
-                    ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem).Enabled   = true;
-                    ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem).Enabled  = true;
-                    ((SAPbouiCOM.Item)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled   = true;
+                    this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled   = true;
+                    this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled  = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled   = true;
                 }
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_None);
@@ -1975,7 +1975,7 @@ namespace CALLAZA.LEGVYKAZY
                         case "B.3.2":
                         {
                             callaza_sTable = callaza_sSekcia.Replace(".", "");
-                            Grid callaza_clsGrid = (Grid)((SAPbouiCOM.Item)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_G" + callaza_sTable)).Specific;
+                            Grid callaza_clsGrid = (Grid)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_G" + callaza_sTable).Specific;
                             callaza_clsDT = CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_sTable);
 
                             int callaza_iColor = 0;
@@ -2007,7 +2007,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (EditText)((SAPbouiCOM.Item)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS")).Specific;
+                this.callaza_DBGENER_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
                 this.callaza_DBGENER_sboEPS.String = "";
                 this.callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");

@@ -244,14 +244,14 @@ namespace CALLAZA.LEGVYKAZY
 							// both are flagged as changed so the description is saved with the
 							// code.
 							CALLAZA_p_Items["CALLAZA_ECFUP"].CALLAZA_p_Value =
-								((ComboBox)CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox).Selected.Description;
+								CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox.Selected.Description;
 							CALLAZA_p_Items["CALLAZA_ECFUP"].CALLAZA_p_ValueChanged = true;
 							CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_ValueChanged = true;
 							break;
 						//CALLAZA_CCPFU=CALLAZA_ECPFUP
 						case "CALLAZA_CCPFU":
 							CALLAZA_p_Items["CALLAZA_ECPFUP"].CALLAZA_p_Value =
-								((ComboBox)CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox).Selected.Description;
+								CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox.Selected.Description;
 							CALLAZA_p_Items["CALLAZA_ECPFUP"].CALLAZA_p_ValueChanged = true;
 							CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_ValueChanged = true;
 							break;
@@ -276,7 +276,7 @@ namespace CALLAZA.LEGVYKAZY
 							// picking.
 							CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_Value = CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_Value;
 							CALLAZA_p_Items["CALLAZA_ECHECP"].CALLAZA_p_Value =
-								((ComboBox)CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox).Selected.Description;
+								CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox.Selected.Description;
 							break;
 						case "CALLAZA_CSAB6":
 							// CALLAZA_m_HandleCSAB6 itself restores the previous value when it
@@ -605,10 +605,10 @@ namespace CALLAZA.LEGVYKAZY
 								// This assumes the field check query always returns one row with a
 								// countDateReport column.
 								if (CALLAZA_m_ParseInt(callaza_l_clsDataSupply.CALLAZA_p_Rows[0].CALLAZA_p_Columns["countDateReport"].CALLAZA_p_Value) < 1)
-									((ComboBox)CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox).ValidValues.Remove("DateReport", BoSearchKey.psk_Index);
+									CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox.ValidValues.Remove("DateReport", BoSearchKey.psk_Index);
 							}
 							else
-								((ComboBox)CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox).ValidValues.Remove("DateReport", BoSearchKey.psk_Index);
+								CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox.ValidValues.Remove("DateReport", BoSearchKey.psk_Index);
 							break;
 						case "CALLAZA_CKHDUZ":
 							CALLAZA_m_SetItemValidValuesDB((ComboBox)this.CALLAZA_p_SboForm.Items.Item(callaza_a_pVal.ItemUID).Specific, callaza_i_sSelectOJDTFieldNameDT, false);
@@ -720,7 +720,7 @@ namespace CALLAZA.LEGVYKAZY
 								int callaza_l_iDB = CALLAZA_p_SboCompany.Version;
 
 								if (callaza_l_iDB.ToString() == callaza_l_recSapRs.Fields.Item(2).Value.ToString())
-									((ComboBox)this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(callaza_l_recSapRs.Fields.Item(0).Value.ToString(), callaza_l_recSapRs.Fields.Item(1).Value.ToString());
+									this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_l_recSapRs.Fields.Item(0).Value.ToString(), callaza_l_recSapRs.Fields.Item(1).Value.ToString());
 
 								callaza_l_recSapRs.MoveNext();
 
@@ -881,7 +881,7 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					CALLAZA_m_SwitchItemEnable("CALLAZA_ECIC", false);
 					CALLAZA_m_SetItemValidValuesDB((ComboBox)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_CCHEC").Specific, callaza_i_sSelectVCZEC, false);
-					((ComboBox)this.CALLAZA_p_Items["CALLAZA_CCHEC"].CALLAZA_p_SboComboBox).Select(this.CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_Value, BoSearchKey.psk_Index);
+					this.CALLAZA_p_Items["CALLAZA_CCHEC"].CALLAZA_p_SboComboBox.Select(this.CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_Value, BoSearchKey.psk_Index);
 				}
 				else
 					CALLAZA_m_SwitchItemEnable("CALLAZA_ECIC", true);
@@ -1173,7 +1173,7 @@ namespace CALLAZA.LEGVYKAZY
 				// shown is blocked in CALLAZA_m_FORM_CLOSE_BeforeActionTRUE.
 				callaza_i_bThread = true;
 
-				callaza_i_sOutFolder = CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, ((StaticText)this.CALLAZA_p_Items["CALLAZA_LOUT"].CALLAZA_p_SboStaticText).Caption);
+				callaza_i_sOutFolder = CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, this.CALLAZA_p_Items["CALLAZA_LOUT"].CALLAZA_p_SboStaticText.Caption);
 
 				// The chosen path is written through the business layer with the form passed in,
 				// since this runs off the UI event thread.
@@ -1250,7 +1250,7 @@ namespace CALLAZA.LEGVYKAZY
 			// also clears and disables the SK OSS check box, which depends on it.
 			if (this.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_Value == "Y")
 			{
-				this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_MandatoryErrMsg = ((StaticText)this.CALLAZA_p_Items["CALLAZA_LSKDB"].CALLAZA_p_SboStaticText).Caption;
+				this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_MandatoryErrMsg = this.CALLAZA_p_Items["CALLAZA_LSKDB"].CALLAZA_p_SboStaticText.Caption;
 				this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_Mandatory = true;
 
 				CALLAZA_m_SwitchItemEnable("CALLAZA_HSKOSS", true);

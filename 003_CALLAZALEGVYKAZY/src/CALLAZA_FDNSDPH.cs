@@ -895,7 +895,7 @@ namespace CALLAZA.LEGVYKAZY
             // handlers look up Kod in it with Select(...)[0].
             this.callaza_i_dtZoznamSablon = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(this.callaza_i_sSelectZoznamSablon);
             
-            ((ComboBox)this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboComboBox).ValidValues.Add("", "-");
+            this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboComboBox.ValidValues.Add("", "-");
 
             this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CDDS"].CALLAZA_p_SboComboBox, this.callaza_i_sSelectDanoveSkupiny, true);
             this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CSDS"].CALLAZA_p_SboComboBox, this.callaza_i_sSelectDanoveSkupiny, true);
@@ -1646,8 +1646,8 @@ namespace CALLAZA.LEGVYKAZY
                             // The description of the selected main template is used as a value to
                             // look up in CSABKV. This links the two combos by the main template's
                             // short name.
-                            string loc_sAbb = ((ComboBox)this.CALLAZA_p_Items["CALLAZA_CDSAB"].CALLAZA_p_SboComboBox).Selected.Description;
-                            ((ComboBox)this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboComboBox).Select(loc_sAbb, BoSearchKey.psk_ByValue);
+                            string loc_sAbb = this.CALLAZA_p_Items["CALLAZA_CDSAB"].CALLAZA_p_SboComboBox.Selected.Description;
+                            this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboComboBox.Select(loc_sAbb, BoSearchKey.psk_ByValue);
 
                             // The listed CZ templates keep the services summary column disabled.
                             // Every other CZ template enables it.
@@ -1697,8 +1697,8 @@ namespace CALLAZA.LEGVYKAZY
 
                         this.CALLAZA_p_Items["CALLAZA_LSABKV"].CALLAZA_p_SboItem.Visible = true;
                         this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboItem.Visible = true;
-                        string loc_sAbb = ((ComboBox)this.CALLAZA_p_Items["CALLAZA_CDSAB"].CALLAZA_p_SboComboBox).Selected.Description;
-                        ((ComboBox)this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboComboBox).Select(loc_sAbb, BoSearchKey.psk_ByValue);
+                        string loc_sAbb = this.CALLAZA_p_Items["CALLAZA_CDSAB"].CALLAZA_p_SboComboBox.Selected.Description;
+                        this.CALLAZA_p_Items["CALLAZA_CSABKV"].CALLAZA_p_SboComboBox.Select(loc_sAbb, BoSearchKey.psk_ByValue);
 
                         this.CALLAZA_p_Items["CALLAZA_LSABKH"].CALLAZA_p_SboItem.Visible = false;
                         this.CALLAZA_m_SwitchItemEnable("CALLAZA_CSPZ", false);
@@ -1742,7 +1742,7 @@ namespace CALLAZA.LEGVYKAZY
             this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CODAN"].CALLAZA_p_SboComboBox, loc_select, true);
             this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CODN2"].CALLAZA_p_SboComboBox, loc_select, true);
 
-            ((ComboBox)this.CALLAZA_p_Items["CALLAZA_CKP"].CALLAZA_p_SboComboBox).Select("1", BoSearchKey.psk_ByValue);
+            this.CALLAZA_p_Items["CALLAZA_CKP"].CALLAZA_p_SboComboBox.Select("1", BoSearchKey.psk_ByValue);
             
             this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CSPZ"].CALLAZA_p_SboComboBox, this.callaza_i_sSelectCZKolonkySumarPreZaklad, true);
 
@@ -1857,17 +1857,17 @@ namespace CALLAZA.LEGVYKAZY
         /// <returns> True / False </returns>
         private bool CALLAZA_m_TestCSAB(out string callaza_a_sErrMessage, ref string callaza_a_sItemSAB)
         {
-            bool callaza_a_bRetTest = true;
+            bool callaza_l_bRetTest = true;
             callaza_a_sErrMessage = string.Empty;
 
             // An empty template combo blocks the refresh with a message.
             if (this.CALLAZA_p_Items[callaza_a_sItemSAB].CALLAZA_p_Value == "")
             {
                 this.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_TestDanovejSkupiny_02"), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageOK, "", "");
-                callaza_a_bRetTest = false;
+                callaza_l_bRetTest = false;
             }
 
-            return callaza_a_bRetTest;
+            return callaza_l_bRetTest;
         }
 
         /// <summary>

@@ -158,14 +158,14 @@ namespace CALLAZA.LEGVYKAZY
                 tlacOSSZoznamDokladov.CALLAZA_p_MenaSablony = this.callaza_i_sMenaSablony;
                 // The list's ID text is the caption of the CALLAZA_LICD label followed by the
                 // value of CALLAZA_EICD1.
-                string callaZa_p_Value = ((StaticText) base.CALLAZA_p_Items["CALLAZA_LICD"].CALLAZA_p_SboStaticText).Caption + base.CALLAZA_p_Items["CALLAZA_EICD1"].CALLAZA_p_Value;
+                string callaza_l_sValue = base.CALLAZA_p_Items["CALLAZA_LICD"].CALLAZA_p_SboStaticText.Caption + base.CALLAZA_p_Items["CALLAZA_EICD1"].CALLAZA_p_Value;
                 // Output option "2" sets the second action to "E". CALLAZA_p_TypVystupu gives "E"
                 // for every value other than "1".
                 if (base.CALLAZA_p_Items["CALLAZA_OZDTV1"].CALLAZA_p_Value == "2")
                 {
                     tlacOSSZoznamDokladov.CALLAZA_p_Akcia2 = "E";
                 }
-                tlacOSSZoznamDokladov.CALLAZA_m_TlacZoznamDokladov(this.callaza_i_sDatumOd, this.callaza_i_sDatumDo, callaZa_p_Value, "", this.CALLAZA_p_Kvartal, this.CALLAZA_p_Rok, this.CALLAZA_p_MenaSablony, this.CALLAZA_p_TypVystupu, "");
+                tlacOSSZoznamDokladov.CALLAZA_m_TlacZoznamDokladov(this.callaza_i_sDatumOd, this.callaza_i_sDatumDo, callaza_l_sValue, "", this.CALLAZA_p_Kvartal, this.CALLAZA_p_Rok, this.CALLAZA_p_MenaSablony, this.CALLAZA_p_TypVystupu, "");
             }
             catch (Exception exception)
             {

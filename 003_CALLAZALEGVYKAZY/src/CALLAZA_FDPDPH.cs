@@ -353,7 +353,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_Items["CALLAZA_LPOB"].CALLAZA_p_SboItem.Visible = true;
                     this.CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboItem.Visible = true;
-                    ((SAPbouiCOM.ComboBox)this.CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboComboBox).ValidValues.Add("", CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
+                    this.CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboComboBox.ValidValues.Add("", CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
                     this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboComboBox, this.callaza_i_sSelectZoznamPobociek, false);
                 }
                 else 
@@ -1151,7 +1151,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 this.CALLAZA_m_SetItemValidValuesDB(this.CALLAZA_p_Items["CALLAZA_CDP"].CALLAZA_p_SboComboBox, this.callaza_i_sSelectDruhVykazu.Replace("callaza_parameter1", this.callaza_i_sTemplateDPH), true);
-                ((SAPbouiCOM.ComboBox)this.CALLAZA_p_Items["CALLAZA_CDP"].CALLAZA_p_SboComboBox).Select(0, SAPbouiCOM.BoSearchKey.psk_Index);
+                this.CALLAZA_p_Items["CALLAZA_CDP"].CALLAZA_p_SboComboBox.Select(0, SAPbouiCOM.BoSearchKey.psk_Index);
             }
             catch (Exception ex)
             {

@@ -294,7 +294,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_Items["CALLAZA_LPOB"].CALLAZA_p_SboItem.Visible = true;
                     CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboItem.Visible = true;
-                    ((ComboBox)CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboComboBox).ValidValues.Add("", CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
+                    CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboComboBox.ValidValues.Add("", CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
                     CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CPOB"].CALLAZA_p_SboComboBox, callaza_i_sSelectZoznamPobociek, false);
                 }
                 else
@@ -477,7 +477,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         // Non-legacy procedures also get the user signature, the time stamp, the
                         // run identifier and action "1".
-                        callaza_lclsInputParams.Add(((SAPbobsCOM.Company)base.CALLAZA_p_SboCompany).UserSignature.ToString());
+                        callaza_lclsInputParams.Add(base.CALLAZA_p_SboCompany.UserSignature.ToString());
 
                         callaza_lclsInputParams.Add(callaza_i_sCasovaZnacka);
                         callaza_lclsInputParams.Add(callaza_i_iFormNumber + ":" + CALLAZA_p_AddOn.CALLAZA_p_SboCompany.UserName);
@@ -487,7 +487,7 @@ namespace CALLAZA.LEGVYKAZY
                     // argument count stays the same.
                     if (callaza_i_bSkupinovaDPH == true)
                     {
-                        callaza_lclsInputParams.Add(((SAPbobsCOM.Company)base.CALLAZA_p_SboCompany).CompanyDB);
+                        callaza_lclsInputParams.Add(base.CALLAZA_p_SboCompany.CompanyDB);
                     }
                     else
                     {
@@ -526,7 +526,7 @@ namespace CALLAZA.LEGVYKAZY
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesSVDPH_01");
                                 // In group mode, the current company database is appended to the
                                 // blocking user's code.
-                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_lclResultSP.CALLAZA_p_ResultTable.Select("VYPOCET_BLOKOVANY=1")[0]["VYPOCET_BLOKOVANY_UserCode"].ToString() + (callaza_i_bSkupinovaDPH ? " (" + ((SAPbobsCOM.Company)base.CALLAZA_p_SboCompany).CompanyDB + ")" : ""));
+                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_lclResultSP.CALLAZA_p_ResultTable.Select("VYPOCET_BLOKOVANY=1")[0]["VYPOCET_BLOKOVANY_UserCode"].ToString() + (callaza_i_bSkupinovaDPH ? " (" + base.CALLAZA_p_SboCompany.CompanyDB + ")" : ""));
                                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
                                 callaza_i_bReturn = false;
                             }
@@ -1169,7 +1169,7 @@ namespace CALLAZA.LEGVYKAZY
                 // Report types depend on the template, so the list is reloaded for each template,
                 // with the template name escaped for SQL.
                 CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CDV"].CALLAZA_p_SboComboBox, callaza_i_sSelectDruhVykazu.Replace("callaza_parameter1", CALLAZA_m_SqlValue(callaza_i_sTemplateSVDPH)), true);
-                ((ComboBox)CALLAZA_p_Items["CALLAZA_CDV"].CALLAZA_p_SboComboBox).Select(0, BoSearchKey.psk_Index);
+                CALLAZA_p_Items["CALLAZA_CDV"].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_Index);
             }
 
             catch (Exception e)

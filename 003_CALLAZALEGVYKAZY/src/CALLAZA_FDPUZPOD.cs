@@ -167,7 +167,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             // Combines the code with the description of the selected combo entry. It needs an
             // entry to be selected.
-            get { return callaza_i_sStredisko + " " + ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox).Selected.Description; }
+            get { return callaza_i_sStredisko + " " + base.CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox.Selected.Description; }
         }
 
         public Hashtable CALLAZA_p_FParamsFZPOB
@@ -490,7 +490,7 @@ namespace CALLAZA.LEGVYKAZY
                 // The simulated click sets the date range type to 1 through the item-pressed
                 // handler.
                 base.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_m_Click();
-                ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox).ValidValues.Add("", CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
+                base.CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox.ValidValues.Add("", CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
 
 
                 // The branch controls are shown only when branches are enabled in the company.
@@ -972,18 +972,18 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         if (callaza_i_sPopisCUPO2 == "")
                         {
-                            callaza_i_sPopisCUPO2 = ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Item("2").Description;
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Remove("2");
+                            callaza_i_sPopisCUPO2 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2");
                         }
                         if (callaza_i_sPopisCUPO3 == "")
                         {
-                            callaza_i_sPopisCUPO3 = ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Item("3").Description;
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Remove("3");
+                            callaza_i_sPopisCUPO3 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3");
                         }
                         if (callaza_i_sPopisCUPO4 == "")
                         {
-                            callaza_i_sPopisCUPO4 = ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Item("4").Description;
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Remove("4");
+                            callaza_i_sPopisCUPO4 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4");
                         }
                     }
 
@@ -994,19 +994,19 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         if (callaza_i_sPopisCUPO2 != "")
                         {
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Add("2", callaza_i_sPopisCUPO2);
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("2", callaza_i_sPopisCUPO2);
                         }
                         callaza_i_sPopisCUPO2 = "";
 
                         if (callaza_i_sPopisCUPO3 != "" && callaza_i_bFiremnaMena && !callaza_i_bSystemovaMena)
                         {
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Add("3", callaza_i_sPopisCUPO3);
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("3", callaza_i_sPopisCUPO3);
                             callaza_i_sPopisCUPO3 = "";
                         }
 
                         if (callaza_i_sPopisCUPO4 != "" && callaza_i_bFiremnaMena && !callaza_i_bSystemovaMena)
                         {
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Add("4", callaza_i_sPopisCUPO4);
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("4", callaza_i_sPopisCUPO4);
                             callaza_i_sPopisCUPO4 = "";
                         }
                     }
@@ -1028,13 +1028,13 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         if (callaza_i_sPopisCUPO3 == "")
                         {
-                            callaza_i_sPopisCUPO3 = ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Item("3").Description;
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Remove("3");
+                            callaza_i_sPopisCUPO3 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3");
                         }
                         if (callaza_i_sPopisCUPO4 == "")
                         {
-                            callaza_i_sPopisCUPO4 = ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Item("4").Description;
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Remove("4");
+                            callaza_i_sPopisCUPO4 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4");
                         }
                     }
 
@@ -1044,13 +1044,13 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         if (callaza_i_sPopisCUPO3 != "")
                         {
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Add("3", callaza_i_sPopisCUPO3);
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("3", callaza_i_sPopisCUPO3);
                         }
                         callaza_i_sPopisCUPO3 = "";
 
                         if (callaza_i_sPopisCUPO4 != "")
                         {
-                            ((SAPbouiCOM.ComboBox)base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox).ValidValues.Add("4", callaza_i_sPopisCUPO4);
+                            base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("4", callaza_i_sPopisCUPO4);
                         }
                         callaza_i_sPopisCUPO4 = "";
                     }

@@ -15,7 +15,7 @@ namespace CALLAZA.LEGVYKAZY
         private string callaza_i_sErrMsg = String.Empty;
         private string callaza_i_sTypDate = "";
         public CALLAZA_FDPVPU(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
-            : base((CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
+            : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             this.callaza_i_clsAddOn = callaza_a_clsAddOn;
             this.CALLAZA_m_SettingFormSelects();
@@ -69,8 +69,8 @@ namespace CALLAZA.LEGVYKAZY
                 // CALLAZA_p_TypDate stays empty.
                 this.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_m_Click();
 
-                ((ComboBox)(this.CALLAZA_p_Items["CALLAZA_CPOD"].CALLAZA_p_SboComboBox)).Select("UZA", BoSearchKey.psk_ByValue);
-                ((ComboBox)(this.CALLAZA_p_Items["CALLAZA_CSP"].CALLAZA_p_SboComboBox)).Select("MES", BoSearchKey.psk_ByValue);
+                this.CALLAZA_p_Items["CALLAZA_CPOD"].CALLAZA_p_SboComboBox.Select("UZA", BoSearchKey.psk_ByValue);
+                this.CALLAZA_p_Items["CALLAZA_CSP"].CALLAZA_p_SboComboBox.Select("MES", BoSearchKey.psk_ByValue);
             }
             catch (System.Exception ex)
             {

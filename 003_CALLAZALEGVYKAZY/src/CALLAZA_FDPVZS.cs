@@ -162,7 +162,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             // This assumes the cost-centre combo has a selection. The first entry is the empty
             // value added at load.
-            get { return callaza_i_sStredisko + " " + ((ValidValue)CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox.Selected).Description; }
+            get { return callaza_i_sStredisko + " " + CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox.Selected.Description; }
         }
 
 
@@ -1069,13 +1069,13 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         if (callaza_i_sPopisCUPO2 == "")
                         {
-                            callaza_i_sPopisCUPO2 = ((ValidValue)CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2")).Description;
+                            callaza_i_sPopisCUPO2 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
                             CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", BoSearchKey.psk_ByValue);
                         }
 
                         if (callaza_i_sPopisCUPO3 == "")
                         {
-                            callaza_i_sPopisCUPO3 = ((ValidValue)CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3")).Description;
+                            callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
                             CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", BoSearchKey.psk_ByValue);
                         }
                     }
@@ -1108,7 +1108,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     if (callaza_i_bSystemovaMena == true && callaza_i_sPopisCUPO3 == "")
                     {
-                        callaza_i_sPopisCUPO3 = ((ValidValue)CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3")).Description;
+                        callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
                         CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", BoSearchKey.psk_ByValue);
                     }
 

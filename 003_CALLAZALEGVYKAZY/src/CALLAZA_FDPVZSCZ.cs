@@ -1075,8 +1075,8 @@ namespace CALLAZA.LEGVYKAZY
 			        // odober option
 			        if (!callaza_i_bAktualizaciaPovolena && callaza_i_sPopisCUPO2 == "")
 			        {
-				        callaza_i_sPopisCUPO2 = ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Item("2").Description;
-				        ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Remove("2", SAPbouiCOM.BoSearchKey.psk_ByValue);
+				        callaza_i_sPopisCUPO2 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
+				        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", SAPbouiCOM.BoSearchKey.psk_ByValue);
 			        }
 
 
@@ -1085,19 +1085,19 @@ namespace CALLAZA.LEGVYKAZY
 			        {
 				        if (callaza_i_sPopisCUPO2 != "")
 				        {
-					        ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Add("2", callaza_i_sPopisCUPO2);
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("2", callaza_i_sPopisCUPO2);
 					        callaza_i_sPopisCUPO2 = "";
 				        }
 				        // Options "3" and "4" are restored only in company currency, and only if
 				        // their description was cached.
 				        if (callaza_i_sPopisCUPO3 != "" && callaza_i_bFiremnaMena && !callaza_i_bSystemovaMena)
 				        {
-					        ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Add("3", callaza_i_sPopisCUPO3);
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("3", callaza_i_sPopisCUPO3);
 					        callaza_i_sPopisCUPO3 = "";
 				        }
 				        if (callaza_i_sPopisCUPO4 != "" && callaza_i_bFiremnaMena && !callaza_i_bSystemovaMena)
 				        {
-					        ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Add("4", callaza_i_sPopisCUPO4);
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("4", callaza_i_sPopisCUPO4);
 					        callaza_i_sPopisCUPO4 = "";
 				        }
 			        }
@@ -1119,13 +1119,13 @@ namespace CALLAZA.LEGVYKAZY
 			        {
 				        if (callaza_i_sPopisCUPO3 != "")
 				        {
-					        ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Add("3", callaza_i_sPopisCUPO3);
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("3", callaza_i_sPopisCUPO3);
 					        callaza_i_sPopisCUPO3 = "";
 				        }
 				
 				        if (callaza_i_sPopisCUPO4 != "")
 				        {
-					        ((SAPbouiCOM.ValidValues)(CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues)).Add("4", callaza_i_sPopisCUPO4);
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Add("4", callaza_i_sPopisCUPO4);
 					        callaza_i_sPopisCUPO4 = "";
 				        }
 			        }

@@ -42,9 +42,9 @@ namespace CALLAZA.LEGVYKAZY
         {
             if (this.CALLAZA_p_ParentObject != null)
             {
-                string callaza_i_sNameParent = this.CALLAZA_p_ParentObject.GetType().FullName;
+                string callaza_l_sNameParent = this.CALLAZA_p_ParentObject.GetType().FullName;
 
-                if (callaza_i_sNameParent == "CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV")
+                if (callaza_l_sNameParent == "CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV")
                 {
                     this.callaza_i_clsFDPSUV = (CALLAZA_FDPSUV)this.CALLAZA_p_ParentObject;
                 }
@@ -128,15 +128,15 @@ namespace CALLAZA.LEGVYKAZY
             switch (pVal.ItemUID)
             {
                 case "CALLAZA_BPRNT":
-                    int callaza_i_iResult = 1;
+                    int callaza_l_iResult = 1;
 
                     if (!callaza_i_bZaokruhlovanie)
                     {
                         callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01");
-                        callaza_i_iResult = this.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "");
+                        callaza_l_iResult = this.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "");
                     }
 
-                    if (callaza_i_iResult == 1)
+                    if (callaza_l_iResult == 1)
                     {
                         CALLAZA_m_PrintSuvahaFDF();
                     }
@@ -248,33 +248,33 @@ namespace CALLAZA.LEGVYKAZY
                             this.CALLAZA_m_GetValuesPSU(this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_TemplateSuvaha);
                         }
 
-                        System.Data.DataRow callaza_i_ResultSuvaha = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_ResultSuvaha.Rows[0];
+                        System.Data.DataRow callaza_l_ResultSuvaha = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_ResultSuvaha.Rows[0];
 
                         //Set Values to fields
-                        foreach (System.Data.DataColumn callaza_i_Column in callaza_i_ResultSuvaha.Table.Columns)
+                        foreach (System.Data.DataColumn callaza_l_Column in callaza_l_ResultSuvaha.Table.Columns)
                         {
-                            if (this.CALLAZA_p_Items.CALLAZA_m_Contains(callaza_i_Column.ColumnName))
+                            if (this.CALLAZA_p_Items.CALLAZA_m_Contains(callaza_l_Column.ColumnName))
                             {
-                                this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_ValueConverted = callaza_i_ResultSuvaha[callaza_i_Column.ColumnName].ToString();
+                                this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_ValueConverted = callaza_l_ResultSuvaha[callaza_l_Column.ColumnName].ToString();
 
-                                if (callaza_i_Column.ColumnName.IndexOf("CALLAZA_E0", 0) > -1 || 
-                                    callaza_i_Column.ColumnName.IndexOf("CALLAZA_E1", 0) > -1)
+                                if (callaza_l_Column.ColumnName.IndexOf("CALLAZA_E0", 0) > -1 || 
+                                    callaza_l_Column.ColumnName.IndexOf("CALLAZA_E1", 0) > -1)
                                 {
                                     if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena)
                                     {
                                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                         {
-                                            this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
+                                            this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                         }
                                         else
                                         {
                                             if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0)
                                             {
-                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_i_Column.ColumnName.Substring(0, 12) + "'").Length == 0 &&
-                                                    callaza_i_Column.ColumnName.Substring(12, 1) != "3" && 
-                                                    callaza_i_Column.ColumnName.Substring(12, 1) != "7")
+                                                if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_l_Column.ColumnName.Substring(0, 12) + "'").Length == 0 &&
+                                                    callaza_l_Column.ColumnName.Substring(12, 1) != "3" && 
+                                                    callaza_l_Column.ColumnName.Substring(12, 1) != "7")
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                                 }
                                             }
                                         }
@@ -282,23 +282,23 @@ namespace CALLAZA.LEGVYKAZY
 
                                     if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                     {
-                                        switch (callaza_i_Column.ColumnName.Substring(callaza_i_Column.ColumnName.Length - 1, 1))
+                                        switch (callaza_l_Column.ColumnName.Substring(callaza_l_Column.ColumnName.Length - 1, 1))
                                         {
                                             case "3":
                                             case "4":
-                                                this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Width = 170;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Width = 170;
                                                 }
                                                 break;
 
                                             case "5":
                                             case "6":
-                                                this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Width = 251;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Width = 251;
                                                 }
                                                 break;
                                         }
@@ -306,25 +306,25 @@ namespace CALLAZA.LEGVYKAZY
 
                                     if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                     {
-                                        switch (callaza_i_Column.ColumnName.Substring(callaza_i_Column.ColumnName.Length - 1, 1))
+                                        switch (callaza_l_Column.ColumnName.Substring(callaza_l_Column.ColumnName.Length - 1, 1))
                                         {
                                             case "7":
                                             case "8":
-                                                this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Left - 86;
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Width = 170;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Left - 86;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Width = 170;
                                                 }
                                                 break;
 
                                             case "9":
                                             case "a":
-                                                this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Left - 126;
-                                                    this.CALLAZA_p_Items[callaza_i_Column.ColumnName].CALLAZA_p_SboItem.Width = 251;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Left - 126;
+                                                    this.CALLAZA_p_Items[callaza_l_Column.ColumnName].CALLAZA_p_SboItem.Width = 251;
                                                 }
                                                 break;
                                         }
@@ -422,58 +422,58 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                System.Collections.ArrayList callaza_i_ParametersSP = new System.Collections.ArrayList();
-                System.Data.DataRow[] callaza_i_RowsDT;
+                System.Collections.ArrayList callaza_l_ParametersSP = new System.Collections.ArrayList();
+                System.Data.DataRow[] callaza_l_RowsDT;
 
-                string callaza_i_sItemOUT = "";
+                string callaza_l_sItemOUT = "";
 
-                callaza_i_ParametersSP.Add(callaza_a_sTemplateSuvaha);
+                callaza_l_ParametersSP.Add(callaza_a_sTemplateSuvaha);
 
-                CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_i_ResultSP = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_Suvaha2003sk_1_Ptab", callaza_i_ParametersSP, false);
+                CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_l_ResultSP = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_Suvaha2003sk_1_Ptab", callaza_l_ParametersSP, false);
 
-                if (!callaza_i_ResultSP.CALLAZA_p_IsError)
+                if (!callaza_l_ResultSP.CALLAZA_p_IsError)
                 {
 
-                    callaza_i_dtValuesPSU = callaza_i_ResultSP.CALLAZA_p_ResultTable;
+                    callaza_i_dtValuesPSU = callaza_l_ResultSP.CALLAZA_p_ResultTable;
                     callaza_i_dtDistinctPSU = callaza_i_dtValuesPSU.Clone();
 
                     //Create Distinct Validation Table
-                    callaza_i_RowsDT = callaza_i_dtValuesPSU.Select();
+                    callaza_l_RowsDT = callaza_i_dtValuesPSU.Select();
 
-                    for (int i = 0; i < callaza_i_RowsDT.Length; i++)
+                    for (int i = 0; i < callaza_l_RowsDT.Length; i++)
                     {
-                        if (callaza_i_sItemOUT != callaza_i_RowsDT[i].ItemArray[2].ToString())
+                        if (callaza_l_sItemOUT != callaza_l_RowsDT[i].ItemArray[2].ToString())
                         {
-                            callaza_i_dtDistinctPSU.ImportRow(callaza_i_RowsDT[i]);
-                            callaza_i_sItemOUT = callaza_i_RowsDT[i].ItemArray[2].ToString();
+                            callaza_i_dtDistinctPSU.ImportRow(callaza_l_RowsDT[i]);
+                            callaza_l_sItemOUT = callaza_l_RowsDT[i].ItemArray[2].ToString();
                         }
                     }
 
                     //Actualization Table 1
                     callaza_i_dtValuesAkt1 = callaza_i_dtValuesPSU.Clone();
-                    callaza_i_RowsDT = callaza_i_dtValuesPSU.Select("ItemINAkt1 <> ''");
+                    callaza_l_RowsDT = callaza_i_dtValuesPSU.Select("ItemINAkt1 <> ''");
 
-                    for (int i = 0; i < callaza_i_RowsDT.Length; i++)
+                    for (int i = 0; i < callaza_l_RowsDT.Length; i++)
                     {
-                        callaza_i_dtValuesAkt1.ImportRow(callaza_i_RowsDT[i]);
+                        callaza_i_dtValuesAkt1.ImportRow(callaza_l_RowsDT[i]);
                     }
 
                     //Actualization Table 2
                     callaza_i_dtValuesAkt2 = callaza_i_dtValuesPSU.Clone();
-                    callaza_i_RowsDT = callaza_i_dtValuesPSU.Select("ItemINAkt2 <> ''");
+                    callaza_l_RowsDT = callaza_i_dtValuesPSU.Select("ItemINAkt2 <> ''");
 
-                    for (int i = 0; i < callaza_i_RowsDT.Length; i++)
+                    for (int i = 0; i < callaza_l_RowsDT.Length; i++)
                     {
-                        callaza_i_dtValuesAkt2.ImportRow(callaza_i_RowsDT[i]);
+                        callaza_i_dtValuesAkt2.ImportRow(callaza_l_RowsDT[i]);
                     }
 
                     //Table Pas5
                     callaza_i_dtValuesPas5 = callaza_i_dtValuesPSU.Clone();
-                    callaza_i_RowsDT = callaza_i_dtValuesPSU.Select("ItemINPas5 <> ''");
+                    callaza_l_RowsDT = callaza_i_dtValuesPSU.Select("ItemINPas5 <> ''");
 
-                    for (int i = 0; i < callaza_i_RowsDT.Length; i++)
+                    for (int i = 0; i < callaza_l_RowsDT.Length; i++)
                     {
-                        callaza_i_dtValuesPas5.ImportRow(callaza_i_RowsDT[i]);
+                        callaza_i_dtValuesPas5.ImportRow(callaza_l_RowsDT[i]);
                     }
 
                     callaza_i_bValuesPSU = true;
@@ -481,7 +481,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 else
                 {
-                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_ResultSP.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_ResultSP.CALLAZA_p_ErrorDescription, 1, "", "", "");
                 }
             }
             catch (Exception Ex)
@@ -502,12 +502,12 @@ namespace CALLAZA.LEGVYKAZY
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
-                CALLAZA_Vykazy callaza_i_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                callaza_i_clsVykaz.CALLAZA_p_TypVykazu2 = CALLAZA_Vykazy.callaza_TypVykazu2.save;
+                CALLAZA_Vykazy callaza_l_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                callaza_l_clsVykaz.CALLAZA_p_TypVykazu2 = CALLAZA_Vykazy.callaza_TypVykazu2.save;
 
 
 
-                callaza_i_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir, this.CALLAZA_p_Items["CALLAZA_CTVJ"].CALLAZA_p_Value);
+                callaza_l_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir, this.CALLAZA_p_Items["CALLAZA_CTVJ"].CALLAZA_p_Value);
 
 
 
@@ -554,8 +554,8 @@ namespace CALLAZA.LEGVYKAZY
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_SaveSuvaha_01"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
-                CALLAZA_Vykazy callaza_i_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                callaza_i_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
+                CALLAZA_Vykazy callaza_l_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                callaza_l_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
 
 
 
@@ -592,13 +592,13 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ThreadSaveSuvahaVV()
         {
-            string callaza_i_sTemplateSuvaha = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + "_VV";
+            string callaza_l_sTemplateSuvaha = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + "_VV";
 
             try
             {
                 callaza_i_bThread = true;
-                CALLAZA_Vykazy callaza_i_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                callaza_i_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, callaza_i_sTemplateSuvaha, callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
+                CALLAZA_Vykazy callaza_l_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                callaza_l_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, callaza_l_sTemplateSuvaha, callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
             }
             catch (Exception Ex)
             {
@@ -636,38 +636,38 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ThreadLoadSuvaha()
         {
-            string callaza_i_sDirectory = string.Empty;
-            string callaza_i_sFilePath = string.Empty;
+            string callaza_l_sDirectory = string.Empty;
+            string callaza_l_sFilePath = string.Empty;
 
             try
             {
                 callaza_i_bThread = true;
 
-                callaza_i_sDirectory = CALLAZA_p_Bussiness.CALLAZA_m_GetOutputDir();
+                callaza_l_sDirectory = CALLAZA_p_Bussiness.CALLAZA_m_GetOutputDir();
 
 
                 //Open file dialog
-                if (callaza_i_sDirectory.Equals(string.Empty))
+                if (callaza_l_sDirectory.Equals(string.Empty))
                 {
-                    callaza_i_sFilePath = CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".xml", "xml");
+                    callaza_l_sFilePath = CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".xml", "xml");
 
                 }
                 else
                 {
-                    if (this.CALLAZA_p_Bussiness.CALLAZA_m_DirectoryExists(callaza_i_sDirectory))
+                    if (this.CALLAZA_p_Bussiness.CALLAZA_m_DirectoryExists(callaza_l_sDirectory))
                     {
-                        callaza_i_sFilePath = CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(callaza_i_sDirectory + Path.DirectorySeparatorChar, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".xml", "xml");
+                        callaza_l_sFilePath = CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(callaza_l_sDirectory + Path.DirectorySeparatorChar, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".xml", "xml");
 
                     }
                     else
                     {
                         callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_02");
-                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg.Replace("%par1%", callaza_i_sDirectory), 1, "", "", "");
+                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg.Replace("%par1%", callaza_l_sDirectory), 1, "", "", "");
                     }
 
                 }
 
-                if (!callaza_i_sFilePath.Equals(string.Empty))
+                if (!callaza_l_sFilePath.Equals(string.Empty))
                 {
 
                     this.CALLAZA_p_Items["CALLAZA_FSUV1"].CALLAZA_m_Click();
@@ -676,8 +676,8 @@ namespace CALLAZA.LEGVYKAZY
 
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadSuvaha_01"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
-                    CALLAZA_Vykazy callaza_i_clsVykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                    callaza_i_clsVykazy.CALLAZA_m_LoadVykaz(this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_sFilePath);
+                    CALLAZA_Vykazy callaza_l_clsVykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                    callaza_l_clsVykazy.CALLAZA_m_LoadVykaz(this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_l_sFilePath);
 
                 }
 
@@ -703,18 +703,18 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_LoadSuvahaVV()
         {
-            string callaza_i_sTemplateSuvaha = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + "_VV";
+            string callaza_l_sTemplateSuvaha = this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + "_VV";
 
             try
             {
-                string callaza_i_sFileLoad = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_File;
+                string callaza_l_sFileLoad = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_File;
 
                 this.CALLAZA_p_Items["CALLAZA_FSUV1"].CALLAZA_m_Click();
 
                 this.CALLAZA_p_SboForm.Freeze(true);
 
-                CALLAZA_Vykazy callaza_i_clsVykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                callaza_i_clsVykazy.CALLAZA_m_LoadVykaz(this, callaza_i_sTemplateSuvaha, callaza_i_sFileLoad);
+                CALLAZA_Vykazy callaza_l_clsVykazy = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                callaza_l_clsVykazy.CALLAZA_m_LoadVykaz(this, callaza_l_sTemplateSuvaha, callaza_l_sFileLoad);
             }
             catch (Exception Ex)
             {
@@ -734,19 +734,19 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_PrepocetHodnot(string callaza_a_sItemUID)
         {
-            System.Collections.ArrayList callaza_i_Values = new System.Collections.ArrayList();
-            System.Collections.ArrayList callaza_i_GroupValues = new System.Collections.ArrayList();
+            System.Collections.ArrayList callaza_l_Values = new System.Collections.ArrayList();
+            System.Collections.ArrayList callaza_l_GroupValues = new System.Collections.ArrayList();
 
-            string callaza_i_key = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
-            int callaza_i_key_out = 0;
-            string callaza_i_ItemOUTcm = "";
-            string callaza_i_ItemOUT = "";
-            string callaza_i_ItemIN = "";
-            string callaza_i_sItemOUTBL = "";
-            double callaza_i_iValueOUT = 0;
-            string callaza_i_ifItemOUTcm = "";
-            string callaza_i_ifItemOUTBL = "";
-            string callaza_i_p_iKeyValue = string.Empty;
+            string callaza_l_key = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
+            int callaza_l_key_out = 0;
+            string callaza_l_ItemOUTcm = "";
+            string callaza_l_ItemOUT = "";
+            string callaza_l_ItemIN = "";
+            string callaza_l_sItemOUTBL = "";
+            double callaza_l_iValueOUT = 0;
+            string callaza_l_ifItemOUTcm = "";
+            string callaza_l_ifItemOUTBL = "";
+            string callaza_l_p_iKeyValue = string.Empty;
 
             try
             {
@@ -762,71 +762,71 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
 
-                    callaza_i_Values.Add(callaza_a_sItemUID);
-                    callaza_i_sItemOUTBL = callaza_a_sItemUID.Substring(0, 12);
+                    callaza_l_Values.Add(callaza_a_sItemUID);
+                    callaza_l_sItemOUTBL = callaza_a_sItemUID.Substring(0, 12);
 
-                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") && callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_i_sItemOUTBL + "'").Length == 0)
+                    if ((callaza_a_sItemUID.Substring(12, 1) == "1" || callaza_a_sItemUID.Substring(12, 1) == "2") && callaza_i_dtValuesPSU.Select("ItemOUT='" + callaza_l_sItemOUTBL + "'").Length == 0)
                     {
 
                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                         {
-                            callaza_i_iValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
-                            this.CALLAZA_p_Items[callaza_i_sItemOUTBL + "3"].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                            callaza_l_iValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
+                            this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "3"].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
                         }
                         else
                         {
-                            callaza_i_iValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
-                            this.CALLAZA_p_Items[callaza_i_sItemOUTBL + "7"].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                            callaza_l_iValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
+                            this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "7"].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
                         }
 
                     }
 
-                    while (callaza_i_Values.Count > 0)
+                    while (callaza_l_Values.Count > 0)
                     {
 
-                        callaza_i_GroupValues.Clear();
+                        callaza_l_GroupValues.Clear();
 
-                        foreach (object callaza_i_strValue in callaza_i_Values)
+                        foreach (object callaza_l_strValue in callaza_l_Values)
                         {
-                            callaza_i_iValueOUT = 0;
-                            callaza_i_ifItemOUTcm = "";
-                            callaza_i_ifItemOUTBL = "";
+                            callaza_l_iValueOUT = 0;
+                            callaza_l_ifItemOUTcm = "";
+                            callaza_l_ifItemOUTBL = "";
 
-                            switch (callaza_i_key)
+                            switch (callaza_l_key)
                             {
                                 case "1":
                                 case "2":
-                                    callaza_i_key_out = Convert.ToInt16(callaza_i_key);
+                                    callaza_l_key_out = Convert.ToInt16(callaza_l_key);
 
-                                    foreach (System.Data.DataRow callaza_i_RowPSU in callaza_i_dtValuesPSU.Rows)
+                                    foreach (System.Data.DataRow callaza_l_RowPSU in callaza_i_dtValuesPSU.Rows)
                                     {
-                                        if (callaza_i_RowPSU.ItemArray[3 + callaza_i_key_out].ToString() != "" && callaza_i_strValue.ToString().IndexOf(callaza_i_RowPSU.ItemArray[3 + callaza_i_key_out].ToString()) > -1 && callaza_i_RowPSU.ItemArray[2].ToString() != callaza_i_ifItemOUTcm)
+                                        if (callaza_l_RowPSU.ItemArray[3 + callaza_l_key_out].ToString() != "" && callaza_l_strValue.ToString().IndexOf(callaza_l_RowPSU.ItemArray[3 + callaza_l_key_out].ToString()) > -1 && callaza_l_RowPSU.ItemArray[2].ToString() != callaza_l_ifItemOUTcm)
                                         {
-                                            callaza_i_ifItemOUTcm = callaza_i_RowPSU.ItemArray[2].ToString();
+                                            callaza_l_ifItemOUTcm = callaza_l_RowPSU.ItemArray[2].ToString();
 
-                                            callaza_i_ItemOUT = callaza_i_RowPSU.ItemArray[2].ToString();
-                                            callaza_i_GroupValues.Add(callaza_i_ItemOUT + callaza_i_key);
+                                            callaza_l_ItemOUT = callaza_l_RowPSU.ItemArray[2].ToString();
+                                            callaza_l_GroupValues.Add(callaza_l_ItemOUT + callaza_l_key);
 
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
-                                            switch (callaza_i_key)
+                                            switch (callaza_l_key)
                                             {
                                                 case "1":
                                                     //Get value from template for "Old Period"
-                                                    foreach (System.Data.DataRow callaza_i_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
+                                                    foreach (System.Data.DataRow callaza_l_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
                                                     {
-                                                        if (callaza_i_RowAkt1.ItemArray[2].ToString() == callaza_i_RowPSU.ItemArray[2].ToString())
+                                                        if (callaza_l_RowAkt1.ItemArray[2].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                         {
-                                                            callaza_i_ItemIN = callaza_i_RowAkt1.ItemArray[3 + callaza_i_key_out].ToString() + callaza_i_key;
+                                                            callaza_l_ItemIN = callaza_l_RowAkt1.ItemArray[3 + callaza_l_key_out].ToString() + callaza_l_key;
 
-                                                            switch (callaza_i_RowAkt1.ItemArray[3].ToString())
+                                                            switch (callaza_l_RowAkt1.ItemArray[3].ToString())
                                                             {
                                                                 case "+":
-                                                                    callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                                 case "-":
-                                                                    callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                             }
                                                         }
@@ -834,19 +834,19 @@ namespace CALLAZA.LEGVYKAZY
                                                     break;
                                                 case "2":
                                                     //Get value from Template for "Actual Period"
-                                                    foreach (System.Data.DataRow callaza_i_RowAkt2 in callaza_i_dtValuesAkt2.Rows)
+                                                    foreach (System.Data.DataRow callaza_l_RowAkt2 in callaza_i_dtValuesAkt2.Rows)
                                                     {
-                                                        if (callaza_i_RowAkt2.ItemArray[2].ToString() == callaza_i_RowPSU.ItemArray[2].ToString())
+                                                        if (callaza_l_RowAkt2.ItemArray[2].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                         {
-                                                            callaza_i_ItemIN = callaza_i_RowAkt2.ItemArray[3 + callaza_i_key_out].ToString() + callaza_i_key;
+                                                            callaza_l_ItemIN = callaza_l_RowAkt2.ItemArray[3 + callaza_l_key_out].ToString() + callaza_l_key;
 
-                                                            switch (callaza_i_RowAkt2.ItemArray[3].ToString())
+                                                            switch (callaza_l_RowAkt2.ItemArray[3].ToString())
                                                             {
                                                                 case "+":
-                                                                    callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                                 case "-":
-                                                                    callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                             }
                                                         }
@@ -856,104 +856,104 @@ namespace CALLAZA.LEGVYKAZY
                                             }
 
                                             //Set value to changed combined item
-                                            this.CALLAZA_p_Items[callaza_i_ItemOUT + callaza_i_key].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT + callaza_l_key].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
 
                                             //Setting header in BL hlavicka (sum of BL1 blc3 - Cisty zisk alebo strata) - Akt 1
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
                                             if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                             {
-                                                callaza_i_p_iKeyValue = "3";
+                                                callaza_l_p_iKeyValue = "3";
                                             }
                                             else
                                             {
-                                                callaza_i_p_iKeyValue = "7";
+                                                callaza_l_p_iKeyValue = "7";
                                             }
 
-                                            foreach (System.Data.DataRow callaza_i_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
+                                            foreach (System.Data.DataRow callaza_l_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
                                             {
-                                                if (callaza_i_RowAkt1["ItemOUT"].ToString() == callaza_i_RowPSU.ItemArray[2].ToString())
+                                                if (callaza_l_RowAkt1["ItemOUT"].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                 {
 
-                                                    callaza_i_ItemIN = callaza_i_RowAkt1["ItemINAkt1"].ToString() + callaza_i_p_iKeyValue;
+                                                    callaza_l_ItemIN = callaza_l_RowAkt1["ItemINAkt1"].ToString() + callaza_l_p_iKeyValue;
 
-                                                    switch (callaza_i_RowAkt1.ItemArray[3].ToString())
+                                                    switch (callaza_l_RowAkt1.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_i_ItemOUT + callaza_i_p_iKeyValue].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT + callaza_l_p_iKeyValue].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
 
                                         }
 
 
 
                                         //Setting "Kapitalove fondy"
-                                        if (callaza_i_RowPSU.ItemArray[6].ToString() != "" && callaza_i_strValue.ToString().IndexOf(callaza_i_RowPSU.ItemArray[6].ToString()) > -1 && callaza_i_RowPSU.ItemArray[2].ToString() != callaza_i_ifItemOUTBL)
+                                        if (callaza_l_RowPSU.ItemArray[6].ToString() != "" && callaza_l_strValue.ToString().IndexOf(callaza_l_RowPSU.ItemArray[6].ToString()) > -1 && callaza_l_RowPSU.ItemArray[2].ToString() != callaza_l_ifItemOUTBL)
                                         {
-                                            callaza_i_ifItemOUTBL = callaza_i_RowPSU.ItemArray[2].ToString();
+                                            callaza_l_ifItemOUTBL = callaza_l_RowPSU.ItemArray[2].ToString();
 
                                             if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                             {
-                                                callaza_i_ItemOUTcm = "5";
+                                                callaza_l_ItemOUTcm = "5";
                                             }
                                             else
                                             {
-                                                callaza_i_ItemOUTcm = "9";
+                                                callaza_l_ItemOUTcm = "9";
                                             }
 
-                                            callaza_i_ItemOUT = callaza_i_RowPSU.ItemArray[2].ToString() + callaza_i_ItemOUTcm;
-                                            callaza_i_GroupValues.Add(callaza_i_ItemOUT);
+                                            callaza_l_ItemOUT = callaza_l_RowPSU.ItemArray[2].ToString() + callaza_l_ItemOUTcm;
+                                            callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
-                                            foreach (System.Data.DataRow callaza_i_RowPas5 in callaza_i_dtValuesPas5.Rows)
+                                            foreach (System.Data.DataRow callaza_l_RowPas5 in callaza_i_dtValuesPas5.Rows)
                                             {
-                                                if (callaza_i_RowPas5.ItemArray[2].ToString() == callaza_i_RowPSU.ItemArray[2].ToString())
+                                                if (callaza_l_RowPas5.ItemArray[2].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                 {
 
                                                     //check BLfirma or BL operat
-                                                    if (Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_l_RowPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_l_RowPas5.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
                                                         //BL firma a BL spolu
                                                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                         {
-                                                            callaza_i_ItemIN = callaza_i_RowPas5.ItemArray[6].ToString() + "3";
+                                                            callaza_l_ItemIN = callaza_l_RowPas5.ItemArray[6].ToString() + "3";
                                                         }
                                                         else
                                                         {
-                                                            callaza_i_ItemIN = callaza_i_RowPas5.ItemArray[6].ToString() + "7";
+                                                            callaza_l_ItemIN = callaza_l_RowPas5.ItemArray[6].ToString() + "7";
                                                         }
 
                                                     }
                                                     else
                                                     {
-                                                        callaza_i_ItemIN = callaza_i_RowPas5.ItemArray[6].ToString() + callaza_i_ItemOUTcm;
+                                                        callaza_l_ItemIN = callaza_l_RowPas5.ItemArray[6].ToString() + callaza_l_ItemOUTcm;
                                                     }
 
 
-                                                    switch (callaza_i_RowPas5.ItemArray[3].ToString())
+                                                    switch (callaza_l_RowPas5.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_i_ItemOUT].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
                                         }
                                     }
@@ -966,32 +966,32 @@ namespace CALLAZA.LEGVYKAZY
                                 case "8":
                                     
                                     
-                                    foreach (System.Data.DataRow callaza_i_RowPSU in callaza_i_dtValuesPSU.Rows)
+                                    foreach (System.Data.DataRow callaza_l_RowPSU in callaza_i_dtValuesPSU.Rows)
                                     {
-                                        if (callaza_i_RowPSU.ItemArray[4].ToString() != "" && callaza_i_strValue.ToString().IndexOf(callaza_i_RowPSU.ItemArray[4].ToString()) > -1 && callaza_i_RowPSU.ItemArray[2].ToString() != callaza_i_ifItemOUTcm)
+                                        if (callaza_l_RowPSU.ItemArray[4].ToString() != "" && callaza_l_strValue.ToString().IndexOf(callaza_l_RowPSU.ItemArray[4].ToString()) > -1 && callaza_l_RowPSU.ItemArray[2].ToString() != callaza_l_ifItemOUTcm)
                                         {
-                                            callaza_i_ifItemOUTcm = callaza_i_RowPSU.ItemArray[2].ToString();
+                                            callaza_l_ifItemOUTcm = callaza_l_RowPSU.ItemArray[2].ToString();
 
-                                            callaza_i_ItemOUT = callaza_i_RowPSU.ItemArray[2].ToString() + callaza_i_key;
-                                            callaza_i_GroupValues.Add(callaza_i_ItemOUT);
+                                            callaza_l_ItemOUT = callaza_l_RowPSU.ItemArray[2].ToString() + callaza_l_key;
+                                            callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
                                             //Get value from template for "Actual Period"
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
-                                            foreach (System.Data.DataRow callaza_i_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
+                                            foreach (System.Data.DataRow callaza_l_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
                                             {
-                                                if (callaza_i_RowAkt1.ItemArray[2].ToString() == callaza_i_RowPSU.ItemArray[2].ToString())
+                                                if (callaza_l_RowAkt1.ItemArray[2].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                 {
-                                                    callaza_i_ItemIN = callaza_i_RowAkt1.ItemArray[4].ToString() + callaza_i_key;
+                                                    callaza_l_ItemIN = callaza_l_RowAkt1.ItemArray[4].ToString() + callaza_l_key;
 
-                                                    switch (callaza_i_RowAkt1.ItemArray[3].ToString())
+                                                    switch (callaza_l_RowAkt1.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             
                                                             break;
                                                         case "-":
-                                                            callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
@@ -1000,72 +1000,72 @@ namespace CALLAZA.LEGVYKAZY
                                             }
 
                                             //Set value to changed combined item
-                                            this.CALLAZA_p_Items[callaza_i_ItemOUT].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
                                             
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
                                         }
 
                                         //Get value from template for "Capital Finds" Setting "Kapitalove fondy"
-                                        if (callaza_i_RowPSU.ItemArray[6].ToString() != "" && callaza_i_strValue.ToString().IndexOf(callaza_i_RowPSU.ItemArray[6].ToString()) > -1 && callaza_i_RowPSU.ItemArray[2].ToString() != callaza_i_ifItemOUTBL)
+                                        if (callaza_l_RowPSU.ItemArray[6].ToString() != "" && callaza_l_strValue.ToString().IndexOf(callaza_l_RowPSU.ItemArray[6].ToString()) > -1 && callaza_l_RowPSU.ItemArray[2].ToString() != callaza_l_ifItemOUTBL)
                                         {
-                                            callaza_i_ifItemOUTBL = callaza_i_RowPSU.ItemArray[2].ToString();
+                                            callaza_l_ifItemOUTBL = callaza_l_RowPSU.ItemArray[2].ToString();
 
-                                            switch (callaza_i_key)
+                                            switch (callaza_l_key)
                                             {
                                                 case "3":
-                                                    callaza_i_ItemOUTcm = "5";
+                                                    callaza_l_ItemOUTcm = "5";
                                                     break;
                                                 case "7":
-                                                    callaza_i_ItemOUTcm = "9";
+                                                    callaza_l_ItemOUTcm = "9";
                                                     break;
                                                 case "4":
-                                                    callaza_i_ItemOUTcm = "6";
+                                                    callaza_l_ItemOUTcm = "6";
                                                     break;
                                                 case "8":
-                                                    callaza_i_ItemOUTcm = "a";
+                                                    callaza_l_ItemOUTcm = "a";
                                                     break;
                                             }
 
-                                            callaza_i_ItemOUT = callaza_i_RowPSU.ItemArray[2].ToString() + callaza_i_ItemOUTcm;
-                                            callaza_i_GroupValues.Add(callaza_i_ItemOUT);
+                                            callaza_l_ItemOUT = callaza_l_RowPSU.ItemArray[2].ToString() + callaza_l_ItemOUTcm;
+                                            callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
-                                            foreach (System.Data.DataRow callaza_i_RowPas5 in callaza_i_dtValuesPas5.Rows)
+                                            foreach (System.Data.DataRow callaza_l_RowPas5 in callaza_i_dtValuesPas5.Rows)
                                             {
-                                                if (callaza_i_RowPas5.ItemArray[2].ToString() == callaza_i_RowPSU.ItemArray[2].ToString())
+                                                if (callaza_l_RowPas5.ItemArray[2].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                 {
 
                                                     //check BLfirma or BL operat
-                                                    if (Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5.ItemArray[6].ToString().Substring(9, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_l_RowPas5.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_l_RowPas5.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
                                                         //BL firma a BL spolu
-                                                        callaza_i_ItemIN = callaza_i_RowPas5.ItemArray[6].ToString() + callaza_i_key;
+                                                        callaza_l_ItemIN = callaza_l_RowPas5.ItemArray[6].ToString() + callaza_l_key;
 
                                                     }
                                                     else
                                                     {
-                                                        callaza_i_ItemIN = callaza_i_RowPas5.ItemArray[6].ToString() + callaza_i_ItemOUTcm;
+                                                        callaza_l_ItemIN = callaza_l_RowPas5.ItemArray[6].ToString() + callaza_l_ItemOUTcm;
                                                     }
 
 
-                                                    switch (callaza_i_RowPas5.ItemArray[3].ToString())
+                                                    switch (callaza_l_RowPas5.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_i_ItemOUT].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
                                         }
                                     }
                                     break;
@@ -1075,64 +1075,64 @@ namespace CALLAZA.LEGVYKAZY
                                 case "a":
 
                                     //Setting "Kapitalove fondy"
-                                    foreach (System.Data.DataRow callaza_i_RowPas5 in callaza_i_dtValuesPas5.Rows)
+                                    foreach (System.Data.DataRow callaza_l_RowPas5 in callaza_i_dtValuesPas5.Rows)
                                     {
-                                        if (callaza_i_RowPas5.ItemArray[6].ToString() != "" && callaza_i_strValue.ToString().IndexOf(callaza_i_RowPas5.ItemArray[6].ToString()) > -1 && callaza_i_RowPas5.ItemArray[2].ToString() != callaza_i_ifItemOUTBL)
+                                        if (callaza_l_RowPas5.ItemArray[6].ToString() != "" && callaza_l_strValue.ToString().IndexOf(callaza_l_RowPas5.ItemArray[6].ToString()) > -1 && callaza_l_RowPas5.ItemArray[2].ToString() != callaza_l_ifItemOUTBL)
                                         {
-                                            callaza_i_ifItemOUTBL = callaza_i_RowPas5.ItemArray[2].ToString();
+                                            callaza_l_ifItemOUTBL = callaza_l_RowPas5.ItemArray[2].ToString();
 
-                                            callaza_i_ItemOUT = callaza_i_RowPas5.ItemArray[2].ToString() + callaza_i_key;
-                                            callaza_i_GroupValues.Add(callaza_i_ItemOUT);
+                                            callaza_l_ItemOUT = callaza_l_RowPas5.ItemArray[2].ToString() + callaza_l_key;
+                                            callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
-                                            foreach (System.Data.DataRow callaza_i_RowPas5i in callaza_i_dtValuesPas5.Rows)
+                                            foreach (System.Data.DataRow callaza_l_RowPas5i in callaza_i_dtValuesPas5.Rows)
                                             {
-                                                if (callaza_i_RowPas5i.ItemArray[2].ToString() == callaza_i_RowPas5.ItemArray[2].ToString())
+                                                if (callaza_l_RowPas5i.ItemArray[2].ToString() == callaza_l_RowPas5.ItemArray[2].ToString())
                                                 {
 
                                                     //check BLfirma or BL operat
-                                                    if (Convert.ToInt16(callaza_i_RowPas5i.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_i_RowPas5i.ItemArray[6].ToString().Substring(9, 3)) == 888)
+                                                    if (Convert.ToInt16(callaza_l_RowPas5i.ItemArray[6].ToString().Substring(9, 3)) < 65 || Convert.ToInt16(callaza_l_RowPas5i.ItemArray[6].ToString().Substring(9, 3)) == 888)
                                                     {
                                                         //BL firma a BL spolu
-                                                        switch (callaza_i_key)
+                                                        switch (callaza_l_key)
                                                         {
                                                             case "5":
-                                                                callaza_i_ItemIN = callaza_i_RowPas5i.ItemArray[6].ToString() + "3";
+                                                                callaza_l_ItemIN = callaza_l_RowPas5i.ItemArray[6].ToString() + "3";
                                                                 break;
                                                             case "6":
-                                                                callaza_i_ItemIN = callaza_i_RowPas5i.ItemArray[6].ToString() + "4";
+                                                                callaza_l_ItemIN = callaza_l_RowPas5i.ItemArray[6].ToString() + "4";
                                                                 break;
                                                             case "9":
-                                                                callaza_i_ItemIN = callaza_i_RowPas5i.ItemArray[6].ToString() + "7";
+                                                                callaza_l_ItemIN = callaza_l_RowPas5i.ItemArray[6].ToString() + "7";
                                                                 break;
                                                             case "a":
-                                                                callaza_i_ItemIN = callaza_i_RowPas5i.ItemArray[6].ToString() + "8";
+                                                                callaza_l_ItemIN = callaza_l_RowPas5i.ItemArray[6].ToString() + "8";
                                                                 break;
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        callaza_i_ItemIN = callaza_i_RowPas5i.ItemArray[6].ToString() + callaza_i_key;
+                                                        callaza_l_ItemIN = callaza_l_RowPas5i.ItemArray[6].ToString() + callaza_l_key;
                                                     }
 
 
-                                                    switch (callaza_i_RowPas5i.ItemArray[3].ToString())
+                                                    switch (callaza_l_RowPas5i.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_i_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_i_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_i_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_i_ItemOUT].CALLAZA_p_ValueConverted = callaza_i_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
 
-                                            callaza_i_iValueOUT = 0;
+                                            callaza_l_iValueOUT = 0;
 
                                         }
                                     }
@@ -1142,8 +1142,8 @@ namespace CALLAZA.LEGVYKAZY
 
                         }
 
-                        callaza_i_Values.Clear();
-                        callaza_i_Values = (System.Collections.ArrayList)callaza_i_GroupValues.Clone();
+                        callaza_l_Values.Clear();
+                        callaza_l_Values = (System.Collections.ArrayList)callaza_l_GroupValues.Clone();
 
                     }
 
@@ -1193,10 +1193,10 @@ namespace CALLAZA.LEGVYKAZY
             {
                 callaza_i_bThread = true;
 
-                CALLAZA_Vykazy callaza_i_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
-                callaza_i_clsVykaz.CALLAZA_p_Encoding = callaza_i_sTypVystupu;
+                CALLAZA_Vykazy callaza_l_clsVykaz = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
+                callaza_l_clsVykaz.CALLAZA_p_Encoding = callaza_i_sTypVystupu;
 
-                callaza_i_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml1, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + "_E", callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
+                callaza_l_clsVykaz.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml1, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + "_E", callaza_i_TemplateDir, callaza_i_OutputDir, "", true, false);
 
                 
             }

@@ -235,20 +235,20 @@ namespace CALLAZA.LEGVYKAZY
                     switch (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_iTypOdDo)
                     {
                         case 1:
-                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + ((OptionBtn) this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                         case 2:
-                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + ((OptionBtn)this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
                             break;
 						case 3:
-							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + ((OptionBtn)this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+							this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 					}
 
                     // Popis k zaokruhlovaniu
                     if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Zaokruhlovanie)
                     {
-                        ((StaticText)base.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_05");
+                        base.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_05");
                     }
 
                     // Vypoctovy dataset

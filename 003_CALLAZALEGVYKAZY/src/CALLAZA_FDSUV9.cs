@@ -366,15 +366,15 @@ namespace CALLAZA.LEGVYKAZY
                     {
 
                         case 1:
-                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
                             break;
 
                         case 2:
-                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
                             break;
 
                         case 3:
-                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
                             break;
 
                     }
@@ -382,7 +382,7 @@ namespace CALLAZA.LEGVYKAZY
                     if (!CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Zaokruhlovanie)
                     {
 
-                        ((StaticText)CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_04");
+                        CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_04");
 
                     }
 
@@ -434,7 +434,7 @@ namespace CALLAZA.LEGVYKAZY
                                         if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                         {
 
-                                            ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
+                                            CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
 
                                         }
                                         else
@@ -454,7 +454,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     && callaza_l_dcCol.ColumnName.Substring(12, 1) != "3" && callaza_l_dcCol.ColumnName.Substring(12, 1) != "7")
                                                 {
 
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
 
                                                 }
 
@@ -479,13 +479,13 @@ namespace CALLAZA.LEGVYKAZY
                                             case "3":
                                             case "4":
 
-                                                ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Visible = true;
+                                                CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Visible = true;
 
                                                 //Ak používateľ nepracuje aj so systémovou menou nastaví mu to pre tieto 2 fieldy na formulári
                                                 if (!CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                                 {
 
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Width = 170;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Width = 170;
 
                                                 }
 
@@ -494,12 +494,12 @@ namespace CALLAZA.LEGVYKAZY
                                             case "5":
                                             case "6":
 
-                                                ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Visible = true;
+                                                CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Visible = true;
 
                                                 if (!CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                                 {
 
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Width = 251;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Width = 251;
 
                                                 }
 
@@ -519,7 +519,7 @@ namespace CALLAZA.LEGVYKAZY
                                             case "7":
                                             case "8":
 
-                                                ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Visible = true;
+                                                CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Visible = true;
 
                                                 // With only system currency, the columns move left
                                                 // into the company slots and take the same widths.
@@ -528,21 +528,21 @@ namespace CALLAZA.LEGVYKAZY
                                                 // up.
                                                 if (!CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                 {
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Left - 86;
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Width = 170;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Left = CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Left - 86;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Width = 170;
                                                 }
 
                                                 break;
                                             case "9":
                                             case "a":
 
-                                                ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Visible = true;
+                                                CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Visible = true;
 
                                                 if (!CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                 {
 
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Left - 126;
-                                                    ((SAPbouiCOM.Item)CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem).Width = 251;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Left = CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Left - 126;
+                                                    CALLAZA_p_Items[callaza_l_dcCol.ColumnName].CALLAZA_p_SboItem.Width = 251;
 
                                                 }
 
@@ -564,9 +564,9 @@ namespace CALLAZA.LEGVYKAZY
                     if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena || !CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Zaokruhlovanie)
                     {
 
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_BUPO"].CALLAZA_p_SboItem).Enabled = false;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_BUS"].CALLAZA_p_SboItem).Enabled = false;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_BNS"].CALLAZA_p_SboItem).Enabled = false;
+                        CALLAZA_p_Items["CALLAZA_BUPO"].CALLAZA_p_SboItem.Enabled = false;
+                        CALLAZA_p_Items["CALLAZA_BUS"].CALLAZA_p_SboItem.Enabled = false;
+                        CALLAZA_p_Items["CALLAZA_BNS"].CALLAZA_p_SboItem.Enabled = false;
 
                     }
 
@@ -574,7 +574,7 @@ namespace CALLAZA.LEGVYKAZY
                     if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                     {
 
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_BPRNT"].CALLAZA_p_SboItem).Enabled = false;
+                        CALLAZA_p_Items["CALLAZA_BPRNT"].CALLAZA_p_SboItem.Enabled = false;
 
                     }
 
@@ -583,14 +583,14 @@ namespace CALLAZA.LEGVYKAZY
                     {
 
 
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM31"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM41"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem).Visible = true;
-                        ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM31"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM41"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem.Visible = true;
+                        CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Visible = true;
 
                     }
 
@@ -602,23 +602,23 @@ namespace CALLAZA.LEGVYKAZY
                         {
 
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem.Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem.Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Visible = true;
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem).Left - 86;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem).Width = 170;
+                            CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem.Left = CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem.Left - 86;
+                            CALLAZA_p_Items["CALLAZA_EM32"].CALLAZA_p_SboItem.Width = 170;
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem).Left - 86;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem).Width = 170;
+                            CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem.Left = CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem.Left - 86;
+                            CALLAZA_p_Items["CALLAZA_EM42"].CALLAZA_p_SboItem.Width = 170;
 
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Left - 126;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem).Width = 251;
+                            CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Left = CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Left - 126;
+                            CALLAZA_p_Items["CALLAZA_EM52"].CALLAZA_p_SboItem.Width = 251;
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Left = ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Left - 126;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem).Width = 251;
+                            CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Left = CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Left - 126;
+                            CALLAZA_p_Items["CALLAZA_EM62"].CALLAZA_p_SboItem.Width = 251;
 
                         }
 
@@ -626,15 +626,15 @@ namespace CALLAZA.LEGVYKAZY
                         {
 
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM31"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM41"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem).Visible = true;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem).Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM31"].CALLAZA_p_SboItem.Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM41"].CALLAZA_p_SboItem.Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem.Visible = true;
+                            CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem.Visible = true;
 
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM31"].CALLAZA_p_SboItem).Width = 170;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM41"].CALLAZA_p_SboItem).Width = 170;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem).Width = 251;
-                            ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem).Width = 251;
+                            CALLAZA_p_Items["CALLAZA_EM31"].CALLAZA_p_SboItem.Width = 170;
+                            CALLAZA_p_Items["CALLAZA_EM41"].CALLAZA_p_SboItem.Width = 170;
+                            CALLAZA_p_Items["CALLAZA_EM51"].CALLAZA_p_SboItem.Width = 251;
+                            CALLAZA_p_Items["CALLAZA_EM61"].CALLAZA_p_SboItem.Width = 251;
 
                         }
 
@@ -998,7 +998,7 @@ namespace CALLAZA.LEGVYKAZY
                     // disabled.
                     CALLAZA_p_Items["CALLAZA_FSUV1"].CALLAZA_m_Click();
 
-                    ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem).Enabled = true;
+                    CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem.Enabled = true;
                     CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_m_Click();
 
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadSuvaha_01"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
@@ -1023,7 +1023,7 @@ namespace CALLAZA.LEGVYKAZY
 
                 callaza_i_bThread = false;
                 CALLAZA_p_Items["CALLAZA_EICO"].CALLAZA_m_Click();
-                ((SAPbouiCOM.Item)CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem).Enabled = false;
+                CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_SboItem.Enabled = false;
 
                 this.CALLAZA_p_SboForm.Update();
 

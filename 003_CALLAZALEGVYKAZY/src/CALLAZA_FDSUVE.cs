@@ -514,7 +514,7 @@ namespace CALLAZA.LEGVYKAZY
 		/// </summary>
 		public void CALLAZA_m_RefreshMatrix(bool callaza_a_bLoadForm)
 		{
-			string callaza_i_sSelectMatrix = "";
+			string callaza_l_sSelectMatrix = "";
 			string callaza_l_sMessage = "";
 
 			try
@@ -527,13 +527,13 @@ namespace CALLAZA.LEGVYKAZY
 					}
 
 					// The template code is inserted into the SQL text as is.
-					callaza_i_sSelectMatrix = callaza_i_sSelectPredpisySuvaha.Replace("callaza_parameter1", callaza_i_sTemplateSuvaha);
+					callaza_l_sSelectMatrix = callaza_i_sSelectPredpisySuvaha.Replace("callaza_parameter1", callaza_i_sTemplateSuvaha);
 
 					// Freeze around clear and refill so the matrix is redrawn once.
 					CALLAZA_p_SboForm.Freeze(true);
 
 					callaza_i_clsMatrix.CALLAZA_m_Clear();
-					callaza_i_clsMatrix.CALLAZA_m_SetMatrixFromDataSupply(callaza_i_sSelectMatrix);
+					callaza_i_clsMatrix.CALLAZA_m_SetMatrixFromDataSupply(callaza_l_sSelectMatrix);
 					callaza_i_clsMatrix.CALLAZA_m_SelectionModeAuto();
 					callaza_i_clsMatrix.CALLAZA_m_Update();
 
@@ -1511,23 +1511,23 @@ namespace CALLAZA.LEGVYKAZY
 		/// </summary>
 		private bool CALLAZA_m_HandleCSABPermitted()
 		{
-			bool callaza_i_bValue = true;
+			bool callaza_l_bValue = true;
 
 			try
 			{
 				if (CALLAZA_p_Items["CALLAZA_CSAB"].CALLAZA_p_ComboDescription.StartsWith("uzmuj") && !CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("UZMUJ", false, true))
 				{
-					callaza_i_bValue = false;
+					callaza_l_bValue = false;
 					CALLAZA_p_Items["CALLAZA_CSAB"].CALLAZA_p_Value = callaza_i_sSablonaOld;
 				}
 			}
 			catch (Exception callaza_l_oExc)
 			{
-				callaza_i_bValue = false;
+				callaza_l_bValue = false;
 				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_HandleCSABPermitted: " + callaza_l_oExc.Message, 1, "", "", "");
 			}
 
-			return callaza_i_bValue;
+			return callaza_l_bValue;
 		}
 
 		public void CALLAZA_m_HandleBAKT()

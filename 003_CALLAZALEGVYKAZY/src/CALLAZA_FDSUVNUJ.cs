@@ -277,10 +277,10 @@ namespace CALLAZA.LEGVYKAZY
                             // The stored year is the label caption without its first character,
                             // followed by the selected value. It must match the value built at
                             // load for CALLAZA_CRZ.
-                            callaza_i_htPrvaStrana["CALLAZA_CR"] = String.Concat(((StaticText)CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText).Caption.Substring(1), CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value);
+                            callaza_i_htPrvaStrana["CALLAZA_CR"] = String.Concat(CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText.Caption.Substring(1), CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value);
                             break;
                         case "CALLAZA_CRZ":
-                            callaza_i_htPrvaStrana["CALLAZA_CRZ"] = String.Concat(((StaticText)CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText).Caption.Substring(1), CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value);
+                            callaza_i_htPrvaStrana["CALLAZA_CRZ"] = String.Concat(CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText.Caption.Substring(1), CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value);
                             break;
                         default:
                             // For the other combos the description is stored, not the key.
@@ -370,9 +370,9 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_htPrvaStrana.Add("CALLAZA_EROO", CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value);
                     CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value = CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_CROD"].CALLAZA_p_Value;
                     callaza_i_htPrvaStrana.Add("CALLAZA_EROD", CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value);
-                    callaza_i_htPrvaStrana.Add("CALLAZA_OSPR", ((OptionBtn)CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
-                    callaza_i_htPrvaStrana.Add("CALLAZA_OSPO", ((OptionBtn)CALLAZA_p_Items["CALLAZA_OSPO"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
-                    callaza_i_htPrvaStrana.Add("CALLAZA_OSPK", ((OptionBtn)CALLAZA_p_Items["CALLAZA_OSPK"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
+                    callaza_i_htPrvaStrana.Add("CALLAZA_OSPR", CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
+                    callaza_i_htPrvaStrana.Add("CALLAZA_OSPO", CALLAZA_p_Items["CALLAZA_OSPO"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
+                    callaza_i_htPrvaStrana.Add("CALLAZA_OSPK", CALLAZA_p_Items["CALLAZA_OSPK"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
 
                     // This text is a prefix. The caption of the period option chosen on the parent
                     // is appended to it. If CALLAZA_p_iTypOdDo is not 1, 2 or 3, CALLAZA_EODD
@@ -382,13 +382,13 @@ namespace CALLAZA.LEGVYKAZY
                     switch (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_iTypOdDo)
                     {
                         case 1:
-                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                         case 2:
-                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                         case 3:
-                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+                            CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                     }
                     
@@ -407,11 +407,11 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_htPrvaStrana.Add("CALLAZA_CMZ", CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value);
                     // Built the same way as in the combo handler: label caption without its first
                     // character, then the combo value.
-                    callaza_i_htPrvaStrana.Add("CALLAZA_CRZ", ((StaticText)CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText).Caption.Substring(1) + CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value);
+                    callaza_i_htPrvaStrana.Add("CALLAZA_CRZ", CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText.Caption.Substring(1) + CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value);
 
                     if (!CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Zaokruhlovanie)
                     {
-                        ((StaticText)CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_03");
+                        CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_03");
                     }
 
                     // Fields are filled only when the parent produced at least one result row.
@@ -476,7 +476,7 @@ namespace CALLAZA.LEGVYKAZY
                                         var realValue2 = dcSource.ColumnName.Substring(9, 3);
                                         var dataRow = callaza_i_dtPopisy.NewRow();
                                         dataRow["Riadok"] = realValue2;
-                                        dataRow["Popis"] = ((StaticText)CALLAZA_p_Items["CALLAZA_L" + realValue2].CALLAZA_p_SboStaticText).Caption;
+                                        dataRow["Popis"] = CALLAZA_p_Items["CALLAZA_L" + realValue2].CALLAZA_p_SboStaticText.Caption;
 
                                         callaza_i_dtPopisy.Rows.Add(dataRow);
                                     }
@@ -854,9 +854,9 @@ namespace CALLAZA.LEGVYKAZY
 
                     // The loader sets the option buttons directly, without click events, so their
                     // states are read back into the first-page table here.
-                    callaza_i_htPrvaStrana["CALLAZA_OSPR"] = ((OptionBtn)CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-                    callaza_i_htPrvaStrana["CALLAZA_OSPO"] = ((OptionBtn)CALLAZA_p_Items["CALLAZA_OSPO"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-                    callaza_i_htPrvaStrana["CALLAZA_OSPK"] = ((OptionBtn)CALLAZA_p_Items["CALLAZA_OSPK"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
+                    callaza_i_htPrvaStrana["CALLAZA_OSPR"] = CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+                    callaza_i_htPrvaStrana["CALLAZA_OSPO"] = CALLAZA_p_Items["CALLAZA_OSPO"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+                    callaza_i_htPrvaStrana["CALLAZA_OSPK"] = CALLAZA_p_Items["CALLAZA_OSPK"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
 
                     // Loaded values are copied back into the result row, so printing and saving
                     // use the file contents and not the original values.

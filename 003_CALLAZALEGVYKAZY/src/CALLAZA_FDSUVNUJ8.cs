@@ -358,7 +358,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                         drPopisy = callaza_i_dtPopisy.NewRow();
 										drPopisy["Riadok"] = sRiadok;
-										drPopisy["Popis"] = ((StaticText)this.CALLAZA_p_Items["CALLAZA_L" + sRiadok].CALLAZA_p_SboStaticText).Caption;
+										drPopisy["Popis"] = this.CALLAZA_p_Items["CALLAZA_L" + sRiadok].CALLAZA_p_SboStaticText.Caption;
                                         callaza_i_dtPopisy.Rows.Add(drPopisy);
 									}
 									
@@ -623,9 +623,9 @@ namespace CALLAZA.LEGVYKAZY
 				callaza_i_htPrvaStrana.Add("CALLAZA_EROO", this.CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value);
 				callaza_i_htPrvaStrana.Add("CALLAZA_EROD", this.CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value);
 			
-				callaza_i_htPrvaStrana.Add("CALLAZA_OSPR", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
-				callaza_i_htPrvaStrana.Add("CALLAZA_OSPM", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPM"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");
-				callaza_i_htPrvaStrana.Add("CALLAZA_OSPP", ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPP"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0");				
+				callaza_i_htPrvaStrana.Add("CALLAZA_OSPR", this.CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
+				callaza_i_htPrvaStrana.Add("CALLAZA_OSPM", this.CALLAZA_p_Items["CALLAZA_OSPM"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");
+				callaza_i_htPrvaStrana.Add("CALLAZA_OSPP", this.CALLAZA_p_Items["CALLAZA_OSPP"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0");				
 			}
 			else
 			{
@@ -634,9 +634,9 @@ namespace CALLAZA.LEGVYKAZY
 				callaza_i_htPrvaStrana["CALLAZA_EROO"] = this.CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value;
 				callaza_i_htPrvaStrana["CALLAZA_EROD"] = this.CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value;
 				
-				callaza_i_htPrvaStrana["CALLAZA_OSPR"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-				callaza_i_htPrvaStrana["CALLAZA_OSPM"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPM"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-				callaza_i_htPrvaStrana["CALLAZA_OSPP"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPP"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";				
+				callaza_i_htPrvaStrana["CALLAZA_OSPR"] = this.CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+				callaza_i_htPrvaStrana["CALLAZA_OSPM"] = this.CALLAZA_p_Items["CALLAZA_OSPM"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+				callaza_i_htPrvaStrana["CALLAZA_OSPP"] = this.CALLAZA_p_Items["CALLAZA_OSPP"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";				
 			}			
 			
 			if(callaza_a_bLoadForm)
@@ -648,15 +648,15 @@ namespace CALLAZA.LEGVYKAZY
 				switch(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_iTypOdDo)
 				{
 					case 1: //nastavenie uctovnych obdobi
-						this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+						this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
 						break;
 
 					case 2: //nastavenie kalendarneho obdobia
-						this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+						this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
 						break;
 					
 					case 3: //nastavenie pozadovaneho obdobia
-						this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+						this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
 						break;
 				}
 				callaza_i_htPrvaStrana.Add("CALLAZA_EODD", this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value);
@@ -892,9 +892,9 @@ namespace CALLAZA.LEGVYKAZY
 
 					// The option buttons are read again after loading, because their clicks are
 					// not seen as CLICK events while loading.
-					callaza_i_htPrvaStrana["CALLAZA_OSPR"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-					callaza_i_htPrvaStrana["CALLAZA_OSPM"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPM"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
-					callaza_i_htPrvaStrana["CALLAZA_OSPP"] = ((OptionBtn)this.CALLAZA_p_Items["CALLAZA_OSPP"].CALLAZA_p_SboOptionButton).Selected ? "1" : "0";
+					callaza_i_htPrvaStrana["CALLAZA_OSPR"] = this.CALLAZA_p_Items["CALLAZA_OSPR"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+					callaza_i_htPrvaStrana["CALLAZA_OSPM"] = this.CALLAZA_p_Items["CALLAZA_OSPM"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
+					callaza_i_htPrvaStrana["CALLAZA_OSPP"] = this.CALLAZA_p_Items["CALLAZA_OSPP"].CALLAZA_p_SboOptionButton.Selected ? "1" : "0";
 
 					//nastavenie hodnot prvej strany
 					this.CALLAZA_m_PrvaStrana(false);
@@ -1017,13 +1017,13 @@ namespace CALLAZA.LEGVYKAZY
 						{
 							iSum = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[sIN + "1"].CALLAZA_p_ValueConverted)-this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[sIN + "2"].CALLAZA_p_ValueConverted);		
 							this.CALLAZA_p_Items[sIN + "3"].CALLAZA_p_ValueConverted = iSum.ToString();
-							callaza_i_drResultSuvaha[sIN + "3"] = (Double)iSum;
+							callaza_i_drResultSuvaha[sIN + "3"] = iSum;
 						}
 						else
 						{
 							iSum = this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[sIN + "1"].CALLAZA_p_ValueConverted)-this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[sIN + "2"].CALLAZA_p_ValueConverted);		
 							this.CALLAZA_p_Items[sIN + "7"].CALLAZA_p_ValueConverted = iSum.ToString();
-							callaza_i_drResultSuvaha[sIN + "7"] = (Double)iSum;
+							callaza_i_drResultSuvaha[sIN + "7"] = iSum;
 						}
 					}
 
@@ -1133,7 +1133,7 @@ namespace CALLAZA.LEGVYKAZY
 												// the result row, so the screen and the printed data
 												// stay the same.
 												CALLAZA_p_Items[sOUTTemp+sTypRiadku].CALLAZA_p_ValueConverted = iSum.ToString();
-												callaza_i_drResultSuvaha[sOUTTemp+sTypRiadku] = (Double)iSum;
+												callaza_i_drResultSuvaha[sOUTTemp+sTypRiadku] = iSum;
 												iSum = 0;
                                                 //Aktualizacia - AT6, AT6
 												if(CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
@@ -1173,7 +1173,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 }
 											
 												CALLAZA_p_Items[sOUTTemp+sSuma].CALLAZA_p_ValueConverted = iSum.ToString();
-												callaza_i_drResultSuvaha[sOUTTemp+sSuma] = (Double)iSum;
+												callaza_i_drResultSuvaha[sOUTTemp+sSuma] = iSum;
 											}
 											
 											//cast riadku pre dalsie riadky posting
@@ -1239,7 +1239,7 @@ namespace CALLAZA.LEGVYKAZY
 												}
 											
 												CALLAZA_p_Items[sOUTTemp].CALLAZA_p_ValueConverted = iSum.ToString();
-												callaza_i_drResultSuvaha[sOUTTemp] = (Double)iSum;
+												callaza_i_drResultSuvaha[sOUTTemp] = iSum;
 												iSum = 0;
 											}
 										}
@@ -1291,7 +1291,7 @@ namespace CALLAZA.LEGVYKAZY
 											}
 										
 											CALLAZA_p_Items[sOUTTemp].CALLAZA_p_ValueConverted = iSum.ToString();
-											callaza_i_drResultSuvaha[sOUTTemp] = (Double)iSum;
+											callaza_i_drResultSuvaha[sOUTTemp] = iSum;
 											iSum = 0;
 										}
 										
@@ -1361,7 +1361,7 @@ namespace CALLAZA.LEGVYKAZY
 											}
 											
 											CALLAZA_p_Items[sOUTTemp].CALLAZA_p_ValueConverted = iSum.ToString();
-											callaza_i_drResultSuvaha[sOUTTemp] = (Double)iSum;
+											callaza_i_drResultSuvaha[sOUTTemp] = iSum;
 											iSum = 0;
 										}
 									}
@@ -1440,7 +1440,7 @@ namespace CALLAZA.LEGVYKAZY
 											}
 											
 											CALLAZA_p_Items[sOUTTemp].CALLAZA_p_ValueConverted = iSum.ToString();
-											callaza_i_drResultSuvaha[sOUTTemp] = (Double)iSum;
+											callaza_i_drResultSuvaha[sOUTTemp] = iSum;
 											iSum = 0;
 										}
 									}

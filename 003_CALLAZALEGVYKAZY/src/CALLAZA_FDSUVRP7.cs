@@ -56,9 +56,9 @@ namespace CALLAZA.LEGVYKAZY
         {
             if (this.CALLAZA_p_ParentObject != null)
             {
-                string callaza_p_ParentObjectName;
-                callaza_p_ParentObjectName = this.CALLAZA_p_ParentObject.GetType().FullName;
-                switch (callaza_p_ParentObjectName)
+                string callaza_l_sParentObjectName;
+                callaza_l_sParentObjectName = this.CALLAZA_p_ParentObject.GetType().FullName;
+                switch (callaza_l_sParentObjectName)
                 {
                     case "CALLAZA.LEGVYKAZY.CALLAZA_FDPSUV":
                         this.callaza_i_clsFDPSUV = (CALLAZA_FDPSUV)this.CALLAZA_p_ParentObject;
@@ -78,7 +78,7 @@ namespace CALLAZA.LEGVYKAZY
 
         public CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
-            get { return (CALLAZA_Bussiness)this.callaza_i_clsAddOn.CALLAZA_p_Bussiness; }
+            get { return this.callaza_i_clsAddOn.CALLAZA_p_Bussiness; }
         }
 
         public CALLAZA_FDPSUV CALLAZA_p_ParentFormFDPSUV
@@ -274,14 +274,14 @@ namespace CALLAZA.LEGVYKAZY
                         // This form edits the parent's row directly rather than a copy, so the
                         // parent sees every change.
                         this.callaza_i_drResultSuvaha = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_ResultSuvaha.Rows[0];
-                        foreach (DataColumn callaza_i_dcItem in this.callaza_i_drResultSuvaha.Table.Columns)
+                        foreach (DataColumn callaza_l_dcItem in this.callaza_i_drResultSuvaha.Table.Columns)
                         {
-                            if (this.CALLAZA_p_Items.CALLAZA_m_Contains(callaza_i_dcItem.ColumnName))
+                            if (this.CALLAZA_p_Items.CALLAZA_m_Contains(callaza_l_dcItem.ColumnName))
                             {
-                                this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_ValueConverted = this.callaza_i_drResultSuvaha[callaza_i_dcItem.ColumnName].ToString();
+                                this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_ValueConverted = this.callaza_i_drResultSuvaha[callaza_l_dcItem.ColumnName].ToString();
                                 // Only amount items in the E0, E1, E8 and E9 ranges are touched
                                 // for enabling and layout.
-                                if (callaza_i_dcItem.ColumnName.IndexOf("CALLAZA_E0", 0) > -1 || callaza_i_dcItem.ColumnName.IndexOf("CALLAZA_E1", 0) > -1 || callaza_i_dcItem.ColumnName.IndexOf("CALLAZA_E9", 0) > -1 || callaza_i_dcItem.ColumnName.IndexOf("CALLAZA_E8", 0) > -1)
+                                if (callaza_l_dcItem.ColumnName.IndexOf("CALLAZA_E0", 0) > -1 || callaza_l_dcItem.ColumnName.IndexOf("CALLAZA_E1", 0) > -1 || callaza_l_dcItem.ColumnName.IndexOf("CALLAZA_E9", 0) > -1 || callaza_l_dcItem.ColumnName.IndexOf("CALLAZA_E8", 0) > -1)
                                 {
                                     if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena)
                                     {
@@ -291,11 +291,11 @@ namespace CALLAZA.LEGVYKAZY
                                         // computed values cannot be overwritten by hand.
                                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                         {
-                                            this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
+                                            this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                         }
-                                        else if (this.callaza_i_dtDistinctPSU != null && this.callaza_i_dtDistinctPSU.Rows.Count > 0 && this.callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_i_dcItem.ColumnName.Substring(0, 12) + "'").Length == 0 && callaza_i_dcItem.ColumnName.Substring(12, 1) != "3" && callaza_i_dcItem.ColumnName.Substring(12, 1) != "7")
+                                        else if (this.callaza_i_dtDistinctPSU != null && this.callaza_i_dtDistinctPSU.Rows.Count > 0 && this.callaza_i_dtDistinctPSU.Select("ItemOUT ='" + callaza_l_dcItem.ColumnName.Substring(0, 12) + "'").Length == 0 && callaza_l_dcItem.ColumnName.Substring(12, 1) != "3" && callaza_l_dcItem.ColumnName.Substring(12, 1) != "7")
                                         {
-                                            this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
+                                            this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_AktualizaciaPovolena;
                                         }
                                     }
                                     // When only one currency mode is shown, its columns are
@@ -304,46 +304,46 @@ namespace CALLAZA.LEGVYKAZY
                                     // the company currency columns.
                                     if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                     {
-                                        switch (callaza_i_dcItem.ColumnName.Substring(callaza_i_dcItem.ColumnName.Length - 1, 1))
+                                        switch (callaza_l_dcItem.ColumnName.Substring(callaza_l_dcItem.ColumnName.Length - 1, 1))
                                         {
                                             case "3":
                                             case "4":
-                                                this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 170;
+                                                    this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 170;
                                                 }
                                                 break;
                                             case "5":
                                             case "6":
-                                                this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 251;
+                                                    this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 251;
                                                 }
                                                 break;
                                         }
                                     }
                                     if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_SystemovaMena)
                                     {
-                                        switch (callaza_i_dcItem.ColumnName.Substring(callaza_i_dcItem.ColumnName.Length - 1, 1))
+                                        switch (callaza_l_dcItem.ColumnName.Substring(callaza_l_dcItem.ColumnName.Length - 1, 1))
                                         {
                                             case "7":
                                             case "8":
-                                                this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Left - 86;
-                                                    this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 170;
+                                                    this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Left - 86;
+                                                    this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 170;
                                                 }
                                                 break;
                                             case "9":
                                             case "a":
-                                                this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
+                                                this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Visible = true;
                                                 if (!this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                                 {
-                                                    this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Left - 126;
-                                                    this.CALLAZA_p_Items[callaza_i_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 251;
+                                                    this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Left = this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Left - 126;
+                                                    this.CALLAZA_p_Items[callaza_l_dcItem.ColumnName].CALLAZA_p_SboItem.Width = 251;
                                                 }
                                                 break;
                                         }

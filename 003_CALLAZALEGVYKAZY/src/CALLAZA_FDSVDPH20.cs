@@ -395,10 +395,10 @@ namespace CALLAZA.LEGVYKAZY
                     // database, and the first entry is selected.
                     if (callaza_i_bSkupinovaDPH)
                     {
-                        ((ComboBox)CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(CALLAZA_p_SboCompany.CompanyDB, CALLAZA_p_SboCompany.CompanyDB);
-                        ((ComboBox)CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).ValidValues.Add(callaza_i_sDatabazaSKUP, callaza_i_sDatabazaSKUP);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(CALLAZA_p_SboCompany.CompanyDB, CALLAZA_p_SboCompany.CompanyDB);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_i_sDatabazaSKUP, callaza_i_sDatabazaSKUP);
 
-                        ((ComboBox)CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox).Select(0, BoSearchKey.psk_ByDescription);
+                        CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_ByDescription);
                     }
                     else
                     {

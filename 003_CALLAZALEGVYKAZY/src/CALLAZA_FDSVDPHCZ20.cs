@@ -457,9 +457,9 @@ namespace CALLAZA.LEGVYKAZY
                         // callaza_i_iRowsCount / 2; with 40 that is rows 1 to 20. The loop also
                         // stops at the matrix's actual row count, so a shorter matrix leaves the
                         // sum at 0 or partial.
-                        for (int callaza_i_Index = 1; callaza_i_Index <= CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount() && callaza_i_Index <= callaza_i_iRowsCount / 2; callaza_i_Index++)
+                        for (int callaza_l_Index = 1; callaza_l_Index <= CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount() && callaza_l_Index <= callaza_i_iRowsCount / 2; callaza_l_Index++)
                         {
-                            callaza_dTaxBase += CALLAZA_m_ParseDecimal(CALLAZA_p_Bussiness.CALLAZA_m_ConvertNumberSapToSql(CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_GetCellValue("Col3", callaza_i_Index)));
+                            callaza_dTaxBase += CALLAZA_m_ParseDecimal(CALLAZA_p_Bussiness.CALLAZA_m_ConvertNumberSapToSql(CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_GetCellValue("Col3", callaza_l_Index)));
                         }
                         CALLAZA_p_Items[callaza_a_sNastavit].CALLAZA_p_ValueConverted = callaza_dTaxBase.ToString();
                         break;
@@ -467,9 +467,9 @@ namespace CALLAZA.LEGVYKAZY
                     case "CALLAZA_EKSM22":
                         // The second subtotal continues where the first stopped: with 40 it sums
                         // rows 21 to 40 of the same CALLAZA_MS21 matrix, never CALLAZA_MS22.
-                        for (int callaza_i_Index = callaza_i_iRowsCount / 2 + 1; callaza_i_Index <= CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount() && callaza_i_Index <= callaza_i_iRowsCount; callaza_i_Index++)
+                        for (int callaza_l_Index = callaza_i_iRowsCount / 2 + 1; callaza_l_Index <= CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount() && callaza_l_Index <= callaza_i_iRowsCount; callaza_l_Index++)
                         {
-                            callaza_dTaxBase += CALLAZA_m_ParseDecimal(CALLAZA_p_Bussiness.CALLAZA_m_ConvertNumberSapToSql(CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_GetCellValue("Col3", callaza_i_Index)));
+                            callaza_dTaxBase += CALLAZA_m_ParseDecimal(CALLAZA_p_Bussiness.CALLAZA_m_ConvertNumberSapToSql(CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_GetCellValue("Col3", callaza_l_Index)));
                         }
                         CALLAZA_p_Items[callaza_a_sNastavit].CALLAZA_p_ValueConverted = callaza_dTaxBase.ToString();
                         break;

@@ -58,9 +58,9 @@ namespace CALLAZA.LEGVYKAZY
 		{
 			if (CALLAZA_p_ParentObject != null)
 			{
-				string callaza_a_sObjectType = CALLAZA_p_ParentObject.GetType().FullName;
+				string callaza_l_sObjectType = CALLAZA_p_ParentObject.GetType().FullName;
 
-			    switch (callaza_a_sObjectType)
+			    switch (callaza_l_sObjectType)
 				{
 				    case "CALLAZA.LEGVYKAZY.CALLAZA_FDPUZPOD":
 				        callaza_i_clsFDPUZPOD = (CALLAZA_FDPUZPOD) CALLAZA_p_ParentObject;
@@ -231,18 +231,18 @@ namespace CALLAZA.LEGVYKAZY
 					switch (callaza_i_clsFDPUZPOD.CALLAZA_p_iTypOdDo)
 					{
 						case 1:
-							CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+							CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 						case 2:
-							CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+							CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 						case 3:
-							CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + ((OptionBtn)callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+							CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = callaza_i_sErrMsg + callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
 							break;
 					}
 				    if (callaza_i_clsFDPUZPOD.CALLAZA_p_Zaokruhlovanie == false)
 				    {
-				        ((StaticText) CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption =
+				        CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption =
 				            CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV",
 				                "CALLAZA_m_LoadForm_04");
 				    }
@@ -276,11 +276,11 @@ namespace CALLAZA.LEGVYKAZY
 					    // Cells are editable only in grid column positions 4 to 9. The hashtable
 					    // maps each value column UID to its one-based position, which is why
 					    // position + 1 is compared against it.
-					    int[] callaza_a_iRowsMSUVA = new int[] { 4, 9 };
-				        Hashtable callaza_a_htColsMSUVA = new Hashtable { { "ColSAE1", 5 }, { "ColSAE2", 6 }, { "ColSAE3", 7 }, { "ColSAE7", 8 }, { "ColSAE4", 9 }, { "ColSAE8", 10 } };
+					    int[] callaza_l_iRowsMSUVA = new int[] { 4, 9 };
+				        Hashtable callaza_l_htColsMSUVA = new Hashtable { { "ColSAE1", 5 }, { "ColSAE2", 6 }, { "ColSAE3", 7 }, { "ColSAE7", 8 }, { "ColSAE4", 9 }, { "ColSAE8", 10 } };
                         if (callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaPovolena)
                         {
-                            for (int callaza_a_iRow = 1; callaza_a_iRow <= callaza_i_clsMatrixMSUVA.CALLAZA_m_RowsCount(); ++callaza_a_iRow)
+                            for (int callaza_l_iRow = 1; callaza_l_iRow <= callaza_i_clsMatrixMSUVA.CALLAZA_m_RowsCount(); ++callaza_l_iRow)
                             {
                                 bool bDotahovat = false;
 
@@ -289,7 +289,7 @@ namespace CALLAZA.LEGVYKAZY
                                 // be updated ("Y").
                                 if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0)
                                 {
-                                    var sCislo = callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValue("ColSAC", callaza_a_iRow);
+                                    var sCislo = callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValue("ColSAC", callaza_l_iRow);
 
                                     if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + sCislo + "'").Length > 0)
                                     {
@@ -299,21 +299,21 @@ namespace CALLAZA.LEGVYKAZY
 
                                 if (!bDotahovat || callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                 {
-                                    for (int callaza_a_iCol = callaza_a_iRowsMSUVA[0]; callaza_a_iCol <= callaza_a_iRowsMSUVA[1]; ++callaza_a_iCol)
+                                    for (int callaza_l_iCol = callaza_l_iRowsMSUVA[0]; callaza_l_iCol <= callaza_l_iRowsMSUVA[1]; ++callaza_l_iCol)
                                     {
                                         if (callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                         {
-                                            callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_a_iRow, callaza_a_iCol, true);
+                                            callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_l_iRow, callaza_l_iCol, true);
                                         }
                                         else
                                         {
-                                            var iCol = callaza_a_iCol + 1;
+                                            var iCol = callaza_l_iCol + 1;
                                             var sCol = iCol.ToString();
                                             // Net columns 3 and 7 are calculated from columns 1
                                             // and 2, so they stay read-only even on ordinary rows.
-                                            if (sCol != callaza_a_htColsMSUVA["ColSAE3"].ToString() && sCol != callaza_a_htColsMSUVA["ColSAE7"].ToString())
+                                            if (sCol != callaza_l_htColsMSUVA["ColSAE3"].ToString() && sCol != callaza_l_htColsMSUVA["ColSAE7"].ToString())
                                             {
-                                                callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_a_iRow, callaza_a_iCol, true);
+                                                callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_l_iRow, callaza_l_iCol, true);
                                             }
                                         }
                                     }
@@ -321,18 +321,18 @@ namespace CALLAZA.LEGVYKAZY
                             }
                         }
 
-                        for (int callaza_a_iCol = callaza_a_iRowsMSUVA[0]; callaza_a_iCol <= callaza_a_iRowsMSUVA[1]; ++callaza_a_iCol)
+                        for (int callaza_l_iCol = callaza_l_iRowsMSUVA[0]; callaza_l_iCol <= callaza_l_iRowsMSUVA[1]; ++callaza_l_iCol)
                         {
-                            var iCol = callaza_a_iCol + 1;
+                            var iCol = callaza_l_iCol + 1;
                             var sCol = iCol.ToString();
                             // When only one currency mode is active, its column is widened and the
                             // column of the other mode is collapsed to zero width.
                             if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                             {
-                                if (sCol == callaza_a_htColsMSUVA["ColSAE3"].ToString() || sCol == callaza_a_htColsMSUVA["ColSAE4"].ToString())
+                                if (sCol == callaza_l_htColsMSUVA["ColSAE3"].ToString() || sCol == callaza_l_htColsMSUVA["ColSAE4"].ToString())
                                 {
-                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVA["ColSAE3"].ToString() ? "ColSAE3" : "ColSAE4");
-                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVA["ColSAE3"].ToString() ? "ColSAE7" : "ColSAE8");
+                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVA["ColSAE3"].ToString() ? "ColSAE3" : "ColSAE4");
+                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVA["ColSAE3"].ToString() ? "ColSAE7" : "ColSAE8");
                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena == false)
                                     {
                                         callaza_l_colDisplay.Width = 190;
@@ -343,10 +343,10 @@ namespace CALLAZA.LEGVYKAZY
 
                             if (callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                             {
-                                if (sCol == callaza_a_htColsMSUVA["ColSAE7"].ToString() || sCol == callaza_a_htColsMSUVA["ColSAE8"].ToString())
+                                if (sCol == callaza_l_htColsMSUVA["ColSAE7"].ToString() || sCol == callaza_l_htColsMSUVA["ColSAE8"].ToString())
                                 {
-                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVA["ColSAE7"].ToString() ? "ColSAE7" : "ColSAE8");
-                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVA["ColSAE7"].ToString() ? "ColSAE3" : "ColSAE4");
+                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVA["ColSAE7"].ToString() ? "ColSAE7" : "ColSAE8");
+                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVA["ColSAE7"].ToString() ? "ColSAE3" : "ColSAE4");
                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena == false)
                                     {
                                         callaza_l_colDisplay.Width = 190;
@@ -357,17 +357,17 @@ namespace CALLAZA.LEGVYKAZY
                         }
 
                         callaza_i_clsMatrixMSUVP.CALLAZA_m_SetMatrixFromDataRows(callaza_i_clsFDPUZPOD.CALLAZA_p_ResultSUV.Select("ColSPC<>''", "Riadok"), false);
-                        int[] callaza_a_iRowsMSUVP = new int[] { 4, 7 };
-                        Hashtable callaza_a_htColsMSUVP = new Hashtable { { "ColSPE5", 5 }, { "ColSPE9", 6 }, { "ColSPE6", 7 }, { "ColSPEA", 8 } };
+                        int[] callaza_l_iRowsMSUVP = new int[] { 4, 7 };
+                        Hashtable callaza_l_htColsMSUVP = new Hashtable { { "ColSPE5", 5 }, { "ColSPE9", 6 }, { "ColSPE6", 7 }, { "ColSPEA", 8 } };
                         if (callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaPovolena)
                         {
-                            for (int callaza_a_iRow = 1; callaza_a_iRow <= callaza_i_clsMatrixMSUVP.CALLAZA_m_RowsCount(); ++callaza_a_iRow)
+                            for (int callaza_l_iRow = 1; callaza_l_iRow <= callaza_i_clsMatrixMSUVP.CALLAZA_m_RowsCount(); ++callaza_l_iRow)
                             {
                                 bool bDotahovat = false;
 
                                 if (callaza_i_dtDistinctPSU != null && callaza_i_dtDistinctPSU.Rows.Count > 0)
                                 {
-                                    var sCislo = callaza_i_clsMatrixMSUVP.CALLAZA_m_GetCellValue("ColSPC", callaza_a_iRow);
+                                    var sCislo = callaza_i_clsMatrixMSUVP.CALLAZA_m_GetCellValue("ColSPC", callaza_l_iRow);
 
                                     if (callaza_i_dtDistinctPSU.Select("ItemOUT ='" + sCislo + "'").Length > 0)
                                     {
@@ -377,24 +377,24 @@ namespace CALLAZA.LEGVYKAZY
 
                                 if (!bDotahovat || callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                 {
-                                    for (int callaza_a_iCol = callaza_a_iRowsMSUVP[0]; callaza_a_iCol <= callaza_a_iRowsMSUVP[1]; ++callaza_a_iCol)
+                                    for (int callaza_l_iCol = callaza_l_iRowsMSUVP[0]; callaza_l_iCol <= callaza_l_iRowsMSUVP[1]; ++callaza_l_iCol)
                                     {
-                                        callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_a_iRow, callaza_a_iCol, true);
+                                        callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_l_iRow, callaza_l_iCol, true);
                                     }
                                 }
                             }
                         }
 
-                        for (int callaza_a_iCol = callaza_a_iRowsMSUVP[0]; callaza_a_iCol <= callaza_a_iRowsMSUVP[1]; ++callaza_a_iCol)
+                        for (int callaza_l_iCol = callaza_l_iRowsMSUVP[0]; callaza_l_iCol <= callaza_l_iRowsMSUVP[1]; ++callaza_l_iCol)
                         {
-                            var iCol = callaza_a_iCol + 1;
+                            var iCol = callaza_l_iCol + 1;
                             var sCol = iCol.ToString();
                             if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                             {
-                                if (sCol == callaza_a_htColsMSUVP["ColSPE5"].ToString() || sCol == callaza_a_htColsMSUVP["ColSPE6"].ToString())
+                                if (sCol == callaza_l_htColsMSUVP["ColSPE5"].ToString() || sCol == callaza_l_htColsMSUVP["ColSPE6"].ToString())
                                 {
-                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVP["ColSPE5"].ToString() ? "ColSPE5" : "ColSPE6");
-                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVP["ColSPE5"].ToString() ? "ColSPE9" : "ColSPEA");
+                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVP["ColSPE5"].ToString() ? "ColSPE5" : "ColSPE6");
+                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVP["ColSPE5"].ToString() ? "ColSPE9" : "ColSPEA");
                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena == false)
                                     {
                                         callaza_l_colDisplay.Width = 305;
@@ -405,10 +405,10 @@ namespace CALLAZA.LEGVYKAZY
 
                             if (callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                             {
-                                if (sCol == callaza_a_htColsMSUVP["ColSPE9"].ToString() || sCol == callaza_a_htColsMSUVP["ColSPEA"].ToString())
+                                if (sCol == callaza_l_htColsMSUVP["ColSPE9"].ToString() || sCol == callaza_l_htColsMSUVP["ColSPEA"].ToString())
                                 {
-                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVP["ColSPE9"].ToString() ? "ColSPE9" : "ColSPEA");
-                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMSUVP["ColSPE9"].ToString() ? "ColSPE5" : "ColSPE6");
+                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVP["ColSPE9"].ToString() ? "ColSPE9" : "ColSPEA");
+                                    Column callaza_l_colHidden = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMSUVP["ColSPE9"].ToString() ? "ColSPE5" : "ColSPE6");
                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena == false)
                                     {
                                         callaza_l_colDisplay.Width = 305;
@@ -420,17 +420,17 @@ namespace CALLAZA.LEGVYKAZY
 
 
                         callaza_i_clsMatrixMVZS.CALLAZA_m_SetMatrixFromDataRows(callaza_i_clsFDPUZPOD.CALLAZA_p_ResultVZS.Select("ColZSC<>''", "Riadok"), false);
-                        int[] callaza_a_iRowsMVZS = new int[] { 4, 7 };
-                        Hashtable callaza_a_htColsMVZS = new Hashtable { { "ColZSE1", 5 }, { "ColZSE3", 6 }, { "ColZSE2", 7 }, { "ColZSE4", 8 } };
+                        int[] callaza_l_iRowsMVZS = new int[] { 4, 7 };
+                        Hashtable callaza_l_htColsMVZS = new Hashtable { { "ColZSE1", 5 }, { "ColZSE3", 6 }, { "ColZSE2", 7 }, { "ColZSE4", 8 } };
                         if (callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaPovolena)
                         {
-                            for (int callaza_a_iRow = 1; callaza_a_iRow <= callaza_i_clsMatrixMVZS.CALLAZA_m_RowsCount(); ++callaza_a_iRow)
+                            for (int callaza_l_iRow = 1; callaza_l_iRow <= callaza_i_clsMatrixMVZS.CALLAZA_m_RowsCount(); ++callaza_l_iRow)
                             {
                                 bool bDotahovat = false;
 
                                 if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0)
                                 {
-                                    var sCislo = callaza_i_clsMatrixMVZS.CALLAZA_m_GetCellValue("ColZSC", callaza_a_iRow);
+                                    var sCislo = callaza_i_clsMatrixMVZS.CALLAZA_m_GetCellValue("ColZSC", callaza_l_iRow);
 
                                     if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + sCislo + "'").Length > 0)
                                     {
@@ -440,24 +440,24 @@ namespace CALLAZA.LEGVYKAZY
 
                                 if (!bDotahovat || callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                                 {
-                                    for (int callaza_a_iCol = callaza_a_iRowsMVZS[0]; callaza_a_iCol <= callaza_a_iRowsMVZS[1]; ++callaza_a_iCol)
+                                    for (int callaza_l_iCol = callaza_l_iRowsMVZS[0]; callaza_l_iCol <= callaza_l_iRowsMVZS[1]; ++callaza_l_iCol)
                                     {
-                                        callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_a_iRow, callaza_a_iCol, true);
+                                        callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(callaza_l_iRow, callaza_l_iCol, true);
                                     }
                                 }
                             }
                         }
 
-                        for (int callaza_a_iCol = callaza_a_iRowsMVZS[0]; callaza_a_iCol <= callaza_a_iRowsMVZS[1]; ++callaza_a_iCol)
+                        for (int callaza_l_iCol = callaza_l_iRowsMVZS[0]; callaza_l_iCol <= callaza_l_iRowsMVZS[1]; ++callaza_l_iCol)
                         {
-                            var iCol = callaza_a_iCol + 1;
+                            var iCol = callaza_l_iCol + 1;
                             var sCol = iCol.ToString();
                             if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                             {
-                                if (sCol == callaza_a_htColsMVZS["ColZSE1"].ToString() || sCol == callaza_a_htColsMVZS["ColZSE2"].ToString())
+                                if (sCol == callaza_l_htColsMVZS["ColZSE1"].ToString() || sCol == callaza_l_htColsMVZS["ColZSE2"].ToString())
                                 {
-                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMVZS["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
-                                    Column callaza_l_colHidden = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMVZS["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
+                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMVZS["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
+                                    Column callaza_l_colHidden = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMVZS["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena == false)
                                     {
                                         callaza_l_colDisplay.Width = 305;
@@ -468,10 +468,10 @@ namespace CALLAZA.LEGVYKAZY
 
                             if (callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                             {
-                                if (sCol == callaza_a_htColsMVZS["ColZSE3"].ToString() || sCol == callaza_a_htColsMVZS["ColZSE4"].ToString())
+                                if (sCol == callaza_l_htColsMVZS["ColZSE3"].ToString() || sCol == callaza_l_htColsMVZS["ColZSE4"].ToString())
                                 {
-                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMVZS["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
-                                    Column callaza_l_colHidden = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_a_htColsMVZS["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
+                                    Column callaza_l_colDisplay = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMVZS["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
+                                    Column callaza_l_colHidden = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCol == callaza_l_htColsMVZS["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena == false)
                                     {
                                         callaza_l_colDisplay.Width = 305;
@@ -902,7 +902,7 @@ namespace CALLAZA.LEGVYKAZY
                                 while (callaza_l_dt.Count > 0)
                                 {
                                     callaza_l_dtNextRow.Clear();
-                                    foreach (var callaza_a_iRowZoStringu in callaza_l_dt)
+                                    foreach (var callaza_l_iRowZoStringu in callaza_l_dt)
                                     {
 
                                         callaza_l_dblValueNew = 0;
@@ -918,17 +918,17 @@ namespace CALLAZA.LEGVYKAZY
                                             case "1":
                                             case "2":
                                                 varCol = System.Convert.ToInt16(callaza_l_sTyp);
-                                                foreach (DataRow callaza_a_dr in callaza_i_dtValuesPSU.Rows)
+                                                foreach (DataRow callaza_l_dr in callaza_i_dtValuesPSU.Rows)
                                                 {
                                                     // The varItemOUT check skips consecutive rows with
                                                     // the same target, so each target is recomputed once
                                                     // per source row. This assumes that rows of one
                                                     // target are adjacent.
-                                                    if (callaza_a_dr.ItemArray[3 + varCol].ToString() != "" && callaza_a_iRowZoStringu.ToString() == callaza_a_dr.ItemArray[3 + varCol].ToString() &&
-                                                        callaza_a_dr.ItemArray[2].ToString() != varItemOUT)
+                                                    if (callaza_l_dr.ItemArray[3 + varCol].ToString() != "" && callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[3 + varCol].ToString() &&
+                                                        callaza_l_dr.ItemArray[2].ToString() != varItemOUT)
                                                     {
-                                                        varItemOUT = callaza_a_dr.ItemArray[2].ToString();
-                                                        sCisla = callaza_a_dr.ItemArray[2].ToString();
+                                                        varItemOUT = callaza_l_dr.ItemArray[2].ToString();
+                                                        sCisla = callaza_l_dr.ItemArray[2].ToString();
                                                         callaza_l_dtNextRow.Add(sCisla);
                                                         // The total is rebuilt from all its source rows
                                                         // using their signs. It is not adjusted by the
@@ -938,12 +938,12 @@ namespace CALLAZA.LEGVYKAZY
                                                         switch (callaza_l_sTyp)
                                                         {
                                                             case "1":
-                                                                foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesAkt1.Rows)
+                                                                foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesAkt1.Rows)
                                                                 {
-                                                                    if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                                    if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                                     {
-                                                                        varRow = callaza_a_dr2.ItemArray[3 + varCol].ToString();
-                                                                        switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                                        varRow = callaza_l_dr2.ItemArray[3 + varCol].ToString();
+                                                                        switch (callaza_l_dr2.ItemArray[3].ToString())
                                                                         {
                                                                             case "+":
                                                                                 callaza_l_dblValueNew = callaza_l_dblValueNew + CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValueConverted(sNameOfColSAE + varCol, System.Convert.ToInt16(varRow)));
@@ -956,12 +956,12 @@ namespace CALLAZA.LEGVYKAZY
                                                                 }
                                                                 break;
                                                             case "2":
-                                                                foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesAkt2.Rows)
+                                                                foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesAkt2.Rows)
                                                                 {
-                                                                    if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                                    if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                                     {
-                                                                        varRow = callaza_a_dr2.ItemArray[3 + varCol].ToString();
-                                                                        switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                                        varRow = callaza_l_dr2.ItemArray[3 + varCol].ToString();
+                                                                        switch (callaza_l_dr2.ItemArray[3].ToString())
                                                                         {
                                                                             case "+":
                                                                                 callaza_l_dblValueNew = callaza_l_dblValueNew + CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValueConverted(sNameOfColSAE + varCol, System.Convert.ToInt16(varRow)));
@@ -991,12 +991,12 @@ namespace CALLAZA.LEGVYKAZY
                                                         {
                                                             sCol = "7";
                                                         }
-                                                        foreach (DataRow callaza_a_drAkt in callaza_i_dtValuesAkt1.Rows)
+                                                        foreach (DataRow callaza_l_drAkt in callaza_i_dtValuesAkt1.Rows)
                                                         {
-                                                            if (callaza_a_drAkt["ItemOUT"].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                            if (callaza_l_drAkt["ItemOUT"].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                             {
-                                                                varRow = callaza_a_drAkt["ItemINAkt1"].ToString();
-                                                                switch (callaza_a_drAkt.ItemArray[3].ToString())
+                                                                varRow = callaza_l_drAkt["ItemINAkt1"].ToString();
+                                                                switch (callaza_l_drAkt.ItemArray[3].ToString())
                                                                 {
                                                                     case "+":
                                                                         callaza_l_dblValueNew = callaza_l_dblValueNew + CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValueConverted(sNameOfColSAE + sCol, System.Convert.ToInt16(varRow)));
@@ -1012,10 +1012,10 @@ namespace CALLAZA.LEGVYKAZY
                                                     // A source row listed in column 6 feeds a
                                                     // liabilities-side total, which is written to column
                                                     // 5 or 9 depending on the currency mode.
-                                                    if (callaza_a_dr.ItemArray[6].ToString() != "" && callaza_a_iRowZoStringu.ToString() == callaza_a_dr.ItemArray[6].ToString() &&
-                                                        callaza_a_dr.ItemArray[2].ToString() != sCisla5)
+                                                    if (callaza_l_dr.ItemArray[6].ToString() != "" && callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[6].ToString() &&
+                                                        callaza_l_dr.ItemArray[2].ToString() != sCisla5)
                                                     {
-                                                        sCisla5 = callaza_a_dr.ItemArray[2].ToString();
+                                                        sCisla5 = callaza_l_dr.ItemArray[2].ToString();
                                                         if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                                         {
                                                             varColName = "5";
@@ -1025,20 +1025,20 @@ namespace CALLAZA.LEGVYKAZY
                                                             varColName = "9";
                                                         }
 
-                                                        sCisla = callaza_a_dr.ItemArray[2].ToString();
+                                                        sCisla = callaza_l_dr.ItemArray[2].ToString();
                                                         callaza_l_dtNextRow.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
-                                                        foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesPas5.Rows)
+                                                        foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPas5.Rows)
                                                         {
                                                             double callaza_l_dblSum = 0;
-                                                            if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                            if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                             {
-                                                                varRow2 = callaza_a_dr2.ItemArray[6].ToString();
+                                                                varRow2 = callaza_l_dr2.ItemArray[6].ToString();
                                                                 // A source row number below the first liability row
                                                                 // number belongs to the asset grid and is read from
                                                                 // its net column; any other number is mapped into
                                                                 // the liabilities grid.
-                                                                if (System.Convert.ToInt16(callaza_a_dr2.ItemArray[6].ToString()) < iFirstNumberRowSPC)
+                                                                if (System.Convert.ToInt16(callaza_l_dr2.ItemArray[6].ToString()) < iFirstNumberRowSPC)
                                                                 {
                                                                     if (callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                                                     {
@@ -1054,7 +1054,7 @@ namespace CALLAZA.LEGVYKAZY
                                                                     callaza_l_dblSum = CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVP.CALLAZA_m_GetCellValueConverted(sNameOfColSPE + varColName, int.Parse(varRow2) - iFirstNumberRowSPC + 1));
                                                                 }
 
-                                                                switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                                switch (callaza_l_dr2.ItemArray[3].ToString())
                                                                 {
                                                                     case "+":
                                                                         callaza_l_dblValueNew = callaza_l_dblValueNew + callaza_l_dblSum;
@@ -1080,21 +1080,21 @@ namespace CALLAZA.LEGVYKAZY
                                             case "7":
                                             case "4":
                                             case "8":
-                                                foreach (DataRow callaza_a_dr in callaza_i_dtValuesPSU.Rows)
+                                                foreach (DataRow callaza_l_dr in callaza_i_dtValuesPSU.Rows)
                                                 {
-                                                    if (callaza_a_dr.ItemArray[4].ToString() != "" && callaza_a_iRowZoStringu.ToString() == callaza_a_dr.ItemArray[4].ToString() &&
-                                                        callaza_a_dr.ItemArray[2].ToString() != varItemOUT)
+                                                    if (callaza_l_dr.ItemArray[4].ToString() != "" && callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[4].ToString() &&
+                                                        callaza_l_dr.ItemArray[2].ToString() != varItemOUT)
                                                     {
-                                                        varItemOUT = callaza_a_dr.ItemArray[2].ToString();
-                                                        sCisla = callaza_a_dr.ItemArray[2].ToString();
+                                                        varItemOUT = callaza_l_dr.ItemArray[2].ToString();
+                                                        sCisla = callaza_l_dr.ItemArray[2].ToString();
                                                         callaza_l_dtNextRow.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
-                                                        foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesAkt1.Rows)
+                                                        foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesAkt1.Rows)
                                                         {
-                                                            if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                            if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                             {
-                                                                varRow = callaza_a_dr2.ItemArray[4].ToString();
-                                                                switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                                varRow = callaza_l_dr2.ItemArray[4].ToString();
+                                                                switch (callaza_l_dr2.ItemArray[3].ToString())
                                                                 {
                                                                     case "+":
                                                                         callaza_l_dblValueNew = callaza_l_dblValueNew + CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValueConverted(sNameOfColSAE + callaza_l_sTyp, System.Convert.ToInt16(varRow)));
@@ -1108,10 +1108,10 @@ namespace CALLAZA.LEGVYKAZY
                                                         callaza_i_clsMatrixMSUVA.CALLAZA_m_SetCellValue(sNameOfColSAE + callaza_l_sTyp, Convert.ToInt16(sCisla), CALLAZA_p_Bussiness.CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dblValueNew.ToString()));
                                                         callaza_l_dblValueNew = 0;
                                                     }
-                                                    if (callaza_a_dr.ItemArray[6].ToString() != "" && callaza_a_iRowZoStringu.ToString() == callaza_a_dr.ItemArray[6].ToString() &&
-                                                        callaza_a_dr.ItemArray[2].ToString() != sCisla5)
+                                                    if (callaza_l_dr.ItemArray[6].ToString() != "" && callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[6].ToString() &&
+                                                        callaza_l_dr.ItemArray[2].ToString() != sCisla5)
                                                     {
-                                                        sCisla5 = callaza_a_dr.ItemArray[2].ToString();
+                                                        sCisla5 = callaza_l_dr.ItemArray[2].ToString();
                                                         // The asset net columns map to liability columns in
                                                         // this way: 3 to 5, 7 to 9, 4 to 6, 8 to A. This
                                                         // keeps the currency and period pairing on both
@@ -1132,16 +1132,16 @@ namespace CALLAZA.LEGVYKAZY
                                                                 break;
                                                         }
 
-                                                        sCisla = callaza_a_dr.ItemArray[2].ToString();
+                                                        sCisla = callaza_l_dr.ItemArray[2].ToString();
                                                         callaza_l_dtNextRow.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
-                                                        foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesPas5.Rows)
+                                                        foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPas5.Rows)
                                                         {
                                                             double callaza_l_dblSum = 0;
-                                                            if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                            if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                             {
-                                                                varRow2 = callaza_a_dr2.ItemArray[6].ToString();
-                                                                if (System.Convert.ToInt16(callaza_a_dr2.ItemArray[6].ToString()) < iFirstNumberRowSPC)
+                                                                varRow2 = callaza_l_dr2.ItemArray[6].ToString();
+                                                                if (System.Convert.ToInt16(callaza_l_dr2.ItemArray[6].ToString()) < iFirstNumberRowSPC)
                                                                 {
                                                                     callaza_l_dblSum = CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValueConverted(sNameOfColSAE + callaza_l_sTyp, int.Parse(varRow2)));
                                                                 }
@@ -1150,7 +1150,7 @@ namespace CALLAZA.LEGVYKAZY
                                                                     callaza_l_dblSum = CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVP.CALLAZA_m_GetCellValueConverted(sNameOfColSPE + varColName, int.Parse(varRow2) - iFirstNumberRowSPC + 1));
                                                                 }
                                                                 
-                                                                switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                                switch (callaza_l_dr2.ItemArray[3].ToString())
                                                                 {
                                                                     case "+":
                                                                         callaza_l_dblValueNew = callaza_l_dblValueNew + callaza_l_dblSum;
@@ -1174,23 +1174,23 @@ namespace CALLAZA.LEGVYKAZY
                                             case "6":
                                             case "9":
                                             case "A":
-                                                foreach (DataRow callaza_a_dr in callaza_i_dtValuesPas5.Rows)
+                                                foreach (DataRow callaza_l_dr in callaza_i_dtValuesPas5.Rows)
                                                 {
-                                                    if (callaza_a_dr.ItemArray[6].ToString() != "" && callaza_a_iRowZoStringu.ToString() == callaza_a_dr.ItemArray[6].ToString() &&
-                                                        callaza_a_dr.ItemArray[2].ToString() != sCisla5)
+                                                    if (callaza_l_dr.ItemArray[6].ToString() != "" && callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[6].ToString() &&
+                                                        callaza_l_dr.ItemArray[2].ToString() != sCisla5)
                                                     {
-                                                        sCisla5 = callaza_a_dr.ItemArray[2].ToString();
-                                                        sCisla = callaza_a_dr.ItemArray[2].ToString();
+                                                        sCisla5 = callaza_l_dr.ItemArray[2].ToString();
+                                                        sCisla = callaza_l_dr.ItemArray[2].ToString();
                                                         callaza_l_dtNextRow.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
 
-                                                        foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesPas5.Rows)
+                                                        foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPas5.Rows)
                                                         {
                                                             double callaza_l_dblSum = 0;
-                                                            if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                            if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                             {
-                                                                varRow2 = callaza_a_dr2.ItemArray[6].ToString();
-                                                                if (System.Convert.ToInt16(callaza_a_dr2.ItemArray[6].ToString()) < iFirstNumberRowSPC)
+                                                                varRow2 = callaza_l_dr2.ItemArray[6].ToString();
+                                                                if (System.Convert.ToInt16(callaza_l_dr2.ItemArray[6].ToString()) < iFirstNumberRowSPC)
                                                                 {
                                                                     // An asset source for liability column 5, 6, 9 or A
                                                                     // is read from the matching asset net column 3, 4, 7
@@ -1216,7 +1216,7 @@ namespace CALLAZA.LEGVYKAZY
                                                                     callaza_l_dblSum = CALLAZA_m_ParseDouble(callaza_i_clsMatrixMSUVP.CALLAZA_m_GetCellValueConverted(sNameOfColSPE + callaza_l_sTyp, int.Parse(varRow2) - iFirstNumberRowSPC + 1));
                                                                 }
 
-                                                                switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                                switch (callaza_l_dr2.ItemArray[3].ToString())
                                                                 {
                                                                     case "+":
                                                                         callaza_l_dblValueNew = callaza_l_dblValueNew + callaza_l_dblSum;
@@ -1264,27 +1264,27 @@ namespace CALLAZA.LEGVYKAZY
                                 while (callaza_l_dt.Count > 0)
                                 {
                                     callaza_l_dtNextRow.Clear();
-                                    foreach (var callaza_a_iRowZoStringu in callaza_l_dt)
+                                    foreach (var callaza_l_iRowZoStringu in callaza_l_dt)
                                     {
                                         varColName = callaza_l_sTyp;
                                         varItemOUT = "";
-                                        foreach (DataRow callaza_a_dr in callaza_i_dtValuesPVZS.Rows)
+                                        foreach (DataRow callaza_l_dr in callaza_i_dtValuesPVZS.Rows)
                                         {
                                             // The profit and loss grid uses one dependency list,
                                             // in column 4, and writes back into the same value
                                             // column that was edited.
-                                            if (callaza_a_iRowZoStringu.ToString() == callaza_a_dr.ItemArray[4].ToString() && callaza_a_dr.ItemArray[2].ToString() != varItemOUT)
+                                            if (callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[4].ToString() && callaza_l_dr.ItemArray[2].ToString() != varItemOUT)
                                             {
-                                                varItemOUT = callaza_a_dr.ItemArray[2].ToString();
-                                                sCisla = callaza_a_dr.ItemArray[2].ToString();
-                                                callaza_l_dtNextRow.Add(callaza_a_dr.ItemArray[2].ToString());
+                                                varItemOUT = callaza_l_dr.ItemArray[2].ToString();
+                                                sCisla = callaza_l_dr.ItemArray[2].ToString();
+                                                callaza_l_dtNextRow.Add(callaza_l_dr.ItemArray[2].ToString());
                                                 callaza_l_dblValueNew = 0;
-                                                foreach (DataRow callaza_a_dr2 in callaza_i_dtValuesPVZS.Rows)
+                                                foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPVZS.Rows)
                                                 {
-                                                    if (callaza_a_dr2.ItemArray[2].ToString() == callaza_a_dr.ItemArray[2].ToString())
+                                                    if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                     {
-                                                        varRow = callaza_a_dr2.ItemArray[4].ToString();
-                                                        switch (callaza_a_dr2.ItemArray[3].ToString())
+                                                        varRow = callaza_l_dr2.ItemArray[4].ToString();
+                                                        switch (callaza_l_dr2.ItemArray[3].ToString())
                                                         {
                                                             case "+":
                                                                 callaza_l_dblValueNew = callaza_l_dblValueNew + CALLAZA_m_ParseDouble(callaza_i_clsMatrixMVZS.CALLAZA_m_GetCellValueConverted(sNameOfColZSE + varColName, System.Convert.ToInt16(varRow)));
@@ -1375,13 +1375,13 @@ namespace CALLAZA.LEGVYKAZY
             {
                 if (callaza_a_bSetEditTexty)
                 {
-                    CALLAZA_p_Items["CALLAZA_ER"].CALLAZA_p_Value = ((StaticText)CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value;
-                    CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value = ((StaticText)CALLAZA_p_Items["CALLAZA_LROO"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CROO"].CALLAZA_p_Value;
-                    CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value = ((StaticText)CALLAZA_p_Items["CALLAZA_LROD"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CROD"].CALLAZA_p_Value;
-                    CALLAZA_p_Items["CALLAZA_ERPO"].CALLAZA_p_Value = ((StaticText)CALLAZA_p_Items["CALLAZA_LRPO"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CRPO"].CALLAZA_p_Value;
-                    CALLAZA_p_Items["CALLAZA_ERPD"].CALLAZA_p_Value = ((StaticText)CALLAZA_p_Items["CALLAZA_LRPD"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CRPD"].CALLAZA_p_Value;
-                    CALLAZA_p_Items["CALLAZA_EDATZ"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_CDZ"].CALLAZA_p_Value + "." + CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value + "." + ((StaticText)CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value;
-                    CALLAZA_p_Items["CALLAZA_EDATS"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_CDS"].CALLAZA_p_Value + "." + CALLAZA_p_Items["CALLAZA_CMS"].CALLAZA_p_Value + "." + ((StaticText)CALLAZA_p_Items["CALLAZA_LRS"].CALLAZA_p_SboStaticText).Caption + CALLAZA_p_Items["CALLAZA_CRS"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_ER"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_LROO"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CROO"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_LROD"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CROD"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_ERPO"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_LRPO"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CRPO"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_ERPD"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_LRPD"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CRPD"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_EDATZ"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_CDZ"].CALLAZA_p_Value + "." + CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value + "." + CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value;
+                    CALLAZA_p_Items["CALLAZA_EDATS"].CALLAZA_p_Value = CALLAZA_p_Items["CALLAZA_CDS"].CALLAZA_p_Value + "." + CALLAZA_p_Items["CALLAZA_CMS"].CALLAZA_p_Value + "." + CALLAZA_p_Items["CALLAZA_LRS"].CALLAZA_p_SboStaticText.Caption + CALLAZA_p_Items["CALLAZA_CRS"].CALLAZA_p_Value;
                 }
                 else
                 {

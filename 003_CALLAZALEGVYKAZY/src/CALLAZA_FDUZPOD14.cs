@@ -238,19 +238,19 @@ namespace CALLAZA.LEGVYKAZY
                     switch (this.callaza_i_clsFDPUZPOD.CALLAZA_p_iTypOdDo)
                     {
                         case 1:
-                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + ((SAPbouiCOM.OptionBtn)this.callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton).Caption;
+                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + this.callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_OUCT"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                         case 2:
-                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + ((SAPbouiCOM.OptionBtn)this.callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton).Caption;
+                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + this.callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODOK"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                         case 3:
-                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + ((SAPbouiCOM.OptionBtn)this.callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton).Caption;
+                            this.CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_Value = this.callaza_i_sErrMsg + this.callaza_i_clsFDPUZPOD.CALLAZA_p_Items["CALLAZA_ODPH"].CALLAZA_p_SboOptionButton.Caption;
                             break;
                     }
                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_Zaokruhlovanie)
                     {
                         // Zaokruhlovanie nie je v suvahe zapnute;
-                        ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_04");
+                        this.CALLAZA_p_Items["CALLAZA_LZAO"].CALLAZA_p_SboStaticText.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_LoadForm_04");
                     }
 
                     // update Matrixes FROM selected CALLAZA_p_ResultSUV/VZS
@@ -306,7 +306,7 @@ namespace CALLAZA.LEGVYKAZY
                                     for (int J = callaza_l_iColumn[0]; J <= callaza_l_iColumn[1]; J++)
                                     {
                                         if (this.callaza_i_clsFDPUZPOD.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
-                                            ((SAPbouiCOM.Matrix)callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix).CommonSetting.SetCellEditable(I, J, true);
+                                            callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(I, J, true);
                                         else
                                         {
                                             // Without the total-row flag, the converted columns
@@ -316,7 +316,7 @@ namespace CALLAZA.LEGVYKAZY
                                             string callaza_l_sJ = (J + 1).ToString();
                                             if ((callaza_l_sJ != callaza_l_htColsMapSUV["ColSAE3"].ToString()) &&
                                                 (callaza_l_sJ != callaza_l_htColsMapSUV["ColSAE7"].ToString()))
-                                                ((SAPbouiCOM.Matrix)callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix).CommonSetting.SetCellEditable(I, J, true);
+                                                callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(I, J, true);
                                         }
                                     }
                                 }
@@ -332,8 +332,8 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE4"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE3" : "ColSAE4");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE7" : "ColSAE8");
+                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE3" : "ColSAE4");
+                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE7" : "ColSAE8");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                                     {
                                         callaza_l_clcMen1.Width = 190;
@@ -345,8 +345,8 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE8"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE7" : "ColSAE8");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE3" : "ColSAE4");
+                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE7" : "ColSAE8");
+                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE3" : "ColSAE4");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                     {
                                         callaza_l_clcMen1.Width = 190;
@@ -381,7 +381,7 @@ namespace CALLAZA.LEGVYKAZY
                                 {
                                     for (int J = callaza_l_iColumnP[0]; J <= callaza_l_iColumnP[1]; J++)
                                     {
-                                                ((SAPbouiCOM.Matrix)callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix).CommonSetting.SetCellEditable(I, J, true);
+                                                callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(I, J, true);
                                     }
                                 }
                             }
@@ -393,8 +393,8 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE6"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE5" : "ColSPE6");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE9" : "ColSPEA");
+                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE5" : "ColSPE6");
+                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE9" : "ColSPEA");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                                     {
                                         // Each liabilities column is 305 wide when it is the only
@@ -408,8 +408,8 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPEA"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE9" : "ColSPEA");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE5" : "ColSPE6");
+                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE9" : "ColSPEA");
+                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE5" : "ColSPE6");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                     {
                                         callaza_l_clcMen1.Width = 305;
@@ -446,7 +446,7 @@ namespace CALLAZA.LEGVYKAZY
                                 {
                                     for (int J = callaza_l_iColumnZS[0]; J <= callaza_l_iColumnZS[1]; J++)
                                     {
-                                        ((SAPbouiCOM.Matrix)callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix).CommonSetting.SetCellEditable(I, J, true);
+                                        callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.CommonSetting.SetCellEditable(I, J, true);
                                     }
                                 }
                             }
@@ -458,8 +458,8 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE2"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
+                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
+                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                                     {
                                         callaza_l_clcMen1.Width = 305;
@@ -471,8 +471,8 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE4"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = ((SAPbouiCOM.Columns)callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns).Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
+                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
+                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                     {
                                         callaza_l_clcMen1.Width = 305;
@@ -1394,20 +1394,20 @@ namespace CALLAZA.LEGVYKAZY
             {
                 if (callaza_a_bSetEditTexty)
                 {
-                    this.CALLAZA_p_Items["CALLAZA_ER"].CALLAZA_p_Value = ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText).Caption +
+                    this.CALLAZA_p_Items["CALLAZA_ER"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_LR"].CALLAZA_p_SboStaticText.Caption +
                         this.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value;
-                    this.CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value = ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LROO"].CALLAZA_p_SboStaticText).Caption +
+                    this.CALLAZA_p_Items["CALLAZA_EROO"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_LROO"].CALLAZA_p_SboStaticText.Caption +
                         this.CALLAZA_p_Items["CALLAZA_CROO"].CALLAZA_p_Value;
-                    this.CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value = ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LROD"].CALLAZA_p_SboStaticText).Caption +
+                    this.CALLAZA_p_Items["CALLAZA_EROD"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_LROD"].CALLAZA_p_SboStaticText.Caption +
                         this.CALLAZA_p_Items["CALLAZA_CROD"].CALLAZA_p_Value;
-                    this.CALLAZA_p_Items["CALLAZA_ERPO"].CALLAZA_p_Value = ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LRPO"].CALLAZA_p_SboStaticText).Caption +
+                    this.CALLAZA_p_Items["CALLAZA_ERPO"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_LRPO"].CALLAZA_p_SboStaticText.Caption +
                         this.CALLAZA_p_Items["CALLAZA_CRPO"].CALLAZA_p_Value;
-                    this.CALLAZA_p_Items["CALLAZA_ERPD"].CALLAZA_p_Value = ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LRPD"].CALLAZA_p_SboStaticText).Caption +
+                    this.CALLAZA_p_Items["CALLAZA_ERPD"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_LRPD"].CALLAZA_p_SboStaticText.Caption +
                         this.CALLAZA_p_Items["CALLAZA_CRPD"].CALLAZA_p_Value;
                     this.CALLAZA_p_Items["CALLAZA_EDATZ"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_CDZ"].CALLAZA_p_Value + "." + this.CALLAZA_p_Items["CALLAZA_CMZ"].CALLAZA_p_Value + "." +
-                        ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText).Caption + this.CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value;
+                        this.CALLAZA_p_Items["CALLAZA_LRZ"].CALLAZA_p_SboStaticText.Caption + this.CALLAZA_p_Items["CALLAZA_CRZ"].CALLAZA_p_Value;
                     this.CALLAZA_p_Items["CALLAZA_EDATS"].CALLAZA_p_Value = this.CALLAZA_p_Items["CALLAZA_CDS"].CALLAZA_p_Value + "." + this.CALLAZA_p_Items["CALLAZA_CMS"].CALLAZA_p_Value + "." +
-                        ((SAPbouiCOM.StaticText)this.CALLAZA_p_Items["CALLAZA_LRS"].CALLAZA_p_SboStaticText).Caption + this.CALLAZA_p_Items["CALLAZA_CRS"].CALLAZA_p_Value;
+                        this.CALLAZA_p_Items["CALLAZA_LRS"].CALLAZA_p_SboStaticText.Caption + this.CALLAZA_p_Items["CALLAZA_CRS"].CALLAZA_p_Value;
                 }
                 else
                 {
