@@ -269,7 +269,7 @@ namespace CALLAZA.BANKA
                             xmlstring += "<MmbId>" + sText + "</MmbId>";
                             xmlstring += "</ClrSysMmbId>";
 
-                            sText = ACT_BPBankInfo["name"].ToString();
+                            sText = CALLAZA_m_OcistiRetazecPreXML(ACT_BPBankInfo["name"].ToString());
                             xmlstring += "<Nm>" + sText + "</Nm>";
 
                             xmlstring += "<PstlAdr>";
@@ -790,9 +790,8 @@ namespace CALLAZA.BANKA
                 myAL.Add("N");
                 myAL.Add("");
 
-                // The loop ends only when a name is found, on an error, or when the number no
-                // longer fits in iLength digits. A result with zero rows repeats the call with no
-                // end condition.
+                // The loop ends when a name is found, on an error, when the number no longer fits
+                // in iLength digits, or when the result has zero rows.
                 while (a_sFileName == "")
                 {
                     callaza_rResult = CALLAZA_m_RunStoredProcedure("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + "GetNextFile", myAL);
@@ -832,6 +831,10 @@ namespace CALLAZA.BANKA
                                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                 break;
                             }
+                        }
+                        else
+                        {
+                            break;
                         }
                     }
                 }
