@@ -263,7 +263,7 @@ namespace CALLAZA.BANKA
                         callaza_l_sBuf = callaza_l_sBuf + "<MmbId>" + callaza_l_sTmp + "</MmbId>";
                         callaza_l_sBuf = callaza_l_sBuf + "</ClrSysMmbId>";
 
-                        callaza_l_sTmp = callaza_l_tBPBankInfo["name"].ToString();
+                        callaza_l_sTmp = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_l_tBPBankInfo["name"].ToString()), "", false);
                         if (callaza_l_sTmp != "")
                             callaza_l_sBuf = callaza_l_sBuf + "<Nm>" + callaza_l_sTmp + "</Nm>";
 
@@ -287,11 +287,11 @@ namespace CALLAZA.BANKA
 
                         callaza_l_sBuf = callaza_l_sBuf + "<PstlAdr>";
                         callaza_l_sTmp = callaza_l_tBPInfo["countrycode"].ToString();
-                        callaza_l_sBuf = callaza_l_sBuf + "<Ctry>" + callaza_l_sCountry + "</Ctry>";
-                        callaza_l_sTmp = callaza_l_tBPInfo["street"].ToString();
+                        callaza_l_sBuf = callaza_l_sBuf + "<Ctry>" + callaza_l_sTmp + "</Ctry>";
+                        callaza_l_sTmp = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_l_tBPInfo["street"].ToString()), "", false);
                         if (callaza_l_sTmp != "")
                             callaza_l_sBuf = callaza_l_sBuf + "<AdrLine>" + callaza_l_sTmp + "</AdrLine>";
-                        callaza_l_sTmp = callaza_l_tBPInfo["city"].ToString();
+                        callaza_l_sTmp = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_l_tBPInfo["city"].ToString()), "", false);
                         if (callaza_l_sTmp != "")
                             callaza_l_sBuf = callaza_l_sBuf + "<AdrLine>" + callaza_l_sTmp + "</AdrLine>";
                         callaza_l_sBuf = callaza_l_sBuf + "</PstlAdr>";
