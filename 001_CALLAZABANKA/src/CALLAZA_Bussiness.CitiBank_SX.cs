@@ -271,7 +271,7 @@ namespace CALLAZA.BANKA
 
                         callaza_l_sBankPaymentInformation += "<PstlAdr>";
                         callaza_l_sTmp = callaza_l_htBPInfo["countrycode"].ToString();
-                        callaza_l_sBankPaymentInformation += "<Ctry>" + callaza_l_sCompany_Country + "</Ctry>";
+                        callaza_l_sBankPaymentInformation += "<Ctry>" + System.Security.SecurityElement.Escape(callaza_l_sTmp) + "</Ctry>";
                         callaza_l_sTmp = System.Security.SecurityElement.Escape(callaza_l_htBPInfo["street"].ToString());
                         // Empty street or city lines are left out rather than written as empty
                         // AdrLine elements.
