@@ -795,7 +795,7 @@ namespace CALLAZA.BANKA
 				callaza_loc_sCurrency = callaza_loc_sCurrency.Trim();
 				decimal callaza_loc_dNumber = 0;
 
-				bool callaza_loc_bInternal_01 = decimal.TryParse(callaza_loc_sNumber, out callaza_loc_dNumber);
+				bool callaza_loc_bInternal_01 = decimal.TryParse(callaza_loc_sNumber, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out callaza_loc_dNumber);
 				// The currency is accepted only when the lookup query returns exactly "1".
 				string callaza_loc_sSelect_01 = callaza_i_sSelectExistOCRN.Replace("callaza_parameter", callaza_loc_sCurrency.Replace("'", "''"));
 				bool callaza_loc_bInternal_02 = this.CALLAZA_m_GetFirstValueFromRecord(callaza_loc_sSelect_01) == "1";
