@@ -421,8 +421,9 @@ namespace CALLAZA.BANKA
 					str = hashtable3["countrycode"].ToString().PadRight(35, ' ').Substring(0, 35)
 						.Trim();
 					text5 = text5 + str + text2;
-					// OUR, BEN and SHA map to 1, 2 and 3. Any other value leaves str holding the
-					// country code set just above, and that is written.
+					// OUR, BEN and SHA map to 1, 2 and 3. Any other value leaves the charge code
+					// empty.
+					str = "";
 					switch (row["Charges"].ToString())
 					{
 					case "OUR":
