@@ -181,7 +181,7 @@ namespace CALLAZA.BANKA
                 queryString = queryString.Replace("callaza_parameter2", CALLAZA_m_GetStringAsSqlString(columnName));
                 retValue = CALLAZA_m_GetFirstValueFromRecord(queryString);
                 if (retValue == "")
-                    retValue = callaza_a_sTableName;
+                    retValue = a_sColumnName;
                 else
                 {
                     // odbremeni nazov formulara; v pripade cudzich addOnov pomoze; v pripade nasich addOnov nie
@@ -190,7 +190,7 @@ namespace CALLAZA.BANKA
             }
             catch
             {
-                retValue = callaza_a_sTableName;
+                retValue = a_sColumnName;
             }
             return retValue;
         }
