@@ -351,7 +351,13 @@ namespace CALLAZA.BANKA
 
                         case "C07O":
                             string callaza_loc_sFileNameC07O = callaza_loc_sFileModCode + CALLAZA_m_GetCurrentDateForSQL(false) + "CBFOR001";
- 
+
+                            if (CALLAZA_m_CheckFile(callaza_loc_sFileNameC07O + callaza_loc_sFilePartExtension) == false)
+                            {
+                                callaza_loc_bCreateFile = false;
+                                break;
+                            }
+
                             callaza_loc_bCreateFile = CALLAZA_m_CreateFile_CitiBank_ZX(callaza_a_sStrOut, callaza_loc_sBaseFileName,
                                 callaza_loc_sFileNameC07O, ".xml", 3, callaza_a_sPayMethCod, callaza_a_bGroupPayments, callaza_a_sSeries, out callaza_loc_sFinalFile);
                             break;
