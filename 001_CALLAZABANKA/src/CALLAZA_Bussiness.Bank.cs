@@ -295,13 +295,13 @@ namespace CALLAZA.BANKA
 						sPostalData = rowBPInfo["countrycode"].ToString();
 						xml += "<Ctry>" + sPostalData + "</Ctry>";
 
-						sPostalData = rowBPInfo["street"].ToString();
+						sPostalData = CALLAZA_m_OcistiRetazecPreXML(rowBPInfo["street"].ToString());
 						if (sPostalData != "")
 						{
 							xml += "<AdrLine>" + sPostalData + "</AdrLine>";
 						}
 
-						sPostalData = rowBPInfo["city"].ToString();
+						sPostalData = CALLAZA_m_OcistiRetazecPreXML(rowBPInfo["city"].ToString());
 						if (sPostalData != "")
 						{
 							xml += "<AdrLine>" + sPostalData + "</AdrLine>";
@@ -775,7 +775,7 @@ namespace CALLAZA.BANKA
 
 							string sBankPostalData;
 
-							sBankPostalData = BPBankData["name"].ToString();
+							sBankPostalData = CALLAZA_m_OcistiRetazecPreXML(BPBankData["name"].ToString());
 							xml += "<Nm>" + sBankPostalData + "</Nm>";
 
 							xml += "<PstlAdr>";
