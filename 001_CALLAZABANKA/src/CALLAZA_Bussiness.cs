@@ -542,6 +542,7 @@ namespace CALLAZA.BANKA
                {
                   callaza_a_sAddress1 = callaza_a_sAddress2;
                   callaza_a_sAddress2 = callaza_a_sAddress3;
+                  callaza_a_sAddress3 = "";
                }
                if (callaza_a_sAddress2 == "")
                {
