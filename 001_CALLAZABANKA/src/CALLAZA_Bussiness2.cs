@@ -131,7 +131,7 @@ namespace CALLAZA.BANKA
                 sCompanyCity = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(sCompanyCity).PadRight(iMaxCompanyPartLen, ' ').Substring(0, iMaxCompanyPartLen).Trim(), "", false);
 
                 CALLAZA_m_GetAdminInfo("Country", ref sTmp);
-                // This admin country code is written as Ctry for both the debtor and the creditor.
+                // This admin country code is written as Ctry for the debtor.
                 sCountryCode = sTmp;
 
                 // While true, the next payment row sets sCurrency and sCharges and clears the
@@ -292,7 +292,7 @@ namespace CALLAZA.BANKA
                         sTmp = CALLAZA_m_GetPureBankCode(rr["BankCode"].ToString()).PadLeft(4, '0').Substring(0, 4);
                         sXML += $"<MmbId>{sTmp}</MmbId>";
                         sXML += "</ClrSysMmbId>";
-                        sTmp = hBPBank["name"].ToString();
+                        sTmp = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(hBPBank["name"].ToString()), "", false);
                         if (sTmp != "")
                         {
                             sXML += $"<Nm>{sTmp}</Nm>";
@@ -313,13 +313,13 @@ namespace CALLAZA.BANKA
 
                         sXML += "<PstlAdr>";
                         sTmp = hBPInfo["countrycode"].ToString();
-                        sXML += "<Ctry>" + sCountryCode + "</Ctry>";
-                        sTmp = hBPInfo["street"].ToString();
+                        sXML += "<Ctry>" + sTmp + "</Ctry>";
+                        sTmp = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(hBPInfo["street"].ToString()), "", false);
                         if (sTmp != "")
                         {
                             sXML += $"<AdrLine>{sTmp}</AdrLine>";
                         }
-                        sTmp = hBPInfo["city"].ToString();
+                        sTmp = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(hBPInfo["city"].ToString()), "", false);
                         if (sTmp != "")
                         {
                             sXML += $"<AdrLine>{sTmp}</AdrLine>";
