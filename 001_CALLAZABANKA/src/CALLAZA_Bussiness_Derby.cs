@@ -778,6 +778,9 @@ namespace CALLAZA.BANKA
                         case "SHA":
                             callaza_f_sStrTemp = "3";
                             break;
+                        default:
+                            callaza_f_sStrTemp = "";
+                            break;
                     }
 
                     callaza_f_sOutputLine += callaza_f_sStrTemp + callaza_f_sDelimiter1;
