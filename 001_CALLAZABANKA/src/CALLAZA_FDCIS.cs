@@ -163,6 +163,14 @@ namespace CALLAZA.BANKA
                             this.CALLAZA_p_Items.CALLAZA_m_Item("CALLAZA_CCT1").CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sSelect);
                         }
                         break;
+                    case "CALLAZA_CDIR1":
+                        if (pVal.ItemChanged)
+                        {
+                            sSelect = this.callaza_i_sSelectCurrType.Replace("callaza_parameter1", this.CALLAZA_m_SqlValue(this.CALLAZA_p_Items.CALLAZA_m_Item(callaza_i_sKodUID).CALLAZA_p_ValueConverted));
+                            sSelect = sSelect.Replace("callaza_parameter2", this.CALLAZA_m_SqlValue(this.CALLAZA_p_Items.CALLAZA_m_Item(callaza_i_sKodUID2).CALLAZA_p_ValueConverted));
+                            this.CALLAZA_p_Items.CALLAZA_m_Item("CALLAZA_CCT1").CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sSelect);
+                        }
+                        break;
                     case "CALLAZA_CBC1":
                         if (pVal.ItemChanged)
                         {
