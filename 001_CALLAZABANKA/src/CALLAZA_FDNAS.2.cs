@@ -876,14 +876,31 @@ namespace CALLAZA.BANKA
                             ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                         }
 
-                        // The data is reloaded from the database whether or not the update failed,
-                        // so the form shows what is actually stored. The add-on settings are read
-                        // again so other forms use the new values.
-                        CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
+                        // After a successful update the data is reloaded from the database, so the
+                        // form shows what is actually stored; a failed update keeps the entered
+                        // values. The add-on settings are read again so other forms use the new
+                        // values.
+                        if (bEstablished)
+                        {
+                            CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
                         
-                        CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
+                            CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
 
-                        CALLAZA_p_Bussiness.m_GetAddOnSettings();
+                            if (CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("HOTP", CALLAZA.BANKA.CALLAZA_DEMO.CALLAZA_p_UseDemo, false))
+                            {
+                                string sQlqkovnicka1 = CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("A", CALLAZA_p_Items["CALLAZA_ESQLP"].CALLAZA_p_ValueConverted);
+
+                                CALLAZA_p_Items["CALLAZA_ESQLP"].CALLAZA_p_ValueConverted = sQlqkovnicka1;
+                                CALLAZA_p_Items["CALLAZA_ESQLP1"].CALLAZA_p_ValueConverted = sQlqkovnicka1;
+
+                                string sQlqkovnicka2 = CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("A", CALLAZA_p_Items["CALLAZA_ESAPP"].CALLAZA_p_ValueConverted);
+
+                                CALLAZA_p_Items["CALLAZA_ESAPP"].CALLAZA_p_ValueConverted = sQlqkovnicka2;
+                                CALLAZA_p_Items["CALLAZA_ESAPP1"].CALLAZA_p_ValueConverted = sQlqkovnicka2;
+                            }
+
+                            CALLAZA_p_Bussiness.m_GetAddOnSettings();
+                        }
                     }
                 }
                 else
