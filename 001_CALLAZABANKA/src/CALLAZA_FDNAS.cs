@@ -1014,12 +1014,27 @@ namespace CALLAZA.BANKA
               if (this.CALLAZA_p_Items["CALLAZA_ELOUT"].CALLAZA_p_ValueChanged) { this.CALLAZA_p_AddOn.CALLAZA_m_HandleUserLogs(); }
             }
 
-            // The form is reloaded from the database, and the add-on reloads its settings so that
-            // other code sees the saved values.
-            this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
-            this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
+            // After a successful save the form is reloaded from the database, and the add-on reloads
+            // its settings so that other code sees the saved values.
+            if (bReturn)
+            {
+              this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
+              this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
 
-            this.CALLAZA_p_Bussiness.m_GetAddOnSettings();
+              // The reloaded passwords are stored encrypted; they are decrypted as on load.
+              if (this.CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("HOTP", CALLAZA_DEMO.CALLAZA_p_UseDemo, false))
+              {
+                string s = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("A", this.CALLAZA_p_Items["CALLAZA_ESQLP"].CALLAZA_p_ValueConverted);
+                this.CALLAZA_p_Items["CALLAZA_ESQLP"].CALLAZA_p_ValueConverted = s;
+                this.CALLAZA_p_Items["CALLAZA_ESQLP1"].CALLAZA_p_ValueConverted = s;
+
+                string sa = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("A", this.CALLAZA_p_Items["CALLAZA_ESAPP"].CALLAZA_p_ValueConverted);
+                this.CALLAZA_p_Items["CALLAZA_ESAPP"].CALLAZA_p_ValueConverted = sa;
+                this.CALLAZA_p_Items["CALLAZA_ESAPP1"].CALLAZA_p_ValueConverted = sa;
+              }
+
+              this.CALLAZA_p_Bussiness.m_GetAddOnSettings();
+            }
           }
         }
         else
