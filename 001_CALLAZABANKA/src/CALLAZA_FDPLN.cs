@@ -887,7 +887,7 @@ namespace CALLAZA.BANKA
                                                                         catch (Exception exMail)
                                                                         {
                                                                             iFailed++;
-                                                                            htErrors.Add(drMail[0].ToString(), exMail.Message);
+                                                                            htErrors[drMail[0].ToString()] = exMail.Message;
                                                                         }
                                                                     }
 
@@ -1114,8 +1114,15 @@ namespace CALLAZA.BANKA
                         break;
                 }
             }
-            catch
+            catch (Exception e)
             {
+                CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
+                if (callaza_i_sSeriesPD == "" && callaza_i_sSeries != "")
+                {
+                    string sSelect = callaza_i_sSelectDeleteBABO1.Replace("callaza_parameter1", callaza_i_sSeries);
+                    sSelect = sSelect.Replace("callaza_parameter2", "0");
+                    CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSelect);
+                }
             }
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
         }
@@ -3351,7 +3358,9 @@ namespace CALLAZA.BANKA
                             callaza_i_dtMatrixFakt.Rows[iRow - 1]["S_Spr"] = "N";
                             callaza_l_sRetez = callaza_l_sRetez + " " + callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col0", iRow) + "[" + callaza_i_sErrMsg.Replace("\n", ";").TrimStart(new char[] { ';' }) + "]";
                         }
-                        else if (bNelzeEditovat)
+                        else if (_bVerifyIBAN
+                            && callaza_i_sboMatrixFakt.CommonSetting.GetCellFontColor(iRow
+                            , _iColumnIBAN) == _iColorR)
                         {
                             sBadIBAN = sBadIBAN + " " +
                                 callaza_i_clsMatrixFakt.CALLAZA_m_GetCellValue("Col0", iRow);
@@ -3471,7 +3480,8 @@ namespace CALLAZA.BANKA
                     callaza_i_htRptParams, _sRptExportFile);
             }
             catch (Exception e) {
-                throw e;
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName +
+                    ".CALLAZA_m_ThreadTlac: " + e.Message, 1, "", "", "");
             }
             finally {
                 if (callaza_l_clsReview != null) {
