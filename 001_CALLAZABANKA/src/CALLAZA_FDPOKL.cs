@@ -842,6 +842,12 @@ namespace CALLAZA.BANKA
                                                                 break;
                                                             }
                                                         }
+                                                        else
+                                                        {
+                                                            callaza_l_bWriteSUBSUCC = false;
+                                                            callaza_i_clsAddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_clsRC.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                                                            break;
+                                                        }
                                                         #endregion
                                                     }
                                                 }
