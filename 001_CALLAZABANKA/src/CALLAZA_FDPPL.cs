@@ -383,7 +383,7 @@ namespace CALLAZA.BANKA {
 																	}
 																} catch(Exception e) {
 																	callaza_l_iErrorSentCount++;
-																	callaza_l_htError.Add(callaza_l_drRow[0].ToString(), e.Message);
+																	callaza_l_htError[callaza_l_drRow[0].ToString()] = e.Message;
 																};																
 															} // foreach (DataRow callaza_l_drRow in _dtRptExport.Select("EMAIL<>''")) {
 															callaza_i_sErrMsg = "";
@@ -446,7 +446,13 @@ namespace CALLAZA.BANKA {
 						} // if (CALLAZA_m_Test()) {...
 					} // if (callaza_l_bError) {...
 				} // if (pVal.ItemUID == "3") {...
-			} catch {
+			} catch (Exception e) {
+				CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
+				if (callaza_i_sSeries != "") {
+					string callaza_l_SQSKLLB = callaza_i_sSelectDeleteBABO1.Replace("callaza_parameter1", callaza_i_sSeries);
+					callaza_l_SQSKLLB = callaza_l_SQSKLLB.Replace("callaza_parameter2", "0");
+					CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_SQSKLLB);
+				}
 			}
 			base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
 
@@ -1141,6 +1147,11 @@ namespace CALLAZA.BANKA {
 
 		private void CALLAZA_m_TlacPrikaz(string callaza_a_sSeries) {
 			try {
+				if (callaza_i_tPrintThread != null) {
+					while (callaza_i_tPrintThread.IsAlive) {
+						Thread.Sleep(1000);
+					}
+				}
 				_sRptExportFile = "";
 				callaza_i_sRptName = "";
 				callaza_i_sRptLocation = "";
@@ -1193,7 +1204,7 @@ namespace CALLAZA.BANKA {
 					callaza_l_clsReportView.CALLAZA_m_ShowReport(callaza_i_sRptName, callaza_i_sRptLocation, callaza_i_htRptParams, _sRptExportFile);
 				}
 			} catch (Exception e){
-				throw (e);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + e.Message, 1, "", "", "");
 			} finally {
 				if (callaza_l_clsReportView != null) {
 					callaza_l_clsReportView = null;
