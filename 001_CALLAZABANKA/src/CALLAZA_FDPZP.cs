@@ -578,7 +578,16 @@ namespace CALLAZA.BANKA
                         break;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
+                if (callaza_i_sSeries != "")
+                {
+                    string sSQLquery = callaza_i_sSelectDeleteBABO1.Replace("callaza_parameter1", callaza_i_sSeries);
+                    sSQLquery = sSQLquery.Replace("callaza_parameter2", "0");
+                    CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSQLquery);
+                }
+            }
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
         }
 
@@ -1396,6 +1405,11 @@ namespace CALLAZA.BANKA
         {
             try
             {
+                if (callaza_i_tPrintThread != null)
+                {
+                    callaza_i_tPrintThread.Join();
+                }
+
                 _sRptExportFile = "";
 
                 callaza_i_sRptName = "";
@@ -1468,7 +1482,11 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                throw ex;
+                try
+                {
+                    CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + ex.Message);
+                }
+                catch { }
             }
             finally
             {
