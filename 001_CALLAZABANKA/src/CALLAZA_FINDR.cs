@@ -325,6 +325,7 @@ namespace CALLAZA.BANKA
                                 }
                             }
                             callaza_i_bMtxOK = true;
+                        }
                           
                             // The language-specific title and type columns are removed so the grid
                             // fill below gets only data columns.
@@ -352,7 +353,10 @@ namespace CALLAZA.BANKA
                             {
                                 dt.Columns.Remove("ColumnTypeEN");
                             }
-                        }
+                            if (dt.Columns.Contains("ColumnType"))
+                            {
+                                dt.Columns.Remove("ColumnType");
+                            }
 
                         // Runs on every search that returns rows, including the first one, after
                         // the columns are created.
