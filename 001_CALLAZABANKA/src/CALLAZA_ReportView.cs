@@ -92,6 +92,7 @@ namespace CALLAZA.BANKA
         /// </summary>
         public void CALLAZA_m_ShowReport(string callaza_a_sNameRpt, string callaza_a_sLocation, Hashtable callaza_a_htParams, DataSet callaza_a_dsInputData, bool callaza_a_bSetConnectionInfo, bool callaza_a_bSetDataSourceDataSet, string callaza_a_sFilePath, string a_sExportFile)
         {
+            ReportDocument cryRpt = null;
             try
             {
                 // A report needs either a configured report user or integrated security; a caller
@@ -119,7 +120,6 @@ namespace CALLAZA.BANKA
                         sFilePath = CALLAZA_p_AddOn.CALLAZA_p_RptDirectoryPath + callaza_a_sNameRpt + CALLAZA_p_AddOn.CALLAZA_p_RptExtension;
                     }
 
-                    ReportDocument cryRpt;
                     cryRpt = new ReportDocument();
                     cryRpt.Load(sFilePath);
 
@@ -343,6 +343,7 @@ namespace CALLAZA.BANKA
                         // alive as ReportSource.
                         cryRpt.Dispose();
                         cryRpt.Close();
+                        cryRpt = null;
                         GC.Collect();
                     }
                     else
@@ -378,6 +379,12 @@ namespace CALLAZA.BANKA
                 {
                     callaza_i_crCrystalReportViewer.Dispose();
                     callaza_i_crCrystalReportViewer = null;
+                }
+                if (cryRpt != null)
+                {
+                    cryRpt.Close();
+                    cryRpt.Dispose();
+                    cryRpt = null;
                 }
             }
         }
