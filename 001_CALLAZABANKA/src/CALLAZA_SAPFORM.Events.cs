@@ -107,7 +107,7 @@ namespace CALLAZA.BANKA
                                                     // also not itself one of the partner codes, so a
                                                     // partner that is already shown is never added
                                                     // twice.
-                                                    if (!alReal.Contains(alOut[i1]) && !alReal.Contains(alOut[i1]))
+                                                    if (!alReal.Contains(alOut[i1]) && !callaza_i_alConnBP.Contains(alOut[i1]))
                                                     {
                                                         callaza_i_alConnBP.Add(alOut[i1]);
                                                         // The flag stays set until the viewer form closes,
@@ -162,9 +162,9 @@ namespace CALLAZA.BANKA
                                 // The numbering check is skipped while a find key is set.
                                 if (callaza_i_sFindKey == "")
                                 {
-                                    // Mode 0 is the add mode of the UI API form modes; only the
-                                    // first item, the OK button, is checked.
-                                    if (pVal.FormMode == 0 && pVal.ItemUID == "1" &&
+                                    // Only the add mode of the UI API form modes is checked; only
+                                    // the first item, the OK button, is checked.
+                                    if (pVal.FormMode == (int)BoFormMode.fm_ADD_MODE && pVal.ItemUID == "1" &&
                                         !CALLAZA_m_IsMyPoklDocNum(pVal.FormUID, out sPrType))
                                     {
                                         BubbleEvent = false;
