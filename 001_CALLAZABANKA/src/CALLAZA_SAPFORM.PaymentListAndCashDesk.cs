@@ -451,13 +451,15 @@ namespace CALLAZA.BANKA
                 // unfrozen.
                 sboForm.Items.Item("9").Click();
                 sboForm.Items.Item("12").Click();
-                // If anything above throws, the catch block is left empty and this unfreeze is
-                // skipped.
-                sboForm.Freeze(false);
             }
-            catch
+            catch (Exception e)
             {
-                //nic vcetne FREEZE !
+                CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
+            }
+            finally
+            {
+                // The form is unfrozen here, so it is unfrozen even when anything above throws.
+                sboForm.Freeze(false);
             }
         }
 
