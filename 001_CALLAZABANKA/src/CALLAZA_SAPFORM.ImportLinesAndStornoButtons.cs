@@ -154,6 +154,7 @@ namespace CALLAZA.BANKA
                         callaza_l_sErrMsg += " (" + callaza_l_sFormat + ")";
                     
                     callaza_i_clsAddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_sErrMsg,1);
+                    return null;
                 }
                 
             }
@@ -193,6 +194,7 @@ namespace CALLAZA.BANKA
             try
             {
                 callaza_l_boForm.Freeze(true);
+                callaza_i_sNumOsdh = callaza_l_boForm.DataSources.DBDataSources.Item("OITR").GetValue("ReconNum", 0);
 
                 Item callaza_l_itOk;
                 callaza_l_itOk = callaza_l_boForm.Items.Add("CALLAZA_BZAP", BoFormItemTypes.it_BUTTON);
@@ -202,10 +204,12 @@ namespace CALLAZA.BANKA
                 callaza_l_itOk.Width = callaza_l_boForm.Items.Item("120000002").Width;
                 callaza_l_itOk.Height = callaza_l_boForm.Items.Item("120000002").Height;
                 ((Button)callaza_l_itOk.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateZapButton_01");
-                callaza_l_boForm.Freeze(false);
-                callaza_i_sNumOsdh = callaza_l_boForm.DataSources.DBDataSources.Item("OITR").GetValue("ReconNum", 0);
             }
             catch { }
+            finally
+            {
+                callaza_l_boForm.Freeze(false);
+            }
         }
 
         private void CALLAZA_m_CreateStornoButton(ref ItemEvent pVal)
@@ -226,9 +230,12 @@ namespace CALLAZA.BANKA
                     callaza_l_itOk.Left = callaza_l_boForm.Items.Item("10000330").Left - callaza_l_itOk.Width - left;
                     callaza_l_itOk.Height = callaza_l_boForm.Items.Item("10000330").Height;
                     ((Button)callaza_l_itOk.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateStornoButton_01");
-                    callaza_l_boForm.Freeze(false);
                 }
                 catch { }
+                finally
+                {
+                    callaza_l_boForm.Freeze(false);
+                }
             }
         }
 
