@@ -384,10 +384,11 @@ namespace CALLAZA.BANKA
                     callaza_oPaymentsNEW.TransferSum = callaza_oPaymentsTMP.TransferSum;
                     callaza_oPaymentsNEW.CheckAccount = callaza_oPaymentsTMP.CheckAccount;
 
-                    // Check and card lines are copied only when the source has more than one line;
-                    // the first line of the new object is written with the current line at 0, and
-                    // Add is called before each further line.
-                    if (callaza_oPaymentsTMP.Checks != null && callaza_oPaymentsTMP.Checks.Count > 1)
+                    // Check and card lines are copied when the source has more than one line or its
+                    // only line holds a sum (a payment without checks or cards still has one empty
+                    // line); the first line of the new object is written with the current line at 0,
+                    // and Add is called before each further line.
+                    if (callaza_oPaymentsTMP.Checks != null && (callaza_oPaymentsTMP.Checks.Count > 1 || callaza_oPaymentsTMP.Checks.CheckSum != 0))
                     {
                         for (int callaza_iIndex = 0; callaza_iIndex < callaza_oPaymentsTMP.Checks.Count; callaza_iIndex++)
                         {
@@ -400,7 +401,7 @@ namespace CALLAZA.BANKA
                             callaza_oPaymentsNEW.Checks.CheckSum = callaza_oPaymentsTMP.Checks.CheckSum;
                         }
                     }
-                    if (callaza_oPaymentsTMP.CreditCards != null && callaza_oPaymentsTMP.CreditCards.Count > 1)
+                    if (callaza_oPaymentsTMP.CreditCards != null && (callaza_oPaymentsTMP.CreditCards.Count > 1 || callaza_oPaymentsTMP.CreditCards.CreditSum != 0))
                     {
                         for (int callaza_iIndex = 0; callaza_iIndex < callaza_oPaymentsTMP.CreditCards.Count; callaza_iIndex++)
                         {
