@@ -90,10 +90,13 @@ namespace CALLAZA.BANKA
                         }
                     }
 
-                    // The caller link is cleared after every event from this caller form, whether
-                    // or not a choice was made, so later list events from other forms are not
-                    // routed here.
-                    CALLAZA_p_CallerForm = null;
+                    // The caller link is cleared after an accepted choice and after events from
+                    // this caller form other than the matrix, so later list events from other
+                    // forms are not routed here.
+                    if (lSetCode ? BubbleEvent : pVal.ItemUID != "7")
+                    {
+                        CALLAZA_p_CallerForm = null;
+                    }
                 }
             }
         }
@@ -321,6 +324,8 @@ namespace CALLAZA.BANKA
             }
             catch
             {
+                // Only the button's adding can throw here, after the form was frozen.
+                lForm.Freeze(false);
             }
         }
         /// <summary>
