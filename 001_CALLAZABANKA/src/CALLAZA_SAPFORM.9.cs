@@ -25,6 +25,9 @@ namespace CALLAZA.BANKA
             {
                 callaza_l_oboFormSAP.Freeze(true);
 
+                // The reconciliation number is read while the form is open and kept for later use.
+                callaza_i_sNumOsdh = callaza_l_oboFormSAP.DataSources.DBDataSources.Item("OITR").GetValue("ReconNum", 0);
+
                 Item callaza_l_objectbutton = callaza_l_oboFormSAP.Items.Add("CALLAZA_BZAP", BoFormItemTypes.it_BUTTON);
 
                 callaza_l_objectbutton.Top = callaza_l_oboFormSAP.Items.Item("120000002").Top;
@@ -37,17 +40,13 @@ namespace CALLAZA.BANKA
                 callaza_l_objectbutton.Height = callaza_l_oboFormSAP.Items.Item("120000002").Height;
                 //***
                 ((Button)callaza_l_objectbutton.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateZapButton_01");
-
-                callaza_l_oboFormSAP.Freeze(false);
-
-                // The reconciliation number is read while the form is open and kept for later use.
-                callaza_i_sNumOsdh = callaza_l_oboFormSAP.DataSources.DBDataSources.Item("OITR").GetValue("ReconNum", 0);
             }
             catch (Exception)
             {
             }
             finally
             {
+                callaza_l_oboFormSAP.Freeze(false);
             }
         }
         //--------------------------------------------------------------------------------
@@ -73,14 +72,13 @@ namespace CALLAZA.BANKA
                     callaza_l_objectbutton.Height = callaza_l_oboFormSAP.Items.Item("10000330").Height;
                     //***
                     ((Button)callaza_l_objectbutton.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateStornoButton_01");
-
-                    callaza_l_oboFormSAP.Freeze(false);
                 }
                 catch (Exception)
                 {
                 }
                 finally
                 {
+                    callaza_l_oboFormSAP.Freeze(false);
                 }
             }
         }
@@ -565,9 +563,10 @@ namespace CALLAZA.BANKA
                     callaza_l_oboPaymentCV.TransferAccount = callaza_l_oboPaymentVP.TransferAccount;
                     callaza_l_oboPaymentCV.TransferSum = callaza_l_oboPaymentVP.TransferSum;
                     callaza_l_oboPaymentCV.CheckAccount = callaza_l_oboPaymentVP.CheckAccount;
-                    // Check lines are copied only when the receipt has more than one. Line 0
+                    // Check lines are copied when the receipt has more than one or its only line
+                    // holds a sum (a receipt without checks still has one empty line). Line 0
                     // already exists on a new object, so lines are added only from index 1.
-                    if ((callaza_l_oboPaymentVP.Checks != null) && (callaza_l_oboPaymentVP.Checks.Count > 1))
+                    if ((callaza_l_oboPaymentVP.Checks != null) && (callaza_l_oboPaymentVP.Checks.Count > 1 || callaza_l_oboPaymentVP.Checks.CheckSum != 0))
                     {
                         for (int callaza_l_nCurrentLine = 0; callaza_l_nCurrentLine < callaza_l_oboPaymentVP.Checks.Count; callaza_l_nCurrentLine++)
                         {
@@ -582,7 +581,7 @@ namespace CALLAZA.BANKA
                             callaza_l_oboPaymentCV.Checks.CheckSum = callaza_l_oboPaymentVP.Checks.CheckSum;
                         }
                     }
-                    if ((callaza_l_oboPaymentVP.CreditCards != null) && (callaza_l_oboPaymentVP.CreditCards.Count > 1))
+                    if ((callaza_l_oboPaymentVP.CreditCards != null) && (callaza_l_oboPaymentVP.CreditCards.Count > 1 || callaza_l_oboPaymentVP.CreditCards.CreditSum != 0))
                     {
                         for (int callaza_l_nCurrentLine = 0; callaza_l_nCurrentLine < callaza_l_oboPaymentVP.CreditCards.Count; callaza_l_nCurrentLine++)
                         {
