@@ -133,7 +133,11 @@ namespace CALLAZA.BANKA
                 ((Button)button.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateImportButton_01");
                 form.Freeze(false);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                form.Freeze(false);
+                callaza_i_clsAddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "OK", "", "");
+            }
         }
 
         /// <summary>
