@@ -156,7 +156,9 @@ namespace CALLAZA.BANKA
                 callaza_l_sboForm.Freeze(false);
             }
             catch
-            { }
+            {
+                callaza_l_sboForm.Freeze(false);
+            }
         }
         /// <summary>
         /// Metóda otvorí dialógové okno pre výber súboru (súbory s koncovkou .csv). 
