@@ -160,6 +160,7 @@ namespace CALLAZA.BANKA
                     callaza_l_sVerifyErrMess = callaza_l_sRow + ":" + (callaza_a_iLine + (callaza_a_bHeadRow == true ? 2 : 1)).ToString() + "|" + callaza_a_sLine + "| ";
                     callaza_l_sVerifyErrMess += " (" + callaza_l_sCol + ")";
                     CALLAZA_p_SboApplication.MessageBox(callaza_l_sVerifyErrMess, 1, "", "", "");
+                    return null;
                 }
             }
             catch (Exception ex)
@@ -218,6 +219,9 @@ namespace CALLAZA.BANKA
                 // drawn one by one.
                 callaza_l_sboForm.Freeze(true);
 
+                // The reconciliation number is read from row 0 of OITR before the button is added.
+                callaza_i_sNumOsdh = callaza_l_sboForm.DataSources.DBDataSources.Item("OITR").GetValue("ReconNum", 0);
+
                 Item callaza_l_itZAP = callaza_l_sboForm.Items.Add("CALLAZA_BZAP", BoFormItemTypes.it_BUTTON);
                 callaza_l_itZAP.Top = callaza_l_sboForm.Items.Item("120000002").Top;
                 // The gap between the two existing buttons is reused. For example, with 120000001
@@ -230,13 +234,13 @@ namespace CALLAZA.BANKA
                 callaza_l_itZAP.Height = callaza_l_sboForm.Items.Item("120000002").Height;
 
                 ((Button)callaza_l_itZAP.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateZapButton_01");
-                callaza_l_sboForm.Freeze(false);
-
-                // The reconciliation number is read from row 0 of OITR once the button exists.
-                callaza_i_sNumOsdh = callaza_l_sboForm.DataSources.DBDataSources.Item("OITR").GetValue("ReconNum", 0);
             }
             catch
             { }
+            finally
+            {
+                callaza_l_sboForm.Freeze(false);
+            }
         }
 
         private void CALLAZA_m_CreateStornoButton(ref ItemEvent pVal)
@@ -263,10 +267,13 @@ namespace CALLAZA.BANKA
                     callaza_l_itSTF.Height = callaza_l_sboForm.Items.Item("10000330").Height;
 
                     ((Button)callaza_l_itSTF.Specific).Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateStornoButton_01");
-                    callaza_l_sboForm.Freeze(false);
                 }
                 catch
                 { }
+                finally
+                {
+                    callaza_l_sboForm.Freeze(false);
+                }
             }
         }
 
