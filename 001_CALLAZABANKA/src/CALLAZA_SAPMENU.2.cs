@@ -2504,8 +2504,8 @@ namespace CALLAZA.BANKA
         /// </summary>
         private void CALLAZA_m_ThreadTlac()
         {
-            // This runs on the worker thread. An exception rethrown here is unhandled on that
-            // thread and can end the process.
+            // This runs on the worker thread. Errors are reported here, because an exception left
+            // unhandled on that thread can end the process.
             try
             {
                 CALLAZA_ReportView callaza_l_rpReport = new CALLAZA_ReportView(CALLAZA_p_AddOn);
@@ -2513,7 +2513,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception callaza_a_e)
             {
-                throw callaza_a_e;
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".CALLAZA_m_ThreadTlac: " + callaza_a_e.Message);
             }
         }
     }
