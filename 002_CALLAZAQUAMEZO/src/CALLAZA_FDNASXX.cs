@@ -917,14 +917,18 @@ namespace CALLAZA.QUAMEZO
                         this.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted,
                         this.CALLAZA_p_ItemsChanged,
                         this.CALLAZA_p_AdditiveValues);
-                    this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
-                    this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
                     if (callaza_l_rsUpdate.CALLAZA_p_IsError)
                     {
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rsUpdate.CALLAZA_p_ErrorDescription);
                     }
                     else
                     {
+                        this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
+                        this.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
+                        string callaza_l_sRP = this.CALLAZA_p_Items.Item("CALLAZA_ERPTP").CALLAZA_p_ValueConverted;
+                        callaza_l_sRP = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_l_sRP);
+                        this.CALLAZA_p_Items.Item("CALLAZA_ERPTP").CALLAZA_p_ValueConverted = callaza_l_sRP;
+                        this.CALLAZA_p_Items.Item("CALLAZA_ERPTP1").CALLAZA_p_ValueConverted = callaza_l_sRP;
                         ComboBox callaza_l_cbC = this.CALLAZA_p_Items.Item("CALLAZA_CVYB").CALLAZA_p_SboComboBox;
                         this.CALLAZA_m_SetItemValidValuesDB(callaza_l_cbC, callaza_i_sSelectVV_Logins.Replace("callaza_parameter1", callaza_i_sNewUser).Replace("callaza_parameter2", this.CALLAZA_p_SboCompany.CompanyDB), true);
                     }
