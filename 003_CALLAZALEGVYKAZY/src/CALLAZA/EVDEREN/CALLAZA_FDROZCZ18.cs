@@ -665,9 +665,9 @@ namespace CALLAZA.EVDEREN
             }
             catch (Exception errMsg)
             {
-                // This exception is raised on the worker thread, so it escapes no handler of the
-                // form.
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + errMsg.Message);
+                // This runs on the worker thread, where no handler of the form can catch it, so the
+                // error is shown in a message box.
+                base.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + errMsg.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -822,7 +822,7 @@ namespace CALLAZA.EVDEREN
                             // 5 the inputs for asset columns 1 and 2, and column 6 the input for
                             // the liability sum. These indexes follow the SELECT order of the
                             // stored procedure.
-                            foreach (int iRiadok in callaza_arRiadky)
+                            foreach (object iRiadok in callaza_arRiadky)
                             {
                                 // vynulovanie
                                 dbSum = 0;
