@@ -1411,9 +1411,9 @@ namespace CALLAZA.LEGVYKAZY
                     // eight characters throws here.
                     sDatum = sDatum.Substring(4, 4) + sDatum.Substring(2, 2) + sDatum.Substring(0, 2);
 
-                    // This replaces the placeholder in the stored template field itself, not in a
-                    // copy. Once it has run, the template no longer contains @CALLAZA_DTA.
-                    this.callaza_i_sInsertIBAN = this.callaza_i_sInsertIBAN.Replace("@CALLAZA_DTA", sDatum.Replace("'", "''"));
+                    // This replaces the placeholder in a local copy of the stored template, so the
+                    // template keeps @CALLAZA_DTA for later runs.
+                    string sInsertIBANDta = this.callaza_i_sInsertIBAN.Replace("@CALLAZA_DTA", sDatum.Replace("'", "''"));
                     // Existing IBAN rows are deleted before any insert, so the table holds only
                     // the current list. The delete runs only when the file and the partner query
                     // both have rows.
@@ -1430,7 +1430,7 @@ namespace CALLAZA.LEGVYKAZY
                         {
                             // Every value is apostrophe-doubled before substitution, because the
                             // template puts the values inside SQL string literals.
-                            sInsert = callaza_i_sInsertIBAN.Replace("@CALLAZA_ICDPH", sIC.Replace("'", "''"));
+                            sInsert = sInsertIBANDta.Replace("@CALLAZA_ICDPH", sIC.Replace("'", "''"));
                             sInsert = sInsert.Replace("@CALLAZA_ICO", dr["ICO"].ToString().Replace("'", "''"));
                             sInsert = sInsert.Replace("@CALLAZA_IBAN", dr["IBAN"].ToString().Replace("'", "''"));
                             sInsert = sInsert.Replace("@CALLAZA_NAZS", dr["NAZOV_SUBJEKTU"].ToString().Replace("'", "''"));
@@ -1455,7 +1455,7 @@ namespace CALLAZA.LEGVYKAZY
                     sDatum = dsData.Tables["ZoznamPlatitDPHsOUD"].Rows[0]["DatumAktualizacieZoznamu"].ToString();
                     sDatum = sDatum.Substring(4, 4) + sDatum.Substring(2, 2) + sDatum.Substring(0, 2);
 
-                    this.callaza_i_sInsertOUD = this.callaza_i_sInsertOUD.Replace("@CALLAZA_DTA", sDatum.Replace("'", "''"));
+                    string sInsertOUDDta = this.callaza_i_sInsertOUD.Replace("@CALLAZA_DTA", sDatum.Replace("'", "''"));
                     // The OUD rows get the same treatment as the IBAN rows above: delete all, then
                     // insert only matching partners.
                     this.CALLAZA_m_GetDataSupply(this.callaza_i_sDeleteOUD);
@@ -1466,7 +1466,7 @@ namespace CALLAZA.LEGVYKAZY
 
                         if (sIC != "" && dtBloGNames.Select("LicTradNum='" + sIC.Replace("'", "''") + "'").GetLength(0) > 0)
                         {
-                            sInsert = callaza_i_sInsertOUD.Replace("@CALLAZA_ICDPH", sIC.Replace("'", "''"));
+                            sInsert = sInsertOUDDta.Replace("@CALLAZA_ICDPH", sIC.Replace("'", "''"));
                             sInsert = sInsert.Replace("@CALLAZA_ICO", dr["ICO"].ToString().Replace("'", "''"));
                             sInsert = sInsert.Replace("@CALLAZA_IBAN", dr["IBAN"].ToString().Replace("'", "''"));
                             sInsert = sInsert.Replace("@CALLAZA_NAZS", dr["NAZOV_SUBJEKTU"].ToString().Replace("'", "''"));
@@ -1522,10 +1522,10 @@ namespace CALLAZA.LEGVYKAZY
                             if (m_VerifyBankSK8180(out sErrMsgLocal))
                             {
                                 // A partner can appear on several result rows, so codes are made
-                                // distinct. Only the OUD of the first row per partner is used.
+                                // distinct. The OUD of the partner's first row that has one is used.
                                 foreach (object anOUD in drOUD.Select(row => row["CardCode"]).Distinct())
                                 {
-                                    drOUD = callaza_lclsResultSP.CALLAZA_p_ResultTable.Select("CardCode='" + anOUD.ToString().Replace("'", "''") + "'");
+                                    drOUD = callaza_lclsResultSP.CALLAZA_p_ResultTable.Select("CardCode='" + anOUD.ToString().Replace("'", "''") + "' AND OUD<>''");
                                     // Failures of a single partner are not reported here. Only
                                     // successful additions raise iSK8180.
                                     m_DoplnOUD(drOUD[0]["CardCode"].ToString(), drOUD[0]["OUD"].ToString(), ref iSK8180, out sErrMsgLocal);
