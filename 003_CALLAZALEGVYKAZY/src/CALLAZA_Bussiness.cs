@@ -711,6 +711,7 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GetHelp_01");
 					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+					return;
 				}
 
 				DataRow[] dr = dataset.Tables["item"].Select("uid='" + callaza_a_sItemName + "'");
@@ -1428,7 +1429,7 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 foreach (var item in drCol.AsEnumerable().Select(row => row["CardCode"]).Distinct())
                                 {
-                                    DataRow[] drOUD = callaza_t_ResultSP.CALLAZA_p_ResultTable.Select("CardCode='" + item.ToString() + "'");
+                                    DataRow[] drOUD = callaza_t_ResultSP.CALLAZA_p_ResultTable.Select("CardCode='" + item.ToString() + "' AND OUD<>''");
                                     m_DoplnOUD(drOUD[0]["CardCode"].ToString(), drOUD[0]["OUD"].ToString(), ref callaza_t_iOUD, out callaza_i_sErrMsg);
                                 }
                             }
