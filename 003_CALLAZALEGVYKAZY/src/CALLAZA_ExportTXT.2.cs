@@ -81,10 +81,10 @@ namespace CALLAZA.LEGVYKAZY
 					//hodnoty riadku
 					for(int i = 0; i < dataRow.ItemArray.Length; i++)
 					{
-						// The separator is only added once the line is non-empty, so leading empty
-						// values add no separator and the column count shifts; for example values
-						// "", "A", "B" with ";" give "A;B", not ";A;B".
-						if(callaza_loc_sReport.Length > 0)
+						// The separator is added before every column except the first, so empty
+						// values keep their position; for example values "", "A", "B" with ";"
+						// give ";A;B".
+						if(i > 0)
 						{
 							callaza_loc_sReport = callaza_loc_sReport + callaza_a_sSeparator;
 						}
