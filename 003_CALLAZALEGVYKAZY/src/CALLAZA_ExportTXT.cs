@@ -50,7 +50,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_loc_sText = "";
                     for (int i = 0; i < drExport.ItemArray.Length; i++)
                     {
-                        if (callaza_loc_sText.Length > 0)
+                        if (i > 0)
                         {
                             callaza_loc_sText += callaza_a_sSeparator;
                         }
