@@ -190,11 +190,11 @@ namespace CALLAZA.LEGVYKAZY
 
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK") // rozpad
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK") && pVal.ItemUID.Length >= 12) // rozpad
                     {
                         // The two characters after the prefix are the return line number, which
                         // the CALLAZA_FZDDPH form reads through CALLAZA_p_Riadok.
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);    
                     }
                     else
@@ -551,13 +551,13 @@ namespace CALLAZA.LEGVYKAZY
                 foreach (CALLAZA_Item callaza_i_Item in this.CALLAZA_p_Items)
                 {
                     // Only items whose UID contains "CALLAZA_EK" are return lines taking part in
-                    // the recalculation. Sign items among them, the ones containing "Z", are
+                    // the recalculation. Sign items among them, the ones ending in "Z", are
                     // stored as -1 or 1 instead of "+" or "-".
                     if (callaza_i_Item.CALLAZA_p_SboItem.UniqueID.IndexOf("CALLAZA_EK") > -1)
                     {
                         DataRow drValue = callaza_i_dtValuesItemsOld.NewRow();
                         drValue["ItemUID"] = callaza_i_Item.CALLAZA_p_SboItem.UniqueID;
-                        if (callaza_i_Item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_i_Item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             drValue["Value"] = (callaza_i_Item.CALLAZA_p_ValueConverted == "-") ? -1 : 1;
                         }
@@ -589,6 +589,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_i_sValueINZ = string.Empty;
             double callaza_i_dValueOUT;
             bool callaza_i_bDisableNullItem = false;
+            bool callaza_i_bFrozen = false;
 
             try
             {
@@ -607,6 +608,7 @@ namespace CALLAZA.LEGVYKAZY
                         // Freezing the form stops it redrawing on every value the recalculation
                         // writes; it is unfrozen only after the loop ends.
                         CALLAZA_p_SboForm.Freeze(true);
+                        callaza_i_bFrozen = true;
 
                         // do zoznamu vstupu pridaj vstupnu polozku
                         alItems.Add(callaza_a_sItemUID);
@@ -654,16 +656,16 @@ namespace CALLAZA.LEGVYKAZY
                                                 // whose UID is the amount's UID plus "Z". When the
                                                 // input is already the sign item, the suffix is not
                                                 // added again.
-                                                callaza_i_sValueINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + sItemUID.ToString() + ((sItemUID.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString();
+                                                callaza_i_sValueINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + sItemUID.ToString() + ((sItemUID.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString();
                                                 callaza_i_sVzorec = callaza_i_sVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaPreVzorec(callaza_i_sValueINZ));
                                             }
 
                                             callaza_i_sVzorec = callaza_i_sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaPreVzorec(callaza_i_sValueIN));
-                                            callaza_i_sVzorec = callaza_i_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaPreVzorec(CALLAZA_p_Items[sItemUID.ToString()].CALLAZA_p_ValueConverted));
                                             if (callaza_i_sVzorec.IndexOf("ItemINZ") > -1)
                                             {
-                                                callaza_i_sVzorec = callaza_i_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaPreVzorec(CALLAZA_p_Items[sItemUID.ToString() + ((sItemUID.ToString().IndexOf("Z") == -1) ? "Z" : "")].CALLAZA_p_ValueConverted));                                                
+                                                callaza_i_sVzorec = callaza_i_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaPreVzorec(CALLAZA_p_Items[sItemUID.ToString() + ((sItemUID.ToString().EndsWith("Z") == false) ? "Z" : "")].CALLAZA_p_ValueConverted));                                                
                                             }
+                                            callaza_i_sVzorec = callaza_i_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaPreVzorec(CALLAZA_p_Items[sItemUID.ToString()].CALLAZA_p_ValueConverted));
                                         }
 
                                         // "ItemOUTold" must be replaced before "ItemOUT" for the
@@ -732,6 +734,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
 
                         CALLAZA_p_SboForm.Freeze(false);
+                        callaza_i_bFrozen = false;
                         CALLAZA_p_SboForm.Update();
                         CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                     }
@@ -742,6 +745,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception e)
             {
+                if (callaza_i_bFrozen) { CALLAZA_p_SboForm.Freeze(false); }
                 throw e;
             }
 
