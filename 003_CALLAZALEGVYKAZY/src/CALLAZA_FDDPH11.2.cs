@@ -190,9 +190,9 @@ namespace CALLAZA.LEGVYKAZY
 				
 				if (pVal.ItemUID.Length >= 6)
 				{
-					if (pVal.ItemUID.Substring(0,6) == "CALLAZA_BK")
+					if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
 					{
-						callaza_i_sRiadok = pVal.ItemUID.Substring(6,2);
+						callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
 						CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
 					}
 					else
@@ -563,7 +563,7 @@ namespace CALLAZA.LEGVYKAZY
 		private void CALLAZA_m_NacitanieHodnot()
 		{
 			// Builds the snapshot of all "CALLAZA_EK" items that the recalculation compares
-			// against. Items whose UID contains "Z" are stored as -1 when their value is "-" and
+			// against. Items whose UID ends with "Z" are stored as -1 when their value is "-" and
 			// as 1 otherwise. All other items are stored as their converted text.
 			try
 			{
@@ -579,7 +579,7 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						callaza_l_drRow	= callaza_i_dtValuesItemsOld.NewRow();
 						callaza_l_drRow["ItemUID"] = callaza_l_itmItem.CALLAZA_p_SboItem.UniqueID;
-						if (callaza_l_itmItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+						if (callaza_l_itmItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
 						{	callaza_l_drRow["Value"] = (callaza_l_itmItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1);	}
 						else
 						{	callaza_l_drRow["Value"] = callaza_l_itmItem.CALLAZA_p_ValueConverted;						}
@@ -624,6 +624,8 @@ namespace CALLAZA.LEGVYKAZY
 					// The form is frozen during the cascade so that many item writes redraw only
 					// once. It is unfrozen and updated after the loop.
 					CALLAZA_p_SboForm.Freeze(true);
+					try
+					{
 					
 					callaza_l_arrItemsINChange.Add(callaza_a_sItemUID);
 					
@@ -663,7 +665,7 @@ namespace CALLAZA.LEGVYKAZY
 										// no snapshot row.
 										if (callaza_l_sVzorecOUTZ.IndexOf("ItemINZold") > -1)
 										{
-											callaza_l_sVzorecINZold	= callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemINChange.ToString() + (callaza_l_oItemINChange.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+											callaza_l_sVzorecINZold	= callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemINChange.ToString() + (callaza_l_oItemINChange.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
 											callaza_l_sVzorecOUTZ	= callaza_l_sVzorecOUTZ.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sVzorecINZold));
 										}
 										// The order of the replacements matters because the
@@ -671,9 +673,9 @@ namespace CALLAZA.LEGVYKAZY
 										// both contain "ItemIN", so they must be replaced before
 										// the plain "ItemIN", or they would be half-substituted.
 										callaza_l_sVzorecOUTZ	= callaza_l_sVzorecOUTZ.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sVzorecINOUT));
-										callaza_l_sVzorecOUTZ	= callaza_l_sVzorecOUTZ.Replace("ItemIN"   , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemINChange.ToString()].CALLAZA_p_ValueConverted));
 										if (callaza_l_sVzorecOUTZ.IndexOf("ItemINZ") > -1)
-										{	callaza_l_sVzorecOUTZ	= callaza_l_sVzorecOUTZ.Replace("ItemINZ"  , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemINChange.ToString() + (callaza_l_oItemINChange.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));	}
+										{	callaza_l_sVzorecOUTZ	= callaza_l_sVzorecOUTZ.Replace("ItemINZ"  , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemINChange.ToString() + (callaza_l_oItemINChange.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));	}
+										callaza_l_sVzorecOUTZ	= callaza_l_sVzorecOUTZ.Replace("ItemIN"   , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemINChange.ToString()].CALLAZA_p_ValueConverted));
 									}
 									// "ItemOUTold" is replaced before "ItemOUT" for the same
 									// reason: the shorter name is a prefix of the longer one.
@@ -739,7 +741,9 @@ namespace CALLAZA.LEGVYKAZY
 						if (callaza_l_arrItemsINChange.Count == 0 && !callaza_l_bIsOK && callaza_i_dtValuesPtab.Select("ItemIN=''","IDRiadku").GetLength(0) > 0)
 							callaza_l_arrItemsINChange.Add("");
 					}
-					CALLAZA_p_SboForm.Freeze(false);
+					}
+					finally
+					{	CALLAZA_p_SboForm.Freeze(false);	}
 					CALLAZA_p_SboForm.Update();
 					this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);	
 				}
