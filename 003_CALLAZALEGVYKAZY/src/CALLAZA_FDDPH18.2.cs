@@ -343,12 +343,12 @@ namespace CALLAZA.LEGVYKAZY
                 // vstup do žlteného riadka
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    // Item UIDs with this prefix open the line detail form. Characters 6 and 7 of
-                    // the UID are taken as the two-digit line number, which the child form reads
-                    // through CALLAZA_p_Riadok.
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    // Item UIDs with this prefix open the line detail form. The two characters
+                    // after the prefix are taken as the two-digit line number, which the child form
+                    // reads through CALLAZA_p_Riadok.
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -929,10 +929,10 @@ namespace CALLAZA.LEGVYKAZY
                         dtResult = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + sTemplateDPH, arrParam1, out callaza_i_sErrMsg, false);
                         if (callaza_i_sErrMsg != "")
                         {
+                            callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
-
-                        if (dtResult.Columns.Contains("VYPOCET_BLOKOVANY"))
+                        else if (dtResult.Columns.Contains("VYPOCET_BLOKOVANY"))
                         {
                             if (dtResult.Rows.Count > 0 && dtResult.Select("VYPOCET_BLOKOVANY=1").Length > 0)
                             {
@@ -1012,7 +1012,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 
                         this.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,
                             CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
@@ -1286,10 +1286,9 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         DataRow drNewRow = callaza_i_dtValuesItemsOld.NewRow();
                         drNewRow["ItemUID"] = item.CALLAZA_p_SboItem.UniqueID;
-                        // This tests for "Z" anywhere in the UID, not only at the end as
-                        // CALLAZA_m_VALIDATE_BeforeActionFALSE does. Amount UIDs must therefore
-                        // contain no "Z".
-                        if (item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        // Like CALLAZA_m_VALIDATE_BeforeActionFALSE, this tests for a "Z" at the
+                        // end of the UID.
+                        if (item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             // Sign items are stored as -1 or 1 rather than "-" or "+", so that
                             // formulas using ItemINZold or ItemOUTold can multiply by them. An
@@ -1392,7 +1391,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // own UID is used, so for example CALLAZA_EK05 and
                                                     // CALLAZA_EK05Z both resolve to CALLAZA_EK05Z.
                                                     sValueItemZoldIN = callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItemRelation.ToString()
-                                                    + (objItemRelation.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                                    + (objItemRelation.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                                     sVzorec = sVzorec.Replace("ItemINZold", sValueItemZoldIN);
                                                 }
                                                 // The order matters: "ItemINold" and "ItemINZold"
@@ -1400,16 +1399,14 @@ namespace CALLAZA.LEGVYKAZY
                                                 // shorter token would be replaced inside the longer
                                                 // ones.
                                                 sVzorec = sVzorec.Replace("ItemINold", sValueItemOldIN);
-                                                // After this, any "ItemINZ" has already become the
-                                                // value followed by "Z", so the check below only
-                                                // matches if the formula uses ItemINZ in a way the
-                                                // earlier replacement did not consume.
-                                                sVzorec = sVzorec.Replace("ItemIN", CALLAZA_p_Items[objItemRelation.ToString()].CALLAZA_p_ValueConverted);
+                                                // ItemINZ is replaced before ItemIN, because ItemIN is
+                                                // a prefix of it.
                                                 if (sVzorec.IndexOf("ItemINZ") > -1)
                                                 {
                                                     sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_p_Items[objItemRelation.ToString()
-                                                        + (objItemRelation.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                                        + (objItemRelation.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
                                                 }
+                                                sVzorec = sVzorec.Replace("ItemIN", CALLAZA_p_Items[objItemRelation.ToString()].CALLAZA_p_ValueConverted);
                                             }
                                             // As with the input tokens, "ItemOUTold" is replaced
                                             // before "ItemOUT" for the same substring reason.
