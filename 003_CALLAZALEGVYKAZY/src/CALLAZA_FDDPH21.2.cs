@@ -181,14 +181,13 @@ namespace CALLAZA.LEGVYKAZY
 
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    // "CALLAZA_BK" is ten characters, so a six-character prefix can never equal it
-                    // and this branch is not reached as written; the two characters after the
-                    // prefix would be taken as the row code passed to the child form.
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    // The two characters after the prefix are taken as the row code passed to
+                    // the child form.
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
                         // The row code is read by the child form through CALLAZA_p_Riadok, so it
                         // has to be set before CALLAZA_m_CreateForm is called.
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -751,14 +750,13 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         dt = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + sTemplateDPH, alParams, out callaza_i_sErrMsg, false);
 
-                        // On the ADO.NET path an error message is shown, but processing continues
-                        // with the returned table.
+                        // On the ADO.NET path an error message is shown and processing stops.
                         if (callaza_i_sErrMsg != "")
                         {
+                            callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
                         }
-
-                        if (dt.Columns.Contains("VYPOCET_BLOKOVANY"))
+                        else if (dt.Columns.Contains("VYPOCET_BLOKOVANY"))
                         {
                             if (dt.Rows.Count > 0)
                             {
@@ -882,7 +880,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 
                         CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
@@ -1108,7 +1106,7 @@ namespace CALLAZA.LEGVYKAZY
 
         /// <summary>
         /// Refreshes the old-value snapshot for all CALLAZA_EK items. Sign items (any UID that
-        /// contains "Z") are stored as -1 or 1, and all other items as their converted text. US
+        /// ends with "Z") are stored as -1 or 1, and all other items as their converted text. US
         /// culture is set first, so numbers are read with "." as the decimal separator.
         /// </summary>
         private void CALLAZA_m_NacitanieHodnot()
@@ -1125,7 +1123,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         dr1 = callaza_i_dtValuesItemsOld.NewRow();
                         dr1["ItemUID"] = item.CALLAZA_p_SboItem.UniqueID;
-                        if (item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             dr1["Value"] = item.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
                         }
@@ -1167,6 +1165,7 @@ namespace CALLAZA.LEGVYKAZY
             double dValNew;
 
             bool bLoop = false;
+            bool bFrozen = false;
 
             try
             {
@@ -1181,6 +1180,7 @@ namespace CALLAZA.LEGVYKAZY
                             "CALLAZA_m_LoadingBegin_03"),
                         BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    bFrozen = true;
 
                     alInput.Add(callaza_a_sItemUID);
 
@@ -1232,10 +1232,10 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             // ItemINZold reads the old sign of the input's sign
                                             // field (the UID plus "Z" unless the UID already
-                                            // contains "Z"); the value is -1 or 1.
+                                            // ends with "Z"); the value is -1 or 1.
                                             sPomZnamienko
                                                 = callaza_i_dtValuesItemsOld.Select("ItemUID='" + alElement.ToString()
-                                                                                + (alElement.ToString().IndexOf("Z") == -1
+                                                                                + (alElement.ToString().EndsWith("Z") == false
                                                                                     ? "Z"
                                                                                     : "") + "'")[0]["Value"].ToString();
                                             sSelectFinalProc = sSelectFinalProc.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(sPomZnamienko));
@@ -1243,22 +1243,19 @@ namespace CALLAZA.LEGVYKAZY
 
                                         sSelectFinalProc
                                             = sSelectFinalProc.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(sValOld));
-                                        sSelectFinalProc
-                                            = sSelectFinalProc.Replace("ItemIN",
-                                                CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[alElement.ToString()].CALLAZA_p_ValueConverted));
 
-                                        // This check runs after "ItemIN" has already been
-                                        // replaced, so any "ItemINZ" token has already been
-                                        // changed into the value followed by "Z".
                                         if (sSelectFinalProc.IndexOf("ItemINZ") > -1)
                                         {
                                             sSelectFinalProc
                                                 = sSelectFinalProc.Replace("ItemINZ",
                                                     CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[alElement.ToString()
-                                                                + (alElement.ToString().IndexOf("Z") == -1
+                                                                + (alElement.ToString().EndsWith("Z") == false
                                                                     ? "Z"
                                                                     : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        sSelectFinalProc
+                                            = sSelectFinalProc.Replace("ItemIN",
+                                                CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[alElement.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // The same ordering applies to outputs: "ItemOUTold" is
@@ -1348,8 +1345,9 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
 
-                    // Freeze(false) is skipped when an exception is thrown inside the loop.
+                    // When an exception is thrown inside the loop, the finally block unfreezes the form.
                     CALLAZA_p_SboForm.Freeze(false);
+                    bFrozen = false;
                     CALLAZA_p_SboForm.Update();
 
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -1362,6 +1360,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception callaza_a_Exception)
             {
                 throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_a_Exception.Message);
+            }
+            finally
+            {
+                if (bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
 
