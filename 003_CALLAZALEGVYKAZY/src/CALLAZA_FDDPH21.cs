@@ -640,9 +640,10 @@ namespace CALLAZA.LEGVYKAZY
               dtUDaje  = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_"+CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace+CALLAZA_p_AddOn.CALLAZA_p_AddOnCode+"_"+sTemplateDPH, arlParametersOut, out callaza_i_sErrMsg, false);
               if (callaza_i_sErrMsg!="")
               {
+                callaza_i_bReturn                   = false;
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
               }
-              if (dtUDaje.Columns.Contains("VYPOCET_BLOKOVANY") && dtUDaje.Rows.Count > 0 && 
+              else if (dtUDaje.Columns.Contains("VYPOCET_BLOKOVANY") && dtUDaje.Rows.Count > 0 && 
                   dtUDaje.Select("VYPOCET_BLOKOVANY=1").Length > 0)
               {                   
                 callaza_i_bReturn                   = false;
@@ -668,7 +669,7 @@ namespace CALLAZA.LEGVYKAZY
               CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
               CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
               CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled  = true;
-              CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+              CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
               CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 
                                                           1, 
                                                           CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
@@ -865,7 +866,7 @@ namespace CALLAZA.LEGVYKAZY
           {
             DataRow     dtrDataRow = callaza_i_dtValuesItemsOld.NewRow();
                         dtrDataRow["ItemUID"] = callaza_Item.CALLAZA_p_SboItem.UniqueID;
-            if (callaza_Item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+            if (callaza_Item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
               dtrDataRow["Value"] = ((callaza_Item.CALLAZA_p_ValueConverted == "-")?-1:1);
             else
               dtrDataRow["Value"] = callaza_Item.CALLAZA_p_ValueConverted;
@@ -926,15 +927,15 @@ namespace CALLAZA.LEGVYKAZY
                   {
                     if (sItemOld.IndexOf("ItemINZold") > -1)
                     {
-                      sItemNewAZ = callaza_i_dtValuesItemsOld.Select("ItemUID='"+objItemUID.ToString()+(objItemUID.ToString().IndexOf("Z")==-1?"Z":"")+"'")[0]["Value"].ToString();
+                      sItemNewAZ = callaza_i_dtValuesItemsOld.Select("ItemUID='"+objItemUID.ToString()+(objItemUID.ToString().EndsWith("Z")==false?"Z":"")+"'")[0]["Value"].ToString();
                       sItemOld   = sItemOld.Replace("ItemINZold", sItemNewAZ);
                     }
                     sItemOld     = sItemOld.Replace("ItemINold", sItemOldAZ);
-                    sItemOld     = sItemOld.Replace("ItemIN", CALLAZA_p_Items[objItemUID.ToString()].CALLAZA_p_ValueConverted);
                     if (sItemOld.IndexOf("ItemINZ") > -1)
                     {
-                      sItemOld   = sItemOld.Replace("ItemINZ", CALLAZA_p_Items[objItemUID.ToString()+(objItemUID.ToString().IndexOf("Z")==-1?"Z":"")].CALLAZA_p_ValueConverted);
+                      sItemOld   = sItemOld.Replace("ItemINZ", CALLAZA_p_Items[objItemUID.ToString()+(objItemUID.ToString().EndsWith("Z")==false?"Z":"")].CALLAZA_p_ValueConverted);
                     }
+                    sItemOld     = sItemOld.Replace("ItemIN", CALLAZA_p_Items[objItemUID.ToString()].CALLAZA_p_ValueConverted);
                   }
                   sItemOld       = sItemOld.Replace("ItemOUTold", sItemOldZ);
                   sItemOld       = sItemOld.Replace("ItemOUT", CALLAZA_p_Items[sItemOut].CALLAZA_p_ValueConverted);
