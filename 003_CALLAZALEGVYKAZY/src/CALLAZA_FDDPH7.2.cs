@@ -153,9 +153,9 @@ namespace CALLAZA.LEGVYKAZY
                 // detail form is opened with this form as its parent.
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, Math.Min(2, pVal.ItemUID.Length - 10));
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);
                     }
                     else
@@ -493,7 +493,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         DataRow callaza_l_Row = callaza_i_dtValuesItemsOld.NewRow();
                         callaza_l_Row["ItemUID"] = callaza_l_Item.CALLAZA_p_SboItem.UniqueID;
-                        if(callaza_l_Item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if(callaza_l_Item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             callaza_l_Row["Value"] = (callaza_l_Item.CALLAZA_p_ValueConverted == "-") ? -1 : 1;
                         }
@@ -623,21 +623,19 @@ namespace CALLAZA.LEGVYKAZY
                                             // the same UID with "Z" appended. When the IN item is
                                             // already a sign field, it is used as it is. Old signs
                                             // are stored as -1 or 1.
-                                            callaza_l_sZnamienko = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_o_A.ToString() + ((callaza_o_A.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sZnamienko = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_o_A.ToString() + ((callaza_o_A.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sZnamienko));
                                         }
 
                                         callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sINValueOld));
-                                        // After this replace, any ItemINZ token has become
-                                        // "<value>Z". The check below therefore only matches
-                                        // formulas where the token was not followed by the earlier
-                                        // replacement's text.
-                                        callaza_l_sSQL = callaza_l_sSQL.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_o_A.ToString()).CALLAZA_p_ValueConverted));
+                                        // The ItemINZ token is replaced before the shorter ItemIN
+                                        // token, so it is not consumed by that replacement.
                                         //* Nahradenie textu pre znamienko
                                         if (callaza_l_sSQL.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_o_A.ToString() + ((callaza_o_A.ToString().IndexOf("Z") == -1) ? "Z" : "")).CALLAZA_p_ValueConverted));
+                                            callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_o_A.ToString() + ((callaza_o_A.ToString().EndsWith("Z") == false) ? "Z" : "")).CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sSQL = callaza_l_sSQL.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_o_A.ToString()).CALLAZA_p_ValueConverted));
                                         #endregion
                                     }
                                     #region "Nahradenie textu ItemOUT"
