@@ -136,11 +136,9 @@ namespace CALLAZA.LEGVYKAZY
                 //-> Riadkove poloziek
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    // A 6-character substring can never equal this 10-character literal, so this
-                    // branch does not run as written.
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);
                     }
                     else
@@ -495,7 +493,7 @@ namespace CALLAZA.LEGVYKAZY
 
         /// <summary>
         /// Snapshots every CALLAZA_EK item into callaza_i_dtValuesItemsOld. Sign items (names
-        /// containing Z) are stored as -1 for "-" and 1 otherwise. Other items are stored as their
+        /// ending with Z) are stored as -1 for "-" and 1 otherwise. Other items are stored as their
         /// converted text.
         /// </summary>
         private void CALLAZA_m_NacitanieHodnot()
@@ -615,20 +613,20 @@ namespace CALLAZA.LEGVYKAZY
                                             // For a value item such as CALLAZA_EK18 the sign item
                                             // is CALLAZA_EK18Z. When the input already ends in Z
                                             // it is used as it is.
-                                            callaza_lclItemINZvalueOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + xxx.ToString() + (xxx.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_lclItemINZvalueOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + xxx.ToString() + (xxx.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_lclItemINvalue = callaza_lclItemINvalue.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(callaza_lclItemINZvalueOld));
                                         }
 
                                         callaza_lclItemINvalue = callaza_lclItemINvalue.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_lclItemINvalueOld));
-                                        // After this line no "ItemIN" text is left, so the ItemINZ
-                                        // check below never matches.
-                                        callaza_lclItemINvalue = callaza_lclItemINvalue.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(xxx.ToString()).CALLAZA_p_ValueConverted));
-
+                                        // ItemINZ is replaced before ItemIN, because ItemIN is a
+                                        // prefix of it.
                                         if (callaza_lclItemINvalue.IndexOf("ItemINZ") > -1)
                                         {
                                             callaza_lclItemINvalue = callaza_lclItemINvalue.Replace("ItemINZ", 
-                                                CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(xxx.ToString() + (xxx.ToString().IndexOf("Z") == -1 ? "Z" : "")).CALLAZA_p_ValueConverted));
+                                                CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(xxx.ToString() + (xxx.ToString().EndsWith("Z") == false ? "Z" : "")).CALLAZA_p_ValueConverted));
                                         }
+
+                                        callaza_lclItemINvalue = callaza_lclItemINvalue.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(xxx.ToString()).CALLAZA_p_ValueConverted));
                                     }
 
                                     //-> nahradenie premennej hodnotou z polozky
@@ -763,8 +761,8 @@ namespace CALLAZA.LEGVYKAZY
         }
 
         /// <summary>
-        /// Splits lines 01 to 36 into integer and decimal print fields. Zero lines are skipped, so
-        /// their old print values are not cleared.
+        /// Splits lines 01 to 36 into integer and decimal print fields. Zero lines have their print
+        /// fields cleared.
         /// </summary>
         private void CALLAZA_m_NaplnItemsLevel3()
         {
@@ -804,6 +802,11 @@ namespace CALLAZA.LEGVYKAZY
                         // Example: "125" with accuracy 2 gives "12".
                         CALLAZA_p_Items.Item("CALLAZA_E" + sItemUID + "2").CALLAZA_p_ValueConverted = callaza_lclDECvalue.Substring(0, callaza_lclDECvalue.Length < callaza_i_iTotalsAccuracy ? 
                             callaza_lclDECvalue.Length : callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items.Item("CALLAZA_E" + sItemUID + "1").CALLAZA_p_ValueConverted = string.Empty;
+                        CALLAZA_p_Items.Item("CALLAZA_E" + sItemUID + "2").CALLAZA_p_ValueConverted = string.Empty;
                     }
                 }
             }
