@@ -167,9 +167,9 @@ namespace CALLAZA.LEGVYKAZY
                 // CALLAZA_p_Riadok. Any other press of a long UID clears that key.
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BR", StringComparison.Ordinal))
                     {
-                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -550,6 +550,7 @@ namespace CALLAZA.LEGVYKAZY
             double dIzolovanaHodnota;
 
             bool bKoniec = false;
+            bool bZmrazeny = false;
 
             try
             {
@@ -566,8 +567,9 @@ namespace CALLAZA.LEGVYKAZY
                         SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
                     // The form stays frozen while the waves run, so the many item writes redraw
-                    // once. An exception skips the unfreeze in the code below and is rethrown.
+                    // once. An exception unfreezes the form in the catch block and is rethrown.
                     base.CALLAZA_p_SboForm.Freeze(true);
+                    bZmrazeny = true;
                     alHodnoty.Add(callaza_a_sItemUID);
 
                     // When a wave yields no changed items and formulas with an empty ItemIN exist,
@@ -614,33 +616,30 @@ namespace CALLAZA.LEGVYKAZY
                                     if (!oItem.ToString().Equals(string.Empty))
                                     {
                                         // Placeholders are replaced from the longest name to the
-                                        // shortest: ItemINZold, then ItemINold, then ItemIN, then
-                                        // ItemINZ. Replacing ItemIN first would corrupt the longer
-                                        // names. After ItemIN has been replaced, an "ItemINZ"
-                                        // token has already become the value followed by "Z", so
-                                        // the ItemINZ check only catches text that was not formed
-                                        // that way.
+                                        // shortest: ItemINZold, then ItemINold, then ItemINZ, then
+                                        // ItemIN. Replacing ItemIN first would corrupt the longer
+                                        // names.
                                         if (sVzorec.IndexOf("ItemINZold") > -1)
                                         {
                                             // The paired "Z" item is the input UID with "Z"
-                                            // appended, unless the UID already contains a Z. For
+                                            // appended, unless the UID already ends with a Z. For
                                             // example, CALLAZA_ER40 pairs with CALLAZA_ER40Z.
                                             sItemINZold = callaza_i_dtValuesItemsOld.Select(
                                                 "ItemUID='" + oItem.ToString() +
-                                                ((oItem.ToString().IndexOf("Z") == -1) ? "Z" : "") +
+                                                ((oItem.ToString().EndsWith("Z") == false) ? "Z" : "") +
                                                 "'")[0]["Value"].ToString();
                                             sVzorec = sVzorec.Replace("ItemINZold", CALLAZA_m_CiselnaHodnota(sItemINZold));
                                         }
 
                                         sVzorec = sVzorec.Replace("ItemINold", CALLAZA_m_CiselnaHodnota(sItemINold));
 
-                                        sVzorec = sVzorec.Replace("ItemIN", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[oItem.ToString()].CALLAZA_p_ValueConverted));
                                         if (sVzorec.IndexOf("ItemINZ") > -1)
                                         {
                                             sVzorec = sVzorec.Replace("ItemINZ",
                                                 CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[oItem.ToString() +
-                                                ((oItem.ToString().IndexOf("Z") == -1) ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                                ((oItem.ToString().EndsWith("Z") == false) ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        sVzorec = sVzorec.Replace("ItemIN", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[oItem.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // ItemOUTold is replaced before ItemOUT for the same prefix
@@ -654,14 +653,14 @@ namespace CALLAZA.LEGVYKAZY
                                     {   // Substitution zoznam premenných vo výraze
                                         if (!dr["Subst" + i.ToString()].ToString().Equals(string.Empty))
                                         {
-                                            // A Subst item's "Z" form is replaced first, and a "1"
-                                            // is appended to its value. Otherwise, replacing the
+                                            // A Subst item's "Z" form is replaced first.
+                                            // Otherwise, replacing the
                                             // bare name would leave a dangling "Z" after the
                                             // number.
                                             if (sVzorec.IndexOf(dr["Subst" + i.ToString()].ToString() + "Z") > -1)
                                             {
                                                 sVzorec = sVzorec.Replace(dr["Subst" + i.ToString()].ToString() + "Z",
-                                                    CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[dr["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                    CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[dr["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                             }
                                             sVzorec = sVzorec.Replace(dr["Subst" + i.ToString()].ToString(),
                                                 CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[dr["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted));
@@ -676,9 +675,9 @@ namespace CALLAZA.LEGVYKAZY
 
                                     // Both values are parsed with Double.Parse under the culture
                                     // that CALLAZA_m_NacitanieHodnot set to US. The result is
-                                    // compared with the old snapshot, not with the value shown
-                                    // before this formula ran.
-                                    dIzolovanaHodnota = Double.Parse(sItemOUTold);
+                                    // compared with the value shown before this formula ran,
+                                    // not with the old snapshot.
+                                    dIzolovanaHodnota = Double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
                                     double dNovaHodnota = Double.Parse(dtValues.Rows[0]["OutValue"].ToString());
 
                                     if (dtValues.Rows.Count > 0)
@@ -710,6 +709,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     base.CALLAZA_p_SboForm.Freeze(false);
+                    bZmrazeny = false;
                     base.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                 }
@@ -720,6 +720,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (bZmrazeny) base.CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
             }
         }
