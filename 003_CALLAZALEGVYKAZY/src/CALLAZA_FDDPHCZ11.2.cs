@@ -222,13 +222,12 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
 
-                // Only IDs of six or more characters are checked, so that Substring(0, 6) cannot
-                // throw.
+                // Only IDs of six or more characters are checked.
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BR"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -778,22 +777,22 @@ namespace CALLAZA.LEGVYKAZY
                                         // shorter placeholder is a prefix of the longer one, so
                                         // replacing it first would leave a trailing "Zold" in the
                                         // formula. The paired Z row is the input row's ID with "Z"
-                                        // appended, unless the ID already contains a Z.
+                                        // appended, unless the ID already ends with a Z.
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
-                                            callaza_l_sINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_sIDRiadku.ToString() + ((callaza_l_sIDRiadku.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_sIDRiadku.ToString() + ((callaza_l_sIDRiadku.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_NumericValue(callaza_l_sINZ));
                                         }
 
                                         // ItemINold must go before ItemIN for the same prefix
                                         // reason.
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_NumericValue(callaza_l_sIN));
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_sIDRiadku.ToString()].CALLAZA_p_ValueConverted));
 
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_sIDRiadku.ToString() + ((callaza_l_sIDRiadku.ToString().IndexOf("Z") == -1) ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_sIDRiadku.ToString() + ((callaza_l_sIDRiadku.ToString().EndsWith("Z") == false) ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_sIDRiadku.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // ItemOUTold is replaced before ItemOUT, because ItemOUT is a
@@ -810,11 +809,8 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (callaza_l_sVzorec.IndexOf(dr["Subst" + ii.ToString()].ToString() + "Z") > -1)
                                             {
-                                                // The Z value gets "1" appended to its text before
-                                                // it is put into the formula, so the formula
-                                                // receives that longer number rather than the value
-                                                // itself.
-                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(dr["Subst" + ii.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(CALLAZA_p_Items[dr["Subst" + ii.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                // The Z value is put into the formula as it is.
+                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(dr["Subst" + ii.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(CALLAZA_p_Items[dr["Subst" + ii.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                             }
 
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace(dr["Subst" + ii.ToString()].ToString(), CALLAZA_m_NumericValue(CALLAZA_p_Items[dr["Subst" + ii.ToString()].ToString()].CALLAZA_p_ValueConverted));
