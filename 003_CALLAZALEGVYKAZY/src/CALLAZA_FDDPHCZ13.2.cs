@@ -320,11 +320,11 @@ namespace CALLAZA.LEGVYKAZY
                                 break;
                         }
 
-                        if (pVal.ItemUID.Length >= 6)
+                        if (pVal.ItemUID.Length >= 10)
                         {
-                            if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                            if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
                             {
-                                this.callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                                this.callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                                 this. CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                             }
                             else
@@ -1008,17 +1008,17 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (sSQLCommand.IndexOf("ItemINZold") > -1)
                                             {
-                                                sItemINZOld = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + ItemIN.ToString() + (ItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                                sItemINZOld = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + ItemIN.ToString() + (ItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                                 sSQLCommand = sSQLCommand.Replace("ItemINZold", sItemINZOld);
                                             }
 
                                             sSQLCommand = sSQLCommand.Replace("ItemINold", sItemINOld);
-                                            sSQLCommand = sSQLCommand.Replace("ItemIN", this.CALLAZA_p_Items[ItemIN.ToString()].CALLAZA_p_ValueConverted);
 
                                             if (sSQLCommand.IndexOf("ItemINZ") > -1)
                                             {
-                                                sSQLCommand = sSQLCommand.Replace("ItemINZ", this.CALLAZA_p_Items[ItemIN.ToString() + (ItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                                sSQLCommand = sSQLCommand.Replace("ItemINZ", this.CALLAZA_p_Items[ItemIN.ToString() + (ItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
                                             }
+                                            sSQLCommand = sSQLCommand.Replace("ItemIN", this.CALLAZA_p_Items[ItemIN.ToString()].CALLAZA_p_ValueConverted);
                                         }
                                         sSQLCommand = sSQLCommand.Replace("ItemOUTold", sItemOUTOld);
                                         sSQLCommand = sSQLCommand.Replace("ItemOUT", this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
