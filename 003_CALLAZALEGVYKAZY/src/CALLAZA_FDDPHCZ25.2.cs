@@ -262,9 +262,9 @@ namespace CALLAZA.LEGVYKAZY
                 // clears it.
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BR"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -799,11 +799,11 @@ namespace CALLAZA.LEGVYKAZY
                                         if (sCommand.IndexOf("ItemINZold") > -1)
                                         {
                                             // The paired "Z" box of the input is its UID with "Z"
-                                            // appended, unless the UID already contains a Z. This
+                                            // appended, unless the UID already ends with a Z. This
                                             // relies on every such box having a row in the
                                             // old-values snapshot, because Select(...)[0] throws
                                             // on a missing row.
-                                            sItem3OldValue = callaza_i_dtValuesItemsOld.Select("ItemUID='" + oItem.ToString() + ((oItem.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            sItem3OldValue = callaza_i_dtValuesItemsOld.Select("ItemUID='" + oItem.ToString() + ((oItem.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString();
                                             sCommand = sCommand.Replace("ItemINZold", CALLAZA_m_CiselnaHodnota(sItem3OldValue));
                                         }
 
@@ -812,17 +812,15 @@ namespace CALLAZA.LEGVYKAZY
                                         // leave a stray "old" behind. ItemINZold is handled even
                                         // earlier for the same reason.
                                         sCommand = sCommand.Replace("ItemINold", CALLAZA_m_CiselnaHodnota(sItem1OldValue));
-                                        // After this replacement, any ItemINZ left in the formula
-                                        // has already lost its ItemIN prefix. The check below
-                                        // therefore only matches what the formula text still
-                                        // contains.
-                                        sCommand = sCommand.Replace("ItemIN", CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(oItem.ToString()).CALLAZA_p_ValueConverted));
 
                                         if (sCommand.IndexOf("ItemINZ") > -1)
                                         {
-                                            sCommand = sCommand.Replace("ItemINZ", CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(oItem.ToString() + ((oItem.ToString().IndexOf("Z") == -1) ? "Z" : "")).CALLAZA_p_ValueConverted));
+                                            sCommand = sCommand.Replace("ItemINZ", CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(oItem.ToString() + ((oItem.ToString().EndsWith("Z") == false) ? "Z" : "")).CALLAZA_p_ValueConverted));
 
                                         }
+                                        // ItemINZ is replaced above before ItemIN, because ItemIN
+                                        // is a prefix of ItemINZ.
+                                        sCommand = sCommand.Replace("ItemIN", CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(oItem.ToString()).CALLAZA_p_ValueConverted));
                                     }
 
                                     // ItemOUTold must be replaced before ItemOUT for the same
@@ -839,11 +837,10 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             // A substitution name followed by "Z" is replaced
                                             // first, so that the plain name does not consume its
-                                            // prefix. The replacement value gets "1" appended as a
-                                            // literal suffix in the resulting SQL text.
+                                            // prefix.
                                             if (sCommand.IndexOf(r["Subst" + i.ToString()].ToString() + "Z") > -1)
                                             {
-                                                sCommand = sCommand.Replace(r["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(r["Subst" + i.ToString()].ToString() + "Z").CALLAZA_p_ValueConverted) + "1");
+                                                sCommand = sCommand.Replace(r["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(r["Subst" + i.ToString()].ToString() + "Z").CALLAZA_p_ValueConverted));
                                             }
                                             sCommand = sCommand.Replace(r["Subst" + i.ToString()].ToString(), CALLAZA_m_CiselnaHodnota(CALLAZA_p_Items.Item(r["Subst" + i.ToString()].ToString()).CALLAZA_p_ValueConverted));
                                         }
@@ -1233,7 +1230,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items.Item("CALLAZA_BOKH").CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items.Item("CALLAZA_BFKH").CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items.Item("CALLAZA_BNH").CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items.Item("CALLAZA_BXML").CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items.Item("CALLAZA_BXML").CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 
                         CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKH_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
