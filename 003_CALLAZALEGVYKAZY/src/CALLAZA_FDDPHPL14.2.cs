@@ -191,11 +191,11 @@ namespace CALLAZA.LEGVYKAZY
                 /* Zistenie, ci je stlačeny button CALLAZA_BP */
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BP")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BP"))
                     {
                         // The line id taken from the button UID becomes CALLAZA_p_Riadok and is
                         // read by the child form opened next. Any other button clears it.
-                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -552,6 +552,7 @@ namespace CALLAZA.LEGVYKAZY
             double dblReturn;
             double dblValue;
             bool blUpdate = false;
+            bool blFrozen = false;
 
             try
             {
@@ -569,6 +570,7 @@ namespace CALLAZA.LEGVYKAZY
                         // The form is frozen while many fields are rewritten, so it is not redrawn
                         // after each one.
                         this.CALLAZA_p_SboForm.Freeze(true);
+                        blFrozen = true;
                         /* Naplnenie item kolekcie aktualnou hodnotou */
                         alItems.Add(callaza_a_sItemUID);
                         while (alItems.Count > 0)
@@ -610,17 +612,17 @@ namespace CALLAZA.LEGVYKAZY
                                             if (sFormul.IndexOf("ItemINZold") > -1)
                                             {
                                                 // The paired "Z" item is the input's own UID with Z
-                                                // added, unless the UID already holds a Z. So P5
+                                                // added, unless the UID already ends with a Z. So P5
                                                 // pairs with P5Z, while P5Z pairs with itself.
-                                                sItemINZ = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + sItemIN + (sItemIN.IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                                sItemINZ = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + sItemIN + (sItemIN.EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                                 sFormul = sFormul.Replace("ItemINZold", CALLAZA_m_NumericLiteral(sItemINZ));
                                             }
                                             sFormul = sFormul.Replace("ItemINold", CALLAZA_m_NumericLiteral(sItemINold));
-                                            sFormul = sFormul.Replace("ItemIN", CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(sItemIN).CALLAZA_p_ValueConverted));
                                             if (sFormul.IndexOf("ItemINZ") > -1)
                                             {
-                                                sFormul = sFormul.Replace("ItemINZ", CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(sItemIN + (sItemIN.IndexOf("Z") == -1 ? "Z" : "")).CALLAZA_p_ValueConverted));
+                                                sFormul = sFormul.Replace("ItemINZ", CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(sItemIN + (sItemIN.EndsWith("Z") == false ? "Z" : "")).CALLAZA_p_ValueConverted));
                                             }
+                                            sFormul = sFormul.Replace("ItemIN", CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(sItemIN).CALLAZA_p_ValueConverted));
                                         }
                                         // ItemOUTold goes before ItemOUT for the same prefix
                                         // reason. The old output value is also kept in
@@ -634,12 +636,11 @@ namespace CALLAZA.LEGVYKAZY
                                             if (!itemptab["Subst" + cyklPoc.ToString()].ToString().Equals(string.Empty))
                                             {
                                                 // The "Z" form of a Subst token is replaced first,
-                                                // because the bare token is its prefix. The "1"
-                                                // added after the Z value belongs to the formula
-                                                // text; it is not a numeric suffix worked out here.
+                                                // because the bare token is its prefix. Only the
+                                                // Z item's own value is put in its place.
                                                 if (sFormul.IndexOf(itemptab["Subst" + cyklPoc.ToString()].ToString() + "Z") > -1)
                                                 {
-                                                    sFormul = sFormul.Replace(itemptab["Subst" + cyklPoc.ToString()].ToString() + "Z", CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(itemptab["Subst" + cyklPoc.ToString()].ToString() + "Z").CALLAZA_p_ValueConverted) + "1");
+                                                    sFormul = sFormul.Replace(itemptab["Subst" + cyklPoc.ToString()].ToString() + "Z", CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(itemptab["Subst" + cyklPoc.ToString()].ToString() + "Z").CALLAZA_p_ValueConverted));
                                                 }
                                                 sFormul = sFormul.Replace(itemptab["Subst" + cyklPoc.ToString()].ToString(), CALLAZA_m_NumericLiteral(this.CALLAZA_p_Items.Item(itemptab["Subst" + cyklPoc.ToString()].ToString()).CALLAZA_p_ValueConverted));
                                             }
@@ -685,9 +686,10 @@ namespace CALLAZA.LEGVYKAZY
                                 alItems.Add("");
                             }
                         }
-                        // The form is unfrozen only on the normal path. An exception thrown inside
-                        // the loop leaves it frozen.
+                        // The form is unfrozen here on the normal path. An exception thrown inside
+                        // the loop unfreezes it in the catch below.
                         this.CALLAZA_p_SboForm.Freeze(false);
+                        blFrozen = false;
                         this.CALLAZA_p_SboForm.Update();
                         this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                     }
@@ -698,6 +700,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception callaza_Error)
             {
+                if (blFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
+                }
                 throw callaza_Error;
             }
         }
