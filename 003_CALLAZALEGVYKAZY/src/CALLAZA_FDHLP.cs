@@ -14,7 +14,7 @@ namespace CALLAZA.LEGVYKAZY
     /// Help window. It shows the description and help text held in CALLAZA_GlobalVars, which are
     /// expected to be set before this form is created.
     /// </summary>
-    public class CALLAZA_FDHLP : CALLAZA_Form
+    public partial class CALLAZA_FDHLP : CALLAZA_Form
     {
         #region  DeklaraciaPremennych
 
