@@ -893,6 +893,7 @@ namespace CALLAZA.LEGVYKAZY
 
 
 						//Vypocet
+						callaza_a_dValue = 0;
 						for(int i = 0; i < CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_a_dPaneLevel.ToString()).Rows.Count; i++)
 						{
 							callaza_a_dSum = double.Parse(CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_a_dPaneLevel.ToString()).GetValue(callaza_a_sItem, i).ToString());
@@ -1406,7 +1407,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch(Exception callaza_a_er)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_a_er.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_a_er.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -1639,7 +1640,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch(Exception callaza_a_er)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_a_er.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_a_er.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -1652,7 +1653,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
 					CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 				}
 
 				CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
