@@ -472,6 +472,14 @@ namespace CALLAZA.LEGVYKAZY
 					CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(callaza_i_sSelectLVNastavenia);
 					//for general section
 					
+					// The section table is only filled when the template query returned exactly one
+					// row; otherwise the form is closed without reading the template.
+					if(callaza_i_dtSekcie == null)
+					{
+						callaza_l_bResult = false;
+						CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + callaza_i_dtSablonaKH.Rows.Count.ToString(), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
+						return;
+					}
 					CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = callaza_i_dtSablonaKH.Rows[0]["U_CALLAZA_SAB"].ToString();
 					CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_dtSablonaKH.Rows[0]["U_CALLAZA_KSAB"].ToString();
 					
@@ -847,9 +855,7 @@ namespace CALLAZA.LEGVYKAZY
 						{
 							callaza_l_dTemp = 0;
 							// The running total starts from the value already shown in the item.
-							// For a full recount it is only correct if the item was zero or blank
-							// before. CALLAZA_m_LoadForm is the first caller, while the items are
-							// still unset.
+							// A full recount resets it to zero before adding the rows.
 							callaza_l_dTotal = CALLAZA_m_ParseDouble(CALLAZA_p_Items[i_o.ToString()].CALLAZA_p_ValueConverted);
 							callaza_l_vItem = i_o.ToString();
 							// Strips the item prefix to recover the column UID. For example,
@@ -871,9 +877,10 @@ namespace CALLAZA.LEGVYKAZY
 							}
 							else
 							{
-								// Full recount adds every row of the column to the starting value.
+								// Full recount adds every row of the column, starting from zero.
 								// Any cell that does not parse as a double throws, and the method
 								// reports the failure.
+								callaza_l_dTotal = 0;
 								for(int j=0; j<CALLAZA_p_SboForm.DataSources.DataTables.Item(o.ToString()).Rows.Count; j++)
 								{
 									callaza_l_dTemp = double.Parse(CALLAZA_p_SboForm.DataSources.DataTables.Item(o.ToString()).GetValue(callaza_l_vItem, j).ToString());
@@ -1414,7 +1421,7 @@ namespace CALLAZA.LEGVYKAZY
 		        }
 		        catch(Exception callaza_ex)
 		        {
-		        	throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_ex.Message);
+		        	CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
 		        }
 		        finally
 		        {
@@ -1657,7 +1664,7 @@ namespace CALLAZA.LEGVYKAZY
 				}
 				catch(Exception callaza_ex)
 				{
-					throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_ex.Message);
+					CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
 				}
 				finally
 				{
@@ -1669,7 +1676,7 @@ namespace CALLAZA.LEGVYKAZY
 						callaza_i_bThreadOverenieICDPH = false;
 						CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
 						CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-						CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+						CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 					}
 					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 					
