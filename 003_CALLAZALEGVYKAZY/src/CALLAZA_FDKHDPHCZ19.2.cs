@@ -623,10 +623,9 @@ namespace CALLAZA.LEGVYKAZY
                foreach (object loItem in alItems)
                {
                   dItemValue = (double)0;
-                  // The full recount starts from the item's current value, not from zero. A caller
-                  // recounting a whole grid therefore adds every row on top of what the item
-                  // already holds.
-                  dCelkom = CALLAZA_m_ParseDouble(CALLAZA_p_Items[loItem.ToString()].CALLAZA_p_ValueConverted);
+                  // A single-cell change starts from the item's current value; a full recount
+                  // starts from zero and sums every row.
+                  dCelkom = callaza_a_iRow > -1 ? CALLAZA_m_ParseDouble(CALLAZA_p_Items[loItem.ToString()].CALLAZA_p_ValueConverted) : (double)0;
                   sColumn = loItem.ToString();
                   sColumn = sColumn.Replace("CALLAZA_E" + loGridKH.ToString(), "");
                   // ak zmenil hodnotu v automatickom riadku
@@ -1075,7 +1074,7 @@ namespace CALLAZA.LEGVYKAZY
          }
          catch (Exception exc)
          {
-            throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message);
+            this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
          }
          finally
          {
@@ -1311,7 +1310,7 @@ namespace CALLAZA.LEGVYKAZY
          }
          catch (Exception exc)
          {
-            throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message);
+            this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
          }
          finally
          {
@@ -1323,7 +1322,7 @@ namespace CALLAZA.LEGVYKAZY
                callaza_i_bThreadOverenieICDPH = false;
                this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-               this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+               this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
             }
             ((SAPbouiCOM.IStatusBar)this.CALLAZA_p_SboApplication.StatusBar).SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
             // Odstranime ovl udalost
