@@ -486,8 +486,14 @@ namespace CALLAZA.LEGVYKAZY
 
 				CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(callaza_i_sSelectLVNastavenia);
 
-				// Rows[0] throws if the template query did not return exactly one row. The
-				// constructor loads sections only in that case.
+				// The section table is only filled when the template query returned exactly one
+				// row; otherwise the form is closed without reading the template.
+				if (callaza_i_dtSekcie == null)
+				{
+					callaza_l_bInit = false;
+					CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + callaza_i_dtSablonaKH.Rows.Count.ToString(), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+					return;
+				}
 				CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = callaza_i_dtSablonaKH.Rows[0]["U_CALLAZA_SAB"].ToString();
 				CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_dtSablonaKH.Rows[0]["U_CALLAZA_KSAB"].ToString();
 				CALLAZA_p_Items["CALLAZA_EFU"].CALLAZA_p_Value = callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_EFU"].CALLAZA_p_Value;
@@ -565,8 +571,8 @@ namespace CALLAZA.LEGVYKAZY
 
 				if (callaza_i_clsFDDPHCZ19 != null)
 				{
-					// Without rounding, XML export stays disabled. The verification thread
-					// re-enables this button when it finishes, whatever the rounding setting.
+					// Without rounding, XML export stays disabled, also after the verification
+					// thread finishes.
 					if (!callaza_i_bZaokruhlovanie)
 					{
 						CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;
@@ -849,7 +855,8 @@ namespace CALLAZA.LEGVYKAZY
 						}
 						else
 						{
-							// Every row of the column is added to the starting value.
+							// The total is the sum of every row of the column.
+							callaza_l_dELValue = 0;
 							for (int callaza_l_xx = 0; callaza_l_xx < callaza_l_sboDataTable.Rows.Count; callaza_l_xx++)
 							{
 								callaza_l_dValue = double.Parse(callaza_l_sboDataTable.GetValue(callaza_l_sItem, callaza_l_xx).ToString());
@@ -1341,8 +1348,8 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception exc)
 			{
-				// This throw happens on the worker thread, where no caller catches it.
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML" + " :: " + exc.Message);
+				// This runs on the worker thread, where no caller could catch an error, so it is shown here.
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML" + " :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -1618,7 +1625,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception exc)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH" + " :: " + exc.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH" + " :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -1631,7 +1638,7 @@ namespace CALLAZA.LEGVYKAZY
 					callaza_i_bThreadOverenieICDPH = false;
 					CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
 					CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 				}
 				CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
 				// Removing a new delegate instance works because delegate equality compares target
