@@ -680,9 +680,8 @@ namespace CALLAZA.LEGVYKAZY
                     foreach (Object callaza_lo_Celkom in callaza_lc_alItems)
                     {
                         callaza_lc_dTemp = 0.0;
-                        // In full mode the row sum is added to the value the total already holds,
-                        // so the total item must start at zero or at a known base before a full
-                        // recalculation.
+                        // Single-cell mode starts from the value the total already holds; full
+                        // mode starts from zero below.
                         callaza_lc_dSum = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_lo_Celkom.ToString()].CALLAZA_p_ValueConverted);
                         callaza_lc_sColUID = callaza_lo_Celkom.ToString();
                         callaza_lc_sColUID = callaza_lc_sColUID.Replace("CALLAZA_E" + callaza_lo_Grid.ToString(), "");
@@ -700,6 +699,7 @@ namespace CALLAZA.LEGVYKAZY
                             break;
                         }
 
+                        callaza_lc_dSum = 0;
                         for (int callaza_lv_Row = 0; callaza_lv_Row < callaza_lc_dt.Rows.Count; callaza_lv_Row++)
                         {
                             callaza_lc_dTemp = Double.Parse(callaza_lc_dt.GetValue(callaza_lc_sColUID, callaza_lv_Row).ToString());
@@ -1185,9 +1185,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                // This runs on a worker thread, so a rethrown exception is not caught by any form
-                // handler.
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + ex.Message);
+                // This runs on a worker thread, so the error is shown here instead of being
+                // rethrown.
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1446,12 +1446,13 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message);
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
                 // If the close handler cleared the flag, the form is closing and its items are not
-                // touched. Otherwise the freeze is released and the buttons are enabled again.
+                // touched. Otherwise the freeze is released and the buttons are enabled again,
+                // with export enabled only if rounding is on.
                 if (callaza_i_bThreadOverenieICDPH)
                 {
                     CALLAZA_p_SboForm.Freeze(false);
@@ -1459,7 +1460,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
                 }
                 
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
