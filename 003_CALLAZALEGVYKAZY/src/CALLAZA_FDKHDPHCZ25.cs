@@ -423,8 +423,14 @@ namespace CALLAZA.LEGVYKAZY
                 this.callaza_i_clsProgressBar = new CALLAZA.Base.ProgressBar.CALLAZA_ProgressBar(this.CALLAZA_p_SboForm, "CALLAZA_EPB");
 
                 base.CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(this.callaza_i_sSelectLVNastavenia);
-                // Row 0 is read without a check, so this relies on the single-template result the
-                // constructor tested for.
+                // The section table is only filled when the template query returned exactly one
+                // row; otherwise the form is closed without reading the template.
+                if (this.callaza_i_dtSekcie == null)
+                {
+                    callaza_l_bLoadForm = false;
+                    this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + this.callaza_i_dtSablonaKH.Rows.Count.ToString(), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                    return;
+                }
                 base.CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = this.callaza_i_dtSablonaKH.Rows[0]["U_CALLAZA_SAB"].ToString();
                 base.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = this.callaza_i_dtSablonaKH.Rows[0]["U_CALLAZA_KSAB"].ToString();
 
@@ -654,8 +660,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                // Closes the form only after a section failed to load. An outer exception is
-                // rethrown instead, and the form stays open.
+                // Closes the form only after the template or a section failed to load. An outer
+                // exception is rethrown instead, and the form stays open.
                 if (!callaza_l_bLoadForm)
                 {
                     this.CALLAZA_p_SboForm.Close();
@@ -810,9 +816,9 @@ namespace CALLAZA.LEGVYKAZY
                             break;
                         }
 
-                        // Full recalculation path (row -1) adds every row of the grid column onto
-                        // the item's current value, not onto zero. Callers that want a fresh total
-                        // rely on the item already holding the starting value they expect.
+                        // Full recalculation path (row -1) sums every row of the grid column,
+                        // starting from zero.
+                        callaza_l_DHodnotaCelkom = 0;
                         for (Int32 iRow = 0; iRow < callaza_l_dtGrid.Rows.Count; iRow++)
                         {
                             callaza_l_dHodnota = Double.Parse(callaza_l_dtGrid.GetValue(callaza_l_sItemCelkom, iRow).ToString());
@@ -1336,7 +1342,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_e_CallError)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_e_CallError.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_e_CallError.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1597,7 +1603,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_e_CallError)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_e_CallError.Message);
+                try
+                {
+                    this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_e_CallError.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
+                }
+                catch { }
             }
             finally
             {
@@ -1609,7 +1619,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_bThreadOverenieICDPH = false;
                     this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = this.callaza_i_bZaokruhlovanie;
                 }
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 // Detached on every exit so that a later check does not attach a second progress
