@@ -741,8 +741,8 @@ namespace CALLAZA.LEGVYKAZY
 					foreach (object callaza_oPocetDic in callaza_lalPocetDic)
 					{
 						callaza_ldGet = 0;
-						// The current item value is the starting point. Full recalculation
-						// therefore adds to whatever the item already holds.
+						// The current item value is the starting point of a single-cell change.
+						// Full recalculation starts from zero.
 						callaza_ldCount = CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_oPocetDic.ToString()].CALLAZA_p_ValueConverted);
 
 						callaza_lsPocet = callaza_oPocetDic.ToString();
@@ -763,6 +763,7 @@ namespace CALLAZA.LEGVYKAZY
 						}
 						else
 						{
+							callaza_ldCount = 0;
 							for (int callaza_i = 0; callaza_i < CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_loGrid.ToString()).Rows.Count; callaza_i++)
 							{
 								callaza_ldGet = Double.Parse(CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_loGrid.ToString()).GetValue(callaza_lsPocet, callaza_i).ToString());
@@ -1154,7 +1155,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + ex.Message);
+				this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -1351,7 +1352,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message);
+				this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -1362,7 +1363,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
 					CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = (this.callaza_i_clsFDDPH12 == null || this.callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie);
 				}
 
 				CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
