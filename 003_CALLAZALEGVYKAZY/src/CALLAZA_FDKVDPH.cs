@@ -441,6 +441,14 @@ namespace CALLAZA.LEGVYKAZY
                 this.CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
                 this.CALLAZA_p_SboForm.PaneLevel = 1;
                 this.CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(this.callaza_i_sSelectLVNastavenia);
+                // The section table is only filled when the template query returned exactly one
+                // row; otherwise the form is closed without reading the template.
+                if (this.callaza_i_dtSekcie == null)
+                {
+                    callaza_l_bSuccess = false;
+                    this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + this.callaza_i_dtSablonaKV.Rows.Count.ToString(), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                    return;
+                }
                 this.CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = this.callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_SAB"].ToString();
                 this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = this.callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_KSAB"].ToString();
                 this.CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value = this.callaza_i_clsFDDPH12.CALLAZA_p_Items["CALLAZA_EIC"].CALLAZA_p_Value;
@@ -804,6 +812,7 @@ namespace CALLAZA.LEGVYKAZY
                             break;
                         }
 
+                        callaza_l_dCelkom = 0;
                         for (int callaza_l_iRow = 0; callaza_l_iRow < this.CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_l_objObjekt.ToString()).Rows.Count; callaza_l_iRow++)
                         {
                             callaza_l_dValue = double.Parse(this.CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_l_objObjekt.ToString()).GetValue(callaza_l_sColUID, callaza_l_iRow).ToString());
@@ -1216,7 +1225,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + ex.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1341,7 +1350,10 @@ namespace CALLAZA.LEGVYKAZY
 
                 bool callaza_l_bChyba = false;
                 bool callaza_l_bPlatny = false;
-                this.CALLAZA_p_SboForm.Freeze(true);
+                if (this.callaza_i_bThreadOverenieICDPH)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(true);
+                }
 
                 for (int iCounter = 0; iCounter < this.callaza_i_dtSekcie.Rows.Count; iCounter++)
                 {
@@ -1416,7 +1428,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1428,7 +1440,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_bThreadOverenieICDPH = false;
                     ((IItem)this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem).Enabled = true;
                     ((IItem)this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem).Enabled = true;
-                    ((IItem)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled = true;
+                    ((IItem)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled = this.callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie;
                 }
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None); 
             }
