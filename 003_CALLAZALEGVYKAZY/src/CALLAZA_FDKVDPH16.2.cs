@@ -788,9 +788,10 @@ namespace CALLAZA.LEGVYKAZY
                             break;
                         }
 
-                        // Adds every row of the column to the starting total. Each cell is parsed
+                        // Sums every row of the column, starting from zero. Each cell is parsed
                         // with double.Parse, so an empty or non-numeric cell throws and aborts the
                         // recount.
+                        callaza_l_dCelkom = 0;
                         for (int callaza_l_y = 0; callaza_l_y < this.CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_l_oValue.ToString()).Rows.Count; callaza_l_y++)
                         {
                             callaza_l_dValue = double.Parse((this.CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_l_oValue.ToString()).GetValue(callaza_l_sColumn, callaza_l_y)).ToString());
@@ -1182,8 +1183,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                // This rethrows on a worker thread, where no caller catches it.
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message);
+                // The error is shown here, since no caller on this worker thread catches it.
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1381,7 +1382,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1395,7 +1396,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie;
                 }
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
