@@ -371,8 +371,14 @@ namespace CALLAZA.LEGVYKAZY
 
 				CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(callaza_i_sSelectLVNastavenia);
 
-				// Assumes the template query returned a row; when it did not, this throws and the
-				// form load fails.
+				// The section table is only filled when the template query returned exactly one
+				// row; otherwise the form is closed without reading the template.
+				if (callaza_i_dtSekcie == null)
+				{
+					callaza_l_bLoadForm = false;
+					CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + callaza_i_dtSablonaKV.Rows.Count.ToString(), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+					return;
+				}
 				CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_SAB"].ToString();
 				CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_KSAB"].ToString();
 
@@ -746,6 +752,7 @@ namespace CALLAZA.LEGVYKAZY
 						}
 						else
 						{
+							totalValue = 0;
 							for (Int32 i = 0; i < CALLAZA_p_SboForm.DataSources.DataTables.Item(o.ToString()).Rows.Count; i++)
 							{
 								colValue = Double.Parse(CALLAZA_p_SboForm.DataSources.DataTables.Item(o.ToString()).GetValue(colUID, i).ToString());
@@ -1231,7 +1238,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception exc)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message, 1,  CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
 			}
 			finally
 			{
@@ -1432,7 +1439,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception exc)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message, 1,  CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
 			}
 			finally
 			{
@@ -1443,7 +1450,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
 					CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+					CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = (callaza_i_clsFDDPH12 == null || callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie);
 				}
 				CALLAZA_p_SboApplication.StatusBar.SetText("",
 					SAPbouiCOM.BoMessageTime.bmt_Short,
