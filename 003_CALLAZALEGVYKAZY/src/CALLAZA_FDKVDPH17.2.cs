@@ -1319,7 +1319,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML" + " :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML" + " :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1563,7 +1563,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH" + " :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH" + " :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1575,7 +1575,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_bThreadOverenieICDPH = false;
                     this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = this.CALLAZA_m_Zaokruhlovanie();
                 }
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -1583,6 +1583,22 @@ namespace CALLAZA.LEGVYKAZY
                 this.callaza_Inserting -=
                     new callaza_InsertingEventHandler(this.CALLAZA_m_OnOverenieICDPH);
             }
+        }
+        private bool CALLAZA_m_Zaokruhlovanie()
+        {
+            if (callaza_i_clsFDDPH12 != null)
+            {
+                return callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie;
+            }
+            else if (callaza_i_clsFDDPH18 != null)
+            {
+                return callaza_i_clsFDDPH18.CALLAZA_p_Zaokruhlovanie;
+            }
+            else if (callaza_i_clsFDDPH20 != null)
+            {
+                return callaza_i_clsFDDPH20.CALLAZA_p_Zaokruhlovanie;
+            }
+            return true;
         }
         private void CALLAZA_m_OdznacenieICDPH()
         {
