@@ -573,6 +573,14 @@ namespace CALLAZA.LEGVYKAZY
                 // Nastavenie policok pomocou databanzovych funkcii
                 CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(callaza_i_sSelectLVNastavenia);
 
+                // The section table is only filled when the template query returned exactly one
+                // row; otherwise the form is closed without reading the template.
+                if (callaza_i_dtSekcie == null)
+                {
+                    callaza_lv_bOK = false;
+                    CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + callaza_i_dtSablonaKV.Rows.Count.ToString(), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                    return;
+                }
                 // Parametre
                 CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_SAB"].ToString();
                 CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_KSAB"].ToString();
@@ -687,8 +695,8 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 this.callaza_i_TemplateDphDir = CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath;
                 this.callaza_i_OutputFdfDir = CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath;
-                // Without rounding the XML export button is disabled. The verification thread
-                // enables it again when it ends.
+                // Without rounding the XML export button is disabled, also after the
+                // verification thread ends.
                 if (!callaza_lc_Zaokruhlovanie)
                 {
                     CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;
@@ -1508,8 +1516,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception e)
             {
-                // This exception is thrown on a worker thread, where nothing catches it.
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML" + " :: " + e.Message);
+                // The error is shown here, since nothing above this worker thread catches it.
+                CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML" + " :: " + e.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1778,7 +1786,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception e)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH" + " :: " + e.Message);
+                CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH" + " :: " + e.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1790,7 +1798,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_bThreadOverenieICDPH = false;
                     CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_clsFDDPH12 != null ? callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie : callaza_i_clsFDDPH18 != null ? callaza_i_clsFDDPH18.CALLAZA_p_Zaokruhlovanie : (callaza_i_clsFDDPH20 == null || callaza_i_clsFDDPH20.CALLAZA_p_Zaokruhlovanie);
                 }
                 CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                 this.callaza_Inserting -= new callaza_InsertingEventHandler(this.CALLAZA_m_OnOverenieICDPH);
