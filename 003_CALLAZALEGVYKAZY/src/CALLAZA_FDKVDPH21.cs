@@ -441,8 +441,15 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_i_clsProgressBar = new CALLAZA_ProgressBar(this.CALLAZA_p_SboForm, "CALLAZA_EPB");
 
                 base.CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(callaza_i_sSelectLVNastavenia);
-                // Assumes the template query returned a row. The section table is only filled when
-                // exactly one row came back; otherwise the loop below hits a null table.
+                // The section table is only filled when the template query returned exactly one
+                // row; otherwise the form is closed without reading the template.
+                if (callaza_i_dtSekcie == null)
+                {
+                    callaza_bIsOK = false;
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + callaza_i_dtSablonaKV.Rows.Count.ToString()
+                                                               , 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                    return;
+                }
                 CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_SAB"].ToString();
                 CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_KSAB"].ToString();
                 Grid callaza_sboGrid = null;
@@ -1335,9 +1342,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_error)
             {
-                // Thrown on a worker thread. Nothing in this method catches it, so it is not
-                // routed to a message box.
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_error.Message);
+                // Runs on a worker thread, so the error is shown in a message box.
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_error.Message
+                                                           , 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1663,7 +1670,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_error)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_error.Message);
+                if (callaza_i_bThreadOverenieICDPH == true)
+                {
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_error.Message
+                                                               , 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                }
             }
             finally
             {
@@ -1675,7 +1686,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_bThreadOverenieICDPH = false;
                     CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = (callaza_i_clsFDDPH21 == null || callaza_i_clsFDDPH21.CALLAZA_p_Zaokruhlovanie);
                 }
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_None);
                 // The progress handler is detached whatever the outcome, so a later run does not
