@@ -1334,7 +1334,7 @@ public string CALLAZA_p_Adresa
 
    catch (Exception callaza_err)
    {
-    throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_err.Message);
+    CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_err.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
    }
    finally
    {
@@ -1626,7 +1626,7 @@ public string CALLAZA_p_Adresa
     }
     catch (Exception callaza_err)
     {
-     throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_err.Message);
+     CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_err.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
     }
     finally
     {
@@ -1640,7 +1640,7 @@ public string CALLAZA_p_Adresa
 
       CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
       CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-      CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+      CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = (callaza_i_clsFDDPH21 == null || callaza_i_clsFDDPH21.CALLAZA_p_Zaokruhlovanie);
      }
      CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
      // The handler is removed in every case, so a later check does not attach a second one and
