@@ -494,8 +494,14 @@ namespace CALLAZA.LEGVYKAZY
                 this.callaza_i_clsProgressBar = new CALLAZA.Base.ProgressBar.CALLAZA_ProgressBar(this.CALLAZA_p_SboForm, "CALLAZA_EPB");
 
                 this.CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(this.callaza_i_sSelectLVNastavenia);
-                // This assumes a template row exists. With no matching row, Rows[0] throws and the
-                // outer catch rethrows the error with the form name.
+                // The section table is only filled when the template query returned exactly one
+                // row; otherwise the form is closed without reading the template.
+                if (this.callaza_i_dtSekcie == null)
+                {
+                    lOk = false;
+                    this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + this.callaza_i_dtSablonaKV.Rows.Count.ToString(), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                    return;
+                }
                 this.CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_SAB"].ToString();
                 this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_KSAB"].ToString();
                 Grid SboGrid = null;
@@ -574,8 +580,8 @@ namespace CALLAZA.LEGVYKAZY
                 this.callaza_i_TemplateDphDir = this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath;
                 this.callaza_i_OutputFdfDir = this.CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath;
 
-                // Without rounding of totals, XML export stays disabled. Only the VAT-number check
-                // re-enables the button afterwards.
+                // Without rounding of totals, XML export stays disabled, also after the VAT-number
+                // check.
                 if (!bZaokruhlovanie)
                 {
                     this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;
@@ -763,8 +769,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                // The form closes only when a section failed to load. An exception outside the
-                // section loop leaves lOk true, is rethrown, and the form stays open.
+                // The form closes only when the template or a section failed to load. An exception
+                // outside the section loop leaves lOk true, is rethrown, and the form stays open.
                 if (!lOk)
                 {
                     this.CALLAZA_p_SboForm.Close();
@@ -1405,7 +1411,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + exc.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1673,7 +1679,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1685,7 +1691,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_bThreadOverenieICDPH = false;
                     this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = (this.callaza_i_clsFDDPH21 == null || this.callaza_i_clsFDDPH21.CALLAZA_p_Zaokruhlovanie);
                 }
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
