@@ -1267,7 +1267,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_l_e)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_l_e.Message);
+                base.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + callaza_l_e.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1541,19 +1541,20 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_l_e)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_l_e.Message);
+                base.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_l_e.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
                 // If the close handler already cleared the flag, the form is being closed. In that
-                // case the unfreeze and button re-enable are skipped.
+                // case the unfreeze and button re-enable are skipped. The export button is enabled
+                // only when the parent rounds sums.
                 if (callaza_i_bThreadOverenieICDPH)
                 {
                     base.CALLAZA_p_SboForm.Freeze(false);
                     callaza_i_bThreadOverenieICDPH = false;
                     base.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
                     base.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
-                    base.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                    base.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_clsFDDPH21 != null ? callaza_i_clsFDDPH21.CALLAZA_p_Zaokruhlovanie : (callaza_i_clsFDDPH25 == null || callaza_i_clsFDDPH25.CALLAZA_p_Zaokruhlovanie);
                 }
                 base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 this.callaza_Inserting -= new callaza_InsertingEventHandler(CALLAZA_m_OnOverenieICDPH);
