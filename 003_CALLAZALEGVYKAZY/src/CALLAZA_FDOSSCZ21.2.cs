@@ -270,17 +270,20 @@ namespace CALLAZA.LEGVYKAZY
                 this.CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
 
                 //Header Screen
-                this.callaza_i_iFormNumber = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_FormNumber;
-                this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_CasovaZnacka;
-                this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_MenaSablony;
-                // Placeholders are replaced once, at load. Later code reuses this already-filled
-                // text and only swaps the remaining placeholders.
-                this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_Znacka", this.callaza_i_sCasovaZnacka);
-                this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_FormNumber", this.callaza_i_iFormNumber.ToString());
-                this.CALLAZA_p_Items.get_Item("CALLAZA_HSKOSS").CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_Items.get_Item("CALLAZA_HSKOSS").CALLAZA_p_Value;
-                // Group VAT is on only when the copied parent value is exactly "Y".
-                this.callaza_i_bSkupinovaDPH = this.CALLAZA_p_Items.get_Item("CALLAZA_HSKOSS").CALLAZA_p_Value == "Y";
-                this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_DatabazaSKUP;
+                if (this.CALLAZA_p_ParentFormFDPOSS != null)
+                {
+                    this.callaza_i_iFormNumber = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_FormNumber;
+                    this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_CasovaZnacka;
+                    this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_MenaSablony;
+                    // Placeholders are replaced once, at load. Later code reuses this already-filled
+                    // text and only swaps the remaining placeholders.
+                    this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_Znacka", this.callaza_i_sCasovaZnacka);
+                    this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_FormNumber", this.callaza_i_iFormNumber.ToString());
+                    this.CALLAZA_p_Items.get_Item("CALLAZA_HSKOSS").CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_Items.get_Item("CALLAZA_HSKOSS").CALLAZA_p_Value;
+                    // Group VAT is on only when the copied parent value is exactly "Y".
+                    this.callaza_i_bSkupinovaDPH = this.CALLAZA_p_Items.get_Item("CALLAZA_HSKOSS").CALLAZA_p_Value == "Y";
+                    this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_DatabazaSKUP;
+                }
 
                 // Under group VAT the document list button is disabled. Without group VAT and with
                 // no group database, the group VAT field is hidden entirely.
