@@ -322,6 +322,9 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_i_sCaptionHZAO = base.CALLAZA_p_Items["CALLAZA_HZAO"].CALLAZA_p_SboCheckBox.Caption;
                 CALLAZA_m_HandleHPCM("CALLAZA_HPCM");
 
+                // The year defaults to the first four characters of the current SQL date.
+                base.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+
                 callaza_dsNastavenia = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_i_sSelectNastavenia2);
                 // A default template is applied only when the settings query returns exactly one
                 // row with a non-empty name.
@@ -342,9 +345,6 @@ namespace CALLAZA.LEGVYKAZY
                 base.CALLAZA_m_SwitchItemEnable("CALLAZA_CPS", false);
                 base.CALLAZA_p_Items["CALLAZA_CPS"].CALLAZA_p_SboItem.Visible = false;
                 base.CALLAZA_p_Items["CALLAZA_LPS"].CALLAZA_p_SboItem.Visible = false;
-
-                // The year defaults to the first four characters of the current SQL date.
-                base.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
                 if (CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches() == true)
                 {
@@ -680,19 +680,20 @@ namespace CALLAZA.LEGVYKAZY
                                             case "Veta1": case "Veta2": case "Veta3": case "Veta4": case "Veta5": case "Veta6":
                                                 foreach (DataRow dr in dt.Rows)
                                                 {
+                                                    String callaza_sInsertVeta = insert;
                                                     foreach (DataColumn dc in dt.Columns)
                                                     {
                                                         // Within the template, 'callaza_<column>' becomes
                                                         // the quoted column name and 'hod_<column>' becomes
                                                         // the SQL literal of the value. A placeholder with
                                                         // no matching XML column is left as it is.
-                                                        insert = insert.Replace("'callaza_" + dc.ColumnName + "'", "'" + dc.ColumnName + "'");
-                                                        insert = insert.Replace("'hod_" + dc.ColumnName + "'", CALLAZA_m_SqlHodnota(dr[dc.ColumnName]));
+                                                        callaza_sInsertVeta = callaza_sInsertVeta.Replace("'callaza_" + dc.ColumnName + "'", "'" + dc.ColumnName + "'");
+                                                        callaza_sInsertVeta = callaza_sInsertVeta.Replace("'hod_" + dc.ColumnName + "'", CALLAZA_m_SqlHodnota(dr[dc.ColumnName]));
                                                     }
                                                     // The prefix statement is put before each row's
                                                     // insert, and the pair is run as one command.
-                                                    insert = callaza_i_sInsertIntoXMLTable + insert;
-                                                    this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(insert);
+                                                    callaza_sInsertVeta = callaza_i_sInsertIntoXMLTable + callaza_sInsertVeta;
+                                                    this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_sInsertVeta);
                                                 }
                                                 break;
                                         }
@@ -722,7 +723,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // runs, with actions "D" and "O", unless the template is
                                         // dph2010cz_1. EOD is compared as a yyyyMMdd integer, so
                                         // int.Parse throws if the date field is empty.
-                                        if (callaza_a_sStatSablony == "CZ" && int.Parse(base.CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_ValueConverted) < 20160101 && callaza_i_sTemplateDPH != "dph2010cz_1")
+                                        if (callaza_a_sStatSablony == "CZ" && int.Parse(base.CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_ValueConverted.Replace("-", "")) < 20160101 && callaza_i_sTemplateDPH != "dph2010cz_1")
                                         {
                                             callaza_alParams2.Clear();
                                             callaza_alParams2 = (ArrayList)callaza_alParams.Clone();
@@ -963,10 +964,19 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                // The generate button is always enabled again, including after a failure.
+                // The generate button is enabled again, including after a failure, unless the form
+                // was closed during a background run.
                 this.callaza_i_bGenerovatVPozadi = false;
                 CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
-                base.CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                try
+                {
+                    base.CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                }
+                catch (Exception)
+                {
+                    if (!callaza_bGenerovatVPozadi)
+                        throw;
+                }
             }
         }
 
