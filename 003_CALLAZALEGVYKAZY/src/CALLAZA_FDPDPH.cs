@@ -327,6 +327,8 @@ namespace CALLAZA.LEGVYKAZY
 
                 this.CALLAZA_m_HandleHPCM("CALLAZA_HPCM"); // iniciacia prepoctu cudzej meny zo zaklandu
 
+                this.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+
                 // ak je len jedna sablona - nastavi sa vo formulari
                 callaza_lclDtSup = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(this.callaza_i_sSelectNastavenia2);
                 if (callaza_lclDtSup.CALLAZA_p_Rows.Count == 1)
@@ -346,8 +348,6 @@ namespace CALLAZA.LEGVYKAZY
                 this.CALLAZA_m_SwitchItemEnable("CALLAZA_CPS", false);
                 this.CALLAZA_p_Items["CALLAZA_CPS"].CALLAZA_p_SboItem.Visible = false;
                 this.CALLAZA_p_Items["CALLAZA_LPS"].CALLAZA_p_SboItem.Visible = false;
-
-                this.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
                 if (this.CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches())
                 {
@@ -845,8 +845,16 @@ namespace CALLAZA.LEGVYKAZY
             {
                 this.callaza_i_bGenerovatVPozadi = false;
 
-                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short);
-                this.CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                try
+                {
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short);
+                    this.CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                }
+                catch (Exception ex)
+                {
+                    if (!(ex.Message.IndexOf("Invalid Form") > -1 && bGeneratedOnBackground))
+                        throw;
+                }
             }
         }
 
