@@ -112,7 +112,8 @@ namespace CALLAZA.LEGVYKAZY
       switch (pVal.ItemUID)
       {
         case "CALLAZA_BGZ":
-          if (CALLAZA_m_Kurzy()) CALLAZA_m_GenerujZostavu(callaza_i_sTemplateOSS); break;
+          string sMandatoryMessage;
+          if (!CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out sMandatoryMessage) || CALLAZA_m_Kurzy()) CALLAZA_m_GenerujZostavu(callaza_i_sTemplateOSS); break;
         case "CALLAZA_BO":
           CALLAZA_m_OpenForm(); break;
       }
@@ -140,6 +141,9 @@ namespace CALLAZA.LEGVYKAZY
         // Zoznam sablon
         callaza_i_dtZoznamSablon = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectZoznamSablon);
 
+        // Nastavim aktualny rok
+        CALLAZA_p_Items.Item("CALLAZA_CR").CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+
         // Nacitanie nastavenia zakladnej sablony
         clsRows = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_i_sSelectNastavenia2);
         if (clsRows.CALLAZA_p_Rows.Count == 1)
@@ -151,9 +155,6 @@ namespace CALLAZA.LEGVYKAZY
             CALLAZA_m_HandleCSAB();
           }
         }
-
-        // Nastavim aktualny rok
-        CALLAZA_p_Items.Item("CALLAZA_CR").CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
         CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches();
         CALLAZA_p_Items.Item("CALLAZA_LPOB").CALLAZA_p_SboItem.Visible = false;
@@ -525,8 +526,16 @@ namespace CALLAZA.LEGVYKAZY
       {
         callaza_i_bGenerovatVPozadi = false;
         this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
-        // Povolit button
-        CALLAZA_p_Items.Item("CALLAZA_BGZ").CALLAZA_p_SboItem.Enabled = true;
+        // Povolit button (a form closed during a background run has none left)
+        try
+        {
+          CALLAZA_p_Items.Item("CALLAZA_BGZ").CALLAZA_p_SboItem.Enabled = true;
+        }
+        catch (Exception)
+        {
+          if (!callaza_bInfo)
+            throw;
+        }
       }
     }
 
