@@ -188,6 +188,9 @@ namespace CALLAZA.LEGVYKAZY
                 // filters this table.
                 callaza_i_dtZoznamSablon = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectZoznamSablon);
 
+                // The first four characters of the current SQL date are taken as the year.
+                CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value      = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+
                 callaza_l_ds_data = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_i_sSelectNastavenia2);
                 if (callaza_l_ds_data.CALLAZA_p_Rows.Count == 1)
                 {
@@ -199,9 +202,6 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_HandleCSAB();
                     }
                 }
-
-                // The first four characters of the current SQL date are taken as the year.
-                CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value      = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
                 CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches();
 
@@ -527,8 +527,9 @@ namespace CALLAZA.LEGVYKAZY
                 case "CALLAZA_BGZ":
 
                     // Generation runs only after exchange rates are ensured or the user chooses to
-                    // continue without them.
-                    if (!CALLAZA_m_Kurzy())
+                    // continue without them; with a mandatory field empty it shows the message.
+                    string callaza_lv_sMandatory;
+                    if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_lv_sMandatory) && !CALLAZA_m_Kurzy())
                         break;
 
                     CALLAZA_m_GenerujZostavu(callaza_i_sTemplateOSS);
@@ -715,8 +716,17 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_i_bGenerovatVPozadi = false;
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short);
 
-                // Re-enabled in every case, including failure, so the user can retry.
-                CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                // Re-enabled in every case, including failure, so the user can retry; a form
+                // closed during a background run has no button left.
+                try
+                {
+                    CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                }
+                catch (Exception)
+                {
+                    if (!callaza_l_bGenV)
+                        throw;
+                }
             }
         }
         #endregion
