@@ -563,7 +563,7 @@ namespace CALLAZA.LEGVYKAZY
     else
     {
      callaza_l_Return = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_"
-      + callaza_a_CAST + "CZ", arrPar, out callaza_i_sErrMsg, false);
+      + callaza_a_CAST + "_CZ", arrPar, out callaza_i_sErrMsg, false);
 
      if (callaza_i_sErrMsg != "")
      {
@@ -916,13 +916,26 @@ namespace CALLAZA.LEGVYKAZY
       }
      }
 
-     // Option "2" is removed while updates are not allowed. Its description is kept so the option
-     // can be added back later. The empty-description check prevents a second Remove on a value
-     // that is already gone.
+     // Options "2" to "4" are removed while updates are not allowed. Their descriptions are kept so
+     // the options can be added back later. The empty-description check prevents a second Remove on
+     // a value that is already gone.
      if (!callaza_i_bAktualizaciaPovolena && callaza_i_sPopisCUPO2 == "")
      {
       callaza_i_sPopisCUPO2 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
       CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", BoSearchKey.psk_ByValue);
+     }
+     if (!callaza_i_bAktualizaciaPovolena)
+     {
+      if (callaza_i_sPopisCUPO3 == "")
+      {
+       callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+       CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", BoSearchKey.psk_ByValue);
+      }
+      if (callaza_i_sPopisCUPO4 == "")
+      {
+       callaza_i_sPopisCUPO4 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+       CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", BoSearchKey.psk_ByValue);
+      }
      }
 
      if (callaza_i_bAktualizaciaPovolena)
@@ -956,6 +969,16 @@ namespace CALLAZA.LEGVYKAZY
       {
        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value = "1";
        callaza_i_sUdajePO = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value;
+      }
+      if (callaza_i_sPopisCUPO3 == "")
+      {
+       callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+       CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", BoSearchKey.psk_ByValue);
+      }
+      if (callaza_i_sPopisCUPO4 == "")
+      {
+       callaza_i_sPopisCUPO4 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+       CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", BoSearchKey.psk_ByValue);
       }
      }
 
