@@ -514,7 +514,7 @@ namespace CALLAZA.LEGVYKAZY
 				}
 				else
 				{
-					iDT_Result = this.CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "CZ", iPostLlist, out this.callaza_i_sErrMsg, false);
+					iDT_Result = this.CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ", iPostLlist, out this.callaza_i_sErrMsg, false);
 					if (this.callaza_i_sErrMsg != "")
 					{
 						this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
@@ -826,9 +826,18 @@ namespace CALLAZA.LEGVYKAZY
 						base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value = "1";
 						this.callaza_i_sUdajePO = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value;
 					}
+					if (this.callaza_i_sPopisCUPO3 == "")
+					{
+						this.callaza_i_sPopisCUPO3 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+						base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", SAPbouiCOM.BoSearchKey.psk_ByValue);
+					}
+					if (this.callaza_i_sPopisCUPO4 == "")
+					{
+						this.callaza_i_sPopisCUPO4 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+						base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", SAPbouiCOM.BoSearchKey.psk_ByValue);
+					}
 				}
 				// Options "3" and "4" come back only for company currency with update permission.
-				// They are not removed here; this step only restores options that are missing.
 				if (this.callaza_i_bFiremnaMena && !this.callaza_i_bSystemovaMena && this.callaza_i_bAktualizaciaPovolena)
 				{
 					if (this.callaza_i_sPopisCUPO3 != "")
@@ -846,8 +855,8 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			else
 			{
-				// Without permission, options "2" to "4" may not stay selected. Option "2" is
-				// removed from the combo only once, the first time its description is saved.
+				// Without permission, options "2" to "4" may not stay selected. Each is removed
+				// from the combo only once, the first time its description is saved.
 				if (!this.callaza_i_bAktualizaciaPovolena && (this.callaza_i_sUdajePO == "2" || this.callaza_i_sUdajePO == "3" || this.callaza_i_sUdajePO == "4"))
 				{
 					base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value = "1";
@@ -856,7 +865,20 @@ namespace CALLAZA.LEGVYKAZY
 				if (!this.callaza_i_bAktualizaciaPovolena && this.callaza_i_sPopisCUPO2 == "")
 				{
 					this.callaza_i_sPopisCUPO2 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
-					base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", SAPbouiCOM.BoSearchKey.psk_Index);
+					base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", SAPbouiCOM.BoSearchKey.psk_ByValue);
+				}
+				if (!this.callaza_i_bAktualizaciaPovolena)
+				{
+					if (this.callaza_i_sPopisCUPO3 == "")
+					{
+						this.callaza_i_sPopisCUPO3 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+						base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", SAPbouiCOM.BoSearchKey.psk_ByValue);
+					}
+					if (this.callaza_i_sPopisCUPO4 == "")
+					{
+						this.callaza_i_sPopisCUPO4 = base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+						base.CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", SAPbouiCOM.BoSearchKey.psk_ByValue);
+					}
 				}
 				if (this.callaza_i_bAktualizaciaPovolena)
 				{
