@@ -193,6 +193,10 @@ namespace CALLAZA.LEGVYKAZY
                 // changes only when the checkbox is pressed.
                 CALLAZA_m_HandleHPCM("CALLAZA_HPCM");
 
+                // The year defaults to the first four characters of the current date in SQL form,
+                // which is yyyyMMdd.
+                CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+
                 callaza_a_clsDataSupply = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_i_sSelectNastavenia2);
                 // A saved default template is applied only when the settings query returns exactly
                 // one row with a non-empty name. Applying it runs the same steps as choosing that
@@ -207,9 +211,6 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_SetDruhVykazu();
                     }
                 }
-                // The year defaults to the first four characters of the current date in SQL form,
-                // which is yyyyMMdd.
-                CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
                 if (CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches() == true)
                 {
@@ -617,6 +618,7 @@ namespace CALLAZA.LEGVYKAZY
         private void CALLAZA_m_GenerujSVDPH()
         {
             bool callaza_l_bThreadWork = callaza_i_bGenerovatVPozadi;
+            bool callaza_l_bFormClosed = false;
             try
             {
                 if (callaza_l_bThreadWork)
@@ -642,18 +644,22 @@ namespace CALLAZA.LEGVYKAZY
                 // thread was running. The form reference is then released instead of showing a
                 // message box for a form that no longer exists.
                 if (callaza_a_clsException.Message.IndexOf("Invalid Form") > -1 && callaza_l_bThreadWork)
+                {
+                    callaza_l_bFormClosed = true;
                     CALLAZA_p_Bussiness.CALLAZA_m_FormNull(CALLAZA_p_SboForm);
+                }
                 else
                     CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_GenerujSVDPH: " + callaza_a_clsException.Message, 1, "", "", "");
             }
             finally
             {
-                // finally always re-enables the generate button and clears the background flag.
-                // This covers both modes, so a failed background run does not leave the button
-                // disabled.
+                // finally re-enables the generate button, unless the form was closed, and always
+                // clears the background flag. This covers both modes, so a failed background run
+                // does not leave the button disabled.
                 callaza_i_bGenerovatVPozadi = false;
                 CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
-                CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                if (!callaza_l_bFormClosed)
+                    CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
             }
         }
         private void CALLAZA_m_SetObdobie()
