@@ -267,6 +267,9 @@ namespace CALLAZA.LEGVYKAZY
                 // logic reads it.
                 CALLAZA_m_HandleHPCM("CALLAZA_HPCM");
 
+                // The year defaults to the first four characters of the current date in SQL form,
+                // for example "2024" from "20240315".
+                CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
                 callaza_lclsDataSupply = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_i_sSelectNastavenia2);
 
@@ -284,10 +287,6 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_SetDruhVykazu();
                     }
                 }
-
-                // The year defaults to the first four characters of the current date in SQL form,
-                // for example "2024" from "20240315".
-                CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
 
 
                 if (CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches())
@@ -833,7 +832,19 @@ namespace CALLAZA.LEGVYKAZY
                 // state.
                 callaza_i_bGenerovatVPozadi = false;
                 base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, ((BoStatusBarMessageType)(-1)));
-                CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                try
+                {
+                    CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                }
+                catch (Exception)
+                {
+                    // During a background run the form may already be closed, and there is no
+                    // button left to re-enable.
+                    if (!callaza_lbGenerovatVPozadi)
+                    {
+                        throw;
+                    }
+                }
             }
         }
 
