@@ -720,10 +720,8 @@ namespace CALLAZA.LEGVYKAZY
         }
         else
         {
-          // This branch builds the procedure name without the underscore before "CZ" (…_VZSCZ),
-          // while the DI branch uses …_VZS_CZ; both names must match what exists in the database
-          // for the chosen client.
-          callaza_l_dtResult = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "CZ", callaza_l_AParams, out callaza_i_sErrMsg, false);
+          // This branch calls the same procedure as the DI branch (…_VZS_CZ).
+          callaza_l_dtResult = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ", callaza_l_AParams, out callaza_i_sErrMsg, false);
           if (callaza_i_sErrMsg != "")
           {
             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
@@ -1170,6 +1168,16 @@ namespace CALLAZA.LEGVYKAZY
               callaza_i_sPopisCUPO2 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
               CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", BoSearchKey.psk_ByValue);
             }
+            if (callaza_i_sPopisCUPO3 == "")
+            {
+              callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+              CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", BoSearchKey.psk_ByValue);
+            }
+            if (callaza_i_sPopisCUPO4 == "")
+            {
+              callaza_i_sPopisCUPO4 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+              CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", BoSearchKey.psk_ByValue);
+            }
           }
           if (callaza_i_bAktualizaciaPovolena == true)
           {
@@ -1204,6 +1212,16 @@ namespace CALLAZA.LEGVYKAZY
             {
               CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value = "1";
               callaza_i_sUdajePO = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value;
+            }
+            if (callaza_i_sPopisCUPO3 == "")
+            {
+              callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+              CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", BoSearchKey.psk_ByValue);
+            }
+            if (callaza_i_sPopisCUPO4 == "")
+            {
+              callaza_i_sPopisCUPO4 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+              CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", BoSearchKey.psk_ByValue);
             }
           }
 
