@@ -759,7 +759,7 @@ namespace CALLAZA.LEGVYKAZY
 
             catch (Exception ex)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "");
             }
             #endregion
             finally
