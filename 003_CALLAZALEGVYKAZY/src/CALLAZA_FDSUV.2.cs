@@ -645,6 +645,7 @@ namespace CALLAZA.LEGVYKAZY
             string sLastAkt = "";
             string sLastPas = "";
             string sTotalSuffix = string.Empty;
+            bool bFrozen = false;
             try
             {
                 // The dependency tables are loaded lazily on the first edit when the form load did
@@ -660,8 +661,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     // Freezing stops the form repainting after every single value write during the
-                    // cascade. It is released at the end of this block.
+                    // cascade. It is released in finally.
                     base.CALLAZA_p_SboForm.Freeze(true);
+                    bFrozen = true;
                     lstItems.Add(callaza_a_sItemUID);
                     if ((callaza_a_sItemUID.Substring(8, 1) == "1") || (callaza_a_sItemUID.Substring(8, 1) == "2"))
                     {
@@ -1092,16 +1094,22 @@ namespace CALLAZA.LEGVYKAZY
                         // iterated.
                         lstItems = (ArrayList) lstNextItems.Clone();
                     }
-                    // Releases the freeze taken before the cascade and repaints once with all the
-                    // new values.
-                    base.CALLAZA_p_SboForm.Freeze(false);
-                    base.CALLAZA_p_SboForm.Update();
-                    base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception exception)
             {
                 throw exception;
+            }
+            finally
+            {
+                // Releases the freeze taken before the cascade and repaints once with all the
+                // new values.
+                if (bFrozen)
+                {
+                    base.CALLAZA_p_SboForm.Freeze(false);
+                    base.CALLAZA_p_SboForm.Update();
+                    base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
             }
         }
     }
