@@ -526,9 +526,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                // This exception is thrown on a worker thread with no handler above it, so it ends
-                // the process instead of reaching the user.
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvaha :: " + exc.Message);
+                // Errors are shown here instead of rethrown, because an exception left on this
+                // worker thread would end the process.
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvaha :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -569,7 +569,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvahaVV :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvahaVV :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -643,7 +643,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -703,6 +703,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sItemOUT_LM = "";
             string callaza_l_sItemOUT_MIN_LM = "";
             string callaza_l_sTypDovodu = "";
+            bool callaza_l_bFrozen = false;
             try
             {
                 //aktualizuj vypocitane hodnoty pokial neboli načítané
@@ -714,6 +715,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     callaza_l_alItems.Add(callaza_a_sItemUID);
                     //vypocitaj dotknute hodnoty
                     string callaza_l_smsum = callaza_a_sItemUID.Substring(0, 8);
@@ -1069,12 +1071,18 @@ namespace CALLAZA.LEGVYKAZY
                     }
                     //odmrazenie formulara
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception exc)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + exc.Message);
             }
         }
