@@ -562,7 +562,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception Ex)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvaha :: " + Ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvaha :: " + Ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -602,7 +602,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception Ex)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvahaVV :: " + Ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveSuvahaVV :: " + Ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -685,7 +685,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception Ex)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + Ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + Ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -748,6 +748,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_ifItemOUTBL = "";
             string callaza_l_p_iKeyValue = string.Empty;
 
+            bool callaza_l_bFrozen = false;
             try
             {
 
@@ -761,6 +762,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     callaza_l_Values.Add(callaza_a_sItemUID);
                     callaza_l_sItemOUTBL = callaza_a_sItemUID.Substring(0, 12);
@@ -1149,6 +1151,7 @@ namespace CALLAZA.LEGVYKAZY
 
 
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
 
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
@@ -1162,6 +1165,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception Ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
+                }
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + Ex.Message);
             }
         }
