@@ -654,6 +654,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_l_dSum = 0;
             string callaza_l_sPom1 = "";
             string callaza_l_sPom2 = string.Empty;
+            bool callaza_l_bFrozen = false;
             try
             {
 
@@ -671,6 +672,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                         CALLAZA_p_SboForm.Freeze(true);
+                        callaza_l_bFrozen = true;
 
                         callaza_l_ArrItemUID.Add(callaza_a_sItemUID);
                         // UIDs are assumed to be an 8-character row code followed by a
@@ -1048,17 +1050,22 @@ namespace CALLAZA.LEGVYKAZY
                             // list that is about to be iterated.
                             callaza_l_ArrItemUID = (ArrayList)callaza_l_ArrItemUIDPom.Clone();
                         }
-
-                        CALLAZA_p_SboForm.Freeze(false);
-                        CALLAZA_p_SboForm.Update();
-
-                        this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                     }
                 }
             }
             catch (Exception error)
             {
                 throw error;
+            }
+            finally
+            {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboForm.Update();
+
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
             }
         }
 
