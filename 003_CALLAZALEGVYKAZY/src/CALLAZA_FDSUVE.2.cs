@@ -647,7 +647,7 @@ namespace CALLAZA.LEGVYKAZY
                     if (callaza_p_dtSelectedRows.Select("Col3<>'0'").Length == 0)
                     {
                         // Marker written to rows that are flagged rather than deleted. It is added
-                        // once before the loop and reused for every row.
+                        // before the loop and added again before each flagged row.
                         CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
 
                         String callaza_p_sValue = "";
@@ -677,6 +677,8 @@ namespace CALLAZA.LEGVYKAZY
                             // U_CALLAZA_CALLAZA = "DFD" instead.
                             if (callaza_p_Row["Col7"].ToString() == "CALLAZA")
                             {
+                                CALLAZA_p_AdditiveValues.Clear();
+                                CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
                                 rRes = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, callaza_p_sValue, null, CALLAZA_p_AdditiveValues);
                             }
                             else
@@ -784,6 +786,15 @@ namespace CALLAZA.LEGVYKAZY
                                 CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
                                 rRes = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, callaza_p_sEDFX, null, CALLAZA_p_AdditiveValues);
                                 CALLAZA_p_AdditiveValues.Clear();
+                                if (rRes.CALLAZA_p_IsError)
+                                {
+                                    if (CALLAZA_p_AddOn.CALLAZA_p_SboCompany.InTransaction)
+                                    {
+                                        CALLAZA_p_AddOn.CALLAZA_p_SboCompany.EndTransaction(BoWfTransOpt.wf_RollBack);
+                                    }
+                                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(rRes.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                                    return;
+                                }
                                 // Keeps the update button disabled in CALLAZA_m_HandleBAKT after
                                 // this row has been replaced.
                                 callaza_i_bAktualizaciaCALLAZA = true;
@@ -1244,11 +1255,12 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         rRes = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableNameUctyA, out callaza_sAnalytickyKod, null, CALLAZA_p_AdditiveValues);
                     }
-                    // A failed write is reported and the loop continues. The caller still commits
-                    // afterwards.
+                    // A failed write is reported and thrown, so the caller rolls back instead of
+                    // committing.
                     if (rRes.CALLAZA_p_IsError)
                     {
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(rRes.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        throw new Exception(rRes.CALLAZA_p_ErrorDescription);
                     }
                     CALLAZA_p_AdditiveValues.Clear();
                 }
@@ -1274,6 +1286,7 @@ namespace CALLAZA.LEGVYKAZY
                     if (rRes.CALLAZA_p_IsError)
                     {
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(rRes.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        throw new Exception(rRes.CALLAZA_p_ErrorDescription);
                     }
                     CALLAZA_p_AdditiveValues.Clear();
                 }
@@ -1299,6 +1312,7 @@ namespace CALLAZA.LEGVYKAZY
                     if (rRes.CALLAZA_p_IsError)
                     {
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(rRes.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        throw new Exception(rRes.CALLAZA_p_ErrorDescription);
                     }
                     CALLAZA_p_AdditiveValues.Clear();
                 }
