@@ -670,8 +670,8 @@ namespace CALLAZA.LEGVYKAZY
 					// One selected row with any other Col3 value blocks the whole delete.
 					if (callaza_l_dtRecords.Select("Col3<>'0'").Length == 0)
 					{
-						// Added once before the loop and reused for every row updated in the CALLAZA
-						// branch.
+						// Added before the loop and again before each row updated in the CALLAZA
+						// branch, as the type "6" account delete empties the shared values.
 						CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
 
 						string callaza_l_sKey = "";
@@ -696,6 +696,7 @@ namespace CALLAZA.LEGVYKAZY
 							
 							if (callaza_l_dtRow["Col7"].ToString() == "CALLAZA")
 							{
+								CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
 								callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, callaza_l_sKey, null, CALLAZA_p_AdditiveValues);
 							}
 							else
@@ -797,6 +798,10 @@ namespace CALLAZA.LEGVYKAZY
 							{
 								CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
 								callaza_l_rrRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, callaza_l_sKey, null, CALLAZA_p_AdditiveValues);
+								if (callaza_l_rrRecordResult.CALLAZA_p_IsError)
+								{
+									throw new Exception(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription);
+								}
 								// Emptied before the row's own fields are added, so "DFD" does not
 								// go into the new record.
 								CALLAZA_p_AdditiveValues.Clear();
@@ -1280,6 +1285,7 @@ namespace CALLAZA.LEGVYKAZY
 					if (callaza_l_rrRecordResult.CALLAZA_p_IsError)
 					{
 						CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+						throw new Exception(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription);
 					}
 
 					CALLAZA_p_AdditiveValues.Clear();
@@ -1308,6 +1314,7 @@ namespace CALLAZA.LEGVYKAZY
 					if (callaza_l_rrRecordResult.CALLAZA_p_IsError)
 					{
 						CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+						throw new Exception(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription);
 					}
 
 					CALLAZA_p_AdditiveValues.Clear();
@@ -1336,6 +1343,7 @@ namespace CALLAZA.LEGVYKAZY
 					if (callaza_l_rrRecordResult.CALLAZA_p_IsError)
 					{
 						CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+						throw new Exception(callaza_l_rrRecordResult.CALLAZA_p_ErrorDescription);
 					}
 
 					CALLAZA_p_AdditiveValues.Clear();
