@@ -789,6 +789,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_v_sRiadokOUT = "";
             double callaza_v_dVypocetovaHodnota = 0;
             System.String callaza_v_sRiadokDruhyPocitacka = String.Empty;
+            bool callaza_l_bFrozen = false;
             try
             {
                 // The rules are read on first use, in case the load skipped them.
@@ -804,9 +805,10 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     // nastavi sa status bar
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-                    // Freeze is released only on the normal path. If an exception is thrown inside
-                    // the loop, the form stays frozen.
+                    // Freeze is released after the loop, or in the catch if an exception is thrown
+                    // inside the loop.
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     alVykazRiadokTmp.Add(callaza_a_sItemUID);
                     //azda interne dopocitanie riadkov na zaklade der. prac.
                     if (callaza_a_sItemUID.Substring(8, 1) == "1" || callaza_a_sItemUID.Substring(8, 1) == "2")
@@ -977,9 +979,9 @@ namespace CALLAZA.LEGVYKAZY
                                                         }
 
                                                         this.CALLAZA_p_Items.Item(callaza_v_sRiadok + callaza_v_sRiadokDruhyPocitacka).CALLAZA_p_ValueConverted = callaza_v_dVypocetovaHodnota.ToString();
-                                                        // The row receives the edited item's value here, not
-                                                        // the sum just placed in the item.
-                                                        this.callaza_i_drResultSuvaha[callaza_v_sRiadok + callaza_v_sRiadokDruhyPocitacka] = this.CALLAZA_p_Items.Item(callaza_a_sItemUID).CALLAZA_p_ValueConverted;
+                                                        // The row receives the same sum just placed in
+                                                        // the item.
+                                                        this.callaza_i_drResultSuvaha[callaza_v_sRiadok + callaza_v_sRiadokDruhyPocitacka] = callaza_v_dVypocetovaHodnota;
                                                     }
                                                 }
                                             }
@@ -1259,6 +1261,7 @@ namespace CALLAZA.LEGVYKAZY
                     // The form is unfrozen and redrawn once, after all passes, rather than after
                     // every value.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
                     // nastavi sa status bar
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(string.Empty, BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -1266,6 +1269,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception err)
             {
+                if (callaza_l_bFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText(string.Empty, BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw err;
             }
         }
