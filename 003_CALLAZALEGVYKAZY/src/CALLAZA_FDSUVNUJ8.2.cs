@@ -986,6 +986,7 @@ namespace CALLAZA.LEGVYKAZY
 
             string sOUTItemKey = "";
             string sTypeD1 = string.Empty;
+            bool bFreeze = false;
 
             try
             {
@@ -1000,6 +1001,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    bFreeze = true;
 
                     // Naplnenie arraylistu s hodnotami itemov ktore sa prepocitali
                     arsS.Add(callaza_a_sItemUID);
@@ -1493,15 +1495,21 @@ namespace CALLAZA.LEGVYKAZY
                         arsS = (ArrayList)arsD.Clone();
                     }
 
-                    // Freeze and the status bar are reset only on success. If an exception is
-                    // thrown, the form is left frozen.
+                    // Freeze and the status bar are reset here on success, and in catch if an
+                    // exception is thrown.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    bFreeze = false;
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception e)
             {
+                if (bFreeze)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + e.Message);
             }
         }
