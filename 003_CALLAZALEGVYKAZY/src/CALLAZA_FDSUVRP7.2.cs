@@ -1020,6 +1020,7 @@ namespace CALLAZA.LEGVYKAZY
             string sPas5RID = "";
 
 
+            bool callaza_l_bFrozen = false;
             try
             {
                 // The definition tables are loaded lazily, so an edit made before
@@ -1040,6 +1041,7 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,
                         "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     base.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     Alist.Add(callaza_a_sItemUID);
 
@@ -1555,14 +1557,20 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     // The form is unfrozen and redrawn only after all passes. If an exception is
-                    // thrown, the method leaves through the catch without reaching these lines.
+                    // thrown, the catch unfreezes it.
                     base.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     base.CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    base.CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 // Rethrows with the form and method name prefixed to the message. The original
                 // exception is not attached.
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
