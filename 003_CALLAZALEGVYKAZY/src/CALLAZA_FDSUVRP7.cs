@@ -874,6 +874,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_PSUResult = "";
             string callaza_l_PSUResult2 = "";
             string callaza_l_sSumacnaPol = string.Empty;
+            bool callaza_l_bFrozen = false;
             try
             {
                 // The rule tables are loaded once and reused for every later edit.
@@ -892,8 +893,9 @@ namespace CALLAZA.LEGVYKAZY
 
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     // Freezing keeps the form from redrawing for every written total. It is
-                    // released only after all waves are done.
+                    // released after all waves are done, or in the catch.
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     callaza_l_alItemUID.Add(callaza_a_sItemUID);
                     //3,4,7,8
                     callaza_l_sSumacnaPol = callaza_a_sItemUID.Substring(0, 12);
@@ -1305,12 +1307,17 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_alItemUID = (ArrayList)callaza_l_alItemPoplatne.Clone();
                     }
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                }
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
             }
         }
