@@ -106,9 +106,9 @@ namespace CALLAZA.LEGVYKAZY
                 if (pVal.ItemUID.Length >= 6)
                 {
                     //ukáže form žádost o zdaňovací období
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
-                        callaza_i_sICDPH = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sICDPH = pVal.ItemUID.Substring("CALLAZA_BK".Length, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDSVDPH", this);
                     }
                     else
