@@ -747,6 +747,11 @@ namespace CALLAZA.LEGVYKAZY
             CALLAZA_m_OnInserting(callaza_l_clsCALLAZA_InsertingEventArgs);
           }
 
+          if (callaza_i_bThreadOverenieICDPH == false)
+          {
+            return;
+          }
+
           // Prebarvenie ICDPH v Matrixe
           CALLAZA_p_SboForm.Freeze(true);
           callaza_l_sboFormItem = CALLAZA_p_SboForm.Items.Item(callaza_l_sMatrix);
@@ -826,7 +831,8 @@ namespace CALLAZA.LEGVYKAZY
       }
       catch(Exception callaza_ex)
       {
-        throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_ex.Message);
+        // Errors on this thread are shown directly, because there is no caller to rethrow them to.
+        CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
       }
       finally
       {
