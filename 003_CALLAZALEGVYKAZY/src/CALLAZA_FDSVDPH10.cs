@@ -705,6 +705,11 @@
               CALLAZA_m_OnInserting(callaza_l_NotifikaciaNaVlakno);
             }
 
+            if (this.callaza_i_bThreadOverenieICDPH == false)
+            {
+              return;
+            }
+
             CALLAZA_p_SboForm.Freeze(true);
 
             Matrix callaza_l_Matrix = (Matrix)CALLAZA_p_SboForm.Items.Item(callaza_l_sMatrix).Specific;
@@ -784,7 +789,7 @@
         }
         catch (Exception callaza_l_Exception)
         {
-          throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_l_Exception.Message);
+          CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_l_Exception.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
         }
         finally
         {
