@@ -666,6 +666,11 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_OnInserting(callaza_evt);
                     }
 
+                    if (false == callaza_i_bThreadOverenieICDPH)
+                    {
+                        return;
+                    }
+
                     // The form stays frozen through colouring and the result dialogs. It is
                     // released in the finally block only on a normal finish.
                     CALLAZA_p_SboForm.Freeze(true);
@@ -673,7 +678,7 @@ namespace CALLAZA.LEGVYKAZY
                     int colorcell;
                     SAPbouiCOM.Matrix callaza_sboMatrix;
 
-                    for (int m = 0; m < callaza_sMaticove.Length; m++)
+                    for (int m = 0; m < callaza_sMaticove.Length && callaza_i_bThreadOverenieICDPH; m++)
                     {
                         callaza_dtVylistica = this.CALLAZA_p_Matrixes[callaza_sMaticove[m]].CALLAZA_m_GetRecords();
                         if (callaza_dtVylistica != null)
@@ -829,8 +834,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                // This exception is thrown on a worker thread with no caller to catch it.
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message);
+                // Errors on this worker thread are shown in a message box, since there is no
+                // caller to catch them.
+                CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
