@@ -668,6 +668,8 @@ namespace CALLAZA.LEGVYKAZY
                     // Colouring runs over every row of the matrix, not just the numbers checked
                     // now, because numbers validated in an earlier run are still in the valid list
                     // and must be shown black.
+                    if (this.callaza_i_bThreadOverenieICDPH)
+                    {
                     this.CALLAZA_p_SboForm.Freeze(true);
                     callaza_Item = this.CALLAZA_p_SboForm.Items.Item(callaza_sNameMatrix);
                     Matrix callaza_Matrix = (Matrix)callaza_Item.Specific;
@@ -702,6 +704,7 @@ namespace CALLAZA.LEGVYKAZY
                                 callaza_Matrix.CommonSetting.SetCellFontColor(i + 1, 4, callaza_iRGB);
                             }
                         }
+                    }
                     }
                 }
 
@@ -746,7 +749,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + exc.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
