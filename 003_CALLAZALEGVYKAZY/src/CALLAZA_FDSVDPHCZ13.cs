@@ -820,6 +820,11 @@ namespace CALLAZA.LEGVYKAZY
 						CALLAZA_m_OnInserting(callaza_EventArgs);
 					}
 
+					if (!callaza_i_bThreadOverenieICDPH)
+					{
+						return;
+					}
+
 					CALLAZA_p_SboForm.Freeze(true);
 					Matrix matrix = (Matrix)CALLAZA_p_SboForm.Items.Item(matrixName).Specific;
 
@@ -905,7 +910,15 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception callaza_ex)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_ex.Message);
+				try
+				{
+					CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_ex.Message,
+										1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
+				}
+				catch (Exception)
+				{
+
+				}
 			}
 			finally
 			{
