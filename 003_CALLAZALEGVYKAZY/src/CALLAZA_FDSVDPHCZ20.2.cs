@@ -798,6 +798,11 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_OnInserting(callaza_l_excArgs);
                     }
 
+                    if (callaza_i_bThreadOverenieICDPH == false)
+                    {
+                        return;
+                    }
+
                     // The form is frozen for colouring and unfrozen in finally only when the run
                     // was not cancelled. When the queue is empty the freeze is never made, and the
                     // finally block still unfreezes.
@@ -807,7 +812,7 @@ namespace CALLAZA.LEGVYKAZY
                     int callaza_l_iColor = 0;
                     int callaza_l_iColumn = 0;
                     int callaza_l_iColumn2 = 0;
-                    for (int i = 0; i < callaza_l_MS.Length; i++)
+                    for (int i = 0; i < callaza_l_MS.Length && callaza_i_bThreadOverenieICDPH; i++)
                     {
                         callaza_l_DataTable = CALLAZA_p_Matrixes[callaza_l_MS[i]].CALLAZA_m_GetRecords();
                         if (callaza_l_DataTable != null)
@@ -827,9 +832,8 @@ namespace CALLAZA.LEGVYKAZY
                                 {
                                     if (callaza_i_bThreadOverenieICDPH == false)
                                     {
-                                        // This break leaves only the row loop, so the next matrix
-                                        // is still visited. Its row loop then breaks at its first
-                                        // non-empty ID.
+                                        // This break leaves the row loop, and the outer loop's
+                                        // flag check stops the next matrix.
                                         break;
                                     }
                                     if (CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sICDPH))
@@ -869,9 +873,9 @@ namespace CALLAZA.LEGVYKAZY
                                 //CALLAZA_MS22 stlpec c.4
                                 if (callaza_l_MS[i] == "CALLAZA_MS22")
                                 {
-                                    // The second ID in MS22 colours only column 4, and it has no
-                                    // EU branch. An EU ID here is never queued, so it falls to the
-                                    // invalid case.
+                                    // The second ID in MS22 colours only column 4. An EU ID here
+                                    // is never queued, so it is coloured blue as in the first
+                                    // pass.
                                     callaza_l_sICDPH = callaza_l_DataTable.Rows[j]["Col1"].ToString() + callaza_l_DataTable.Rows[j]["Col4"].ToString();
                                     if (callaza_l_sICDPH != "")
                                     {
@@ -883,6 +887,11 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             callaza_l_bPlatneICDPH = true;
                                             callaza_l_iColor = (Color.Black.R | (Color.Black.G << 8)) | (Color.Black.B << 16);
+                                            callaza_l_boMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_iColor);
+                                        }
+                                        else if (callaza_l_sICDPH.StartsWith("EU"))
+                                        {
+                                            callaza_l_iColor = (0 | (0 << 8)) | (255 << 16);
                                             callaza_l_boMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_iColor);
                                         }
                                         else if (callaza_l_aNeoverenieICDPH.Contains(callaza_l_sICDPH))
@@ -960,8 +969,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception ex)
             {
-                // This rethrow happens on the worker thread with nothing above it to catch it.
-                throw new System.Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message);
+                // This method runs on a worker thread, so errors are shown in a message box and
+                // not rethrown.
+                CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
