@@ -772,10 +772,15 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
 
+                    if (!callaza_i_bThreadOverenieICDPH)
+                    {
+                        return;
+                    }
+
                     CALLAZA_p_SboForm.Freeze(true);
                     int callaza_lColor;
                     DataTable callaza_lRecords;
-                    for (int i1 = 0; i1 < callaza_sPole.Length; i1++)
+                    for (int i1 = 0; i1 < callaza_sPole.Length && callaza_i_bThreadOverenieICDPH; i1++)
                     {
                         callaza_lRecords = CALLAZA_p_Matrixes[callaza_sPole[i1]].CALLAZA_m_GetRecords();
                         if (callaza_lRecords != null)
@@ -795,10 +800,8 @@ namespace CALLAZA.LEGVYKAZY
                                 {
                                     if (!callaza_i_bThreadOverenieICDPH)
                                     {
-                                        // Leaving the loop stops colouring the current matrix
-                                        // only. The outer loop moves on to the next matrix, where
-                                        // the flag check stops it again at its first non-empty
-                                        // key.
+                                        // Leaving the loop stops colouring the current matrix,
+                                        // and the outer loop's flag check stops the next one.
                                         break;
                                     }
                                     if (CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_sICDPH))
@@ -856,7 +859,12 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                         else
                                         {
-                                            if (callaza_alNeoverene.Contains(callaza_sICDPH))
+                                            if (callaza_sICDPH.StartsWith("EU"))
+                                            {
+                                                callaza_lColor = 16711680;
+                                                callaza_lMatrix.CommonSetting.SetCellFontColor(i + 1, 4, callaza_lColor);
+                                            }
+                                            else if (callaza_alNeoverene.Contains(callaza_sICDPH))
                                             {
                                                 callaza_NeoverenaStatus = true;
                                                 callaza_lColor = 886527;
@@ -937,9 +945,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                // An exception rethrown here escapes the worker thread and is not caught anywhere
-                // in this form.
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message);
+                // Errors are shown here instead of rethrown, because an exception escaping a
+                // worker thread would end the process.
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
