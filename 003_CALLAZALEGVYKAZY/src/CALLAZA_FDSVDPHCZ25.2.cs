@@ -794,7 +794,7 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboForm.Freeze(true);
                     var callaza_l_font_color_int = 0;
                     int callaza_l_index1, callaza_l_index2;
-                    for (int i = 0; i < 2; i++)
+                    for (int i = 0; i < 2 && callaza_i_bThreadOverenieICDPH == true; i++)
                     {
                         callaza_l_clsDataTable = CALLAZA_p_Matrixes[callaza_l_aMatrixIDs[i]].CALLAZA_m_GetRecords();
                         if (callaza_l_clsDataTable != null)
@@ -874,7 +874,12 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                         else
                                         {
-                                            if (callaza_l_aNeoverene.Contains(callaza_l_sDIC))
+                                            if (callaza_l_sDIC.StartsWith("EU"))
+                                            {
+                                                callaza_l_font_color_int = 16711680;
+                                                callaza_l_clsMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_font_color_int);
+                                            }
+                                            else if (callaza_l_aNeoverene.Contains(callaza_l_sDIC))
                                             {
                                                 callaza_l_bNeoverene = true;
                                                 callaza_l_font_color_int = 886527;
@@ -961,7 +966,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_l_err)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_l_err.Message);
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_l_err.Message,
+                                                1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
