@@ -811,7 +811,7 @@ namespace CALLAZA.LEGVYKAZY
                             // IDs already in the add-on-wide valid list are not queried again.
                             // Duplicates within this run are also collected once, so each distinct
                             // ID hits the online service at most one time.
-                            if (callaza_l_sPom != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sPom) && !callaza_l_alICDPH.Contains(callaza_l_sPom))
+                            if (callaza_l_sPom != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sPom) && !callaza_l_alICDPH.Contains(callaza_l_sPom) && !callaza_l_sPom.StartsWith("EU"))
                                 callaza_l_alICDPH.Add(callaza_l_sPom);
                             if (callaza_l_asMatrices[i] == "CALLAZA_MS22")
                             {
@@ -887,11 +887,16 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_OnInserting(callaza_l_arg);
                     }
 
+                    if (!callaza_i_bThreadOverenieICDPH)
+                    {
+                        return;
+                    }
+
                     // The form stays frozen until the finally block unfreezes it. That only
                     // happens while the flag is still set, so a run cancelled by closing the form
                     // leaves the freeze to the closing form.
                     this.CALLAZA_p_SboForm.Freeze(true);
-                    for (int i = 0; i < callaza_l_asMatrices.Length; i++)
+                    for (int i = 0; i < callaza_l_asMatrices.Length && callaza_i_bThreadOverenieICDPH; i++)
                     {
                         callaza_l_dtRecords = CALLAZA_p_Matrixes[callaza_l_asMatrices[i]].CALLAZA_m_GetRecords();
                         if (callaza_l_dtRecords != null)
@@ -952,7 +957,7 @@ namespace CALLAZA.LEGVYKAZY
                                 }
                                 // In CALLAZA_MS22, a second ID is formed from Col1 + Col4. It is
                                 // coloured separately in column 4, using the same precedence as
-                                // the first ID except for the "EU" branch.
+                                // the first ID.
                                 if (callaza_l_asMatrices[i] == "CALLAZA_MS22")
                                 {
                                     callaza_l_sPom = callaza_l_dtRecords.Rows[j]["Col1"].ToString() + callaza_l_dtRecords.Rows[j]["Col4"].ToString();
@@ -963,6 +968,11 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             callaza_l_bInfo = true;
                                             callaza_l_iFontColor = Color.Black.R | Color.Black.G | Color.Black.B;
+                                            callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_iFontColor);
+                                        }
+                                        else if (callaza_l_sPom.StartsWith("EU"))
+                                        {
+                                            callaza_l_iFontColor = ColorTranslator.ToWin32(Color.Blue);
                                             callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_iFontColor);
                                         }
                                         else if (callaza_l_alNeoverene.Contains(callaza_l_sPom))
@@ -1030,7 +1040,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_e_error)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_e_error.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + callaza_e_error.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
