@@ -673,10 +673,9 @@ namespace CALLAZA.LEGVYKAZY
                             }
                             break;
                     }
-                    // One flag covers both parts. After a successful call for either "SUV" or
-                    // "VZS", CALLAZA_m_PrepocetHodnot no longer calls this method for the other
-                    // part.
-                    callaza_i_bValuesP = true;
+                    // One flag covers both parts. It is set once both "SUV" and "VZS" have
+                    // loaded; until then CALLAZA_m_PrepocetHodnot loads the missing part.
+                    callaza_i_bValuesP = callaza_i_dtValuesPSU != null && callaza_i_dtValuesPVZS != null;
                 }
                 else
                 {
@@ -791,7 +790,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message);
+                base.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message, 1, base.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -879,10 +878,12 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         case "CALLAZA_MSUVA":
                         case "CALLAZA_MSUVP":
-                            CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV");
+                            if (callaza_i_dtValuesPSU == null)
+                                CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV");
                             break;
                         case "CALLAZA_MVZS":
-                            CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS");
+                            if (callaza_i_dtValuesPVZS == null)
+                                CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS");
                             break;
                     }
                 }
