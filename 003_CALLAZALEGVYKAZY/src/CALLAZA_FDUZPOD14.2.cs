@@ -563,10 +563,9 @@ namespace CALLAZA.LEGVYKAZY
                                 callaza_i_dtValuesVZS.ImportRow(callaza_ls_Rows[callaza_ls_x1]);
                             break;
                     }
-                    // The flag is set after either part loads. A later edit in the other matrix is
-                    // then not loaded lazily and finds its table still null, so nothing is
-                    // recalculated there.
-                    callaza_i_bValuesP = true;
+                    // The flag is set once both parts have loaded. Until then each part is loaded
+                    // lazily on the first edit in its matrix.
+                    callaza_i_bValuesP = callaza_i_dtValuesPSU != null && callaza_i_dtValuesPVZS != null;
                 }
                 else
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_ls_Result.CALLAZA_p_ErrorDescription);
@@ -647,7 +646,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception e)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + e.Message);
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + e.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally 
             {
@@ -732,10 +731,12 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         case "CALLAZA_MSUVA":
                         case "CALLAZA_MSUVP":
-                            CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV");
+                            if (callaza_i_dtValuesPSU == null)
+                                CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV");
                             break;
                         case "CALLAZA_MVZS":
-                            CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS");
+                            if (callaza_i_dtValuesPVZS == null)
+                                CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS");
                             break;
                     }
                 }
