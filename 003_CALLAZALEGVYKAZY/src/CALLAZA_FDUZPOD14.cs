@@ -653,9 +653,9 @@ namespace CALLAZA.LEGVYKAZY
                             }
                             break;
                     }
-                    // Marked as loaded after either part succeeds. A later call for the other part
-                    // is then skipped by the callers that check this flag.
-                    this.callaza_i_bValuesP = true;
+                    // Marked as loaded once both parts have loaded. Until then each part is loaded
+                    // on the first edit in its matrix.
+                    this.callaza_i_bValuesP = this.callaza_i_dtValuesPSU != null && this.callaza_i_dtValuesPVZS != null;
                 }
                 else
                     this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_callazaResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
@@ -765,7 +765,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message);
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message, 1,
+                this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -856,11 +857,13 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         case "CALLAZA_MSUVA":
                         case "CALLAZA_MSUVP":
-                            this.CALLAZA_m_GetValuesPSU(this.callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV"); // template PSU
+                            if (this.callaza_i_dtValuesPSU == null)
+                                this.CALLAZA_m_GetValuesPSU(this.callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV"); // template PSU
                             break;
 
                         case "CALLAZA_MVZS":
-                            this.CALLAZA_m_GetValuesPSU(this.callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS"); // template PVZS
+                            if (this.callaza_i_dtValuesPVZS == null)
+                                this.CALLAZA_m_GetValuesPSU(this.callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS"); // template PVZS
                             break;
                     }
                 }
