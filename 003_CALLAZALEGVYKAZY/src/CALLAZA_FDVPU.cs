@@ -129,9 +129,9 @@ namespace CALLAZA.LEGVYKAZY
                 try
                 { 
                 callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_Datum", callaza_i_sDatum);
-                callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_TypDate", callaza_i_clsFDPVPU.CALLAZA_p_TypDate);
-                callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_CalkOD", callaza_i_clsFDPVPU.CALLAZA_p_Items["CALLAZA_CPOD"].CALLAZA_p_Value);
-                callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_SposobPocitania", callaza_i_clsFDPVPU.CALLAZA_p_Items["CALLAZA_CSP"].CALLAZA_p_Value);
+                callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_TypDate", CALLAZA_m_EscapeSql(callaza_i_clsFDPVPU.CALLAZA_p_TypDate));
+                callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_CalkOD", CALLAZA_m_EscapeSql(callaza_i_clsFDPVPU.CALLAZA_p_Items["CALLAZA_CPOD"].CALLAZA_p_Value));
+                callaza_i_sSelectExecVykaz = callaza_i_sSelectExecVykaz.Replace("callaza_SposobPocitania", CALLAZA_m_EscapeSql(callaza_i_clsFDPVPU.CALLAZA_p_Items["CALLAZA_CSP"].CALLAZA_p_Value));
 
             DataTable dataTable = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectExecVykaz);
 
@@ -186,6 +186,11 @@ namespace CALLAZA.LEGVYKAZY
                     throw new Exception(CALLAZA_p_FormName+ ".CALLAZA_m_NaplnVysledky :: " + e1.Message);
                 }
             }
+
+        private static string CALLAZA_m_EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("'", "''");
+        }
 
         #endregion Private Form Methods
     }
