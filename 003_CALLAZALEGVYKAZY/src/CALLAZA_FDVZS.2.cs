@@ -198,7 +198,7 @@ namespace CALLAZA.LEGVYKAZY
                                             CALLAZA_p_Items.Item(dtCol.ColumnName).CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                         }
                                         else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 &&
-                                            callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dtCol.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                            callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dtCol.ColumnName.Substring(0, dtCol.ColumnName.Length - 1) + "'").Length == 0)
                                         {
                                             CALLAZA_p_Items.Item(dtCol.ColumnName).CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                         }
@@ -536,6 +536,7 @@ namespace CALLAZA.LEGVYKAZY
             string sValueToAdd = "";
             double callaza_l_dValue = 0;
             string sValueInCompare = "";
+            bool bFreeze = false;
             try
             {
                 // The template rows may not be loaded yet, for example when the form opened
@@ -548,10 +549,10 @@ namespace CALLAZA.LEGVYKAZY
                 if(callaza_i_dtValuesPVZS != null && callaza_i_dtValuesPVZS.Rows.Count > 0)
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
-                    // The form is frozen so the many value writes repaint only once. This unfreeze
-                    // runs only when no exception occurs, so an error while recalculating leaves
-                    // the form frozen.
+                    // The form is frozen so the many value writes repaint only once. An error
+                    // while recalculating is unfrozen by the finally block.
                     CALLAZA_p_SboForm.Freeze(true);
+                    bFreeze = true;
                     alItemIN.Add(callaza_a_sItemUID);
                     while (alItemIN.Count > 0)
                     {
@@ -617,12 +618,20 @@ namespace CALLAZA.LEGVYKAZY
                         alItemIN = (ArrayList)alResult.Clone();
                     }
                     CALLAZA_p_SboForm.Freeze(false);
+                    bFreeze = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                 }
             }catch(Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (bFreeze)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
     }
