@@ -124,12 +124,12 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         // When summary rows are not to be updated, a cell stays
                                         // editable only if its item is not listed as an output in
-                                        // the distinct table. The first 8 characters of the column
-                                        // name are what get compared with ItemOUT. If the distinct
+                                        // the distinct table. The characters of the column
+                                        // name without its last character are what get compared with ItemOUT. If the distinct
                                         // table is empty or was never loaded, the cell is not
                                         // enabled here at all.
                                         if (this.callaza_i_dtDistinctPVZS != null && this.callaza_i_dtDistinctPVZS.Rows.Count > 0 &&
-                                            this.callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dc_Column.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                            this.callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dc_Column.ColumnName.Substring(0, dc_Column.ColumnName.Length - 1) + "'").Length == 0)
                                         {
                                             this.CALLAZA_p_Items.Item(dc_Column.ColumnName).CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                         }
@@ -352,8 +352,8 @@ namespace CALLAZA.LEGVYKAZY
         }
         catch (Exception callaza_v_err)
         {
-            // This exception is raised on a worker thread, where nothing catches it.
-            throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZS :: " + callaza_v_err.Message);
+            // Errors are shown in a message box, because nothing above a worker thread would catch them.
+            this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZS :: " + callaza_v_err.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
         }
         finally
         {
@@ -400,7 +400,7 @@ namespace CALLAZA.LEGVYKAZY
         }
         catch (Exception callaza_v_err)
         {
-            throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZSVV :: " + callaza_v_err.Message);
+            this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZSVV :: " + callaza_v_err.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
         }
         finally
         {
@@ -475,7 +475,7 @@ namespace CALLAZA.LEGVYKAZY
         }
         catch (Exception callaza_v_err)
         {
-            throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadVykazZS :: " + callaza_v_err.Message);
+            this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadVykazZS :: " + callaza_v_err.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
         }
         finally
         {
@@ -537,6 +537,7 @@ namespace CALLAZA.LEGVYKAZY
         string callaza_v_sLastIN = "";
 
             //Procedure
+        bool callaza_v_bFreeze = false;
         try
         {
             // The definition table is loaded lazily, on the first recalculation, when the form
@@ -550,9 +551,10 @@ namespace CALLAZA.LEGVYKAZY
             {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     // The form stays frozen for the whole cascade so the many cell writes are
-                    // drawn once. Freeze is released only on the normal path below. If an
-                    // exception is thrown, the form is left frozen.
+                    // drawn once. If an exception is thrown, the finally block releases the
+                    // freeze.
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_v_bFreeze = true;
 
 
                 ArrayList callaza_v_al_OUTs = new ArrayList();
@@ -612,6 +614,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 
                 this.CALLAZA_p_SboForm.Freeze(false);
+                callaza_v_bFreeze = false;
                 this.CALLAZA_p_SboForm.Update();
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
             }
@@ -619,6 +622,13 @@ namespace CALLAZA.LEGVYKAZY
         catch (Exception callaza_v_err)
         {
             throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_v_err.Message);
+        }
+        finally
+        {
+            if (callaza_v_bFreeze)
+            {
+                this.CALLAZA_p_SboForm.Freeze(false);
+            }
         }
     }
         /// <summary>
