@@ -279,7 +279,7 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             this.CALLAZA_p_Items.Item(col.ColumnName).CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                         }
-                                        else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + col.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                        else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + col.ColumnName.Substring(0, col.ColumnName.Length - 1) + "'").Length == 0)
                                         {
                                             this.CALLAZA_p_Items.Item(col.ColumnName).CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                         }
@@ -643,6 +643,7 @@ namespace CALLAZA.LEGVYKAZY
             string sItem = "";
             double dbSum = 0;
             string sPredHodn = "";
+            bool bFrozen = false;
             
             try
             {
@@ -656,6 +657,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    bFrozen = true;
 
                     lstMember.Add(callaza_a_sItemUID);
 
@@ -716,9 +718,10 @@ namespace CALLAZA.LEGVYKAZY
                         lstMember = (ArrayList)lstMemberNext.Clone();
                     }
 
-                    // Unfreezing here is skipped if an exception is thrown above, so a failed
-                    // recalculation can leave the form frozen.
+                    // Unfreezing here is skipped if an exception is thrown above; the finally
+                    // block then unfreezes the form.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    bFrozen = false;
 
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
@@ -729,6 +732,13 @@ namespace CALLAZA.LEGVYKAZY
             {
                 
                 throw exc;
+            }
+            finally
+            {
+                if (bFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
     }
