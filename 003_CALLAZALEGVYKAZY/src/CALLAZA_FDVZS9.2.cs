@@ -206,7 +206,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 // While a background save or load runs, closing is refused. The worker threads
-                // still touch the form's items afterwards, in their finally blocks.
+                // clear the flag only after their last use of the form's items.
                 if (callaza_i_bThread)
                 {
                     BubbleEvent = false;
@@ -302,13 +302,13 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                         else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0)
                                         {
-                                            // A field counts as a sum row when its first 8
-                                            // characters appear as an ItemOUT in the distinct
+                                            // A field counts as a sum row when its name without
+                                            // the column index appears as an ItemOUT in the distinct
                                             // table. Such fields stay disabled unless the parent
                                             // allows editing sum rows ("Y"), so computed totals
                                             // are not overwritten by hand. If the table is empty
                                             // or null, no value field gets enabled in this branch.
-                                            if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_i_dc.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                            if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_i_dc.ColumnName.Substring(0, callaza_i_dc.ColumnName.Length - 1) + "'").Length == 0)
                                             {
                                                 base.CALLAZA_p_Items.Item(callaza_i_dc.ColumnName).CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                             }
@@ -673,11 +673,17 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                callaza_i_bThread = false;
-                base.CALLAZA_p_Items.Item("CALLAZA_EICO").CALLAZA_m_Click();
-                base.CALLAZA_p_Items.Item("CALLAZA_ESAB").CALLAZA_p_SboItem.Enabled = false;
-                base.CALLAZA_p_SboForm.Update();
-                this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                try
+                {
+                    base.CALLAZA_p_Items.Item("CALLAZA_EICO").CALLAZA_m_Click();
+                    base.CALLAZA_p_Items.Item("CALLAZA_ESAB").CALLAZA_p_SboItem.Enabled = false;
+                    base.CALLAZA_p_SboForm.Update();
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
+                finally
+                {
+                    callaza_i_bThread = false;
+                }
             }
         }
 
@@ -730,6 +736,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_i_sPolozkaC = "";
             double callaza_i_dHodnota = 0;
             string callaza_i_sItemOUT = "";
+            bool callaza_i_bFreeze = false;
 
             try
             {
@@ -748,9 +755,9 @@ namespace CALLAZA.LEGVYKAZY
                         this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 
                         // The form is frozen while many fields are rewritten. If an exception
-                        // escapes the loop, Freeze(false) below is skipped because the finally
-                        // block is empty.
+                        // escapes the loop, the finally block releases the freeze.
                         base.CALLAZA_p_SboForm.Freeze(true);
+                        callaza_i_bFreeze = true;
 
                         // The recalculation works breadth-first from the edited field: each pass
                         // takes the fields changed in the previous pass, finds every sum row that
@@ -833,6 +840,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
 
                         base.CALLAZA_p_SboForm.Freeze(false);
+                        callaza_i_bFreeze = false;
                         base.CALLAZA_p_SboForm.Update();
 
                         this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -843,7 +851,13 @@ namespace CALLAZA.LEGVYKAZY
             {
                 throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_e.Message);
             }
-            finally { }
+            finally
+            {
+                if (callaza_i_bFreeze)
+                {
+                    base.CALLAZA_p_SboForm.Freeze(false);
+                }
+            }
         }
         #endregion
     }
