@@ -672,6 +672,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sSearchVal = "";
             Double callaza_l_dtmpval = 0;
             string callaza_l_temp = "";
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -689,9 +690,10 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     // vypne kreslenie
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-                    // Freezing stops the form from redrawing on every written total. Freeze(false)
-                    // is only reached on success, so an exception here leaves the form frozen.
+                    // Freezing stops the form from redrawing on every written total. If an
+                    // exception occurs, the finally block unfreezes the form.
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     callaza_l_alRows.Add(callaza_a_sItemUID);
 
@@ -755,6 +757,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_alRows = (ArrayList)callaza_l_alRowsChanged.Clone();
                     }
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
@@ -762,6 +765,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception ex)
             {
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
+            }
+            finally
+            {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
         #endregion
