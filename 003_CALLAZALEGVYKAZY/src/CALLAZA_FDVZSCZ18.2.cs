@@ -559,8 +559,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception callaza_Ex)
             {
-                // Rethrown on the worker thread, where no caller catches it.
-                throw new System.Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + callaza_Ex.Message);
+                // Shown on the worker thread, where no caller would catch a thrown error.
+                this.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + callaza_Ex.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
