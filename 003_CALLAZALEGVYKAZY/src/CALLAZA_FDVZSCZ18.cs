@@ -654,9 +654,9 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                // This exception is thrown on a background thread, so nothing in this class
-                // catches it.
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message);
+                // Errors are shown rather than rethrown, because nothing would catch them on this
+                // background thread.
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + ex.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
