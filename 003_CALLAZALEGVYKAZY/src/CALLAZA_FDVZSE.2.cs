@@ -608,6 +608,7 @@ namespace CALLAZA.LEGVYKAZY
                                 if (this.callaza_i_sPRT == "6")
                                 {
                                     this.CALLAZA_m_SAB6VymazAnalytik(callaza_l_sErrMessage);
+                                    this.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", this.callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
                                     if (this.CALLAZA_p_SboCompany.InTransaction)
                                     {
                                         this.CALLAZA_p_SboCompany.EndTransaction(BoWfTransOpt.wf_Commit);
@@ -1275,7 +1276,7 @@ namespace CALLAZA.LEGVYKAZY
                 string callaza_l_sChyby = "";
                 // The check runs only when there are edited accounts; an empty account list always
                 // passes.
-                if (this.callaza_i_dtSAB6UctyV.Rows.Count > 0)
+                if ((this.callaza_i_dtSAB6UctyV != null) && (this.callaza_i_dtSAB6UctyV.Rows.Count > 0))
                 {
                     foreach (DataRow callaza_l_dr in this.callaza_i_dtSAB6UctyV.Rows)
                     {
