@@ -554,6 +554,7 @@ namespace CALLAZA.LEGVYKAZY
 								if (callaza_i_sPRT == "6")
 								{
 									CALLAZA_m_SAB6VymazAnalytik(callaza_lc_sSAB6Key);
+									CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_CALLAZA", callaza_i_sUserTableName, "U_CALLAZA_CALLAZA", "DFD");
 									if (CALLAZA_p_SboCompany.InTransaction)
 										CALLAZA_p_SboCompany.EndTransaction(BoWfTransOpt.wf_Commit);
 								}
