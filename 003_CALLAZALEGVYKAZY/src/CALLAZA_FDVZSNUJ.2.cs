@@ -333,7 +333,7 @@ namespace CALLAZA.LEGVYKAZY
                                  // When summary rows may not be updated, only rows that are not
                                  // the output of any formula become editable. If the dependency
                                  // table is empty, nothing is enabled.
-                                 if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_loc_col.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                 if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_loc_col.ColumnName.Substring(0, 12) + "'").Length == 0)
                                     CALLAZA_p_Items.Item(callaza_loc_col.ColumnName).CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                               }
                            }
@@ -341,7 +341,7 @@ namespace CALLAZA.LEGVYKAZY
                            //pridávanie do tabuľky
                            if (callaza_loc_col.ColumnName.Substring(callaza_loc_col.ColumnName.Length - 1, 1) == "1")
                            {
-                              string itemUID = callaza_loc_col.ColumnName.Substring(5, 3);
+                              string itemUID = callaza_loc_col.ColumnName.Substring(9, 3);
                               DataRow callaza_loc_drPopis = callaza_i_dtPopisy.NewRow();
                               callaza_loc_drPopis["Riadok"] = itemUID + "A";
                               callaza_loc_drPopis["Popis"] = CALLAZA_p_Items.Item("CALLAZA_LA" + itemUID).CALLAZA_p_SboStaticText.Caption;
@@ -642,13 +642,14 @@ namespace CALLAZA.LEGVYKAZY
          ArrayList callaza_loc_al_itemsTemp = new ArrayList();
          string callaza_loc_sItemZbernyOut = string.Empty;
          // The last character of the UID chooses the column; for "CALLAZA_E0121" it is "1", and
-         // Substring(0,8) gives the row prefix "CALLAZA_".
+         // Substring(0,12) gives the row key "CALLAZA_E012".
          string callaza_loc_strItemSub3_4_A_9=callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length-1, 1);
 
          string callaza_loc_itmOutUID="";
          double callaza_loc_numValue=0;
          double callaza_loc_numValue2=0;
 
+         bool callaza_loc_bFreeze = false;
          try
          {
 				// The dependency table is loaded lazily on the first edit when the load step did
@@ -662,14 +663,15 @@ namespace CALLAZA.LEGVYKAZY
             {
                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,"CALLAZA_LOAD","CALLAZA_m_LoadingBegin_03"),BoMessageTime.bmt_Medium,BoStatusBarMessageType.smt_Warning);
                CALLAZA_p_SboForm.Freeze(true);
+               callaza_loc_bFreeze = true;
 
                if(callaza_loc_strItemSub3_4_A_9=="1" || callaza_loc_strItemSub3_4_A_9=="2" ||
                   callaza_loc_strItemSub3_4_A_9=="3" || callaza_loc_strItemSub3_4_A_9=="4" ||
                   callaza_loc_strItemSub3_4_A_9=="9" || callaza_loc_strItemSub3_4_A_9=="A")
                {
-                  // Row keys are the first eight characters of the UID, which is how ItemIN and
+                  // Row keys are the first twelve characters of the UID, which is how ItemIN and
                   // ItemOUT are matched in the dependency table.
-                  callaza_loc_al_itemsInsert.Add(callaza_a_sItemUID.Substring(0,8));
+                  callaza_loc_al_itemsInsert.Add(callaza_a_sItemUID.Substring(0,12));
                   //súčtové hodnoty
                   if(callaza_loc_strItemSub3_4_A_9=="1" || callaza_loc_strItemSub3_4_A_9=="2")
                   {
@@ -681,16 +683,16 @@ namespace CALLAZA.LEGVYKAZY
                         {
                            // With the company currency on, column 3 holds the sum of columns 1 and
                            // 2, for example 100 + 50 gives 150 in column 3.
-                           callaza_loc_numValue=CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8)+"1").CALLAZA_p_ValueConverted)+CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8)+"2").CALLAZA_p_ValueConverted);
-                           CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8)+"3").CALLAZA_p_ValueConverted=callaza_loc_numValue.ToString();
-                           callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,8)+"3"]=callaza_loc_numValue;
+                           callaza_loc_numValue=CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12)+"1").CALLAZA_p_ValueConverted)+CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12)+"2").CALLAZA_p_ValueConverted);
+                           CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12)+"3").CALLAZA_p_ValueConverted=callaza_loc_numValue.ToString();
+                           callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,12)+"3"]=callaza_loc_numValue;
                         }
                         else
                         {
                            // Otherwise column 9 receives the sum of columns 1 and 2.
-                           callaza_loc_numValue=CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8)+"1").CALLAZA_p_ValueConverted)+CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8)+"2").CALLAZA_p_ValueConverted);
-                           CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8)+"9").CALLAZA_p_ValueConverted=callaza_loc_numValue.ToString();
-                           callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,8)+"9"]=callaza_loc_numValue;
+                           callaza_loc_numValue=CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12)+"1").CALLAZA_p_ValueConverted)+CALLAZA_m_ParseDouble(CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12)+"2").CALLAZA_p_ValueConverted);
+                           CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12)+"9").CALLAZA_p_ValueConverted=callaza_loc_numValue.ToString();
+                           callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,12)+"9"]=callaza_loc_numValue;
                         }
                      }
                   }
@@ -777,9 +779,10 @@ namespace CALLAZA.LEGVYKAZY
                   }
                }
 
-               // Freeze is released only on the normal path. If an exception is thrown after
-               // Freeze(true), the form stays frozen.
+               // If an exception is thrown after Freeze(true), the finally block releases
+               // the freeze.
                CALLAZA_p_SboForm.Freeze(false);
+               callaza_loc_bFreeze = false;
 					CALLAZA_p_SboForm.Update();
                CALLAZA_p_SboApplication.StatusBar.SetText("",BoMessageTime.bmt_Short,BoStatusBarMessageType.smt_None);
             }
@@ -787,6 +790,13 @@ namespace CALLAZA.LEGVYKAZY
          catch (Exception err)
          {
             throw err;
+         }
+         finally
+         {
+            if (callaza_loc_bFreeze)
+            {
+               CALLAZA_p_SboForm.Freeze(false);
+            }
          }
       }
       #endregion --- CALLAZA_m_PrepocetHodnot ---
