@@ -291,7 +291,7 @@ namespace CALLAZA.LEGVYKAZY
 														// code is not a mapped ItemOUT become editable, so
 														// computed rows stay read-only. When the mapping is
 														// empty or not loaded, nothing here is enabled.
-														if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dcItem.ColumnName.Substring(0, 8) + "'").Length == 0)
+														if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dcItem.ColumnName.Substring(0, 12) + "'").Length == 0)
 														{
 															this.CALLAZA_p_Items.Item(dcItem.ColumnName).CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 														}
@@ -302,7 +302,7 @@ namespace CALLAZA.LEGVYKAZY
 										//Stlpce 1
 										if (dcItem.ColumnName.Substring(dcItem.ColumnName.Length - 1, 1) == "1")
 										{
-											string sRiadok = dcItem.ColumnName.Substring(5, 3);
+											string sRiadok = dcItem.ColumnName.Substring(9, 3);
 											DataRow drRow = callaza_i_dtPopisy.NewRow();
 											drRow["Riadok"] = sRiadok + "A";
 											drRow["Popis"] = this.CALLAZA_p_Items.Item("CALLAZA_LA" + sRiadok).CALLAZA_p_SboStaticText.Caption;
@@ -810,7 +810,7 @@ namespace CALLAZA.LEGVYKAZY
 
 		/// <summary>
 		/// Recalculates summary rows after an edit to a CALLAZA_E0 field. The edited row code
-		/// (first 8 chars) seeds a breadth-first walk over the ItemIN to ItemOUT mapping: each pass
+		/// (first 12 chars) seeds a breadth-first walk over the ItemIN to ItemOUT mapping: each pass
 		/// recomputes every ItemOUT fed by the current rows, then those ItemOUTs become the next
 		/// pass's inputs, until no row feeds anything further. The mapping must be acyclic or the
 		/// loop never ends.
@@ -827,6 +827,7 @@ namespace CALLAZA.LEGVYKAZY
 			double dVal = 0;
 			double dValFO = 0;
 			string sItemInUIDFO = String.Empty;
+			bool bZmrazeny = false;
 			try
 			{
 				// The mapping is loaded lazily here in case the form load skipped it, for example
@@ -848,9 +849,10 @@ namespace CALLAZA.LEGVYKAZY
 
 					// Nastavenie formularu do stavu cakania
 					this.CALLAZA_p_SboForm.Freeze(true);
+					bZmrazeny = true;
 					if (sItemInUID == "1" || sItemInUID == "2" || sItemInUID == "3" || sItemInUID == "4" || sItemInUID == "9" || sItemInUID == "A")
 					{
-						arWhere.Add(callaza_a_sItemUID.Substring(0, 8));
+						arWhere.Add(callaza_a_sItemUID.Substring(0, 12));
 						//Riadkove sumacie CALLAZA_E0XXX1,2 sa realizuju len pre stlpce 1 a 2, pre Ucozne obdobie
 						if (sItemInUID == "1" || sItemInUID == "2")
 						{
@@ -859,15 +861,15 @@ namespace CALLAZA.LEGVYKAZY
 							{
 								if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena == true)
 								{
-									dVal = base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 8) + "1").CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 8) + "2").CALLAZA_p_ValueConverted);
-									this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 8) + "3").CALLAZA_p_ValueConverted = dVal.ToString();
-									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "3"] = (double)dVal;
+									dVal = base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 12) + "1").CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 12) + "2").CALLAZA_p_ValueConverted);
+									this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 12) + "3").CALLAZA_p_ValueConverted = dVal.ToString();
+									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "3"] = (double)dVal;
 								}
 								else
 								{
-									dVal = base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 8) + "1").CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 8) + "2").CALLAZA_p_ValueConverted);
-									this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 8) + "9").CALLAZA_p_ValueConverted = dVal.ToString();
-									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "9"] = (double)dVal;
+									dVal = base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 12) + "1").CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 12) + "2").CALLAZA_p_ValueConverted);
+									this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0, 12) + "9").CALLAZA_p_ValueConverted = dVal.ToString();
+									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "9"] = (double)dVal;
 								}
 							}
 						}
@@ -958,6 +960,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					// Nastavenie formularu do stavu updatu
 					this.CALLAZA_p_SboForm.Freeze(false);
+					bZmrazeny = false;
 					this.CALLAZA_p_SboForm.Update();
 					this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 				}
@@ -965,6 +968,13 @@ namespace CALLAZA.LEGVYKAZY
 			catch (Exception ex)
 			{
 				throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
+			}
+			finally
+			{
+				if (bZmrazeny == true)
+				{
+					this.CALLAZA_p_SboForm.Freeze(false);
+				}
 			}
 		}
 		#endregion
