@@ -285,7 +285,7 @@ namespace CALLAZA.LEGVYKAZY
 										{
 											base.CALLAZA_p_Items[dataColumn.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 										}
-										else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dataColumn.ColumnName.Substring(0, 8) + "'").Length == 0)
+										else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dataColumn.ColumnName.Substring(0, 12) + "'").Length == 0)
 										{
 											base.CALLAZA_p_Items[dataColumn.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 										}
@@ -294,11 +294,11 @@ namespace CALLAZA.LEGVYKAZY
 									// The trailing column character decides which label set
 									// describes the row: 1 means section A (labels "LA"), 5 means
 									// section B ("LB") and 7 means section C ("LC"). Characters
-									// 5-7 of the name give the 3-digit row number.
+									// 9-11 of the name give the 3-digit row number.
 									switch (dataColumn.ColumnName.Substring(dataColumn.ColumnName.Length - 1, 1))
 									{
 										case "1":
-											string lsCastVykazu_11 = dataColumn.ColumnName.Substring(5, 3);
+											string lsCastVykazu_11 = dataColumn.ColumnName.Substring(9, 3);
 
 											DataRow drPopis_11 = callaza_i_dtPopisy.NewRow();
 											drPopis_11["Riadok"] = lsCastVykazu_11 + "A";
@@ -317,7 +317,7 @@ namespace CALLAZA.LEGVYKAZY
 											callaza_i_dtPopisy.Rows.Add(drPopis_11);
 											break;
 										case "5":
-											string lsCastVykazu_5 = dataColumn.ColumnName.Substring(5, 3);
+											string lsCastVykazu_5 = dataColumn.ColumnName.Substring(9, 3);
 
 											DataRow drPopis_5 = callaza_i_dtPopisy.NewRow();
 											drPopis_5["Riadok"] = lsCastVykazu_5 + "B";
@@ -330,7 +330,7 @@ namespace CALLAZA.LEGVYKAZY
 											callaza_i_dtPopisy.Rows.Add(drPopis_5);
 											break;
 										case "7":
-											string lsCastVykazu_7 = dataColumn.ColumnName.Substring(5, 3);
+											string lsCastVykazu_7 = dataColumn.ColumnName.Substring(9, 3);
 
 											DataRow drPopis_7 = callaza_i_dtPopisy.NewRow();
 											drPopis_7["Riadok"] = lsCastVykazu_7 + "C";
@@ -688,7 +688,7 @@ namespace CALLAZA.LEGVYKAZY
 		/// <summary>
 		/// Recalculates the subtotal rows that depend on the edited amount, using the dependency
 		/// rows loaded by CALLAZA_m_GetValuesPVZS (columns ItemIN, ItemOUT, CastIN, CastOUT,
-		/// Operacia). Item IDs are an 8-character row prefix plus one trailing character that
+		/// Operacia). Item IDs are a 12-character row prefix plus one trailing character that
 		/// selects the column, so "CALLAZA_E0123" means row "CALLAZA_E012" in column "3". The
 		/// edited value is written to the result row first, and the totals then propagate level by
 		/// level until no dependent rows are left.
@@ -709,6 +709,7 @@ namespace CALLAZA.LEGVYKAZY
 			double ldSuma = 0.00;
 
 			double ldSumaD = 0.00;
+			bool lbFrozen = false;
 
 			string psItemStart = string.Empty;
 			string psItemNext = string.Empty;
@@ -728,6 +729,7 @@ namespace CALLAZA.LEGVYKAZY
 					//--- Informovanie in statusbar-e o vykonavani procesoru
 					base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 					CALLAZA_p_SboForm.Freeze(true);
+					lbFrozen = true;
 
 					// The trailing character of the edited item decides which section starts the
 					// walk: 1-4, 9 and A start in section A, 5, 6, B and C start in section B, and
@@ -741,7 +743,7 @@ namespace CALLAZA.LEGVYKAZY
 						case "9":
 						case "A":
 							//--- vypocet sumacneho riadku
-							alItemStart.Add(callaza_a_sItemUID.Substring(0, 8));
+							alItemStart.Add(callaza_a_sItemUID.Substring(0, 12));
 							if (lsCastVykazu == "1" || lsCastVykazu == "2")
 							{
 								// When the edited row is not itself a computed ItemOUT, its own
@@ -751,15 +753,15 @@ namespace CALLAZA.LEGVYKAZY
 								{
 									if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
 									{
-										ldSuma = base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
-										base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "3"].CALLAZA_p_ValueConverted = ldSuma.ToString();
-										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "3"] = (double)ldSuma;
+										ldSuma = base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
+										base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "3"].CALLAZA_p_ValueConverted = ldSuma.ToString();
+										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "3"] = (double)ldSuma;
 									}
 									else
 									{
-										ldSuma = base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "1"].CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "2"].CALLAZA_p_ValueConverted);
-										base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 8) + "9"].CALLAZA_p_ValueConverted = ldSuma.ToString();
-										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 8) + "9"] = (double)ldSuma;
+										ldSuma = base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "1"].CALLAZA_p_ValueConverted) + base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "2"].CALLAZA_p_ValueConverted);
+										base.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0, 12) + "9"].CALLAZA_p_ValueConverted = ldSuma.ToString();
+										callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0, 12) + "9"] = (double)ldSuma;
 									}
 								}
 							}
@@ -792,13 +794,13 @@ namespace CALLAZA.LEGVYKAZY
 						case "6":
 						case "B":
 						case "C":
-							alItemStart5.Add(callaza_a_sItemUID.Substring(0, 8));
+							alItemStart5.Add(callaza_a_sItemUID.Substring(0, 12));
 							break;
 						case "7":
 						case "8":
 						case "D":
 						case "E":
-							alItemStart7.Add(callaza_a_sItemUID.Substring(0, 8));
+							alItemStart7.Add(callaza_a_sItemUID.Substring(0, 12));
 							// When the edit starts in section C, the recalculated column is the
 							// edited one.
 							psItemStart = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
@@ -841,16 +843,15 @@ namespace CALLAZA.LEGVYKAZY
 											else
 											{
 												ldSuma = ldSuma + base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[drRow8["ItemIN"].ToString() + lsCastVykazu].CALLAZA_p_ValueConverted);
-												ldSumaD = ldSumaD + Math.Abs(base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[drRow8["ItemIN"].ToString() + psItemNext].CALLAZA_p_ValueConverted));
+												ldSumaD = ldSumaD + base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[drRow8["ItemIN"].ToString() + psItemNext].CALLAZA_p_ValueConverted);
 											}
 											break;
 										case "-":
 											ldSuma = ldSuma - base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[drRow8["ItemIN"].ToString() + lsCastVykazu].CALLAZA_p_ValueConverted);
 											// For the "-" operation, the secondary total ldSumaD
-											// subtracts the value in the edited column, not in
-											// psItemNext. For "+", it adds the absolute value from
-											// the psItemNext column.
-											ldSumaD = ldSumaD - base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[drRow8["ItemIN"].ToString() + lsCastVykazu].CALLAZA_p_ValueConverted);
+											// subtracts the value in the psItemNext column, as
+											// "+" adds it.
+											ldSumaD = ldSumaD - base.CALLAZA_m_ParseDouble(base.CALLAZA_p_Items[drRow8["ItemIN"].ToString() + psItemNext].CALLAZA_p_ValueConverted);
 											break;
 									}
 								}
@@ -997,6 +998,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 
 					base.CALLAZA_p_SboForm.Freeze(false);
+					lbFrozen = false;
 					base.CALLAZA_p_SboForm.Update();
 
 					//--- Informovanie in statusbar-e o skonceni procesoru
@@ -1005,6 +1007,11 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception e)
 			{
+				if (lbFrozen)
+				{
+					base.CALLAZA_p_SboForm.Freeze(false);
+					base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+				}
 				throw e;
 			}
 		}
