@@ -375,11 +375,11 @@ namespace CALLAZA.LEGVYKAZY
 											{
 												if ((callaza_i_dtDistinctPVZS != null) && (callaza_i_dtDistinctPVZS.Rows.Count > 0))
 												{
-													// Substring(0,8) is the row key. A row that already
+													// Substring(0,12) is the row key. A row that already
 													// has a mapped output is a computed total and stays
 													// read-only unless summary rows are allowed to be
 													// edited.
-													if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_dcColumna.ColumnName.Substring(0,8) + "'").Length == 0)
+													if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_l_dcColumna.ColumnName.Substring(0,12) + "'").Length == 0)
 													{
 														this.CALLAZA_p_Items[callaza_l_dcColumna.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 													}
@@ -816,7 +816,7 @@ namespace CALLAZA.LEGVYKAZY
 			ArrayList callaza_l_alIN2 = new ArrayList();
 			ArrayList callaza_l_alOUT3 = new ArrayList();
 			// The last character of the edited item's ID selects the value column (1-9, A-E) and
-			// drives every recalculation below. The first 8 characters ("CALLAZA_" plus a letter
+			// drives every recalculation below. The first 12 characters ("CALLAZA_" plus a letter
 			// and three digits) name the report row, so row IDs must stay this long.
 			string callaza_l_sCastTable = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
 			string callaza_l_sPrepisCastTable = "";
@@ -824,6 +824,7 @@ namespace CALLAZA.LEGVYKAZY
 			double callaza_l_dPrepisVal = 0;
 			string callaza_l_sFiremnaPozicia = string.Empty;
 
+			bool callaza_l_bFreeze = false;
 			try
 			{
 				// The mapping table is loaded lazily on the first edit if it was not loaded when
@@ -841,6 +842,7 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,"CALLAZA_LOAD","CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 					this.CALLAZA_p_SboForm.Freeze(true);						
+					callaza_l_bFreeze = true;
 				
 					//Vyber položiek podľa typu prepísanej položky
 					switch (callaza_l_sCastTable)
@@ -979,15 +981,15 @@ namespace CALLAZA.LEGVYKAZY
 											else
 											{
 												callaza_l_dVal += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_drIN1["ItemIN"].ToString() + callaza_l_sCastTable].CALLAZA_p_ValueConverted);
-												callaza_l_dPrepisVal += Math.Abs(this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_drIN1["ItemIN"].ToString() + callaza_l_sFiremnaPozicia].CALLAZA_p_ValueConverted));
+												callaza_l_dPrepisVal += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_drIN1["ItemIN"].ToString() + callaza_l_sFiremnaPozicia].CALLAZA_p_ValueConverted);
 											}
 											break;
 										case "-":
 											callaza_l_dVal -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_drIN1["ItemIN"].ToString() + callaza_l_sCastTable].CALLAZA_p_ValueConverted);
-											// Subtraction on the shadow total reads the edited
-											// column, not the callaza_l_sFiremnaPozicia column
-											// used for addition.
-											callaza_l_dPrepisVal -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_drIN1["ItemIN"].ToString() + callaza_l_sCastTable].CALLAZA_p_ValueConverted);
+											// Subtraction on the shadow total reads the
+											// callaza_l_sFiremnaPozicia column, as addition
+											// does.
+											callaza_l_dPrepisVal -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_drIN1["ItemIN"].ToString() + callaza_l_sFiremnaPozicia].CALLAZA_p_ValueConverted);
 											break;
 									}
 								}
@@ -1136,9 +1138,9 @@ namespace CALLAZA.LEGVYKAZY
 						
 					}
 
-					// Freeze and status are only reset on success. An exception rethrown from the
-					// loop leaves the form frozen.
+					// If the loop throws, the finally block unfreezes the form.
 					this.CALLAZA_p_SboForm.Freeze(false);
+					callaza_l_bFreeze = false;
 					this.CALLAZA_p_SboForm.Update();
 					this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
 				}
@@ -1147,6 +1149,13 @@ namespace CALLAZA.LEGVYKAZY
 			catch (Exception ex)
 			{
 				throw ex;
+			}
+			finally
+			{
+				if (callaza_l_bFreeze)
+				{
+					this.CALLAZA_p_SboForm.Freeze(false);
+				}
 			}
 		}
 
