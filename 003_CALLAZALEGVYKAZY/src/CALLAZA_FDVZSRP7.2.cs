@@ -262,7 +262,7 @@ namespace CALLAZA.LEGVYKAZY
                     if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena)
                     {
                       // With "Y", every figure cell is editable, sum rows included. Otherwise a
-                      // cell stays as the form defines it when its first eight characters appear
+                      // cell stays as the form defines it when its first twelve characters appear
                       // as an ItemOUT, so computed rows are not unlocked for typing.
                       if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaSumacnyRiadkov == "Y")
                       {
@@ -272,7 +272,7 @@ namespace CALLAZA.LEGVYKAZY
                       {
                         if ((this.callaza_i_dtDistinctPVZS != null) && (this.callaza_i_dtDistinctPVZS.Rows.Count > 0))
                         {
-                          if (this.callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dc.ColumnName.Substring(0, 8) + "'").Length == 0)
+                          if (this.callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dc.ColumnName.Substring(0, 12) + "'").Length == 0)
                           { 
                             this.CALLAZA_p_Items.Item(dc.ColumnName).CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;                        
                           }
@@ -857,7 +857,7 @@ namespace CALLAZA.LEGVYKAZY
 
     /// <summary>
     /// Recomputes the dependent sum rows after a figure is edited. The last character of the item
-    /// UID names the currency column, and the first eight characters name the row key used in the
+    /// UID names the currency column, and the first twelve characters name the row key used in the
     /// relation table. Rows are processed level by level. Each pass finds the rows that use the
     /// current keys as ItemIN, recomputes them from all their inputs, and queues them as the next
     /// keys. The loop ends when no row depends on the current level.
@@ -872,6 +872,7 @@ namespace CALLAZA.LEGVYKAZY
       double    callaza_l_iSumaOpp      = 0;
       string    callaza_l_sMenaOpp      = string.Empty;
 
+      bool callaza_l_bFreeze = false;
       try
       {
         if (!this.callaza_i_bValuesPVZS)
@@ -888,10 +889,11 @@ namespace CALLAZA.LEGVYKAZY
           {
             this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
             this.CALLAZA_p_SboForm.Freeze(true);               
+            callaza_l_bFreeze = true;
 
             if ((callaza_l_sMena == "1") || (callaza_l_sMena == "2") || (callaza_l_sMena == "3") || (callaza_l_sMena == "4") || (callaza_l_sMena == "9") || (callaza_l_sMena == "A"))
             {
-              callaza_l_alItemIN.Add(callaza_a_sItemUID.Substring(0, 8));
+              callaza_l_alItemIN.Add(callaza_a_sItemUID.Substring(0, 12));
             
               // A row that is not itself a sum (it has no ItemOUT entry) gets its total column
               // from inputs 1 and 2. With inputs 100 and 250, column 3 is set to 350, or column 9
@@ -902,15 +904,15 @@ namespace CALLAZA.LEGVYKAZY
                 {
                   if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
                   {
-                    callaza_l_iSuma = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8) + "1").CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8) + "2").CALLAZA_p_ValueConverted);
-                    this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8) + "3").CALLAZA_p_ValueConverted = callaza_l_iSuma.ToString();
-                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,8) + "3"] = (double) callaza_l_iSuma;
+                    callaza_l_iSuma = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12) + "1").CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12) + "2").CALLAZA_p_ValueConverted);
+                    this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12) + "3").CALLAZA_p_ValueConverted = callaza_l_iSuma.ToString();
+                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,12) + "3"] = (double) callaza_l_iSuma;
                   }
                   else 
                   {
-                    callaza_l_iSuma = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8) + "1").CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8) + "2").CALLAZA_p_ValueConverted);
-                    this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,8) + "9").CALLAZA_p_ValueConverted = callaza_l_iSuma.ToString();
-                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,8) + "9"] = (double) callaza_l_iSuma;
+                    callaza_l_iSuma = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12) + "1").CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12) + "2").CALLAZA_p_ValueConverted);
+                    this.CALLAZA_p_Items.Item(callaza_a_sItemUID.Substring(0,12) + "9").CALLAZA_p_ValueConverted = callaza_l_iSuma.ToString();
+                    this.callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,12) + "9"] = (double) callaza_l_iSuma;
                   }
                 }
               }
@@ -969,7 +971,7 @@ namespace CALLAZA.LEGVYKAZY
                         else
                         {
                           callaza_l_iSuma += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(drsking["ItemIN"].ToString() + callaza_l_sMena).CALLAZA_p_ValueConverted);
-                          callaza_l_iSumaOpp += Math.Abs(this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(drsking["ItemIN"].ToString() + callaza_l_sMenaOpp).CALLAZA_p_ValueConverted));
+                          callaza_l_iSumaOpp += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items.Item(drsking["ItemIN"].ToString() + callaza_l_sMenaOpp).CALLAZA_p_ValueConverted);
                         }                          
                         break;
                       case "-":
@@ -1003,6 +1005,7 @@ namespace CALLAZA.LEGVYKAZY
             } 
             
             this.CALLAZA_p_SboForm.Freeze(false);
+            callaza_l_bFreeze = false;
             this.CALLAZA_p_SboForm.Update();
 
             this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);        
@@ -1013,6 +1016,13 @@ namespace CALLAZA.LEGVYKAZY
       catch (Exception e)
       {
         throw e;
+      }
+      finally
+      {
+        if (callaza_l_bFreeze)
+        {
+          this.CALLAZA_p_SboForm.Freeze(false);
+        }
       }
       
 
