@@ -639,14 +639,15 @@ namespace CALLAZA.LEGVYKAZY
 
 				// Kopirovanie datatable kde sa budu mazat urovne ktore sa nemaju zobrazit v matrixi
 				callaza_i_dtUctyMatrixu = callaza_i_dtVsetkyUcty.Copy();
-				// Rows are only flagged as deleted, not removed, so the matrix is filled from the
-				// copy without the deeper levels.
+				// Rows of the deeper levels are removed from the copy, so the matrix is filled
+				// from the copy without the deeper levels.
 				DataRow[] dr = callaza_i_dtUctyMatrixu.Select(String.Concat("Levels>", callaza_a_sUroven));
 
 				foreach (DataRow row in dr)
 				{
 					row.Delete();
 				}
+				callaza_i_dtUctyMatrixu.AcceptChanges();
 
 				// The form stays frozen while the matrix is rebuilt so it is redrawn once; if the
 				// rebuild throws it is not unfrozen here.
