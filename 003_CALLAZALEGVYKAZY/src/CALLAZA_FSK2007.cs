@@ -724,7 +724,7 @@ namespace CALLAZA.LEGVYKAZY
 		}
 
 		/// <summary>
-		/// Runs behind a freeze so the redraw happens once. An exception skips the unfreeze.
+		/// Runs behind a freeze so the redraw happens once. The unfreeze always runs.
 		/// </summary>
 		private void CALLAZA_m_CollapseGrid(bool callaza_a_bCollapse)
 		{
@@ -739,11 +739,14 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					callaza_i_sboGridSK.Rows.ExpandAll();
 				}
-				CALLAZA_p_SboForm.Freeze(false);
 			}
 			catch (Exception ex)
 			{
 				throw ex;
+			}
+			finally
+			{
+				CALLAZA_p_SboForm.Freeze(false);
 			}
 		}
 
