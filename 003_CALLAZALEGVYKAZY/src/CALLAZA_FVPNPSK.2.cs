@@ -116,9 +116,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_m_LoadForm();
                 base.CALLAZA_m_FormLoadEvent();
             }
-            catch
+            catch (Exception exc)
             {
-
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(exc.Message, 1, "", "", "");
             }
             base.CALLAZA_m_FormLoadEvent();
         }
@@ -199,10 +199,10 @@ namespace CALLAZA.LEGVYKAZY
                 // period type.
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_SboItem.Enabled = false;
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_SboItem.Enabled = false;
-                CALLAZA_m_HandleCOB();
                 // The default year is the first four characters of the current SQL date string,
                 // which assumes a year-first format.
                 CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+                CALLAZA_m_HandleCOB();
 
                 if (CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches())
                 {
