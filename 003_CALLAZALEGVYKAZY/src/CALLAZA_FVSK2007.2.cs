@@ -488,7 +488,7 @@ namespace CALLAZA.LEGVYKAZY
             {
                 // From here on the number of the edited interval field (1 to 6) decides which of
                 // the following fields get reset.
-                callaza_loc_iRozsah = Int32.Parse(callaza_a_sItemUID.Substring(6, 1));
+                callaza_loc_iRozsah = Int32.Parse(callaza_a_sItemUID.Substring(10, 1));
 
                 if (!callaza_a_bLoadForm)
                 {
