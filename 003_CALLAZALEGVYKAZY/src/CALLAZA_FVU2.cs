@@ -88,7 +88,10 @@ namespace CALLAZA.LEGVYKAZY
                 case "1":// na buttone "OK"
                     // Copies the ticks into the parent table first, so the parent's handler sees
                     // the new selection.
-                    CALLAZA_m_VyberUctov();
+                    if (callaza_i_dtVsetkyUcty != null)
+                    {
+                        CALLAZA_m_VyberUctov();
+                    }
 
                     if (callaza_i_clsFDSUVE != null)
                     {
@@ -116,6 +119,10 @@ namespace CALLAZA.LEGVYKAZY
                 // sa ostane v tom stlpci a 
                 // robi zaklikavanie v jednotlivich riadkoch
                 case "CALLAZA_MUCT":
+                    if (callaza_i_dtVsetkyUcty == null)
+                    {
+                        break;
+                    }
                     // Row 0 is the column header, handled below as mark-all or clear-all.
                     if (pVal.ColUID == "Col1" && pVal.Row > 0)
                     {
@@ -283,6 +290,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                callaza_i_dtVsetkyUcty = null;
 
                 // Matched by English message text, which identifies the failed lookup of an
                 // assigned account only while exception messages are English.
