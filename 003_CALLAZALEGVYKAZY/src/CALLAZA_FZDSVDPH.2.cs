@@ -602,11 +602,17 @@ namespace CALLAZA.LEGVYKAZY
 				// combo stays empty.
 				if (CALLAZA_p_ParentFormFDSVDPH.CALLAZA_p_Matrixes["CALLAZA_MS2"].CALLAZA_m_RowsCount() > 0)
 				{
-					// For this parent every row is added as it comes, without checking for
-					// duplicates.
+					// For this parent each VAT number is added once, even if the parent lists it
+					// on several rows.
+					ArrayList alICDPH = new ArrayList();
 					foreach (DataRow dr in CALLAZA_p_ParentFormFDSVDPH.CALLAZA_p_Matrixes["CALLAZA_MS2"].CALLAZA_m_GetRecords().Rows)
 					{
-						this.CALLAZA_p_Items["CALLAZA_CICD"].CALLAZA_p_SboComboBox.ValidValues.Add(dr["Col1"].ToString() + dr["Col2"], dr["Col1"].ToString() + dr["Col2"]);
+						string sCol = dr["Col1"].ToString() + dr["Col2"];
+						if (!alICDPH.Contains(sCol))
+						{
+							this.CALLAZA_p_Items["CALLAZA_CICD"].CALLAZA_p_SboComboBox.ValidValues.Add(sCol, sCol);
+							alICDPH.Add(sCol);
+						}
 					}
 					this.CALLAZA_p_Items["CALLAZA_CICD"].CALLAZA_p_Value = callaza_a_sICDPH;
 				}
