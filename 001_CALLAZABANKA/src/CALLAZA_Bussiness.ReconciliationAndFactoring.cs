@@ -72,7 +72,7 @@ namespace CALLAZA.BANKA {
 				sCurrency = sCurrency.Trim();
 
 				decimal dNumber;
-				bool bNumberIsOK = decimal.TryParse(sNumber, out dNumber);
+				bool bNumberIsOK = decimal.TryParse(sNumber, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dNumber);
 				// Single quotes are doubled because the currency text is placed straight into the
 				// SQL text.
 				bool bCurrencyIsOK = (CALLAZA_m_GetFirstValueFromRecord(callaza_i_sSelectExistOCRN.Replace("callaza_parameter", sCurrency.Replace("'", "''"))) == "1");

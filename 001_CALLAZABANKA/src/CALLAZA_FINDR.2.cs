@@ -427,6 +427,8 @@ namespace CALLAZA.BANKA
                                 // search tries the build again.
                                 callaza_i_bMtxOK = true;
 
+                            }//if matrix sync
+
                                 //Odstranenie niepotrebnych stlpcoov
                                 //ColumnTitle
                                 if (callaza_l_clsDT.Columns.Contains("ColumnTitleSK"))
@@ -460,7 +462,10 @@ namespace CALLAZA.BANKA
                                     callaza_l_clsDT.Columns.Remove("ColumnTypeEN");
                                 }
 
-                            }//if matrix sync
+                                if (callaza_l_clsDT.Columns.Contains("ColumnType"))
+                                {
+                                    callaza_l_clsDT.Columns.Remove("ColumnType");
+                                }
 
                             // Rows are filled from the data table, and then column widths are
                             // fitted to the new content.

@@ -307,7 +307,7 @@ namespace CALLAZA.BANKA
                                                         catch (Exception e)
                                                         {
                                                             iErrMail = iErrMail + 1;
-                                                            ht.Add(row[0].ToString(), e.Message);
+                                                            ht[row[0].ToString()] = e.Message;
                                                         }
                                                     }
                                                     this.callaza_i_sErrMsg = "";
