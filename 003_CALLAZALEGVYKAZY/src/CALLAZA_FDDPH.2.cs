@@ -124,12 +124,12 @@ namespace CALLAZA.LEGVYKAZY
                 // shorter UID keeps the earlier value.
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
-                        // Characters 6 and 7 of the UID are taken as the row number. A UID of
-                        // exactly 6 characters that passes the prefix test would throw here, and
-                        // the message box would catch it.
-                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        // The two characters after the prefix are taken as the row number. A UID
+                        // of exactly the prefix would throw here, and the message box would catch
+                        // it.
+                        this.callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this);
                     }
                     else

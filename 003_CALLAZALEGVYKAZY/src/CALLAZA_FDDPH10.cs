@@ -541,10 +541,10 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_drRow = callaza_i_dtValuesItemsOld.NewRow();
                         callaza_l_drRow["ItemUID"] = callaza_l_diItem.CALLAZA_p_SboItem.UniqueID;
 
-                        // Any "EK" item whose ID contains a "Z" is stored as a sign, -1 for "-"
+                        // Any "EK" item whose ID ends with "Z" is stored as a sign, -1 for "-"
                         // and 1 for anything else. This is the form that the sign rollback and the
                         // ItemINZold substitution expect.
-                        if (callaza_l_diItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_l_diItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             callaza_l_drRow["Value"] = callaza_l_diItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
                         }
@@ -638,7 +638,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // already contain one.
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
-                                            callaza_l_sZmeneVal = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sZmeneVal = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sZmeneVal));
                                         }
 
@@ -648,16 +648,14 @@ namespace CALLAZA.LEGVYKAZY
                                         // first, "ItemINold" would turn into the value followed by
                                         // "old".
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sValOld));
-                                        // After ItemIN has been replaced, the placeholder ItemINZ
-                                        // is already broken up into the value followed by "Z".
-                                        // This means the ItemINZ check below only matches text
-                                        // that contains ItemINZ some other way.
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemIN.ToString()].CALLAZA_p_ValueConverted));
+                                        // ItemINZ is replaced before ItemIN, because ItemIN is a
+                                        // prefix of it.
 
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_oItemIN.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // ItemOUTold is replaced before ItemOUT for the same prefix

@@ -269,7 +269,7 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
 
-                // The row number is taken from characters 6 and 7 of the item ID. CALLAZA_FZDDPH
+                // The row number is taken from the two characters after the prefix. CALLAZA_FZDDPH
                 // then reads it through CALLAZA_p_Riadok, and any other pressed item with an ID
                 // this long clears it.
                 if (pVal.ItemUID.Length >= 10)
@@ -696,7 +696,7 @@ namespace CALLAZA.LEGVYKAZY
 
                         // Any ID containing "Z" is treated as a sign box. A "-" is stored as -1,
                         // and everything else as 1.
-                        if (clsItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (clsItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             drNewRow["Value"] = clsItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
                         }
@@ -800,19 +800,19 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             // The paired sign box is the input ID with "Z" added,
                                             // unless the input already is a sign box.
-                                            sINZValueChanged = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + oRowItemIN.ToString() + (oRowItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            sINZValueChanged = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + oRowItemIN.ToString() + (oRowItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
 
                                             sVzorec = sVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(sINZValueChanged));
                                         }
 
                                         sVzorec = sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(sINValueChanged));
 
-                                        sVzorec = sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(this.CALLAZA_p_Items[oRowItemIN.ToString()].CALLAZA_p_ValueConverted));
 
                                         if (sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(this.CALLAZA_p_Items[oRowItemIN.ToString() + (oRowItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(this.CALLAZA_p_Items[oRowItemIN.ToString() + (oRowItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        sVzorec = sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(this.CALLAZA_p_Items[oRowItemIN.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // "ItemOUTold" is replaced before "ItemOUT" for the same

@@ -316,9 +316,9 @@ namespace CALLAZA.LEGVYKAZY
                 // tlacidla CALLAZA_BK.. otvoria detail riadku
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -815,9 +815,10 @@ namespace CALLAZA.LEGVYKAZY
                         dtRes = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + sSablonaDPH, alParET, out callaza_i_sErrMsg, false);
                         if (callaza_i_sErrMsg != "")
                         {
+                            callaza_i_bReturn = false;
                             CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
                         }
-                        if (dtRes.Columns.Contains("VYPOCET_BLOKOVANY") && dtRes.Rows.Count > 0 && dtRes.Select("VYPOCET_BLOKOVANY=1").Length > 0)
+                        else if (dtRes.Columns.Contains("VYPOCET_BLOKOVANY") && dtRes.Rows.Count > 0 && dtRes.Select("VYPOCET_BLOKOVANY=1").Length > 0)
                         {
                             callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_01"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
@@ -853,7 +854,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items.get_Item("CALLAZA_BOKV").CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items.get_Item("CALLAZA_BFKV").CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items.get_Item("CALLAZA_BNH").CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items.get_Item("CALLAZA_BXML").CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items.get_Item("CALLAZA_BXML").CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
                         CALLAZA_p_SboApplication.MessageBox(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
                 }
@@ -1085,7 +1086,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         dr = callaza_i_dtValuesItemsOld.NewRow();
                         dr["ItemUID"] = item.CALLAZA_p_SboItem.UniqueID;
-                        if (item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             dr["Value"] = (item.CALLAZA_p_ValueConverted == "-") ? -1 : 1;
                         }
@@ -1171,15 +1172,15 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (sVzorec.IndexOf("ItemINZold") > -1)
                                         {
-                                            sValuesItemINZOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_i_sItemUIDActualRows.ToString() + (callaza_i_sItemUIDActualRows.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            sValuesItemINZOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_i_sItemUIDActualRows.ToString() + (callaza_i_sItemUIDActualRows.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             sVzorec = sVzorec.Replace("ItemINZold", sValuesItemINZOld);
                                         }
                                         sVzorec = sVzorec.Replace("ItemINold", sValuesItemINOld);
-                                        sVzorec = sVzorec.Replace("ItemIN", CALLAZA_p_Items.get_Item(callaza_i_sItemUIDActualRows.ToString()).CALLAZA_p_ValueConverted);
                                         if (sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_p_Items.get_Item(callaza_i_sItemUIDActualRows.ToString() + (callaza_i_sItemUIDActualRows.ToString().IndexOf("Z") == -1 ? "Z" : "")).CALLAZA_p_ValueConverted);
+                                            sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_p_Items.get_Item(callaza_i_sItemUIDActualRows.ToString() + (callaza_i_sItemUIDActualRows.ToString().EndsWith("Z") == false ? "Z" : "")).CALLAZA_p_ValueConverted);
                                         }
+                                        sVzorec = sVzorec.Replace("ItemIN", CALLAZA_p_Items.get_Item(callaza_i_sItemUIDActualRows.ToString()).CALLAZA_p_ValueConverted);
                                     }
                                     sVzorec = sVzorec.Replace("ItemOUTold", sValuesItemOUTOld);
                                     sVzorec = sVzorec.Replace("ItemOUT", CALLAZA_p_Items.get_Item(sItemOUT).CALLAZA_p_ValueConverted);

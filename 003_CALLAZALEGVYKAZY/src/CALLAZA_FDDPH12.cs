@@ -742,11 +742,12 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_dtValues = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_l_sNameProc, callaza_l_alParameters, out callaza_i_sErrMsg, false);
                         if (callaza_i_sErrMsg != "")
                         {
+                            callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
                         }
 
                         //Ak sa nejedni o dodatocne kv
-                        if (callaza_l_dtValues.Columns.Contains("VYPOCET_BLOKOVANY") && callaza_l_dtValues.Rows.Count > 0 && callaza_l_dtValues.Select("VYPOCET_BLOKOVANY=1").Length > 0)
+                        else if (callaza_l_dtValues.Columns.Contains("VYPOCET_BLOKOVANY") && callaza_l_dtValues.Rows.Count > 0 && callaza_l_dtValues.Select("VYPOCET_BLOKOVANY=1").Length > 0)
                         {
                             callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_01"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
@@ -787,7 +788,7 @@ namespace CALLAZA.LEGVYKAZY
                         base.CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
                         base.CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
                         base.CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        base.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        base.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 
                     }
@@ -975,7 +976,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         Row = callaza_i_dtValuesItemsOld.NewRow();
                         Row["ItemUID"] = callaza_l_itItem.CALLAZA_p_SboItem.UniqueID;
-                        if (callaza_l_itItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_l_itItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             Row["Value"] = (callaza_l_itItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1);
                         }
@@ -1048,15 +1049,15 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
-                                            callaza_l_sItemINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_objItemIN.ToString() + (callaza_l_objItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sItemINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_objItemIN.ToString() + (callaza_l_objItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", callaza_l_sItemINZold);
                                         }
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", callaza_l_sItemINold);
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", base.CALLAZA_p_Items[callaza_l_objItemIN.ToString()].CALLAZA_p_ValueConverted);
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", base.CALLAZA_p_Items[callaza_l_objItemIN.ToString() + (callaza_l_objItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", base.CALLAZA_p_Items[callaza_l_objItemIN.ToString() + (callaza_l_objItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", base.CALLAZA_p_Items[callaza_l_objItemIN.ToString()].CALLAZA_p_ValueConverted);
                                     }
                                     callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUTold", callaza_l_sItemOUTold);
                                     callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUT", base.CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);

@@ -828,10 +828,10 @@ namespace CALLAZA.LEGVYKAZY
 
                         if (callaza_i_sErrMsg != "")
                         {
+                            callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
-
-                        if (callaza_l_dt.Columns.Contains("VYPOCET_BLOKOVANY") &&
+                        else if (callaza_l_dt.Columns.Contains("VYPOCET_BLOKOVANY") &&
                             callaza_l_dt.Rows.Count > 0 &&
                             callaza_l_dt.Select("VYPOCET_BLOKOVANY=1").Length > 0
                            )
@@ -872,7 +872,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled  = true;
-                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
@@ -1089,7 +1089,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_drValuesItemsOld = callaza_i_dtValuesItemsOld.NewRow();
                         callaza_l_drValuesItemsOld["ItemUID"] = callaza_l_item.CALLAZA_p_SboItem.UniqueID;
                         
-                        if (callaza_l_item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_l_item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             callaza_l_drValuesItemsOld["Value"] = (callaza_l_item.CALLAZA_p_ValueConverted == "-" ? -1 : 1);
                         }
@@ -1168,16 +1168,16 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
-                                            callaza_l_sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemUID.ToString() + (callaza_l_oItemUID.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemUID.ToString() + (callaza_l_oItemUID.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", callaza_l_sINZold);
                                         }
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", callaza_l_sINold);
 
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_p_Items[callaza_l_oItemUID.ToString()].CALLAZA_p_ValueConverted);
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_p_Items[callaza_l_oItemUID.ToString() + (callaza_l_oItemUID.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_p_Items[callaza_l_oItemUID.ToString() + (callaza_l_oItemUID.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_p_Items[callaza_l_oItemUID.ToString()].CALLAZA_p_ValueConverted);
                                     }
 
                                     callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUTold", callaza_l_sOUTold);

@@ -254,9 +254,9 @@ namespace CALLAZA.LEGVYKAZY
 				#region CALLAZA_BK00 ... CALLAZA_BK19
 				if(pVal.ItemUID.Length >= 6)
 				{
-					if(pVal.ItemUID.Substring(0,6).Equals("CALLAZA_BK") == true)
+					if(pVal.ItemUID.StartsWith("CALLAZA_BK"))
 					{
-						this.callaza_i_sRiadok = pVal.ItemUID.Substring(6, 2);
+						this.callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
 						this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", (object)this, true);
 					}
 					else
@@ -755,8 +755,11 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						callaza_l_dt = this.CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_l_sSablona, callaza_l_alParams, out this.callaza_i_sErrMsg, false);
 						if (this.callaza_i_sErrMsg != "")
+						{
+							this.callaza_i_bReturn = false;
 							this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1,"","","");
-						if (callaza_l_dt.Columns.Contains("VYPOCET_BLOKOVANY") && callaza_l_dt.Rows.Count > 0 && callaza_l_dt.Select("VYPOCET_BLOKOVANY=1").Length > 0)
+						}
+						else if (callaza_l_dt.Columns.Contains("VYPOCET_BLOKOVANY") && callaza_l_dt.Rows.Count > 0 && callaza_l_dt.Select("VYPOCET_BLOKOVANY=1").Length > 0)
 						{
 							this.callaza_i_bReturn = false;
 							this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_01"), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
@@ -839,7 +842,7 @@ namespace CALLAZA.LEGVYKAZY
 						this.CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
 						this.CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
 						this.CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-						this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+						this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = this.callaza_i_bZaokruhlovanie;
 
 						this.CALLAZA_p_SboApplication.MessageBox(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 					}
@@ -1056,7 +1059,7 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						callaza_h_rNew = callaza_i_dtValuesItemsOld.NewRow();
 						callaza_h_rNew["ItemUID"] = callaza_h_Item.CALLAZA_p_SboItem.UniqueID;
-						if (callaza_h_Item.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+						if (callaza_h_Item.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
 						{
 							// Sign items are stored in the snapshot as -1 or 1 instead of "-"/"+".
 							// Anything other than "-", including an empty value, counts as 1.
@@ -1146,15 +1149,15 @@ namespace CALLAZA.LEGVYKAZY
 											// A sign item has the UID of its amount item plus "Z".
 											// If the source already is a sign item, it is used as
 											// it stands.
-											callaza_l_INZold = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_SourceItem.ToString() + ((callaza_l_SourceItem.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString();
+											callaza_l_INZold = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_SourceItem.ToString() + ((callaza_l_SourceItem.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString();
 											callaza_l_sFormula = callaza_l_sFormula.Replace("ItemINZold", callaza_l_INZold);
 										}
 										callaza_l_sFormula = callaza_l_sFormula.Replace("ItemINold", callaza_l_INold);
-										callaza_l_sFormula = callaza_l_sFormula.Replace("ItemIN", this.CALLAZA_p_Items[callaza_l_SourceItem.ToString()].CALLAZA_p_ValueConverted);
 										if (callaza_l_sFormula.IndexOf("ItemINZ") > -1)
 										{
-											callaza_l_sFormula = callaza_l_sFormula.Replace("ItemINZ", this.CALLAZA_p_Items[callaza_l_SourceItem.ToString() + ((callaza_l_SourceItem.ToString().IndexOf("Z") == -1) ? "Z" : "")].CALLAZA_p_ValueConverted);
+											callaza_l_sFormula = callaza_l_sFormula.Replace("ItemINZ", this.CALLAZA_p_Items[callaza_l_SourceItem.ToString() + ((callaza_l_SourceItem.ToString().EndsWith("Z") == false) ? "Z" : "")].CALLAZA_p_ValueConverted);
 										}
+										callaza_l_sFormula = callaza_l_sFormula.Replace("ItemIN", this.CALLAZA_p_Items[callaza_l_SourceItem.ToString()].CALLAZA_p_ValueConverted);
 									}
 									callaza_l_sFormula = callaza_l_sFormula.Replace("ItemOUTold", callaza_l_OUTold);
 									callaza_l_sFormula = callaza_l_sFormula.Replace("ItemOUT", this.CALLAZA_p_Items[callaza_l_sTargetItem].CALLAZA_p_ValueConverted);

@@ -633,9 +633,10 @@ namespace CALLAZA.LEGVYKAZY
                         dtVysledok = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + sTemplateDPHNazovProc, alParamInstQuery, out callaza_i_sErrMsg, false);
                         if (callaza_i_sErrMsg != "")
                         {
+                            callaza_i_bReturn = false;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
                         }
-                        if (dtVysledok.Columns.Contains("VYPOCET_BLOKOVANY") && dtVysledok.Rows.Count > 0)
+                        else if (dtVysledok.Columns.Contains("VYPOCET_BLOKOVANY") && dtVysledok.Rows.Count > 0)
                         {
                             if ((dtVysledok.Select("VYPOCET_BLOKOVANY=1")).Length > 0)
                             {
@@ -669,7 +670,7 @@ namespace CALLAZA.LEGVYKAZY
                         this.CALLAZA_p_Items["CALLAZA_BOKV"].CALLAZA_p_SboItem.Enabled = true;
                         this.CALLAZA_p_Items["CALLAZA_BFKV"].CALLAZA_p_SboItem.Enabled = true;
                         this.CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 
                         this.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
@@ -862,7 +863,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         DataRow dtrRow = callaza_i_dtValuesItemsOld.NewRow();
                         dtrRow["ItemUID"] = oItem.CALLAZA_p_SboItem.UniqueID;
-                        if (oItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (oItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             dtrRow["Value"] = oItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
                         }
@@ -932,15 +933,15 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (sVzorec.IndexOf("ItemINZold") > -1)
                                         {
-                                            sOutValue = callaza_i_dtValuesItemsOld.Select("ItemUID='" + oItemIN.ToString() + (oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            sOutValue = callaza_i_dtValuesItemsOld.Select("ItemUID='" + oItemIN.ToString() + (oItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             sVzorec = sVzorec.Replace("ItemINZold", sOutValue);
                                         }
                                         sVzorec = sVzorec.Replace("ItemINold", sValueOLD);
-                                        sVzorec = sVzorec.Replace("ItemIN", this.CALLAZA_p_Items[oItemIN.ToString()].CALLAZA_p_ValueConverted);
                                         if (sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            sVzorec = sVzorec.Replace("ItemINZ", this.CALLAZA_p_Items[oItemIN.ToString() + (oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                            sVzorec = sVzorec.Replace("ItemINZ", this.CALLAZA_p_Items[oItemIN.ToString() + (oItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
                                         }
+                                        sVzorec = sVzorec.Replace("ItemIN", this.CALLAZA_p_Items[oItemIN.ToString()].CALLAZA_p_ValueConverted);
                                     }
                                     sVzorec = sVzorec.Replace("ItemOUTold", sValueOLD_Znak);
                                     sVzorec = sVzorec.Replace("ItemOUT", this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);

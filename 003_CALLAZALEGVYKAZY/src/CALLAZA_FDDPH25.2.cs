@@ -306,7 +306,7 @@ namespace CALLAZA.LEGVYKAZY
 				}
 				if (pVal.ItemUID.Length >= 6)
 				{
-					if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+					if (pVal.ItemUID.StartsWith("CALLAZA_BK"))
 					{
 						callaza_i_sRiadok = pVal.ItemUID.Replace("CALLAZA_BK", "");
 						CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
@@ -849,14 +849,13 @@ namespace CALLAZA.LEGVYKAZY
 					else
 					{
 						callaza_dtFile = CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_lsTemplateDPHNazovProc, callaza_alParams11, out callaza_i_sErrMsg, false);
-						// On the SQL client path an error message is shown but does not stop the
-						// run by itself. Only the blocked-calculation check clears
-						// callaza_i_bReturn.
+						// On the SQL client path an error message is shown and the run stops.
 						if (callaza_i_sErrMsg != "")
 						{
+							callaza_i_bReturn = false;
 							CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
 						}
-						if (callaza_dtFile.Columns.Contains("VYPOCET_BLOKOVANY"))
+						else if (callaza_dtFile.Columns.Contains("VYPOCET_BLOKOVANY"))
 						{
 							if (callaza_dtFile.Rows.Count > 0 && callaza_dtFile.Select("VYPOCET_BLOKOVANY=1").Length > 0)
 							{
@@ -958,7 +957,7 @@ namespace CALLAZA.LEGVYKAZY
 						CALLAZA_p_Items.Item("CALLAZA_BOKV").CALLAZA_p_SboItem.Enabled = true;
 						CALLAZA_p_Items.Item("CALLAZA_BFKV").CALLAZA_p_SboItem.Enabled = true;
 						CALLAZA_p_Items.Item("CALLAZA_BNH").CALLAZA_p_SboItem.Enabled = true;
-						CALLAZA_p_Items.Item("CALLAZA_BXML").CALLAZA_p_SboItem.Enabled = true;
+						CALLAZA_p_Items.Item("CALLAZA_BXML").CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
 						CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
 					}
 				}
@@ -1186,9 +1185,9 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						callaza_dr = callaza_i_dtValuesItemsOld.NewRow();
 						callaza_dr["ItemUID"] = callaza_nItem.CALLAZA_p_SboItem.UniqueID;
-						// Any line UID containing "Z" anywhere is treated as a sign item here.
-						// Elsewhere only a trailing "Z" is tested.
-						if (callaza_nItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+						// A line UID ending with "Z" is treated as a sign item here, as
+						// elsewhere.
+						if (callaza_nItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
 						{
 							callaza_dr["Value"] = (callaza_nItem.CALLAZA_p_ValueConverted == "-" ? (-1) : 1);
 						}
@@ -1289,7 +1288,7 @@ namespace CALLAZA.LEGVYKAZY
 											// remainder such as "<value>Zold" in the formula. The
 											// sign item's UID is the edited UID with "Z" appended,
 											// unless the edited item is already the sign item.
-											callaza_lsItemINOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_obj.ToString() + (callaza_obj.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+											callaza_lsItemINOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_obj.ToString() + (callaza_obj.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
 											callaza_lsVzorec = callaza_lsVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(callaza_lsItemINOld));
 										}
 										// Replacement order matters here: "ItemINold" goes before
@@ -1297,15 +1296,11 @@ namespace CALLAZA.LEGVYKAZY
 										// "ItemINold", so reversing the two would substitute the
 										// current value and leave a stray "old" behind.
 										callaza_lsVzorec = callaza_lsVzorec.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_lsOldValue));
-										callaza_lsVzorec = callaza_lsVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_obj.ToString()).CALLAZA_p_ValueConverted));
-										// "ItemINZ" is checked after "ItemIN" has already been
-										// replaced. So it only survives if the formula text spells
-										// it in a form that the earlier replacement did not
-										// consume.
 										if (callaza_lsVzorec.IndexOf("ItemINZ") > -1)
 										{
-											callaza_lsVzorec = callaza_lsVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_obj.ToString() + (callaza_obj.ToString().IndexOf("Z") == -1 ? "Z" : "")).CALLAZA_p_ValueConverted));
+											callaza_lsVzorec = callaza_lsVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_obj.ToString() + (callaza_obj.ToString().EndsWith("Z") == false ? "Z" : "")).CALLAZA_p_ValueConverted));
 										}
+										callaza_lsVzorec = callaza_lsVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items.Item(callaza_obj.ToString()).CALLAZA_p_ValueConverted));
 									}
 									// "ItemOUTold" must be replaced before "ItemOUT" for the same
 									// prefix reason. "ItemOUTold" takes the stored snapshot value

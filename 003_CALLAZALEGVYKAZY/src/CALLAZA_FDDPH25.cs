@@ -972,10 +972,10 @@ namespace CALLAZA.LEGVYKAZY
 
 						if (this.callaza_i_sErrMsg != "")
 						{
+							this.callaza_i_bReturn = false;
 							this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
 						}
-
-						if (dtValues.Columns.Contains("VYPOCET_BLOKOVANY"))
+						else if (dtValues.Columns.Contains("VYPOCET_BLOKOVANY"))
 						{
 							if (dtValues.Rows.Count > 0 && dtValues.Select("VYPOCET_BLOKOVANY=1").Length > 0)
 							{
@@ -1010,7 +1010,7 @@ namespace CALLAZA.LEGVYKAZY
 						this.CALLAZA_p_Items[callaza_c_ItemUIDOpenForm].CALLAZA_p_SboItem.Enabled = true;
 						this.CALLAZA_p_Items[callaza_c_ItemUIDGenerovatKV].CALLAZA_p_SboItem.Enabled = true;
 						this.CALLAZA_p_Items[callaza_c_ItemUIDPrintDPH].CALLAZA_p_SboItem.Enabled = true;
-						this.CALLAZA_p_Items[callaza_c_ItemUIDCreateXML].CALLAZA_p_SboItem.Enabled = true;
+						this.CALLAZA_p_Items[callaza_c_ItemUIDCreateXML].CALLAZA_p_SboItem.Enabled = this.callaza_i_bZaokruhlovanie;
 						this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 					}
 				}
@@ -1221,7 +1221,7 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						dataRow = this.callaza_i_dtValuesItemsOld.NewRow();
 						dataRow["ItemUID"] = callazaItem.CALLAZA_p_SboItem.UniqueID;
-						if (callazaItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+						if (callazaItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
 							dataRow["Value"] = callazaItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
 						else
 							dataRow["Value"] = callazaItem.CALLAZA_p_ValueConverted;
@@ -1300,18 +1300,18 @@ namespace CALLAZA.LEGVYKAZY
 									{
 										if (sttVzorec.IndexOf("ItemINZold") > -1)
 										{
-											sItemINZold = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItem.ToString() + (objItem.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+											sItemINZold = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
 											sttVzorec = sttVzorec.Replace("ItemINZold", sItemINZold);
 										}
 
 										sttVzorec = sttVzorec.Replace("ItemINold", sItemINold);
 
-										sttVzorec = sttVzorec.Replace("ItemIN", this.CALLAZA_p_Items[objItem.ToString()].CALLAZA_p_ValueConverted);
 
 										if (sttVzorec.IndexOf("ItemINZ") > -1)
 										{
-											sttVzorec = sttVzorec.Replace("ItemINZ", this.CALLAZA_p_Items[objItem.ToString() + (objItem.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+											sttVzorec = sttVzorec.Replace("ItemINZ", this.CALLAZA_p_Items[objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
 										}
+										sttVzorec = sttVzorec.Replace("ItemIN", this.CALLAZA_p_Items[objItem.ToString()].CALLAZA_p_ValueConverted);
 									}
 
 									sttVzorec = sttVzorec.Replace("ItemOUTold", sItemOUTold);

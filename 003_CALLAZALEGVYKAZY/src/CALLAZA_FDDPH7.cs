@@ -470,7 +470,7 @@ namespace CALLAZA.LEGVYKAZY
 
                         // Sign items are stored as -1 or 1 rather than "-" or "+". The validate
                         // handler compares against "-1" when it restores a sign.
-                        if (callaza_l_itItem.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_l_itItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
                             callaza_l_drValueItemOld["Value"] = (callaza_l_itItem.CALLAZA_p_ValueConverted == "-" ? -1 : 1);
                         }
@@ -580,18 +580,18 @@ namespace CALLAZA.LEGVYKAZY
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
                                             // The sign item of an input is the input UID with "Z"
-                                            // appended, unless the UID already contains a "Z".
-                                            callaza_l_sOldZnamienkoINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_clsItemIN.ToString() + (callaza_l_clsItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            // appended, unless the UID already ends with a "Z".
+                                            callaza_l_sOldZnamienkoINZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_clsItemIN.ToString() + (callaza_l_clsItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaVzorca(callaza_l_sOldZnamienkoINZ));
                                         }
 
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaVzorca(callaza_l_sOldValueIn));
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_clsItemIN.ToString()].CALLAZA_p_ValueConverted));
 
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_clsItemIN.ToString() + (callaza_l_clsItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_clsItemIN.ToString() + (callaza_l_clsItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaVzorca(this.CALLAZA_p_Items[callaza_l_clsItemIN.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // "ItemOUTold" is replaced before "ItemOUT" for the same

@@ -639,7 +639,7 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         callaza_l_NewRow = callaza_i_dtValuesItemsOld.NewRow();
                         callaza_l_NewRow["ItemUID"] = callaza_l_ItemTemp.CALLAZA_p_SboItem.UniqueID;
-                        if (callaza_l_ItemTemp.CALLAZA_p_SboItem.UniqueID.IndexOf("Z") > -1)
+                        if (callaza_l_ItemTemp.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                             callaza_l_NewRow["Value"] = callaza_l_ItemTemp.CALLAZA_p_ValueConverted == "-" ? -1 : 1;
                         else
                             callaza_l_NewRow["Value"] = callaza_l_ItemTemp.CALLAZA_p_ValueConverted;
@@ -720,18 +720,18 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (callaza_l_sSQL.IndexOf("ItemINZold") > -1)
                                         {
-                                            callaza_l_sValueINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItemUIDIN.ToString() + (objItemUIDIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            callaza_l_sValueINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItemUIDIN.ToString() + (objItemUIDIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINZold", callaza_l_sValueINZold);
                                         }
 
                                         callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINold", callaza_l_sValueINold);
 
-                                        callaza_l_sSQL = callaza_l_sSQL.Replace("ItemIN", CALLAZA_p_Items[objItemUIDIN.ToString()].CALLAZA_p_ValueConverted);
 
                                         if (callaza_l_sSQL.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINZ", CALLAZA_p_Items[objItemUIDIN.ToString() + (objItemUIDIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                            callaza_l_sSQL = callaza_l_sSQL.Replace("ItemINZ", CALLAZA_p_Items[objItemUIDIN.ToString() + (objItemUIDIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
                                         }
+                                        callaza_l_sSQL = callaza_l_sSQL.Replace("ItemIN", CALLAZA_p_Items[objItemUIDIN.ToString()].CALLAZA_p_ValueConverted);
                                     }
 
                                     callaza_l_sSQL = callaza_l_sSQL.Replace("ItemOUTold", callaza_l_sValueOUTold);

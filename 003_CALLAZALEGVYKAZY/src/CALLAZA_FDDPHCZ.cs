@@ -328,9 +328,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_SboForm.PaneLevel = 2;
                         break;
                 }
-                // The prefix test takes only 6 characters, but the literal it is compared against
-                // is longer, so this comparison as written never matches. The guard on length
-                // still keeps Substring from throwing on short UIDs.
+                // The guard on length keeps Substring from throwing on short UIDs.
                 if (pVal.ItemUID.Length >= 10)
                 {
                     if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BR")
@@ -790,22 +788,17 @@ namespace CALLAZA.LEGVYKAZY
                                         if (strFormula.IndexOf("ItemINZold") > -1)
                                         {
                                             // The paired "Z" item is the input's UID with "Z"
-                                            // appended, unless the UID already contains a Z, in
+                                            // appended, unless the UID already ends with a Z, in
                                             // which case the UID itself is used.
-                                            valueInOldZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + obj.ToString() + (obj.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            valueInOldZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + obj.ToString() + (obj.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             strFormula = strFormula.Replace("ItemINZold", CALLAZA_m_FormulaValue(valueInOldZ));
                                         }
                                         strFormula = strFormula.Replace("ItemINold", CALLAZA_m_FormulaValue(valueInOld));
-                                        strFormula = strFormula.Replace("ItemIN", CALLAZA_m_FormulaValue(CALLAZA_p_Items[obj.ToString()].CALLAZA_p_ValueConverted));
-                                        // This check runs after ItemIN has been replaced, so an
-                                        // "ItemINZ" token would already be split into the ItemIN
-                                        // value followed by "Z". The Replace here can only match
-                                        // where that earlier substitution left the token
-                                        // untouched.
                                         if (strFormula.IndexOf("ItemINZ") > -1)
                                         {
-                                            strFormula = strFormula.Replace("ItemINZ", CALLAZA_m_FormulaValue(CALLAZA_p_Items[obj.ToString() + (obj.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            strFormula = strFormula.Replace("ItemINZ", CALLAZA_m_FormulaValue(CALLAZA_p_Items[obj.ToString() + (obj.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        strFormula = strFormula.Replace("ItemIN", CALLAZA_m_FormulaValue(CALLAZA_p_Items[obj.ToString()].CALLAZA_p_ValueConverted));
                                     }
                                     strFormula = strFormula.Replace("ItemOUTold", CALLAZA_m_FormulaValue(valueOutOld));
                                     strFormula = strFormula.Replace("ItemOUT", CALLAZA_m_FormulaValue(CALLAZA_p_Items[itemUIDOut].CALLAZA_p_ValueConverted));
@@ -817,12 +810,11 @@ namespace CALLAZA.LEGVYKAZY
                                         if (!rowFormula["Subst" + i.ToString()].ToString().Equals(string.Empty))
                                         {
                                             // The "Z" variant of a substituted name is replaced
-                                            // first and gets a trailing "1" appended to its value.
-                                            // Replacing the plain name first would break up the
+                                            // first. Replacing the plain name first would break up the
                                             // longer "Z" token.
                                             if (strFormula.IndexOf(rowFormula["Subst" + i.ToString()].ToString() + "Z") > -1)
                                             {
-                                                strFormula = strFormula.Replace(rowFormula["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_FormulaValue(CALLAZA_p_Items[rowFormula["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                strFormula = strFormula.Replace(rowFormula["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_FormulaValue(CALLAZA_p_Items[rowFormula["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                             }
                                             strFormula = strFormula.Replace(rowFormula["Subst" + i.ToString()].ToString(), CALLAZA_m_FormulaValue(CALLAZA_p_Items[rowFormula["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted));
                                         }

@@ -723,17 +723,17 @@ namespace CALLAZA.LEGVYKAZY
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
                                             // The paired "Z" box is the input UID with "Z"
-                                            // appended, unless the UID already contains a "Z".
-                                            callaza_l_sValueOldInZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_lItemINUID.ToString() + (callaza_l_lItemINUID.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            // appended, unless the UID already ends with a "Z".
+                                            callaza_l_sValueOldInZ = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_lItemINUID.ToString() + (callaza_l_lItemINUID.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_CisloDoVzorca(callaza_l_sValueOldInZ));
                                         }
 
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_CisloDoVzorca(callaza_l_sValueOld));
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_lItemINUID.ToString()].CALLAZA_p_ValueConverted));
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_lItemINUID.ToString() + (callaza_l_lItemINUID.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_lItemINUID.ToString() + (callaza_l_lItemINUID.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_lItemINUID.ToString()].CALLAZA_p_ValueConverted));
 
                                     }
                                     // "ItemOUTold" is replaced before "ItemOUT" for the same
@@ -751,7 +751,7 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (callaza_l_sVzorec.IndexOf(callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString() + "Z") > -1)
                                             {
-                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString() + "Z", CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString() + "Z", CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                             }
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString(), CALLAZA_m_CisloDoVzorca(base.CALLAZA_p_Items[callaza_l_drValue["Subst" + callaza_l_iPocetZmien.ToString()].ToString()].CALLAZA_p_ValueConverted));
                                         }

@@ -539,7 +539,7 @@ namespace CALLAZA.LEGVYKAZY
                                             // only when the input UID has none yet.
                                             if (callaza_lsFormula.IndexOf("ItemINZold") > -1)
                                             {
-                                                callaza_lsValueINZOld = CALLAZA_m_NumericValue(callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_loItemIN.ToString() + ((callaza_loItemIN.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString());
+                                                callaza_lsValueINZOld = CALLAZA_m_NumericValue(callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_loItemIN.ToString() + ((callaza_loItemIN.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString());
                                                 callaza_lsFormula = callaza_lsFormula.Replace("ItemINZold", callaza_lsValueINZOld);
                                             }
 
@@ -549,12 +549,9 @@ namespace CALLAZA.LEGVYKAZY
                                             // tokens.
                                             callaza_lsFormula = callaza_lsFormula.Replace("ItemINold", callaza_lsValueINOld);
                                             //vzorec 3						
-                                            callaza_lsFormula = callaza_lsFormula.Replace("ItemIN", CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_loItemIN.ToString()].CALLAZA_p_ValueConverted));
-                                            // This runs after ItemIN has already been replaced, so
-                                            // by this point any ItemINZ has become the input value
-                                            // followed by Z. The check here rarely matches.
                                             if (callaza_lsFormula.IndexOf("ItemINZ") > -1)
-                                                callaza_lsFormula = callaza_lsFormula.Replace("ItemINZ", CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_loItemIN.ToString() + ((callaza_loItemIN.ToString().IndexOf("Z") == -1) ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                                callaza_lsFormula = callaza_lsFormula.Replace("ItemINZ", CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_loItemIN.ToString() + ((callaza_loItemIN.ToString().EndsWith("Z") == false) ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_lsFormula = callaza_lsFormula.Replace("ItemIN", CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_loItemIN.ToString()].CALLAZA_p_ValueConverted));
                                         }
 
                                         //vzorec 4
@@ -566,7 +563,7 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_lrr["Subst" + callaza_lis.ToString()].ToString().Equals(string.Empty) == false)
                                             {
                                                 if (callaza_lsFormula.IndexOf(callaza_lrr["Subst" + callaza_lis.ToString()].ToString() + "Z") > -1)
-                                                    callaza_lsFormula = callaza_lsFormula.Replace(callaza_lrr["Subst" + callaza_lis.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_lrr["Subst" + callaza_lis.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                    callaza_lsFormula = callaza_lsFormula.Replace(callaza_lrr["Subst" + callaza_lis.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_lrr["Subst" + callaza_lis.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                                 callaza_lsFormula = callaza_lsFormula.Replace(callaza_lrr["Subst" + callaza_lis.ToString()].ToString(), CALLAZA_m_NumericValue(this.CALLAZA_p_Items[callaza_lrr["Subst" + callaza_lis.ToString()].ToString()].CALLAZA_p_ValueConverted));
                                             }
 
@@ -992,7 +989,7 @@ namespace CALLAZA.LEGVYKAZY
                         this.CALLAZA_p_Items["CALLAZA_BOKH"].CALLAZA_p_SboItem.Enabled = true;
                         this.CALLAZA_p_Items["CALLAZA_BFKH"].CALLAZA_p_SboItem.Enabled = true;
                         this.CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = this.callaza_i_bZaokruhlovanie;
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKH_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
                 } //if (callaza_i_bReturn)

@@ -370,9 +370,9 @@ namespace CALLAZA.LEGVYKAZY
             
                 if(pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BR")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BR"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, pVal.ItemUID.Length - 5);
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -941,16 +941,16 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_l_sSelect.IndexOf("ItemINZold") > -1)
                                             {
                                                 callaza_l_sItemINZold =
-                                                    callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0][
+                                                    callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0][
                                                         "Value"].ToString();
                                                 callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZold", callaza_l_sItemINZold);
                                             }
 
                                             callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINold", callaza_l_sItemINold);
-                                            callaza_l_sSelect = callaza_l_sSelect.Replace("ItemIN", CALLAZA_p_Items[callaza_l_oItemIN.ToString()].CALLAZA_p_ValueConverted);
 
                                             if (callaza_l_sSelect.IndexOf("ItemINZ") > -1)
-                                                callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZ", CALLAZA_p_Items[callaza_l_oItemIN + (callaza_l_oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                                callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZ", CALLAZA_p_Items[callaza_l_oItemIN + (callaza_l_oItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
+                                            callaza_l_sSelect = callaza_l_sSelect.Replace("ItemIN", CALLAZA_p_Items[callaza_l_oItemIN.ToString()].CALLAZA_p_ValueConverted);
                                         }
 
                                         callaza_l_sSelect = callaza_l_sSelect.Replace("ItemOUTold", callaza_l_sItemOUTValueOld);
@@ -962,7 +962,7 @@ namespace CALLAZA.LEGVYKAZY
                                             if (!callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()].ToString().Equals(string.Empty))
                                             {
                                                 if (callaza_l_sSelect.IndexOf(callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()] + "Z") > -1)
-                                                    callaza_l_sSelect = callaza_l_sSelect.Replace(callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()] + "Z", CALLAZA_p_Items[ callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()] + "Z"].CALLAZA_p_ValueConverted + "1");                                               
+                                                    callaza_l_sSelect = callaza_l_sSelect.Replace(callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()] + "Z", CALLAZA_p_Items[ callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()] + "Z"].CALLAZA_p_ValueConverted);                                               
                                                         
                                                 callaza_l_sSelect = callaza_l_sSelect.Replace(callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()].ToString(), CALLAZA_p_Items[callaza_l_drRowPtab["Subst" + callaza_l_iSubst.ToString()].ToString()].CALLAZA_p_ValueConverted);
                                             }
@@ -1302,7 +1302,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_BOKH"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BFKH"].CALLAZA_p_SboItem.Enabled = true;                        
                         CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
                         CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKH_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
                     }
                 }

@@ -629,9 +629,9 @@ namespace CALLAZA.LEGVYKAZY
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
                                             // The companion item is the input UID with "Z"
-                                            // appended. If the UID already contains a "Z", the UID
+                                            // appended. If the UID already ends with a "Z", the UID
                                             // itself is used.
-                                            callaza_l_sValueINZold = CALLAZA_m_CiselnaHodnota(callaza_i_dtValuesItemsOld.Select("ItemUID='" + p + ((p.ToString().IndexOf("Z") == -1) ? "Z" : "") + "'")[0]["Value"].ToString());
+                                            callaza_l_sValueINZold = CALLAZA_m_CiselnaHodnota(callaza_i_dtValuesItemsOld.Select("ItemUID='" + p + ((p.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString());
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", callaza_l_sValueINZold);
                                         }
 
@@ -639,10 +639,10 @@ namespace CALLAZA.LEGVYKAZY
                                         // "ItemIN" is a prefix of it and would otherwise leave
                                         // "old" behind the substituted number.
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", callaza_l_sValueIN);
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[p.ToString()].CALLAZA_p_ValueConverted));
 
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[p + ((p.ToString().IndexOf("Z") == -1) ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[p + ((p.ToString().EndsWith("Z") == false) ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[p.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // "ItemOUTold" must be replaced before "ItemOUT", for the same
@@ -661,7 +661,7 @@ namespace CALLAZA.LEGVYKAZY
                                             // so the bare replacement on the next line does not
                                             // consume the prefix of the Z variant.
                                             if (callaza_l_sVzorec.IndexOf(dtRows["Subst" + i.ToString()].ToString() + "Z") > -1)
-                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(dtRows["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[dtRows["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(dtRows["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[dtRows["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
 
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace(dtRows["Subst" + i.ToString()].ToString(), CALLAZA_m_CiselnaHodnota(this.CALLAZA_p_Items[dtRows["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted));
                                         }
@@ -1016,7 +1016,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_BOKH"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BFKH"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
                         this.CALLAZA_p_SboApplication.MessageBox(Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKH_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
                     }
                 }

@@ -962,7 +962,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // Z.
                                         if (callaza_l_sSelect.IndexOf("ItemINZold") > -1)
                                         {
-                                            callaza_l_sItemOutOld = CALLAZA_m_NumericValue(callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItem.ToString() + (callaza_l_oItem.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString());
+                                            callaza_l_sItemOutOld = CALLAZA_m_NumericValue(callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItem.ToString() + (callaza_l_oItem.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString());
                                             callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZold", callaza_l_sItemOutOld);
                                         }
                                         callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINold", callaza_l_sItemInOldZ);
@@ -970,11 +970,11 @@ namespace CALLAZA.LEGVYKAZY
                                         // inside ItemINZ, so the ItemINZ branch below only matches
                                         // if the formula contains that token in some form that
                                         // survives this replacement.
-                                        callaza_l_sSelect = callaza_l_sSelect.Replace("ItemIN", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItem.ToString()].CALLAZA_p_ValueConverted));
                                         if (callaza_l_sSelect.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItem.ToString() + (callaza_l_oItem.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItem.ToString() + (callaza_l_oItem.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sSelect = callaza_l_sSelect.Replace("ItemIN", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItem.ToString()].CALLAZA_p_ValueConverted));
                                     }
 
                                     // ItemOUTold must be replaced before ItemOUT for the same
@@ -994,9 +994,7 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (callaza_l_sSelect.IndexOf(callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString() + "Z") > -1)
                                             {
-                                                // The value of the Z item is followed by the digit 1
-                                                // in the SQL text.
-                                                callaza_l_sSelect = callaza_l_sSelect.Replace(callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                callaza_l_sSelect = callaza_l_sSelect.Replace(callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                             }
 
                                             callaza_l_sSelect = callaza_l_sSelect.Replace(callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString(), CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString()].CALLAZA_p_ValueConverted));
@@ -1404,7 +1402,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_BOKH"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BFKH"].CALLAZA_p_SboItem.Enabled = true;
                         CALLAZA_p_Items["CALLAZA_BNH"].CALLAZA_p_SboItem.Enabled = true;
-                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = true;
+                        CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = callaza_i_bZaokruhlovanie;
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKH_03"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
                     }
                 }

@@ -151,9 +151,9 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 if (pVal.ItemUID.Length >= 6)
                 {
-                    if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BP")
+                    if (pVal.ItemUID.StartsWith("CALLAZA_BP"))
                     {
-                        callaza_i_sRiadok = pVal.ItemUID.Substring(5, (pVal.ItemUID.Length - 5));
+                        callaza_i_sRiadok = pVal.ItemUID.Substring(9, pVal.ItemUID.Length - 9);
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
                     }
                     else
@@ -509,16 +509,16 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             if (sVzorec.IndexOf("ItemINZold") > -1)
                                             {
-                                                sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItem.ToString() + (objItem.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                                sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                                 sVzorec = sVzorec.Replace("ItemINZold", sINZold);
                                             }
                                             sVzorec = sVzorec.Replace("ItemINold", sINold);
-                                            sVzorec = sVzorec.Replace("ItemIN", CALLAZA_p_Items.Item(objItem.ToString()).CALLAZA_p_ValueConverted);
 
                                             if (sVzorec.IndexOf("ItemINZ") > -1)
                                             {
-                                                sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_p_Items.Item(objItem.ToString() + (objItem.ToString().IndexOf("Z") == -1 ? "Z" : "")).CALLAZA_p_ValueConverted);
+                                                sVzorec = sVzorec.Replace("ItemINZ", CALLAZA_p_Items.Item(objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "")).CALLAZA_p_ValueConverted);
                                             }
+                                            sVzorec = sVzorec.Replace("ItemIN", CALLAZA_p_Items.Item(objItem.ToString()).CALLAZA_p_ValueConverted);
                                         }
                                         sVzorec = sVzorec.Replace("ItemOUTold", sOUTold);
                                         sVzorec = sVzorec.Replace("ItemOUT", CALLAZA_p_Items.Item(sItemOUT).CALLAZA_p_ValueConverted);
@@ -530,7 +530,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 if (sVzorec.IndexOf(objRow["Subst" + i.ToString()].ToString() + "Z") > -1)
                                                 {
-                                                    sVzorec = sVzorec.Replace(objRow["Subst" + i.ToString()].ToString() + "Z", CALLAZA_p_Items.Item(objRow["Subst" + i.ToString()].ToString() + "Z").CALLAZA_p_ValueConverted + "1");
+                                                    sVzorec = sVzorec.Replace(objRow["Subst" + i.ToString()].ToString() + "Z", CALLAZA_p_Items.Item(objRow["Subst" + i.ToString()].ToString() + "Z").CALLAZA_p_ValueConverted);
                                                 }
                                                 sVzorec = sVzorec.Replace(objRow["Subst" + i.ToString()].ToString(), CALLAZA_p_Items.Item(objRow["Subst" + i.ToString()].ToString()).CALLAZA_p_ValueConverted);
                                             }

@@ -686,8 +686,8 @@ namespace CALLAZA.LEGVYKAZY
 										if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
 										{
 											// The Z companion of an item is its UID with "Z"
-											// appended, unless the UID already contains a Z.
-											callaza_l_sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + s.ToString() + (s.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+											// appended, unless the UID already ends with a Z.
+											callaza_l_sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + s.ToString() + (s.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
 											// The longer placeholders are replaced before their
 											// prefixes. "ItemINZold" and "ItemINold" go before
 											// "ItemIN", and "ItemOUTold" goes before "ItemOUT".
@@ -696,11 +696,11 @@ namespace CALLAZA.LEGVYKAZY
 											callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sINZold));
 										}
 										callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sItemINOld));
-										callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[s.ToString()].CALLAZA_p_ValueConverted));
 										if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
 										{
-											callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[s.ToString() + (s.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+											callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[s.ToString() + (s.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
 										}
+										callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[s.ToString()].CALLAZA_p_ValueConverted));
 									}
 									callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUTold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sOutValueOld));
 									callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUT", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted));
@@ -715,7 +715,7 @@ namespace CALLAZA.LEGVYKAZY
 										{
 											if(callaza_l_sVzorec.IndexOf(callaza_l_dr["Subst" + i.ToString()].ToString() + "Z") > -1)
 											{
-												callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_dr["Subst" + i.ToString()].ToString() + "Z" , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_dr["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+												callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_dr["Subst" + i.ToString()].ToString() + "Z" , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_dr["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
 											}
 											callaza_l_sVzorec = callaza_l_sVzorec.Replace(callaza_l_dr["Subst" + i.ToString()].ToString() , CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_dr["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted));
 										}

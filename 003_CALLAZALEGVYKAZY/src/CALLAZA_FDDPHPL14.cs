@@ -561,29 +561,29 @@ namespace CALLAZA.LEGVYKAZY
                                         if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
                                         {
                                             // The paired "Z" item is the input UID with "Z"
-                                            // appended, unless the UID already contains a Z.
-                                            callaza_l_sValueItemZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "") + "'")[0]["Value"].ToString();
+                                            // appended, unless the UID already ends with a Z.
+                                            callaza_l_sValueItemZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZold", CALLAZA_m_NumericValue(callaza_l_sValueItemZold));
                                         }
                                         callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_NumericValue(callaza_l_sValueItemOut));
-                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItemIN.ToString()].CALLAZA_p_ValueConverted));
                                         if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
                                         {
-                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().IndexOf("Z") == -1 ? "Z" : "")].CALLAZA_p_ValueConverted));
+                                            callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItemIN.ToString() + (callaza_l_oItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
                                         }
+                                        callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItemIN.ToString()].CALLAZA_p_ValueConverted));
                                     }
                                     callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUTold", CALLAZA_m_NumericValue(callaza_l_sValuesItemOldOUT));
                                     callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUT", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_sNewItemUID].CALLAZA_p_ValueConverted));
                                     // Subst1 to Subst5 name other items whose current values are
                                     // placed into the formula. A "<item>Z" occurrence is replaced
-                                    // first, and "1" is appended after its value.
+                                    // first.
                                     for (int i = 1; i <= 5; i++)
                                     {
                                         if (!drPrepocet["Subst" + i.ToString()].ToString().Equals(string.Empty))
                                         {
                                             if (callaza_l_sVzorec.IndexOf(drPrepocet["Subst" + i.ToString()].ToString() + "Z") > -1)
                                             {
-                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(drPrepocet["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(CALLAZA_p_Items[drPrepocet["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted) + "1");
+                                                callaza_l_sVzorec = callaza_l_sVzorec.Replace(drPrepocet["Subst" + i.ToString()].ToString() + "Z", CALLAZA_m_NumericValue(CALLAZA_p_Items[drPrepocet["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted));
                                             }
                                             callaza_l_sVzorec = callaza_l_sVzorec.Replace(drPrepocet["Subst" + i.ToString()].ToString(), CALLAZA_m_NumericValue(CALLAZA_p_Items[drPrepocet["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted));
                                         }
