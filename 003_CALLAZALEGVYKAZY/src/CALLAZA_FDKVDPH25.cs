@@ -574,8 +574,14 @@ namespace CALLAZA.LEGVYKAZY
                 // Settings first, then the parent values below, so the parent wins where both set
                 // the same item.
                 this.CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(this.callaza_i_sSelectLVNastavenia);
-                // Assumes the template query returned at least one row. With none, the indexer
-                // throws and the outer catch rethrows it.
+                // The section table is only filled when the template query returned exactly one
+                // row; otherwise the form is closed without reading the template.
+                if (this.callaza_i_dtSekcie == null)
+                {
+                    callaza_bLoadResult = false;
+                    this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = " + this.callaza_i_dtSablonaKV.Rows.Count.ToString(), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                    return;
+                }
                 this.CALLAZA_p_Items["CALLAZA_EDPH@"].CALLAZA_p_Value = this.callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_SAB"].ToString();
                 this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = this.callaza_i_dtSablonaKV.Rows[0]["U_CALLAZA_KSAB"].ToString();
 
@@ -1612,7 +1618,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception Exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + Exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadFromXML :: " + Exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1929,7 +1935,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception Exc)
             {
-                throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + Exc.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + Exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel);
             }
             finally
             {
@@ -1941,7 +1947,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_bThreadOverenieICDPH   = false;
                     this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled   = true;
                     this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled  = true;
-                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled   = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled   = this.callaza_i_clsFDDPH21 != null ? this.callaza_i_clsFDDPH21.CALLAZA_p_Zaokruhlovanie : (this.callaza_i_clsFDDPH25 == null || this.callaza_i_clsFDDPH25.CALLAZA_p_Zaokruhlovanie);
                 }
 
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_None);
