@@ -65,20 +65,21 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 base.CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
-                // CALLAZA_p_ParentFormFDPOSS is read here before the null check further down. If
-                // there is no FDPOSS parent, this throws and the load fails with the wrapped
-                // message.
-                this.callaza_i_iFormNumber = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_FormNumber;
-                this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_CasovaZnacka;
-                this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_MenaSablony;
-                // The placeholders are filled once at load and kept in the field. The close
-                // handler then fills only the database and action placeholders.
-                this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_Znacka", this.callaza_i_sCasovaZnacka);
-                this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_FormNumber", this.callaza_i_iFormNumber.ToString());
-                base.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value;
-                // Group VAT is on only when the copied flag is exactly "Y".
-                this.callaza_i_bSkupinovaDPH = base.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value == "Y";
-                this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_DatabazaSKUP;
+                // Without an FDPOSS parent the header values stay empty.
+                if (this.CALLAZA_p_ParentFormFDPOSS != null)
+                {
+                    this.callaza_i_iFormNumber = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_FormNumber;
+                    this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_CasovaZnacka;
+                    this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_MenaSablony;
+                    // The placeholders are filled once at load and kept in the field. The close
+                    // handler then fills only the database and action placeholders.
+                    this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_Znacka", this.callaza_i_sCasovaZnacka);
+                    this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_FormNumber", this.callaza_i_iFormNumber.ToString());
+                    base.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value;
+                    // Group VAT is on only when the copied flag is exactly "Y".
+                    this.callaza_i_bSkupinovaDPH = base.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value == "Y";
+                    this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_DatabazaSKUP;
+                }
                 // With group VAT the document-list button is disabled. Without group VAT and
                 // without a group database, the group flag item is hidden.
                 if (this.callaza_i_bSkupinovaDPH)

@@ -252,17 +252,20 @@ namespace CALLAZA.LEGVYKAZY
 
                 // Form number and time stamp identify this run's temporary rows. They must be put
                 // into the SQL before any close, or the delete would not match them.
-                this.callaza_i_iFormNumber = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_FormNumber;
-                this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_CasovaZnacka;
-                this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_MenaSablony;
-                this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_Znacka", this.callaza_i_sCasovaZnacka);
-                this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_FormNumber", this.callaza_i_iFormNumber.ToString());
+                if (this.CALLAZA_p_ParentFormFDPOSS != null)
+                {
+                    this.callaza_i_iFormNumber = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_FormNumber;
+                    this.callaza_i_sCasovaZnacka = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_CasovaZnacka;
+                    this.callaza_i_sMenaSablony = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_MenaSablony;
+                    this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_Znacka", this.callaza_i_sCasovaZnacka);
+                    this.callaza_i_sSelectExecOSS = this.callaza_i_sSelectExecOSS.Replace("callaza_FormNumber", this.callaza_i_iFormNumber.ToString());
 
-                this.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value;
-                // Group VAT is on only when the hidden flag copied from the parent is exactly "Y".
-                // Any other value hides the group fields below.
-                this.callaza_i_bSkupinovaDPH = (this.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value == "Y");
-                this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_DatabazaSKUP;
+                    this.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value;
+                    // Group VAT is on only when the hidden flag copied from the parent is exactly "Y".
+                    // Any other value hides the group fields below.
+                    this.callaza_i_bSkupinovaDPH = (this.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value == "Y");
+                    this.callaza_i_sDatabazaSKUP = this.CALLAZA_p_ParentFormFDPOSS.CALLAZA_p_DatabazaSKUP;
+                }
 
                 // skryvam FIELDS zalezuce na SKUPINOVOM DPH v pripade, ze nechcem SKUPINOVE DPH
                 if (!this.callaza_i_bSkupinovaDPH)

@@ -246,6 +246,8 @@ namespace CALLAZA.LEGVYKAZY
 
                 CALLAZA_m_HandleHPCM("CALLAZA_HPCM");
 
+                base.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0,4);
+
                 nastavenia = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupply(callaza_i_sSelectNastavenia2);
 
                 if (nastavenia.CALLAZA_p_Rows.Count == 1)
@@ -258,8 +260,6 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_SetDruhVykazu();
                     }
                 }
-                
-                base.CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0,4);
 
                 if (CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches())
                 {
@@ -701,7 +701,15 @@ namespace CALLAZA.LEGVYKAZY
             {
                 callaza_i_bGenerovatVPozadi = false;
                 base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
-                base.CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                try
+                {
+                    base.CALLAZA_p_Items["CALLAZA_BGZ"].CALLAZA_p_SboItem.Enabled = true;
+                }
+                catch (Exception)
+                {
+                    if (!genpoz) //generated in background but user has closed the application form
+                        throw;
+                }
             }
         }
 

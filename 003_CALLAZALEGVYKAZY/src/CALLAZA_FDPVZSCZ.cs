@@ -613,10 +613,9 @@ namespace CALLAZA.LEGVYKAZY
         {
 	        ArrayList callaza_l_arlParameters = null;
 	        DataTable callaza_l_dtResult = null;
-			// The SQL client path and the DI path call differently named procedures. For CAST
-			// "VZS" this name ends in "_VZSCZ", while the DI call below builds a name ending in
-			// "_VZS_CZ". Both must exist in the database.
-			string callaza_l_sRunStoredProc = "sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "CZ";
+			// The SQL client path calls the same procedure as the DI path below; for CAST "VZS"
+			// the name ends in "_VZS_CZ".
+			string callaza_l_sRunStoredProc = "sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ";
 
 			// Reset on every call. Callers read callaza_i_bReturn afterwards to decide whether to
 			// open the report form or show the completion message.
@@ -1078,6 +1077,19 @@ namespace CALLAZA.LEGVYKAZY
 				        callaza_i_sPopisCUPO2 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("2").Description;
 				        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("2", SAPbouiCOM.BoSearchKey.psk_ByValue);
 			        }
+			        if (!callaza_i_bAktualizaciaPovolena)
+			        {
+				        if (callaza_i_sPopisCUPO3 == "")
+				        {
+					        callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", SAPbouiCOM.BoSearchKey.psk_ByValue);
+				        }
+				        if (callaza_i_sPopisCUPO4 == "")
+				        {
+					        callaza_i_sPopisCUPO4 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", SAPbouiCOM.BoSearchKey.psk_ByValue);
+				        }
+			        }
 
 
 			        // daj naspet odobrane option
@@ -1112,6 +1124,16 @@ namespace CALLAZA.LEGVYKAZY
 					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value = "1";
 					        callaza_i_sUdajePO = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_Value;
 				        }									
+				        if (callaza_i_sPopisCUPO3 == "")
+				        {
+					        callaza_i_sPopisCUPO3 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("3").Description;
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("3", SAPbouiCOM.BoSearchKey.psk_ByValue);
+				        }
+				        if (callaza_i_sPopisCUPO4 == "")
+				        {
+					        callaza_i_sPopisCUPO4 = CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Item("4").Description;
+					        CALLAZA_p_Items["CALLAZA_CUPO"].CALLAZA_p_SboComboBox.ValidValues.Remove("4", SAPbouiCOM.BoSearchKey.psk_ByValue);
+				        }
 			        }
 
 			        // pridaj spat option vo firemnej mene

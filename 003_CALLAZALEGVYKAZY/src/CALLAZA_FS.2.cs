@@ -528,6 +528,7 @@ namespace CALLAZA.LEGVYKAZY
 				{  
 					drUcet.Delete();
 				}
+				callaza_i_dtUctyMatrixu.AcceptChanges();
 
 				this.CALLAZA_p_SboForm.Freeze(true);
 				callaza_i_clsMatrix.CALLAZA_m_Clear();

@@ -740,6 +740,7 @@ namespace CALLAZA.LEGVYKAZY
                 // The full table keeps every account and its marks.
                 foreach (DataRow row in callaza_i_dtUctyMatrixu.Select("Levels>" + callaza_a_sUroven))
                     row.Delete();
+                callaza_i_dtUctyMatrixu.AcceptChanges();
 
                 //----------------------------------------
                 CALLAZA_p_SboForm.Freeze(true);

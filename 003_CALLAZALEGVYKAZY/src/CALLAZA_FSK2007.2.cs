@@ -515,8 +515,6 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                // If the expand or collapse throws, the form stays frozen because there is no
-                // finally to release it.
                 CALLAZA_p_SboForm.Freeze(true);
                 if (callaza_a_bCollapse)
                 {
@@ -526,11 +524,14 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     callaza_i_sboGridSK.Rows.ExpandAll();
                 }
-                CALLAZA_p_SboForm.Freeze(false);
             }
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                CALLAZA_p_SboForm.Freeze(false);
             }
         }
         private void CALLAZA_m_GenerujReportAGPTT()

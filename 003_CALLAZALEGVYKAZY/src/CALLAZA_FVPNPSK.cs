@@ -112,13 +112,13 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 CALLAZA_m_LoadForm();
 
-                // The base load event can run twice, here and after the catch, and any error in
-                // loading is swallowed.
+                // The base load event can run twice, here and after the catch; an error in loading
+                // is shown to the user.
                 base.CALLAZA_m_FormLoadEvent();
             }
-            catch
+            catch (Exception ex)
             {
-
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
             }
             base.CALLAZA_m_FormLoadEvent();
         }
@@ -194,10 +194,11 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_SboItem.Enabled = false;
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_SboItem.Enabled = false;
 
-                CALLAZA_m_HandleCOB();
-                // The year is set after the handler, so the current year always wins over the year
-                // from the settings row; the first four characters of the SQL date are the year.
+                // The year is set before the handler, so the current year always wins over the year
+                // from the settings row and the dates follow it; the first four characters of the
+                // SQL date are the year.
                 CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false).Substring(0, 4);
+                CALLAZA_m_HandleCOB();
 
                 if (CALLAZA_p_Bussiness.CALLAZA_m_EnableBranches() == true)
                 {

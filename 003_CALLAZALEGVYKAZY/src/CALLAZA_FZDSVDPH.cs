@@ -671,11 +671,17 @@ namespace CALLAZA.LEGVYKAZY
             {
                 if (CALLAZA_p_ParentFormFDSVDPH.CALLAZA_p_Matrixes["CALLAZA_MS2"].CALLAZA_m_RowsCount() > 0)
                 {
+                    ArrayList callaza_l_alICDPH = new ArrayList();
                     foreach (DataRow callaza_l_dr in CALLAZA_p_ParentFormFDSVDPH.CALLAZA_p_Matrixes["CALLAZA_MS2"].CALLAZA_m_GetRecords().Rows)
                     {
-                        // No duplicate check here, so two rows with the same joined value in the
-                        // parent matrix make this Add fail.
-                        base.CALLAZA_p_Items["CALLAZA_CICD"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_l_dr["Col1"].ToString() + callaza_l_dr["Col2"].ToString(), callaza_l_dr["Col1"].ToString() + callaza_l_dr["Col2"].ToString());
+                        // Each joined value is added once, even if the parent matrix lists it on
+                        // several rows.
+                        string callaza_l_sICDPH = callaza_l_dr["Col1"].ToString() + callaza_l_dr["Col2"].ToString();
+                        if (!callaza_l_alICDPH.Contains(callaza_l_sICDPH))
+                        {
+                            base.CALLAZA_p_Items["CALLAZA_CICD"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_l_sICDPH, callaza_l_sICDPH);
+                            callaza_l_alICDPH.Add(callaza_l_sICDPH);
+                        }
                     }
 
                     // The chosen value is set only when the parent matrix has rows; with an empty
