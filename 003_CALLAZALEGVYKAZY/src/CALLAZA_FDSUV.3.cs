@@ -637,6 +637,7 @@ namespace CALLAZA.LEGVYKAZY
             string w_callaza_i_callaza_a_sItemOUTCheck2 = "";
             string w_callaza_i_sTypAkt = string.Empty;
 
+            bool callaza_l_bFrozen = false;
             try
             {
                 // The mapping tables load lazily, so a validate that fires before they are built
@@ -650,6 +651,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     //vyplni prve riadky AKTIVA a PASIVA
                     //prvy krok
@@ -1132,15 +1134,21 @@ namespace CALLAZA.LEGVYKAZY
                         w_callaza_i_ItemsUp = (ArrayList)w_callaza_i_ItemsLast.Clone();
                     }
 
-                    // Freeze is released only on success. If an exception is thrown above, it is
-                    // rethrown and the form stays frozen.
+                    // Freeze is released here on success, or in the catch before an exception is
+                    // rethrown.
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception E)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw E;
             }
         }

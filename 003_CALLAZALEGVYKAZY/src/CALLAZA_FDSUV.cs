@@ -781,6 +781,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_sVelicina = string.Empty;
 
 
+            bool callaza_l_bFrozen = false;
             try
             {
 
@@ -799,10 +800,10 @@ namespace CALLAZA.LEGVYKAZY
 
                         CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Success);
 
-                        // Freeze(false) and the status reset are not in a finally block. When a
-                        // lookup throws, for example on a UID with no matching item, they are
-                        // skipped.
+                        // Freeze(false) and the status reset also run in the catch below when a
+                        // lookup throws, for example on a UID with no matching item.
                         CALLAZA_p_SboForm.Freeze(true);
+                        callaza_l_bFrozen = true;
                         callaza_lParams.Add(callaza_a_sItemUID);
                         // An edit in column 1 or 2 first refreshes the row's own difference,
                         // stored in 3 for company currency or 7 otherwise. For example, 1200 in
@@ -1250,6 +1251,7 @@ namespace CALLAZA.LEGVYKAZY
                             callaza_lParams = (ArrayList)callaza_lTMPParams.Clone();
                         }
                         CALLAZA_p_SboForm.Freeze(false);
+                        callaza_l_bFrozen = false;
                         CALLAZA_p_SboForm.Update();
                         CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 
@@ -1259,6 +1261,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw ex;
             }
         }

@@ -713,6 +713,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_lv_sGroupBindPas = "";
             string callaza_lv_sMena = string.Empty;
 
+            bool callaza_l_bFrozen = false;
             try
             {
                 // Loaded lazily here as well, because the form load fetches the table only when
@@ -727,8 +728,9 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 
                     // The form stays frozen for the whole propagation so the many value writes
-                    // redraw once. It is unfrozen only on the normal path below.
+                    // redraw once. It is unfrozen below, or in the catch after an exception.
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     // The worklist starts with the edited item only. Later entries are output keys
                     // with a column suffix appended.
@@ -1128,9 +1130,10 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_lv_alReferenceOUT = (ArrayList)callaza_lv_alDataRows.Clone();
                     } // while
 
-                    // Unfreezing and clearing the status text happen only when the loop completes.
-                    // An exception leaves them to whoever handles it.
+                    // Unfreezing and clearing the status text happen when the loop completes, or in
+                    // the catch after an exception.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
                     // Upozornenie uzivatela na koniec populacie
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -1138,6 +1141,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw ex;
             }
         } // CALLAZA_m_PrepocetHodnot

@@ -665,6 +665,7 @@ public partial class CALLAZA_FDSUV9 : CALLAZA.Base.Form.CALLAZA_Form
     string callaza_l_sLastItemDo = "";
     string sColumnSelection = string.Empty;
 
+    bool callaza_l_bFrozen = false;
     try
     {
       // The definition tables are loaded lazily on the first edit if the form load did not load
@@ -680,6 +681,7 @@ public partial class CALLAZA_FDSUV9 : CALLAZA.Base.Form.CALLAZA_Form
       {
         CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
         CALLAZA_p_SboForm.Freeze(true);
+        callaza_l_bFrozen = true;
 
         arrProcessList.Add(callaza_a_sItemUID);
 
@@ -1053,12 +1055,18 @@ public partial class CALLAZA_FDSUV9 : CALLAZA.Base.Form.CALLAZA_Form
         // The form is unfrozen and the status text is cleared only after all passes have finished,
         // so intermediate totals are never drawn.
         CALLAZA_p_SboForm.Freeze(false);
+        callaza_l_bFrozen = false;
         CALLAZA_p_SboForm.Update();
         CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
       }
     }
     catch (Exception e)
     {
+      if (callaza_l_bFrozen)
+      {
+        CALLAZA_p_SboForm.Freeze(false);
+        CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+      }
       throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + e.Message);
     }
   }

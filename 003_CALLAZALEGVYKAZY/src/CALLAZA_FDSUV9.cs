@@ -1101,6 +1101,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_l_dValueAkt = 0;
             string callaza_l_sRozdelovnukPas = string.Empty;
 
+            bool callaza_l_bFrozen = false;
             try
             {
 
@@ -1119,6 +1120,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     callaza_l_alValues.Add(callaza_a_sItemUID);
 
                     callaza_l_sItemOUT = callaza_a_sItemUID.Substring(0, 12);
@@ -1663,9 +1665,10 @@ namespace CALLAZA.LEGVYKAZY
 
                     }
 
-                    // The form is unfrozen only on the normal path. An exception is rethrown with
-                    // the method name in front.
+                    // The form is unfrozen here, or in the catch before an exception is rethrown
+                    // with the method name in front.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 
@@ -1675,6 +1678,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
 
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
 

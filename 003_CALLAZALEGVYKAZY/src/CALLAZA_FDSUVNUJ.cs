@@ -943,6 +943,7 @@ namespace CALLAZA.LEGVYKAZY
             String callaza_l_sItemINPredchoziPlus = "";
             String callaza_l_sItemINPredchoziMinus = "";
 
+            bool callaza_l_bFrozen = false;
             try
             {
                 // The first edit fetches the rules if load did not. If the fetch fails, the tables
@@ -962,6 +963,7 @@ namespace CALLAZA.LEGVYKAZY
                     SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     alParametresSP.Add(callaza_a_sItemUID); //Zadané ItemUID polozky, ktora sa upravila a je zdrojom pre z nej sa volajúci prepocet na vsetky ostatné naviazané polozky
 
@@ -1418,9 +1420,10 @@ namespace CALLAZA.LEGVYKAZY
                         alParametresSP = (ArrayList)alParametresSPNAP.Clone();
                     }
 
-                    // Unfreezing is not in a finally block. An exception during recalculation
-                    // rethrows with the form still frozen.
+                    // An exception during recalculation unfreezes the form in the catch before it
+                    // is rethrown.
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
 
                     CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
@@ -1428,6 +1431,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception e)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
+                }
                 throw e;
             }
         }

@@ -985,6 +985,7 @@ namespace CALLAZA.LEGVYKAZY
             string sINTemp = "";
             string sSuma = string.Empty;
 
+            bool callaza_l_bFrozen = false;
             try
 			{
                 // The mapping tables are loaded lazily here as well, because the form load only
@@ -1002,6 +1003,7 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 					this.CALLAZA_p_SboForm.Freeze(true);
+					callaza_l_bFrozen = true;
 					
 					arlItemUID.Add(callaza_a_sItemUID);
 					
@@ -1454,15 +1456,21 @@ namespace CALLAZA.LEGVYKAZY
 						arlItemUID = (ArrayList)arlItemUIDTemp.Clone();
 					}
 					
-					// The freeze and status text are undone only on the success path. After an
-					// exception they are left as set above, and the error is rethrown.
+					// The freeze and status text are undone here, or in the catch before the error
+					// is rethrown.
 					this.CALLAZA_p_SboForm.Freeze(false);
+					callaza_l_bFrozen = false;
 					this.CALLAZA_p_SboForm.Update();
 					this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 				}
 			}
 			catch(Exception exc)
 			{
+				if (callaza_l_bFrozen)
+				{
+					this.CALLAZA_p_SboForm.Freeze(false);
+					this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+				}
 				throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + exc.Message);
 			}										
 		}

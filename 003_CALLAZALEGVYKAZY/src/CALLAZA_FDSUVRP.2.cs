@@ -715,6 +715,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_s1 = "", callaza_s2 = "", callaza_s3 = "", callaza_s4 = "", callaza_s5 = "", callaza_s6 = "";
             double callaza_d1 = 0, callaza_d2 = 0;
 
+            bool callaza_l_bFrozen = false;
             try
             {
                 // The rules are loaded lazily. If loading fails, the tables stay null and the
@@ -730,10 +731,10 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     //Nastavenie Statusbar a zablokovania formulara
                     base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-                    // The form stays frozen while many cells are written. Freeze(false) is only
-                    // reached on success, so if an exception is rethrown here the form stays
-                    // frozen.
+                    // The form stays frozen while many cells are written. Freeze(false) is
+                    // reached on success, or in the catch before an exception is rethrown.
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     //Pridanie zmenenej bunky do zoznamu prepoctov
                     callaza_Cube1.Add(callaza_a_sItemUID);
                     //Nacitanie ItemOUT podla zmenenej bunky
@@ -1155,12 +1156,18 @@ namespace CALLAZA.LEGVYKAZY
                     }
                     while (callaza_Cube1.Count > 0);
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     base.CALLAZA_p_SboForm.Update();
                     base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw;
             }
         }

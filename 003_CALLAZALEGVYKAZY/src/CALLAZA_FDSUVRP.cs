@@ -811,6 +811,7 @@ namespace CALLAZA.LEGVYKAZY
             string lc_sRowCalc5             = "";
             string lc_Valuta                = string.Empty;
 
+            bool callaza_l_bFrozen = false;
             try
             {   if (!callaza_i_bValuesPSU)
                 {
@@ -825,6 +826,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     lc_ItemUIDForChange.Add(callaza_a_sItemUID);
 
@@ -1234,15 +1236,21 @@ namespace CALLAZA.LEGVYKAZY
                         lc_ItemUIDForChange = (ArrayList)lc_IRC.Clone();
                     }
 
-                    // The form is unfrozen only when the recalculation finishes. If it throws, the
-                    // form stays frozen.
+                    // The form is unfrozen when the recalculation finishes, or in the catch if it
+                    // throws.
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
+                }
                 throw ex;
             }
         }

@@ -832,11 +832,16 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_OnInserting(callaza_l_clsInsertingArgs);
                     }
 
+                    if (!callaza_i_bThreadOverenieICDPH)
+                    {
+                        return;
+                    }
+
                     CALLAZA_p_SboForm.Freeze(true);
                     
                     // Colours are packed as R | G << 8 | B << 16.
                     Int32 callaza_l_iColor;
-                    for (Int32 callaza_l_iMatrix = 0; callaza_l_iMatrix < callaza_l_sMatrixes.Length; callaza_l_iMatrix++)
+                    for (Int32 callaza_l_iMatrix = 0; callaza_l_iMatrix < callaza_l_sMatrixes.Length && callaza_i_bThreadOverenieICDPH; callaza_l_iMatrix++)
                     {
                         System.Data.DataTable callaza_l_clsData = CALLAZA_p_Matrixes[callaza_l_sMatrixes[callaza_l_iMatrix]].CALLAZA_m_GetRecords();
                         if (callaza_l_clsData != null)
@@ -990,7 +995,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ee)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ee.Message);
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadOverenieICDPH :: " + ee.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {

@@ -91,12 +91,12 @@ namespace CALLAZA.LEGVYKAZY
 					default:
 						break;
 				}
-				// The length check keeps Substring(0, 6) from throwing on short item ids.
-				if (pVal.ItemUID.Length >= 6)
+				// The length check keeps Substring(0, 10) from throwing on short item ids.
+				if (pVal.ItemUID.Length >= 10)
 				{
-					if (pVal.ItemUID.Substring(0, 6) == "CALLAZA_BK")
+					if (pVal.ItemUID.Substring(0, 10) == "CALLAZA_BK")
 					{
-						callaza_i_sICDPH = pVal.ItemUID.Substring(6, 2);
+						callaza_i_sICDPH = pVal.ItemUID.Substring(10, 2);
 						CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDSVDPH", this);
 					}
 					else

@@ -653,9 +653,9 @@ namespace CALLAZA.LEGVYKAZY
                             break;
                     }
                     
-                    // This is set after either part loads, so loading only "SUV" also stops a
-                    // later profit and loss edit from fetching "VZS", and the other way round.
-                    callaza_i_bValuesP = true;
+                    // This is set once both parts have loaded. Until then each part is fetched on
+                    // the first edit in its matrix.
+                    callaza_i_bValuesP = callaza_i_dtValuesPSU != null && callaza_i_dtValuesPVZS != null;
                 }
                 else
                 {
@@ -750,7 +750,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception callaza_a_exc)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + callaza_a_exc.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + callaza_a_exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -838,10 +838,12 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         case "CALLAZA_MSUVA":
                         case "CALLAZA_MSUVP":
-                            CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV");
+                            if (callaza_i_dtValuesPSU == null)
+                                CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "SUV");
                             break;
                         case "CALLAZA_MVZS":
-                            CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS");
+                            if (callaza_i_dtValuesPVZS == null)
+                                CALLAZA_m_GetValuesPSU(callaza_i_clsFDPUZPOD.CALLAZA_p_Template, "VZS");
                             break;
                     }
                 }
