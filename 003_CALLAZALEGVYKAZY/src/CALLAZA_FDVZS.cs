@@ -702,6 +702,7 @@ namespace CALLAZA.LEGVYKAZY
             double l_dNumericValue = 0;
             string l_sOUTTEMP = "";
 
+            bool l_bFreeze = false;
             try
             {
                 if (!callaza_i_bValuesPVZS)
@@ -717,6 +718,7 @@ namespace CALLAZA.LEGVYKAZY
                     // Nastavenie statusbaru Vyplnovanie tabulky prebieha, cakajte prosim
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    l_bFreeze = true;
 
 
                     l_alITEMUID.Add(callaza_a_sItemUID);
@@ -799,6 +801,7 @@ namespace CALLAZA.LEGVYKAZY
                     // The form is unfrozen and updated once after all passes, so intermediate sums
                     // are not redrawn.
                     CALLAZA_p_SboForm.Freeze(false);
+                    l_bFreeze = false;
                     //Refresh na konci po všetkých prepočtoch
                     CALLAZA_p_SboForm.Update();
 
@@ -808,6 +811,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (l_bFreeze)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
         #endregion

@@ -494,7 +494,8 @@ namespace CALLAZA.LEGVYKAZY
 		}
 
 		/// <summary>
-		/// An exception rethrown here is on a worker thread, so nothing on the UI side catches it.
+		/// Errors are shown in a message box, because this runs on a worker thread where nothing
+		/// on the UI side would catch them.
 		/// </summary>
 		private void CALLAZA_m_ThreadSaveVykazZS()
 		{
@@ -509,7 +510,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZS :: " + ex.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZS :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -548,7 +549,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZSVV :: " + ex.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadSaveVykazZSVV :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -620,7 +621,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadVykazZS :: " + ex.Message);
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadVykazZS :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -680,6 +681,7 @@ namespace CALLAZA.LEGVYKAZY
 			string callaza_l_sAscItem = "";														//Zdrojový stĺpec
 			double callaza_l_dSumValue = 0;														//načítaná hodnota
 			string callaza_l_sDstItemOld = "";													//stará hodnota cieľového stĺpca
+			bool callaza_l_bFreeze = false;
 			try
 			{
 				// The dependency table is loaded on first use if LoadForm did not load it, for
@@ -696,9 +698,10 @@ namespace CALLAZA.LEGVYKAZY
 					if (callaza_i_dtValuesPVZS.Rows.Count > 0)
 					{
 						CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-						// The form stays frozen while many cells are rewritten. It is released
-						// only on the success path, because the catch rethrows without unfreezing.
+						// The form stays frozen while many cells are rewritten. The finally block
+						// releases it if the recalculation throws.
 						CALLAZA_p_SboForm.Freeze(true);
+						callaza_l_bFreeze = true;
 
 						callaza_l_alLevel1.Add(callaza_a_sItemUID);
 
@@ -771,6 +774,7 @@ namespace CALLAZA.LEGVYKAZY
 						}
 
 						CALLAZA_p_SboForm.Freeze(false);
+						callaza_l_bFreeze = false;
 						CALLAZA_p_SboForm.Update();
 						CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 					}
@@ -779,6 +783,13 @@ namespace CALLAZA.LEGVYKAZY
 			catch (Exception ex)
 			{
 				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
+			}
+			finally
+			{
+				if (callaza_l_bFreeze)
+				{
+					CALLAZA_p_SboForm.Freeze(false);
+				}
 			}
 		}
 

@@ -668,6 +668,7 @@ namespace CALLAZA.LEGVYKAZY
             double hodnota = 0;
             string vysledok = "";
 
+            bool bFreeze = false;
             try
             {
                 // The rules may not be loaded yet when no load ran in CALLAZA_m_LoadForm, for
@@ -681,6 +682,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    bFreeze = true;
 
                     items.Add(callaza_a_sItemUID);
 
@@ -753,9 +755,9 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
 
-                    // Unlike the load methods, the unfreeze here is not in finally. It runs only
-                    // when the recalculation completes.
+                    // If the recalculation throws, the finally block unfreezes the form.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    bFreeze = false;
 
                     this.CALLAZA_p_SboForm.Update();
 
@@ -766,6 +768,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception callaza_a_exError)
             {
                 throw callaza_a_exError;
+            }
+            finally
+            {
+                if (bFreeze)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
         #endregion

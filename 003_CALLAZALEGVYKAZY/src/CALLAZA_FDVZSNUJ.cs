@@ -509,7 +509,7 @@ namespace CALLAZA.LEGVYKAZY
 										{
 											this.CALLAZA_p_Items[dtCol.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;	
 										}
-										else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dtCol.ColumnName.Substring(0,8) + "'").Length == 0)
+										else if (callaza_i_dtDistinctPVZS != null && callaza_i_dtDistinctPVZS.Rows.Count > 0 && callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + dtCol.ColumnName.Substring(0,12) + "'").Length == 0)
 										{
 											this.CALLAZA_p_Items[dtCol.ColumnName].CALLAZA_p_SboItem.Enabled = this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
 										}
@@ -913,6 +913,7 @@ namespace CALLAZA.LEGVYKAZY
 			double dFOValue = 0;
 			string sFieldNameFO = string.Empty;
 
+			bool bFreeze = false;
 			try
 			{
 				// načítanie hodnôt
@@ -932,11 +933,12 @@ namespace CALLAZA.LEGVYKAZY
 
 					// zamrznutie formulára
 					this.CALLAZA_p_SboForm.Freeze(true);
+					bFreeze = true;
 
 					if (sFieldName == "1" || sFieldName == "2" || sFieldName == "3" || sFieldName == "4" || sFieldName == "9" || sFieldName == "A")
 					{
 						// vnorný riadok zo zadaním hodnoty
-						arrIN.Add(callaza_a_sItemUID.Substring(0,8));
+						arrIN.Add(callaza_a_sItemUID.Substring(0,12));
 
 						// FO
 						if (sFieldName == "1" || sFieldName == "2")
@@ -950,17 +952,17 @@ namespace CALLAZA.LEGVYKAZY
 								// otherwise to column 9.
 								if (this.CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
 								{
-									dValue = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,8) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,8) + "2"].CALLAZA_p_ValueConverted);
+									dValue = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,12) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,12) + "2"].CALLAZA_p_ValueConverted);
 
-									this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,8) + "3"].CALLAZA_p_ValueConverted = dValue.ToString(); 
-									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,8) + "3"] = dValue;
+									this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,12) + "3"].CALLAZA_p_ValueConverted = dValue.ToString(); 
+									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,12) + "3"] = dValue;
 								}
 								else
 								{
-									dValue = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,8) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,8) + "2"].CALLAZA_p_ValueConverted);
+									dValue = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,12) + "1"].CALLAZA_p_ValueConverted) + this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,12) + "2"].CALLAZA_p_ValueConverted);
 
-									this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,8) + "9"].CALLAZA_p_ValueConverted = dValue.ToString(); 
-									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,8) + "9"] = dValue;
+									this.CALLAZA_p_Items[callaza_a_sItemUID.Substring(0,12) + "9"].CALLAZA_p_ValueConverted = dValue.ToString(); 
+									callaza_i_drResultVykazZiSt[callaza_a_sItemUID.Substring(0,12) + "9"] = dValue;
 								}
 							}
 						}
@@ -1062,6 +1064,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					// zrušenie zamrznutia formulára
 					this.CALLAZA_p_SboForm.Freeze(false);
+					bFreeze = false;
 					this.CALLAZA_p_SboForm.Update();
 					this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 				}
@@ -1069,6 +1072,13 @@ namespace CALLAZA.LEGVYKAZY
 			catch (System.Exception ex)
 			{
 				throw ex;
+			}
+			finally
+			{
+				if (bFreeze)
+				{
+					this.CALLAZA_p_SboForm.Freeze(false);
+				}
 			}
 		}
 

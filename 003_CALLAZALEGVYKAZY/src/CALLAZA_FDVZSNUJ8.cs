@@ -873,6 +873,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_var_sItemOutNohalev = string.Empty;
 
             //nacitani hodnot z externi tabulky
+            bool callaza_var_bFreeze = false;
             try
             {
                 //V pripade, ze doslo k prepisu hodnoty bez toho, 
@@ -889,11 +890,11 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Success);
 
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_var_bFreeze = true;
 
                     // Only column suffixes 1, 2, 3, 4, 9 and A take part in recalculation. For any
                     // other suffix only the edited value is stored, the list stays empty and the
-                    // loop below does not run. In that case Freeze(true) is not undone in this
-                    // method.
+                    // loop below does not run.
                     if (callaza_var_sItemOut == "1" || callaza_var_sItemOut == "2" || callaza_var_sItemOut == "3" || callaza_var_sItemOut == "4" || callaza_var_sItemOut == "9" || callaza_var_sItemOut == "A")
                     {
                         callaza_var_sPrevodnyItem.Add(callaza_a_sItemUID.Substring(0, 12));
@@ -1022,12 +1023,20 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_var_bFreeze = false;
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
             }
             catch (Exception var_e)
             { throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + var_e.Message); }
+            finally
+            {
+                if (callaza_var_bFreeze)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                }
+            }
         }
 
         #endregion

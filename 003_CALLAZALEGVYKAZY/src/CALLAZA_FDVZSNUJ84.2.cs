@@ -361,7 +361,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     // The filter is built by joining the column name
                                                     // into the text. A quote in the name would break the
                                                     // expression.
-                                                    if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_lc_znak.ColumnName.Substring(0, 8) + "'").Length == 0)
+                                                    if (callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + callaza_lc_znak.ColumnName.Substring(0, 12) + "'").Length == 0)
                                                     {
                                                         this.CALLAZA_p_Items.Item(callaza_lc_znak.ColumnName).CALLAZA_p_SboItem.Enabled = CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_AktualizaciaPovolena;
                                                     }
@@ -374,7 +374,7 @@ namespace CALLAZA.LEGVYKAZY
                                     /* Naplnenie tabuľky s popismi pod. odd. pre texty z listu Č. ÚJ */
                                     if (callaza_lc_znak.ColumnName.Substring(callaza_lc_znak.ColumnName.Length - 1, 1) == "1")
                                     {
-                                        string callaza_lc_Riadok = callaza_lc_znak.ColumnName.Substring(5, 3);
+                                        string callaza_lc_Riadok = callaza_lc_znak.ColumnName.Substring(9, 3);
                                         DataRow dr = this.callaza_i_dtPopisy.NewRow();
                                         dr["Riadok"] = callaza_lc_Riadok + "A";
                                         dr["Popis"] = this.CALLAZA_p_Items.Item("CALLAZA_LA" + callaza_lc_Riadok).CALLAZA_p_SboStaticText.Caption;
@@ -992,6 +992,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_lc_dSucet1 = 0;
             string callaza_lc_sIndex = string.Empty;
 
+            bool callaza_lc_bFreeze = false;
             try
             {
                 // Recalculation needs the mapping, so it is loaded here if the form load did not
@@ -1010,12 +1011,13 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_lc_bFreeze = true;
 
                     // Only the known column suffixes start a propagation. For any other suffix the
                     // list stays empty and only the edited cell is stored.
                     if (callaza_lc_Stlpec == "1" || callaza_lc_Stlpec == "2" || callaza_lc_Stlpec == "3" || callaza_lc_Stlpec == "4" || callaza_lc_Stlpec == "9" || callaza_lc_Stlpec == "A")
                     {
-                        callaza_lc_arrPars.Add(callaza_a_sItemUID.Substring(0, 8));
+                        callaza_lc_arrPars.Add(callaza_a_sItemUID.Substring(0, 12));
                         callaza_lc_sIndex = callaza_lc_Stlpec;
                     }
 
@@ -1096,9 +1098,10 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_lc_arrItemsOut.Clear();
                     }
 
-                    // The form is unfrozen only when the loop finishes. If an exception is thrown
-                    // inside it, the form stays frozen and the status text stays as it is.
+                    // If an exception is thrown inside the loop, the finally block unfreezes the
+                    // form; the status text stays as it is.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_lc_bFreeze = false;
                     this.CALLAZA_p_SboForm.Update();
 
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -1109,6 +1112,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception ex)
             {
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
+            }
+            finally
+            {
+                if (callaza_lc_bFreeze)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
 

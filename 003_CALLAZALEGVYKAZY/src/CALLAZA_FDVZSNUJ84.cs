@@ -895,6 +895,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_lt_decimalValueCol = 0;
             string callaza_lt_sColPredchadzajuci = string.Empty;
 
+            bool callaza_lt_bFreeze = false;
             try
             {
                 // The dependency table is loaded lazily. The load form only fetches it when
@@ -914,6 +915,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_lt_bFreeze = true;
 
                     //predchadzajuci stlpec pre dany typ - pouziva sa pri A9 a 94
                     if (callaza_lt_sTyp == "1" || callaza_lt_sTyp == "2" || callaza_lt_sTyp == "3" || callaza_lt_sTyp == "4" || callaza_lt_sTyp == "9" || callaza_lt_sTyp == "A")
@@ -1002,9 +1004,10 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_lt_arrItemOUT.Clear();
                     } while (callaza_lt_arrItemIN.Count > 0);
 
-                    // The form is unfrozen only on the success path. An exception thrown in the
-                    // loop leaves the form frozen when it is wrapped and rethrown.
+                    // If an exception is thrown in the loop, the finally block unfreezes the
+                    // form.
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_lt_bFreeze = false;
                     CALLAZA_p_SboForm.Update();
 
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -1013,6 +1016,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception callaza_lt_oException)
             {
                 throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_lt_oException.Message);
+            }
+            finally
+            {
+                if (callaza_lt_bFreeze)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
     }

@@ -899,6 +899,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_l_dCastka9 = 0;
             double callaza_l_dCastka4 = 0;
             string callaza_l_sZ1 = String.Empty;
+            bool callaza_l_bFreeze = false;
             try
             {
                 // The PVZS dependency table is loaded on first use, because the load-time fetch is
@@ -917,9 +918,9 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"),
                             BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Success);
 
-                    // Freeze is released only on the normal path. If anything throws, the form
-                    // stays frozen.
+                    // If anything throws, the finally block releases the freeze.
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFreeze = true;
 
                     // Only these column suffixes take part in recalculation. Any other edited
                     // column is stored but triggers no totals.
@@ -1009,16 +1010,13 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_l_drsuma["ItemOUT"].ToString() == "CALLAZA_E994" || callaza_l_drsuma["ItemOUT"].ToString() == "CALLAZA_E995")
                                             {
                                                 callaza_l_dCastka9 += Math.Abs(this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_drdpvzs["ItemIN"].ToString() + callaza_l_strZ].CALLAZA_p_ValueConverted));
+                                                callaza_l_dCastka4 += Math.Abs(this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_drdpvzs["ItemIN"].ToString() + callaza_l_sZ1].CALLAZA_p_ValueConverted));
                                             }
                                             else
                                             {
                                                 callaza_l_dCastka9 += this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_drdpvzs["ItemIN"].ToString() + callaza_l_strZ].CALLAZA_p_ValueConverted);
+                                                callaza_l_dCastka4 += this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_drdpvzs["ItemIN"].ToString() + callaza_l_sZ1].CALLAZA_p_ValueConverted);
                                             }
-                                            // The companion column (callaza_l_sZ1) always adds
-                                            // absolute values on "+", unlike the edited column,
-                                            // which keeps signs except for E994/E995. Example:
-                                            // inputs -30 and 50 give 80 here.
-                                            callaza_l_dCastka4 += Math.Abs(this.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_drdpvzs["ItemIN"].ToString() + callaza_l_sZ1].CALLAZA_p_ValueConverted));
                                         }
                                         else if (callaza_l_drdpvzs["Operacia"].ToString() == "-")
                                         {
@@ -1051,6 +1049,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFreeze = false;
                     CALLAZA_p_SboForm.Update();
 
                     CALLAZA_p_SboApplication.StatusBar.SetText("",
@@ -1060,6 +1059,13 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception callaza_l_exc)
             {
                 throw callaza_l_exc;
+            }
+            finally
+            {
+                if (callaza_l_bFreeze)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
             }
         }
 
