@@ -124,6 +124,7 @@ namespace CALLAZA.LEGVYKAZY
 
 		public void CALLAZA_m_ShowReport(string callaza_a_sNameRpt, string callaza_a_sLocation, Hashtable callaza_a_htParams, DataSet callaza_a_dsInputData, bool callaza_a_bSetConnectionInfo, bool callaza_a_bSetDataSourceDataSet, string callaza_a_sFilePath)
 		{
+			ReportDocument callaza_loc_crMainReport = null;
 			try
 			{
 				// Proceeds when a report user is set, integrated security is on, or connection
@@ -144,7 +145,7 @@ namespace CALLAZA.LEGVYKAZY
 						callaza_loc_sReportPath = this.CALLAZA_p_AddOn.CALLAZA_p_RptDirectoryPath + callaza_a_sNameRpt + this.CALLAZA_p_AddOn.CALLAZA_p_RptExtension;
 					}
 
-					CrystalDecisions.CrystalReports.Engine.ReportDocument callaza_loc_crMainReport = new ReportDocument();
+					callaza_loc_crMainReport = new ReportDocument();
 					callaza_loc_crMainReport.Load(callaza_loc_sReportPath);
 
 					TableLogOnInfos callaza_loc_crTableLogOnInfos = new TableLogOnInfos();
@@ -304,6 +305,11 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					callaza_i_crCrystalReportViewer.Dispose();
 					callaza_i_crCrystalReportViewer = null;
+				}
+				if (callaza_loc_crMainReport != null)
+				{
+					callaza_loc_crMainReport.Close();
+					callaza_loc_crMainReport.Dispose();
 				}
 			}
 		}
