@@ -334,6 +334,30 @@ namespace CALLAZA.BANKA.Tests
             return form;
         }
 
+        // A line with a wrong number of fields is reported and the whole file refused, not imported blank.
+        [Fact]
+        public void CsvLineWithAWrongNumberOfFieldsRefusesTheWholeFile()
+        {
+            Account("221000", "Bankové účty", "##");
+            Account("518000", "Ostatné služby", "##");
+            SAPbouiCOM.Form entry = JournalEntryForm();
+            string file = Path.Combine(Path.GetTempPath(), "KC" + callaza_s_sRun + ".csv");
+            // a good line, then a line with only four of the eight fields
+            File.WriteAllText(file, "15.03.2024;518000;221000;12,50;12,50;;;Poplatok\r\n15.03.2024;518000;221000;7,00\r\n");
+            try
+            {
+                string output = Capture(() => Hook("CALLAZA_m_ImportDavky", entry, file, "KC" + callaza_s_sRun, ""));
+                Assert.Contains("15.03.2024;518000;221000;7,00", output);
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_05"), output);
+                Assert.DoesNotContain(callaza_i_fixture.Text("CALLAZA_SAPFORM", "CALLAZA_m_ImportDavky_04"), output);
+                Assert.Equal("", ((SAPbouiCOM.EditText)entry.Items.Item("10").Specific).Value);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         #endregion
 
         #region Reverse invoice and payment (client form 60090, button CALLAZA_BSTF)

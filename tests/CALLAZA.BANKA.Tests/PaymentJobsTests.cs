@@ -156,6 +156,27 @@ namespace CALLAZA.BANKA.Tests
                 callaza_i_fixture.Value("SELECT \"U_WELRILIO_Status\" || ';' || TO_VARCHAR(\"U_WELRILIO_Date\", 'YYYYMMDD') || ';' || COALESCE(\"U_WELRILIO_OutFile\", '') FROM \"@WELRILIO_BABO1\" WHERE \"U_WELRILIO_Series\" = @p0", int.Parse(series)));
         }
 
+        // A variable symbol cut to its digits marks its row changed; that is no bad IBAN.
+        [Fact]
+        public void ProposalNormalisesTheVariableSymbolWithoutCallingItABadIban()
+        {
+            Data data = PaymentData("V");
+            string output;
+            CALLAZA_Form fvpln = OpenFilter("CALLAZA_KB_PlatNavrh", "CALLAZA_CMet", "CALLAZA_CMen", data.Method, out output);
+            callaza_i_fixture.Drive("set active CALLAZA_EDSpl " + Date(1), "click active 3");
+            Continue(fvpln);
+            Assert.Equal("CALLAZA_FDPLN", App.Forms.ActiveForm.TypeEx);
+            int row = Row("CALLAZA_MFakt", "Col2", data.Partner);
+
+            // the symbol typed with letters after its digits: the row is checked, its symbol cut to
+            // the digits, and no IBAN is reported (the IBAN check is off here)
+            output = callaza_i_fixture.Drive("cell active CALLAZA_MFakt Col4 " + row + " 123AB", "cell active CALLAZA_MFakt Col12 " + row + " Y", "click active 3");
+            string badIban = callaza_i_fixture.Text("CALLAZA_FDPLN", "CALLAZA_m_Test_02").Split(new[] { "%par1%" }, StringSplitOptions.None)[0];
+            Assert.DoesNotContain(badIban, output);
+            Assert.Equal("123", Cell("CALLAZA_MFakt", "Col4", row));
+            Assert.Contains("_AllocateBABO1", output);
+        }
+
         #endregion
 
         #region Payment preparation (CALLAZA_KB_PriprPlatby: FVPPL, FDPPL)

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Threading;
 using Xunit;
 
 namespace CALLAZA.BANKA.Tests
@@ -162,6 +163,27 @@ namespace CALLAZA.BANKA.Tests
             finally
             {
                 callaza_i_fixture.Exec("DELETE FROM \"@KELAR_BPREC\" WHERE \"DocEntry\" >= @p0 AND \"U_KELAR_TS\" = 'X'", first);
+            }
+        }
+
+        // A price typed on a machine whose regional settings use a decimal comma: the number is
+        // turned into the SQL form (a point) before it is parsed, so it is still a number.
+        [Fact]
+        public void APriceIsSplitFromItsCurrencyUnderACommaDecimalCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("sk-SK");
+            try
+            {
+                decimal number;
+                string currency, err;
+                Assert.True(Banka.CALLAZA_p_Bussiness.CALLAZA_m_SplitValues2("12" + Banka.CALLAZA_p_DecimalSeparator + "50", out number, out currency, out err), err);
+                Assert.Equal(12.50m, number);
+                Assert.Equal(Banka.CALLAZA_p_LocalCurrency, currency);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 

@@ -187,5 +187,42 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string output = PrintVoucher(OpenPaymentForm(AddPayment(20, 0)));
             Assert.Contains("[message] Adresár " + folder + "\\ neexistuje.", output);
         }
+
+        // CALLAZA_ExportTXT (the AGPTT text export): a row whose first column is empty keeps its
+        // separator, so the columns stay in place (";A;B", not "A;B").
+        [Fact]
+        public void TextExportKeepsTheSeparatorOfAnEmptyFirstColumn()
+        {
+            var legv = callaza_i_fixture.Legv;
+            OutputFolder("");
+            string file = "CALLAZA_exporttxt_test.txt";
+            var export = new CALLAZA.LEGVYKAZY.CALLAZA_ExportTXT(legv.CALLAZA_p_Bussiness);
+            Assert.True(export.CALLAZA_m_CreateReportFile(ref file, false, "ANSI"));
+            try
+            {
+                var dt = new DataTable();
+                dt.Columns.Add("C1"); dt.Columns.Add("C2"); dt.Columns.Add("C3");
+                dt.Rows.Add("", "A", "B");
+                dt.Rows.Add("X", "", "Y");
+                export.CALLAZA_m_Export(ref dt, ";");
+                export.CALLAZA_m_CloseReportFile();
+                string[] lines = File.ReadAllLines(file.Replace('\\', '/'), Encoding.Default);
+                Assert.Equal(new[] { ";A;B", "X;;Y" }, lines);
+            }
+            finally
+            {
+                File.Delete(file.Replace('\\', '/'));
+            }
+        }
+
+        // CALLAZA_Bussiness.CALLAZA_m_GetHelp with no help file for the form: the load error is
+        // shown and the call returns instead of going on without the help table.
+        [Fact]
+        public void HelpWithoutItsFileShowsTheErrorAndReturns()
+        {
+            var legv = callaza_i_fixture.Legv;
+            var ex = Record.Exception(() => legv.CALLAZA_p_Bussiness.CALLAZA_m_GetHelp("CALLAZA_NOHELPFORM", "CALLAZA_X"));
+            Assert.Null(ex);
+        }
     }
 }

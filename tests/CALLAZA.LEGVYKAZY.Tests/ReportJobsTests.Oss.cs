@@ -238,5 +238,20 @@ namespace CALLAZA.LEGVYKAZY.Tests
             callaza_i_fixture.Exec("DELETE FROM \"OVTG\" WHERE \"Code\" IN ('OSSDE', 'OSSDOM')");
             callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VNDS\" WHERE \"Code\" IN ('OSSTEST', 'OSSTEST2')");
         }
+
+        // OSS return: generating with the quarter left empty shows which field is missing (the
+        // rates are looked for only when the period is filled).
+        [Fact]
+        public void OssReturnWithoutItsQuarterAsksForIt()
+        {
+            Template("oss2021sk_1", 8, "SK", "CALLAZA_FDOSSSK21");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPOSS>("CALLAZA_FDPOSS", null);
+            // (no template chosen: the quarterly kind leaves the quarter and the dates empty)
+            string output = Run("set active CALLAZA_COB Q\nclick active CALLAZA_BGZ\n");
+            Assert.DoesNotContain("Not a date", output);
+            Assert.DoesNotContain("sp_CALLAZA_LV", output);
+            Assert.Contains("[message] Vyplňte povinnú položku Štvrťrok.", output);
+            Assert.Equal("CALLAZA_FDPOSS", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+        }
     }
 }

@@ -223,5 +223,30 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(-0.5m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0031"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal("", form.CALLAZA_p_Items["CALLAZA_E0032"].CALLAZA_p_Value);
         }
+
+        // Profit and loss of non-profit units (SK, 2006): a changed amount recomputes its row's
+        // company-currency column (1 + 2 -> 3) and the rows the template's sums build from it,
+        // in the edited column and in the company-currency column: row 003 = 001 - 002.
+        [Fact]
+        public void NonProfitProfitAndLossRowsAreRecomputedByTheTemplatesSums()
+        {
+            CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ", Parameters("vykazZiStNUJ2006sk_1", true,
+                Row("CALLAZA_E0011", "50", "CALLAZA_E0012", "5", "CALLAZA_E0021", "30", "CALLAZA_E0013", "", "CALLAZA_E0023", "30", "CALLAZA_E0031", "20", "CALLAZA_E0033", "")));
+            DataTable sums = new DataTable("Ptab");
+            foreach (string column in new[] { "Sablona", "IDRiadku", "ItemOUT", "Operacia", "ItemIN" })
+            {
+                sums.Columns.Add(column);
+            }
+            sums.Rows.Add("vykazZiStNUJ2006sk_1", "1", "CALLAZA_E003", "+", "CALLAZA_E001");
+            sums.Rows.Add("vykazZiStNUJ2006sk_1", "2", "CALLAZA_E003", "-", "CALLAZA_E002");
+            Give(form, "callaza_i_dtValuesPVZS", sums);
+            Give(form, "callaza_i_bValuesPVZS", true);
+
+            string output = Run("set active CALLAZA_E0011 100\n");
+            Assert.DoesNotContain("CALLAZA_m_PrepocetHodnot", output);
+            Assert.Equal(105m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0013"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(70m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0031"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(75m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0033"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
+        }
     }
 }

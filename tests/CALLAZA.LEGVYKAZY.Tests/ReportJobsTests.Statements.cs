@@ -423,5 +423,62 @@ namespace CALLAZA.LEGVYKAZY.Tests
             output = Run("click active CALLAZA_BZD\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_SVDPH_1.* does not exist", output);
         }
+
+        // SK control statement 2025 for a return whose statement template is missing (no row of
+        // @CALLAZA_VSAB for it): the form says so and closes, back on the VAT return.
+        [Fact]
+        public void ControlStatement2025WithoutItsTemplateClosesWithAMessage()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDDPH21 vatReturn = OpenVatReturn();
+            callaza_i_fixture.TakeOutput();
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDKVDPH25>("CALLAZA_FDKVDPH25", vatReturn);
+            Assert.Contains("[message] CALLAZA_FDKVDPH25.CALLAZA_m_LoadForm :: U_CALLAZA_SAB rows = 0", callaza_i_fixture.TakeOutput());
+            Assert.Equal("CALLAZA_FDDPH21", callaza_i_fixture.App.Forms.ActiveForm.TypeEx);
+        }
+
+        // EU summary statement (CZ, 2025): the numbers of a call-off stock row with the EU prefix
+        // are not sent to the VAT number service and are not counted as invalid: with the
+        // partner's number valid, the check reports every number valid.
+        [Fact]
+        public void CzSummaryStatement2025LeavesEuNumbersOutOfTheCheck()
+        {
+            Template("svdph2025cz_1", 4, "CZ", "CALLAZA_FDSVDPHCZ25");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
+            Run("set active CALLAZA_CSAB svdph2025cz_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2025\nclick active CALLAZA_BGZ\n");
+            Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "12345678", "CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2025", "CALLAZA_EDP", "20250220"));
+            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }, new[] { "SK", "2025000111", "1500.00", "0", "1", "1" }));
+            Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "EU", "372000041", "1", "372000042", "1" }));
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
+
+            string output = StatementsCheckAllValid("SK2025000111");
+            Assert.Contains("[message] Všechna DIČ jsou platná.", output);
+            Assert.DoesNotContain("nejsou platná", output);
+        }
+
+        // Runs the active statement's VAT number check against a local VAT number service that
+        // answers only the given number valid, and gives what the client showed until the check
+        // said all numbers are valid (or gave up after the fixture's wait).
+        private string StatementsCheckAllValid(string valid)
+        {
+            System.Net.HttpListener service = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
+            {
+                XmlDocument request = new XmlDocument();
+                request.Load(context.Request.InputStream);
+                string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
+                context.Response.ContentType = "text/xml; charset=utf-8";
+                return System.Text.Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                    + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (number == valid ? "true" : "false")
+                    + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
+            });
+            try
+            {
+                return WaitFor(Run("click active CALLAZA_BOIC\n"), "Všechna DIČ jsou platná.");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
+                service.Stop();
+            }
+        }
     }
 }
