@@ -582,6 +582,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sZmeneVal = string.Empty;
             double callaza_l_dOldVal;
             bool callaza_l_bKoniec = false;
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -596,8 +597,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
                     // The form stays frozen while many items are rewritten. If an exception is
-                    // thrown, the freeze and the status text set here are not reset.
+                    // thrown, the catch below unfreezes it; the status text set here is not reset.
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     callaza_l_arAktIn.Add(callaza_a_sItemUID);
 
@@ -683,9 +685,10 @@ namespace CALLAZA.LEGVYKAZY
                                     // row with the columns OutValue, Message and Znamienko.
                                     DataTable callaza_l_dtVzorec = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 
-                                    // The old output value is parsed with the current culture,
-                                    // which was set to US when the snapshot was built.
-                                    Double callaza_l_dActValue = Double.Parse(callaza_l_sValOutOld);
+                                    // The output value shown before this formula ran is parsed
+                                    // with the current culture, which was set to US when the
+                                    // snapshot was built.
+                                    Double callaza_l_dActValue = Double.Parse(CALLAZA_p_Items[callaza_l_sItemOut].CALLAZA_p_ValueConverted);
                                     // This reads Rows[0] before the Count check below, so an empty
                                     // result throws here.
                                     callaza_l_dOldVal = Double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString());
@@ -736,6 +739,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_None);
                 }
@@ -745,6 +749,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
+                if (callaza_l_bFrozen) { CALLAZA_p_SboForm.Freeze(false); }
                 throw exc;
             }
         }
@@ -786,8 +791,8 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_l_sRiadok = "";
 
                 // Return lines 01 to 37 are each split into a whole part, item E<nn>1, and a
-                // decimal part, item E<nn>2, for the printed form. Zero lines leave both items
-                // untouched.
+                // decimal part, item E<nn>2, for the printed form. Zero lines have both items
+                // cleared.
                 for (int callaza_l_iI = 1; callaza_l_iI <= 37; callaza_l_iI++)
                 {
                     callaza_l_sRiadok = CALLAZA_p_Bussiness.CALLAZA_m_DoplnNaPocetZnakov(callaza_l_iI, 2);
@@ -817,6 +822,11 @@ namespace CALLAZA.LEGVYKAZY
                             callaza_l_sRight = callaza_l_sRight.Substring(0, callaza_i_iTotalsAccuracy);
                         }
                         CALLAZA_p_Items["CALLAZA_E" + callaza_l_sRiadok + "2"].CALLAZA_p_ValueConverted = callaza_l_sRight;
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + callaza_l_sRiadok + "1"].CALLAZA_p_ValueConverted = "";
+                        CALLAZA_p_Items["CALLAZA_E" + callaza_l_sRiadok + "2"].CALLAZA_p_ValueConverted = "";
                     }
                 }
             }
@@ -860,6 +870,10 @@ namespace CALLAZA.LEGVYKAZY
                         }
 
                         CALLAZA_p_Items["CALLAZA_E" + callaza_l_sValue + "1"].CALLAZA_p_ValueConverted = callaza_l_sSig + "," + callaza_l_sRight;
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + callaza_l_sValue + "1"].CALLAZA_p_ValueConverted = "";
                     }
                 }
             }

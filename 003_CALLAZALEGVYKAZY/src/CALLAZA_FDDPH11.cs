@@ -694,7 +694,7 @@ namespace CALLAZA.LEGVYKAZY
 
                         drNewRow["ItemUID"] = clsItem.CALLAZA_p_SboItem.UniqueID;
 
-                        // Any ID containing "Z" is treated as a sign box. A "-" is stored as -1,
+                        // Any ID ending with "Z" is treated as a sign box. A "-" is stored as -1,
                         // and everything else as 1.
                         if (clsItem.CALLAZA_p_SboItem.UniqueID.EndsWith("Z"))
                         {
@@ -737,6 +737,7 @@ namespace CALLAZA.LEGVYKAZY
             double dValueNew;
 
             bool bVzorecExists2Times = false;
+            bool bZmrazeny = false;
 
             try
             {
@@ -750,6 +751,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Long, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
 
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    bZmrazeny = true;
 
                     // The first round starts from the box the user just edited.
                     alItemsInChecked.Add(callaza_a_sItemUID);
@@ -842,7 +844,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // output's "Z" box).
                                     DataTable dtValues = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
                                     
-                                    double dValueOld = double.Parse(sOUTValueChanged); 
+                                    double dValueOld = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted); 
                                     dValueNew = double.Parse(dtValues.Rows[0]["OutValue"].ToString()); 
 
                                     sValueNew = string.Empty;
@@ -898,6 +900,7 @@ namespace CALLAZA.LEGVYKAZY
                     // The form stays frozen during all rounds. It is redrawn only once, after the
                     // last round.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    bZmrazeny = false;
 
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
@@ -909,6 +912,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_a_clsExc)
             {
+                if (bZmrazeny) this.CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_a_clsExc.Message);
             }
         }
@@ -955,11 +959,16 @@ namespace CALLAZA.LEGVYKAZY
                     // "-.5" keep their sign.
                     sPart1 = sPart1 == "" || sPart1 == "-" ? sPart1 + "0" : sPart1;
 
-                    // A zero value leaves the print boxes as they were.
+                    // A zero value clears the print boxes.
                     if (sPart1 != "0" || sPart2 != "0")
                     {
                         this.CALLAZA_p_Items["CALLAZA_E" + sValue + "1"].CALLAZA_p_ValueConverted = sMinus + sPart1;
                         this.CALLAZA_p_Items["CALLAZA_E" + sValue + "2"].CALLAZA_p_ValueConverted = sPart2.Substring(0, sPart2.Length < this.callaza_i_iTotalsAccuracy ? sPart2.Length : this.callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        this.CALLAZA_p_Items["CALLAZA_E" + sValue + "1"].CALLAZA_p_ValueConverted = "";
+                        this.CALLAZA_p_Items["CALLAZA_E" + sValue + "2"].CALLAZA_p_ValueConverted = "";
                     }
                 }
                 
@@ -990,6 +999,10 @@ namespace CALLAZA.LEGVYKAZY
                     if (sPart1 != "0" || sPart2 != "0")
                     {
                         this.CALLAZA_p_Items["CALLAZA_E" + sValue + "1"].CALLAZA_p_ValueConverted = sPart1 + "," + sPart2.Substring(0, sPart2.Length < this.callaza_i_iTotalsAccuracy ? sPart2.Length : this.callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        this.CALLAZA_p_Items["CALLAZA_E" + sValue + "1"].CALLAZA_p_ValueConverted = "";
                     }
                 }
 

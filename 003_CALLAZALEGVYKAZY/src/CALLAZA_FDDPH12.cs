@@ -1006,6 +1006,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sItemOUTold = string.Empty;
             double callaza_l_sValue;
             bool callaza_l_bReturn = false;
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -1018,6 +1019,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
                     base.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     callaza_l_alItemsIN.Add(callaza_a_sItemUID);
                     while (callaza_l_alItemsIN.Count > 0 && !callaza_l_bReturn)
@@ -1073,7 +1075,7 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                     }
                                     DataTable callaza_l_dtValue = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
-                                    double callaza_l_sValueold = double.Parse(callaza_l_sItemOUTold);
+                                    double callaza_l_sValueold = double.Parse(base.CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);
                                     callaza_l_sValue = double.Parse(callaza_l_dtValue.Rows[0]["OutValue"].ToString());
 
                                     //Dodanocne KV I.
@@ -1116,6 +1118,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     base.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     base.CALLAZA_p_SboForm.Update();
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
@@ -1123,6 +1126,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception callaza_a_exc)
             {
+                if (callaza_l_bFrozen) { base.CALLAZA_p_SboForm.Freeze(false); }
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_a_exc.Message);
             }
         }
@@ -1158,6 +1162,11 @@ namespace CALLAZA.LEGVYKAZY
                         base.CALLAZA_p_Items["CALLAZA_E" + callaza_l_sText + "1"].CALLAZA_p_ValueConverted = callaza_l_sCelyRozsah;
                         base.CALLAZA_p_Items["CALLAZA_E" + callaza_l_sText + "2"].CALLAZA_p_ValueConverted = callaza_l_sZaciatokRozsahu.Substring(0, callaza_l_sZaciatokRozsahu.Length < callaza_i_iTotalsAccuracy ? callaza_l_sZaciatokRozsahu.Length : callaza_i_iTotalsAccuracy);
                     }
+                    else
+                    {
+                        base.CALLAZA_p_Items["CALLAZA_E" + callaza_l_sText + "1"].CALLAZA_p_ValueConverted = "";
+                        base.CALLAZA_p_Items["CALLAZA_E" + callaza_l_sText + "2"].CALLAZA_p_ValueConverted = "";
+                    }
                 }
             }
             catch (Exception callaza_a_exc)
@@ -1183,6 +1192,10 @@ namespace CALLAZA.LEGVYKAZY
                     if (callaza_l_sCelyRozsah != "0" || callaza_l_sZaciatokRozsahu != "0")
                     {
                         base.CALLAZA_p_Items["CALLAZA_E" + callaza_l_sText + "1"].CALLAZA_p_ValueConverted = callaza_l_sCelyRozsah + "," + callaza_l_sZaciatokRozsahu.Substring(0, callaza_l_sZaciatokRozsahu.Length < callaza_i_iTotalsAccuracy ? callaza_l_sZaciatokRozsahu.Length : callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        base.CALLAZA_p_Items["CALLAZA_E" + callaza_l_sText + "1"].CALLAZA_p_ValueConverted = "";
                     }
                 }
             }

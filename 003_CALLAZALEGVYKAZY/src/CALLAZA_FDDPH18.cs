@@ -1120,6 +1120,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sOUTold       = string.Empty;
             double callaza_l_dValueNew;
             bool callaza_l_bCycleForever = false;
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -1132,6 +1133,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     //miesto in-value ide item-value; napr: CALLAZA_EK13 a pod.
                     alItemUIDUpdate.Add(callaza_a_sItemUID);
@@ -1199,7 +1201,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                     DataTable callaza_l_dtTmp = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 
-                                    double callaza_l_dValueOld = double.Parse(callaza_l_sOUTold);
+                                    double callaza_l_dValueOld = double.Parse(CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);
 
                                     callaza_l_dValueNew = double.Parse(callaza_l_dtTmp.Rows[0]["OutValue"].ToString());
                                     string callaza_l_sZnamienkoNew = string.Empty;
@@ -1243,6 +1245,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
@@ -1250,6 +1253,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen) { CALLAZA_p_SboForm.Freeze(false); }
                 throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
             }
         }
@@ -1297,6 +1301,11 @@ namespace CALLAZA.LEGVYKAZY
                             CALLAZA_p_Items[("CALLAZA_E" + callaza_l_sDolnaLiniaCislaRiadku) + "1"].CALLAZA_p_ValueConverted = callaza_l_sVypoctovy;
                             CALLAZA_p_Items[("CALLAZA_E" + callaza_l_sDolnaLiniaCislaRiadku) + "2"].CALLAZA_p_ValueConverted = callaza_l_bez_dph.Substring(0, (callaza_l_bez_dph.Length < callaza_i_iTotalsAccuracy ? callaza_l_bez_dph.Length : callaza_i_iTotalsAccuracy));
                         }
+                        else
+                        {
+                            CALLAZA_p_Items[("CALLAZA_E" + callaza_l_sDolnaLiniaCislaRiadku) + "1"].CALLAZA_p_ValueConverted = "";
+                            CALLAZA_p_Items[("CALLAZA_E" + callaza_l_sDolnaLiniaCislaRiadku) + "2"].CALLAZA_p_ValueConverted = "";
+                        }
                 }
             }
             catch (Exception ex)
@@ -1322,6 +1331,10 @@ namespace CALLAZA.LEGVYKAZY
                         if (callaza_l_sVypoctovy != "0" || callaza_l_bez_dph != "0")
                         {
                             CALLAZA_p_Items["CALLAZA_E" + callaza_l_sItem + "1"].CALLAZA_p_ValueConverted = callaza_l_sVypoctovy + "," + callaza_l_bez_dph.Substring(0, (callaza_l_bez_dph.Length < callaza_i_iTotalsAccuracy ? callaza_l_bez_dph.Length : callaza_i_iTotalsAccuracy));
+                        }
+                        else
+                        {
+                            CALLAZA_p_Items["CALLAZA_E" + callaza_l_sItem + "1"].CALLAZA_p_ValueConverted = "";
                         }
                 }
             }

@@ -894,6 +894,7 @@ namespace CALLAZA.LEGVYKAZY
             double dValueOLD;
             double dValueNEW;
             bool bInfinity = false;
+            bool bZmrazeny = false;
 
             try
             {
@@ -904,6 +905,7 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    bZmrazeny = true;
                     alItemsToCalc.Add(callaza_a_sItemUID);
 
                     while (alItemsToCalc.Count > 0 && !bInfinity)
@@ -958,7 +960,7 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                     }
                                     DataTable dtOutValue = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
-                                    dValueOLD = double.Parse(sValueOLD_Znak);
+                                    dValueOLD = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
                                     dValueNEW = double.Parse(dtOutValue.Rows[0]["OutValue"].ToString());
 
                                     sOutValue = String.Empty;
@@ -996,6 +998,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    bZmrazeny = false;
                     this.CALLAZA_p_SboForm.Update();
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("");
                 }
@@ -1003,6 +1006,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exc)
             {
+                if (bZmrazeny) this.CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + exc.Message);
             }
         }

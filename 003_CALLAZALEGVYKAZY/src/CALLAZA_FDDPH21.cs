@@ -892,6 +892,7 @@ namespace CALLAZA.LEGVYKAZY
       string    sItemNewAZ      = String.Empty;
       double    dblVysledok;
       bool      bChangeSign     = false;
+      bool      bZmrazeny       = false;
       
       try
       {
@@ -903,6 +904,7 @@ namespace CALLAZA.LEGVYKAZY
                                                              BoMessageTime.bmt_Long,
                                                              BoStatusBarMessageType.smt_Warning);
           CALLAZA_p_SboForm.Freeze(true);
+          bZmrazeny = true;
           arlListForFor.Add(callaza_a_sItemUID);
           while (arlListForFor.Count > 0 && !bChangeSign)
           {
@@ -951,7 +953,7 @@ namespace CALLAZA.LEGVYKAZY
                     }// if (!dtrRow["Subst"+i.ToString()].ToString().Equals(string.Empty))
                   }// for (I...)
                   DataTable dtUDaje    = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sItemOld);
-                  double dblStaraHodnota = Double.Parse(sItemOldZ);
+                  double dblStaraHodnota = Double.Parse(CALLAZA_p_Items[sItemOut].CALLAZA_p_ValueConverted);
                   dblVysledok    = Double.Parse(dtUDaje.Rows[0]["OutValue"].ToString());
                   string sZnamienko = String.Empty;
                   if (dtUDaje.Rows.Count > 0)
@@ -980,6 +982,7 @@ namespace CALLAZA.LEGVYKAZY
               arlListForFor.Add("");
           }// while (aArlListForFor.Count >0 && !bChangeSign)
           CALLAZA_p_SboForm.Freeze(false);
+          bZmrazeny = false;
           CALLAZA_p_SboForm.Update();
           CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("",
                                                              BoMessageTime.bmt_Short,
@@ -989,6 +992,7 @@ namespace CALLAZA.LEGVYKAZY
       }
       catch (Exception Exc)
 			{
+				if (bZmrazeny) CALLAZA_p_SboForm.Freeze(false);
 				throw new Exception (CALLAZA_p_FormName+".CALLAZA_m_PrepocetHodnot :: "+Exc.Message);
 			}
     } // CALLAZA_m_PrepocetHodnot

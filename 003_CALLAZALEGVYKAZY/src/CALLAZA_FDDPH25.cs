@@ -1251,6 +1251,7 @@ namespace CALLAZA.LEGVYKAZY
 			string sItemOUTnew = string.Empty;
 			double sItemINnew;
 			bool bEnd = false;
+			bool bZmrazeny = false;
 
 			try
 			{
@@ -1261,6 +1262,7 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_c_FormID_LOAD, "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_None);
 					this.CALLAZA_p_SboForm.Freeze(true);
+					bZmrazeny = true;
 
 					arrItems.Add(callaza_a_sItemUID);
 
@@ -1332,7 +1334,7 @@ namespace CALLAZA.LEGVYKAZY
 									#endregion
 									DataTable dT = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sttVzorec);
 
-									sItemOUTnew = double.Parse(sItemOUTold).ToString();
+									sItemOUTnew = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted).ToString();
 									sItemINnew = double.Parse(dT.Rows[0]["OutValue"].ToString());
 
 									string sZnamienko = string.Empty;
@@ -1373,6 +1375,7 @@ namespace CALLAZA.LEGVYKAZY
 						#endregion
 					}
 					this.CALLAZA_p_SboForm.Freeze(false);
+					bZmrazeny = false;
 					this.CALLAZA_p_SboForm.Update();
 					this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
 				}
@@ -1381,6 +1384,7 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception e)
 			{
+				if (bZmrazeny) this.CALLAZA_p_SboForm.Freeze(false);
 				throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + e.Message);
 			}
 		}

@@ -524,6 +524,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sOldValueOutZ = string.Empty;
             double callaza_l_dOutValue;
             bool callaza_l_bTarget = false;
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -536,6 +537,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     callaza_l_arItemListIN.Add(callaza_a_sItemUID);
 
@@ -622,7 +624,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // must supply OutValue, Message and Znamienko.
                                     DataTable callaza_l_dtData = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 
-                                    double callaza_l_dOldValueOut = Double.Parse(callaza_l_sOldValueOut);
+                                    double callaza_l_dOldValueOut = Double.Parse(this.CALLAZA_p_Items[callaza_l_sItemUIDOUT].CALLAZA_p_ValueConverted);
                                     callaza_l_dOutValue = Double.Parse(callaza_l_dtData.Rows[0]["OutValue"].ToString());
                                     callaza_l_sOldValueOutZ = string.Empty;
 
@@ -678,6 +680,7 @@ namespace CALLAZA.LEGVYKAZY
                     // The form is unfrozen and redrawn only after all waves are done, so
                     // intermediate values are never drawn.
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
 
@@ -690,6 +693,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception callaza_a_clsEx)
             {
+                if (callaza_l_bFrozen) { this.CALLAZA_p_SboForm.Freeze(false); }
                 throw callaza_a_clsEx;
             }
         }

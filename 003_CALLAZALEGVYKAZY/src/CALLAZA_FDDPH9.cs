@@ -676,6 +676,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_l_dValueOUT;
 
             bool callaza_l_bEmptyItem = false;
+            bool callaza_l_bFrozen = false;
             try
             {
                 if (callaza_i_bValuesPtab == false)
@@ -688,6 +689,7 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
 
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     callaza_l_ItemsProccess.Add(callaza_a_sItemUID);
 
@@ -752,7 +754,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                     DataTable callaza_l_ResultData = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sSQL);
 
-                                    double callaza_l_DPH = double.Parse(callaza_l_sValueOUTold);
+                                    double callaza_l_DPH = double.Parse(CALLAZA_p_Items[callaza_l_sItemUIDOUT].CALLAZA_p_ValueConverted);
                                     callaza_l_dValueOUT = double.Parse(callaza_l_ResultData.Rows[0]["OutValue"].ToString());
                                     string callaza_l_ZnamienkoOldVypocet = string.Empty;
                                     if (callaza_l_ResultData.Rows.Count > 0)
@@ -790,6 +792,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
 
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -799,6 +802,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception exp)
             {
+                if (callaza_l_bFrozen) { CALLAZA_p_SboForm.Freeze(false); }
                 throw exp;
             }
         }
@@ -839,6 +843,11 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items["CALLAZA_E" + callaza_l_sID + "1"].CALLAZA_p_ValueConverted = callaza_l_sZnamienko + callaza_l_sVarZC;
                         CALLAZA_p_Items["CALLAZA_E" + callaza_l_sID + "2"].CALLAZA_p_ValueConverted = callaza_l_sVarC.Substring(0, (callaza_l_sVarC.Length < callaza_i_iTotalsAccuracy ? callaza_l_sVarC.Length : callaza_i_iTotalsAccuracy));
                     }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + callaza_l_sID + "1"].CALLAZA_p_ValueConverted = string.Empty;
+                        CALLAZA_p_Items["CALLAZA_E" + callaza_l_sID + "2"].CALLAZA_p_ValueConverted = string.Empty;
+                    }
                 }
             }
             catch (Exception exp)
@@ -871,6 +880,10 @@ namespace CALLAZA.LEGVYKAZY
                     if (callaza_l_sVarZC != "0" || callaza_l_sVarC != "0")
                     {
                         CALLAZA_p_Items["CALLAZA_E" + callaza_l_sID + "1"].CALLAZA_p_ValueConverted = callaza_l_sVarZC + "," + callaza_l_sVarC.Substring(0, (callaza_l_sVarC.Length < callaza_i_iTotalsAccuracy ? callaza_l_sVarC.Length : callaza_i_iTotalsAccuracy));
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + callaza_l_sID + "1"].CALLAZA_p_ValueConverted = string.Empty;
                     }
                 }
             }

@@ -728,6 +728,7 @@ namespace CALLAZA.LEGVYKAZY
             string valueOutOld = string.Empty;
             double valueOut;
             bool bColumn = false;
+            bool bFrozen = false;
             try
             {
                 if (!callaza_i_bValuesPtab)
@@ -741,6 +742,7 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"),
                                 SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     CALLAZA_p_SboForm.Freeze(true);
+                    bFrozen = true;
                     arToChange.Add(callaza_a_sItemUID);
 
                     // This is a breadth-first walk over the formula rows: each pass evaluates
@@ -822,10 +824,9 @@ namespace CALLAZA.LEGVYKAZY
 
                                     DataTable dtResult = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(strFormula);
                                     // Whether the change spreads further is judged by comparing
-                                    // the new result with the snapshot value of ItemOUT taken
-                                    // before this recalculation, not with the value the field held
-                                    // just before this formula ran.
-                                    double valueInOldD = double.Parse(valueOutOld);
+                                    // the new result with the value the field held just before
+                                    // this formula ran, not with the snapshot value of ItemOUT.
+                                    double valueInOldD = double.Parse(CALLAZA_p_Items[itemUIDOut].CALLAZA_p_ValueConverted);
                                     // OutValue is parsed here before the row count is checked, so
                                     // an empty result throws at this line and the row-count test
                                     // below never sees zero rows.
@@ -860,6 +861,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
                     CALLAZA_p_SboForm.Freeze(false);
+                    bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("",
                                 SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
@@ -870,6 +872,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (bFrozen) CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
             }
         }

@@ -428,7 +428,7 @@ namespace CALLAZA.LEGVYKAZY
 
 
                 // The snapshot has to be taken after the header and box values are loaded. The
-                // first recalculation then compares against what the calling form supplied.
+                // first recalculation then reads its old values from what the calling form supplied.
                 this.CALLAZA_m_NacitanieHodnot();
                 if (callaza_i_bValuesPtab == false)
                     this.CALLAZA_m_GetValuesPtab(callaza_i_sTemplateDPHNazovProc);
@@ -660,6 +660,7 @@ namespace CALLAZA.LEGVYKAZY
             double callaza_l_fValueNew;
 
             bool callaza_l_bVyskok = false;
+            bool callaza_l_bZmrazeny = false;
 
             try
             {
@@ -671,6 +672,7 @@ namespace CALLAZA.LEGVYKAZY
                     base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_None);
 
                     base.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bZmrazeny = true;
 
                     callaza_l_alItemInUID.Add(callaza_a_sItemUID);
                     // Works out one level of dependents at a time. An output box whose value
@@ -763,7 +765,9 @@ namespace CALLAZA.LEGVYKAZY
                                     // columns, and a non-empty Message is shown to the user.
                                     DataTable callaza_l_dtResult = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 
-                                    callaza_l_fValueOld = Convert.ToDouble(callaza_l_sValueOldZ);
+                                    // The new result is compared with the value shown before this
+                                    // formula ran, not with the snapshot.
+                                    callaza_l_fValueOld = Convert.ToDouble(base.CALLAZA_p_Items[callaza_l_sItemOutUID].CALLAZA_p_ValueConverted);
                                     callaza_l_fValueNew = Convert.ToDouble(callaza_l_dtResult.Rows[0]["OutValue"].ToString());
                                     if (callaza_l_dtResult.Rows.Count > 0)
                                     {
@@ -794,16 +798,19 @@ namespace CALLAZA.LEGVYKAZY
                     }
                     // Unfreezes only after every pass, so the user sees a single redraw.
                     base.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bZmrazeny = false;
                     base.CALLAZA_p_SboForm.Update();
                     base.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
                 }
 
-                // Takes a new snapshot, so the next edit compares against the values as they stand
+                // Takes a new snapshot, so the next edit reads its old values as they stand
                 // after this recalculation.
                 this.CALLAZA_m_NacitanieHodnot();
             }
             catch (Exception callaza_l_err)
             {
+                if (callaza_l_bZmrazeny)
+                    base.CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_l_err.Message);
             }
 

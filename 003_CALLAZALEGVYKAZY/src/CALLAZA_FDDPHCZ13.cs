@@ -476,6 +476,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_lsValueINZOld = string.Empty;
             string callaza_lsValueOUTZOld = string.Empty;
             bool callaza_lbChanged = false;
+            bool callaza_lbFrozen = false;
 
             try
             {
@@ -490,9 +491,10 @@ namespace CALLAZA.LEGVYKAZY
                     if (callaza_i_dtValuesPtab.Rows.Count > 0)
                     {
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-                        // The form is frozen during recalculation. An exception skips the
-                        // Freeze(false) below; the error is only rethrown with the method name.
+                        // The form is frozen during recalculation. An exception unfreezes it in
+                        // the catch block; the error is rethrown with the method name.
                         this.CALLAZA_p_SboForm.Freeze(true);
+                        callaza_lbFrozen = true;
                         callaza_lalValueIN.Add(callaza_a_sItemUID);
                         // This is a breadth-first recalculation: every output item that changed
                         // becomes an input of the next pass. The loop ends when a pass changes
@@ -536,7 +538,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                             // The ItemINZold and ItemINZ tokens refer to the
                                             // companion item whose UID ends in Z. A Z is appended
-                                            // only when the input UID has none yet.
+                                            // only when the input UID does not end in Z.
                                             if (callaza_lsFormula.IndexOf("ItemINZold") > -1)
                                             {
                                                 callaza_lsValueINZOld = CALLAZA_m_NumericValue(callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_loItemIN.ToString() + ((callaza_loItemIN.ToString().EndsWith("Z") == false) ? "Z" : "") + "'")[0]["Value"].ToString());
@@ -569,11 +571,12 @@ namespace CALLAZA.LEGVYKAZY
 
                                         //vzorec 5
                                         DataTable callaza_lFunkciaResult = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lsFormula);
-                                        // The old and new values are compared numerically, so a
-                                        // change such as 10 vs 10.00 does not count. Only real
-                                        // changes propagate. Both values are parsed under the
-                                        // culture set by CALLAZA_m_SetCultureInfoUS.
-                                        double callaza_ldValueIN = double.Parse(callaza_lsValueOUTOld);
+                                        // The value shown before this formula ran and the new value
+                                        // are compared numerically, so a change such as 10 vs 10.00
+                                        // does not count. Only real changes propagate. Both values
+                                        // are parsed under the culture set by
+                                        // CALLAZA_m_SetCultureInfoUS.
+                                        double callaza_ldValueIN = double.Parse(this.CALLAZA_p_Items[callaza_lsItemOUT].CALLAZA_p_ValueConverted);
                                         // Rows[0] is read here, before the Rows.Count check below.
                                         // An empty result therefore throws, and the Count check
                                         // does not guard this line.
@@ -608,16 +611,19 @@ namespace CALLAZA.LEGVYKAZY
                         }
 
                         this.CALLAZA_p_SboForm.Freeze(false);
+                        callaza_lbFrozen = false;
                         this.CALLAZA_p_SboForm.Update();
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                     }
                 }
-                // The snapshot is refreshed so the next edit compares against the values just
+                // The snapshot is refreshed so the next edit reads its old values as just
                 // computed.
                 this.CALLAZA_m_NacitanieHodnot();
             }
             catch (Exception err)
             {
+                if (callaza_lbFrozen)
+                    this.CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + err.Message);
             }
         }

@@ -571,6 +571,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sValueINZold = string.Empty;
             double callaza_l_dValueOUTcalc;
             bool callaza_l_bError = false;
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -583,6 +584,7 @@ namespace CALLAZA.LEGVYKAZY
                     // The form stays frozen during the chain of updates and is thawed and redrawn
                     // once at the end.
                     this.CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
 
                     arrArr.Add(callaza_a_sItemUID);
 
@@ -672,10 +674,10 @@ namespace CALLAZA.LEGVYKAZY
                                     // current culture) and Message (shown to the user when it is
                                     // non-empty).
                                     DataTable dtDPH = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
-                                    // The output's value from before this rule ran. It is compared
+                                    // The output's value as shown before this rule ran. It is compared
                                     // with the computed value to decide whether the output needs
                                     // another round.
-                                    double callaza_l_dValueOUT = double.Parse(callaza_l_sValueOUTold);
+                                    double callaza_l_dValueOUT = double.Parse(this.CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);
 
                                     callaza_l_dValueOUTcalc = double.Parse(dtDPH.Rows[0]["OutValue"].ToString());
 
@@ -713,6 +715,7 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     this.CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     this.CALLAZA_p_SboForm.Update();
                     this.CALLAZA_p_Bussiness.CALLAZA_p_ApplicationSBO.StatusBar.SetText("", SAPbouiCOM.BoMessageTime.bmt_Short, SAPbouiCOM.BoStatusBarMessageType.smt_None);
                 }
@@ -723,6 +726,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (System.Exception ex)
             {
+                if (callaza_l_bFrozen)
+                    this.CALLAZA_p_SboForm.Freeze(false);
                 throw new Exception(this.CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
             }
         }

@@ -632,7 +632,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
 
                 // The snapshot is taken only after every value is loaded, so the first
-                // recalculation compares against the loaded figures.
+                // recalculation reads its old values from the loaded figures.
                 CALLAZA_m_NacitanieHodnot();
 
                 // ak je DPH originál, nemôžem zaškrtnúť KH Dodatočné priznanie
@@ -891,6 +891,7 @@ namespace CALLAZA.LEGVYKAZY
 
             double callaza_l_dItemOut;
             bool callaza_l_bFound = false;
+            bool callaza_l_bFrozen = false;
 
             try
             {
@@ -904,13 +905,14 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), (SAPbouiCOM.BoMessageTime)20, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
                     // zastavenie vkreslovania Tabuľky
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     callaza_l_oItems.Add(callaza_a_sItemUID);
 
                     // Breadth-first propagation: each pass evaluates every formula whose ItemIN is
                     // one of the items changed in the previous pass; an output goes to the next
-                    // pass only when its new value differs from the value stored in the snapshot.
-                    // The loop ends when a pass changes nothing, or after the pass for the empty
-                    // ItemIN.
+                    // pass only when its new value differs from the value shown before the formula
+                    // ran. The loop ends when a pass changes nothing, or after the pass for the
+                    // empty ItemIN.
                     while (callaza_l_oItems.Count > 0 && !callaza_l_bFound)
                     {
                         callaza_l_oItemsClone.Clear();
@@ -958,7 +960,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // ItemINZold must be replaced before ItemINold and ItemIN,
                                         // because those shorter tokens are prefixes of it and
                                         // would otherwise corrupt it. The Z variant is the input
-                                        // UID with Z appended, unless the UID already contains a
+                                        // UID with Z appended, unless the UID already ends with a
                                         // Z.
                                         if (callaza_l_sSelect.IndexOf("ItemINZold") > -1)
                                         {
@@ -966,10 +968,8 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZold", callaza_l_sItemOutOld);
                                         }
                                         callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINold", callaza_l_sItemInOldZ);
-                                        // Replacing ItemIN also changes every remaining occurrence
-                                        // inside ItemINZ, so the ItemINZ branch below only matches
-                                        // if the formula contains that token in some form that
-                                        // survives this replacement.
+                                        // ItemINZ is replaced before ItemIN, because ItemIN is a
+                                        // prefix of it.
                                         if (callaza_l_sSelect.IndexOf("ItemINZ") > -1)
                                         {
                                             callaza_l_sSelect = callaza_l_sSelect.Replace("ItemINZ", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_oItem.ToString() + (callaza_l_oItem.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
@@ -983,11 +983,10 @@ namespace CALLAZA.LEGVYKAZY
                                     callaza_l_sSelect = callaza_l_sSelect.Replace("ItemOUT", CALLAZA_m_NumericValue(CALLAZA_p_Items[callaza_l_sItemOUTNexy].CALLAZA_p_ValueConverted));
 
                                     // Up to five extra substitution names per formula
-                                    // (Subst1..Subst5). For each one, the Z form is replaced first
-                                    // and gets a trailing 1, so the plain replacement that follows
-                                    // does not hit the Z form's prefix. For example, with Subst1
-                                    // "CALLAZA_ER10", the token "CALLAZA_ER10Z" becomes the value
-                                    // of that item followed by "1".
+                                    // (Subst1..Subst5). For each one, the Z form is replaced first,
+                                    // so the plain replacement that follows does not hit the Z
+                                    // form's prefix. For example, with Subst1 "CALLAZA_ER10", the
+                                    // token "CALLAZA_ER10Z" becomes the value of that item.
                                     for (int callaza_l_iIndex = 1; callaza_l_iIndex <= 5; callaza_l_iIndex++)
                                     {
                                         if (!callaza_l_oRow["Subst" + callaza_l_iIndex.ToString()].ToString().Equals(string.Empty))
@@ -1006,9 +1005,9 @@ namespace CALLAZA.LEGVYKAZY
                                     // numeric text or an empty string goes into it.
                                     DataTable callaza_l_dtTemp = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sSelect);
 
-                                    // The old value must parse as a double, so an empty snapshot
-                                    // value makes double.Parse throw here.
-                                    double callaza_l_dItemOutOldZ = double.Parse(callaza_l_sItemOutOldZ);
+                                    // The value shown before this formula ran must parse as a
+                                    // double, so an empty field makes double.Parse throw here.
+                                    double callaza_l_dItemOutOldZ = double.Parse(CALLAZA_p_Items[callaza_l_sItemOUTNexy].CALLAZA_p_ValueConverted);
                                     // Rows[0] is read before the row-count check below, so an
                                     // empty result throws here rather than being skipped.
                                     callaza_l_dItemOut = double.Parse(callaza_l_dtTemp.Rows[0]["OutValue"].ToString());
@@ -1044,19 +1043,23 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
 
-                    // Freeze(false) and the status reset are skipped when an exception is thrown,
-                    // so an error inside the loop can leave the form frozen.
+                    // When an exception is thrown, the catch block unfreezes the form.
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", (SAPbouiCOM.BoMessageTime)5, (SAPbouiCOM.BoStatusBarMessageType)(-1));
                 }
 
-                // The snapshot is refreshed after every recalculation, so the next edit compares
-                // against the values now on screen.
+                // The snapshot is refreshed after every recalculation, so the next edit reads
+                // its old values as they are now on screen.
                 CALLAZA_m_NacitanieHodnot();
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
                 throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + ex.Message);
             }
         }

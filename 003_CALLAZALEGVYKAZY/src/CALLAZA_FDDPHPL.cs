@@ -627,6 +627,7 @@ namespace CALLAZA.LEGVYKAZY
 			string callaza_l_sINZold = string.Empty;
 			double callaza_l_dOutValueNew;
 			bool callaza_lb_PrepocetVseho = false;
+			bool callaza_lb_Zmrazeny = false;
 			try
 			{
 				if (!callaza_i_bValuesPtab)
@@ -638,8 +639,10 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Warning);
 					// The form stays frozen for the whole cascade so each intermediate value is
-					// not repainted; the Freeze(false) call further down is what releases it.
+					// not repainted; the Freeze(false) call further down, or the catch block on
+					// an error, releases it.
 					CALLAZA_p_SboForm.Freeze(true);
+					callaza_lb_Zmrazeny = true;
 					
 					// Worklist propagation. Start from the edited item, run every Ptab row whose
 					// ItemIN matches it (ordered by IDRiadku), and queue each ItemOUT whose value
@@ -726,10 +729,9 @@ namespace CALLAZA.LEGVYKAZY
 									// Message is shown to the user.
 									DataTable callaza_l_dtVzorec = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 																
-									// The comparison uses the snapshot value, so an output is
-									// re-queued only when the formula moved it away from what the
-									// form held before this edit.
-									double callaza_l_stara = double.Parse(callaza_l_sOutValueOld);
+									// The comparison uses the value shown before this formula ran,
+									// so an output is re-queued only when the formula moved it.
+									double callaza_l_stara = double.Parse(CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted);
 									
 									callaza_l_dOutValueNew = double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString());
 									if (callaza_l_dtVzorec.Rows.Count > 0)
@@ -759,6 +761,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 
 					CALLAZA_p_SboForm.Freeze(false);
+					callaza_lb_Zmrazeny = false;
 					CALLAZA_p_SboForm.Update();
 					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Medium,BoStatusBarMessageType.smt_None);
 				}
@@ -769,6 +772,10 @@ namespace CALLAZA.LEGVYKAZY
 			}
 			catch (Exception ex)
 			{
+				if (callaza_lb_Zmrazeny)
+				{
+					CALLAZA_p_SboForm.Freeze(false);
+				}
 				throw ex;
 			}
 		}

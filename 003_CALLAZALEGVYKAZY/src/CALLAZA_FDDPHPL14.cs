@@ -331,7 +331,7 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_i_dtValuesItemsOld.Columns.Add("ItemUID", typeof(System.String));
                 callaza_i_dtValuesItemsOld.Columns.Add("Value", typeof(System.String));
                 // The snapshot is taken after ResultDPH fills the fields but before ResultDPH2
-                // overwrites some of them. The first recalculation therefore compares against the
+                // overwrites some of them. The first recalculation therefore reads its old values from the
                 // ResultDPH values.
                 CALLAZA_m_NacitanieHodnot();
                 // Loaded once per form. If the stored procedure fails, only a message is shown,
@@ -507,6 +507,7 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sValueItemOut = string.Empty;
             double callaza_l_dPrepocitanaHodnota;
             bool callaza_l_bIsEmpty = false;
+            bool callaza_l_bFrozen = false;
             try
             {
                 if (!callaza_i_bValuesPtab)
@@ -517,8 +518,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_03"), SAPbouiCOM.BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
                     // The form is frozen during the loop. If an exception is thrown, the catch
-                    // rethrows without unfreezing.
+                    // unfreezes it and rethrows.
                     CALLAZA_p_SboForm.Freeze(true);
+                    callaza_l_bFrozen = true;
                     callaza_l_alItemPrepoctu.Add(callaza_a_sItemUID);
                     while (callaza_l_alItemPrepoctu.Count > 0)
                     {
@@ -592,10 +594,11 @@ namespace CALLAZA.LEGVYKAZY
                                     // The substituted formula is run as SQL. Its first row must
                                     // have OutValue and Message columns.
                                     System.Data.DataTable callaza_l_dtDataTable = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
-                                    // The old and new values are parsed before the Rows.Count
-                                    // check. An empty snapshot value or an empty result throws
-                                    // here, so the Count check below never protects anything.
-                                    double callaza_l_dStara_hodnota = double.Parse(callaza_l_sValuesItemOldOUT);
+                                    // The value shown before this formula ran and the new value are
+                                    // parsed before the Rows.Count check. An empty field or an empty
+                                    // result throws here, so the Count check below never protects
+                                    // anything.
+                                    double callaza_l_dStara_hodnota = double.Parse(CALLAZA_p_Items[callaza_l_sNewItemUID].CALLAZA_p_ValueConverted);
                                     callaza_l_dPrepocitanaHodnota = double.Parse(callaza_l_dtDataTable.Rows[0]["OutValue"].ToString());
 
                                     if (callaza_l_dtDataTable.Rows.Count > 0)
@@ -626,6 +629,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
                     CALLAZA_p_SboForm.Freeze(false);
+                    callaza_l_bFrozen = false;
                     CALLAZA_p_SboForm.Update();
                     CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                 }
@@ -635,6 +639,10 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
+                if (callaza_l_bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                }
                 throw ex;
             }
         }
