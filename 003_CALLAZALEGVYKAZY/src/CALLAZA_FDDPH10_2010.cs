@@ -792,13 +792,18 @@ namespace CALLAZA.LEGVYKAZY
                     // An empty whole part becomes "0", and "-" becomes "-0", so a value such as
                     // "-0.5" keeps its sign.
                     callaza_i_sValue1 = (callaza_i_sValue1 == "" || callaza_i_sValue1 == "-") ? callaza_i_sValue1 + "0" : callaza_i_sValue1;                                        
-                    // When both parts are zero, the print fields keep whatever they already hold.
+                    // When both parts are zero, the print fields are cleared.
                     if (callaza_i_sValue1 != "0" || callaza_i_sValue2 != "0") 
                     {
                         CALLAZA_p_Items["CALLAZA_E" + sV + "1"].CALLAZA_p_ValueConverted = sZ + callaza_i_sValue1;
                         // Decimals are cut to the set accuracy, not rounded. With accuracy 2,
                         // "567" gives "56" and "5" stays "5".
                         CALLAZA_p_Items["CALLAZA_E" + sV + "2"].CALLAZA_p_ValueConverted = callaza_i_sValue2.Substring(0, (callaza_i_sValue2.Length < callaza_i_iTotalsAccuracy) ? callaza_i_sValue2.Length : callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + sV + "1"].CALLAZA_p_ValueConverted = "";
+                        CALLAZA_p_Items["CALLAZA_E" + sV + "2"].CALLAZA_p_ValueConverted = "";
                     }
                 }
             }
@@ -826,6 +831,10 @@ namespace CALLAZA.LEGVYKAZY
                     if (callaza_i_sValue1 != "0" || callaza_i_sValue2 != "0")
                     {
                         CALLAZA_p_Items["CALLAZA_E" + sV + "1"].CALLAZA_p_ValueConverted = callaza_i_sValue1 + "," + callaza_i_sValue2.Substring(0, (callaza_i_sValue2.Length < callaza_i_iTotalsAccuracy) ? callaza_i_sValue2.Length : callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + sV + "1"].CALLAZA_p_ValueConverted = "";
                     }
                 }
             }

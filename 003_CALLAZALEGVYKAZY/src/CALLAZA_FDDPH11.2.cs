@@ -792,6 +792,11 @@ namespace CALLAZA.LEGVYKAZY
 						// with accuracy 2 prints as "12".
 						CALLAZA_p_Items["CALLAZA_E" + callaza_l_sColumn + "2"].CALLAZA_p_ValueConverted			= callaza_l_sItemValueKcent.Substring(0, callaza_l_sItemValueKcent.Length < callaza_i_iTotalsAccuracy ? callaza_l_sItemValueKcent.Length : callaza_i_iTotalsAccuracy);
 					}
+					else
+					{
+						CALLAZA_p_Items["CALLAZA_E" + callaza_l_sColumn + "1"].CALLAZA_p_ValueConverted			= "";
+						CALLAZA_p_Items["CALLAZA_E" + callaza_l_sColumn + "2"].CALLAZA_p_ValueConverted			= "";
+					}
 				}
 			}
 			catch(Exception e)
@@ -818,6 +823,10 @@ namespace CALLAZA.LEGVYKAZY
 					if (!(callaza_l_sItemValue == "0" && callaza_l_sItemValueKcent == "0"))
 					{
 						CALLAZA_p_Items["CALLAZA_E" + callaza_l_sColumn + "1"].CALLAZA_p_ValueConverted			= callaza_l_sItemValue + "," + callaza_l_sItemValueKcent.Substring(0, callaza_l_sItemValueKcent.Length < callaza_i_iTotalsAccuracy ? callaza_l_sItemValueKcent.Length : callaza_i_iTotalsAccuracy);
+					}
+					else
+					{
+						CALLAZA_p_Items["CALLAZA_E" + callaza_l_sColumn + "1"].CALLAZA_p_ValueConverted			= "";
 					}
 				}
 			}

@@ -1307,6 +1307,11 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items.get_Item("CALLAZA_E" + sItemUID + "2").CALLAZA_p_ValueConverted = sReturnValueDec.Substring(0, sReturnValueDec.Length < callaza_i_iTotalsAccuracy ? sReturnValueDec.Length : callaza_i_iTotalsAccuracy);
 
                     }
+                    else
+                    {
+                        CALLAZA_p_Items.get_Item("CALLAZA_E" + sItemUID + "1").CALLAZA_p_ValueConverted = "";
+                        CALLAZA_p_Items.get_Item("CALLAZA_E" + sItemUID + "2").CALLAZA_p_ValueConverted = "";
+                    }
 
                 }
             }
@@ -1339,6 +1344,10 @@ namespace CALLAZA.LEGVYKAZY
                     if (sReturnValue != "0" || sReturnValueDec != "0")
                     {
                         CALLAZA_p_Items.get_Item("CALLAZA_E" + sItemUID + "1").CALLAZA_p_ValueConverted = sReturnValue + "," + sReturnValueDec.Substring(0, sReturnValueDec.Length < callaza_i_iTotalsAccuracy ? sReturnValueDec.Length : callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items.get_Item("CALLAZA_E" + sItemUID + "1").CALLAZA_p_ValueConverted = "";
                     }
                 }
 

@@ -1516,7 +1516,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             // Each line value is split into integer and decimal parts, and the sign moves to the Z
             // item when the line has one. For example, -12.345 with accuracy 2 gives "-", 12 and
-            // 34. A value of zero leaves the print items unchanged.
+            // 34. A value of zero clears the print items.
             String iPart1 = "0";
             String iPart2 = "0";
             try
@@ -1556,6 +1556,11 @@ namespace CALLAZA.LEGVYKAZY
                         // desatinná časť sa skráti na počet desatinných miest
                         CALLAZA_p_Items["CALLAZA_E" + iItem + "2"].CALLAZA_p_ValueConverted = iPart2.Substring(0, iPart2.Length < callaza_i_iTotalsAccuracy ? iPart2.Length : callaza_i_iTotalsAccuracy);
                     }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + iItem + "1"].CALLAZA_p_ValueConverted = "";
+                        CALLAZA_p_Items["CALLAZA_E" + iItem + "2"].CALLAZA_p_ValueConverted = "";
+                    }
                 }
             }
             catch (System.Exception ex)
@@ -1589,6 +1594,10 @@ namespace CALLAZA.LEGVYKAZY
                     {
                         CALLAZA_p_Items["CALLAZA_E" + iItem + "1"].CALLAZA_p_ValueConverted = iPart1 + "," +
                             iPart2.Substring(0, iPart2.Length < callaza_i_iTotalsAccuracy ? iPart2.Length : callaza_i_iTotalsAccuracy);
+                    }
+                    else
+                    {
+                        CALLAZA_p_Items["CALLAZA_E" + iItem + "1"].CALLAZA_p_ValueConverted = "";
                     }
                 }
             }

@@ -842,6 +842,10 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_Items.Item("CALLAZA_E" + sItemUID + "1").CALLAZA_p_ValueConverted = callaza_lclINTvalue + "," + callaza_lclDECvalue.Substring(0, callaza_lclDECvalue.Length < callaza_i_iTotalsAccuracy ? 
                             callaza_lclDECvalue.Length : callaza_i_iTotalsAccuracy);
                     }
+                    else
+                    {
+                        CALLAZA_p_Items.Item("CALLAZA_E" + sItemUID + "1").CALLAZA_p_ValueConverted = string.Empty;
+                    }
                 }
             }
             catch (Exception exc)
