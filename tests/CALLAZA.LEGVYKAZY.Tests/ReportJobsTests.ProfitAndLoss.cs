@@ -208,14 +208,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string output = Run("set active CALLAZA_E0012 9\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_vykazZiSt2003sk_1_Ptab.* does not exist", output);
 
-            DataTable sums = new DataTable("Ptab");
-            foreach (string column in new[] { "Sablona", "IDRiadku", "ItemOUT", "Operacia", "ItemIN" })
-            {
-                sums.Columns.Add(column);
-            }
-            sums.Rows.Add("vykazZiSt2011sk_1", "1", "CALLAZA_E003", "+", "CALLAZA_E001");
-            sums.Rows.Add("vykazZiSt2011sk_1", "2", "CALLAZA_E003", "-", "CALLAZA_E002");
-            Give(form, "callaza_i_dtValuesPVZS", sums);
+            Give(form, "callaza_i_dtValuesPVZS", RowThreeSums("vykazZiSt2011sk_1"));
             Give(form, "callaza_i_bValuesPVZS", true);
             Run("set active CALLAZA_E0011 100\n");
             Assert.Equal(70m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0031"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
@@ -232,14 +225,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         {
             CALLAZA.Base.Form.CALLAZA_Form form = Open<CALLAZA.Base.Form.CALLAZA_Form>("CALLAZA_FDVZSNUJ", Parameters("vykazZiStNUJ2006sk_1", true,
                 Row("CALLAZA_E0011", "50", "CALLAZA_E0012", "5", "CALLAZA_E0021", "30", "CALLAZA_E0013", "", "CALLAZA_E0023", "30", "CALLAZA_E0031", "20", "CALLAZA_E0033", "")));
-            DataTable sums = new DataTable("Ptab");
-            foreach (string column in new[] { "Sablona", "IDRiadku", "ItemOUT", "Operacia", "ItemIN" })
-            {
-                sums.Columns.Add(column);
-            }
-            sums.Rows.Add("vykazZiStNUJ2006sk_1", "1", "CALLAZA_E003", "+", "CALLAZA_E001");
-            sums.Rows.Add("vykazZiStNUJ2006sk_1", "2", "CALLAZA_E003", "-", "CALLAZA_E002");
-            Give(form, "callaza_i_dtValuesPVZS", sums);
+            Give(form, "callaza_i_dtValuesPVZS", RowThreeSums("vykazZiStNUJ2006sk_1"));
             Give(form, "callaza_i_bValuesPVZS", true);
 
             string output = Run("set active CALLAZA_E0011 100\n");
@@ -247,6 +233,19 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Equal(105m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0013"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal(70m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0031"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal(75m, decimal.Parse(form.CALLAZA_p_Items["CALLAZA_E0033"].CALLAZA_p_Value, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        // The template's sums (the Ptab procedure's result): row 003 = 001 - 002.
+        private static DataTable RowThreeSums(string template)
+        {
+            DataTable sums = new DataTable("Ptab");
+            foreach (string column in new[] { "Sablona", "IDRiadku", "ItemOUT", "Operacia", "ItemIN" })
+            {
+                sums.Columns.Add(column);
+            }
+            sums.Rows.Add(template, "1", "CALLAZA_E003", "+", "CALLAZA_E001");
+            sums.Rows.Add(template, "2", "CALLAZA_E003", "-", "CALLAZA_E002");
+            return sums;
         }
     }
 }

@@ -450,35 +450,19 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "EU", "372000041", "1", "372000042", "1" }));
             Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
 
-            string output = StatementsCheckAllValid("SK2025000111");
-            Assert.Contains("[message] Všechna DIČ jsou platná.", output);
-            Assert.DoesNotContain("nejsou platná", output);
-        }
-
-        // Runs the active statement's VAT number check against a local VAT number service that
-        // answers only the given number valid, and gives what the client showed until the check
-        // said all numbers are valid (or gave up after the fixture's wait).
-        private string StatementsCheckAllValid(string valid)
-        {
-            System.Net.HttpListener service = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
-            {
-                XmlDocument request = new XmlDocument();
-                request.Load(context.Request.InputStream);
-                string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
-                context.Response.ContentType = "text/xml; charset=utf-8";
-                return System.Text.Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
-                    + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (number == valid ? "true" : "false")
-                    + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
-            });
+            System.Net.HttpListener service = VatService("SK2025000111");
+            string output;
             try
             {
-                return WaitFor(Run("click active CALLAZA_BOIC\n"), "Všechna DIČ jsou platná.");
+                output = WaitFor(Run("click active CALLAZA_BOIC\n"), "Všechna DIČ jsou platná.");
             }
             finally
             {
                 Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
                 service.Stop();
             }
+            Assert.Contains("[message] Všechna DIČ jsou platná.", output);
+            Assert.DoesNotContain("nejsou platná", output);
         }
     }
 }

@@ -450,16 +450,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // (file <form>_ICDPH_*.txt) that the user is offered. Gives what the client printed.
         private string CheckVatNumbers(string formName, string valid, string question, out string list)
         {
-            System.Net.HttpListener service = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
-            {
-                XmlDocument request = new XmlDocument();
-                request.Load(context.Request.InputStream);
-                string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
-                context.Response.ContentType = "text/xml; charset=utf-8";
-                return Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
-                    + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (number == valid ? "true" : "false")
-                    + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
-            });
+            System.Net.HttpListener service = VatService(valid);
             try
             {
                 foreach (string old in Directory.GetFiles(Legv.CALLAZA_p_ReportsDirectoryPath, formName + "_ICDPH_*"))
@@ -476,6 +467,22 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 Environment.SetEnvironmentVariable("CALLAZA_VAT_SERVICE_URL", null);
                 service.Stop();
             }
+        }
+
+        // The EU VAT number service's replacement on this machine (setting CALLAZA_VAT_SERVICE_URL):
+        // it answers checkVat for the number given as valid with true, for the others with false.
+        private System.Net.HttpListener VatService(string valid)
+        {
+            return CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_VAT_SERVICE_URL", "/checkVatService/", context =>
+            {
+                XmlDocument request = new XmlDocument();
+                request.Load(context.Request.InputStream);
+                string number = request.GetElementsByTagName("countryCode", "*")[0].InnerText + request.GetElementsByTagName("vatNumber", "*")[0].InnerText;
+                context.Response.ContentType = "text/xml; charset=utf-8";
+                return Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                    + "<checkVatResponse xmlns=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\"><valid>" + (number == valid ? "true" : "false")
+                    + "</valid></checkVatResponse></soap:Body></soap:Envelope>");
+            });
         }
 
         // EU summary statement (SK, 2020): the parameter form stops at the statement's
