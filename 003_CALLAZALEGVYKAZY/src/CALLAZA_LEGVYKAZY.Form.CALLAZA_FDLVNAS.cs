@@ -221,6 +221,8 @@ namespace CALLAZA.LEGVYKAZY
                             // holds both the code and its description.
                             base.CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_Value = base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_Value;
                             base.CALLAZA_p_Items["CALLAZA_ECHECP"].CALLAZA_p_Value = base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboComboBox.Selected.Description;    
+                            base.CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_ValueChanged = true;
+                            base.CALLAZA_p_Items["CALLAZA_ECHECP"].CALLAZA_p_ValueChanged = true;
                             #endregion 
                             break;
                         case "CALLAZA_CSAB6":
