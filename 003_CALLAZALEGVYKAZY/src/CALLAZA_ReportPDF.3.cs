@@ -293,9 +293,10 @@ namespace CALLAZA.LEGVYKAZY
 		/// <param name="callaza_a_htParams"></param>
 		public void CALLAZA_m_CreatePDFAndSave(DataSet callaza_a_dsDataSet, string callaza_a_sPathToRpt, string callaza_a_sPathToPdf, Hashtable callaza_a_htParams)
 		{
+			ReportDocument callaza_loc_rdMainDocument = null;
 			try
 			{
-				ReportDocument callaza_loc_rdMainDocument = new ReportDocument();
+				callaza_loc_rdMainDocument = new ReportDocument();
 				callaza_loc_rdMainDocument.Load(callaza_a_sPathToRpt);
 				callaza_loc_rdMainDocument.SetDataSource(callaza_a_dsDataSet);
 
@@ -368,6 +369,14 @@ namespace CALLAZA.LEGVYKAZY
 			catch(Exception p_exception)
 			{
 				throw p_exception;
+			}
+			finally
+			{
+				if(callaza_loc_rdMainDocument != null)
+				{
+					callaza_loc_rdMainDocument.Close();
+					callaza_loc_rdMainDocument.Dispose();
+				}
 			}
 
 		}
