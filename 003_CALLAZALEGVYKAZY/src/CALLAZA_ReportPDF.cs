@@ -217,10 +217,11 @@ namespace CALLAZA.LEGVYKAZY
         //Naplní report dátami a parametrami, uloží ho ako PDF a otvorí ho
         public void CALLAZA_m_CreatePDFAndSave(DataSet callaza_a_dsDataSet, string callaza_a_sPathToRpt, string callaza_a_sPathToPdf, Hashtable callaza_a_htParams)
         {
+            ReportDocument callaza_loc_repReport = null;
             try
             {
                 //Vytvorí sa report, ktorý sa neskôr použije pri exporte
-                ReportDocument callaza_loc_repReport = new ReportDocument();
+                callaza_loc_repReport = new ReportDocument();
 
                 //Načíta sa report a naplní sa dátami
                 callaza_loc_repReport.Load(callaza_a_sPathToRpt);
@@ -281,6 +282,14 @@ namespace CALLAZA.LEGVYKAZY
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (callaza_loc_repReport != null)
+                {
+                    callaza_loc_repReport.Close();
+                    callaza_loc_repReport.Dispose();
+                }
             }
         }
 
