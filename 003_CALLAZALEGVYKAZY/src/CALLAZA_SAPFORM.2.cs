@@ -1252,10 +1252,11 @@ namespace CALLAZA.LEGVYKAZY
                 else
                 {
                     // A column-count mismatch only informs the user. No cancel is offered here,
-                    // and htResult is returned empty, so the caller's count check fails later.
+                    // and null is returned, so the caller's count check fails later.
                     sErrorMsg = sErrorMsg + sMsgHeadErr + ":" + (callaza_a_iLine + ((callaza_a_bHeadRow ? 2 : 1))).ToString() + "|" + callaza_a_sLine + "| ";
                     sErrorMsg = sErrorMsg + " (" + sMsgColumns + ")";
                     this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(sErrorMsg, 1, "", "", "");
+                    return null;
                 }
 
             }
