@@ -561,9 +561,14 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 case "ft_Float":
                                     // Float values are parsed as decimal text and formatted with
-                                    // the company's totals precision. Every float cell must
-                                    // therefore hold parseable number text, and an empty cell
-                                    // throws.
+                                    // the company's totals precision. A non-empty float cell must
+                                    // therefore hold parseable number text; an empty cell prints
+                                    // as blanks of the column width.
+                                    if (callaza_lt_drSubreportData[callaza_lt_drPS["Nazov"].ToString()].ToString().Equals(string.Empty))
+                                    {
+                                        callaza_lt_sPrekladajuciString += string.Empty.PadLeft((int)callaza_lt_drPS["Dlzka"]);
+                                        break;
+                                    }
                                     callaza_lt_sPrekladajuciString += CALLAZA_p_Bussiness.CALLAZA_m_TransformNumberToString(decimal.Parse(callaza_lt_drSubreportData[callaza_lt_drPS["Nazov"].ToString()].ToString()), int.Parse(callaza_a_dtInfoOFirme.Rows[0]["TotalsAccuracy"].ToString())).PadLeft((int)callaza_lt_drPS["Dlzka"]);
                                     break;
                                 case "ft_Integer":
