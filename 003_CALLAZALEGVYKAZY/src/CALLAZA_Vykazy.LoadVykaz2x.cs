@@ -147,12 +147,13 @@ namespace CALLAZA.LEGVYKAZY
 								callaza_l_sOutRowId = (callaza_l_sOutRowId == "" ? "-1" : callaza_l_sOutRowId);
 							}
 
-							if (callaza_l_DataSetXml.Tables[callaza_l_sTable].Columns.Contains(callaza_l_sColumn) || callaza_l_nColumn >- 1)
+							if (callaza_l_DataSetXml.Tables.Contains(callaza_l_sTable) && (callaza_l_DataSetXml.Tables[callaza_l_sTable].Columns.Contains(callaza_l_sColumn) || callaza_l_nColumn >- 1))
 							{
 								//////// start: test na tabulku parent (*** *** *** *** *** *** ***)
 								if (callaza_l_sTableParentRelation != "")
 								{
 									callaza_l_nNrOutRow = -1;
+									callaza_l_objValue = "";
 									foreach (DataRow callaza_l_row in callaza_l_DataSetXml.Tables[callaza_l_sTable].Rows)
 									{
 										// Only rows that have a parent through the named relation
@@ -531,7 +532,7 @@ namespace CALLAZA.LEGVYKAZY
 		{
 			try
 			{
-				CALLAZA_m_GenerujVykaz(callaza_a_eTypVykazu, callaza_a_clsForm, callaza_a_sTemplateName, callaza_a_sTemplateDir, callaza_a_sOutputDir, callaza_a_sTVJ, true, true);
+				CALLAZA_m_GenerujVykaz(callaza_a_eTypVykazu, callaza_a_clsForm, callaza_a_sTemplateName, callaza_a_sTemplateDir, callaza_a_sOutputDir, callaza_a_sTVJ, callaza_a_bPrepareDiacritical, true);
 			}
 			catch (Exception ex)
 			{
