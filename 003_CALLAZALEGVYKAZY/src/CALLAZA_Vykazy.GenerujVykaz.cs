@@ -217,6 +217,8 @@ namespace CALLAZA.LEGVYKAZY
                     {
                       TemplateValue = row[callaza_i_sColTemplateValue].ToString();
                       s = s + 1;
+                      if (TemplateValue == "")
+                        continue;
                       if (value == s)
                       {
                         // The option row's own Num column chooses between "1"/"0" and
