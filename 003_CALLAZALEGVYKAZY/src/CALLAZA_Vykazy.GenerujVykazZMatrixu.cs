@@ -152,12 +152,11 @@ namespace CALLAZA.LEGVYKAZY
                                     // count and paging.
                                     if (callaza_lcl_oArrayList.Count == 0)
                                     {
-                                        // The loop runs Rows.Count / rows-per-page + 1 times, so a
-                                        // whole number of full pages still gets one more page
-                                        // copy. For example, 25 rows at 10 per page gives 3
-                                        // copies, and 20 rows also gives 3. A zero rows-per-page
+                                        // The loop makes one copy per started page. For example,
+                                        // 25 rows at 10 per page gives 3 copies, and 20 rows
+                                        // gives 2. A zero rows-per-page
                                         // value throws a divide-by-zero exception here.
-                                        for (int i = 0; i <= (callaza_lcl_oTable.Rows.Count / callaza_a_iCountRowsOnPage); i++)
+                                        for (int i = 0; i <= ((callaza_lcl_oTable.Rows.Count - 1) / callaza_a_iCountRowsOnPage); i++)
                                         {
                                             callaza_lcl_oArrayList.Add(callaza_lcl_sTemplateString02)       ;
                                         }
@@ -284,8 +283,9 @@ namespace CALLAZA.LEGVYKAZY
                                                     {
                                                         // Whole-number output cuts at the dot and does not
                                                         // round. For example, "12.99" gives "12". A value
-                                                        // with no dot makes Substring get -1 and throw.
+                                                        // with no dot is kept as it is.
                                                         int callaza_lcl_Pos     = callaza_i_sValue.IndexOf(".")   ;
+                                                        if (callaza_lcl_Pos > -1)
                                                         callaza_i_sValue        = callaza_i_sValue.Substring(0, callaza_lcl_Pos)   ;
                                                     }
                                                     else {
@@ -346,9 +346,10 @@ namespace CALLAZA.LEGVYKAZY
                                                     {
                                                         callaza_lcl_sExtraSignTrue  = "";
                                                     }
-                                                    callaza_lcl_sTemplateString02   = callaza_lcl_sTemplateString02.Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, callaza_lcl_sExtraSignTrue);
-                                                    callaza_lcl_sTemplateString01   = callaza_lcl_sTemplateString01.Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, callaza_lcl_sExtraSignTrue);
-                                                    callaza_lcl_sTemplateString03   = callaza_lcl_sTemplateString03.Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, callaza_lcl_sExtraSignTrue);
+                                                    string callaza_lcl_sSignToken     = callaza_lcl_sTemplateValue.Replace("*", callaza_lcl_sSboColumnRowVal.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign;
+                                                    callaza_lcl_sTemplateString02   = callaza_lcl_sTemplateString02.Replace(callaza_lcl_sSignToken, callaza_lcl_sExtraSignTrue);
+                                                    callaza_lcl_sTemplateString01   = callaza_lcl_sTemplateString01.Replace(callaza_lcl_sSignToken, callaza_lcl_sExtraSignTrue);
+                                                    callaza_lcl_sTemplateString03   = callaza_lcl_sTemplateString03.Replace(callaza_lcl_sSignToken, callaza_lcl_sExtraSignTrue);
                                                 }
                                             }
                                         }
@@ -379,12 +380,12 @@ namespace CALLAZA.LEGVYKAZY
 
                                         // When the row number reaches the rows-per-page value, the
                                         // finished page is stored and work moves on to the next
-                                        // copy. Because of the extra copy made above, a full last
-                                        // page still leaves one copy to move to.
+                                        // copy, if there is one left.
                                         if (callaza_lcl_sSboColumnRowVal == callaza_a_iCountRowsOnPage.ToString())
                                         {
                                             callaza_lcl_oArrayList[callaza_lcl_ArAktual]                = callaza_lcl_sTemplateString02      ;
                                             callaza_lcl_ArAktual++;
+                                            if (callaza_lcl_ArAktual < callaza_lcl_oArrayList.Count)
                                             callaza_lcl_sTemplateString02   = callaza_lcl_oArrayList[callaza_lcl_ArAktual].ToString()   ;
                                         }
                                     }
@@ -402,8 +403,17 @@ namespace CALLAZA.LEGVYKAZY
                                     }
                                     
                                 }
-                                else if (callaza_lcl_oArrayList.Count > 0)
+                                else
                                 {
+                                    // Before any page copies exist, the row placeholders are
+                                    // cleared in the page template itself.
+                                    if (callaza_lcl_oArrayList.Count == 0)
+                                    {
+                                        for (int i = 1; i <= callaza_a_iCountRowsOnPage; i++)
+                                        {
+                                            callaza_lcl_sTemplateString02                           = callaza_lcl_sTemplateString02.Replace(callaza_lcl_sTemplateValue.Replace("*", i.ToString().PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')), "");
+                                        }
+                                    }
                                     // Each stored page is taken in turn, its row placeholders 1 to
                                     // rows-per-page are cleared, and the page is written back to
                                     // the list.
@@ -529,6 +539,7 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_lcl_sNumNoDecimal == "Y")
                                             {
                                                 int callaza_lcl_Pos     = callaza_i_sValue.IndexOf(".")  ;
+                                                if (callaza_lcl_Pos > -1)
                                                 callaza_i_sValue        = callaza_i_sValue.Substring(0, callaza_lcl_Pos)   ;
                                             }
                                             else {
@@ -619,7 +630,7 @@ namespace CALLAZA.LEGVYKAZY
                                             break;
                                         default:
                                             callaza_lcl_sTempPdfPath        = callaza_i_sTemplateDirPath   ;
-                                            callaza_i_sValue                = callaza_lcl_sTempPdfPath  + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension;
+                                            callaza_i_sValue                = (callaza_lcl_sTempPdfPath  + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension).Replace("\\", "\\\\");
                                             break;
                                     }
                                 }
@@ -640,6 +651,10 @@ namespace CALLAZA.LEGVYKAZY
                     // Build order is _1, then the pages in order, then _3, and that order becomes
                     // the fdf document.
                     if (callaza_a_eTypVykazu == callaza_TypVykazu.fdf) {
+                        if (callaza_lcl_oArrayList.Count == 0)
+                        {
+                            callaza_lcl_sTemplateString01   = callaza_lcl_sTemplateString01 + callaza_lcl_sTemplateString02;
+                        }
                         for (int i = 0; i < callaza_lcl_oArrayList.Count; i++)
                         {
                             callaza_lcl_sTemplateString01   = callaza_lcl_sTemplateString01 + callaza_lcl_oArrayList[i].ToString();
