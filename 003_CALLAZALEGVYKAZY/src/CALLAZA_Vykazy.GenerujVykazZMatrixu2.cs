@@ -429,9 +429,10 @@ namespace CALLAZA.LEGVYKAZY
                                                     s_extra_sign = "";
                                                 }
 
-                                                callaza_l_sFdfDataTemplateItem = callaza_l_sFdfDataTemplateItem.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, s_extra_sign);
-                                                callaza_l_sFdfDataTemplate = callaza_l_sFdfDataTemplate.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, s_extra_sign);
-                                                callaza_l_sFdfDataTemplateSuffix = callaza_l_sFdfDataTemplateSuffix.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, s_extra_sign);
+                                                string s_sign_placeholder = callaza_l_sTemplateValue.Replace("*", callaza_l_sSboRow.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign;
+                                                callaza_l_sFdfDataTemplateItem = callaza_l_sFdfDataTemplateItem.Replace(s_sign_placeholder, s_extra_sign);
+                                                callaza_l_sFdfDataTemplate = callaza_l_sFdfDataTemplate.Replace(s_sign_placeholder, s_extra_sign);
+                                                callaza_l_sFdfDataTemplateSuffix = callaza_l_sFdfDataTemplateSuffix.Replace(s_sign_placeholder, s_extra_sign);
                                             }
                                             #endregion Extra Sign preparing
                                         }
@@ -740,6 +741,11 @@ namespace CALLAZA.LEGVYKAZY
                                     }
 
                                     #endregion Extra Sign preparing
+                                }
+                                else if (callaza_a_eTypVykazu == CALLAZA.LEGVYKAZY.CALLAZA_Vykazy.callaza_TypVykazu.pdf && callaza_l_sExtraSign == "Y")
+                                {
+                                    callaza_l_sFdfDataTemplate = callaza_l_sFdfDataTemplate.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
+                                    callaza_l_sFdfDataTemplateSuffix = callaza_l_sFdfDataTemplateSuffix.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
                                 }
 
                                 #endregion Number preparing
