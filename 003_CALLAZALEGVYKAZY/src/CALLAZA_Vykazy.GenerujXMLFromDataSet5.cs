@@ -133,6 +133,8 @@ namespace CALLAZA.LEGVYKAZY
                         {
                             bColFill = false;
                             sCelkValue = "";
+                            sIsSboMatrix = "";
+                            sIsSboGrid = "";
 
                             // Najdenie zaznamu v mapovacom subore
                             if (callaza_i_dsMap.Tables[callaza_i_sTableMAP].Select("dsTable='" + dt.TableName + "' AND dsAttr='" + dc.ColumnName + "'").GetLength(0) > 0)
@@ -533,9 +535,8 @@ namespace CALLAZA.LEGVYKAZY
                                 }
                             }
 
-                            // The flags tested here are the ones left by the last map row read,
-                            // which may belong to an earlier column when this column had no map
-                            // entry.
+                            // The flags tested here are the ones left by the last map row read
+                            // for this column, and are empty when this column had no map entry.
                             if ((sIsSboMatrix != "Y") && (sIsSboGrid != "Y"))
                             {
                                 if (sNoEmptyString == "Y")
@@ -631,7 +632,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                         else
                         {
-                            callaza_i_sTemplateString = this.CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
+                            callaza_i_sTemplateString = this.CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
                         }
 
                         if (callaza_a_bDataSetNameRemove == true)
