@@ -138,6 +138,7 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if (callaza_l_sParentRelation != "")
                                 {
+                                    callaza_l_oValue = "";
                                     callaza_l_iRowCount = -1;
                                     foreach (DataRow row in callaza_l_dsVykaz.Tables[callaza_l_sTable].Rows)
                                     {
@@ -449,7 +450,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                CALLAZA_m_GenerujVykaz(callaza_a_eTypVykazu, callaza_a_clsForm, callaza_a_sTemplateName, callaza_a_sTemplateDir, callaza_a_sOutputDir, callaza_a_sTVJ, true, true);
+                CALLAZA_m_GenerujVykaz(callaza_a_eTypVykazu, callaza_a_clsForm, callaza_a_sTemplateName, callaza_a_sTemplateDir, callaza_a_sOutputDir, callaza_a_sTVJ, callaza_a_bPrepareDiacritical, true);
             }
             catch (Exception ex)
             {
