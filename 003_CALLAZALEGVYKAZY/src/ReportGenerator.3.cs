@@ -275,17 +275,18 @@ namespace CALLAZA.LEGVYKAZY
                                         // This column is read into callaza_l_sFdfOption. When it
                                         // is "Y", the value is floored to a whole number, e.g.
                                         // 12.75 becomes "12" and -3.2 becomes "-4".
-                                        // Convert.ToInt16 throws outside -32768..32767.
-                                        callaza_i_sValue = Convert.ToInt16(Math.Floor(callaza_l_decValue)).ToString();
+                                        // Convert.ToInt64 throws outside the 64-bit integer range.
+                                        callaza_i_sValue = Convert.ToInt64(Math.Floor(callaza_l_decValue)).ToString();
                                     }
 
                                     if (callaza_l_sNumNoDecimal == "Y") {
                                         int callaza_l_iPosDec;
                                         // The value is cut at the first '.', e.g. "1234.50"
-                                        // becomes "1234". This requires a '.' in the value at this
-                                        // point.
+                                        // becomes "1234". A value without a '.' is kept as it is.
                                         callaza_l_iPosDec = callaza_i_sValue.IndexOf(".");
-                                        callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_l_iPosDec);
+                                        if (callaza_l_iPosDec > -1) {
+                                            callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_l_iPosDec);
+                                        }
                                     }
                                     else {
                                         if (callaza_l_sDecDigits != "") {
