@@ -167,11 +167,9 @@ namespace CALLAZA.LEGVYKAZY
                                     // matrices reuse the same copies.
                                     if (callaza_l_aTemplateStringPageMatrix.Count == 0)
                                     {
-                                        // Pages = rows / per page + 1. For example, 25 rows at 10
-                                        // per page give 3 pages. 20 rows also give 3 pages, which
-                                        // keeps the switch to the next copy after row 20 inside
-                                        // the list.
-                                        for (int callaza_l_i = 0; callaza_l_i <= callaza_l_dtMatrixRecords.Rows.Count / callaza_a_iCountRowsOnPage; callaza_l_i++ )
+                                        // One page per started page. For example, 25 rows at 10
+                                        // per page give 3 pages, and 20 rows give 2 pages.
+                                        for (int callaza_l_i = 0; callaza_l_i <= (callaza_l_dtMatrixRecords.Rows.Count - 1) / callaza_a_iCountRowsOnPage; callaza_l_i++ )
                                         {
                                             callaza_l_aTemplateStringPageMatrix.Add(callaza_l_sTemplateStringPage2);
                                         }
@@ -373,9 +371,9 @@ namespace CALLAZA.LEGVYKAZY
                                                         callaza_l_sExtraSignValue = "";
                                                     }
 
-                                                    callaza_l_sTemplateStringPage1 = callaza_l_sTemplateStringPage1.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
-                                                    callaza_l_sTemplateStringPage3 = callaza_l_sTemplateStringPage3.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
-                                                    callaza_l_sTemplateStringPage2 = callaza_l_sTemplateStringPage2.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
+                                                    callaza_l_sTemplateStringPage1 = callaza_l_sTemplateStringPage1.Replace(callaza_l_sTemplateValue.Replace("*", callaza_l_sSboColumnRowNumber.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
+                                                    callaza_l_sTemplateStringPage3 = callaza_l_sTemplateStringPage3.Replace(callaza_l_sTemplateValue.Replace("*", callaza_l_sSboColumnRowNumber.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
+                                                    callaza_l_sTemplateStringPage2 = callaza_l_sTemplateStringPage2.Replace(callaza_l_sTemplateValue.Replace("*", callaza_l_sSboColumnRowNumber.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
                                                 }
                                             }
                                         }
@@ -413,14 +411,17 @@ namespace CALLAZA.LEGVYKAZY
 
                                             callaza_l_iActTemplateStringPageMatrix++;
 
-                                            callaza_l_sTemplateStringPage2 = callaza_l_aTemplateStringPageMatrix[callaza_l_iActTemplateStringPageMatrix].ToString();
+                                            if (callaza_l_iActTemplateStringPageMatrix < callaza_l_aTemplateStringPageMatrix.Count)
+                                            {
+                                                callaza_l_sTemplateStringPage2 = callaza_l_aTemplateStringPageMatrix[callaza_l_iActTemplateStringPageMatrix].ToString();
+                                            }
                                         }
                                     }
 
                                     // The last page is not full, so its unused slots are cleared
                                     // for this column. With 25 rows at 10 per page, slots 6 to 10
                                     // of the third page are blanked.
-                                    if (callaza_l_sSboColumnRowNumber != callaza_a_iCountRowsOnPage.ToString())
+                                    if (callaza_l_iActTemplateStringPageMatrix < callaza_l_aTemplateStringPageMatrix.Count)
                                     {
                                         for (int callaza_l_i = (callaza_l_dtMatrixRecords.Rows.Count % callaza_a_iCountRowsOnPage) + 1; callaza_l_i <= callaza_a_iCountRowsOnPage; callaza_l_i++)
                                         {
@@ -453,6 +454,13 @@ namespace CALLAZA.LEGVYKAZY
                                         }
 
                                         callaza_l_aTemplateStringPageMatrix[callaza_l_i] = callaza_l_sTemplateStringPage2;
+                                    }
+                                }
+                                else
+                                {
+                                    for (int callaza_l_j = 1; callaza_l_j <= callaza_a_iCountRowsOnPage; callaza_l_j++)
+                                    {
+                                        callaza_l_sTemplateStringPage2 = callaza_l_sTemplateStringPage2.Replace(callaza_l_sTemplateValue.Replace("*", callaza_l_j.ToString().PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')), "");
                                     }
                                 }
                             }
@@ -685,7 +693,7 @@ namespace CALLAZA.LEGVYKAZY
                                             // Outside save mode, the fdf points to the template
                                             // PDF itself, and no copy is made.
                                             callaza_l_sOutputDirPath = callaza_i_sTemplateDirPath;
-                                            callaza_i_sValue = callaza_l_sOutputDirPath + callaza_a_sTemplateName + (callaza_a_sTVJ != "" ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension;
+                                            callaza_i_sValue = (callaza_l_sOutputDirPath + callaza_a_sTemplateName + (callaza_a_sTVJ != "" ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension).Replace("\\", "\\\\");
                                         }
                                     }
                                 }
