@@ -312,7 +312,7 @@ namespace CALLAZA.LEGVYKAZY
                                                 // Truncates instead of rounding, so "12.75" becomes
                                                 // "12".
                                                 int index = callaza_i_sValue.IndexOf(".");
-                                                callaza_i_sValue = callaza_i_sValue.Substring(0, index);
+                                                callaza_i_sValue = index > -1 ? callaza_i_sValue.Substring(0, index) : callaza_i_sValue;
                                             }
                                             else
                                             {
@@ -552,7 +552,7 @@ namespace CALLAZA.LEGVYKAZY
                                         if (sColNumDecimalWithZero == "Y")
                                         {
                                             int index = callaza_i_sValue.IndexOf(".");
-                                            callaza_i_sValue = callaza_i_sValue.Substring(0, index);
+                                            callaza_i_sValue = index > -1 ? callaza_i_sValue.Substring(0, index) : callaza_i_sValue;
                                         }
                                         else
                                         {
