@@ -255,7 +255,10 @@ namespace CALLAZA.LEGVYKAZY
                                                 if (callaza_lsNoDec == "Y")
                                                 {
                                                     int callaza_piSeparatorIndex = this.callaza_i_sValue.IndexOf(".");
-                                                    this.callaza_i_sValue = this.callaza_i_sValue.Substring(0, callaza_piSeparatorIndex);
+                                                    if (callaza_piSeparatorIndex > -1)
+                                                    {
+                                                        this.callaza_i_sValue = this.callaza_i_sValue.Substring(0, callaza_piSeparatorIndex);
+                                                    }
                                                 }
                                                 else
                                                 {
@@ -422,7 +425,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                         else
                         {
-                            this.callaza_i_sTemplateString = this.CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, this.callaza_i_sOutputDirPath, ReportType.Xml2, this.callaza_i_EncodingDefault, true);
+                            this.callaza_i_sTemplateString = this.CALLAZA_m_GetTemplateString(this.callaza_i_sOutputFileName, this.callaza_i_sOutputDirPath, ReportType.Xml2, this.callaza_i_EncodingDefault, true);
                         }
 
                         // vyhodíme označenia <DataSetName> a </DataSetName>
