@@ -143,6 +143,8 @@ namespace CALLAZA.LEGVYKAZY
 
                                 callaza_l_bAddColumnValue = false;
                                 callaza_l_sValue = "";
+                                callaza_l_sColIsMatrix = "";
+                                callaza_l_sColIsGrid = "";
 
                                 if (callaza_l_ds.Tables[callaza_i_sTableMAP].Select("dsTable='" + callaza_l_dt.TableName +
                                     "' AND " + "dsAttr='" + callaza_l_col.ColumnName + "'").GetLength(0) > 0)
@@ -364,11 +366,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
 
                                                 // Clearing these drops values from earlier map rows
-                                                // of this column. It also clears the row's filled
-                                                // flag set by earlier columns, so the row is added
-                                                // only if this or a later column sets the flag
-                                                // again.
-                                                callaza_l_bMaxRows = false;
+                                                // of this column.
                                                 callaza_l_bAddColumnValue = false;
                                                 callaza_l_sValue = "";
                                                 // The row index must be a whole number and is
@@ -382,7 +380,6 @@ namespace CALLAZA.LEGVYKAZY
                                             else if (callaza_l_sColIsGrid == "Y")
                                             {
 
-                                                callaza_l_bMaxRows = false;
                                                 callaza_l_bAddColumnValue = false;
                                                 callaza_l_sValue = "";
                                                 Int32 callaza_l_iRow = Int32.Parse(callaza_l_sDsRows);
@@ -680,8 +677,9 @@ namespace CALLAZA.LEGVYKAZY
                                 }
 
                                 // The matrix, grid and no-empty flags tested here are left over
-                                // from the last map row read. For a column with no map rows they
-                                // belong to an earlier column, possibly of an earlier table.
+                                // from the last map row read. For a column with no map rows the
+                                // matrix and grid flags are empty, and the no-empty flag belongs
+                                // to an earlier column, possibly of an earlier table.
                                 if (callaza_l_sColIsMatrix != "Y" && callaza_l_sColIsGrid != "Y")
                                 {
                                     if (callaza_l_sColNoEmptyString == "Y" && callaza_l_sValue == "")
@@ -785,7 +783,7 @@ namespace CALLAZA.LEGVYKAZY
                             }
                             else
                             {
-                                callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, ReportType.Xml2,
+                                callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, ReportType.Xml2,
                                     callaza_i_EncodingDefault, true);
                             }
 
