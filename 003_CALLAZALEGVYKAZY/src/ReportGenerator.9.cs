@@ -375,9 +375,12 @@ namespace CALLAZA.LEGVYKAZY
 										else
 										{
 											// Drops the decimals by truncation, so "12.99" becomes
-											// "12". The value must contain ".".
+											// "12". A value without "." is kept as it is.
 											int pointIndex = this.callaza_i_sValue.IndexOf(".");
-											this.callaza_i_sValue = this.callaza_i_sValue.Substring(0, pointIndex);
+											if (pointIndex > -1)
+											{
+												this.callaza_i_sValue = this.callaza_i_sValue.Substring(0, pointIndex);
+											}
 										}
 										if (numNoSign == "Y")
 										{
@@ -695,7 +698,10 @@ namespace CALLAZA.LEGVYKAZY
 									else
 									{
 										int pointIndex = this.callaza_i_sValue.IndexOf(".");
-										this.callaza_i_sValue = this.callaza_i_sValue.Substring(0, pointIndex);
+										if (pointIndex > -1)
+										{
+											this.callaza_i_sValue = this.callaza_i_sValue.Substring(0, pointIndex);
+										}
 									}
 									if (numNoSign == "Y")
 									{
