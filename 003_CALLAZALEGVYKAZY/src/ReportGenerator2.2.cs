@@ -390,7 +390,6 @@ namespace CALLAZA.LEGVYKAZY
                                                 callaza_tmp_alRow.Add(iDL);
                                             }
 
-                                            callaza_tmp_dtTable.Clear();
                                             // Each grid needs a fresh table because a DataTable
                                             // can belong to only one DataSet, and the previous one
                                             // was added to callaza_tmp_dsMatrix under another item
@@ -813,6 +812,12 @@ namespace CALLAZA.LEGVYKAZY
                                                         int callaza_tmp_iDtVykaz = callaza_tmp_dtVykaz.Rows.Count - 1;
                                                         string callaza_tmp_tableParentName = callaza_tmp_drRelation.ParentTable.TableName;
                                                         int callaza_tmp_iParentRow = callaza_a_dsVykaz.Tables[callaza_tmp_tableParentName].Rows.Count - 1;
+                                                        if (callaza_tmp_iParentRow == -1)
+                                                        {
+                                                            System.Data.DataRow callaza_tmp_parentrow = callaza_a_dsVykaz.Tables[callaza_tmp_tableParentName].NewRow();
+                                                            callaza_a_dsVykaz.Tables[callaza_tmp_tableParentName].Rows.Add(callaza_tmp_parentrow);
+                                                            callaza_tmp_iParentRow = callaza_tmp_iParentRow + 1;
+                                                        }
                                                         callaza_tmp_dtVykaz.Rows[callaza_tmp_iDtVykaz].SetParentRow(callaza_a_dsVykaz.Tables[callaza_tmp_tableParentName].Rows[callaza_tmp_iParentRow]);
                                                     }
                                                 }
@@ -933,7 +938,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     // Output name: the template name, then "_" and the condition value when it is
                     // not empty, then "_" and the date extension.
-                    callaza_i_sOutputFileName = callaza_i_sOutputFileName + (callaza_a_sCondValue.Length > 0 ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(System.DateTime.Now);
+                    callaza_i_sOutputFileName = callaza_i_sOutputFileName + (!string.IsNullOrEmpty(callaza_a_sCondValue) ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(System.DateTime.Now);
 
                     string OutputFileName = callaza_i_clsBussiness.CALLAZA_m_SetFile(callaza_i_sOutputDirPath, callaza_i_sOutputFileName, "xml");
 
@@ -969,7 +974,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                         else
                         {
-                            callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, ReportType.Xml2, callaza_i_EncodingDefault, true);
+                            callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, ReportType.Xml2, callaza_i_EncodingDefault, true);
                         }
 
                         // Removes the dataset's root element: the bare opening tag, an opening tag
