@@ -325,7 +325,8 @@ namespace CALLAZA.LEGVYKAZY
                                                         // Keeps only the whole part, with no rounding. For
                                                         // example, "12.75" becomes "12".
                                                         int iPos = callaza_i_sValue.IndexOf(".");
-                                                        callaza_i_sValue = callaza_i_sValue.Substring(0, iPos);
+                                                        if (iPos > -1)
+                                                            callaza_i_sValue = callaza_i_sValue.Substring(0, iPos);
                                                     }
                                                     else
                                                     {
@@ -489,7 +490,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					// The name is the template name, then "_" and the condition value if there is
 					// one, then "_" and the date extension.
-					callaza_i_sOutputFileName += ((callaza_a_sCondValue.Length > 0) ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(DateTime.Now);
+					callaza_i_sOutputFileName += ((!string.IsNullOrEmpty(callaza_a_sCondValue)) ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(DateTime.Now);
 					string sFile = callaza_i_clsBussiness.CALLAZA_m_SetFile(callaza_i_sOutputDirPath, callaza_i_sOutputFileName, "xml");
 					// An empty path from CALLAZA_m_SetFile means nothing is written.
 					if (sFile != "")
@@ -515,7 +516,7 @@ namespace CALLAZA.LEGVYKAZY
 						if (callaza_i_Encoding != null)
 						{	callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, ReportType.Xml2, callaza_i_Encoding, true); } 
 						else 
-						{	callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, ReportType.Xml2, callaza_i_EncodingDefault, true); }
+						{	callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, ReportType.Xml2, callaza_i_EncodingDefault, true); }
 
 						// The written file is read back as text and the DataSet's root element is
 						// stripped, so the saved report holds the table elements without the
