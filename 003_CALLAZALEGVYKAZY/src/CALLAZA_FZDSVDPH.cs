@@ -662,8 +662,8 @@ namespace CALLAZA.LEGVYKAZY
 
         /// <summary>
         /// Fills the VAT number combo from the parent's matrix, joining Col1 and Col2 of each row
-        /// as both the value and the description. The SK branch adds every row; the others skip
-        /// repeats, since ValidValues does not accept the same value twice.
+        /// as both the value and the description. Every branch skips repeats, since ValidValues
+        /// does not accept the same value twice.
         /// </summary>
         private void CALLAZA_m_NaplnCICD(String callaza_a_sICDPH)
         {
@@ -952,10 +952,8 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.ActivateMenuItem("1540");
-                // The counter assumes this form is the only opener of form type 392; each call
-                // takes the next instance, so journal windows opened elsewhere or closed meanwhile
-                // can shift it onto the wrong one.
-                Form callaza_l_sbofrmNewJE = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.GetFormByTypeAndCount(392, callaza_i_iForm392Count);
+                // The journal window just opened by the menu is the active form.
+                Form callaza_l_sbofrmNewJE = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.ActiveForm;
                 callaza_i_iForm392Count += 1;
 
                 //Nastavenie modu
