@@ -277,6 +277,8 @@ namespace CALLAZA.LEGVYKAZY
 							CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_Value = CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_Value;
 							CALLAZA_p_Items["CALLAZA_ECHECP"].CALLAZA_p_Value =
 								CALLAZA_p_Items[callaza_a_pVal.ItemUID].CALLAZA_p_SboComboBox.Selected.Description;
+							CALLAZA_p_Items["CALLAZA_ECHEC"].CALLAZA_p_ValueChanged = true;
+							CALLAZA_p_Items["CALLAZA_ECHECP"].CALLAZA_p_ValueChanged = true;
 							break;
 						case "CALLAZA_CSAB6":
 							// CALLAZA_m_HandleCSAB6 itself restores the previous value when it

@@ -838,12 +838,9 @@ namespace CALLAZA.LEGVYKAZY
         {
 			try
 			{
-				// Menu 1540 opens a new journal entry form. The form is then looked up by type 392
-				// and by the count held here.
+				// Menu 1540 opens a new journal entry form, which is then the active form.
 				this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.ActivateMenuItem("1540");
-				SAPbouiCOM.Form oFormJe = this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.GetFormByTypeAndCount(392, callaza_i_iForm392Count);
-				// The count starts at 1 and goes up by one for each form this screen opens. This
-				// assumes each new form gets the next count.
+				SAPbouiCOM.Form oFormJe = this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.ActiveForm;
 				callaza_i_iForm392Count++;
 
 				// Find mode must be set before the number is entered. Item "1" then runs the

@@ -592,7 +592,12 @@ namespace CALLAZA.LEGVYKAZY
                                 case "ft_Float":
                                     // Float values go through decimal.Parse and are printed with
                                     // TotalsAccuracy decimals. An empty or null value in a float
-                                    // column therefore throws FormatException.
+                                    // column prints as blanks of the column width.
+                                    if (callaza_l_drSaldoKonto[callaza_l_drParamStlpcov["Nazov"].ToString()].ToString().Equals(string.Empty))
+                                    {
+                                        callaza_l_sVyplnSkRiadky += string.Empty.PadLeft((int)callaza_l_drParamStlpcov["Dlzka"]);
+                                        break;
+                                    }
                                     callaza_l_sVyplnSkRiadky += CALLAZA_p_Bussiness.CALLAZA_m_TransformNumberToString(decimal.Parse(callaza_l_drSaldoKonto[callaza_l_drParamStlpcov["Nazov"].ToString()].ToString()), int.Parse(callaza_a_dtInfoOFirme.Rows[0]["TotalsAccuracy"].ToString())).PadLeft((int)callaza_l_drParamStlpcov["Dlzka"]);
                                     break;
 
