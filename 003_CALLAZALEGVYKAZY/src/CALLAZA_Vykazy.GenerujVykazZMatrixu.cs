@@ -593,6 +593,16 @@ namespace CALLAZA.LEGVYKAZY
                                             }
                                         }
                                     }
+                                    else if (callaza_a_eTypVykazu == callaza_TypVykazu.fdf && callaza_lcl_sExtraSign == "Y")
+                                    {
+                                        callaza_lcl_sTemplateString01   = callaza_lcl_sTemplateString01.Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, "");
+                                        callaza_lcl_sTemplateString03   = callaza_lcl_sTemplateString03.Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, "");
+                                        callaza_lcl_sTemplateString02   = callaza_lcl_sTemplateString02.Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, "");
+                                        for (int i = 0; i < callaza_lcl_oArrayList.Count; i++)
+                                        {
+                                            callaza_lcl_oArrayList[i]               = callaza_lcl_oArrayList[i].ToString().Replace(callaza_lcl_sTemplateValue + callaza_i_sFdfSign, "");
+                                        }
+                                    }
                                 }
                                 else if (callaza_lcl_sComboDesc == "Y")
                                 {

@@ -156,8 +156,8 @@ namespace CALLAZA.LEGVYKAZY
 
                         if (callaza_l_sColIsSboMatrix == "Y")
                         {
-                            // If the matrix has no rows, the placeholders are cleared instead, but
-                            // only when pages already exist.
+                            // If the matrix has no rows, the placeholders are cleared instead, on the
+                            // pages if they exist, otherwise in the item template.
                             if (callaza_a_clsForm.CALLAZA_p_Matrixes[callaza_l_sSboItem].CALLAZA_m_RowsCount() > 0)
                             {
                                 DataTable callaza_l_dtSboMatrix = callaza_a_clsForm.CALLAZA_p_Matrixes[callaza_l_sSboItem].CALLAZA_m_GetRecords();
@@ -523,6 +523,13 @@ namespace CALLAZA.LEGVYKAZY
                                     callaza_l_alPages[i] = callaza_l_sFdfDataTemplateItem;
                                 }
                             }
+                            else
+                            {
+                                for (int j = 1; j <= callaza_a_iCountRowsOnPage; j++)
+                                {
+                                    callaza_l_sFdfDataTemplateItem = callaza_l_sFdfDataTemplateItem.Replace(callaza_l_sTemplateValue.Replace("*", j.ToString().PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')), "");
+                                }
+                            }
                         }
                         #endregion
 
@@ -791,9 +798,13 @@ namespace CALLAZA.LEGVYKAZY
                     #endregion
 
                     // The parts are joined as header, then every page in order, then suffix.
-                    // Without any matrix rows, the header is followed directly by the suffix.
+                    // Without any matrix rows, the PDF gets the page template itself once.
                     if (callaza_a_eTypVykazu == CALLAZA.LEGVYKAZY.CALLAZA_Vykazy.callaza_TypVykazu.pdf)
                     {
+                        if (callaza_l_alPages.Count == 0)
+                        {
+                            callaza_l_sFdfDataTemplate += callaza_l_sFdfDataTemplateItem;
+                        }
                         for (int i = 0; i < callaza_l_alPages.Count; i++)
                         {
                             callaza_l_sFdfDataTemplate += callaza_l_alPages[i].ToString();
@@ -838,7 +849,7 @@ namespace CALLAZA.LEGVYKAZY
                     // Dialog pro ulozeni souboru XML
                     if (callaza_a_eTypVykazu == CALLAZA_Vykazy.callaza_TypVykazu.xml || callaza_a_eTypVykazu == CALLAZA_Vykazy.callaza_TypVykazu.xml1)
                     {
-                        // This is the same assembly as for PDF. XML gets no diacritics pass,
+                        // This is the assembly for PDF, less the empty page. XML gets no diacritics pass,
                         // because its values were already converted to entities.
                         for (int i = 0; i < callaza_l_alPages.Count; i++)
                         {

@@ -267,11 +267,11 @@ namespace CALLAZA.LEGVYKAZY
                                             if (v_sNumNoDecimal == "Y")
                                             {
                                                 // This cuts at the decimal point without rounding,
-                                                // for example "1234.56" becomes "1234". It expects
-                                                // the converted string to contain "."; if the point
-                                                // is missing, IndexOf gives -1 and Substring throws.
+                                                // for example "1234.56" becomes "1234". A value
+                                                // without "." is kept as it is.
                                                 var v_iDecPosition = callaza_i_sValue.IndexOf(".");
-                                                callaza_i_sValue = callaza_i_sValue.Substring(0, v_iDecPosition);
+                                                if (v_iDecPosition > -1)
+                                                    callaza_i_sValue = callaza_i_sValue.Substring(0, v_iDecPosition);
                                             }
                                             else
                                             {
@@ -470,7 +470,8 @@ namespace CALLAZA.LEGVYKAZY
                                         if (v_sNumNoDecimal == "Y")
                                         {
                                             var v_iDecPosition = callaza_i_sValue.IndexOf(".");
-                                            callaza_i_sValue = callaza_i_sValue.Substring(0, v_iDecPosition);
+                                            if (v_iDecPosition > -1)
+                                                callaza_i_sValue = callaza_i_sValue.Substring(0, v_iDecPosition);
                                         }
                                         else
                                         {
@@ -518,6 +519,10 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_i_sTemplateString = callaza_i_sTemplateString.Replace(v_sTemplateValue + callaza_i_sFdfSign, v_sSign);
                                         }
                                     }
+                                }
+                                else if (callaza_a_eTypVykazu == CALLAZA_Vykazy.callaza_TypVykazu.fdf && v_sExtraSign == "Y")
+                                {
+                                    callaza_i_sTemplateString = callaza_i_sTemplateString.Replace(v_sTemplateValue + callaza_i_sFdfSign, "");
                                 }
                             }
                             else if (v_sComboDescription == "Y")

@@ -360,7 +360,7 @@ namespace CALLAZA.LEGVYKAZY
 												sSign = "-";
 											else if (iNumTemp == 0)
 												sSign = "";
-											sTemplateFdfGivenStrmNew = sTemplateFdfGivenStrmNew.Replace(sTemplateValue + callaza_i_sFdfSign, sSign);
+											sTemplateFdfGivenStrmNew = sTemplateFdfGivenStrmNew.Replace(sTemplateValue.Replace("*", sRowNumber.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, sSign);
 										}
 									}
 								}
@@ -608,6 +608,10 @@ namespace CALLAZA.LEGVYKAZY
 											sSign = "";
 										sTemplateFdfSTRM1 = sTemplateFdfSTRM1.Replace(sTemplateValue + callaza_i_sFdfSign, sSign);
 									}
+								}
+								else if (callaza_a_eTypVykazu == callaza_TypVykazu.fdf && sExtraSign == "Y")
+								{
+									sTemplateFdfSTRM1 = sTemplateFdfSTRM1.Replace(sTemplateValue + callaza_i_sFdfSign, "");
 								}
 							}
 							//If combo is string description

@@ -438,9 +438,7 @@ namespace CALLAZA.LEGVYKAZY
 						}
 						else
 						{
-							// With no custom encoding the text is read by template name, not by
-							// the output file name.
-							callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
+							callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
 						}
 
 						//odstrani z xml sablony tag, do ktoreho vkladame nase tabulky XML
@@ -1007,7 +1005,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 
 					//generovanie noveho nazvu
-					callaza_i_sOutputFileName = callaza_i_sOutputFileName + (callaza_a_sCondValue.Length > 0 ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(DateTime.Now);
+					callaza_i_sOutputFileName = callaza_i_sOutputFileName + (!string.IsNullOrEmpty(callaza_a_sCondValue) ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(DateTime.Now);
 
 					string sNewFilePath = callaza_i_clsBussiness.CALLAZA_m_SetFile(callaza_i_sOutputDirPath, callaza_i_sOutputFileName, "xml");
 
@@ -1037,7 +1035,7 @@ namespace CALLAZA.LEGVYKAZY
 						}
 						else
 						{
-							callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
+							callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
 						}
 
 						//odstrani z xml sablony tag, do ktoreho vkladame nase tabulky XML

@@ -384,7 +384,6 @@ namespace CALLAZA.LEGVYKAZY
 													alRows.Add(i);
 													i++;
 												}
-												dataTablePom.Clear();
 												dataTablePom		= new DataTable();
 												dataRowPom			= null;
 
@@ -778,6 +777,12 @@ namespace CALLAZA.LEGVYKAZY
 														int iChildIndex		= dataTable.Rows.Count - 1;
 														string strParentTableName = relation.ParentTable.TableName;
 														int iParentIndex	= callaza_a_dsVykaz.Tables[strParentTableName].Rows.Count - 1;
+														if (iParentIndex == -1)
+														{
+															DataRow drNew2				= callaza_a_dsVykaz.Tables[strParentTableName].NewRow();
+															callaza_a_dsVykaz.Tables[strParentTableName].Rows.Add(drNew2);
+															iParentIndex++;
+														}
 														dataTable.Rows[iChildIndex].SetParentRow(callaza_a_dsVykaz.Tables[strParentTableName].Rows[iParentIndex]);
 													}
 												}
@@ -895,7 +900,7 @@ namespace CALLAZA.LEGVYKAZY
 					// The file name is the template name, then "_" and the condition value if
 					// there is one, then the date suffix. CALLAZA_m_SetFile can change the final
 					// path, so the folder and name are split back out of its result.
-					callaza_i_sOutputFileName		= callaza_i_sOutputFileName + (callaza_a_sCondValue.Length > 0 ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(System.DateTime.Now);
+					callaza_i_sOutputFileName		= callaza_i_sOutputFileName + (!string.IsNullOrEmpty(callaza_a_sCondValue) ? "_" + callaza_a_sCondValue : "") + "_" + CALLAZA_m_GetDateExtension(System.DateTime.Now);
 					string	sFileAndPath		= callaza_i_clsBussiness.CALLAZA_m_SetFile(callaza_i_sOutputDirPath, callaza_i_sOutputFileName, "xml");
 					// An empty path means no file was chosen, and nothing is written.
 					if (sFileAndPath != "")
@@ -928,13 +933,12 @@ namespace CALLAZA.LEGVYKAZY
 						if (callaza_i_Encoding != null)
 						{
 							// The file written above is read back so that text-level edits can be
-							// made to it. Without a custom encoding, the template name is passed
-							// instead of the output name.
+							// made to it.
 							callaza_i_sTemplateString	= CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_Encoding, true);
 						}
 						else
 						{
-							callaza_i_sTemplateString	= CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
+							callaza_i_sTemplateString	= CALLAZA_m_GetTemplateString(callaza_i_sOutputFileName, callaza_i_sOutputDirPath, callaza_TypVykazu.xml, callaza_i_EncodingDefault, true);
 						}
 
 						if (callaza_a_bDataSetNameRemove)

@@ -278,7 +278,6 @@ namespace CALLAZA.LEGVYKAZY
                                             // its value replaces what an earlier map row for the
                                             // same column produced instead of being appended to
                                             // it.
-                                            bHasValue = false;
                                             bColFill = false;
                                             sCelkValue = "";
                                             // sSboRow is a zero-based row index into the cached
@@ -290,7 +289,6 @@ namespace CALLAZA.LEGVYKAZY
                                         // Ak existuju Sbo podklady zo zdrojovej Grid, tak pouzivam tie
                                         else if (sIsSboGrid == "Y")
                                         {
-                                            bHasValue = false;
                                             bColFill = false;
                                             sCelkValue = "";
                                             int iRow = int.Parse(sSboRow);

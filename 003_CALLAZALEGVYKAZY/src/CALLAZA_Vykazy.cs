@@ -377,11 +377,9 @@ namespace CALLAZA.LEGVYKAZY
                             callaza_lTmppAttr = dataRow[callaza_i_sColAttr].ToString();
 
 
-                            // If the input has no table named by dsTable, Tables[...] yields null
-                            // and this line throws; the catch then shows the exception text. A
-                            // missing attribute only skips the item and leaves its current value
-                            // on the form.
-                            if (inDataSet.Tables[callaza_lTmppTable].Columns.Contains((string)callaza_lTmppAttr))
+                            // A table or attribute missing from the input only skips the item and
+                            // leaves its current value on the form.
+                            if (inDataSet.Tables.Contains(callaza_lTmppTable) && inDataSet.Tables[callaza_lTmppTable].Columns.Contains((string)callaza_lTmppAttr))
                             {
                                 // Plain items read only the first row of their input table.
                                 callaza_lTmppAttr = inDataSet.Tables[callaza_lTmppTable].Rows[0][(string)callaza_lTmppAttr].ToString();
