@@ -132,9 +132,8 @@ namespace CALLAZA.LEGVYKAZY
                             }
 
                             // A numeric attr is a column position; anything else is a column name.
-                            // The table named by dsTable must be present in the report file, or
-                            // the load ends in the outer catch.
-                            if ((callaza_l_dsVykaz.Tables[callaza_l_sTable].Columns.Contains(callaza_l_sAttr) | callaza_l_iAttr > -1))
+                            // A dsTable missing from the report file leaves the item as it is.
+                            if (callaza_l_dsVykaz.Tables.Contains(callaza_l_sTable) && (callaza_l_dsVykaz.Tables[callaza_l_sTable].Columns.Contains(callaza_l_sAttr) | callaza_l_iAttr > -1))
                             {
                                 if (callaza_l_sParentRelation != "")
                                 {

@@ -199,6 +199,9 @@ namespace CALLAZA.LEGVYKAZY
                                             foreach (DataRow callaza_l_drFdfOption in callaza_l_drarrFdfOptions) {
                                                 callaza_l_sTemplateValue = callaza_l_drFdfOption[callaza_i_sColTemplateValue].ToString();
                                                 callaza_l_iCnt++;
+                                                if (callaza_l_sTemplateValue == "") {
+                                                    continue;
+                                                }
                                                 if (callaza_l_iValue == callaza_l_iCnt)	{
                                                     // The per-option Num flag selects "1"/"0" output.
                                                     // Without it, the option gets the FDF true marker or
@@ -352,6 +355,9 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_i_sTemplateString = callaza_i_sTemplateString.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, callaza_l_sSign);
                                     }
                                 }
+                            }
+                            else if (callaza_a_eTypVykazu == ReportType.fdf && callaza_l_sExtraSign == "Y") {
+                                callaza_i_sTemplateString = callaza_i_sTemplateString.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
                             }
                         }
                         else if (callaza_l_sComboDesc == "Y") {

@@ -52,8 +52,8 @@ namespace CALLAZA.LEGVYKAZY
 
             string callaza_l_sPlaceHolder = string.Empty;
 
-            // Holds one copy of the page-2 template per output page. Page 2 reaches the fdf output
-            // only through these copies, so if no matrix has rows, no page 2 is written.
+            // Holds one copy of the page-2 template per output page. If no matrix has rows, page 2
+            // itself is written once.
             ArrayList callaza_l_aTemplateStringPageMatrix = new ArrayList();
             int callaza_l_iActTemplateStringPageMatrix = -1;
 
@@ -158,7 +158,8 @@ namespace CALLAZA.LEGVYKAZY
                             if (callaza_l_sIsSboMatrix == "Y")
                             {
                                 // An empty matrix goes to the branch further down that blanks its
-                                // placeholders on pages that already exist.
+                                // placeholders on pages that already exist, or on page 2 itself
+                                // before any exist.
                                 if (callaza_a_clsForm.CALLAZA_p_Matrixes[callaza_l_sSboItem].CALLAZA_m_RowsCount() > 0)
                                 {
                                     DataTable callaza_l_dtMatrixRecords = callaza_a_clsForm.CALLAZA_p_Matrixes[callaza_l_sSboItem].CALLAZA_m_GetRecords();
@@ -300,7 +301,10 @@ namespace CALLAZA.LEGVYKAZY
                                                         // Cuts the decimals, without rounding: "123.75"
                                                         // becomes "123".
                                                         int callaza_l_iDotIndex = callaza_i_sValue.IndexOf(".");
-                                                        callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_l_iDotIndex);
+                                                        if (callaza_l_iDotIndex > -1)
+                                                        {
+                                                            callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_l_iDotIndex);
+                                                        }
                                                     }
                                                     else
                                                     {
@@ -579,7 +583,10 @@ namespace CALLAZA.LEGVYKAZY
                                             if (callaza_l_sNumNoDecimal == "Y")
                                             {
                                                 int callaza_l_iDotIndex = callaza_i_sValue.IndexOf(".");
-                                                callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_l_iDotIndex);
+                                                if (callaza_l_iDotIndex > -1)
+                                                {
+                                                    callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_l_iDotIndex);
+                                                }
                                             }
                                             else
                                             {
@@ -644,6 +651,17 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 callaza_l_aTemplateStringPageMatrix[callaza_l_j] = callaza_l_aTemplateStringPageMatrix[callaza_l_j].ToString().Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, callaza_l_sExtraSignValue);
                                             }
+                                        }
+                                    }
+                                    else if (callaza_a_eTypVykazu == ReportType.fdf && callaza_l_sExtraSign == "Y")
+                                    {
+                                        callaza_l_sTemplateStringPage1 = callaza_l_sTemplateStringPage1.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
+                                        callaza_l_sTemplateStringPage3 = callaza_l_sTemplateStringPage3.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
+                                        callaza_l_sTemplateStringPage2 = callaza_l_sTemplateStringPage2.Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
+
+                                        for (int callaza_l_j = 0; callaza_l_j < callaza_l_aTemplateStringPageMatrix.Count; callaza_l_j++)
+                                        {
+                                            callaza_l_aTemplateStringPageMatrix[callaza_l_j] = callaza_l_aTemplateStringPageMatrix[callaza_l_j].ToString().Replace(callaza_l_sTemplateValue + callaza_i_sFdfSign, "");
                                         }
                                     }
                                 }
@@ -713,6 +731,10 @@ namespace CALLAZA.LEGVYKAZY
                     // Output is assembled and saved only for fdf.
                     if (callaza_a_eTypVykazu == ReportType.fdf)
                     {
+                        if (callaza_l_aTemplateStringPageMatrix.Count == 0)
+                        {
+                            callaza_l_sTemplateStringPage1 += callaza_l_sTemplateStringPage2;
+                        }
                         for (int callaza_l_i = 0; callaza_l_i < callaza_l_aTemplateStringPageMatrix.Count; callaza_l_i++)
                         {
                             // Page order in the file: page 1, each matrix page copy in turn, then

@@ -335,10 +335,12 @@ namespace CALLAZA.LEGVYKAZY
                                                 if (callaza_l_strNumNoDecimal == "Y")
                                                 {
                                                     // This cuts without rounding: "12.75" becomes "12".
-                                                    // The converted text must contain '.', because
-                                                    // Substring(0, -1) throws.
+                                                    // A value without '.' is kept as it is.
                                                     int pos = callaza_i_sValue.IndexOf(".");
-                                                    callaza_i_sValue = callaza_i_sValue.Substring(0, pos);
+                                                    if (pos > -1)
+                                                    {
+                                                        callaza_i_sValue = callaza_i_sValue.Substring(0, pos);
+                                                    }
                                                 }
                                                 else
                                                 {
@@ -399,9 +401,9 @@ namespace CALLAZA.LEGVYKAZY
                                                     callaza_l_strSign = "";
                                                 }
 
-                                                callaza_l_strTemplate2 = callaza_l_strTemplate2.Replace(callaza_l_strTemplateEdit + callaza_i_sFdfSign, callaza_l_strSign);
-                                                callaza_l_strTemplate1 = callaza_l_strTemplate1.Replace(callaza_l_strTemplateEdit + callaza_i_sFdfSign, callaza_l_strSign);
-                                                callaza_l_strTemplate3 = callaza_l_strTemplate3.Replace(callaza_l_strTemplateEdit + callaza_i_sFdfSign, callaza_l_strSign);
+                                                callaza_l_strTemplate2 = callaza_l_strTemplate2.Replace(callaza_l_strTemplateEdit.Replace("*", callaza_l_sbRow.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, callaza_l_strSign);
+                                                callaza_l_strTemplate1 = callaza_l_strTemplate1.Replace(callaza_l_strTemplateEdit.Replace("*", callaza_l_sbRow.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, callaza_l_strSign);
+                                                callaza_l_strTemplate3 = callaza_l_strTemplate3.Replace(callaza_l_strTemplateEdit.Replace("*", callaza_l_sbRow.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')) + callaza_i_sFdfSign, callaza_l_strSign);
                                             }
                                         }
                                     }
@@ -477,6 +479,15 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_l_strTemplate2 = callaza_l_strTemplate2.Replace(callaza_l_strTemplateName, "");
                                     }
                                     callaza_l_arListTemplate2[callaza_l_i] = callaza_l_strTemplate2;
+                                }
+                            }
+                            else
+                            {
+                                // Before any page copies exist, the placeholders are cleared in
+                                // part 2 itself, so the copies made later start blank.
+                                for (int callaza_l_j = 1; callaza_l_j <= callaza_a_iCountRowsOnPage; callaza_l_j++)
+                                {
+                                    callaza_l_strTemplate2 = callaza_l_strTemplate2.Replace(callaza_l_strTemplateEdit.Replace("*", callaza_l_j.ToString().PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')), "");
                                 }
                             }
                         }
@@ -626,7 +637,10 @@ namespace CALLAZA.LEGVYKAZY
                                         if (callaza_l_strNumNoDecimal == "Y")
                                         {
                                             int pos = callaza_i_sValue.IndexOf(".");
-                                            callaza_i_sValue = callaza_i_sValue.Substring(0, pos);
+                                            if (pos > -1)
+                                            {
+                                                callaza_i_sValue = callaza_i_sValue.Substring(0, pos);
+                                            }
                                         }
                                         else
                                         {
@@ -683,6 +697,11 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_l_strTemplate3 = callaza_l_strTemplate3.Replace(callaza_l_strTemplateEdit + callaza_i_sFdfSign, callaza_l_strSign);
                                     }
                                 }
+                                else if ((callaza_a_eTypVykazu == ReportType.fdf) && (callaza_l_strExtraSign == "Y"))
+                                {
+                                    callaza_l_strTemplate1 = callaza_l_strTemplate1.Replace(callaza_l_strTemplateEdit + callaza_i_sFdfSign, "");
+                                    callaza_l_strTemplate3 = callaza_l_strTemplate3.Replace(callaza_l_strTemplateEdit + callaza_i_sFdfSign, "");
+                                }
                             }
                             else if (callaza_l_strComboDesc == "Y")
                             {
@@ -711,9 +730,14 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     // The output order is part 1, then every page copy in order, then part 3. With
-                    // no matrix rows the list is empty, and part 2 is left out.
+                    // no matrix rows the list is empty; the fdf then gets part 2 itself once, and
+                    // the XML leaves it out.
                     if (callaza_a_eTypVykazu == ReportType.fdf)
                     {
+                        if (callaza_l_arListTemplate2.Count == 0)
+                        {
+                            callaza_l_strTemplate1 = callaza_l_strTemplate1 + callaza_l_strTemplate2;
+                        }
                         for (int callaza_l_i = 0; callaza_l_i < callaza_l_arListTemplate2.Count; callaza_l_i++)
                         {
                             callaza_l_strTemplate1 = callaza_l_strTemplate1 + callaza_l_arListTemplate2[callaza_l_i].ToString();

@@ -626,6 +626,10 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_i_sTemplateString = callaza_i_sTemplateString.Replace(sStartTargetValue + callaza_i_sFdfSign, sign);
                                     }
                                 }
+                                else if ((callaza_a_eTypVykazu == ReportType.pdf) && (sExtraSign == "Y"))
+                                {
+                                    callaza_i_sTemplateString = callaza_i_sTemplateString.Replace(sStartTargetValue + callaza_i_sFdfSign, "");
+                                }
                             }
                             else if (sDispatchedQualificationAuthorityName == "Y")
                             {

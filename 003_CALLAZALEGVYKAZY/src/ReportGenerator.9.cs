@@ -392,7 +392,7 @@ namespace CALLAZA.LEGVYKAZY
 										this.callaza_i_sValue = "";
 									}
 									// In PDF the sign goes into its own field, named as the
-									// placeholder plus the sign suffix. It is taken from the
+									// row placeholder plus the sign suffix. It is taken from the
 									// parsed amount, so it stays correct when numNoSign has
 									// removed the "-".
 									if (callaza_a_eTypVykazu == ReportGenerator.ReportType.pdf && extraSign == "Y")
@@ -410,7 +410,7 @@ namespace CALLAZA.LEGVYKAZY
 										{
 											sign = "";
 										}
-										pageTemplate = pageTemplate.Replace(string.Concat(templateValue, this.callaza_i_sFdfSign), sign);
+										pageTemplate = pageTemplate.Replace(string.Concat(templateValue.Replace("*", rowNumber.PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')), this.callaza_i_sFdfSign), sign);
 									}
 								}
 							}
@@ -729,6 +729,10 @@ namespace CALLAZA.LEGVYKAZY
 									}
 									mainTemplate = mainTemplate.Replace(string.Concat(templateValue, this.callaza_i_sFdfSign), sign);
 								}
+							}
+							else if (callaza_a_eTypVykazu == ReportGenerator.ReportType.pdf && extraSign == "Y")
+							{
+								mainTemplate = mainTemplate.Replace(string.Concat(templateValue, this.callaza_i_sFdfSign), "");
 							}
 						}
 						else if (comboDesc == "Y")

@@ -425,10 +425,9 @@ namespace CALLAZA.LEGVYKAZY
                             }
                             s_TabName = drMap[callaza_i_sColTable].ToString();
                             s_AttrName = drMap[callaza_i_sColAttr].ToString();
-                            // A dsTable naming a table that is absent from the saved file yields a
-                            // null table here and throws. A missing attribute column leaves the
+                            // A table or attribute column missing from the saved file leaves the
                             // form item untouched, whereas an empty value clears it.
-                            if (dsExistFdf.Tables[s_TabName].Columns.Contains(s_AttrName))
+                            if (dsExistFdf.Tables.Contains(s_TabName) && dsExistFdf.Tables[s_TabName].Columns.Contains(s_AttrName))
                             {
                                 // Single fields are always read from the first row of their table.
                                 o_Value = dsExistFdf.Tables[s_TabName].Rows[0][s_AttrName].ToString();
