@@ -92,5 +92,36 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 callaza_i_fixture.Exec(reset);
             }
         }
+
+        // Settings of a CZ company (the menu, no demo check): the EC entry picked in its combo on
+        // the CZ tab (code and description, kept in the form's edit fields) is saved into the CZ
+        // row of @CALLAZA_VNIC.
+        [Fact]
+        public void SettingsCzEcEntryPickedInTheComboIsSaved()
+        {
+            string clc = callaza_i_fixture.Legv.CALLAZA_p_CLCEx;
+            bool czRow = callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@CALLAZA_VNIC\" WHERE \"U_CALLAZA_KRAJ\" = 'CZ'") != "0";
+            callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VCZEC\" WHERE \"Code\" IN ('T01', 'T02')");
+            callaza_i_fixture.Exec("INSERT INTO \"@CALLAZA_VCZEC\" (\"Code\", \"Name\") VALUES ('T01', 'Výroba'), ('T02', 'Obchod')");
+            callaza_i_fixture.Legv.CALLAZA_p_CLCEx = "CZ";
+            try
+            {
+                string output = Run("menu CALLAZA_LV_NastaveniaS\nclick active CALLAZA_FCZ\nset active CALLAZA_CCHEC T02\nclick active 1\n");
+                Assert.False(output.Contains("[message]"), output);
+                DataTable dt = callaza_i_fixture.Query("SELECT \"U_CALLAZA_HEC\", \"U_CALLAZA_HECP\" FROM \"@CALLAZA_VNIC\" WHERE \"U_CALLAZA_KRAJ\" = 'CZ'");
+                Assert.Equal(1, dt.Rows.Count);
+                Assert.Equal(new object[] { "T02", "Obchod" }, dt.Rows[0].ItemArray);
+            }
+            finally
+            {
+                callaza_i_fixture.Legv.CALLAZA_p_CLCEx = clc;
+                callaza_i_fixture.CloseForms();
+                if (!czRow)
+                {
+                    callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VNIC\" WHERE \"U_CALLAZA_KRAJ\" = 'CZ'");
+                }
+                callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VCZEC\" WHERE \"Code\" IN ('T01', 'T02')");
+            }
+        }
     }
 }

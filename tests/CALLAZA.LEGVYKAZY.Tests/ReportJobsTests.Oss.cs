@@ -224,6 +224,25 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.True(((SAPbouiCOM.Matrix)callaza_i_fixture.App.Forms.ActiveForm.Items.Item("CALLAZA_MDOK").Specific).Columns.Item("Col23").Visible);
         }
 
+        // OSS return of a VAT group (CZ): the supporting data offer the company and the group's
+        // company, and open for the company.
+        [Fact]
+        public void CzOssReturnOfAVatGroupOffersBothCompaniesForTheSupportingData()
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPOSS parameters = OssGiveResults("oss2021cz_1", "CZ", "CALLAZA_FDOSSCZ21");
+            parameters.CALLAZA_p_Items["CALLAZA_HSKOSS"].CALLAZA_p_Value = "Y";
+            Give(parameters, "callaza_i_sDatabazaSKUP", "callaza_skupina");
+            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21>("CALLAZA_FDOSSCZ21", parameters);
+
+            string output = Run("click active CALLAZA_BPU\n");
+            Assert.DoesNotContain("[message]", output);
+            SAPbouiCOM.Form data = callaza_i_fixture.App.Forms.ActiveForm;
+            Assert.Equal("CALLAZA_FZOSSPU", data.TypeEx);
+            Assert.Equal(Legv.CALLAZA_p_SboCompany.CompanyDB, ((SAPbouiCOM.ComboBox)data.Items.Item("CALLAZA_CSKDB").Specific).Value);
+            Run("set active CALLAZA_CSKDB callaza_skupina\n");
+            Assert.Equal("callaza_skupina", ((SAPbouiCOM.ComboBox)data.Items.Item("CALLAZA_CSKDB").Specific).Value);
+        }
+
         private static string OssCell(SAPbouiCOM.Matrix matrix, string column, int row)
         {
             return ((SAPbouiCOM.EditText)matrix.Columns.Item(column).Cells.Item(row).Specific).Value;

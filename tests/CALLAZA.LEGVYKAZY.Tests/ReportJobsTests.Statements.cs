@@ -322,6 +322,27 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("ATU12345678", list);
             Assert.DoesNotContain("SK2020123456", list);
         }
+
+        // EU summary statement (CZ, 2025) with no supplies, only goods moved to a call-off stock:
+        // the print clears the empty list's rows too (its map rows come before those of the list
+        // with rows), so no placeholder is left in the FDF.
+        [Fact]
+        public void CzSummaryStatementWithOnlyCallOffStockIsPrinted()
+        {
+            Template("svdph2025cz_1", 4, "CZ", "CALLAZA_FDSVDPHCZ25");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
+            Run("set active CALLAZA_CSAB svdph2025cz_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2025\nclick active CALLAZA_BGZ\n");
+            Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "12345678", "CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2025", "CALLAZA_EDP", "20250220"));
+            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }));
+            Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "AT", "U12345678", "1", "", "1" }));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
+            Assert.Equal(0, form.CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount());
+
+            string fdf = Print("svdph2025cz_1", "click active CALLAZA_BNH\n", "svdph2025cz_1_*.fdf");
+            Assert.Contains("<< /T (B01I) /V (U12345678) >>", fdf);
+            Assert.Contains("<< /T (A01S) /V () >>", fdf);
+            Assert.DoesNotMatch(@"\[[AB]?[0-9]*[A-Z0-9]+\]", fdf);
+        }
         // EU summary statement (CZ, 2020: its own form): the file for the tax office from the
         // 2020 schema, with the rows of both lists.
         [Fact]
@@ -383,6 +404,27 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.DoesNotMatch(@"\[R[0-9]+[A-Z]\]", pages);
             // its document list comes from the template's own procedure, which is not shipped
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_svdph2009sk_1_TlacDoklady.* does not exist", Run("click active CALLAZA_BZD\n"));
+        }
+
+        // EU summary statement (SK, 2009, quarterly): 27 rows fill exactly one page of the print
+        // (27 rows a page), so the pages' FDF holds that one page and no further copy of the page
+        // with its row placeholders left unfilled.
+        [Fact]
+        public void OldSummaryStatementWithAFullPageIsPrintedOnOnePage()
+        {
+            Template("svdph2009sk_1", 4, "SK", "CALLAZA_FDSVDPH9");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
+            Run("set active CALLAZA_CSAB svdph2009sk_1\nset active CALLAZA_CS 1\nset active CALLAZA_CR 2010\nset active CALLAZA_CDV 1\nclick active CALLAZA_BGZ\n");
+            Give(parameters, "callaza_i_dtResultSVDPH", Rows(new[] { "CALLAZA_EIC", "CALLAZA_ECN", "CALLAZA_EZOS", "CALLAZA_EZOR", "Col1", "Col2", "Col3", "Col4" },
+                Enumerable.Range(1, 27).Select(r => new[] { "SK2020000001", "Firma s.r.o.", "1", "2010", "AT", "U" + r, "100", r.ToString() }).ToArray()));
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH9 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPH9>("CALLAZA_FDSVDPH9", parameters);
+            Assert.Equal(27, form.CALLAZA_p_Matrixes["CALLAZA_MS2"].CALLAZA_m_RowsCount());
+
+            Print("svdph2009sk_1", "click active CALLAZA_BNH\n", "svdph2009sk_1_1_*.fdf");
+            string pages = File.ReadAllText(Directory.GetFiles(OutputDir(), "svdph2009sk_1_2_*.fdf").Single());
+            Assert.Contains("<< /T (R27I) /V (U27) >>", pages);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(pages, @"/T \(R01S\)").Cast<System.Text.RegularExpressions.Match>());
+            Assert.DoesNotMatch(@"\[R[0-9]+[A-Z]\]", pages);
         }
         // EU summary statement (CZ, 2010: one list of rows): the file for the tax office from
         // the schema and the print through the FDF templates (40 rows a page).
