@@ -261,15 +261,20 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // and of the goods moved to a call-off stock, with the row on the page of the print).
         private CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 StatementsOpenCz25()
         {
+            return StatementsOpenCz25(new[] { new[] { "SK", "2020123456", "15000.60", "0", "3", "1" }, new[] { "DE", "999999999", "800.00", "3", "1", "2" } },
+                new[] { new[] { "AT", "U12345678", "1", "", "1" } });
+        }
+
+        private CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 StatementsOpenCz25(string[][] supplies, string[][] callOffStock)
+        {
             Template("svdph2025cz_1", 4, "CZ", "CALLAZA_FDSVDPHCZ25");
             CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
             string output = Run("set active CALLAZA_CSAB svdph2025cz_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2025\nclick active CALLAZA_BGZ\n");
             Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_SVDPH_1.* does not exist", output);
             Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "12345678", "CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EUL", "Dlouhá", "CALLAZA_ECUL", "5",
                 "CALLAZA_EPSC", "11000", "CALLAZA_EMES", "Praha", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2025", "CALLAZA_EDP", "20250220"));
-            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" },
-                new[] { "SK", "2020123456", "15000.60", "0", "3", "1" }, new[] { "DE", "999999999", "800.00", "3", "1", "2" }));
-            Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "AT", "U12345678", "1", "", "1" }));
+            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }, supplies));
+            Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, callOffStock));
             return Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
         }
 
@@ -329,13 +334,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void CzSummaryStatementWithOnlyCallOffStockIsPrinted()
         {
-            Template("svdph2025cz_1", 4, "CZ", "CALLAZA_FDSVDPHCZ25");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
-            Run("set active CALLAZA_CSAB svdph2025cz_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2025\nclick active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "12345678", "CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2025", "CALLAZA_EDP", "20250220"));
-            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }));
-            Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "AT", "U12345678", "1", "", "1" }));
-            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 form = StatementsOpenCz25(new string[0][], new[] { new[] { "AT", "U12345678", "1", "", "1" } });
             Assert.Equal(0, form.CALLAZA_p_Matrixes["CALLAZA_MS21"].CALLAZA_m_RowsCount());
 
             string fdf = Print("svdph2025cz_1", "click active CALLAZA_BNH\n", "svdph2025cz_1_*.fdf");
@@ -343,6 +342,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (A01S) /V () >>", fdf);
             Assert.DoesNotMatch(@"\[[AB]?[0-9]*[A-Z0-9]+\]", fdf);
         }
+
         // EU summary statement (CZ, 2020: its own form): the file for the tax office from the
         // 2020 schema, with the rows of both lists.
         [Fact]
@@ -426,6 +426,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(pages, @"/T \(R01S\)").Cast<System.Text.RegularExpressions.Match>());
             Assert.DoesNotMatch(@"\[R[0-9]+[A-Z]\]", pages);
         }
+
         // EU summary statement (CZ, 2010: one list of rows): the file for the tax office from
         // the schema and the print through the FDF templates (40 rows a page).
         [Fact]
@@ -484,13 +485,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Fact]
         public void CzSummaryStatement2025LeavesEuNumbersOutOfTheCheck()
         {
-            Template("svdph2025cz_1", 4, "CZ", "CALLAZA_FDSVDPHCZ25");
-            CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
-            Run("set active CALLAZA_CSAB svdph2025cz_1\nset active CALLAZA_COB M\nset active CALLAZA_CM 01\nset active CALLAZA_CR 2025\nclick active CALLAZA_BGZ\n");
-            Give(parameters, "callaza_i_dtResultSVDPH", Row("CALLAZA_EIC", "12345678", "CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2025", "CALLAZA_EDP", "20250220"));
-            Give(parameters, "callaza_i_dtResultSVDPH2", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5", "Col6" }, new[] { "SK", "2025000111", "1500.00", "0", "1", "1" }));
-            Give(parameters, "callaza_i_dtResultSVDPH22", Rows(new[] { "Col1", "Col2", "Col3", "Col4", "Col5" }, new[] { "EU", "372000041", "1", "372000042", "1" }));
-            Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25>("CALLAZA_FDSVDPHCZ25", parameters);
+            StatementsOpenCz25(new[] { new[] { "SK", "2025000111", "1500.00", "0", "1", "1" } }, new[] { new[] { "EU", "372000041", "1", "372000042", "1" } });
 
             System.Net.HttpListener service = VatService("SK2025000111");
             string output;
