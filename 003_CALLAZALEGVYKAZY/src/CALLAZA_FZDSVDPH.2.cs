@@ -30,7 +30,6 @@ namespace CALLAZA.LEGVYKAZY
 		string callaza_i_sDatumDo = "";
 		string callaza_i_sSQLDateFrom = "";
 		string callaza_i_sSQLDateTo = "";
-		int callaza_i_iForm392Count = 1;
 		bool callaza_i_bSkupinovaDPH;
 		string callaza_i_sDatabazaSKUP = "";
 		int callaza_i_iPane = 1;
@@ -841,7 +840,6 @@ namespace CALLAZA.LEGVYKAZY
 				// Menu 1540 opens a new journal entry form, which is then the active form.
 				this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.ActivateMenuItem("1540");
 				SAPbouiCOM.Form oFormJe = this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.ActiveForm;
-				callaza_i_iForm392Count++;
 
 				// Find mode must be set before the number is entered. Item "1" then runs the
 				// search instead of adding an entry.

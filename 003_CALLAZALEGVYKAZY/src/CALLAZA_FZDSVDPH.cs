@@ -38,8 +38,6 @@ namespace CALLAZA.LEGVYKAZY
         private string callaza_i_sSQLDateFrom = "";
         private string callaza_i_sSQLDateTo = "";
 
-        private int callaza_i_iForm392Count = 1;
-
         private string callaza_i_sDatabazaSKUP = "";
 
         private int callaza_i_iPane = 1;
@@ -954,7 +952,6 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.ActivateMenuItem("1540");
                 // The journal window just opened by the menu is the active form.
                 Form callaza_l_sbofrmNewJE = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.ActiveForm;
-                callaza_i_iForm392Count += 1;
 
                 //Nastavenie modu
                 callaza_l_sbofrmNewJE.Mode = BoFormMode.fm_FIND_MODE;
