@@ -460,11 +460,11 @@ namespace CALLAZA.QUAMEZO
 					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
 					foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 					{
-						CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsA = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_htTemp["CLASS"];
+						CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsAddSegm = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_htTemp["CLASS"];
 						if ((bool)callaza_htTemp["MAIN"] == false)
 						{
-							callaza_clsA.CALLAZA_p_AddOnActive = false;
-							callaza_clsA.CALLAZA_m_DeleteMenu();
+							callaza_clsAddSegm.CALLAZA_p_AddOnActive = false;
+							callaza_clsAddSegm.CALLAZA_m_DeleteMenu();
 						}
 					}
 					callaza_i_clsAddOn.CALLAZA_m_DeleteMenu();
@@ -784,12 +784,12 @@ namespace CALLAZA.QUAMEZO
 			if (CALLAZA_p_MainAddOn.CALLAZA_p_Segments.Count > 0)
 			{
 				bool callaza_bEnabled = true;
-				int callaza_iTemp = 0;
+				int callaza_iSegmentIndex = 0;
 				CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsAddSegm;
 				foreach (KeyValuePair<string, List<CALLAZA_Segment>> callaza_kvpSegm in CALLAZA_p_MainAddOn.CALLAZA_p_Segments)
 				{
 					callaza_bEnabled = true;
-					callaza_iTemp++;
+					callaza_iSegmentIndex++;
 					// Only the first CALLAZA_Segment in each list is used to represent the segment.
 					callaza_clsAddSegm = callaza_kvpSegm.Value[0].CALLAZA_p_Class;
 					callaza_dsCompany = null;
@@ -940,16 +940,16 @@ namespace CALLAZA.QUAMEZO
 							// active and has modules.
 							if (callaza_clsAddSegm.CALLAZA_p_Moduls.Count > 0)
 							{
-								this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
+								this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboItem.Enabled = true;
 							}
 							else
 							{
-								this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
+								this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
 							}
 						}
 						else
 						{
-							this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
+							this.CALLAZA_p_Items["CALLAZA_BS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
 						}
 					}
 					else if (callaza_i_sMode == "U")
@@ -970,23 +970,23 @@ namespace CALLAZA.QUAMEZO
 							callaza_sActX = (callaza_sAKT == "Y" ? "Y" : "N");
 						}
 					}
-					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iTemp + "N", callaza_sAName);
-					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iTemp + "V2", callaza_sAVer);
-					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iTemp + "A", callaza_sAText);
-					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iTemp + "O", callaza_sAOText);
+					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iSegmentIndex + "N", callaza_sAName);
+					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iSegmentIndex + "V2", callaza_sAVer);
+					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iSegmentIndex + "A", callaza_sAText);
+					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iSegmentIndex + "O", callaza_sAOText);
 					// The checkbox is enabled only when some action is possible. Rows with "-"
 					// stay disabled, which keeps them out of both the count and the run.
 					if (callaza_i_sMode != "M")
 					{
-						this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
+						this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
 						if (callaza_sAction != "-")
 						{
-							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = true;
+							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboItem.Enabled = true;
 						}
 					}
 					if ((callaza_bExist == true) || (callaza_bExist2007 == true))
 					{
-						CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iTemp + "V1", callaza_sAVEREX);
+						CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ES" + callaza_iSegmentIndex + "V1", callaza_sAVEREX);
 						callaza_alR.Add(callaza_sAVEREX);
 						callaza_alR.Add(callaza_sCompFVX);
 						callaza_alR.Add(callaza_sSPFVX);
@@ -1110,7 +1110,7 @@ namespace CALLAZA.QUAMEZO
 						}
 					}
 					Hashtable callaza_htR = new Hashtable();
-					callaza_htR.Add("INDEX", callaza_iTemp.ToString());
+					callaza_htR.Add("INDEX", callaza_iSegmentIndex.ToString());
 					callaza_htR.Add("MAIN", false);
 					// PK stays empty when there is no row in the segment table. An empty PK makes
 					// CALLAZA_m_WriteResultToCompany insert a new row.
@@ -1171,8 +1171,8 @@ namespace CALLAZA.QUAMEZO
 						callaza_sAct = "-";
 						if (callaza_i_sMode != "M")
 						{
-							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboItem.Enabled = false;
-							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iTemp + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
+							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboItem.Enabled = false;
+							this.CALLAZA_p_Items["CALLAZA_OS" + callaza_iSegmentIndex + "A"].CALLAZA_p_SboCheckBox.Caption = callaza_sAct;
 						}
 					}
 				}
@@ -1302,7 +1302,7 @@ namespace CALLAZA.QUAMEZO
 					if (this.CALLAZA_m_CreateLog(callaza_i_sLogFile == "") == true)
 					{
 						callaza_bSendUpgradeMail = true;
-						CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsA = null;
+						CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsAddSegm = null;
 						string callaza_sMessage = "";
 						foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 						{
@@ -1328,7 +1328,7 @@ namespace CALLAZA.QUAMEZO
 								callaza_bCheck10 = true;
 								callaza_bCheckCod1 = true;
 								callaza_bStart = true;
-								callaza_clsA = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_htTemp["CLASS"];
+								callaza_clsAddSegm = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_htTemp["CLASS"];
 								callaza_i_sMessageIdent = callaza_htTemp["ANAM"].ToString() + " :: ";
 								this.CALLAZA_m_ProgressMessage(callaza_i_sMessageIdent);
 								if (callaza_htTemp["BEFORESQL"].ToString() != "")
@@ -1341,7 +1341,7 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheck0 = this.CALLAZA_m_BeforeSQLActions(callaza_clsA, callaza_htTemp);
+									callaza_bCheck0 = this.CALLAZA_m_BeforeSQLActions(callaza_clsAddSegm, callaza_htTemp);
 								}
 								if (callaza_bCheck0 == true && (bool)callaza_htTemp["COMPANY_OK"] == false)
 								{
@@ -1350,7 +1350,7 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheck1 = this.CALLAZA_m_GenerateStructureDB(callaza_clsA, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
+									callaza_bCheck1 = this.CALLAZA_m_GenerateStructureDB(callaza_clsAddSegm, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_htTemp["SP_FV"].ToString() != String.Empty)
 								{
@@ -1361,7 +1361,7 @@ namespace CALLAZA.QUAMEZO
 										callaza_bStart = ((callaza_iStart == 0) ? true : false);
 										callaza_iStart = callaza_iStart + 1;
 										callaza_htTemp["START"] = callaza_bStart;
-										callaza_bCheck2 = this.CALLAZA_m_GenerateStoredProcedures(callaza_clsA, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
+										callaza_bCheck2 = this.CALLAZA_m_GenerateStoredProcedures(callaza_clsAddSegm, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
 									}
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_htTemp["OB_FV"].ToString() != String.Empty)
@@ -1373,7 +1373,7 @@ namespace CALLAZA.QUAMEZO
 										callaza_bStart = ((callaza_iStart == 0) ? true : false);
 										callaza_iStart = callaza_iStart + 1;
 										callaza_htTemp["START"] = callaza_bStart;
-										callaza_bCheck3 = this.CALLAZA_m_GenerateObjects(callaza_clsA, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
+										callaza_bCheck3 = this.CALLAZA_m_GenerateObjects(callaza_clsAddSegm, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
 									}
 								}
 								// Batch actions run on every pass. They do nothing and succeed
@@ -1385,7 +1385,7 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheck4 = this.CALLAZA_m_BatchActions(callaza_clsA, callaza_htTemp);
+									callaza_bCheck4 = this.CALLAZA_m_BatchActions(callaza_clsAddSegm, callaza_htTemp);
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_htTemp["CL_FV"].ToString() != String.Empty)
 								{
@@ -1396,7 +1396,7 @@ namespace CALLAZA.QUAMEZO
 										callaza_bStart = ((callaza_iStart == 0) ? true : false);
 										callaza_iStart = callaza_iStart + 1;
 										callaza_htTemp["START"] = callaza_bStart;
-										callaza_bCheck5 = this.CALLAZA_m_ImportCodeList(callaza_clsA, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
+										callaza_bCheck5 = this.CALLAZA_m_ImportCodeList(callaza_clsAddSegm, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
 									}
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_bCheck5 == true && callaza_htTemp["UP_FV"].ToString() != String.Empty)
@@ -1410,7 +1410,7 @@ namespace CALLAZA.QUAMEZO
 										// The permissions step has its check set to true before it
 										// runs, so when the step is skipped the later steps still
 										// run. Its result decides whether they go ahead.
-										callaza_bCheck9 = this.CALLAZA_m_GenerateUserPermissionTree(callaza_clsA, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
+										callaza_bCheck9 = this.CALLAZA_m_GenerateUserPermissionTree(callaza_clsAddSegm, callaza_htTemp, callaza_iMaxCounter, ref callaza_iIncrementCount);
 									}
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_bCheck5 == true && callaza_bCheck9 == true)
@@ -1420,7 +1420,7 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheck6 = this.CALLAZA_m_AfterActions(callaza_clsA, callaza_htTemp);
+									callaza_bCheck6 = this.CALLAZA_m_AfterActions(callaza_clsAddSegm, callaza_htTemp);
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_bCheck5 == true && callaza_bCheck9 == true && callaza_bCheck6 == true)
 								{
@@ -1429,7 +1429,7 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheck7 = this.CALLAZA_m_SetModuls(callaza_clsA, callaza_htTemp);
+									callaza_bCheck7 = this.CALLAZA_m_SetModuls(callaza_clsAddSegm, callaza_htTemp);
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_bCheck5 == true && callaza_bCheck9 == true && callaza_bCheck6 == true && callaza_bCheck7 == true)
 								{
@@ -1438,7 +1438,7 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheck10 = this.CALLAZA_m_SetRpts(callaza_clsA, callaza_htTemp);
+									callaza_bCheck10 = this.CALLAZA_m_SetRpts(callaza_clsAddSegm, callaza_htTemp);
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_bCheck5 == true && callaza_bCheck9 == true && callaza_bCheck6 == true && callaza_bCheck7 == true && callaza_bCheck10 == true)
 								{
@@ -1447,15 +1447,15 @@ namespace CALLAZA.QUAMEZO
 									callaza_bStart = ((callaza_iStart == 0) ? true : false);
 									callaza_iStart = callaza_iStart + 1;
 									callaza_htTemp["START"] = callaza_bStart;
-									callaza_bCheckCod1 = this.CALLAZA_m_SetRptSAPMenus(callaza_clsA, callaza_htTemp);
+									callaza_bCheckCod1 = this.CALLAZA_m_SetRptSAPMenus(callaza_clsAddSegm, callaza_htTemp);
 								}
 								if (callaza_bCheck0 == true && callaza_bCheck1 == true && callaza_bCheck2 == true && callaza_bCheck3 == true && callaza_bCheck4 == true && callaza_bCheck5 == true && callaza_bCheck9 == true && callaza_bCheck6 == true && callaza_bCheck7 == true && callaza_bCheck10 == true && callaza_bCheckCod1 == true)
 								{
 									// The version row is written only after every step has
 									// succeeded. One failed entry is enough to stop the upgrade
 									// mail and the final "all current" update.
-									callaza_bSendUpgradeMail &= this.CALLAZA_m_WriteResultToCompany(callaza_clsA, callaza_htTemp);
-									CALLAZA_p_Bussiness.m_PrepareUpgradeMail((bool)callaza_htTemp["MAIN"], ref callaza_clsA, ref callaza_sMessage);
+									callaza_bSendUpgradeMail &= this.CALLAZA_m_WriteResultToCompany(callaza_clsAddSegm, callaza_htTemp);
+									CALLAZA_p_Bussiness.m_PrepareUpgradeMail((bool)callaza_htTemp["MAIN"], ref callaza_clsAddSegm, ref callaza_sMessage);
 								}
 								else
 								{
@@ -1483,12 +1483,12 @@ namespace CALLAZA.QUAMEZO
 								CALLAZA_p_Bussiness.m_SendUpgradeMail(callaza_sMessage);
 							}
 							// After a run with no failures, every entry is marked current so a
-							// second run does nothing. callaza_bAS becomes true only if the main
-							// add-on and every segment are current. callaza_bAK stays true while the
-							// main add-on is out of date or a previously active segment is still
-							// out of date.
-							bool callaza_bAS = false;
-							bool callaza_bAK = true;
+							// second run does nothing. callaza_bAllSegmentsUpgraded becomes true
+							// only if the main add-on and every segment are current.
+							// callaza_bUpgradeNotCompleted stays true while the main add-on is out
+							// of date or a previously active segment is still out of date.
+							bool callaza_bAllSegmentsUpgraded = false;
+							bool callaza_bUpgradeNotCompleted = true;
 							foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 							{
 								callaza_htTemp["START"] = false;
@@ -1498,18 +1498,18 @@ namespace CALLAZA.QUAMEZO
 								callaza_htTemp["CL_OK"] = true;
 								callaza_htTemp["UP_OK"] = true;
 								callaza_htTemp["TDB_OK"] = true;
-								callaza_clsA = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_htTemp["CLASS"];
+								callaza_clsAddSegm = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_htTemp["CLASS"];
 								if ((bool)callaza_htTemp["MAIN"] == true)
 								{
-									callaza_bAS = callaza_clsA.CALLAZA_p_AddOnAllOK;
-									callaza_bAK = callaza_clsA.CALLAZA_p_AddOnAllOK == false ? true : false;
+									callaza_bAllSegmentsUpgraded = callaza_clsAddSegm.CALLAZA_p_AddOnAllOK;
+									callaza_bUpgradeNotCompleted = callaza_clsAddSegm.CALLAZA_p_AddOnAllOK == false ? true : false;
 									this.CALLAZA_p_Items["CALLAZA_EAD1"].CALLAZA_p_ValueConverted = callaza_htTemp["AVER"].ToString();
 									callaza_htTemp["AVEREX"] = callaza_htTemp["AVER"];
 								}
 								else
 								{
-									callaza_bAS &= callaza_clsA.CALLAZA_p_AddOnAllOK;
-									callaza_bAK |= (callaza_clsA.CALLAZA_p_AddOnWasActive == true && callaza_clsA.CALLAZA_p_AddOnAllOK == false) ? true : false;
+									callaza_bAllSegmentsUpgraded &= callaza_clsAddSegm.CALLAZA_p_AddOnAllOK;
+									callaza_bUpgradeNotCompleted |= (callaza_clsAddSegm.CALLAZA_p_AddOnWasActive == true && callaza_clsAddSegm.CALLAZA_p_AddOnAllOK == false) ? true : false;
 									if (callaza_htTemp["ACTION"].ToString() != "-")
 									{
 										callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
@@ -1525,8 +1525,8 @@ namespace CALLAZA.QUAMEZO
 									}
 								}
 							}
-							CALLAZA_p_MainAddOn.CALLAZA_p_AllSegmentsUpgraded = callaza_bAS;
-							CALLAZA_p_MainAddOn.CALLAZA_p_UpgradeNotCompleted = callaza_bAK;
+							CALLAZA_p_MainAddOn.CALLAZA_p_AllSegmentsUpgraded = callaza_bAllSegmentsUpgraded;
+							CALLAZA_p_MainAddOn.CALLAZA_p_UpgradeNotCompleted = callaza_bUpgradeNotCompleted;
 							callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_AktualizaciaFirmy_01");
 							CALLAZA_UpgradeLog.CALLAZA_m_WriteLog(callaza_i_swLog, CALLAZA_p_AddOn, "\r\n" + callaza_i_sErrMsg);
 							CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
@@ -2378,19 +2378,19 @@ namespace CALLAZA.QUAMEZO
 					callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_SetModuls_01");
 					this.CALLAZA_m_ProgressMessage(callaza_i_sMessageIdent + callaza_i_sErrMsg);
 					callaza_bR = false;
-					ArrayList callaza_ctUDF1 = new ArrayList();
+					ArrayList callaza_ctData = new ArrayList();
 					string[] callaza_sKeyParts, callaza_sValueParts1, callaza_sValueParts2;
 					foreach (DictionaryEntry callaza_de in callaza_a_clsAddSegm.CALLAZA_p_SubModuls)
 					{
 						callaza_sKeyParts = callaza_de.Key.ToString().Split(';');
 						callaza_sValueParts1 = callaza_a_clsAddSegm.CALLAZA_p_Moduls[callaza_sKeyParts[0]].ToString().Split(';');
 						callaza_sValueParts2 = callaza_de.Value.ToString().Split(';');
-						callaza_ctUDF1.Clear();
-						callaza_ctUDF1.Add(callaza_sKeyParts[0]);
-						callaza_ctUDF1.Add(callaza_sKeyParts[1]);
-						callaza_ctUDF1.Add(callaza_sValueParts1[2]);
-						callaza_ctUDF1.Add(callaza_sValueParts2[2]);
-						callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_SetModuls(callaza_ctUDF1);
+						callaza_ctData.Clear();
+						callaza_ctData.Add(callaza_sKeyParts[0]);
+						callaza_ctData.Add(callaza_sKeyParts[1]);
+						callaza_ctData.Add(callaza_sValueParts1[2]);
+						callaza_ctData.Add(callaza_sValueParts2[2]);
+						callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_SetModuls(callaza_ctData);
 					}
 					CALLAZA_UpgradeLog.CALLAZA_m_AlignMessage(callaza_i_swLog, callaza_i_clsAddOn, callaza_i_iProcessMessageWidth, "SetModuls" + callaza_i_sDistance + callaza_i_sGenOK, callaza_i_sDistance);
 					callaza_bR = true;
@@ -2422,8 +2422,8 @@ namespace CALLAZA.QUAMEZO
 					string callaza_sK;
 					string[] callaza_sPs;
 					ArrayList callaza_ctR = new ArrayList();
-					bool callaza_b1 = true;
-					bool callaza_b2;
+					bool callaza_bAllOK = true;
+					bool callaza_bOK;
 					foreach (DictionaryEntry callaza_de in callaza_a_clsAddSegm.CALLAZA_p_Rpts)
 					{
 						callaza_sK = callaza_de.Key.ToString();
@@ -2438,8 +2438,8 @@ namespace CALLAZA.QUAMEZO
 						callaza_ctD.Add(callaza_sPs[2]);
 						callaza_ctD.Add(callaza_sPs[3]);
 						callaza_ctD.Add(callaza_sPs[4]);
-						callaza_b2 = callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_SetRpts(callaza_ctD, out callaza_ctR);
-						callaza_b1 = callaza_b1 && callaza_b2;
+						callaza_bOK = callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_SetRpts(callaza_ctD, out callaza_ctR);
+						callaza_bAllOK = callaza_bAllOK && callaza_bOK;
 						foreach (string callaza_sR in callaza_ctR)
 						{
 							// Result lines ending in "...T" are logged as successes and all other
@@ -2455,7 +2455,7 @@ namespace CALLAZA.QUAMEZO
 							}
 						}
 					}
-					callaza_bR = callaza_b1;
+					callaza_bR = callaza_bAllOK;
 				}
 			}
 			catch (Exception ex)
@@ -2482,8 +2482,8 @@ namespace CALLAZA.QUAMEZO
 					string callaza_sK;
 					string[] callaza_sPs;
 					ArrayList callaza_ctR = new ArrayList();
-					bool callaza_b1 = true;
-					bool callaza_b2;
+					bool callaza_bAllOK = true;
+					bool callaza_bOK;
 					foreach (DictionaryEntry callaza_de in callaza_a_clsAddSegm.CALLAZA_p_RptSAPMenus)
 					{
 						callaza_sK = callaza_de.Key.ToString();
@@ -2497,8 +2497,8 @@ namespace CALLAZA.QUAMEZO
 						callaza_ctD.Add(callaza_sPs[4]);
 						callaza_ctD.Add(callaza_sPs[5]);
 						callaza_ctD.Add(callaza_sPs[6]);
-						callaza_b2 = callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_SetRptSAPMenus(callaza_ctD, out callaza_ctR);
-						callaza_b1 = callaza_b1 && callaza_b2;
+						callaza_bOK = callaza_a_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_SetRptSAPMenus(callaza_ctD, out callaza_ctR);
+						callaza_bAllOK = callaza_bAllOK && callaza_bOK;
 						foreach (string callaza_sR in callaza_ctR)
 						{
 							if (callaza_sR.IndexOf("...T") > -1)
@@ -2511,7 +2511,7 @@ namespace CALLAZA.QUAMEZO
 							}
 						}
 					}
-					callaza_bR = callaza_b1;
+					callaza_bR = callaza_bAllOK;
 				}
 			}
 			catch (Exception ex)
@@ -2706,28 +2706,28 @@ namespace CALLAZA.QUAMEZO
 		{
 			try
 			{
-				bool callaza_b = true;
+				bool callaza_bAllOK = true;
 				string callaza_sItemIndex = "";
 				this.CALLAZA_p_SboCompany.StartTransaction();
 				foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 				{
-					// callaza_b is checked after every segment, including unchecked ones. Because it
-					// only changes when a checked segment fails, unchecked ones never stop the
-					// loop.
+					// callaza_bAllOK is checked after every segment, including unchecked ones.
+					// Because it only changes when a checked segment fails, unchecked ones never
+					// stop the loop.
 					if ((bool)callaza_htTemp["MAIN"] == false && callaza_htTemp["ACTION"].ToString() != "-")
 					{
 						callaza_sItemIndex = callaza_htTemp["INDEX"].ToString();
 						if (this.CALLAZA_p_Items["CALLAZA_OS" + callaza_sItemIndex + "A"].CALLAZA_p_SboCheckBox.Checked == true)
 						{
-							callaza_b = callaza_b & this.CALLAZA_m_WriteActivationToCompany(callaza_htTemp);
+							callaza_bAllOK = callaza_bAllOK & this.CALLAZA_m_WriteActivationToCompany(callaza_htTemp);
 						}
-						if (callaza_b == false)
+						if (callaza_bAllOK == false)
 						{
 							break;
 						}
 					}
 				}
-				if (callaza_b == true)
+				if (callaza_bAllOK == true)
 				{
 					this.CALLAZA_p_SboCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);
 					this.CALLAZA_m_ModeOk();
@@ -2754,35 +2754,35 @@ namespace CALLAZA.QUAMEZO
 			{
 				this.CALLAZA_p_AdditiveValues.Clear();
 				this.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("S_CALLAZA_SGACT", callaza_a_htTemp["TABLE"].ToString(), "U_CALLAZA_SGACT", callaza_a_htTemp["AKT"].ToString());
-				CALLAZA_RecordResult callaza_clr = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_a_htTemp["TABLE"].ToString(), callaza_a_htTemp["PK"].ToString(), null, this.CALLAZA_p_AdditiveValues);
-				callaza_bR = !callaza_clr.CALLAZA_p_IsError;
+				CALLAZA_RecordResult callaza_clsResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_a_htTemp["TABLE"].ToString(), callaza_a_htTemp["PK"].ToString(), null, this.CALLAZA_p_AdditiveValues);
+				callaza_bR = !callaza_clsResult.CALLAZA_p_IsError;
 				if (callaza_bR == true)
 				{
-					CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_cla = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_htTemp["CLASS"];
-					callaza_cla.CALLAZA_p_AddOnActive = (callaza_a_htTemp["AKT"].ToString() == "Y") ? true : false;
+					CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsAddSegm = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_htTemp["CLASS"];
+					callaza_clsAddSegm.CALLAZA_p_AddOnActive = (callaza_a_htTemp["AKT"].ToString() == "Y") ? true : false;
 					// When a SPECIFIC segment is deactivated, its "was active" state is cleared so
 					// it is no longer shown or handled as a segment that was active before.
 					if (callaza_a_htTemp["SPECIFIC"].ToString() == "Y" && callaza_a_htTemp["AKT"].ToString() == "N")
 					{
-						callaza_cla.CALLAZA_p_AddOnWasActive = callaza_cla.CALLAZA_p_AddOnActive;
+						callaza_clsAddSegm.CALLAZA_p_AddOnWasActive = callaza_clsAddSegm.CALLAZA_p_AddOnActive;
 					}
-					callaza_cla.CALLAZA_m_RefreshMenu();
-					if (callaza_cla.CALLAZA_p_AddOnActive == true)
+					callaza_clsAddSegm.CALLAZA_m_RefreshMenu();
+					if (callaza_clsAddSegm.CALLAZA_p_AddOnActive == true)
 					{
 						// On activation the segment's form is created and its events are
 						// registered. On deactivation the events are unregistered so its handlers
 						// stop running at once.
-						callaza_cla.CALLAZA_m_CreateForm("CALLAZA_SAPFORM", this);
-						callaza_cla.CALLAZA_m_RegistryEvents(callaza_cla.CALLAZA_p_RegisteredAppEvent, callaza_cla.CALLAZA_p_RegisteredMenuEvent, callaza_cla.CALLAZA_p_RegisteredItemEvent, callaza_cla.CALLAZA_p_RegisteredFormDataEvent, callaza_cla.CALLAZA_p_RegisteredRightClickEvent);
+						callaza_clsAddSegm.CALLAZA_m_CreateForm("CALLAZA_SAPFORM", this);
+						callaza_clsAddSegm.CALLAZA_m_RegistryEvents(callaza_clsAddSegm.CALLAZA_p_RegisteredAppEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredMenuEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredItemEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredFormDataEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredRightClickEvent);
 					}
 					else
 					{
-						callaza_cla.CALLAZA_m_UnRegistryEvents(callaza_cla.CALLAZA_p_RegisteredAppEvent, callaza_cla.CALLAZA_p_RegisteredMenuEvent, callaza_cla.CALLAZA_p_RegisteredItemEvent, callaza_cla.CALLAZA_p_RegisteredFormDataEvent, callaza_cla.CALLAZA_p_RegisteredRightClickEvent);
+						callaza_clsAddSegm.CALLAZA_m_UnRegistryEvents(callaza_clsAddSegm.CALLAZA_p_RegisteredAppEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredMenuEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredItemEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredFormDataEvent, callaza_clsAddSegm.CALLAZA_p_RegisteredRightClickEvent);
 					}
 				}
 				else
 				{
-					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clr.CALLAZA_p_ErrorDescription, 1, "", "", "");
+					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
 				}
 			}
 			catch (Exception ex)
@@ -2803,20 +2803,20 @@ namespace CALLAZA.QUAMEZO
 		{
 			try
 			{
-				bool callaza_b = true;
+				bool callaza_bAllOK = true;
 				this.CALLAZA_p_SboCompany.StartTransaction();
 				foreach (Hashtable callaza_htTemp in callaza_i_alWork)
 				{
 					if ((bool)callaza_htTemp["MAIN"] == false && callaza_htTemp["MODULES"] != null)
 					{
-						callaza_b = callaza_b & this.CALLAZA_m_ModulActivationToCompany(callaza_htTemp);
-						if (callaza_b == false)
+						callaza_bAllOK = callaza_bAllOK & this.CALLAZA_m_ModulActivationToCompany(callaza_htTemp);
+						if (callaza_bAllOK == false)
 						{
 							break;
 						}
 					}
 				}
-				if (callaza_b == true)
+				if (callaza_bAllOK == true)
 				{
 					this.CALLAZA_p_SboCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);
 					this.CALLAZA_m_ModeOk();
@@ -2841,7 +2841,7 @@ namespace CALLAZA.QUAMEZO
 			bool callaza_bR = false;
 			try
 			{
-				CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_cla = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_htTemp["CLASS"];
+				CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_clsAddSegm = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_htTemp["CLASS"];
 				ArrayList callaza_ctRows = new ArrayList();
 				string callaza_sCat, callaza_sCode;
 				string[] callaza_sRow;
@@ -2856,10 +2856,10 @@ namespace CALLAZA.QUAMEZO
 					callaza_ctRows.Add(callaza_sCat);
 					callaza_ctRows.Add(callaza_sCode);
 					callaza_ctRows.Add(callaza_sRow[2]);
-					callaza_cla.CALLAZA_p_Bussiness.CALLAZA_m_ActiveModuls(callaza_ctRows);
+					callaza_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ActiveModuls(callaza_ctRows);
 				}
 				callaza_bR = true;
-				callaza_cla.CALLAZA_m_RefreshMenu();
+				callaza_clsAddSegm.CALLAZA_m_RefreshMenu();
 			}
 			catch (Exception ex)
 			{
