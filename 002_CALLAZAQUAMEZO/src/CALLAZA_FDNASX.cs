@@ -228,7 +228,7 @@ namespace CALLAZA.QUAMEZO
             try
             {
                 CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
-                string sXXX = "";
+                string sAddOnCode = "";
                 CALLAZA.Base.AddOn.CALLAZA_AddOn clsAddOn;
                 bool bOBU = false;
                 // OBU options stay visible only if at least one segment's first add-on, with code
@@ -239,8 +239,8 @@ namespace CALLAZA.QUAMEZO
                     foreach (KeyValuePair<string, List<CALLAZA.Base.MainAddOn.CALLAZA_Segment>> kp in CALLAZA_p_AddOn.CALLAZA_p_MainAddOn.CALLAZA_p_Segments)
                     {
                         clsAddOn = kp.Value[0].CALLAZA_p_Class;
-                        sXXX = clsAddOn.CALLAZA_p_AddOnCode;
-                        if ((sXXX == "LV" && oModul.GetByKey("CALLAZA_VMODUL")) || (sXXX == "KB" && oModul.GetByKey("WELRILIO_BMODUL")))
+                        sAddOnCode = clsAddOn.CALLAZA_p_AddOnCode;
+                        if ((sAddOnCode == "LV" && oModul.GetByKey("CALLAZA_VMODUL")) || (sAddOnCode == "KB" && oModul.GetByKey("WELRILIO_BMODUL")))
                         {
                             bOBU = bOBU || clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("OBU");
                         }
@@ -263,14 +263,14 @@ namespace CALLAZA.QUAMEZO
 
                 if (CALLAZA_p_FormDataSupply.CALLAZA_p_RecordCount == 0)
                 {
-                    string s = "";
+                    string sPrimaryKey = "";
                     // Stores the new record's key in the primary key item so that later updates
                     // and the delete on close target this record. On error the key is left unset
                     // and only the message is shown.
-                    CALLAZA_RecordResult clsRR = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, out s);
+                    CALLAZA_RecordResult clsRR = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, out sPrimaryKey);
                     if (!clsRR.CALLAZA_p_IsError)
                     {
-                        CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = s;
+                        CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = sPrimaryKey;
                     }
                     else
                     {
