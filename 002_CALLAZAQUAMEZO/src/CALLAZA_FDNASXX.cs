@@ -14,7 +14,7 @@ namespace CALLAZA.QUAMEZO
     {
         // Fields of this class (callaza_i_clsAddOn with this add-on's type).
         private CALLAZA_AddOn callaza_i_clsAddOn;
-        private bool callaza_i_bLoad, _bUserEdited, _bUserOK;
+        private bool callaza_i_bLoad, callaza_i_bUserEdited, callaza_i_bUserOK;
         private string callaza_i_sNewUser, callaza_i_sSelectNastavenia, callaza_i_sSelectAlterPassword, callaza_i_sSelectVV_Logins, callaza_i_sSelectVV_LoginsSAP10;
 
         #region Constructors...
@@ -121,7 +121,7 @@ namespace CALLAZA.QUAMEZO
                         CALLAZA_m_HandleItems();
                         break;
                     case "1":
-                        if (_bUserEdited && !_bUserOK)
+                        if (callaza_i_bUserEdited && !callaza_i_bUserOK)
                         {
                             CALLAZA_m_ModeUpdate();
                         }
@@ -645,28 +645,28 @@ namespace CALLAZA.QUAMEZO
             {
                 if (CALLAZA_m_ValidateRptuser())
                 {
-                    string callaza_l_cs;
+                    string callaza_l_sConnectionString;
 
-                    string callaza_l_server = this.CALLAZA_p_SboCompany.Server;
-                    string callaza_l_ts = "";
-                    int callaza_l_indexT = callaza_l_server.IndexOf('@');
-                    if (callaza_l_indexT > -1)
+                    string callaza_l_sServer = this.CALLAZA_p_SboCompany.Server;
+                    string callaza_l_sTenant = "";
+                    int callaza_l_iTenantSeparator = callaza_l_sServer.IndexOf('@');
+                    if (callaza_l_iTenantSeparator > -1)
                     {
-                        callaza_l_ts = callaza_l_server.Substring(0, callaza_l_indexT);
-                        callaza_l_server = callaza_l_server.Substring(callaza_l_indexT + 1);
+                        callaza_l_sTenant = callaza_l_sServer.Substring(0, callaza_l_iTenantSeparator);
+                        callaza_l_sServer = callaza_l_sServer.Substring(callaza_l_iTenantSeparator + 1);
                     }
 
-                    if (callaza_l_ts != "")
+                    if (callaza_l_sTenant != "")
                     {
                         //requested tenant - multitenant...
                         if (Environment.Is64BitProcess)
                         {
-                            callaza_l_cs =
+                            callaza_l_sConnectionString =
                                 "DRIVER={HDBODBC};UID=callaza_parameter(UID);PWD=callaza_parameter(PWD);SERVERNODE=callaza_parameter(SERVERNODE);DATABASE=callaza_parameter(DB);DATABASENAME=callaza_parameter(TENANTDB)";
                         }
                         else
                         {
-                            callaza_l_cs =
+                            callaza_l_sConnectionString =
                                 "DRIVER={HDBODBC32};UID=callaza_parameter(UID);PWD=callaza_parameter(PWD);SERVERNODE=callaza_parameter(SERVERNODE);DATABASE=callaza_parameter(DB);DATABASENAME=callaza_parameter(TENANTDB)";
                         }
                     }
@@ -675,23 +675,23 @@ namespace CALLAZA.QUAMEZO
                         //no tenant - non multitenant...
                         if (Environment.Is64BitProcess)
                         {
-                            callaza_l_cs =
+                            callaza_l_sConnectionString =
                                 "DRIVER={HDBODBC};UID=callaza_parameter(UID);PWD=callaza_parameter(PWD);SERVERNODE=callaza_parameter(SERVERNODE);DATABASE=callaza_parameter(DB)";
                         }
                         else
                         {
-                            callaza_l_cs =
+                            callaza_l_sConnectionString =
                                 "DRIVER={HDBODBC32};UID=callaza_parameter(UID);PWD=callaza_parameter(PWD);SERVERNODE=callaza_parameter(SERVERNODE);DATABASE=callaza_parameter(DB)";
                         }
                     }
 
-                    callaza_l_cs = callaza_l_cs.Replace("callaza_parameter(UID)", this.CALLAZA_p_Items.Item("CALLAZA_ERPTN").CALLAZA_p_ValueConverted);
-                    callaza_l_cs = callaza_l_cs.Replace("callaza_parameter(PWD)", this.CALLAZA_p_Items.Item("CALLAZA_ERPTP").CALLAZA_p_ValueConverted);
-                    callaza_l_cs = callaza_l_cs.Replace("callaza_parameter(SERVERNODE)", callaza_l_server);
-                    callaza_l_cs = callaza_l_cs.Replace("callaza_parameter(TENANTDB)", callaza_l_ts);
-                    callaza_l_cs = callaza_l_cs.Replace("callaza_parameter(DB)", this.CALLAZA_p_SboCompany.CompanyDB);
+                    callaza_l_sConnectionString = callaza_l_sConnectionString.Replace("callaza_parameter(UID)", this.CALLAZA_p_Items.Item("CALLAZA_ERPTN").CALLAZA_p_ValueConverted);
+                    callaza_l_sConnectionString = callaza_l_sConnectionString.Replace("callaza_parameter(PWD)", this.CALLAZA_p_Items.Item("CALLAZA_ERPTP").CALLAZA_p_ValueConverted);
+                    callaza_l_sConnectionString = callaza_l_sConnectionString.Replace("callaza_parameter(SERVERNODE)", callaza_l_sServer);
+                    callaza_l_sConnectionString = callaza_l_sConnectionString.Replace("callaza_parameter(TENANTDB)", callaza_l_sTenant);
+                    callaza_l_sConnectionString = callaza_l_sConnectionString.Replace("callaza_parameter(DB)", this.CALLAZA_p_SboCompany.CompanyDB);
 
-                    callaza_l_oConnection = new OdbcConnection(callaza_l_cs);
+                    callaza_l_oConnection = new OdbcConnection(callaza_l_sConnectionString);
                     callaza_l_oConnection.Open();
 
                     int callaza_l_iFlags = 0;
@@ -902,15 +902,15 @@ namespace CALLAZA.QUAMEZO
 
         private void CALLAZA_m_AktualizujNastavenie()
         {
-            _bUserEdited = true;
-            _bUserOK = false;
+            callaza_i_bUserEdited = true;
+            callaza_i_bUserOK = false;
 
             string callaza_l_sErrMsg = "";
             if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sErrMsg))
             {
                 if (CALLAZA_m_ValidateNastavenie())
                 {
-                    _bUserOK = true;
+                    callaza_i_bUserOK = true;
 
                     CALLAZA_RecordResult callaza_l_rsUpdate = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(
                         this.callaza_i_sUserTableName,
