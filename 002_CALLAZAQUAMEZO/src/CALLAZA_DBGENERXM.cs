@@ -161,11 +161,11 @@ namespace CALLAZA.QUAMEZO
         // A row whose CALLAZA_REG cell is "Y" keeps its current CALLAZA_ENBL value, so the press
         // cannot change it. Other rows flip between "Y" and "N".
         String callaza_l_sRequired = callaza_i_clsMatrix.CALLAZA_m_GetCellValue("CALLAZA_REG", callaza_a_iRow);
-        String callaza_l_sFree = callaza_i_clsMatrix.CALLAZA_m_GetCellValue("CALLAZA_ENBL", callaza_a_iRow);
-        String callaza_l_sNew = (callaza_l_sFree == "Y") ? "N" : "Y";
+        String callaza_l_sActive = callaza_i_clsMatrix.CALLAZA_m_GetCellValue("CALLAZA_ENBL", callaza_a_iRow);
+        String callaza_l_sNew = (callaza_l_sActive == "Y") ? "N" : "Y";
 
         if (callaza_l_sRequired == "Y")
-        { callaza_i_clsMatrix.CALLAZA_m_SetCellValue("CALLAZA_ENBL", callaza_a_iRow, callaza_l_sFree); return; }
+        { callaza_i_clsMatrix.CALLAZA_m_SetCellValue("CALLAZA_ENBL", callaza_a_iRow, callaza_l_sActive); return; }
 
         callaza_i_clsMatrix.CALLAZA_m_SetCellValue("CALLAZA_ENBL", callaza_a_iRow, callaza_l_sNew);
       }
