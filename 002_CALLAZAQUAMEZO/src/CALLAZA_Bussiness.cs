@@ -557,7 +557,6 @@ namespace CALLAZA.QUAMEZO
             {
                 string callaza_l_sObject = callaza_a_sName.Trim();
                 string callaza_l_sSQLText = callaza_a_sContent.Trim();
-                string callaza_l_sSQL = "";
 
                 // An existing object counts as success without its content being compared.
                 if (CALLAZA_m_VerifyDBObject(callaza_a_sType, callaza_l_sObject))
@@ -570,8 +569,7 @@ namespace CALLAZA.QUAMEZO
                     // "--" line comment in the script would then comment out everything after it.
                     callaza_l_sSQLText = callaza_l_sSQLText.Replace("\r\n", " ");
                     callaza_l_sSQLText = callaza_l_sSQLText.Replace("\t", " ");
-                    callaza_l_sSQL = callaza_l_sSQLText;
-                    callaza_i_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSQL);
+                    callaza_i_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSQLText);
                     callaza_l_bResult = true;
                 }
             }
