@@ -355,7 +355,7 @@ namespace CALLAZA.EVDEREN
 
                 case "CALLAZA_HPob":
                     {
-                        if (((CheckBox)CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox).Checked)
+                        if (CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox.Checked)
                         {
                             this.m_GetFZPOB();
                         }
@@ -425,7 +425,7 @@ namespace CALLAZA.EVDEREN
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_CLICK_BeforeActionTRUE_01");
                                 CALLAZA_m_LoadingBegin(callaza_i_sErrMsg);
-                                this.CALLAZA_m_SetItemValidValuesDB((ComboBox)CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox, callaza_i_sSelectOPRC, false);
+                                this.CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox, callaza_i_sSelectOPRC, false);
                                 callaza_i_bCSTRLoad = true;
                             }
                         }
@@ -436,7 +436,7 @@ namespace CALLAZA.EVDEREN
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_CLICK_BeforeActionTRUE_01");
                                 CALLAZA_m_LoadingBegin(callaza_i_sErrMsg);
-                                this.CALLAZA_m_SetItemValidValuesDB((ComboBox)CALLAZA_p_Items["CALLAZA_CPRJ"].CALLAZA_p_SboComboBox, callaza_i_sSelectOPRJ, false);
+                                this.CALLAZA_m_SetItemValidValuesDB(CALLAZA_p_Items["CALLAZA_CPRJ"].CALLAZA_p_SboComboBox, callaza_i_sSelectOPRJ, false);
                                 
                                 callaza_i_bCPRJLoad = true;
                             }
@@ -582,9 +582,9 @@ namespace CALLAZA.EVDEREN
                 // date-to field. LoadForm records both afterwards as the baseline for validation.
                 this.CALLAZA_m_SetYear();
 
-                ((ComboBox)CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox).ValidValues.Add("", CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
-                ((ComboBox)CALLAZA_p_Items["CALLAZA_CPRJ"].CALLAZA_p_SboComboBox).ValidValues.Add("", CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
-                ((ComboBox)CALLAZA_p_Items["CALLAZA_CTU"].CALLAZA_p_SboComboBox).Select(0, BoSearchKey.psk_Index);
+                CALLAZA_p_Items["CALLAZA_CSTR"].CALLAZA_p_SboComboBox.ValidValues.Add("", CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
+                CALLAZA_p_Items["CALLAZA_CPRJ"].CALLAZA_p_SboComboBox.ValidValues.Add("", CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "ComboBox", "ValidValues_01"));
+                CALLAZA_p_Items["CALLAZA_CTU"].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_Index);
 
                 this.CALLAZA_m_HandleHUCT(true);
 
@@ -1375,8 +1375,8 @@ namespace CALLAZA.EVDEREN
                     }
 
                     // Pre Matrix Sap UI 2007
-                    ((Matrix)callaza_i_clsMatrix.CALLAZA_p_SboMatrix).SelectRow(callaza_l_iRow, true, false);
-                    ((Matrix)callaza_i_clsMatrix.CALLAZA_p_SboMatrix).SelectRow(callaza_l_iRow, false, false);
+                    callaza_i_clsMatrix.CALLAZA_p_SboMatrix.SelectRow(callaza_l_iRow, true, false);
+                    callaza_i_clsMatrix.CALLAZA_p_SboMatrix.SelectRow(callaza_l_iRow, false, false);
                 }
             }
             catch (Exception e)

@@ -129,7 +129,7 @@ namespace CALLAZA.EVDEREN
                 callaza_i_dtUcty = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectUcty);
                 foreach (DataRow dr in callaza_i_dtUcty.Rows)
                 {
-                    ((ComboBox)(CALLAZA_p_Items["CALLAZA_CACC"].CALLAZA_p_SboComboBox)).ValidValues.Add(dr["Kod"].ToString(),
+                    CALLAZA_p_Items["CALLAZA_CACC"].CALLAZA_p_SboComboBox.ValidValues.Add(dr["Kod"].ToString(),
                         dr["Popis"].ToString());
                 }
 

@@ -233,7 +233,7 @@ namespace CALLAZA.EVDEREN
                 case "CALLAZA_HPob":
                     // Checking the box opens the picker; unchecking it empties the selection that
                     // CALLAZA_p_Pobocky reads.
-                    if (((CheckBox)CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox).Checked)
+                    if (CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox.Checked)
                     {
                         m_GetFZPOB();
                     }
