@@ -173,13 +173,10 @@ namespace CALLAZA.QUAMEZO
 
             CALLAZA_p_Bussiness.CALLAZA_m_ReadStandardMessages();
 
-            // The counter is incremented but not read.
-            int iSegment = 0;
             if (callaza_i_clsMainAddOn.CALLAZA_p_Segments.Count > 0)
             {
                 foreach (var kvpSegment in callaza_i_clsMainAddOn.CALLAZA_p_Segments)
                 {
-                    iSegment = iSegment + 1;
                     // Only the first class registered for each segment is notified of the language
                     // change.
                     kvpSegment.Value[0].CALLAZA_p_Class.CALLAZA_m_LanguageChangedSegment();
