@@ -285,7 +285,7 @@ namespace CALLAZA.BANKA
                     sPrefixAndAccount = callaza_a_sUcet.Substring(0, poz);
                 sPrefixAndAccount = sPrefixAndAccount.Trim();
             }
-            catch (Exception e) { ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(e.Message, 1, "", "", ""); }
+            catch (Exception e) { CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", ""); }
             return sPrefixAndAccount;
         }
 
@@ -301,7 +301,7 @@ namespace CALLAZA.BANKA
                 // With no slash, no bank code is returned.
                 if (poz > -1) sBank = callaza_a_sStr.Substring(poz + 1);
             }
-            catch (Exception e) { ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(e.Message, 1, "", "", ""); }
+            catch (Exception e) { CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", ""); }
             return sBank;
         }
 
@@ -329,7 +329,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception e)
             {
-                ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(e.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
             }
             finally { CALLAZA_m_ReleaseDataTable(dtAccountNumber); }
             return sAccountNumber;
@@ -448,7 +448,7 @@ namespace CALLAZA.BANKA
             catch (Exception e)
             {
                 bRetVal = false;
-                ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(e.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
             }
             return bRetVal;
         }
@@ -497,7 +497,7 @@ namespace CALLAZA.BANKA
             catch (Exception e)
             {
                 bRetValue = false;
-                ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(e.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
             }
             return bRetValue;
         }
@@ -530,12 +530,12 @@ namespace CALLAZA.BANKA
             }
             catch (Exception e)
             {
-                ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(e.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
             }
             if (sSubModul == "")
             {
                 callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GetSubModulFromPayMethCod_01");
-                ((SAPbouiCOM.IApplication)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
+                CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
             }
             return sSubModul;
         }

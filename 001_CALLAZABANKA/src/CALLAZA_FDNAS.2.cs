@@ -466,7 +466,7 @@ namespace CALLAZA.BANKA
                 
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VALIDATE_BeforeActionTRUE_01");
                 
-                            ((IApplication)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                         break;
                     case "CALLAZA_ESAPP":
@@ -476,7 +476,7 @@ namespace CALLAZA.BANKA
 
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VALIDATE_BeforeActionTRUE_01");
 
-                            ((IApplication)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                         break;
                     case "CALLAZA_ESQLP1":
@@ -488,7 +488,7 @@ namespace CALLAZA.BANKA
 
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VALIDATE_BeforeActionTRUE_02");
 
-                            ((IApplication)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                         break;
                     case "CALLAZA_ESAPP1":
@@ -498,7 +498,7 @@ namespace CALLAZA.BANKA
 
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VALIDATE_BeforeActionTRUE_02");
 
-                            ((IApplication)CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                         break;
                 }
@@ -660,7 +660,7 @@ namespace CALLAZA.BANKA
                     }
                     else
                     {
-                        ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                     }
                 }
                 else
@@ -873,7 +873,7 @@ namespace CALLAZA.BANKA
                         else
                         {
                             bEstablished = false;
-                            ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                         }
 
                         // After a successful update the data is reloaded from the database, so the
@@ -905,12 +905,12 @@ namespace CALLAZA.BANKA
                 }
                 else
                 {
-                    ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(sMessage, 1, "", "", "");
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(sMessage, 1, "", "", "");
                 }
             }
             catch (Exception ex)
             {
-                ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(ex.Message, 1, "", "", "");
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
             }
 
             return bEstablished;
@@ -948,7 +948,7 @@ namespace CALLAZA.BANKA
 
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_07");
 
-                            ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                     }
 
@@ -981,21 +981,21 @@ namespace CALLAZA.BANKA
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_05");
 
-                                ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                             }
                         }
                         else
                         {
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_03");
 
-                            ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                     }
                     else
                     {
                         callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_01");
 
-                        ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                     }
 
                     if (bLocalValidated)
@@ -1017,21 +1017,21 @@ namespace CALLAZA.BANKA
                                 {
                                     callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_06");
 
-                                    ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                 }
                             }
                             else
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_04");
 
-                                ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                             }
                         }
                         else
                         {
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ValidateNastavenie_02");
 
-                            ((IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                         }
                     }
 
@@ -1093,7 +1093,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                ((IApplication)base.CALLAZA_p_SboApplication).MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadGetFolder :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                base.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadGetFolder :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {
@@ -1129,7 +1129,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                ((IApplication)base.CALLAZA_p_SboApplication).MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSetFolder :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                base.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadSetFolder :: " + ex.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             finally
             {

@@ -219,13 +219,13 @@ namespace CALLAZA.BANKA
                     else
                     {
                         this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_FORM_DATA_LOAD_BeforeActionFALSE_01");
-                        ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                        this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                     }
                 }
             }
             catch (Exception ex)
             {
-                ((IApplication)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(ex.Message, 1, "OK", "", "");
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "OK", "", "");
             }
             base.CALLAZA_m_FORM_DATA_LOAD_BeforeActionFALSE(ref BusinessObjectInfo, out BubbleEvent);
         }
@@ -585,7 +585,7 @@ namespace CALLAZA.BANKA
                     }
                     catch (Exception ex)
                     {
-                        ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac" + ": " + ex.Message, 1, "", "", "");
+                        this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac" + ": " + ex.Message, 1, "", "", "");
                     }
                     break;
             }
@@ -961,7 +961,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                ((IApplication)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(ex.Message, 1, "OK", "", "");
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "OK", "", "");
             }
         }
 
@@ -1106,7 +1106,7 @@ namespace CALLAZA.BANKA
                 }
                 else
                 {
-                    ((IApplication)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(sError, 1, "", "", "");
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(sError, 1, "", "", "");
                     this.CALLAZA_m_SwitchToolBarIcons(false, false, true, true, true, true);
                     this.CALLAZA_m_ModeFind();
                 }
@@ -1117,7 +1117,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                ((IApplication)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(ex.ToString(), 1, "", "", "");
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.ToString(), 1, "", "", "");
             }
             finally
             {
@@ -1219,7 +1219,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                ((IApplication)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(ex.ToString(), 1, "", "", "");
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.ToString(), 1, "", "", "");
             }
         }
 
@@ -1329,7 +1329,7 @@ namespace CALLAZA.BANKA
                             this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode,
                             this.callaza_i_sFormName,
                             "CALLAZA_m_ValidateItem_01");
-                        ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                        this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                     }
                     else
                     {
@@ -1359,7 +1359,7 @@ namespace CALLAZA.BANKA
                                     // The %par1% token in the message text is replaced with the
                                     // number the user entered.
                                     this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", sValue);
-                                    ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                                    this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                                 }
                             }
                         }
@@ -1371,7 +1371,7 @@ namespace CALLAZA.BANKA
                                 this.callaza_i_sFormName,
                                 "CALLAZA_m_ValidateItem_03");
                             this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", sValue);
-                            ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                            this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                         }
                     }
                     break;
@@ -1391,7 +1391,7 @@ namespace CALLAZA.BANKA
                                 this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode,
                                 this.callaza_i_sFormName,
                                 "CALLAZA_m_ValidateItem_04");
-                            ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                            this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                         }
                     }
                     else
@@ -1401,7 +1401,7 @@ namespace CALLAZA.BANKA
                             this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode,
                             this.callaza_i_sFormName,
                             "CALLAZA_m_ValidateItem_05");
-                        ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                        this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                     }
                     break;
             }
@@ -1434,7 +1434,7 @@ namespace CALLAZA.BANKA
             catch (Exception ex)
             {
                 // Shown here: an exception left on this thread would end the add-on.
-                ((IApplication)this.CALLAZA_p_SboApplication).MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac" + ": " + ex.Message, 1, "", "", "");
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac" + ": " + ex.Message, 1, "", "", "");
             }
         }
 

@@ -2468,7 +2468,7 @@ namespace CALLAZA.BANKA
                         }
                         catch (System.Exception ex)
                         {
-                            ((SAPbouiCOM.IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sFormName + ".CALLAZA_m_ThreadTlac: " + ex.Message, 1, "", "", "");
+                            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".CALLAZA_m_ThreadTlac: " + ex.Message, 1, "", "", "");
                             break;
                         }
                     case "CALLAZA_KB_ZoznAktDodavatel": if (!CALLAZA_m_EnabledMenuItem()) break; callaza_i_sKodCiselnika = "AD"; CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZOP", this); break;
@@ -2494,7 +2494,7 @@ namespace CALLAZA.BANKA
             }
             catch (System.Exception ex)
             {
-                ((SAPbouiCOM.IApplication)CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(callaza_i_sFormName + ".CALLAZA_m_ThreadTlac: " + ex.Message, 1, "", "", "");
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".CALLAZA_m_ThreadTlac: " + ex.Message, 1, "", "", "");
             }
         }
     }
