@@ -146,36 +146,36 @@ namespace CALLAZA.BANKA
                 // error.
                 if (this.callaza_i_bResize)
                 {
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_ECN").Top = (int)this.callaza_i_htResize["CALLAZA_ECN_T"];
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_ECN").Width = ((IForm)this.CALLAZA_p_SboForm).ClientWidth - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LCN").Width - 10;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TADR").Top = (int)this.callaza_i_htResize["CALLAZA_TADR_T"];
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TADR").Width = ((IForm)this.CALLAZA_p_SboForm).ClientWidth - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LADR").Width - 10;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Top = (int)this.callaza_i_htResize["CALLAZA_LHRDT_T"];
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Left = (int)this.callaza_i_htResize["CALLAZA_LHRDT_L"];
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Top = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Top + ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Height + 1;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Height = (((IForm)this.CALLAZA_p_SboForm).ClientHeight - (int)this.callaza_i_htResize["CALLAZA_TDSRC_B"] - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Top - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LDSRC").Height - 2) / 2;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Width = ((IForm)this.CALLAZA_p_SboForm).ClientWidth - 10;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_EHRDT").Top = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Top;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_EHRDT").Left = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Left + ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Width - 25;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LDSRC").Top = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Top + ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Height + 1;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LDSRC").Left = (int)this.callaza_i_htResize["CALLAZA_LHRDT_L"];
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Top = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LDSRC").Top + ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LDSRC").Height + 1;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Height = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_THRDT").Height;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Width = ((IForm)this.CALLAZA_p_SboForm).ClientWidth - 10;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_EDSRC").Top = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LDSRC").Top;
-                    ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_EDSRC").Left = ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Left + ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Width - 25;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_ECN").Top = (int)this.callaza_i_htResize["CALLAZA_ECN_T"];
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_ECN").Width = this.CALLAZA_p_SboForm.ClientWidth - this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LCN").Width - 10;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TADR").Top = (int)this.callaza_i_htResize["CALLAZA_TADR_T"];
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TADR").Width = this.CALLAZA_p_SboForm.ClientWidth - this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LADR").Width - 10;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Top = (int)this.callaza_i_htResize["CALLAZA_LHRDT_T"];
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Left = (int)this.callaza_i_htResize["CALLAZA_LHRDT_L"];
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Top = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Top + this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Height + 1;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Height = (this.CALLAZA_p_SboForm.ClientHeight - (int)this.callaza_i_htResize["CALLAZA_TDSRC_B"] - this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Top - this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LDSRC").Height - 2) / 2;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Width = this.CALLAZA_p_SboForm.ClientWidth - 10;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EHRDT").Top = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Top;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EHRDT").Left = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Left + this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Width - 25;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LDSRC").Top = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Top + this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Height + 1;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LDSRC").Left = (int)this.callaza_i_htResize["CALLAZA_LHRDT_L"];
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Top = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LDSRC").Top + this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LDSRC").Height + 1;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Height = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_THRDT").Height;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Width = this.CALLAZA_p_SboForm.ClientWidth - 10;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EDSRC").Top = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LDSRC").Top;
+                    this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EDSRC").Left = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Left + this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Width - 25;
                 }
                 else
                 {
                     // These values are read before any layout change, so they are the designed
                     // positions.
-                    this.callaza_i_htResize.Add("CALLAZA_ECN_T", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_ECN").Top);
-                    this.callaza_i_htResize.Add("CALLAZA_TADR_T", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TADR").Top);
-                    this.callaza_i_htResize.Add("CALLAZA_LHRDT_T", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Top);
-                    this.callaza_i_htResize.Add("CALLAZA_LHRDT_L", ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_LHRDT").Left);
+                    this.callaza_i_htResize.Add("CALLAZA_ECN_T", this.CALLAZA_p_SboForm.Items.Item("CALLAZA_ECN").Top);
+                    this.callaza_i_htResize.Add("CALLAZA_TADR_T", this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TADR").Top);
+                    this.callaza_i_htResize.Add("CALLAZA_LHRDT_T", this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Top);
+                    this.callaza_i_htResize.Add("CALLAZA_LHRDT_L", this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LHRDT").Left);
                     // TDSRC_B is the bottom margin. For example, with a ClientHeight of 500, a Top
                     // of 300 and a Height of 150, it is 50.
-                    this.callaza_i_htResize.Add("CALLAZA_TDSRC_B", ((IForm)this.CALLAZA_p_SboForm).ClientHeight - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Top - ((IForm)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_TDSRC").Height);
+                    this.callaza_i_htResize.Add("CALLAZA_TDSRC_B", this.CALLAZA_p_SboForm.ClientHeight - this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Top - this.CALLAZA_p_SboForm.Items.Item("CALLAZA_TDSRC").Height);
                     this.callaza_i_bResize = true;
                 }
             }
