@@ -466,33 +466,33 @@ namespace CALLAZA.BANKA
             {
                 int lenPrefix = 6;
                 int lenAccount = 10;
-                ArrayList alPrefixLisence = new ArrayList();
-                ArrayList alAccountLicence = new ArrayList();
-                int pom = 0, pom2 = 0;
+                ArrayList alPrefixWeights = new ArrayList();
+                ArrayList alAccountWeights = new ArrayList();
+                int prefixSum = 0, accountSum = 0;
                 string prefix = CALLAZA_m_GetPrefixOnlyFromAccount(callaza_a_sPrefixAndAccount);
                 prefix = prefix.PadLeft(lenPrefix, '0');
                 // Weights for the six prefix positions, from left to right after padding.
-                alPrefixLisence.Add(10); alPrefixLisence.Add(5); alPrefixLisence.Add(8);
-                alPrefixLisence.Add(4); alPrefixLisence.Add(2); alPrefixLisence.Add(1);
+                alPrefixWeights.Add(10); alPrefixWeights.Add(5); alPrefixWeights.Add(8);
+                alPrefixWeights.Add(4); alPrefixWeights.Add(2); alPrefixWeights.Add(1);
                 for (int i = 0; i < lenPrefix; i++)
-                    pom = pom + CALLAZA_m_ParseInt(prefix.Substring(i, 1)) * CALLAZA_m_ParseInt(alPrefixLisence[i].ToString());
+                    prefixSum = prefixSum + CALLAZA_m_ParseInt(prefix.Substring(i, 1)) * CALLAZA_m_ParseInt(alPrefixWeights[i].ToString());
                 // Returns early, so a bad prefix fails without the account part being checked at
                 // all.
-                if (pom % 11 != 0) { return false; }
+                if (prefixSum % 11 != 0) { return false; }
 
                 string account = CALLAZA_m_GetAccountOnlyFromAccount(callaza_a_sPrefixAndAccount);
                 account = account.PadLeft(lenAccount, '0');
                 // Weights for the ten account positions, from left to right after padding; both
                 // lists must stay as long as lenPrefix and lenAccount, or the loops index past
                 // their end.
-                alAccountLicence.Add(6); alAccountLicence.Add(3); alAccountLicence.Add(7); alAccountLicence.Add(9);
-                alAccountLicence.Add(10); alAccountLicence.Add(5); alAccountLicence.Add(8);
-                alAccountLicence.Add(4); alAccountLicence.Add(2); alAccountLicence.Add(1);
+                alAccountWeights.Add(6); alAccountWeights.Add(3); alAccountWeights.Add(7); alAccountWeights.Add(9);
+                alAccountWeights.Add(10); alAccountWeights.Add(5); alAccountWeights.Add(8);
+                alAccountWeights.Add(4); alAccountWeights.Add(2); alAccountWeights.Add(1);
                 // A non-digit character makes int.Parse throw, which lands in the catch, shows the
                 // message and returns false.
                 for (int i = 0; i < lenAccount; i++)
-                    pom2 = pom2 + int.Parse(account.Substring(i, 1)) * int.Parse(alAccountLicence[i].ToString());
-                if (pom2 % 11 != 0) { return false; }
+                    accountSum = accountSum + int.Parse(account.Substring(i, 1)) * int.Parse(alAccountWeights[i].ToString());
+                if (accountSum % 11 != 0) { return false; }
             }
             catch (Exception e)
             {
