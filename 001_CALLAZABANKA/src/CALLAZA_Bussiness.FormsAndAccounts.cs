@@ -108,13 +108,13 @@ namespace CALLAZA.BANKA
 
         public CALLAZA.Base.Form.CALLAZA_Form CALLAZA_m_ConvertSboFormCallazaForm(Form callaza_a_sboForm)
         {
-            CALLAZA.Base.Form.CALLAZA_Form pom = null;
+            CALLAZA.Base.Form.CALLAZA_Form callazaForm = null;
             try
             {
-                pom = (CALLAZA.Base.Form.CALLAZA_Form)CALLAZA_p_AddOn.CALLAZA_p_FormsCollection[callaza_a_sboForm.UniqueID];
+                callazaForm = (CALLAZA.Base.Form.CALLAZA_Form)CALLAZA_p_AddOn.CALLAZA_p_FormsCollection[callaza_a_sboForm.UniqueID];
             }
             catch (Exception e) { throw e; }
-            return pom;
+            return callazaForm;
         }
 
         public void CALLAZA_m_SetItemsUserDataSources(Form callaza_a_sboForm, DataTable callaza_a_dtValuesUDS)

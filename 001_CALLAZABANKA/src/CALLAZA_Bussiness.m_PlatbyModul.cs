@@ -145,7 +145,7 @@ namespace CALLAZA.BANKA
             {
                 string sAnu = a_sAccount.Trim();
                 string sPrefix, sAccount;
-                int pom;
+                int iLastZeroIndex;
                 int iDashIndex = sAnu.IndexOf("-");
                 if (iDashIndex > 0)
                 {
@@ -158,34 +158,34 @@ namespace CALLAZA.BANKA
                     sAccount = sAnu;
                 }
 
-                pom = -1;
+                iLastZeroIndex = -1;
                 if (sPrefix != "")
                 {
                     for (int i = 0; i < sPrefix.Length; i++)
                     {
                         if (sPrefix[i] != '0') break;
-                        // pom tracks the index of the last zero in the leading run, so
-                        // Substring(pom + 1) cuts just past that run. An account made only of
+                        // iLastZeroIndex tracks the index of the last zero in the leading run, so
+                        // Substring(iLastZeroIndex + 1) cuts just past that run. An account made only of
                         // zeros becomes empty.
-                        pom = i;
+                        iLastZeroIndex = i;
                     }
-                    if (pom > -1)
+                    if (iLastZeroIndex > -1)
                     {
-                        sPrefix = sPrefix.Substring(pom + 1);
+                        sPrefix = sPrefix.Substring(iLastZeroIndex + 1);
                     }
                 }
 
-                pom = -1;
+                iLastZeroIndex = -1;
                 if (sAccount != "")
                 {
                     for (int i = 0; i < sAccount.Length; i++)
                     {
                         if (sAccount[i] != '0') break;
-                        pom = i;
+                        iLastZeroIndex = i;
                     }
-                    if (pom > -1)
+                    if (iLastZeroIndex > -1)
                     {
-                        sAccount = sAccount.Substring(pom + 1);
+                        sAccount = sAccount.Substring(iLastZeroIndex + 1);
                     }
                 }
 

@@ -2894,14 +2894,14 @@ namespace CALLAZA.BANKA
                     + callaza_i_htStr["BankCode"].ToString();
                 int iUserSign = CALLAZA_p_SboCompany.UserSignature;
                 String sCurDate = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false);
-                String pom = "";
+                String sDateReq = "";
                 if (callaza_i_bDle)
                 {
-                    pom = "NULL";
+                    sDateReq = "NULL";
                 }
                 else
                 {
-                    pom = "'" + callaza_i_sDSpl + "'";
+                    sDateReq = "'" + callaza_i_sDSpl + "'";
                 }
                 string sInstPay = callaza_i_sOkamzP == "Y" ? "1" : "0";
 
@@ -3166,7 +3166,7 @@ namespace CALLAZA.BANKA
                             callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter(IBAN)"
                                 , sIban.Replace("'", "''"));
                             callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter(DateReq)"
-                                , pom);
+                                , sDateReq);
                             callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter(IntCis)"
                                 , sIntCis.Replace("'", "''"));
                             callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter(Pozn)"
