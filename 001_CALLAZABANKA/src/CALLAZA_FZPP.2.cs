@@ -97,8 +97,8 @@ namespace CALLAZA.BANKA
                 {
                     case "1":
                     {
-                        string str3 = "";
-                        string str2 = "";
+                        string vs_Series = "";
+                        string vs_IsGrouped = "";
                         // The checks run only when FormMode is 2 and the matrix has rows;
                         // otherwise OK proceeds to the base handler with no series passed back to
                         // the parent.
@@ -106,7 +106,7 @@ namespace CALLAZA.BANKA
                         {
                             break;
                         }
-                        string str4 = "";
+                        string vs_ValuesGr = "";
                         int row = 1;
                         while (row <= this._sboMatrix.RowCount)
                         {
@@ -118,15 +118,15 @@ namespace CALLAZA.BANKA
                                 // The first ticked row sets the key of currency, payment method
                                 // and grouping that every later ticked row must match, for example
                                 // "EUR|T|N".
-                                if (str4 == "")
+                                if (vs_ValuesGr == "")
                                 {
-                                    str4 = this._usdMena.ValueEx + "|" + this._usdMethod.ValueEx + "|" + this._usdGrouped.ValueEx;
+                                    vs_ValuesGr = this._usdMena.ValueEx + "|" + this._usdMethod.ValueEx + "|" + this._usdGrouped.ValueEx;
                                 }
-                                if (str4 != (this._usdMena.ValueEx + "|" + this._usdMethod.ValueEx + "|" + this._usdGrouped.ValueEx))
+                                if (vs_ValuesGr != (this._usdMena.ValueEx + "|" + this._usdMethod.ValueEx + "|" + this._usdGrouped.ValueEx))
                                 {
                                     // A mismatched row clears the collected series and cancels OK,
                                     // so the parent never receives a partial mix.
-                                    str3 = "";
+                                    vs_Series = "";
                                     BubbleEvent = false;
                                     this.callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01");
                                     this.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
@@ -136,10 +136,10 @@ namespace CALLAZA.BANKA
                                     break;
                                 }
                                 // Series are joined with a trailing comma, for example "12,15,"
-                                // becomes "12,15" below; str2 keeps the grouping of the last
+                                // becomes "12,15" below; vs_IsGrouped keeps the grouping of the last
                                 // ticked row, which equals all the others.
-                                str3 = str3 + this._usdSeries.ValueEx + ",";
-                                str2 = this._usdGrouped.ValueEx;
+                                vs_Series = vs_Series + this._usdSeries.ValueEx + ",";
+                                vs_IsGrouped = this._usdGrouped.ValueEx;
                             }
                             row++;
                         }
@@ -147,18 +147,18 @@ namespace CALLAZA.BANKA
                         {
                             break;
                         }
-                        if (str3 != "")
+                        if (vs_Series != "")
                         {
-                            str3 = str3.Substring(0, str3.Length - 1);
+                            vs_Series = vs_Series.Substring(0, vs_Series.Length - 1);
                         }
                         // Both duplicate queries get the same series list in place of
                         // callaza_parameter; if no row is ticked, the list is empty.
-                        string cmdText = this.callaza_i_sSelectDuplDoklad1.Replace("callaza_parameter", str3);
-                        string str5 = this.CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(cmdText);
-                        cmdText = this.callaza_i_sSelectDuplDoklad2.Replace("callaza_parameter", str3);
+                        string cmdText = this.callaza_i_sSelectDuplDoklad1.Replace("callaza_parameter", vs_Series);
+                        string vs_DuplDoklad1Value = this.CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(cmdText);
+                        cmdText = this.callaza_i_sSelectDuplDoklad2.Replace("callaza_parameter", vs_Series);
                         // Differing first values from the two queries trigger a Yes/No warning,
                         // and only Yes (button 1) lets OK go on.
-                        if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(cmdText) != str5)
+                        if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(cmdText) != vs_DuplDoklad1Value)
                         {
                             this.callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02");
                             // %par1% in the message text marks a line break.
@@ -170,8 +170,8 @@ namespace CALLAZA.BANKA
                             // _clsFVPLN is set only when the parent is CALLAZA_FVPLN, so this
                             // assignment and the Cancel branch depend on the form being opened
                             // from that parent.
-                            this._clsFVPLN.CALLAZA_p_SeriesPP = str3;
-                            this._clsFVPLN.CALLAZA_p_GroupedPP = str2;
+                            this._clsFVPLN.CALLAZA_p_SeriesPP = vs_Series;
+                            this._clsFVPLN.CALLAZA_p_GroupedPP = vs_IsGrouped;
                             base.CALLAZA_p_SboForm.Close();
                         }
                         break;

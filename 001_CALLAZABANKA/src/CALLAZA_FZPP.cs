@@ -166,12 +166,12 @@ namespace CALLAZA.BANKA
                                     if (vs_Series != "") { vs_Series = vs_Series.Substring(0, vs_Series.Length - 1); }
 
                                     string vs_DuplDoklad1Select_01 = callaza_i_sSelectDuplDoklad1.Replace("callaza_parameter", vs_Series);
-                                    string spar1 = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(vs_DuplDoklad1Select_01);
+                                    string vs_DuplDoklad1Value = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(vs_DuplDoklad1Select_01);
                                     string vs_DuplDoklad1Select_02 = callaza_i_sSelectDuplDoklad2.Replace("callaza_parameter", vs_Series);
                                     // A difference between the two query results is taken to mean
                                     // possible duplicate documents, so the user is asked whether
                                     // to go on.
-                                    if (CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(vs_DuplDoklad1Select_02) != spar1)
+                                    if (CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(vs_DuplDoklad1Select_02) != vs_DuplDoklad1Value)
                                     {
                                         callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02");
                                         // The %par1% placeholder in the message text becomes a
