@@ -90,10 +90,9 @@ namespace CALLAZA.BANKA
             BubbleEvent = true;
             try
             {
-                string str = pVal.ItemUID;
                 // Item "1" is the OK button and "2" the Cancel button; any other item falls
                 // through to the base handler unchanged.
-                switch (str)
+                switch (pVal.ItemUID)
                 {
                     case "1":
                     {
