@@ -123,28 +123,28 @@ namespace CALLAZA.BANKA
                         // it right after.
                         if (pVal.Row > 0 && pVal.ColUID == "Col2")
                         {
-                            string sym = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col6", pVal.Row);
-                            if (!string.IsNullOrEmpty(sym))
+                            string typ = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col6", pVal.Row);
+                            if (!string.IsNullOrEmpty(typ))
                             {
                                 // Only the first two characters of Col6 pick the linked object. A
                                 // value shorter than two characters throws here, and the empty
                                 // catch below then leaves the link target unchanged.
-                                sym = sym.Substring(0, 2);
+                                typ = typ.Substring(0, 2);
                             }
 
                             var col = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_p_SboMatrix.Columns.Item("Col2");
 
-                            LinkedButton lb = (LinkedButton)col.ExtendedObject;
+                            LinkedButton linked = (LinkedButton)col.ExtendedObject;
 
                             // A "JX" prefix points the Col2 arrow at the G/L account. Every other
                             // prefix, including an empty Col6, opens a business partner.
-                            if (sym == "JX")
+                            if (typ == "JX")
                             {
-                                lb.LinkedObject = BoLinkedObject.lf_GLAccounts;
+                                linked.LinkedObject = BoLinkedObject.lf_GLAccounts;
                             }
                             else
                             {
-                                lb.LinkedObject = BoLinkedObject.lf_BusinessPartner;
+                                linked.LinkedObject = BoLinkedObject.lf_BusinessPartner;
                             }
                         }
 
@@ -175,55 +175,55 @@ namespace CALLAZA.BANKA
                         if (pVal.Row > 0 && pVal.ColUID == "Col6")
                         {
                             //å|Symå|Entryå|DocKey@
-                            string sym = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col6", pVal.Row);
+                            string typ = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col6", pVal.Row);
                             // Unlike the handler above, there is no empty check here. An empty or
                             // one-character Col6 throws, the catch swallows it, and nothing opens.
-                            string sh = sym.Substring(0, 2);
-                            string De = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col6_1", pVal.Row);
-                            BoLinkedObject lb;
-                            switch (sh)
+                            string typenum = typ.Substring(0, 2);
+                            string docnum = this.CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col6_1", pVal.Row);
+                            BoLinkedObject linkedobjtype;
+                            switch (typenum)
                             {
                                 case "FA":
-                                    lb = BoLinkedObject.lf_PurchaseInvoice;
+                                    linkedobjtype = BoLinkedObject.lf_PurchaseInvoice;
                                     // Each case below follows the same order. First it writes the
                                     // key from Col6_1 into the hidden edit CALLAZA_EDEB. Then it
                                     // binds CALLAZA_NDEB to the object type. Last it clicks that
                                     // link. The click opens whatever key the edit holds at that
                                     // moment, so the write must come first.
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
                                     // The string passed here is the business object type code, and
                                     // it must match the BoLinkedObject chosen just above. For
                                     // example, "18" goes with lf_PurchaseInvoice.
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "18");
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "18");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "ZP":
                                     // Only "ZP" hands the whole code, not just the prefix, to the
                                     // business layer. Col6_1 is not used for it.
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToDocumentsSpec(sym);
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToDocumentsSpec(typ);
                                     break;
                                 case "PC":
-                                    lb = BoLinkedObject.lf_PurchaseInvoiceCreditMemo;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "19");
+                                    linkedobjtype = BoLinkedObject.lf_PurchaseInvoiceCreditMemo;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "19");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "CU":
-                                    lb = BoLinkedObject.lf_CorrectionInvoice;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
+                                    linkedobjtype = BoLinkedObject.lf_CorrectionInvoice;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
                                     // The prefixes "CU" and "CS" both use lf_CorrectionInvoice,
                                     // but they pass different type codes, "163" and "165". The
                                     // type code, not the enum, tells the two apart.
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "163");
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "163");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "PF":
                                 // Drafts under the prefixes "PF" and "PZ" both open through type
                                 // "112".
                                 case "PZ":
-                                    lb = BoLinkedObject.lf_Drafts;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "112");
+                                    linkedobjtype = BoLinkedObject.lf_Drafts;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "112");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "JE":
@@ -231,33 +231,33 @@ namespace CALLAZA.BANKA
                                 // sends "JX" to G/L accounts, so the two handlers must keep
                                 // agreeing on this prefix.
                                 case "JX":
-                                    lb = BoLinkedObject.lf_JournalPosting;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "30");
+                                    linkedobjtype = BoLinkedObject.lf_JournalPosting;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "30");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "OF":
-                                    lb = BoLinkedObject.lf_Invoice;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "13");
+                                    linkedobjtype = BoLinkedObject.lf_Invoice;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "13");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "CS":
-                                    lb = BoLinkedObject.lf_CorrectionInvoice;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "165");
+                                    linkedobjtype = BoLinkedObject.lf_CorrectionInvoice;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "165");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "OD":
-                                    lb = BoLinkedObject.lf_InvoiceCreditMemo;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "14");
+                                    linkedobjtype = BoLinkedObject.lf_InvoiceCreditMemo;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "14");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
                                 case "DP":
-                                    lb = BoLinkedObject.lf_Receipt;
-                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = De;
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", lb, "24");
+                                    linkedobjtype = BoLinkedObject.lf_Receipt;
+                                    this.CALLAZA_p_Items.Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = docnum;
+                                    this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", linkedobjtype, "24");
                                     CALLAZA_p_Items.Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(BoCellClickType.ct_Linked);
                                     break;
 
@@ -265,7 +265,7 @@ namespace CALLAZA.BANKA
                                 // runs.
                                 case "YY":
                                     //å|KELAR
-                                    string Code = sym.Substring(3);
+                                    string Code = typ.Substring(3);
 
                                     //tH[©çÄÑo³ê½ê
                                     this.CALLAZA_p_CallerForm = (CALLAZA.Base.Form.CALLAZA_Form)this;
