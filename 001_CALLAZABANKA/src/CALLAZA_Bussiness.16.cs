@@ -340,7 +340,7 @@ namespace CALLAZA.BANKA
 			{
 				// Items.Add throws if the UID already exists on the form. The rethrow below passes
 				// that error on to the caller.
-				callaza_loc_sboItem = (SAPbouiCOM.Item)(callaza_a_sboForm.Items.Add(callaza_a_sName,callaza_a_sboBoFormItemTypes)); 
+				callaza_loc_sboItem = callaza_a_sboForm.Items.Add(callaza_a_sName,callaza_a_sboBoFormItemTypes); 
 				callaza_loc_sboItem.Top = callaza_a_iTop;
 				callaza_loc_sboItem.Left = callaza_a_iLeft;
 				callaza_loc_sboItem.Width = callaza_a_iWidth;

@@ -400,20 +400,20 @@ namespace CALLAZA.BANKA
                                         }
 
                                         //Column define
-                                        callaza_l_sboUds = (UserDataSource)CALLAZA_p_SboForm.DataSources.UserDataSources.Add(callaza_l_sUDS, callaza_l_boDT, callaza_l_iUDSLngh);
+                                        callaza_l_sboUds = CALLAZA_p_SboForm.DataSources.UserDataSources.Add(callaza_l_sUDS, callaza_l_boDT, callaza_l_iUDSLngh);
                                         // The grid column ID and the data source name differ: the
                                         // column uses the query column name, while the data source
                                         // uses the position-based S_CALLAZA_n name.
                                         callaza_l_sboCls.Add(callaza_l_sItmUid, BoFormItemTypes.it_EDIT);
-                                        SAPbouiCOM.Column callaza_l_clsC = (SAPbouiCOM.Column)callaza_l_sboCls.Item(callaza_l_sItmUid);
-                                        ((IDataBind)callaza_l_clsC.DataBind).SetBound(true, "", callaza_l_sUDS);
+                                        SAPbouiCOM.Column callaza_l_clsC = callaza_l_sboCls.Item(callaza_l_sItmUid);
+                                        callaza_l_clsC.DataBind.SetBound(true, "", callaza_l_sUDS);
                                         callaza_l_clsC.TitleObject.Caption = callaza_l_sValue;
                                         callaza_l_clsC.RightJustified = callaza_l_bUDSRightJust;
 
                                         // Mirrors the SAP column in the wrapper's column list,
                                         // which the fill method below is expected to use.
                                         callaza_l_clsColumn = new CALLAZA_ColumnMtx(callaza_l_sItmUid, callaza_l_clsColumns);
-                                        callaza_l_clsColumn.CALLAZA_p_SboColumn = (SAPbouiCOM.Column)callaza_l_sboCls.Item(callaza_l_sItmUid);
+                                        callaza_l_clsColumn.CALLAZA_p_SboColumn = callaza_l_sboCls.Item(callaza_l_sItmUid);
                                         callaza_l_clsColumn.CALLAZA_p_SboUserDataSource = callaza_l_sboUds;
 
                                         //Add

@@ -216,11 +216,11 @@ namespace CALLAZA.BANKA
                 // exist when they are looked up.
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(base.CALLAZA_p_SboForm, "CALLAZA_MPP", this.callaza_i_sSelectMatrix);
                 this._sboMatrix = (SAPbouiCOM.Matrix) base.CALLAZA_p_SboForm.Items.Item("CALLAZA_MPP").Specific;
-                this._usdSeries = (SAPbouiCOM.UserDataSource) base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_SER");
-                this._usdMena = (SAPbouiCOM.UserDataSource) base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_MEN");
-                this._usdMethod = (SAPbouiCOM.UserDataSource) base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_MET");
-                this._usdGrouped = (SAPbouiCOM.UserDataSource) base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_GRP");
-                this._usdYN = (SAPbouiCOM.UserDataSource) base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_YN");
+                this._usdSeries = base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_SER");
+                this._usdMena = base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_MEN");
+                this._usdMethod = base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_MET");
+                this._usdGrouped = base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_GRP");
+                this._usdYN = base.CALLAZA_p_SboForm.DataSources.UserDataSources.Item("S_CALLAZA_YN");
                 // Tells the parent form that this selection form is active.
                 this._clsFVPLN.CALLAZA_p_ActiveFZPP = true;
             }

@@ -104,14 +104,14 @@ namespace CALLAZA.BANKA
             {
                 form.Freeze(true);
 
-                var button = (Item)form.Items.Add("CALLAZA_BIMPD", BoFormItemTypes.it_BUTTON);
+                var button = form.Items.Add("CALLAZA_BIMPD", BoFormItemTypes.it_BUTTON);
                 Item importItem = null;
 
                 try
                 {
                     // The other import button is optional, and a missing item throws, which is
                     // simply ignored here.
-                    importItem = (Item)form.Items.Item("CALLAZA_BIMP");
+                    importItem = form.Items.Item("CALLAZA_BIMP");
                 }
                 catch { }
 
