@@ -582,7 +582,7 @@ namespace CALLAZA.BANKA
                     // The current form is recorded before the dialog opens, so that the thread's
                     // result reaches this form.
                     case "CALLAZA_BIMPDP":
-                        CALLAZA_p_AddOn.CALLAZA_p_CurrentForm = (CALLAZA_Form)this;
+                        CALLAZA_p_AddOn.CALLAZA_p_CurrentForm = this;
                         
                         CALLAZA_m_GetFolder();
                         break;

@@ -268,7 +268,7 @@ namespace CALLAZA.BANKA
                                     string Code = typ.Substring(3);
 
                                     //tH[©çÄÑo³ê½ê
-                                    this.CALLAZA_p_CallerForm = (CALLAZA.Base.Form.CALLAZA_Form)this;
+                                    this.CALLAZA_p_CallerForm = this;
 
                                     // The choose-from-list is rebuilt with a single equality
                                     // condition on Code, so it shows only the row for this code.

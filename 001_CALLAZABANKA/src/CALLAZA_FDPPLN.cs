@@ -208,7 +208,7 @@ namespace CALLAZA.BANKA
 
                         case "YY":
                             string partner = typ.Substring(3);
-                            CALLAZA_p_CallerForm = (CALLAZA_Form)this;
+                            CALLAZA_p_CallerForm = this;
                             // The YY type keeps the partner code after a three-character prefix
                             // (two-letter code plus a separator), so "YY-ABC" gives "ABC"; a value
                             // shorter than three characters throws and is swallowed by the catch.

@@ -1149,7 +1149,7 @@ namespace CALLAZA.BANKA
                 case 0:
                     this.CALLAZA_p_SboForm.Freeze(true);
                     this.CALLAZA_m_ModeFind();
-                    this.CALLAZA_p_CallerForm = (CALLAZA_Form)this;
+                    this.CALLAZA_p_CallerForm = this;
                     this.callaza_i_bFindActivated = true;
                     this.callaza_i_bDataAdded = false;
                     this.callaza_i_bDataAddStart = false;
