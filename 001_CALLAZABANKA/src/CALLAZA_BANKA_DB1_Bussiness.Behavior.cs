@@ -781,9 +781,9 @@ namespace CALLAZA.BANKA
 
             try
             {
-                string r = "";
-                string s;
-                string filesnfx = callaza_a_sFileName.Substring(0, callaza_a_sFileName.Length - callaza_a_iLength);
+                string number = "";
+                string fileName;
+                string filePrefix = callaza_a_sFileName.Substring(0, callaza_a_sFileName.Length - callaza_a_iLength);
                 ArrayList myAL = new ArrayList();
 
                 myAL.Add(callaza_a_sStrOut);
@@ -807,21 +807,21 @@ namespace CALLAZA.BANKA
                         {
                             if (callaza_rResult.CALLAZA_p_ResultTable.Rows[0]["CALLAZA_LogErrCode"].ToString() == "0")
                             {
-                                r = callaza_rResult.CALLAZA_p_ResultTable.Rows[0]["VAL"].ToString();
+                                number = callaza_rResult.CALLAZA_p_ResultTable.Rows[0]["VAL"].ToString();
                                 // A number longer than iLength would change the name length and
                                 // break the suffix taken by the callers, so it is rejected.
-                                if (r.Length > callaza_a_iLength)
+                                if (number.Length > callaza_a_iLength)
                                 {
                                     callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GetNextFileNameDB_01");
                                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                     break;
                                 }
-                                s = filesnfx + r.PadLeft(callaza_a_iLength, '0');
-                                if (CALLAZA_m_IsFileExisting(callaza_a_sPathOut + s, callaza_a_sExt))
+                                fileName = filePrefix + number.PadLeft(callaza_a_iLength, '0');
+                                if (CALLAZA_m_IsFileExisting(callaza_a_sPathOut + fileName, callaza_a_sExt))
                                 {
                                     continue;
                                 }
-                                a_sFileName = s;
+                                a_sFileName = fileName;
                                 ret = true;
                                 break;
                             }
