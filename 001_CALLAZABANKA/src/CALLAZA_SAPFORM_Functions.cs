@@ -151,8 +151,8 @@ namespace CALLAZA.BANKA
                 callaza_l_sboItem.Top = (callaza_l_sboForm.Items.Item("1").Top);
                 callaza_l_sboItem.Width = 90;
                 callaza_l_sboItem.Height = (callaza_l_sboForm.Items.Item("1").Height);
-                SAPbouiCOM.Button X = (SAPbouiCOM.Button)callaza_l_sboItem.Specific;
-                X.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateImportButton_01");
+                SAPbouiCOM.Button callaza_l_sboButton = (SAPbouiCOM.Button)callaza_l_sboItem.Specific;
+                callaza_l_sboButton.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateImportButton_01");
                 callaza_l_sboForm.Freeze(false);
             }
             catch
