@@ -2529,8 +2529,8 @@ namespace CALLAZA.BANKA
 		{
 			try
 			{
-				CALLAZA_ReportView oCALLAZA_RetortView = new CALLAZA_ReportView(CALLAZA_p_AddOn);
-				oCALLAZA_RetortView.CALLAZA_m_ShowReport(callaza_i_sRptName, callaza_i_sRptLocation, callaza_i_htRptParams);
+				CALLAZA_ReportView oCALLAZA_ReportView = new CALLAZA_ReportView(CALLAZA_p_AddOn);
+				oCALLAZA_ReportView.CALLAZA_m_ShowReport(callaza_i_sRptName, callaza_i_sRptLocation, callaza_i_htRptParams);
 			}
 			catch (Exception oEx)
 			{

@@ -1428,8 +1428,8 @@ namespace CALLAZA.BANKA
         {
             try
             {
-                CALLAZA_ReportView clsForm = new CALLAZA_ReportView(this.CALLAZA_p_AddOn);
-                clsForm.CALLAZA_m_ShowReport(this.callaza_i_sRptName, this.callaza_i_sRptLocation, this.callaza_i_htRptParams);
+                CALLAZA_ReportView clsReportView = new CALLAZA_ReportView(this.CALLAZA_p_AddOn);
+                clsReportView.CALLAZA_m_ShowReport(this.callaza_i_sRptName, this.callaza_i_sRptLocation, this.callaza_i_htRptParams);
             }
             catch (Exception ex)
             {
