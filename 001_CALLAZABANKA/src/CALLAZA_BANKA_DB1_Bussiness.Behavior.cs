@@ -109,9 +109,9 @@ namespace CALLAZA.BANKA
                 CALLAZA_m_GetAdminInfo("Country", ref sText);
                 sCountry = sText;
 
-                Hashtable sCompanyAddresse = CALLAZA_m_CompanyAddresseADM1();
+                Hashtable htCompanyAddresse = CALLAZA_m_CompanyAddresseADM1();
 
-                string sCity = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(sCompanyAddresse["city"].ToString()).PadRight(length, ' ').Substring(0, length).Trim(), "", false);
+                string sCity = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(htCompanyAddresse["city"].ToString()).PadRight(length, ' ').Substring(0, length).Trim(), "", false);
 
                 string sCreationTime = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
                 // Example: 20240131-101500-0042 for file number 0042. MsgId, PmtInfId and InstrId
@@ -377,7 +377,7 @@ namespace CALLAZA.BANKA
                     if (sAddrLine1 != "")
                     {
                         xmlstring += "<PstlAdr>";
-                        xmlstring += "<PstCd>" + sCompanyAddresse["zipcode"].ToString() + "</PstCd>";
+                        xmlstring += "<PstCd>" + htCompanyAddresse["zipcode"].ToString() + "</PstCd>";
                         xmlstring += "<TwnNm>" + sCity + "</TwnNm>";
                         xmlstring += "<Ctry>" + sCountry + "</Ctry>";
                         xmlstring += "<AdrLine>" + sAddrLine1 + "</AdrLine>";

@@ -37,7 +37,7 @@ namespace CALLAZA.BANKA
 
       try
       {
-        int callaza_l_sNum = 0;
+        int callaza_l_iNum = 0;
         String callaza_l_sLine, callaza_l_sData;
 
         DataTable callaza_l_dtResults = new DataTable();
@@ -113,7 +113,7 @@ namespace CALLAZA.BANKA
 
         foreach (DataRow callaza_l_dr in callaza_l_dtResults.Rows)
         {
-          callaza_l_sNum++;
+          callaza_l_iNum++;
 
           // The running total feeds the S1 record. It adds the same parsed Amount that the KC
           // record prints, so the S1 sum matches the per-payment amounts.
@@ -134,7 +134,7 @@ namespace CALLAZA.BANKA
           callaza_l_sData = callaza_l_htBankInfo["bankcode"].ToString().PadLeft(4, '0').Substring(0, 4);
           callaza_l_sLine = callaza_l_sLine + callaza_l_sData + " ";
           //Payment order number
-          callaza_l_sData = callaza_l_sNum.ToString();
+          callaza_l_sData = callaza_l_iNum.ToString();
           callaza_l_sLine = callaza_l_sLine + callaza_l_sData + " ";
           //Recipients;s bank identification number (max.4 digits) 
           callaza_l_sData = CALLAZA_m_GetPureBankCode(callaza_l_dr["BankCode"].ToString()).PadLeft(4, '0').Substring(0, 4);
@@ -258,7 +258,7 @@ namespace CALLAZA.BANKA
 
         callaza_l_sLine = "S1:";
         //Record type
-        callaza_l_sData = callaza_l_sNum.ToString().PadLeft(9, '0').Substring(0, 9);
+        callaza_l_sData = callaza_l_iNum.ToString().PadLeft(9, '0').Substring(0, 9);
         callaza_l_sLine = callaza_l_sLine + callaza_l_sData + " ";
         // The total uses the same hundredths form as KC. Example: 100.00 plus 23.45 becomes
         // "12345".
@@ -341,7 +341,7 @@ namespace CALLAZA.BANKA
 
       try
       {
-        int callaza_l_sNum = 0;
+        int callaza_l_iNum = 0;
         String callaza_l_sLine, callaza_l_sData;
 
         DataTable callaza_l_dtResults = new DataTable();
@@ -404,7 +404,7 @@ namespace CALLAZA.BANKA
 
         foreach (DataRow callaza_l_dr in callaza_l_dtResults.Rows)
         {
-          callaza_l_sNum++;
+          callaza_l_iNum++;
 
           callaza_m_CelkemCastka += CALLAZA_m_ParseDecimal(callaza_l_dr["Amount"].ToString());
           Hashtable callaza_l_htBPInfo = CALLAZA_m_GetBPInfo(callaza_l_dr["CardCode"].ToString());
@@ -423,7 +423,7 @@ namespace CALLAZA.BANKA
           callaza_l_sData = callaza_l_htBankInfo["bankcode"].ToString().PadLeft(4, '0').Substring(0, 4);
           callaza_l_sLine = callaza_l_sLine + callaza_l_sData + " ";
           //Payment order number
-          callaza_l_sData = callaza_l_sNum.ToString();
+          callaza_l_sData = callaza_l_iNum.ToString();
           callaza_l_sLine = callaza_l_sLine + callaza_l_sData + " ";
           //Recipients;s bank identification number (max.4 digits) 
           callaza_l_sData = CALLAZA_m_GetPureBankCode(callaza_l_dr["BankCode"].ToString()).PadLeft(4, '0').Substring(0, 4);
@@ -587,7 +587,7 @@ namespace CALLAZA.BANKA
 
         callaza_l_sLine = "S1:";
         //Record type
-        callaza_l_sData = callaza_l_sNum.ToString().PadLeft(9, '0').Substring(0, 9);
+        callaza_l_sData = callaza_l_iNum.ToString().PadLeft(9, '0').Substring(0, 9);
         callaza_l_sLine = callaza_l_sLine + callaza_l_sData + " ";
         callaza_l_sData = CALLAZA_m_TransformNumberToString(callaza_m_CelkemCastka, 2, false).Replace(".", "");
         callaza_l_sLine = callaza_l_sLine + callaza_l_sData;

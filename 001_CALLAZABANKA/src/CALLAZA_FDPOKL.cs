@@ -1295,25 +1295,25 @@ namespace CALLAZA.BANKA
                 if (callaza_a_alItems.Count > 0)
                 {                    
                     // -9 marks an unknown mode, and then no color is changed. "normal" sets -1.
-                    int callaza_l_sColor = -9;
+                    int callaza_l_iColor = -9;
                     switch (callaza_a_sMode)
                     {
                         case "normal":
-                            callaza_l_sColor = -1;
+                            callaza_l_iColor = -1;
                             break;
                         case "error":
-                            callaza_l_sColor = 8421631;
+                            callaza_l_iColor = 8421631;
                             break;
                     }
 
-                    if (callaza_l_sColor > -9)
+                    if (callaza_l_iColor > -9)
                     {
                         SAPbouiCOM.Item callaza_l_sboItem = null;
 
                         foreach (string callaza_l_sItemUID in callaza_a_alItems)
                         {                        
                             callaza_l_sboItem = CALLAZA_p_Items[callaza_l_sItemUID].CALLAZA_p_SboItem;                        
-                            callaza_l_sboItem.BackColor = callaza_l_sColor;
+                            callaza_l_sboItem.BackColor = callaza_l_iColor;
                         }
                     }
                 }
@@ -1329,25 +1329,25 @@ namespace CALLAZA.BANKA
             {
                 if (callaza_a_alColumns.Count > 0)
                 {                    
-                    int callaza_l_sColor = -9;
+                    int callaza_l_iColor = -9;
                     switch (callaza_a_sMode)
                     {
                         case "normal":
-                            callaza_l_sColor = -1;
+                            callaza_l_iColor = -1;
                             break;
                         case "error":
-                            callaza_l_sColor = 8421631;
+                            callaza_l_iColor = 8421631;
                             break;
                     }
 
-                    if (callaza_l_sColor > -9)
+                    if (callaza_l_iColor > -9)
                     {
                         CALLAZA_Matrix callaza_clsMatrix = CALLAZA_p_Matrixes[callaza_a_sMatrixUID];                        
                         SAPbouiCOM.Columns callaza_l_sboColumns = callaza_clsMatrix.CALLAZA_p_SboMatrix.Columns;
                         
                         foreach (string callaza_l_sColumnUID in callaza_a_alColumns)
                         {                        
-                            callaza_l_sboColumns.Item(callaza_l_sColumnUID).BackColor = callaza_l_sColor;
+                            callaza_l_sboColumns.Item(callaza_l_sColumnUID).BackColor = callaza_l_iColor;
                         }
                     }
                 }

@@ -249,12 +249,12 @@ namespace CALLAZA.BANKA
                                 string callaza_l_sButton1 = callaza_l_sMessages[1].Replace("#", "&");
                                 string callaza_l_sButton2 = callaza_l_sMessages[2].Replace("#", "&");
                                 string callaza_l_sButton3 = callaza_l_sMessages[3].Replace("#", "&");
-                                int callaza_l_sChoice = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 3, callaza_l_sButton1, callaza_l_sButton2, callaza_l_sButton3);
+                                int callaza_l_iChoice = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 3, callaza_l_sButton1, callaza_l_sButton2, callaza_l_sButton3);
                                 // Button 1 opens the journal entry that was already booked,
                                 // through menu 1540, and does not import. Button 2 imports again
                                 // and carries over the existing Memo, so the batch sequence number
                                 // can continue. Button 3 does nothing.
-                                if (callaza_l_sChoice == 1)
+                                if (callaza_l_iChoice == 1)
                                 {
                                     // Only the first matching row is used when several journal
                                     // entries carry the same file name.
@@ -262,7 +262,7 @@ namespace CALLAZA.BANKA
                                     callaza_i_bFindOJDT = true;
                                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.ActivateMenuItem("1540");
                                 }
-                                else if (callaza_l_sChoice == 2)
+                                else if (callaza_l_iChoice == 2)
                                 {
                                     callaza_l_sMemo = callaza_l_sboDataTable.Rows[0]["Memo"].ToString();
                                     callaza_l_bImport = true;
