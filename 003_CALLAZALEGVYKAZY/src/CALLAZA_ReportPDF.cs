@@ -32,8 +32,8 @@ namespace CALLAZA.LEGVYKAZY
         //Exportuje report do adresára callaza_a_sPathToPdf a vráti meno vytvoreného súboru
         public string CALLAZA_m_Export(FileType callaza_a_ftOutput, ReportDocument callaza_a_rdReport, string callaza_a_sPathToPdf)
         {
-            int iBeginIndex_1;
-            int iEndIndex_2;
+            int callaza_loc_iStart;
+            int callaza_loc_iLength;
             string callaza_loc_sReportName;
             string callaza_loc_sApp;
             FileInfo callaza_loc_Info;
@@ -46,9 +46,9 @@ namespace CALLAZA.LEGVYKAZY
                     // so the name is "Saldo" (the folder ends at the last \ or /, as the add-on's
                     // paths use the system's separator). A path with no dot gives a negative length, and
                     // Substring throws.
-                    iBeginIndex_1 = callaza_a_rdReport.FilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1;
-                    iEndIndex_2 = callaza_a_rdReport.FilePath.LastIndexOf(Convert.ToString('.')) - iBeginIndex_1;
-                    callaza_loc_sReportName = callaza_a_rdReport.FilePath.Substring(iBeginIndex_1, iEndIndex_2);
+                    callaza_loc_iStart = callaza_a_rdReport.FilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1;
+                    callaza_loc_iLength = callaza_a_rdReport.FilePath.LastIndexOf(Convert.ToString('.')) - callaza_loc_iStart;
+                    callaza_loc_sReportName = callaza_a_rdReport.FilePath.Substring(callaza_loc_iStart, callaza_loc_iLength);
                 }
                 else
                 {

@@ -222,14 +222,14 @@ namespace CALLAZA.LEGVYKAZY
 						ParameterDiscreteValue callaza_loc_pdvControlValue;
 						ParameterValues  callaza_loc_pvCollection;
 
-						foreach(DictionaryEntry callaza_a_teEnum in callaza_a_htParams) 
+						foreach(DictionaryEntry callaza_loc_deParam in callaza_a_htParams) 
 						{
 							/**Set report parameters recieved as input to the function**/
 					
 							callaza_loc_pvCollection = new ParameterValues();
 							// Hashtable keys that are not report parameters are skipped; report
 							// parameters without a key are left unset.
-							callaza_loc_pfField = callaza_loc_pfFields[callaza_a_teEnum.Key.ToString()];
+							callaza_loc_pfField = callaza_loc_pfFields[callaza_loc_deParam.Key.ToString()];
 
 							callaza_loc_pdvControlValue = new ParameterDiscreteValue();
 
@@ -238,19 +238,19 @@ namespace CALLAZA.LEGVYKAZY
 								switch(callaza_loc_pfField.ParameterValueType.ToString())
 								{
 									case "DateParameter":
-										callaza_loc_pdvControlValue.Value = CALLAZA_p_Bussiness.CALLAZA_m_ParseDateTime(callaza_a_teEnum.Value.ToString());
+										callaza_loc_pdvControlValue.Value = CALLAZA_p_Bussiness.CALLAZA_m_ParseDateTime(callaza_loc_deParam.Value.ToString());
 										break;
 									case "NumberParameter":
-										callaza_loc_pdvControlValue.Value = CALLAZA_p_Bussiness.CALLAZA_m_ParseInt(callaza_a_teEnum.Value.ToString());
+										callaza_loc_pdvControlValue.Value = CALLAZA_p_Bussiness.CALLAZA_m_ParseInt(callaza_loc_deParam.Value.ToString());
 										break;
 									case "CurrencyParameter":
-										callaza_loc_pdvControlValue.Value = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_a_teEnum.Value.ToString());
+										callaza_loc_pdvControlValue.Value = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_loc_deParam.Value.ToString());
 										break;
 									case "BooleanParameter":
-										callaza_loc_pdvControlValue.Value = callaza_a_teEnum.Value;
+										callaza_loc_pdvControlValue.Value = callaza_loc_deParam.Value;
 										break;
 									default:
-										callaza_loc_pdvControlValue.Value = callaza_a_teEnum.Value.ToString();
+										callaza_loc_pdvControlValue.Value = callaza_loc_deParam.Value.ToString();
 										break;
 								}
 
