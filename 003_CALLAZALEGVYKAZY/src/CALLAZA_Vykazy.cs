@@ -302,16 +302,16 @@ namespace CALLAZA.LEGVYKAZY
         public void CALLAZA_m_LoadVykaz2(CALLAZA.Base.Form.CALLAZA_Form callaza_a_clsForm, string callaza_a_sTemplateName, string callaza_a_sFileNamePathXml, string callaza_a_sNamespace)
         {
             DataSet inDataSet = null;
-            DataSet dataSet = null;
+            DataSet mapDataSet = null;
             try
             {
                 // PDF formulare
                 inDataSet = new DataSet();
                 inDataSet.ReadXml(callaza_a_sFileNamePathXml);
-                dataSet = new DataSet();
+                mapDataSet = new DataSet();
                 // The map path is a plain concatenation, so TemplatesDirectoryPath must already
                 // end with a directory separator.
-                dataSet.ReadXml(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + callaza_a_sTemplateName + callaza_i_sMapExtension);
+                mapDataSet.ReadXml(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + callaza_a_sTemplateName + callaza_i_sMapExtension);
                 if (inDataSet.Namespace.IndexOf(callaza_a_sNamespace) != -1)
                 {
                     string callaza_lTmppSboItem = "";
@@ -321,26 +321,26 @@ namespace CALLAZA.LEGVYKAZY
                     // The optional map columns are checked once up front. Indexing a column the
                     // map file does not have would throw, so each per-row read below is guarded by
                     // its flag.
-                    bool bIsRadioBtn = dataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColRadioBtn);
+                    bool bIsRadioBtn = mapDataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColRadioBtn);
                     bool bLoadFdfRadioBtn = false;
-                    bool bIsDate = dataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColDate);
+                    bool bIsDate = mapDataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColDate);
                     bool bLoadFdfDate = false;
-                    bool bIsFormat = dataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColFormat);
+                    bool bIsFormat = mapDataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColFormat);
                     bool bLoadFdfFormat = false;
                     string callaza_lTmppFormat = "";
-                    bool bIsNoLoad = dataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColNoLoad);
+                    bool bIsNoLoad = mapDataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColNoLoad);
                     bool bLoadFdfNoLoad = false;
-                    bool bIsStartChar = dataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColStartChar);
+                    bool bIsStartChar = mapDataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColStartChar);
                     bool bLoadFdfStartChar = false;
                     // fdfStartChar is a 1-based start position. It is reset for every row so a
                     // value from the previous row is not carried over.
                     int CopyFrom = -1;
-                    bool bIsCharForFunction = dataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColCharForFunction);
+                    bool bIsCharForFunction = mapDataSet.Tables[callaza_i_sTableMAP].Columns.Contains(callaza_i_sColCharForFunction);
                     bool bLoadFdfCharForFunction = false;
                     string callaza_lTmppCharForFunction = "";
                     // ISNULL also takes rows whose isSboGrid is missing, so everything not
                     // explicitly marked "Y" is treated as a plain form item.
-                    foreach (DataRow dataRow in dataSet.Tables[callaza_i_sTableMAP].Select("ISNULL(isSboGrid,'')<>'Y'"))
+                    foreach (DataRow dataRow in mapDataSet.Tables[callaza_i_sTableMAP].Select("ISNULL(isSboGrid,'')<>'Y'"))
                     {
                         callaza_lTmppSboItem = dataRow[callaza_i_sColSboItem].ToString();
                         bLoadFdfNoLoad = false;
@@ -399,9 +399,9 @@ namespace CALLAZA.LEGVYKAZY
                                         {
                                             position = 0;
                                             callaza_i_sValue = "";
-                                            foreach (DataRow dataRow1 in dataRows)
+                                            foreach (DataRow optionRow in dataRows)
                                             {
-                                                callaza_lTmppAttrCondition = dataRow1[callaza_i_sColOutValue].ToString();
+                                                callaza_lTmppAttrCondition = optionRow[callaza_i_sColOutValue].ToString();
                                                 position++;
                                                 if (callaza_lTmppAttr.ToString() == callaza_lTmppAttrCondition)
                                                 {
@@ -457,7 +457,7 @@ namespace CALLAZA.LEGVYKAZY
                     hSbogridTable = new Hashtable();
                     iRow = 0;
                     // Most unique items - suvaha - Sbogrid only
-                    foreach (DataRow dataRow in dataSet.Tables[callaza_i_sTableMAP].Select("isSboGrid='Y'"))
+                    foreach (DataRow dataRow in mapDataSet.Tables[callaza_i_sTableMAP].Select("isSboGrid='Y'"))
                     {
                         callaza_lTmppSboItem = dataRow[callaza_i_sColSboItem].ToString();
                         callaza_lTmppTable = dataRow[callaza_i_sColTable].ToString();
@@ -479,21 +479,21 @@ namespace CALLAZA.LEGVYKAZY
                         iRow = 0;
                         if (inDataSet.Tables.Contains(callaza_lTmppTable))
                         {
-                            foreach (DataRow dataRow1 in inDataSet.Tables[callaza_lTmppTable].Rows)
+                            foreach (DataRow inRow in inDataSet.Tables[callaza_lTmppTable].Rows)
                             {
                                 // ROw in input xml
                                 oDataTable.Rows.Add(1);
                                 // Every map row for this dsTable, grid or not, is tried as a
                                 // column. Rows whose attribute is missing from the input are
                                 // skipped.
-                                foreach (DataRow dataRow2 in dataSet.Tables[callaza_i_sTableMAP].Select("dsTable='" + callaza_lTmppTable + "'"))
+                                foreach (DataRow mapRow in mapDataSet.Tables[callaza_i_sTableMAP].Select("dsTable='" + callaza_lTmppTable + "'"))
                                 {
                                     // tag Items in MAP template
                                     // test date and format =null
                                     bLoadFdfDate = false;
                                     if (bIsDate)
                                     {
-                                        if (dataRow2[callaza_i_sColDate].ToString() == "Y")
+                                        if (mapRow[callaza_i_sColDate].ToString() == "Y")
                                         {
                                             bLoadFdfDate = true;
                                         }
@@ -506,18 +506,18 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         if (bLoadFdfDate)
                                         {
-                                            if (dataRow2[callaza_i_sColFormat].ToString() != "")
+                                            if (mapRow[callaza_i_sColFormat].ToString() != "")
                                             {
                                                 bLoadFdfFormat = true;
-                                                callaza_lTmppFormat = dataRow2[callaza_i_sColFormat].ToString();
+                                                callaza_lTmppFormat = mapRow[callaza_i_sColFormat].ToString();
                                             }
                                         }
                                     }
-                                    callaza_lTmppAttr = dataRow2[callaza_i_sColAttr].ToString();
-                                    callaza_lTmppSboItem = dataRow2[callaza_i_sColSboColumn].ToString();
-                                    if (dataRow1.Table.Columns.Contains((string)callaza_lTmppAttr))
+                                    callaza_lTmppAttr = mapRow[callaza_i_sColAttr].ToString();
+                                    callaza_lTmppSboItem = mapRow[callaza_i_sColSboColumn].ToString();
+                                    if (inRow.Table.Columns.Contains((string)callaza_lTmppAttr))
                                     {
-                                        callaza_lTmppAttr = dataRow1[(string)callaza_lTmppAttr];
+                                        callaza_lTmppAttr = inRow[(string)callaza_lTmppAttr];
                                         // Empty cells are left unset, so they keep the data
                                         // table's default value for that column.
                                         if (!string.IsNullOrEmpty(callaza_lTmppAttr.ToString()))
@@ -555,12 +555,12 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg + callaza_a_sNamespace + "!");
                 }
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
                 // Unlike CALLAZA_m_LoadVykaz, the real exception message is shown, so a missing
                 // map file, table or column can be told apart.
                 callaza_a_clsForm.CALLAZA_p_SboForm.Freeze(false);
-                callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox("LoadVykaz2 :: " + exception1.Message);
+                callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox("LoadVykaz2 :: " + ex.Message);
             }
             finally
             {
@@ -568,9 +568,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     inDataSet.Dispose();
                 }
-                if (dataSet != null)
+                if (mapDataSet != null)
                 {
-                    dataSet.Dispose();
+                    mapDataSet.Dispose();
                 }
             }
         }
