@@ -153,7 +153,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_l_drNew["TotalsAccuracy"] = callaza_l_sZaokr;
                     callaza_l_dtInfoOFirme.Rows.Add(callaza_l_drNew);
                     // Vykonanie stored procedury                    
-                    CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                    CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
                     ArrayList callaza_l_alParameters = new ArrayList();
                     callaza_l_alParameters.Add(callaza_l_sDateFrom);
                     callaza_l_alParameters.Add(callaza_l_sDateTo);
@@ -284,7 +284,7 @@ namespace CALLAZA.LEGVYKAZY
                     drNew["TotalsAccuracy"] = callaza_l_sZaokr;
                     callaza_l_dtInfoOFirme.Rows.Add(drNew);
                     // Získanie parametrov pre stored procedure
-                    CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                    CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
                     ArrayList callaza_l_alParameters = new ArrayList();                    
                     // The KV procedure takes its arguments by position: template, timestamp, form
                     // number, action code, two empty arguments, conversion flag, database and an
@@ -372,7 +372,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_l_drNew["TotalsAccuracy"] = callaza_l_sZaokr;
                     callaza_l_dtInfoOFirme.Rows.Add(callaza_l_drNew);
                     // Získanie parametrov pre stored procedure
-                    CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                    CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
                     // The KH parameter list matches the KV one except that there is no database
                     // argument.
                     ArrayList callaza_l_alParameters = new ArrayList();

@@ -138,15 +138,15 @@ namespace CALLAZA.LEGVYKAZY
 
                     DataRow callaza_lc_Row;
                     callaza_lc_Row = callaza_lc_dtInfoOFirme1.NewRow();
-                    callaza_lc_Row["CompnyName"] = (object)callaza_lc_sNazovFirmy;
-                    callaza_lc_Row["CompnyAddr"] = (object)callaza_lc_sAdresa;
-                    callaza_lc_Row["TotalsAccuracy"] = (object)callaza_lc_sTotalAccuracy;
+                    callaza_lc_Row["CompnyName"] = callaza_lc_sNazovFirmy;
+                    callaza_lc_Row["CompnyAddr"] = callaza_lc_sAdresa;
+                    callaza_lc_Row["TotalsAccuracy"] = callaza_lc_sTotalAccuracy;
                     callaza_lc_dtInfoOFirme1.Rows.Add(callaza_lc_Row);
 
                     // The data comes from the add-on stored procedure named sp_ + namespace prefix
                     // + add-on code + _OSS_1. The procedure reads its arguments by position.
                     CALLAZA.Base.StoredProcs.CALLAZA_StoredProc callaza_lc_objSP = 
-                        new CALLAZA.Base.StoredProcs.CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                        new CALLAZA.Base.StoredProcs.CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                     // These 14 arguments are positional and must match the procedure signature in
                     // order and count. The empty strings hold places the procedure expects, so

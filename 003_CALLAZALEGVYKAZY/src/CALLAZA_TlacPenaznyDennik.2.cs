@@ -97,7 +97,7 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_lc_dtPokladnicnaKniha1.Rows.Add(callaza_lc_Row);
 
                     CALLAZA.Base.StoredProcs.CALLAZA_StoredProc callaza_lc_objSP = 
-                        new CALLAZA.Base.StoredProcs.CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                        new CALLAZA.Base.StoredProcs.CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                     // The stored procedure takes exactly three positional arguments: start date,
                     // end date and account code. The account code passed here is the one used for

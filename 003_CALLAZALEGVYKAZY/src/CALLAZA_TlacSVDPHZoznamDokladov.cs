@@ -214,7 +214,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					dtInfo.Rows.Add(drRow);
 
-					CALLAZA_StoredProc clsCALLAZAStoredProc = new CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+					CALLAZA_StoredProc clsCALLAZAStoredProc = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 					ArrayList arlDFXSPParameters = new ArrayList();
 
 					//Následne zistím parametre pre vyhodnotenie sp-ky

@@ -135,7 +135,7 @@ namespace CALLAZA.LEGVYKAZY
 
           callaza_l_dtInfoOFirme.Rows.Add(callaza_l_drInfoOFirme);
 
-          CALLAZA_StoredProc callaza_l_clsSP = new CALLAZA_StoredProc((CALLAZA.Base.AddOn.CALLAZA_AddOn)CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+          CALLAZA_StoredProc callaza_l_clsSP = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
           ArrayList callaza_l_alParam = new ArrayList();
           // Povinne spolocne parametre
           callaza_l_alParam.Add(callaza_l_sDateFrom);

@@ -472,7 +472,7 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_lTmppTable = kvp.Value.ToString();
                         SAPbouiCOM.DataTable oDataTable;
                         // Sbodatatable
-                        oDataTable = callaza_a_clsForm.CALLAZA_p_SboForm.DataSources.DataTables.Item((object)callaza_lTmppTable);
+                        oDataTable = callaza_a_clsForm.CALLAZA_p_SboForm.DataSources.DataTables.Item(callaza_lTmppTable);
                         // Clearing first makes the grid show only the rows of this input. Its data
                         // table must share its name with the dsTable in the map.
                         oDataTable.Rows.Clear();
