@@ -21,7 +21,7 @@ namespace CALLAZA.LEGVYKAZY
     /// </summary>
     public void CALLAZA_m_GenerujVykaz(callaza_TypVykazu callaza_a_eTypVykazu, CALLAZA_Form callaza_a_clsForm, string callaza_a_sTemplateName, string callaza_a_sTemplateDir, string callaza_a_sOutputDir, string callaza_a_sTVJ, bool callaza_a_bPrepareDiacritical, bool callaza_a_sNewThread, bool callaza_a_bZmenEntity)
     {
-      DataSet callaza_ds_Temllate = null;
+      DataSet callaza_dsMap = null;
       bool callaza_bTableOptionExists = false;
 
       callaza_i_sTemplateDirPath = "";
@@ -64,18 +64,18 @@ namespace CALLAZA.LEGVYKAZY
           {
             callaza_i_sTemplateString = CALLAZA_m_GetTemplateString(callaza_a_sTemplateName, callaza_i_sTemplateDirPath, (callaza_a_eTypVykazu == callaza_TypVykazu.xml1) ? callaza_TypVykazu.xml : callaza_a_eTypVykazu, callaza_i_EncodingDefault);
           }
-          callaza_ds_Temllate = new DataSet();
+          callaza_dsMap = new DataSet();
           // The map file is template dir + template name + map extension. With nested option rows,
           // ReadXml creates the MAP-to-option relation that GetChildRows relies on below.
-          callaza_ds_Temllate.ReadXml(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + callaza_i_sMapExtension);
+          callaza_dsMap.ReadXml(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + callaza_i_sMapExtension);
           // Option groups are handled only when the map file defines the option table; without it
           // RadioBtn rows fall through to the plain replace at the end.
-          if (callaza_ds_Temllate.Tables.Contains(callaza_i_sTableFdfOption))
+          if (callaza_dsMap.Tables.Contains(callaza_i_sTableFdfOption))
           {
             callaza_bTableOptionExists = true;
           }
           //Create rows set
-          DataRow[] Rows = callaza_ds_Temllate.Tables[callaza_i_sTableMAP].Select();
+          DataRow[] Rows = callaza_dsMap.Tables[callaza_i_sTableMAP].Select();
           string dataNumNoPrefixZero = "";
           string dataDecSeparator = "";
           string dataDecDigits = "";
@@ -164,7 +164,7 @@ namespace CALLAZA.LEGVYKAZY
                   int value = 0;
                   if (callaza_i_sValue != "")
                     value = int.Parse(callaza_i_sValue);
-                  int s = 0;
+                  int iPosition = 0;
 
                   foreach (DataRow row in childRows)
                   {
@@ -172,13 +172,13 @@ namespace CALLAZA.LEGVYKAZY
                     // option's placeholder, and the common replace at the end works on that
                     // placeholder.
                     TemplateValue = row[callaza_i_sColTemplateValue].ToString();
-                    s = s + 1;
+                    iPosition = iPosition + 1;
                     // An option without a placeholder still counts toward the position. Example:
                     // value 2 selects the second child row, even when the first has no
                     // placeholder.
                     if (TemplateValue != "")
                     {
-                      if (value == s)
+                      if (value == iPosition)
                       {
                         if (dataValueOption.Equals(string.Empty))
                         {
@@ -200,7 +200,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 else if (callaza_a_eTypVykazu == callaza_TypVykazu.xml || callaza_a_eTypVykazu == callaza_TypVykazu.xml1)
                 {
-                  int s = 0;
+                  int iPosition = 0;
                   if (callaza_a_eTypVykazu == callaza_TypVykazu.xml)
                   {
                     // Plain xml writes the raw form value into the first option's placeholder, so
@@ -216,10 +216,10 @@ namespace CALLAZA.LEGVYKAZY
                     foreach (DataRow row in childRows)
                     {
                       TemplateValue = row[callaza_i_sColTemplateValue].ToString();
-                      s = s + 1;
+                      iPosition = iPosition + 1;
                       if (TemplateValue == "")
                         continue;
-                      if (value == s)
+                      if (value == iPosition)
                       {
                         // The option row's own Num column chooses between "1"/"0" and
                         // FDF-true/empty. The parent row's Num does not apply here.
@@ -337,10 +337,10 @@ namespace CALLAZA.LEGVYKAZY
                   if (NumNoDecimal == "Y")
                   {
                     // Cuts the decimals without rounding: "12.75" gives "12".
-                    int callaza_i4_END = callaza_i_sValue.IndexOf(".");
-                    if (callaza_i4_END > -1)
+                    int callaza_iDotPos = callaza_i_sValue.IndexOf(".");
+                    if (callaza_iDotPos > -1)
                     {
-                      callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_i4_END);
+                      callaza_i_sValue = callaza_i_sValue.Substring(0, callaza_iDotPos);
                     }
                   }
                   else
@@ -351,21 +351,21 @@ namespace CALLAZA.LEGVYKAZY
                       // DecDigits truncates or pads, and never rounds. "12.756" with 2 gives
                       // "12.75" (length 6, dot at 2, 6-2=4 > 2, Substring(0,5)). "12.5" gives
                       // "12.50" (pad 2-(4-2-1)=1). "12" gives "12.00".
-                      int iDD = int.Parse(dataDecDigits);
-                      int iVL = callaza_i_sValue.Length;
+                      int iDecDigits = int.Parse(dataDecDigits);
+                      int iValueLength = callaza_i_sValue.Length;
                       int iPos = callaza_i_sValue.IndexOf(".");
 
-                      if (iPos > -1 && (iVL - iPos) > iDD)
+                      if (iPos > -1 && (iValueLength - iPos) > iDecDigits)
                       {
-                        callaza_i_sValue = callaza_i_sValue.Substring(0, iPos + iDD + 1);
+                        callaza_i_sValue = callaza_i_sValue.Substring(0, iPos + iDecDigits + 1);
                       }
                       else if (iPos > -1)
                       {
-                        callaza_i_sValue = callaza_i_sValue + "".PadRight((iDD - (iVL - iPos - 1)), '0');
+                        callaza_i_sValue = callaza_i_sValue + "".PadRight((iDecDigits - (iValueLength - iPos - 1)), '0');
                       }
                       else
                       {
-                        callaza_i_sValue = callaza_i_sValue + "." + "".PadRight(iDD, '0');
+                        callaza_i_sValue = callaza_i_sValue + "." + "".PadRight(iDecDigits, '0');
                       }
                     }
                     // => DecSeparator
@@ -509,36 +509,36 @@ namespace CALLAZA.LEGVYKAZY
           #region Save File
           if (callaza_a_eTypVykazu == callaza_TypVykazu.fdf)
           {
-            string callaza_i_sOutputPathFile = "";
+            string callaza_sOutputPathFile = "";
             switch (callaza_i_TypVykazu2)
             {
               case callaza_TypVykazu2.save1:
                 // The FDF template is copied first to create the target file; its content is then
                 // overwritten with the filled string below.
-                callaza_i_sOutputPathFile = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_i_sOutputFileName + "_" + callaza_i_sYearMonthExtension + "_", callaza_a_eTypVykazu.ToString());
+                callaza_sOutputPathFile = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_i_sOutputFileName + "_" + callaza_i_sYearMonthExtension + "_", callaza_a_eTypVykazu.ToString());
                 try
                 {
-                  File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + "." + callaza_a_eTypVykazu.ToString(), callaza_i_sOutputPathFile, true);
+                  File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + "." + callaza_a_eTypVykazu.ToString(), callaza_sOutputPathFile, true);
                 }
                 catch (Exception err)
                 {
                   callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerujVykaz_01");
-                  callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_i_sOutputPathFile);
+                  callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_sOutputPathFile);
                   callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", "\r\n") + " " + err.Message;
                   callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                   return;
                 }
                 break;
               case callaza_TypVykazu2.save2:
-                callaza_i_sOutputPathFile = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_i_sOutputFileName + "_" + callaza_i_sYearMonthExtension + "_", callaza_a_eTypVykazu.ToString());
+                callaza_sOutputPathFile = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_i_sOutputFileName + "_" + callaza_i_sYearMonthExtension + "_", callaza_a_eTypVykazu.ToString());
                 try
                 {
-                  File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + "." + callaza_a_eTypVykazu.ToString(), callaza_i_sOutputPathFile, true);
+                  File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + "." + callaza_a_eTypVykazu.ToString(), callaza_sOutputPathFile, true);
                 }
                 catch (Exception err)
                 {
                   callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerujVykaz_01");
-                  callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_i_sOutputPathFile);
+                  callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_sOutputPathFile);
                   callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", "\r\n") + " " + err.Message;
                   callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                   return;
@@ -547,15 +547,15 @@ namespace CALLAZA.LEGVYKAZY
               case callaza_TypVykazu2.save:
               case callaza_TypVykazu2.edit:
               default:
-                callaza_i_sOutputPathFile = callaza_i_sOutputDirPath + callaza_i_sOutputFileName + "_" + callaza_i_sYearMonthExtension + "." + callaza_a_eTypVykazu.ToString();
+                callaza_sOutputPathFile = callaza_i_sOutputDirPath + callaza_i_sOutputFileName + "_" + callaza_i_sYearMonthExtension + "." + callaza_a_eTypVykazu.ToString();
                 try
                 {
-                  File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + "." + callaza_a_eTypVykazu.ToString(), callaza_i_sOutputPathFile, true);
+                  File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + "." + callaza_a_eTypVykazu.ToString(), callaza_sOutputPathFile, true);
                 }
                 catch (Exception err)
                 {
                   callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerujVykaz_01");
-                  callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_i_sOutputPathFile);
+                  callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", callaza_sOutputPathFile);
                   callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", "\r\n") + " " + err.Message;
                   callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                   return;
@@ -570,11 +570,11 @@ namespace CALLAZA.LEGVYKAZY
             }
             if (callaza_i_Encoding != null)
             {
-              CALLAZA_m_SaveTemplateString(callaza_i_sTemplateString, callaza_i_sOutputPathFile, callaza_i_Encoding);
+              CALLAZA_m_SaveTemplateString(callaza_i_sTemplateString, callaza_sOutputPathFile, callaza_i_Encoding);
             }
             else
             {
-              CALLAZA_m_SaveTemplateString(callaza_i_sTemplateString, callaza_i_sOutputPathFile, callaza_i_EncodingDefault);
+              CALLAZA_m_SaveTemplateString(callaza_i_sTemplateString, callaza_sOutputPathFile, callaza_i_EncodingDefault);
             }
 
             //7. Open PDF file
@@ -582,13 +582,13 @@ namespace CALLAZA.LEGVYKAZY
             {
               // Reader is tried first and Acrobat second. Process.Start throws when the executable
               // cannot be found, which leads to the next attempt and finally to a message.
-              Process.Start("AcroRd32.exe", "\"" + callaza_i_sOutputPathFile + "\"");
+              Process.Start("AcroRd32.exe", "\"" + callaza_sOutputPathFile + "\"");
             }
             catch
             {
               try
               {
-                Process.Start("Acrobat.exe", "\"" + callaza_i_sOutputPathFile + "\"");
+                Process.Start("Acrobat.exe", "\"" + callaza_sOutputPathFile + "\"");
               }
               catch
               {
@@ -640,7 +640,7 @@ namespace CALLAZA.LEGVYKAZY
       finally
       {
         // The DataSet is disposed on every path, including the early returns after a failed copy.
-        if (callaza_ds_Temllate != null) { callaza_ds_Temllate.Dispose(); }
+        if (callaza_dsMap != null) { callaza_dsMap.Dispose(); }
       }
     }
     /// <summary>
