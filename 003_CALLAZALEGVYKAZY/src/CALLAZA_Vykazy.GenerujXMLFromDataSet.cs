@@ -92,7 +92,7 @@ namespace CALLAZA.LEGVYKAZY
 					string sAttrDate = "";
 					// This fixed culture formats dates the same way whatever the thread culture
 					// is.
-					CultureInfo oCUSen = new CultureInfo("de-DE"); //globalization
+					CultureInfo oCultureDE = new CultureInfo("de-DE"); //globalization
 
 					//prechadza tabulky
 					foreach (DataTable dtab in callaza_a_dsVykaz.Tables)
@@ -117,7 +117,7 @@ namespace CALLAZA.LEGVYKAZY
 									string sSboItem = drKonstanta[callaza_i_sColSboItem].ToString();
 									string sTemplateVar = drKonstanta[callaza_i_sColTemplateValue].ToString();
 									string sExtraSign = drKonstanta[callaza_i_sColExtraSign].ToString();
-									string sRadiTwoBtn = drKonstanta[callaza_i_sColRadioBtn].ToString();
+									string sRadioBtn = drKonstanta[callaza_i_sColRadioBtn].ToString();
 									string sCheckBox = drKonstanta[callaza_i_sColCheckBox].ToString();
 
 									//ak neobsahuje stlpec s hodnotou zaskrtnuteho check boxu
@@ -189,7 +189,7 @@ namespace CALLAZA.LEGVYKAZY
 
 									//transformacia hodnoty
 									//prepinac
-									if (sRadiTwoBtn == "Y")
+									if (sRadioBtn == "Y")
 									{
 										// The relation name is the map table name, an underscore
 										// and the option table name, as created by ReadXml from
@@ -283,18 +283,18 @@ namespace CALLAZA.LEGVYKAZY
 													{
 														int iDigits = int.Parse(sAttrNumberDecimalDigits);
 														int iLength = callaza_i_sValue.Length;
-														int iSemIndex = callaza_i_sValue.IndexOf(".");
+														int iDotIndex = callaza_i_sValue.IndexOf(".");
 
 														//ak su uz cisla za bodkou viac, kratit
-														if (iSemIndex > -1 && (iLength - iSemIndex) > iDigits)
+														if (iDotIndex > -1 && (iLength - iDotIndex) > iDigits)
 														{
-															callaza_i_sValue = callaza_i_sValue.Substring(0, iSemIndex + iDigits + 1);
+															callaza_i_sValue = callaza_i_sValue.Substring(0, iDotIndex + iDigits + 1);
 														}
 														//ak je nastavena bodka, doplnit o nuly
-														else if (iSemIndex > -1)
+														else if (iDotIndex > -1)
 														{
 															//dopocita to rsty
-															callaza_i_sValue = callaza_i_sValue + "".PadRight(iDigits - (iLength - iSemIndex - 1), '0');
+															callaza_i_sValue = callaza_i_sValue + "".PadRight(iDigits - (iLength - iDotIndex - 1), '0');
 														}
 														else
 														{
@@ -344,7 +344,7 @@ namespace CALLAZA.LEGVYKAZY
 									{
 										DateTime oDate = callaza_i_clsBussiness.CALLAZA_m_ConvertDateSqlToDateTime(callaza_i_sValue);
 										// The short de-DE date pattern is used for the output.
-										callaza_i_sValue = oDate.ToString("d", oCUSen);    //de-DE sem nastavit v ramci datumu ValueConverted
+										callaza_i_sValue = oDate.ToString("d", oCultureDE);    //de-DE sem nastavit v ramci datumu ValueConverted
 									}
 
 									//skontroluje ci hodnota cisla je nastavena ak nie nevapise polozku
@@ -390,11 +390,11 @@ namespace CALLAZA.LEGVYKAZY
 							{
 								if (dtab.TableName == drRel.ChildTable.TableName)
 								{
-									int iCild = dtab.Rows.Count - 1;
+									int iChild = dtab.Rows.Count - 1;
 									string sParent = drRel.ParentTable.TableName;
 									int iParent = callaza_a_dsVykaz.Tables[sParent].Rows.Count - 1;
 
-									dtab.Rows[iCild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
+									dtab.Rows[iChild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
 								}
 							}
 						}
@@ -566,7 +566,7 @@ namespace CALLAZA.LEGVYKAZY
 					string sAttrDate = "";
 					string sAttrSboColumn = string.Empty; //stlpec v matrixe
 					string sAttrIsSboMatrix = string.Empty;
-					CultureInfo oCUSen = new CultureInfo("de-DE"); //globalization
+					CultureInfo oCultureDE = new CultureInfo("de-DE"); //globalization
 					ArrayList ArrAllowNull = new ArrayList();
 					ArrayList ArrColAllowNull = new ArrayList();
 
@@ -605,7 +605,7 @@ namespace CALLAZA.LEGVYKAZY
 									string sSboItem = drKonstanta[callaza_i_sColSboItem].ToString();
 									string sTemplateVar = drKonstanta[callaza_i_sColTemplateValue].ToString();
 									string sExtraSign = drKonstanta[callaza_i_sColExtraSign].ToString();
-									string sRadiTwoBtn = drKonstanta[callaza_i_sColRadioBtn].ToString();
+									string sRadioBtn = drKonstanta[callaza_i_sColRadioBtn].ToString();
 									string sCheckBox = drKonstanta[callaza_i_sColCheckBox].ToString();
 
 									//ak neobsahuje stlpec s hodnotou zaskrtnuteho check boxu
@@ -750,7 +750,7 @@ namespace CALLAZA.LEGVYKAZY
 										}
 										//transformacia hodnoty
 										//prepinac -- tato cast nepredpoklada prepinac v matrixe
-										if (sRadiTwoBtn == "Y")
+										if (sRadioBtn == "Y")
 										{
 											DataRow[] drOption = drKonstanta.GetChildRows(callaza_i_sTableMAP + "_" + callaza_i_sTableFdfOption);
 											int iPoradie = 0;
@@ -844,18 +844,18 @@ namespace CALLAZA.LEGVYKAZY
 														{
 															int iDigits = int.Parse(sAttrNumberDecimalDigits);
 															int iLength = callaza_i_sValue.Length;
-															int iSemIndex = callaza_i_sValue.IndexOf(".");
+															int iDotIndex = callaza_i_sValue.IndexOf(".");
 
 															//ak su uz cisla za bodkou viac, kratit
-															if (iSemIndex > -1 && (iLength - iSemIndex) > iDigits)
+															if (iDotIndex > -1 && (iLength - iDotIndex) > iDigits)
 															{
-																callaza_i_sValue = callaza_i_sValue.Substring(0, iSemIndex + iDigits + 1);
+																callaza_i_sValue = callaza_i_sValue.Substring(0, iDotIndex + iDigits + 1);
 															}
 															//ak je nastavena bodka, doplnit o nuly
-															else if (iSemIndex > -1)
+															else if (iDotIndex > -1)
 															{
 																//dopocita to rsty
-																callaza_i_sValue = callaza_i_sValue + "".PadRight(iDigits - (iLength - iSemIndex - 1), '0');
+																callaza_i_sValue = callaza_i_sValue + "".PadRight(iDigits - (iLength - iDotIndex - 1), '0');
 															}
 															else
 															{
@@ -897,7 +897,7 @@ namespace CALLAZA.LEGVYKAZY
 										else if (sAttrDate == "Y" && callaza_i_sValue != "")
 										{
 											DateTime oDate = callaza_i_clsBussiness.CALLAZA_m_ConvertDateSqlToDateTime(callaza_i_sValue);
-											callaza_i_sValue = oDate.ToString("d", oCUSen);    //de-DE sem nastavit v ramci datumu ValueConverted
+											callaza_i_sValue = oDate.ToString("d", oCultureDE);    //de-DE sem nastavit v ramci datumu ValueConverted
 										}
 
 										//skontroluje ci hodnota cisla je nastavena ak nie nevapise polozku
@@ -936,11 +936,11 @@ namespace CALLAZA.LEGVYKAZY
 													{
 														if (dtab.TableName == drRel.ChildTable.TableName)
 														{
-															int iCild = dtab.Rows.Count - 1;
+															int iChild = dtab.Rows.Count - 1;
 															string sParent = drRel.ParentTable.TableName;
 															int iParent = callaza_a_dsVykaz.Tables[sParent].Rows.Count - 1;
 
-															dtab.Rows[iCild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
+															dtab.Rows[iChild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
 														}
 													}
 												}
@@ -988,11 +988,11 @@ namespace CALLAZA.LEGVYKAZY
 							{
 								if (dtab.TableName == drRel.ChildTable.TableName)
 								{
-									int iCild = dtab.Rows.Count - 1;
+									int iChild = dtab.Rows.Count - 1;
 									string sParent = drRel.ParentTable.TableName;
 									int iParent = callaza_a_dsVykaz.Tables[sParent].Rows.Count - 1;
 
-									dtab.Rows[iCild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
+									dtab.Rows[iChild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
 								}
 							}
 						}
