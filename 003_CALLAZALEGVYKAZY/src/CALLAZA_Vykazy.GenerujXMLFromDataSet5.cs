@@ -27,7 +27,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sTemplateName">Nazov mapovacieho suboru</param>
         public void CALLAZA_m_GenerujXMLFromDataSet5(CALLAZA_Form callaza_a_clsForm, string callaza_a_sTemplateName, string callaza_a_sTemplateDir, string callaza_a_sOutputDir, DataSet callaza_a_dsVykaz, DataTable callaza_a_dtKonstanty, bool callaza_a_bNullRow, string callaza_a_sCondValue, bool callaza_a_bDataSetNameRemove, int callaza_a_iParam)
         {
-            DataSet callaza_i_dsMap = null; // Dataset s mapovanim
+            DataSet callaza_l_dsMap = null; // Dataset s mapovanim
             string fdf_sFdfOptionValue = "";
             DataSet callaza_l_dsMatrix = new DataSet("Matrix");
             this.callaza_i_sTemplateDirPath = "";
@@ -58,16 +58,16 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_sOutputFileName = callaza_a_sTemplateName;
 
                     // *100*  Nacitanie Datasetu z mapovaciho suboru
-                    callaza_i_dsMap = new DataSet();
-                    callaza_i_dsMap.ReadXml(this.callaza_i_sTemplateDirPath + callaza_a_sTemplateName + this.callaza_i_sMapExtension);
+                    callaza_l_dsMap = new DataSet();
+                    callaza_l_dsMap.ReadXml(this.callaza_i_sTemplateDirPath + callaza_a_sTemplateName + this.callaza_i_sMapExtension);
 
                     //Odstranenie podmienenych zaznamov
-                    if (callaza_i_dsMap.Tables[this.callaza_i_sTableMAP].Columns.Contains(this.callaza_i_sColCondCheck) && callaza_i_dsMap.Tables[this.callaza_i_sTableMAP].Columns.Contains(this.callaza_i_sColCondValue))
+                    if (callaza_l_dsMap.Tables[this.callaza_i_sTableMAP].Columns.Contains(this.callaza_i_sColCondCheck) && callaza_l_dsMap.Tables[this.callaza_i_sTableMAP].Columns.Contains(this.callaza_i_sColCondValue))
                     {
                         // A map row whose CondCheck is "Y" is kept only when its CondValue equals
                         // the value passed in. Deleted rows are skipped by every later Select on
                         // this table.
-                        foreach (DataRow drMap in callaza_i_dsMap.Tables[callaza_i_sTableMAP].Select(this.callaza_i_sColCondCheck + "='Y' AND " + this.callaza_i_sColCondValue + "<>'" + callaza_a_sCondValue + "'"))
+                        foreach (DataRow drMap in callaza_l_dsMap.Tables[callaza_i_sTableMAP].Select(this.callaza_i_sColCondCheck + "='Y' AND " + this.callaza_i_sColCondValue + "<>'" + callaza_a_sCondValue + "'"))
                         {
                             drMap.Delete();
                         }
@@ -97,7 +97,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     // The German culture gives the short date as day.month.year with dots, and is
                     // used only when the map row has no own format.
-                    CultureInfo ciSapJP = new CultureInfo("de-DE");
+                    CultureInfo ciDeDE = new CultureInfo("de-DE");
 
                     // Nasejvanie do atributov, ktore default nepovolovali Null
                     // Musi byt povoleny PRED prvou transformaciou
@@ -137,9 +137,9 @@ namespace CALLAZA.LEGVYKAZY
                             sIsSboGrid = "";
 
                             // Najdenie zaznamu v mapovacom subore
-                            if (callaza_i_dsMap.Tables[callaza_i_sTableMAP].Select("dsTable='" + dt.TableName + "' AND dsAttr='" + dc.ColumnName + "'").GetLength(0) > 0)
+                            if (callaza_l_dsMap.Tables[callaza_i_sTableMAP].Select("dsTable='" + dt.TableName + "' AND dsAttr='" + dc.ColumnName + "'").GetLength(0) > 0)
                             {
-                                foreach (DataRow drFRow in callaza_i_dsMap.Tables[callaza_i_sTableMAP].Select("dsTable='" + dt.TableName + "' AND dsAttr='" + dc.ColumnName + "'"))
+                                foreach (DataRow drFRow in callaza_l_dsMap.Tables[callaza_i_sTableMAP].Select("dsTable='" + dt.TableName + "' AND dsAttr='" + dc.ColumnName + "'"))
                                 {
                                     string sItemUID1 = drFRow[callaza_i_sColSboItem].ToString();
                                     string sTemplateValue1 = drFRow[callaza_i_sColTemplateValue].ToString();
@@ -482,7 +482,7 @@ namespace CALLAZA.LEGVYKAZY
                                             }
                                             if (sFormat == "")
                                             {
-                                                callaza_i_sValue = dtValue.ToString("d", ciSapJP);
+                                                callaza_i_sValue = dtValue.ToString("d", ciDeDE);
                                             }
                                             else
                                             {
@@ -698,7 +698,7 @@ namespace CALLAZA.LEGVYKAZY
             finally
             {
                 // The mapping DataSet is disposed even when generation fails.
-                if (callaza_i_dsMap != null) callaza_i_dsMap.Dispose();
+                if (callaza_l_dsMap != null) callaza_l_dsMap.Dispose();
             }
         }
         // *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** *** ***
