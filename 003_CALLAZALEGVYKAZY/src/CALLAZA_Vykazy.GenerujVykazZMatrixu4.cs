@@ -31,8 +31,8 @@ namespace CALLAZA.LEGVYKAZY
             string v_sRow = string.Empty;
             string v_sColumnName = string.Empty;
             string v_sTemplateValue = string.Empty;
-            string v_sTemp;
-            string v_sTemp2;
+            string v_sDecSeparator;
+            string v_sDecDigits;
             string v_sExtraSign;
             string v_sComboDescription;
             string v_sRadioBtn;
@@ -104,10 +104,10 @@ namespace CALLAZA.LEGVYKAZY
                         v_sColumnName = v_dr[callaza_i_sColSboColumn].ToString();
                         v_sRow = v_dr[callaza_i_sColSboRow].ToString();
                         v_sIsSboMatrix = v_dr[callaza_i_sColIsSboMatrix].ToString();
-                        v_sTemp = "";
-                        if (v_dr.Table.Columns.IndexOf(callaza_i_sColDecSeparator) > -1) { v_sTemp = v_dr[callaza_i_sColDecSeparator].ToString(); }
-                        v_sTemp2 = "";
-                        if (v_dr.Table.Columns.IndexOf(callaza_i_sColDecDigits) > -1) { v_sTemp2 = v_dr[callaza_i_sColDecDigits].ToString(); }
+                        v_sDecSeparator = "";
+                        if (v_dr.Table.Columns.IndexOf(callaza_i_sColDecSeparator) > -1) { v_sDecSeparator = v_dr[callaza_i_sColDecSeparator].ToString(); }
+                        v_sDecDigits = "";
+                        if (v_dr.Table.Columns.IndexOf(callaza_i_sColDecDigits) > -1) { v_sDecDigits = v_dr[callaza_i_sColDecDigits].ToString(); }
                         v_sSboStatic = "";
                         if (v_dr.Table.Columns.IndexOf(callaza_i_sColSboSTATIC) > -1) { v_sSboStatic = v_dr[callaza_i_sColSboSTATIC].ToString(); }
 
@@ -275,9 +275,9 @@ namespace CALLAZA.LEGVYKAZY
                                             }
                                             else
                                             {
-                                                if (v_sTemp2 != "")
+                                                if (v_sDecDigits != "")
                                                 {
-                                                    int v_iDigits = int.Parse(v_sTemp2);
+                                                    int v_iDigits = int.Parse(v_sDecDigits);
                                                     int v_iLength; int v_iPoint;
                                                     v_iLength = callaza_i_sValue.Length;
                                                     v_iPoint = callaza_i_sValue.IndexOf(".");
@@ -301,8 +301,8 @@ namespace CALLAZA.LEGVYKAZY
                                                 // The map's own separator is used when given.
                                                 // Otherwise the value gets a decimal comma, for
                                                 // example "12.50" becomes "12,50".
-                                                if (v_sTemp != "")
-                                                    callaza_i_sValue = callaza_i_sValue.Replace(".", v_sTemp);
+                                                if (v_sDecSeparator != "")
+                                                    callaza_i_sValue = callaza_i_sValue.Replace(".", v_sDecSeparator);
                                                 else
                                                     callaza_i_sValue = callaza_i_sValue.Replace(".", ",");
                                             }
@@ -475,9 +475,9 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                         else
                                         {
-                                            if (v_sTemp2 != "")
+                                            if (v_sDecDigits != "")
                                             {
-                                                int v_iDigits = int.Parse(v_sTemp2);
+                                                int v_iDigits = int.Parse(v_sDecDigits);
                                                 int v_iLength; int v_iPoint;
                                                 v_iLength = callaza_i_sValue.Length;
                                                 v_iPoint = callaza_i_sValue.IndexOf(".");
@@ -494,8 +494,8 @@ namespace CALLAZA.LEGVYKAZY
                                                     callaza_i_sValue = callaza_i_sValue + "." + "".PadRight(v_iDigits, '0');
                                                 }
                                             }
-                                            if (v_sTemp != "")
-                                                callaza_i_sValue = callaza_i_sValue.Replace(".", v_sTemp);
+                                            if (v_sDecSeparator != "")
+                                                callaza_i_sValue = callaza_i_sValue.Replace(".", v_sDecSeparator);
                                             else
                                                 callaza_i_sValue = callaza_i_sValue.Replace(".", ",");
                                         }
@@ -533,7 +533,7 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if (callaza_a_eTypVykazu == CALLAZA_Vykazy.callaza_TypVykazu.fdf)
                                 {
-                                    string v_sTemp1 = "";
+                                    string v_sPath = "";
                                     switch (callaza_i_TypVykazu2)
                                     {
                                         case callaza_TypVykazu2.save:
@@ -541,66 +541,66 @@ namespace CALLAZA.LEGVYKAZY
                                             // year-month suffix, plus the TVJ suffix when one is
                                             // given. An existing file of the same name is
                                             // overwritten.
-                                            v_sTemp1 = callaza_i_sOutputDirPath + callaza_a_sTemplateName + "_" + callaza_i_sYearMonthExtension + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension;
+                                            v_sPath = callaza_i_sOutputDirPath + callaza_a_sTemplateName + "_" + callaza_i_sYearMonthExtension + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension;
                                             try
                                             {
                                                 // If the copy fails, the user is told and the report
                                                 // is not written at all.
-                                                File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension, v_sTemp1, true);
+                                                File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension, v_sPath, true);
                                             }
                                             catch (Exception ex)
                                             {
                                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerujVykaz_01");
-                                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", v_sTemp1);
+                                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", v_sPath);
                                                 callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", "\r\n") + " " + ex.Message;
                                                 callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                                 return;
                                             }
                                             // Backslashes are doubled because the FDF file format
                                             // treats a backslash as an escape character.
-                                            callaza_i_sValue = v_sTemp1.Replace("\\", "\\\\");
+                                            callaza_i_sValue = v_sPath.Replace("\\", "\\\\");
                                             break;
                                         case callaza_TypVykazu2.save1:
                                             // The path is built by CALLAZA_m_SetPath from a prefix
                                             // and an extension without the dot.
-                                            v_sTemp1 = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_a_sTemplateName + "_" + callaza_i_sYearMonthExtension + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + "_", callaza_i_sPdfExtension.TrimStart(new char[] { '.' }));
+                                            v_sPath = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_a_sTemplateName + "_" + callaza_i_sYearMonthExtension + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + "_", callaza_i_sPdfExtension.TrimStart(new char[] { '.' }));
                                             try
                                             {
-                                                File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension, v_sTemp1, true);
+                                                File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension, v_sPath, true);
                                             }
                                             catch (Exception ex)
                                             {
                                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerujVykaz_01");
-                                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", v_sTemp1);
+                                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", v_sPath);
                                                 callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", "\r\n") + " " + ex.Message;
                                                 callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                                 return;
                                             }
-                                            callaza_i_sValue = v_sTemp1.Replace("\\", "\\\\");
+                                            callaza_i_sValue = v_sPath.Replace("\\", "\\\\");
                                             break;
                                         case callaza_TypVykazu2.save2:
-                                            v_sTemp1 = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_a_sTemplateName + "_" + callaza_i_sYearMonthExtension + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + "_", callaza_i_sPdfExtension.TrimStart(new char[] { '.' }));
+                                            v_sPath = callaza_i_clsBussiness.CALLAZA_m_SetPath(callaza_i_sOutputDirPath + callaza_a_sTemplateName + "_" + callaza_i_sYearMonthExtension + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + "_", callaza_i_sPdfExtension.TrimStart(new char[] { '.' }));
                                             try
                                             {
-                                                File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension, v_sTemp1, true);
+                                                File.Copy(callaza_i_sTemplateDirPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension, v_sPath, true);
                                             }
                                             catch (Exception ex)
                                             {
                                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerujVykaz_01");
-                                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", v_sTemp1);
+                                                callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", v_sPath);
                                                 callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", "\r\n") + " " + ex.Message;
                                                 callaza_i_clsBussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                                 return;
                                             }
                                             // Here the output directory is cut from the path, so
                                             // the FDF is left with the file name alone.
-                                            callaza_i_sValue = v_sTemp1.Replace(callaza_i_sOutputDirPath, "");
+                                            callaza_i_sValue = v_sPath.Replace(callaza_i_sOutputDirPath, "");
                                             break;
                                         default:
                                             // By default the FDF points to the template PDF
                                             // itself, with only the directory part escaped.
-                                            v_sTemp1 = callaza_i_sTemplateDirPath.Replace("\\", "\\\\");
-                                            callaza_i_sValue = v_sTemp1 + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension;
+                                            v_sPath = callaza_i_sTemplateDirPath.Replace("\\", "\\\\");
+                                            callaza_i_sValue = v_sPath + callaza_a_sTemplateName + ((callaza_a_sTVJ != "") ? "_" + callaza_a_sTVJ : "") + callaza_i_sPdfExtension;
                                             break;
                                     }
                                 }
