@@ -282,10 +282,10 @@ namespace CALLAZA.LEGVYKAZY
 
                     // The language code is pasted straight into the filter text, so a code that
                     // contains a quote character breaks the expression.
-                    DataRow[] callaza_a_drMenus = callaza_l_dsMenuDataSet.Tables[callaza_l_sXmlTableLevel1].Select("lng='" + callaza_a_sLng + "'", "id");
-                    if (callaza_a_drMenus.Length > 0)
+                    DataRow[] callaza_l_drMenus = callaza_l_dsMenuDataSet.Tables[callaza_l_sXmlTableLevel1].Select("lng='" + callaza_a_sLng + "'", "id");
+                    if (callaza_l_drMenus.Length > 0)
                     {
-                        foreach (DataRow drMenu in callaza_a_drMenus)
+                        foreach (DataRow drMenu in callaza_l_drMenus)
                         {
                             callaza_l_alMenu = CALLAZA_m_GetMenuDescription(drMenu, callaza_a_sLng, out callaza_l_sMainMenu);
                             // Hashtable.Add throws on a duplicate key. Two level-1 rows that yield
@@ -730,20 +730,20 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         private void CALLAZA_m_DeleteMenuTree(MenuItem callaza_a_sboParentMenuItem, MenuItem callaza_a_sboMenuItem)
         {
-            Menus MyMenu = null;
+            Menus callaza_l_sboSubMenus = null;
             try
             {
-                MyMenu = callaza_a_sboMenuItem.SubMenus;
+                callaza_l_sboSubMenus = callaza_a_sboMenuItem.SubMenus;
             }
             catch
             { 
             }
 
-            if ((MyMenu != null))
+            if ((callaza_l_sboSubMenus != null))
             {
-                for (int callaza_l_i = (MyMenu.Count - 1); callaza_l_i > -1; callaza_l_i--)
+                for (int callaza_l_i = (callaza_l_sboSubMenus.Count - 1); callaza_l_i > -1; callaza_l_i--)
                 {
-                    MenuItem callaza_l_sboMenuItem = MyMenu.Item(callaza_l_i);
+                    MenuItem callaza_l_sboMenuItem = callaza_l_sboSubMenus.Item(callaza_l_i);
                     CALLAZA_m_DeleteMenuTree(callaza_a_sboMenuItem, callaza_l_sboMenuItem);
                 }
                 callaza_a_sboParentMenuItem.SubMenus.Remove(callaza_a_sboMenuItem);
@@ -2027,7 +2027,7 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         private bool CALLAZA_m_GetMenuStructure(ref Hashtable callaza_a_htMenu1, ref Hashtable callaza_a_htMenu2, ArrayList callaza_a_alMenu, int callaza_a_iItems, int callaza_a_iMenuLength, ArrayList callaza_a_alInfo)
         {
-            bool callaza_a_bInfoExists = false;
+            bool callaza_l_bInfoExists = false;
             callaza_a_htMenu1.Clear();
             callaza_a_htMenu2.Clear();
 
@@ -2085,7 +2085,7 @@ namespace CALLAZA.LEGVYKAZY
             for (int callaza_l_i = 0; callaza_l_i < callaza_a_alMenu.Count; callaza_l_i += callaza_a_iItems)
             {
                 callaza_l_eMenuInfo = (CALLAZA_e_MenuInfo)callaza_a_alMenu[callaza_l_i + 4];
-                callaza_a_bInfoExists |= callaza_a_alInfo.Contains(callaza_l_eMenuInfo);
+                callaza_l_bInfoExists |= callaza_a_alInfo.Contains(callaza_l_eMenuInfo);
 
                 switch (callaza_a_alMenu[callaza_l_i].ToString())
                 {
@@ -2186,7 +2186,7 @@ namespace CALLAZA.LEGVYKAZY
                 //callaza_a_htMenu2
                 callaza_a_htMenu2.Add(callaza_l_iMenuPos, callaza_l_sResStr);
             }
-            return callaza_a_bInfoExists;
+            return callaza_l_bInfoExists;
         }
 
         /// <summary>
