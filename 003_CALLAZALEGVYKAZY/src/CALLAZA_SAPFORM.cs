@@ -433,7 +433,7 @@ namespace CALLAZA.LEGVYKAZY
             SAPbouiCOM.Item callaza_l_sboItemSpi = null;
             SAPbouiCOM.Form callaza_l_sboForm = null;
             SAPbouiCOM.Item callaza_l_sboitemNew = null;
-            SAPbouiCOM.Button callaza_l_sPOMButton = null;
+            SAPbouiCOM.Button callaza_l_sboButton = null;
             callaza_l_sboForm = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(pVal.FormUID);
             callaza_l_sboItemSpi = callaza_l_sboForm.Items.Item("10001005");
             callaza_l_sboitemNew = callaza_l_sboForm.Items.Add("CALLAZA_BTL", SAPbouiCOM.BoFormItemTypes.it_BUTTON);
@@ -446,8 +446,8 @@ namespace CALLAZA.LEGVYKAZY
             callaza_l_sboitemNew.Enabled = true;
             callaza_l_sboitemNew.Visible = true;
             callaza_l_sboitemNew.Refresh();
-            callaza_l_sPOMButton = (Button)callaza_l_sboitemNew.Specific;
-            callaza_l_sPOMButton.Caption = callaza_a_sCaption;
+            callaza_l_sboButton = (Button)callaza_l_sboitemNew.Specific;
+            callaza_l_sboButton.Caption = callaza_a_sCaption;
         }
 
         //*******************************************
@@ -1153,8 +1153,8 @@ namespace CALLAZA.LEGVYKAZY
                 // 10000029. The new button is put the same gap to the left of 1320000037. For
                 // example, 1320000037 at Left 400, Width 80 and 10000029 at 490 give a gap of 10,
                 // so the button's Left is 400 - 10 - 120 = 270.
-                int callaza_l_iLeni = callaza_l_sboForm.Items.Item("10000029").Left - callaza_l_sboForm.Items.Item("1320000037").Left - callaza_l_sboForm.Items.Item("1320000037").Width;
-                callaza_l_sboitemNew.Left = callaza_l_sboForm.Items.Item("1320000037").Left - callaza_l_iLeni - callaza_l_sboitemNew.Width;
+                int callaza_l_iGap = callaza_l_sboForm.Items.Item("10000029").Left - callaza_l_sboForm.Items.Item("1320000037").Left - callaza_l_sboForm.Items.Item("1320000037").Width;
+                callaza_l_sboitemNew.Left = callaza_l_sboForm.Items.Item("1320000037").Left - callaza_l_iGap - callaza_l_sboitemNew.Width;
                 callaza_l_sboitemNew.Height = callaza_l_sboForm.Items.Item("1320000037").Height;
                 callaza_l_sboNewButton = (SAPbouiCOM.Button)callaza_l_sboitemNew.Specific;
                 callaza_l_sboNewButton.Caption = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_fromSEPAtrans_01");
@@ -1189,9 +1189,9 @@ namespace CALLAZA.LEGVYKAZY
                 // The converter must sit in the add-on start-up folder. Start failures are shown
                 // to the user.
                 string callaza_l_sPath = this.CALLAZA_p_AddOn.CALLAZA_p_MainAddOn.CALLAZA_p_AddOnStartUpPath + "fromSEPAtrans.exe";
-                System.Diagnostics.Process callaza_l_sBProcess = new System.Diagnostics.Process();
-                callaza_l_sBProcess.StartInfo.FileName = callaza_l_sPath;
-                callaza_l_sBProcess.Start();
+                System.Diagnostics.Process callaza_l_Process = new System.Diagnostics.Process();
+                callaza_l_Process.StartInfo.FileName = callaza_l_sPath;
+                callaza_l_Process.Start();
             }
             catch (System.Exception ex)
             { this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", ""); }
