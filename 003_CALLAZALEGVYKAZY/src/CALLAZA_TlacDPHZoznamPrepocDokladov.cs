@@ -150,12 +150,12 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_i_sTemplateDPH = callaza_a_sTemplateDPHNazovProc;
                 }
 
-			DataTable callaza_i_dtDPHInfoOFirme = new DataTable();
-			DataTable callaza_i_dtDPH = null;
+			DataTable callaza_l_dtDPHInfoOFirme = new DataTable();
+			DataTable callaza_l_dtDPH = null;
 			DataTable callaza_l_dtPopisy = null;
-			CALLAZA_ReportPDF callaza_i_rptDPHPDF;
-			string callaza_i_sDateFrom="";
-			string callaza_i_sDateTo="";
+			CALLAZA_ReportPDF callaza_l_rptDPHPDF;
+			string callaza_l_sDateFrom="";
+			string callaza_l_sDateTo="";
 			
 			try
 			{
@@ -163,11 +163,11 @@ namespace CALLAZA.LEGVYKAZY
                 if (callaza_a_sDateFrom != "")
                 {
                     //konverzia datumov pre SAP format na SQL
-                    callaza_i_sDateFrom = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateFrom, "", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
-                    callaza_i_sDateTo = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateTo, "", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                    callaza_l_sDateFrom = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateFrom, "", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                    callaza_l_sDateTo = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateTo, "", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                     //vytvor novy objekt
-                    callaza_i_rptDPHPDF = new CALLAZA_ReportPDF(CALLAZA_p_Bussiness);
+                    callaza_l_rptDPHPDF = new CALLAZA_ReportPDF(CALLAZA_p_Bussiness);
 
                     //pomocne premenne
                     string callaza_l_sPrintingHeader = "";
@@ -181,37 +181,37 @@ namespace CALLAZA.LEGVYKAZY
 
 
                     //vytvorenie struktury pre dtInfoOFirme
-                    callaza_i_dtDPHInfoOFirme.Columns.Add("CompnyName", typeof(string));
-                    callaza_i_dtDPHInfoOFirme.Columns.Add("CompnyAddr", typeof(string));
-                    callaza_i_dtDPHInfoOFirme.Columns.Add("TotalsAccuracy", typeof(string));
+                    callaza_l_dtDPHInfoOFirme.Columns.Add("CompnyName", typeof(string));
+                    callaza_l_dtDPHInfoOFirme.Columns.Add("CompnyAddr", typeof(string));
+                    callaza_l_dtDPHInfoOFirme.Columns.Add("TotalsAccuracy", typeof(string));
 
                     //vytvorenie riadku pre vlozenie do dt
                     DataRow callaza_l_drRowPrintData;
-                    callaza_l_drRowPrintData = callaza_i_dtDPHInfoOFirme.NewRow();
+                    callaza_l_drRowPrintData = callaza_l_dtDPHInfoOFirme.NewRow();
 
                     //vlozenie citanych prametrov do riadku
                     callaza_l_drRowPrintData["CompnyName"] = callaza_l_sPrintingHeader;
                     callaza_l_drRowPrintData["CompnyAddr"] = callaza_l_sAddress;
                     callaza_l_drRowPrintData["TotalsAccuracy"] = callaza_l_sTotalAccuracy;
 
-                    callaza_i_dtDPHInfoOFirme.Rows.Add(callaza_l_drRowPrintData);
+                    callaza_l_dtDPHInfoOFirme.Rows.Add(callaza_l_drRowPrintData);
 
 
 
 
                     //vytvoreni objektu pre ulozenu proceduru
-                    CALLAZA_StoredProc callaza_i_spTlacDPHZoznamPrepocDokladov = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                    CALLAZA_StoredProc callaza_l_spTlacDPHZoznamPrepocDokladov = new CALLAZA_StoredProc(CALLAZA_p_Bussiness.CALLAZA_p_AddOn, CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                     //pridame parametre s ktorymi sa bude procedura spustat
-                    ArrayList callaza_i_AlParam = new ArrayList();
+                    ArrayList callaza_l_AlParam = new ArrayList();
                     // Parameters are passed by position, so the order and count here must match
                     // the procedure's signature.
-                    callaza_i_AlParam.Add(callaza_i_sDateFrom);
-                    callaza_i_AlParam.Add(callaza_i_sDateTo);
-                    callaza_i_AlParam.Add(callaza_a_sZdanObdobie);
-                    callaza_i_AlParam.Add(callaza_a_sMesiac);
-                    callaza_i_AlParam.Add(callaza_a_sKvartal);
-                    callaza_i_AlParam.Add(callaza_a_sRok);
+                    callaza_l_AlParam.Add(callaza_l_sDateFrom);
+                    callaza_l_AlParam.Add(callaza_l_sDateTo);
+                    callaza_l_AlParam.Add(callaza_a_sZdanObdobie);
+                    callaza_l_AlParam.Add(callaza_a_sMesiac);
+                    callaza_l_AlParam.Add(callaza_a_sKvartal);
+                    callaza_l_AlParam.Add(callaza_a_sRok);
 
                     //pre kom.programy
                     if (callaza_i_sStatSablony != "")
@@ -220,26 +220,26 @@ namespace CALLAZA.LEGVYKAZY
                         // longer for them than for other templates.
                         if (callaza_a_sTemplateDPHNazovProc == "dph2005sk_1" || callaza_a_sTemplateDPHNazovProc == "dph2007sk_1" | callaza_a_sTemplateDPHNazovProc == "dph2009sk_1" | callaza_a_sTemplateDPHNazovProc == "dph2009sk_2" | callaza_a_sTemplateDPHNazovProc == "dph2010sk_1")
                         {
-                            callaza_i_AlParam.Add("");
+                            callaza_l_AlParam.Add("");
                         }
 
-                        callaza_i_AlParam.Add("");
-                        callaza_i_AlParam.Add("");
-                        callaza_i_AlParam.Add("2"); //Typ uloh
-                        callaza_i_AlParam.Add("");
-                        callaza_i_AlParam.Add("");
+                        callaza_l_AlParam.Add("");
+                        callaza_l_AlParam.Add("");
+                        callaza_l_AlParam.Add("2"); //Typ uloh
+                        callaza_l_AlParam.Add("");
+                        callaza_l_AlParam.Add("");
                     }
 
                     // The two oldest templates get no template-name parameter.
                     if (callaza_i_sTemplateDPH != "dph2005sk_1" && callaza_i_sTemplateDPH != "dph2007sk_1")
                     {
-                        callaza_i_AlParam.Add(callaza_i_sTemplateDPH);
+                        callaza_l_AlParam.Add(callaza_i_sTemplateDPH);
                     }
                     //Dočasné
                     ArrayList callaza_l_AlParamMain = new ArrayList();
                     // Clone is a shallow copy, so values added to the main list below do not
-                    // change callaza_i_AlParam.
-                    callaza_l_AlParamMain = (ArrayList)callaza_i_AlParam.Clone();
+                    // change callaza_l_AlParam.
+                    callaza_l_AlParamMain = (ArrayList)callaza_l_AlParam.Clone();
 
                     if (callaza_i_sStatSablony != "")
                     {
@@ -278,9 +278,9 @@ namespace CALLAZA.LEGVYKAZY
                             }
 
                             //spustime ulozenu proceduru
-                            callaza_i_spTlacDPHZoznamPrepocDokladov.CALLAZA_p_GetDataTableAsXML = true;
+                            callaza_l_spTlacDPHZoznamPrepocDokladov.CALLAZA_p_GetDataTableAsXML = true;
                             // The last argument false is passed on to CALLAZA_m_RunSP as given.
-                            callaza_l_ResultSP = callaza_i_spTlacDPHZoznamPrepocDokladov.CALLAZA_m_RunSP("sp_" + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace
+                            callaza_l_ResultSP = callaza_l_spTlacDPHZoznamPrepocDokladov.CALLAZA_m_RunSP("sp_" + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace
                             + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode 
                             + "_" + callaza_a_sTemplateDPHNazovProc, callaza_l_AlParamMain, false);
                             break;
@@ -289,8 +289,8 @@ namespace CALLAZA.LEGVYKAZY
                             // takes callaza_i_sTemplateDPH.
                             callaza_a_sTemplateDPHNazovProc = callaza_a_sTemplateDPHNazovProc + "_TlacPrepocitaneDoklady";
                             //spustime ulozenu proceduru
-                            callaza_i_spTlacDPHZoznamPrepocDokladov.CALLAZA_p_GetDataTableAsXML = true;
-                            callaza_l_ResultSP = callaza_i_spTlacDPHZoznamPrepocDokladov.CALLAZA_m_RunSP("sp_" + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace
+                            callaza_l_spTlacDPHZoznamPrepocDokladov.CALLAZA_p_GetDataTableAsXML = true;
+                            callaza_l_ResultSP = callaza_l_spTlacDPHZoznamPrepocDokladov.CALLAZA_m_RunSP("sp_" + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace
                             + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode 
                             + "_" + callaza_a_sTemplateDPHNazovProc, callaza_l_AlParamMain, false);
                           break;
@@ -305,27 +305,27 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_l_dtPopisy = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectPopisy); ;
 
                         //tab1 - dataset data
-                        callaza_i_dtDPH = callaza_l_ResultSP.CALLAZA_p_ResultTable;
+                        callaza_l_dtDPH = callaza_l_ResultSP.CALLAZA_p_ResultTable;
                         //buildsheme
-                        callaza_i_dsData = callaza_i_rptDPHPDF.CALLAZA_m_CreateDataSetFromXSDSchema(CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SchemaDirectoryPath + "CALLAZA_DPHZoznamPrepocDokladov" + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SchemaExtension);
+                        callaza_i_dsData = callaza_l_rptDPHPDF.CALLAZA_m_CreateDataSetFromXSDSchema(CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SchemaDirectoryPath + "CALLAZA_DPHZoznamPrepocDokladov" + CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SchemaExtension);
 
                         //naplni dataset aj s newrow
-                        callaza_i_dsData = this.CALLAZA_m_FillDataSet(callaza_i_dsData, callaza_i_dtDPHInfoOFirme, callaza_i_dtDPH, callaza_a_sDateFrom, callaza_a_sDateTo, callaza_i_sTemplateDPH, callaza_a_sMenaSablony, ref callaza_l_dtPopisy, callaza_a_sDatabaza);
+                        callaza_i_dsData = this.CALLAZA_m_FillDataSet(callaza_i_dsData, callaza_l_dtDPHInfoOFirme, callaza_l_dtDPH, callaza_a_sDateFrom, callaza_a_sDateTo, callaza_i_sTemplateDPH, callaza_a_sMenaSablony, ref callaza_l_dtPopisy, callaza_a_sDatabaza);
 
                         // A non-empty Akcia3 selects a variant report file, for example
                         // "CALLAZA_DPHZoznamPrepocDokladov_A".
                         callaza_i_sNameRpt = "CALLAZA_DPHZoznamPrepocDokladov" + ((callaza_i_sAkcia3 != "") ? "_" + callaza_i_sAkcia3 : "");
                         //zavola thread a v nom spusti report
-                        Thread callaza_i_TlacThread;
+                        Thread callaza_l_TlacThread;
 
                         // The thread reads callaza_i_sNameRpt and callaza_i_dsData when it runs,
                         // so both must be set before Start. The method returns without waiting for
                         // the report.
-                        callaza_i_TlacThread = new Thread(new ThreadStart(this.CALLAZA_m_ThreadTlac));
+                        callaza_l_TlacThread = new Thread(new ThreadStart(this.CALLAZA_m_ThreadTlac));
                         // The report viewer uses Windows Forms and COM, which need a
                         // single-threaded apartment.
-                        callaza_i_TlacThread.SetApartmentState(ApartmentState.STA);
-                        callaza_i_TlacThread.Start();
+                        callaza_l_TlacThread.SetApartmentState(ApartmentState.STA);
+                        callaza_l_TlacThread.Start();
                     }
                     else
                     {
@@ -353,103 +353,103 @@ namespace CALLAZA.LEGVYKAZY
 		private DataSet CALLAZA_m_FillDataSet(DataSet callaza_a_dsDPHZoznamDokladov, DataTable callaza_a_dtInfoOFirme, DataTable callaza_a_dtDPHZoznamDokladov, 
             string callaza_a_sDateFrom, string callaza_a_sDateTo, string callaza_a_sTemplateDPH, string callaza_a_sMenaSablony, ref DataTable callaza_a_dtPopisy, string callaza_a_sDatabaza)
 		{
-			DataRow callaza_i_drRiadky = null;
+			DataRow callaza_l_drRiadky = null;
 			try
 			{
 				
 				// The header table holds one row, and every child row below is linked to Rows[0].
-				callaza_i_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].NewRow();
+				callaza_l_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].NewRow();
 				
 				// The caller here always passes one header row, so the else branch applies only to
 				// other callers.
 				if (callaza_a_dtInfoOFirme.Rows.Count != 0)
 				{
 					
-					callaza_i_drRiadky["UctoJedn"] = callaza_a_dtInfoOFirme.Rows[0]["CompnyName"];
+					callaza_l_drRiadky["UctoJedn"] = callaza_a_dtInfoOFirme.Rows[0]["CompnyName"];
 					// Carriage returns become ", ". For example "Main 1\rTown" prints as "Main 1,
 					// Town".
-					callaza_i_drRiadky["Sidlo"] = callaza_a_dtInfoOFirme.Rows[0]["CompnyAddr"].ToString().Replace("\r", ", ");
+					callaza_l_drRiadky["Sidlo"] = callaza_a_dtInfoOFirme.Rows[0]["CompnyAddr"].ToString().Replace("\r", ", ");
 					
 					// The override is skipped only for null. An empty string set through the
 					// property still replaces the admin value.
 					if (callaza_i_sNazovFirmy != null)
 					{
-						callaza_i_drRiadky["UctoJedn"] = callaza_i_sNazovFirmy;
+						callaza_l_drRiadky["UctoJedn"] = callaza_i_sNazovFirmy;
 					}
 					if (callaza_i_sAdresa != null)
 					{
-						callaza_i_drRiadky["Sidlo"] = callaza_i_sAdresa;
+						callaza_l_drRiadky["Sidlo"] = callaza_i_sAdresa;
 					}
 					
 					// Throws FormatException when TotalsAccuracy is empty or not a whole number,
 					// so the report is not built.
-					callaza_i_drRiadky["SumDec"] = int.Parse(callaza_a_dtInfoOFirme.Rows[0]["TotalsAccuracy"].ToString());
+					callaza_l_drRiadky["SumDec"] = int.Parse(callaza_a_dtInfoOFirme.Rows[0]["TotalsAccuracy"].ToString());
 				}
 				else
 				{
-					callaza_i_drRiadky["UctoJedn"] = DBNull.Value;
-					callaza_i_drRiadky["Sidlo"] = DBNull.Value;
-					callaza_i_drRiadky["SumDec"] = 0;
+					callaza_l_drRiadky["UctoJedn"] = DBNull.Value;
+					callaza_l_drRiadky["Sidlo"] = DBNull.Value;
+					callaza_l_drRiadky["SumDec"] = 0;
 				}
-                callaza_i_drRiadky["Sablona"] = callaza_a_sTemplateDPH;
+                callaza_l_drRiadky["Sablona"] = callaza_a_sTemplateDPH;
                 // With an empty currency the Mena column keeps its default value.
                 if (callaza_a_sMenaSablony != "")
                 {
-                    callaza_i_drRiadky["Mena"] = callaza_a_sMenaSablony;
+                    callaza_l_drRiadky["Mena"] = callaza_a_sMenaSablony;
                 }
 				// The same dates go to the procedure with the "" separator and to the report with
 				// "/".
-				callaza_i_drRiadky["DateYearFrom"] = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateFrom, "/", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
-				callaza_i_drRiadky["DateYearTo"] = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateTo, "/", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
-				callaza_i_drRiadky["User"] = CALLAZA_p_Bussiness.CALLAZA_m_GetOUSR(callaza_i_clsBusiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany.UserName);
-                    callaza_i_drRiadky["Akcia2"] = callaza_i_sAkcia2;
-                callaza_i_drRiadky["Databaza"] = callaza_a_sDatabaza;
-				callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].Rows.Add(callaza_i_drRiadky);
+				callaza_l_drRiadky["DateYearFrom"] = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateFrom, "/", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+				callaza_l_drRiadky["DateYearTo"] = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(callaza_a_sDateTo, "/", CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+				callaza_l_drRiadky["User"] = CALLAZA_p_Bussiness.CALLAZA_m_GetOUSR(callaza_i_clsBusiness.CALLAZA_p_AddOn.CALLAZA_p_SboCompany.UserName);
+                    callaza_l_drRiadky["Akcia2"] = callaza_i_sAkcia2;
+                callaza_l_drRiadky["Databaza"] = callaza_a_sDatabaza;
+				callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].Rows.Add(callaza_l_drRiadky);
 				
 				if (callaza_a_dtDPHZoznamDokladov.Rows.Count != 0)
 				{
 					
-					int callaza_i_iIterator = 0;
+					int callaza_l_iIterator = 0;
 					
-					foreach (DataRow callaza_i_drRow in callaza_a_dtDPHZoznamDokladov.Rows)
+					foreach (DataRow callaza_l_drRow in callaza_a_dtDPHZoznamDokladov.Rows)
 					{
                         // Rows with PriznakRiadku0 equal to "2" come back from the procedure but
                         // are never printed.
-                        if (callaza_i_drRow["PriznakRiadku0"].ToString() != "2")
+                        if (callaza_l_drRow["PriznakRiadku0"].ToString() != "2")
                         {
-                            callaza_i_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].NewRow();
-                            callaza_i_drRiadky["PriznakRiadku1"] = callaza_i_drRow["PriznakRiadku1"];
-                            callaza_i_drRiadky["KodDPH"] = callaza_i_drRow["KodDPH"];
-                            callaza_i_drRiadky["SadzbaDPH"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["SadzbaDPH"].ToString());
-                            callaza_i_drRiadky["CisDokl"] = callaza_i_drRow["CisDokl"];
-                            callaza_i_drRiadky["DatumUct"] = callaza_i_drRow["DatumUct"];
-                            callaza_i_drRiadky["DatumZDP"] = callaza_i_drRow["DatumZDP"];
-                            callaza_i_drRiadky["SamoZdanenie"] = callaza_i_drRow["SamoZdanenie"];
-                            callaza_i_drRiadky["CiastkaZaklUct"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["CiastkaZaklUct"].ToString());
-                            callaza_i_drRiadky["CiastkaDaneUct"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["CiastkaDaneUct"].ToString());
-                            callaza_i_drRiadky["CiastkaZaklZDP"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["CiastkaZaklZDP"].ToString());
-                            callaza_i_drRiadky["CiastkaDaneZDP"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["CiastkaDaneZDP"].ToString());
-                            callaza_i_drRiadky["CiastkaZaklRozdiel"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["CiastkaZaklRozdiel"].ToString());
-                            callaza_i_drRiadky["CiastkaDaneRozdiel"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_i_drRow["CiastkaDaneRozdiel"].ToString());
-                            callaza_i_drRiadky["U_CALLAZA_ZD"] = callaza_i_drRow["U_CALLAZA_ZD"];
-                            callaza_i_drRiadky["U_CALLAZA_DAN"] = callaza_i_drRow["U_CALLAZA_DAN"];
+                            callaza_l_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].NewRow();
+                            callaza_l_drRiadky["PriznakRiadku1"] = callaza_l_drRow["PriznakRiadku1"];
+                            callaza_l_drRiadky["KodDPH"] = callaza_l_drRow["KodDPH"];
+                            callaza_l_drRiadky["SadzbaDPH"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["SadzbaDPH"].ToString());
+                            callaza_l_drRiadky["CisDokl"] = callaza_l_drRow["CisDokl"];
+                            callaza_l_drRiadky["DatumUct"] = callaza_l_drRow["DatumUct"];
+                            callaza_l_drRiadky["DatumZDP"] = callaza_l_drRow["DatumZDP"];
+                            callaza_l_drRiadky["SamoZdanenie"] = callaza_l_drRow["SamoZdanenie"];
+                            callaza_l_drRiadky["CiastkaZaklUct"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["CiastkaZaklUct"].ToString());
+                            callaza_l_drRiadky["CiastkaDaneUct"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["CiastkaDaneUct"].ToString());
+                            callaza_l_drRiadky["CiastkaZaklZDP"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["CiastkaZaklZDP"].ToString());
+                            callaza_l_drRiadky["CiastkaDaneZDP"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["CiastkaDaneZDP"].ToString());
+                            callaza_l_drRiadky["CiastkaZaklRozdiel"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["CiastkaZaklRozdiel"].ToString());
+                            callaza_l_drRiadky["CiastkaDaneRozdiel"] = CALLAZA_p_Bussiness.CALLAZA_m_ParseDecimal(callaza_l_drRow["CiastkaDaneRozdiel"].ToString());
+                            callaza_l_drRiadky["U_CALLAZA_ZD"] = callaza_l_drRow["U_CALLAZA_ZD"];
+                            callaza_l_drRiadky["U_CALLAZA_DAN"] = callaza_l_drRow["U_CALLAZA_DAN"];
                             // Only U_CALLAZA_ZD2 is optional. The other columns must be in the
                             // result, or the indexer throws ArgumentException.
-                            if (callaza_i_drRow.Table.Columns.Contains("U_CALLAZA_ZD2"))
+                            if (callaza_l_drRow.Table.Columns.Contains("U_CALLAZA_ZD2"))
                             {
-                                callaza_i_drRiadky["U_CALLAZA_ZD2"] = callaza_i_drRow["U_CALLAZA_ZD2"];
+                                callaza_l_drRiadky["U_CALLAZA_ZD2"] = callaza_l_drRow["U_CALLAZA_ZD2"];
                             }
-                            callaza_i_drRiadky["U_CALLAZA_DAN2"] = callaza_i_drRow["U_CALLAZA_DAN2"];
-                            callaza_i_drRiadky["U_CALLAZA_OZD"] = callaza_i_drRow["U_CALLAZA_OZD"];
-                            callaza_i_drRiadky["U_CALLAZA_ODAN"] = callaza_i_drRow["U_CALLAZA_ODAN"];
-                            callaza_i_drRiadky["U_CALLAZA_ODN2"] = callaza_i_drRow["U_CALLAZA_ODN2"];
-                            callaza_i_drRiadky["U_CALLAZA_KP"] = callaza_i_drRow["U_CALLAZA_KP"];
-                            callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows.Add(callaza_i_drRiadky);
+                            callaza_l_drRiadky["U_CALLAZA_DAN2"] = callaza_l_drRow["U_CALLAZA_DAN2"];
+                            callaza_l_drRiadky["U_CALLAZA_OZD"] = callaza_l_drRow["U_CALLAZA_OZD"];
+                            callaza_l_drRiadky["U_CALLAZA_ODAN"] = callaza_l_drRow["U_CALLAZA_ODAN"];
+                            callaza_l_drRiadky["U_CALLAZA_ODN2"] = callaza_l_drRow["U_CALLAZA_ODN2"];
+                            callaza_l_drRiadky["U_CALLAZA_KP"] = callaza_l_drRow["U_CALLAZA_KP"];
+                            callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows.Add(callaza_l_drRiadky);
                             // The index counts only rows added in this loop, skipping rows flagged
                             // "2", so it points at the row just added only while Riadky starts
                             // empty. Every row is tied to the single header row.
-                            callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows[callaza_i_iIterator].SetParentRow(callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].Rows[0]);
-                            callaza_i_iIterator++;
+                            callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows[callaza_l_iIterator].SetParentRow(callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].Rows[0]);
+                            callaza_l_iIterator++;
                         }
 					}
 				}
@@ -458,10 +458,10 @@ namespace CALLAZA.LEGVYKAZY
 					
 					// With no result rows, one row with an empty KodDPH is still added and linked
 					// to the header, so the report always gets at least one child row.
-					callaza_i_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].NewRow();
-					callaza_i_drRiadky["KodDPH"] = DBNull.Value;
+					callaza_l_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].NewRow();
+					callaza_l_drRiadky["KodDPH"] = DBNull.Value;
 					
-					callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows.Add(callaza_i_drRiadky);
+					callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows.Add(callaza_l_drRiadky);
 					
 					callaza_a_dsDPHZoznamDokladov.Tables["Riadky"].Rows[0].SetParentRow(callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].Rows[0]);
 				}
@@ -471,19 +471,19 @@ namespace CALLAZA.LEGVYKAZY
 				if (callaza_a_dtPopisy.Rows.Count > 0)
 				{
 					
-					callaza_i_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].NewRow();
+					callaza_l_drRiadky = callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].NewRow();
 					
-					foreach (DataColumn callaza_i_dcColumn in callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].Columns)
+					foreach (DataColumn callaza_l_dcColumn in callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].Columns)
 					{
 						// If several label rows match a column, the last one wins. Columns with no
 						// match stay null.
-						foreach (DataRow callaza_i_drRow in callaza_a_dtPopisy.Select("U_CALLAZA_ITM='" + callaza_i_dcColumn.ColumnName + "'"))
+						foreach (DataRow callaza_l_drRow in callaza_a_dtPopisy.Select("U_CALLAZA_ITM='" + callaza_l_dcColumn.ColumnName + "'"))
 						{
-							callaza_i_drRiadky[callaza_i_dcColumn.ColumnName] = callaza_i_drRow["U_CALLAZA_OBS"].ToString();
+							callaza_l_drRiadky[callaza_l_dcColumn.ColumnName] = callaza_l_drRow["U_CALLAZA_OBS"].ToString();
 						}
 					}
 					
-					callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].Rows.Add(callaza_i_drRiadky);
+					callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].Rows.Add(callaza_l_drRiadky);
 					
 					callaza_a_dsDPHZoznamDokladov.Tables["Popisy"].Rows[0].SetParentRow(callaza_a_dsDPHZoznamDokladov.Tables["DPHZoznamDokladov"].Rows[0]);
 				}
