@@ -194,13 +194,13 @@ namespace CALLAZA.LEGVYKAZY
 
 					clsReportPDF = new CALLAZA_ReportPDF(CALLAZA_p_Bussiness);
 
-					string callaza_i_sPrintingHeader = "";
-					string callaza_i_sAddress = "";
-					string callaza_i_sTotalsAccuracy = "";
+					string sPrintingHeader = "";
+					string sAddress = "";
+					string sTotalsAccuracy = "";
 
-					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("PrintingHeader", ref callaza_i_sPrintingHeader);
-					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("Address", ref callaza_i_sAddress);
-					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref callaza_i_sTotalsAccuracy);
+					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("PrintingHeader", ref sPrintingHeader);
+					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("Address", ref sAddress);
+					CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref sTotalsAccuracy);
 
 					dtInfo.Columns.Add("CompnyName", typeof(string));
 					dtInfo.Columns.Add("CompnyAddr", typeof(string));
@@ -208,9 +208,9 @@ namespace CALLAZA.LEGVYKAZY
 
 					DataRow drRow = dtInfo.NewRow();
 
-					drRow["CompnyName"] = callaza_i_sPrintingHeader;
-					drRow["CompnyAddr"] = callaza_i_sAddress;
-					drRow["TotalsAccuracy"] = callaza_i_sTotalsAccuracy;
+					drRow["CompnyName"] = sPrintingHeader;
+					drRow["CompnyAddr"] = sAddress;
+					drRow["TotalsAccuracy"] = sTotalsAccuracy;
 
 					dtInfo.Rows.Add(drRow);
 
