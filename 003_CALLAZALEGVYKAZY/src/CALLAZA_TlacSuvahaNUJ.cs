@@ -153,7 +153,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     // Each label row fills the column named after its line number, for example
                     // Riadok "12" fills CALLAZA_L12; a line number with no matching column throws.
-                    foreach (DataRow XDR in callaza_a_dtPopisy.Rows) callaza_loc_drNewRow["CALLAZA_L" + XDR["Riadok"].ToString()] = XDR["Popis"].ToString();
+                    foreach (DataRow callaza_loc_drPopis in callaza_a_dtPopisy.Rows) callaza_loc_drNewRow["CALLAZA_L" + callaza_loc_drPopis["Riadok"].ToString()] = callaza_loc_drPopis["Popis"].ToString();
 
                     callaza_a_dsSuvaha.Tables["Popisy"].Rows.Add(callaza_loc_drNewRow);
                     // The label and figure rows are linked to the single header row at index 0,

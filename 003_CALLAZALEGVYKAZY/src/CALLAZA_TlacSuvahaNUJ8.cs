@@ -156,7 +156,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     // Each label fills column CALLAZA_L plus its line number, for example line "5"
                     // fills CALLAZA_L5.
-                    foreach (DataRow XDR in callaza_a_dtPopisy.Rows) callaza_loc_drNewRow["CALLAZA_L" + XDR["Riadok"].ToString()] = XDR["Popis"].ToString();
+                    foreach (DataRow callaza_loc_drPopis in callaza_a_dtPopisy.Rows) callaza_loc_drNewRow["CALLAZA_L" + callaza_loc_drPopis["Riadok"].ToString()] = callaza_loc_drPopis["Popis"].ToString();
 
                     callaza_a_dsSuvaha.Tables["Popisy"].Rows.Add(callaza_loc_drNewRow);
                     // The label and figure rows both hang on header row 0.

@@ -134,7 +134,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     // Each label goes into the column named CALLAZA_L plus its line number; a line
                     // without a matching column throws.
-                    foreach (DataRow XDR in callaza_a_dtPopisy.Rows) callaza_loc_drNewRow["CALLAZA_L" + XDR["Riadok"].ToString()] = XDR["Popis"].ToString();
+                    foreach (DataRow callaza_loc_drPopis in callaza_a_dtPopisy.Rows) callaza_loc_drNewRow["CALLAZA_L" + callaza_loc_drPopis["Riadok"].ToString()] = callaza_loc_drPopis["Popis"].ToString();
 
                     callaza_a_dsSuvaha.Tables["Popisy"].Rows.Add(callaza_loc_drNewRow);
                     // Labels and figures are children of header row 0, so only one header row is
