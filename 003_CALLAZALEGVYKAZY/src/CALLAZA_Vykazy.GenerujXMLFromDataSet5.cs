@@ -214,13 +214,13 @@ namespace CALLAZA.LEGVYKAZY
                                     // Nacitanie hodnoty z Grid (Do inej datove struktury, ktoru potom priradime k matici) 
                                     else if ((sIsSboGrid == "Y") && (callaza_l_dsMatrix.Tables.Contains(sItemUID1) == false))
                                     {
-                                        SAPbouiCOM.Grid objSboMatrix = (SAPbouiCOM.Grid)callaza_a_clsForm.CALLAZA_p_SboForm.Items.Item(sItemUID1).Specific;
+                                        SAPbouiCOM.Grid objSboGrid = (SAPbouiCOM.Grid)callaza_a_clsForm.CALLAZA_p_SboForm.Items.Item(sItemUID1).Specific;
 
-                                        if (objSboMatrix.Rows.Count > 0)
+                                        if (objSboGrid.Rows.Count > 0)
                                         {
                                             // Vytvorenie zoznamu indexov vsetkych riadkov
                                             ArrayList alRows = new ArrayList();
-                                            int iRows = objSboMatrix.Rows.Count;
+                                            int iRows = objSboGrid.Rows.Count;
                                             // Every grid row index is collected, so the table
                                             // mirrors the whole grid in row order; sSboRow values
                                             // index into this order.
@@ -231,7 +231,7 @@ namespace CALLAZA.LEGVYKAZY
                                             try
                                             {
                                                 // Vytvorenie struktury tabulky
-                                                foreach (GridColumn gc in objSboMatrix.Columns)
+                                                foreach (GridColumn gc in objSboGrid.Columns)
                                                 {
                                                     // Column names are the grid column UIDs, which
                                                     // sSboColumn in the mapping must match; the caption
@@ -248,7 +248,7 @@ namespace CALLAZA.LEGVYKAZY
                                                         // rather than the displayed cells, so they are in
                                                         // the DI format that the grid branches below rely
                                                         // on.
-                                                        tDRow[tDColumn.ColumnName] = objSboMatrix.DataTable.GetValue(tDColumn.ColumnName, iRow);
+                                                        tDRow[tDColumn.ColumnName] = objSboGrid.DataTable.GetValue(tDColumn.ColumnName, iRow);
                                                     }
                                                     tDTable.Rows.Add(tDRow);
                                                 }
