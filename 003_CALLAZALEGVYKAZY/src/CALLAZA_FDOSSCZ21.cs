@@ -150,7 +150,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), (BoMessageTime) 20, (BoStatusBarMessageType) 1);
+                base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), (BoMessageTime) 20, BoStatusBarMessageType.smt_Warning);
                 CALLAZA_TlacOSSZoznamDokladov tlacOSSZoznamDokladov = new CALLAZA_TlacOSSZoznamDokladov(this.CALLAZA_p_Bussiness);
                 tlacOSSZoznamDokladov.CALLAZA_p_Template = base.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value;
                 tlacOSSZoznamDokladov.CALLAZA_p_NazovFirmy = this.CALLAZA_p_NazovFirmy;
@@ -202,7 +202,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_ThreadSaveToXML_01"), (BoMessageTime) 20, (BoStatusBarMessageType) 1);
+                base.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_ThreadSaveToXML_01"), (BoMessageTime) 20, BoStatusBarMessageType.smt_Warning);
                 // This is set only after the status message appears. Until then, a close can still
                 // get through.
                 this.callaza_i_bThread = true;
