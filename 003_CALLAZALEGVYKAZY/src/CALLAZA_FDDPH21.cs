@@ -181,9 +181,9 @@ namespace CALLAZA.LEGVYKAZY
 		protected override void CALLAZA_m_FORM_CLOSE_BeforeActionFALSE(ref ItemEvent pVal,
                                                                out bool BubbleEvent)
 		{
-      string     sSelect          = callaza_i_sSelectExecDPHCM.Replace("callaza_DatabazaSKUP1",((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB);
+      string     sSelect          = callaza_i_sSelectExecDPHCM.Replace("callaza_DatabazaSKUP1",CALLAZA_p_SboCompany.CompanyDB);
       
-      sSelect                     = sSelect.Replace("callaza_DatabazaSKUP2",((callaza_i_bSkupinovaDPH)?((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB:""));
+      sSelect                     = sSelect.Replace("callaza_DatabazaSKUP2",((callaza_i_bSkupinovaDPH)?CALLAZA_p_SboCompany.CompanyDB:""));
       CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSelect.Replace("callaza_Akcia","3"));
       if (callaza_i_bSkupinovaDPH)
       {
@@ -403,7 +403,7 @@ namespace CALLAZA.LEGVYKAZY
           callaza_i_sSelectExecDPHCM              = callaza_i_sSelectExecDPHCM.Replace("callazaProcName","DPH_1");
           if (callaza_i_bSkupinovaDPH)
           {
-            CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB,((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB);
+            CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(CALLAZA_p_SboCompany.CompanyDB,CALLAZA_p_SboCompany.CompanyDB);
             CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(callaza_i_sDatabazaSKUP,callaza_i_sDatabazaSKUP);
             CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_Index);//vyberiem 1 polozku z combo CALLAZA_CSKDB
           }// if (callaza_i_bSkupinovaDPH)
@@ -601,7 +601,7 @@ namespace CALLAZA.LEGVYKAZY
             arlParametersOut.Add("");
             arlParametersOut.Add(callaza_i_bZaokruhlovanie?"Y":"N");
             arlParametersOut.Add(callaza_i_sPrepocetCM);
-            arlParametersOut.Add(callaza_i_bSkupinovaDPH?((SAPbobsCOM.ICompany)CALLAZA_p_SboCompany).CompanyDB:"");
+            arlParametersOut.Add(callaza_i_bSkupinovaDPH?CALLAZA_p_SboCompany.CompanyDB:"");
             arlParametersOut.Add(callaza_i_iDatumOd.ToString());
             
             if (CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency == callaza_i_sMenaSablony)

@@ -16,7 +16,6 @@ using CALLAZA.Base.StoredProcs;
 using DataTable = System.Data.DataTable;
 using DataColumn = System.Data.DataColumn;
 using DataRow = System.Data.DataRow;
-using ICompany = SAPbobsCOM.ICompany;
 
 namespace CALLAZA.LEGVYKAZY
 {
@@ -415,8 +414,8 @@ namespace CALLAZA.LEGVYKAZY
 		/// </summary>
 		protected override void CALLAZA_m_FORM_CLOSE_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
 		{
-			string sSelect = this.callaza_i_sSelectExecDPHCM.Replace("callaza_DatabazaSKUP1", ((ICompany)this.CALLAZA_p_SboCompany).CompanyDB);
-			sSelect = sSelect.Replace("callaza_DatabazaSKUP2", this.callaza_i_bSkupinovaDPH ? ((ICompany)this.CALLAZA_p_SboCompany).CompanyDB : "");
+			string sSelect = this.callaza_i_sSelectExecDPHCM.Replace("callaza_DatabazaSKUP1", this.CALLAZA_p_SboCompany.CompanyDB);
+			sSelect = sSelect.Replace("callaza_DatabazaSKUP2", this.callaza_i_bSkupinovaDPH ? this.CALLAZA_p_SboCompany.CompanyDB : "");
 			this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSelect.Replace("callaza_Akcia", "3"));
 			
 			if (callaza_i_bSkupinovaDPH)
@@ -671,7 +670,7 @@ namespace CALLAZA.LEGVYKAZY
 
 					if (this.callaza_i_bSkupinovaDPH)
 					{
-						this.CALLAZA_p_Items[callaza_c_ItemUIDCompanyDB].CALLAZA_p_SboComboBox.ValidValues.Add(((ICompany)this.CALLAZA_p_SboCompany).CompanyDB, ((ICompany)this.CALLAZA_p_SboCompany).CompanyDB);
+						this.CALLAZA_p_Items[callaza_c_ItemUIDCompanyDB].CALLAZA_p_SboComboBox.ValidValues.Add(this.CALLAZA_p_SboCompany.CompanyDB, this.CALLAZA_p_SboCompany.CompanyDB);
 						this.CALLAZA_p_Items[callaza_c_ItemUIDCompanyDB].CALLAZA_p_SboComboBox.ValidValues.Add(this.callaza_i_sDatabazaSKUP, this.callaza_i_sDatabazaSKUP);
 						this.CALLAZA_p_Items[callaza_c_ItemUIDCompanyDB].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_Index);
 					}
@@ -931,7 +930,7 @@ namespace CALLAZA.LEGVYKAZY
 					arrParams2.Add("");
 					arrParams2.Add(this.callaza_i_bZaokruhlovanie == true ? callaza_c_ValAno : callaza_c_ValNie);
 					arrParams2.Add(this.callaza_i_sPrepocetCM);
-					arrParams2.Add(this.callaza_i_bSkupinovaDPH == true ? ((ICompany)this.CALLAZA_p_SboCompany).CompanyDB : "");
+					arrParams2.Add(this.callaza_i_bSkupinovaDPH == true ? this.CALLAZA_p_SboCompany.CompanyDB : "");
 					arrParams2.Add(this.callaza_i_iDatumOd.ToString());
 
 					if (this.CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency == this.callaza_i_sMenaSablony)
@@ -955,7 +954,7 @@ namespace CALLAZA.LEGVYKAZY
 									this.callaza_i_bReturn = false;
 
 									this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_01");
-									this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", res.CALLAZA_p_ResultTable.Select("VYPOCET_BLOKOVANY=1")[0]["VYPOCET_BLOKOVANY_UserCode"].ToString() + (this.callaza_i_bSkupinovaDPH == true ? " (" + ((ICompany)this.CALLAZA_p_SboCompany).CompanyDB + ")" : ""));
+									this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", res.CALLAZA_p_ResultTable.Select("VYPOCET_BLOKOVANY=1")[0]["VYPOCET_BLOKOVANY_UserCode"].ToString() + (this.callaza_i_bSkupinovaDPH == true ? " (" + this.CALLAZA_p_SboCompany.CompanyDB + ")" : ""));
 									this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 								}
 							}
@@ -982,7 +981,7 @@ namespace CALLAZA.LEGVYKAZY
 								this.callaza_i_bReturn = false;
 
 								this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_GetValuesDphKV_01");
-								this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", dtValues.Select("VYPOCET_BLOKOVANY=1")[0]["VYPOCET_BLOKOVANY_UserCode"].ToString() + (this.callaza_i_bSkupinovaDPH == true ? " (" + ((ICompany)this.CALLAZA_p_SboCompany).CompanyDB + ")" : ""));
+								this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", dtValues.Select("VYPOCET_BLOKOVANY=1")[0]["VYPOCET_BLOKOVANY_UserCode"].ToString() + (this.callaza_i_bSkupinovaDPH == true ? " (" + this.CALLAZA_p_SboCompany.CompanyDB + ")" : ""));
 								this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 							}
 						}

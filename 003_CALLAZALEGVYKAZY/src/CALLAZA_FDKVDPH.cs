@@ -482,13 +482,13 @@ namespace CALLAZA.LEGVYKAZY
                     }
                     else if (this.callaza_i_sDatabazaSKUP == "")
                     {
-                        ((IItem)this.CALLAZA_p_Items["CALLAZA_HSKDPH"].CALLAZA_p_SboItem).Visible = false;
+                        this.CALLAZA_p_Items["CALLAZA_HSKDPH"].CALLAZA_p_SboItem.Visible = false;
                     }
                 }
                 else
                 {
                     this.callaza_i_sSelectExecDPHKV = this.callaza_i_sSelectExecDPHKV.Replace("callazaProcName", "DPHCM_KV");
-                    ((IItem)this.CALLAZA_p_Items["CALLAZA_HSKDPH"].CALLAZA_p_SboItem).Visible = false;
+                    this.CALLAZA_p_Items["CALLAZA_HSKDPH"].CALLAZA_p_SboItem.Visible = false;
                 }
                 this.callaza_i_TemplateDphDir = CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath;
                 this.callaza_i_OutputFdfDir = CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath;
@@ -498,7 +498,7 @@ namespace CALLAZA.LEGVYKAZY
                     // XML export is allowed only when the parent form has rounding turned on.
                     if (!this.callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie)
                     {
-                        ((IItem)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled = false;
+                        this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;
                     }
                     Grid callaza_l_grdSkupina = null;
                     string callaza_l_sSekcia = "";
@@ -1270,9 +1270,9 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_04"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-                ((IItem)this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem).Enabled = false;
-                ((IItem)this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem).Enabled = false;
-                ((IItem)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = false;
+                this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = false;
 
                 ArrayList alICDPH = new ArrayList();
                 for (int iCount = 0; iCount < this.callaza_i_dtSekcie.Rows.Count; iCount++)
@@ -1438,9 +1438,9 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     this.CALLAZA_p_SboForm.Freeze(false);
                     this.callaza_i_bThreadOverenieICDPH = false;
-                    ((IItem)this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem).Enabled = true;
-                    ((IItem)this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem).Enabled = true;
-                    ((IItem)this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem).Enabled = this.callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie;
+                    this.CALLAZA_p_Items["CALLAZA_BOIC"].CALLAZA_p_SboItem.Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_BNXML"].CALLAZA_p_SboItem.Enabled = true;
+                    this.CALLAZA_p_Items["CALLAZA_BXML"].CALLAZA_p_SboItem.Enabled = this.callaza_i_clsFDDPH12.CALLAZA_p_Zaokruhlovanie;
                 }
                 this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None); 
             }
