@@ -521,7 +521,7 @@ namespace CALLAZA.LEGVYKAZY
 				case callaza_c_ItemUIDGenerovatKV:
 
 					int iReturn = 1;
-					if (this.CALLAZA_p_Items[callaza_c_ItemUIDOutputTypePrint].CALLAZA_p_Value == "3" && this.callaza_i_sFile == "")
+					if (this.CALLAZA_p_Items[callaza_c_ItemUIDOutputTypePrint].CALLAZA_p_Value == callaza_c_callaza_TypeImport && this.callaza_i_sFile == "")
 					{
 						iReturn = 0;
 						this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01");
@@ -580,7 +580,7 @@ namespace CALLAZA.LEGVYKAZY
 			this.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueChanged = true;
 
 			#region Kontrolky EK* - Zmena znamienka pre EK*Z
-			if (pVal.ItemUID.IndexOf("CALLAZA_EK", 0) > -1 && pVal.ItemChanged == true)
+			if (pVal.ItemUID.IndexOf(callaza_c_ItemUIDKolonkaPrefix, 0) > -1 && pVal.ItemChanged == true)
 			{
 				if (pVal.ItemUID.IndexOf("Z", (pVal.ItemUID.Length - 1), 1) > -1 && !this.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted.Equals("+") && !this.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted.Equals("-"))
 				{
@@ -879,7 +879,7 @@ namespace CALLAZA.LEGVYKAZY
 				if (this.callaza_i_bSkupinovaDPH)
 				{
 					string sSelect1 = this.callaza_i_sSelectExecSPDPHKV.Replace("callaza_DatabazaSKUP", this.callaza_i_sDatabazaSKUP);
-					sSelect1 = sSelect1.Replace("callaza_Sablona", sTemplateDPH);
+					sSelect1 = sSelect1.Replace(callaza_c_callaza_Sablona, sTemplateDPH);
 					sSelect1 = sSelect1.Replace(callaza_c_callaza_Znacka, this.callaza_i_sCasovaZnacka);
 					sSelect1 = sSelect1.Replace(callaza_c_callaza_FormNumber, this.callaza_i_iFormNumber.ToString() + ":" + this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany.UserName);
 					sSelect1 = sSelect1.Replace("callaza_Akcia", sAkcia);
@@ -1056,7 +1056,7 @@ namespace CALLAZA.LEGVYKAZY
 				
 				CALLAZA_Vykazy objVypisVykazu = new CALLAZA_Vykazy(this.CALLAZA_p_Bussiness);
 				objVypisVykazu.CALLAZA_p_TypVykazu2 = CALLAZA_Vykazy.callaza_TypVykazu2.save1;
-				objVypisVykazu.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, this.callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir);
+				objVypisVykazu.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, this.CALLAZA_p_Items[callaza_c_ItemUIDTemplateDPH].CALLAZA_p_Value, this.callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir);
 			}
 			catch (Exception e)
 			{
@@ -1216,7 +1216,7 @@ namespace CALLAZA.LEGVYKAZY
 				this.CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
 				foreach (CALLAZA_Item callazaItem in this.CALLAZA_p_Items)
 				{
-					if (callazaItem.CALLAZA_p_SboItem.UniqueID.IndexOf("CALLAZA_EK") > -1)
+					if (callazaItem.CALLAZA_p_SboItem.UniqueID.IndexOf(callaza_c_ItemUIDKolonkaPrefix) > -1)
 					{
 						dataRow = this.callaza_i_dtValuesItemsOld.NewRow();
 						dataRow["ItemUID"] = callazaItem.CALLAZA_p_SboItem.UniqueID;
@@ -1549,7 +1549,7 @@ namespace CALLAZA.LEGVYKAZY
 				CALLAZA_Vykazy objVypisVykazu = new CALLAZA_Vykazy(this.callaza_i_clsAddOn.CALLAZA_p_Bussiness);
 				
 				objVypisVykazu.CALLAZA_p_Encoding = this.callaza_i_sTypVystupu;
-				objVypisVykazu.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml1, this, this.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value + (this.callaza_i_sTypVystupu != "" ? "_" : "") + this.callaza_i_sTypVystupu, this.callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir, "", true, false);
+				objVypisVykazu.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml1, this, this.CALLAZA_p_Items[callaza_c_ItemUIDTemplateDPH].CALLAZA_p_Value + (this.callaza_i_sTypVystupu != "" ? "_" : "") + this.callaza_i_sTypVystupu, this.callaza_i_TemplateDphDir, this.callaza_i_OutputFdfDir, "", true, false);
 			}
 			catch (Exception e)
 			{
@@ -1589,7 +1589,7 @@ namespace CALLAZA.LEGVYKAZY
 		private void CALLAZA_m_HandleODPR()
 		{
 			bool isBFOEditTextDisabled = false;
-			if (this.CALLAZA_p_Items[callaza_c_ItemUIDOutputTypePrint].CALLAZA_p_Value == "3")
+			if (this.CALLAZA_p_Items[callaza_c_ItemUIDOutputTypePrint].CALLAZA_p_Value == callaza_c_callaza_TypeImport)
 			{
 				isBFOEditTextDisabled = true;
 			}
