@@ -1230,21 +1230,21 @@ namespace CALLAZA.LEGVYKAZY
                 #region Datum vzniku ... Datum zanikania
 
                 #region Datum vzniku
-                string callaza_l_s =
+                string callaza_l_sDatum =
                     base.CALLAZA_p_Items["CALLAZA_EDD"].CALLAZA_p_Value + '.' +
                     base.CALLAZA_p_Items["CALLAZA_EMD"].CALLAZA_p_Value + '.' +
                     base.CALLAZA_p_Items["CALLAZA_ERD"].CALLAZA_p_Value;
-                if (callaza_l_s.IndexOf(".") == 0 || callaza_l_s.LastIndexOf(".") == (callaza_l_s.Length - 1)) { callaza_l_s = callaza_l_s = ""; }
-                base.CALLAZA_p_Items["CALLAZA_EDDDP"].CALLAZA_p_Value = callaza_l_s;
+                if (callaza_l_sDatum.IndexOf(".") == 0 || callaza_l_sDatum.LastIndexOf(".") == (callaza_l_sDatum.Length - 1)) { callaza_l_sDatum = callaza_l_sDatum = ""; }
+                base.CALLAZA_p_Items["CALLAZA_EDDDP"].CALLAZA_p_Value = callaza_l_sDatum;
                 #endregion
                 #region Datum zanikania
 
-                callaza_l_s =
+                callaza_l_sDatum =
                     base.CALLAZA_p_Items["CALLAZA_ED"].CALLAZA_p_Value + '.' +
                     base.CALLAZA_p_Items["CALLAZA_EM"].CALLAZA_p_Value + '.' +
                     base.CALLAZA_p_Items["CALLAZA_ER"].CALLAZA_p_Value;
-                if (callaza_l_s.IndexOf(".") == 0 || callaza_l_s.LastIndexOf(".") == (callaza_l_s.Length - 1)) { callaza_l_s = callaza_l_s = ""; }
-                base.CALLAZA_p_Items["CALLAZA_EDV"].CALLAZA_p_Value = callaza_l_s;
+                if (callaza_l_sDatum.IndexOf(".") == 0 || callaza_l_sDatum.LastIndexOf(".") == (callaza_l_sDatum.Length - 1)) { callaza_l_sDatum = callaza_l_sDatum = ""; }
+                base.CALLAZA_p_Items["CALLAZA_EDV"].CALLAZA_p_Value = callaza_l_sDatum;
                 #endregion
                 #endregion
 

@@ -1243,7 +1243,7 @@ namespace CALLAZA.LEGVYKAZY
 			ArrayList arrItems = new ArrayList();
 			ArrayList arrItemsOUT = new ArrayList();
 			string sItemOUT = "";
-			string sttVzorec = string.Empty;
+			string sVzorec = string.Empty;
 			string sItemINold = string.Empty;
 			string sItemOUTold = string.Empty;
 			string sItemINZold = string.Empty;
@@ -1295,43 +1295,43 @@ namespace CALLAZA.LEGVYKAZY
 									sItemOUTold = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + sItemOUT + "'")[0]["Value"].ToString();
 
 									#region Vzorec
-									sttVzorec = dataR["Vzorec"].ToString();
+									sVzorec = dataR["Vzorec"].ToString();
 
 									if (!objItem.ToString().Equals(string.Empty))
 									{
-										if (sttVzorec.IndexOf("ItemINZold") > -1)
+										if (sVzorec.IndexOf("ItemINZold") > -1)
 										{
 											sItemINZold = this.callaza_i_dtValuesItemsOld.Select("ItemUID='" + objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
-											sttVzorec = sttVzorec.Replace("ItemINZold", sItemINZold);
+											sVzorec = sVzorec.Replace("ItemINZold", sItemINZold);
 										}
 
-										sttVzorec = sttVzorec.Replace("ItemINold", sItemINold);
+										sVzorec = sVzorec.Replace("ItemINold", sItemINold);
 
 
-										if (sttVzorec.IndexOf("ItemINZ") > -1)
+										if (sVzorec.IndexOf("ItemINZ") > -1)
 										{
-											sttVzorec = sttVzorec.Replace("ItemINZ", this.CALLAZA_p_Items[objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
+											sVzorec = sVzorec.Replace("ItemINZ", this.CALLAZA_p_Items[objItem.ToString() + (objItem.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted);
 										}
-										sttVzorec = sttVzorec.Replace("ItemIN", this.CALLAZA_p_Items[objItem.ToString()].CALLAZA_p_ValueConverted);
+										sVzorec = sVzorec.Replace("ItemIN", this.CALLAZA_p_Items[objItem.ToString()].CALLAZA_p_ValueConverted);
 									}
 
-									sttVzorec = sttVzorec.Replace("ItemOUTold", sItemOUTold);
+									sVzorec = sVzorec.Replace("ItemOUTold", sItemOUTold);
 
-									sttVzorec = sttVzorec.Replace("ItemOUT", this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
+									sVzorec = sVzorec.Replace("ItemOUT", this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
 
 									for (int i = 1; i <= 10; i++)
 									{
 										if (!dataR["Subst" + i.ToString()].ToString().Equals(string.Empty))
 										{
-											if (sttVzorec.IndexOf(dataR["Subst" + i.ToString()].ToString() + "Z") > -1)
+											if (sVzorec.IndexOf(dataR["Subst" + i.ToString()].ToString() + "Z") > -1)
 											{
-												sttVzorec = sttVzorec.Replace(dataR["Subst" + i.ToString()].ToString() + "Z", this.CALLAZA_p_Items[dataR["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted + "1");
+												sVzorec = sVzorec.Replace(dataR["Subst" + i.ToString()].ToString() + "Z", this.CALLAZA_p_Items[dataR["Subst" + i.ToString()].ToString() + "Z"].CALLAZA_p_ValueConverted + "1");
 											}
-											sttVzorec = sttVzorec.Replace(dataR["Subst" + i.ToString()].ToString(), this.CALLAZA_p_Items[dataR["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted);
+											sVzorec = sVzorec.Replace(dataR["Subst" + i.ToString()].ToString(), this.CALLAZA_p_Items[dataR["Subst" + i.ToString()].ToString()].CALLAZA_p_ValueConverted);
 										}
 									}
 									#endregion
-									DataTable dT = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sttVzorec);
+									DataTable dT = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
 
 									sItemOUTnew = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted).ToString();
 									sItemINnew = double.Parse(dT.Rows[0]["OutValue"].ToString());

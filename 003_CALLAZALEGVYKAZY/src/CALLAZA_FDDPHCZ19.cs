@@ -554,15 +554,15 @@ namespace CALLAZA.LEGVYKAZY
         /// <summary>
         /// Overuje jednotlivé riadky v callaza_i_dtValuesPtab  (vypocitanie vzorca bude vzdy v ItemOUT) a validuje zadané údaje
         /// Toto sa deje na základe volanej akcie v podmienke, kde v ItemIN musia byť rovnaké ItemUID
-        /// 1] Premenná pre spracovanie načítava v callaza_i_dtValuesPtab vo where podmienke načítava "ItemIN='" + p + "'" kde p je ItemUID z arrArr ktoré sa tu plnia zo String v ktorom sú
+        /// 1] Premenná pre spracovanie načítava v callaza_i_dtValuesPtab vo where podmienke načítava "ItemIN='" + p + "'" kde p je ItemUID z arrItems ktoré sa tu plnia zo String v ktorom sú
         /// col0 ItemBRN je načítaný z Sablona ktorá je posielaný Procedúre DPH_Ptab kde hodnoty v týchto stĺpcoch sú tam priradené, čiže col0 = pValItem v metóde  CALLAZA_m_PrepocetHodnot()
         /// col1 je napĺňaný pri načítaní z DataTable callaza_i_dtValuesPtab hodnotou IDRiadku
         /// </summary>
         /// <param name="callaza_a_sItemUID">ItemUID - callaza_FDDPHCZ19(půlka)</param>
         private void CALLAZA_m_PrepocetHodnot(string callaza_a_sItemUID)
         {
-            System.Collections.ArrayList arrArr = new System.Collections.ArrayList();
-            System.Collections.ArrayList arrArrNext = new System.Collections.ArrayList();
+            System.Collections.ArrayList arrItems = new System.Collections.ArrayList();
+            System.Collections.ArrayList arrItemsNext = new System.Collections.ArrayList();
 
             string callaza_l_sItemOUT = "";
             string callaza_l_sVzorec = string.Empty;
@@ -586,15 +586,15 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_SboForm.Freeze(true);
                     callaza_l_bFrozen = true;
 
-                    arrArr.Add(callaza_a_sItemUID);
+                    arrItems.Add(callaza_a_sItemUID);
 
-                    // Recalculation spreads outward from the edited item in rounds. arrArr holds
+                    // Recalculation spreads outward from the edited item in rounds. arrItems holds
                     // the items whose rules run this round, and the loop stops when a round
                     // changes nothing or the empty item has been processed.
-                    while ((arrArr.Count > 0) && (!callaza_l_bError))
+                    while ((arrItems.Count > 0) && (!callaza_l_bError))
                     {
-                        arrArrNext.Clear();
-                        foreach (object p in arrArr)
+                        arrItemsNext.Clear();
+                        foreach (object p in arrItems)
                         {
                             // The empty item is used on purpose to end the loop, not as a failure.
                             // Its own rules still run in this pass.
@@ -697,21 +697,21 @@ namespace CALLAZA.LEGVYKAZY
                                         // branch. For example, if editing ER1 moves ER5 from 100
                                         // to 120, ER5 is queued and the rules with ItemIN = ER5
                                         // run next.
-                                        arrArrNext.Add(callaza_l_sItemOUT);
+                                        arrItemsNext.Add(callaza_l_sItemOUT);
                                     }
 
                                 }
                             }
                         }
 
-                        arrArr.Clear();
-                        arrArr = (System.Collections.ArrayList)arrArrNext.Clone();
+                        arrItems.Clear();
+                        arrItems = (System.Collections.ArrayList)arrItemsNext.Clone();
 
                         // After the chain settles, rules with an empty ItemIN run once as a final
                         // round. The empty item sets callaza_l_bError at the top of that round,
                         // which ends the loop after it.
-                        if ((arrArr.Count == 0) && (!callaza_l_bError) && (callaza_i_dtValuesPtab.Select("ItemIN=''", "IDRiadku").GetLength(0) > 0))
-                            arrArr.Add("");
+                        if ((arrItems.Count == 0) && (!callaza_l_bError) && (callaza_i_dtValuesPtab.Select("ItemIN=''", "IDRiadku").GetLength(0) > 0))
+                            arrItems.Add("");
                     }
 
                     this.CALLAZA_p_SboForm.Freeze(false);

@@ -661,8 +661,8 @@ namespace CALLAZA.LEGVYKAZY
 							{
 								callaza_lb_PrepocetVseho = true;
 							}
-							string s = callaza_l_item.ToString();
-							DataRow[] callaza_l_aRows = callaza_i_dtValuesPtab.Select("ItemIN='" + s.ToString() + "'", "IDRiadku");
+							string callaza_l_sItemIN = callaza_l_item.ToString();
+							DataRow[] callaza_l_aRows = callaza_i_dtValuesPtab.Select("ItemIN='" + callaza_l_sItemIN.ToString() + "'", "IDRiadku");
 							foreach (DataRow callaza_l_dr in callaza_l_aRows)
 							{
 								callaza_l_sAktItemOut = callaza_l_dr["ItemOUT"].ToString();
@@ -673,24 +673,24 @@ namespace CALLAZA.LEGVYKAZY
 									callaza_l_sINZold = string.Empty;
 									callaza_l_sOutValueOld = string.Empty;
 
-									if (!s.ToString().Equals(string.Empty))
+									if (!callaza_l_sItemIN.ToString().Equals(string.Empty))
 									{
 										// The "old" values come from the snapshot in
 										// callaza_i_dtValuesItemsOld, not from the form. Both the
 										// input item and the output item must be present in the
 										// snapshot, because the code reads [0] without a check.
-										callaza_l_sItemINOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + s.ToString() + "'")[0]["Value"].ToString();
+										callaza_l_sItemINOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_sItemIN.ToString() + "'")[0]["Value"].ToString();
 									}
 									callaza_l_sOutValueOld = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_sAktItemOut + "'")[0]["Value"].ToString();
 									// zistenie noveho vzorca
 									callaza_l_sVzorec = callaza_l_dr["Vzorec"].ToString();
-									if (!s.ToString().Equals(string.Empty))
+									if (!callaza_l_sItemIN.ToString().Equals(string.Empty))
 									{
 										if (callaza_l_sVzorec.IndexOf("ItemINZold") > -1)
 										{
 											// The Z companion of an item is its UID with "Z"
 											// appended, unless the UID already ends with a Z.
-											callaza_l_sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + s.ToString() + (s.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
+											callaza_l_sINZold = callaza_i_dtValuesItemsOld.Select("ItemUID='" + callaza_l_sItemIN.ToString() + (callaza_l_sItemIN.ToString().EndsWith("Z") == false ? "Z" : "") + "'")[0]["Value"].ToString();
 											// The longer placeholders are replaced before their
 											// prefixes. "ItemINZold" and "ItemINold" go before
 											// "ItemIN", and "ItemOUTold" goes before "ItemOUT".
@@ -701,9 +701,9 @@ namespace CALLAZA.LEGVYKAZY
 										callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sItemINOld));
 										if (callaza_l_sVzorec.IndexOf("ItemINZ") > -1)
 										{
-											callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[s.ToString() + (s.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
+											callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemINZ", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_sItemIN.ToString() + (callaza_l_sItemIN.ToString().EndsWith("Z") == false ? "Z" : "")].CALLAZA_p_ValueConverted));
 										}
-										callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[s.ToString()].CALLAZA_p_ValueConverted));
+										callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemIN", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_sItemIN.ToString()].CALLAZA_p_ValueConverted));
 									}
 									callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUTold", CALLAZA_m_HodnotaDoVzorca(callaza_l_sOutValueOld));
 									callaza_l_sVzorec = callaza_l_sVzorec.Replace("ItemOUT", CALLAZA_m_HodnotaDoVzorca(CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted));
@@ -731,7 +731,7 @@ namespace CALLAZA.LEGVYKAZY
 																
 									// The comparison uses the value shown before this formula ran,
 									// so an output is re-queued only when the formula moved it.
-									double callaza_l_stara = double.Parse(CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted);
+									double callaza_l_dOutValueOld = double.Parse(CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted);
 									
 									callaza_l_dOutValueNew = double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString());
 									if (callaza_l_dtVzorec.Rows.Count > 0)
@@ -742,7 +742,7 @@ namespace CALLAZA.LEGVYKAZY
 										}
 										CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted = callaza_l_dtVzorec.Rows[0]["OutValue"].ToString();
 									}
-									if (callaza_l_stara != callaza_l_dOutValueNew)
+									if (callaza_l_dOutValueOld != callaza_l_dOutValueNew)
 									{
 										callaza_l_tablCisOUT.Add(callaza_l_sAktItemOut);	
 									}

@@ -544,14 +544,14 @@ namespace CALLAZA.LEGVYKAZY
 				// ER3_13 is the sum of parent rows 3, 4, 5, 6, 9, 12 and 13. It is the target of
 				// the last group in callaza_i_aVzorceC and is compared against section A.2 totals.
 				// For example, 100 + 0 + 50 + 0 + 0 + 25 + 0 gives 175.
-				double P = CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER3Z"].CALLAZA_p_ValueConverted);
-				P += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER4Z"].CALLAZA_p_ValueConverted);
-				P += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER5Z"].CALLAZA_p_ValueConverted);
-				P += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER6Z"].CALLAZA_p_ValueConverted);
-				P += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER9Z"].CALLAZA_p_ValueConverted);
-				P += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER12Z"].CALLAZA_p_ValueConverted);
-				P += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER13Z"].CALLAZA_p_ValueConverted);
-				CALLAZA_p_Items["CALLAZA_ER3_13"].CALLAZA_p_ValueConverted = P.ToString();
+				double callaza_l_dSucet = CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER3Z"].CALLAZA_p_ValueConverted);
+				callaza_l_dSucet += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER4Z"].CALLAZA_p_ValueConverted);
+				callaza_l_dSucet += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER5Z"].CALLAZA_p_ValueConverted);
+				callaza_l_dSucet += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER6Z"].CALLAZA_p_ValueConverted);
+				callaza_l_dSucet += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER9Z"].CALLAZA_p_ValueConverted);
+				callaza_l_dSucet += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER12Z"].CALLAZA_p_ValueConverted);
+				callaza_l_dSucet += CALLAZA_m_ParseDouble(callaza_i_clsFDDPHCZ19.CALLAZA_p_Items["CALLAZA_ER13Z"].CALLAZA_p_ValueConverted);
+				CALLAZA_p_Items["CALLAZA_ER3_13"].CALLAZA_p_ValueConverted = callaza_l_dSucet.ToString();
 
 				// Local-currency templates use the DPH_KH procedures. Other currencies use the
 				// DPHCM_KH variants, which the conversion parameter feeds.

@@ -1675,8 +1675,8 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_lc_pocitadlo += 1;
                     // The progress bar shows checked count against the number of distinct values
                     // to check.
-                    CALLAZA_InsertingEventArgs callaza_lc_callaza_EventArgs = new CALLAZA_InsertingEventArgs(callaza_lc_pocetIC, callaza_lc_pocitadlo);
-                    this.CALLAZA_m_OnInserting(callaza_lc_callaza_EventArgs);
+                    CALLAZA_InsertingEventArgs callaza_lc_EventArgs = new CALLAZA_InsertingEventArgs(callaza_lc_pocetIC, callaza_lc_pocitadlo);
+                    this.CALLAZA_m_OnInserting(callaza_lc_EventArgs);
                 }
 
                 bool callaza_lc_bNeplatne = false;

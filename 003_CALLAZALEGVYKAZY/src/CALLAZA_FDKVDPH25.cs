@@ -1472,15 +1472,15 @@ namespace CALLAZA.LEGVYKAZY
         private void CALLAZA_m_ZapisDoSuboruChybne(string callaza_a_sOutputFile, ref ArrayList callaza_a_alChybne)
         {
             StreamWriter        callaza_clsSW   = null;
-            string              callaza_ls;
+            string              callaza_sLine;
 
             try
             {
                 callaza_clsSW = new StreamWriter(callaza_a_sOutputFile);
                 for (int i = 0; i < callaza_a_alChybne.Count; i++)
                 {
-                    callaza_ls = callaza_a_alChybne[i].ToString();
-                    callaza_clsSW.WriteLine(callaza_ls);
+                    callaza_sLine = callaza_a_alChybne[i].ToString();
+                    callaza_clsSW.WriteLine(callaza_sLine);
                 }
             }
             catch (Exception Exc)
@@ -2061,7 +2061,7 @@ namespace CALLAZA.LEGVYKAZY
         private void CALLAZA_m_ZapisDoSuboruICDPH(string callaza_a_sOutputFile, ref ArrayList callaza_a_alNeplatne, ref ArrayList callaza_a_alNeoverene)
         {
             StreamWriter        callaza_clsSW   = null;
-            string              callaza_ls;
+            string              callaza_sLine;
 
             try
             {
@@ -2069,23 +2069,23 @@ namespace CALLAZA.LEGVYKAZY
 
                 if (callaza_a_alNeplatne.Count > 0)
                 {
-                    callaza_ls = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_09");
-                    callaza_clsSW.WriteLine(callaza_ls);
+                    callaza_sLine = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_09");
+                    callaza_clsSW.WriteLine(callaza_sLine);
                 }
                 for (int i = 0; i < callaza_a_alNeplatne.Count; i++)
                 {
-                    callaza_ls = callaza_a_alNeplatne[i].ToString();
-                    callaza_clsSW.WriteLine(callaza_ls);
+                    callaza_sLine = callaza_a_alNeplatne[i].ToString();
+                    callaza_clsSW.WriteLine(callaza_sLine);
                 }
                 if (callaza_a_alNeoverene.Count > 0)
                 {
-                    callaza_ls = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_10");
-                    callaza_clsSW.WriteLine(callaza_ls);
+                    callaza_sLine = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_OverenieICDPH_10");
+                    callaza_clsSW.WriteLine(callaza_sLine);
                 }
                 for (int i = 0; i < callaza_a_alNeoverene.Count; i++)
                 {
-                    callaza_ls = callaza_a_alNeoverene[i].ToString();
-                    callaza_clsSW.WriteLine(callaza_ls);
+                    callaza_sLine = callaza_a_alNeoverene[i].ToString();
+                    callaza_clsSW.WriteLine(callaza_sLine);
                 }
             }
             catch (Exception Exc)

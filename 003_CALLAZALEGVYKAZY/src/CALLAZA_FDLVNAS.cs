@@ -1152,9 +1152,9 @@ namespace CALLAZA.LEGVYKAZY
 				// The folder dialog runs on its own STA thread because a folder browser needs a
 				// single-threaded apartment; while it is open callaza_i_bThread is true and
 				// closing the form is refused.
-				Thread callaza_l_callaza_l_clsThread = new Thread(new ThreadStart(CALLAZA_m_ThreadSetFolder));
-				callaza_l_callaza_l_clsThread.SetApartmentState(ApartmentState.STA);
-				callaza_l_callaza_l_clsThread.Start();
+				Thread callaza_l_clsThread = new Thread(new ThreadStart(CALLAZA_m_ThreadSetFolder));
+				callaza_l_clsThread.SetApartmentState(ApartmentState.STA);
+				callaza_l_clsThread.Start();
 			}
 			catch (Exception callaza_a_ex)
 			{

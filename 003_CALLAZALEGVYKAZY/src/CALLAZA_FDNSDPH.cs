@@ -1179,7 +1179,7 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         private void CALLAZA_m_NacitanieHodnotRiadku(int callaza_a_iRow, ref System.Collections.Hashtable callaza_a_htMapovanie)
         {
-            string loc_mn = "CALLAZA_m_NacitanieHodnotRiadku";
+            string loc_sMethodName = "CALLAZA_m_NacitanieHodnotRiadku";
 
             try
             {
@@ -1327,7 +1327,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             catch (Exception ex)
             {
-                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + "." + loc_mn + ": " + ex.Message);
+                this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + "." + loc_sMethodName + ": " + ex.Message);
             }
         }
 
