@@ -572,13 +572,13 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sCasovaZnacka"> Casova znacka</param>
         public void CALLAZA_m_ZistiCasovuZnacku(ref string callaza_a_sCasovaZnacka)
         {
-            DataTable callaza_t_dtXX = null;
+            DataTable callaza_t_dtZnacka = null;
             try
             {
-                callaza_t_dtXX = CALLAZA_m_GetDataTable(callaza_i_sSelectZistiCasovuZnacku);
-                if (callaza_t_dtXX.Rows.Count == 1)
+                callaza_t_dtZnacka = CALLAZA_m_GetDataTable(callaza_i_sSelectZistiCasovuZnacku);
+                if (callaza_t_dtZnacka.Rows.Count == 1)
                 {
-                    callaza_a_sCasovaZnacka = callaza_t_dtXX.Rows[0]["ZNACKA"].ToString();
+                    callaza_a_sCasovaZnacka = callaza_t_dtZnacka.Rows[0]["ZNACKA"].ToString();
                 }
             }
             catch (Exception callaza_t_e)
@@ -693,19 +693,19 @@ namespace CALLAZA.LEGVYKAZY
         
         public void CALLAZA_m_GetHelp(string callaza_a_sFormName, string callaza_a_sItemName)
 		{
-			string pom_path = "";
-			string pom_Description = "";
+			string callaza_t_sHelpFile = "";
+			string callaza_t_sDescription = "";
 
 			try
 			{	
 				CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
-				pom_path = CALLAZA_p_AddOn.CALLAZA_p_AddOnStartUpPath + @"Help\" + callaza_a_sFormName + "_HLP.xml";
+				callaza_t_sHelpFile = CALLAZA_p_AddOn.CALLAZA_p_AddOnStartUpPath + @"Help\" + callaza_a_sFormName + "_HLP.xml";
 
-				DataSet dataset = new DataSet();
+				DataSet callaza_t_dsHelp = new DataSet();
 
 				try
 				{
-					dataset.ReadXml(pom_path);
+					callaza_t_dsHelp.ReadXml(callaza_t_sHelpFile);
 				}
 				catch
 				{
@@ -714,15 +714,15 @@ namespace CALLAZA.LEGVYKAZY
 					return;
 				}
 
-				DataRow[] dr = dataset.Tables["item"].Select("uid='" + callaza_a_sItemName + "'");
+				DataRow[] dr = callaza_t_dsHelp.Tables["item"].Select("uid='" + callaza_a_sItemName + "'");
 
 				if (dr.Length > 0)
 				{
-					pom_Description =  dr[0]["description"].ToString();
-					string pom_Help = dr[0]["help"].ToString();
+					callaza_t_sDescription =  dr[0]["description"].ToString();
+					string callaza_t_sHelp = dr[0]["help"].ToString();
 
-					CALLAZA_GlobalVars.callaza_glo_FDHLPDescription = pom_Description;
-					CALLAZA_GlobalVars.callaza_glo_FDHLPHelp = pom_Help;
+					CALLAZA_GlobalVars.callaza_glo_FDHLPDescription = callaza_t_sDescription;
+					CALLAZA_GlobalVars.callaza_glo_FDHLPHelp = callaza_t_sHelp;
 
 					CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDHLP", this);
 				}
@@ -1243,7 +1243,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 string _date = "2021-08-27";
-                string pom = "";
+                string callaza_t_sRatesXml = "";
 
                 XmlDocument callaza_l_xmlDocument = new XmlDocument();
                 callaza_l_xmlDocument.Load("https://www.ecb.europa.eu/stats/eurofxref/eurofxref-hist-90d.xml");
@@ -1256,20 +1256,20 @@ namespace CALLAZA.LEGVYKAZY
                         //datum
                         if (name == "time" && val == _date)
                         {
-                            pom = callaza_t_ExchangeRate.InnerXml;
+                            callaza_t_sRatesXml = callaza_t_ExchangeRate.InnerXml;
                             XmlDocument callaza_l_Document = new XmlDocument();
-                            callaza_l_Document.LoadXml("<root>" + pom + "</root>");
+                            callaza_l_Document.LoadXml("<root>" + callaza_t_sRatesXml + "</root>");
                             foreach (XmlNode child in callaza_l_Document.GetElementsByTagName("root")[0].ChildNodes)
                             {
                                 foreach (XmlAttribute attr in child.Attributes)
                                 {
                                     if (attr.Name == "currency")
                                     {
-                                        string stt = attr.Value;
+                                        string callaza_t_sCurrency = attr.Value;
                                     }
                                     else if (attr.Name == "rate")
                                     {
-                                        string r = attr.Value;
+                                        string callaza_t_sRate = attr.Value;
                                     }
 
                                 }
