@@ -937,14 +937,14 @@ namespace CALLAZA.LEGVYKAZY
 
                 if (callaza_i_bReturn)
                 {
-                    ArrayList vAs = new ArrayList();
-                    vAs.Add(vProcedure);
+                    ArrayList callaza_alTemplate = new ArrayList();
+                    callaza_alTemplate.Add(vProcedure);
 
                     // Parameter order must match the stored procedure: template, time stamp, form
                     // number, template type, empty, rounding Y/N, currency recalculation Y/N,
                     // empty.
                     ArrayList callaza_alParameters2 = new ArrayList();
-                    callaza_alParameters2 = (ArrayList)vAs.Clone();
+                    callaza_alParameters2 = (ArrayList)callaza_alTemplate.Clone();
                     callaza_alParameters2.Add(callaza_i_sCasovaZnacka);
                     callaza_alParameters2.Add(callaza_i_iFormNumber);
                     callaza_alParameters2.Add(callaza_sSablonaTyp);

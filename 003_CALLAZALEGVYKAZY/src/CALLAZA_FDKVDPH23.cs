@@ -592,7 +592,7 @@ namespace CALLAZA.LEGVYKAZY
                 string sSelect = "";
                 string sGrid = "";
                 string sGridColumn = "";
-                string sRetezec = "";
+                string sItemCelkom = "";
 
                 SAPbouiCOM.Item SboItem = null;
                 SAPbouiCOM.GridColumn SboGridColumn = null;
@@ -681,8 +681,8 @@ namespace CALLAZA.LEGVYKAZY
                                             // update totals on edit.
                                             if (this.CALLAZA_p_Items.CALLAZA_m_Contains("CALLAZA_E" + sUniqueFormID + sGridColumn))
                                             {
-                                                sRetezec = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_E" + sUniqueFormID + sGridColumn).UniqueID;
-                                                this.callaza_i_htItemsCelkom.Add(sRetezec, sUniqueFormID);
+                                                sItemCelkom = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_E" + sUniqueFormID + sGridColumn).UniqueID;
+                                                this.callaza_i_htItemsCelkom.Add(sItemCelkom, sUniqueFormID);
                                             }
                                         }
                                         catch { }
@@ -1125,12 +1125,12 @@ namespace CALLAZA.LEGVYKAZY
                         // The unit column is 8 in A.2 and 10 in C.1. An empty unit is accepted.
                         if (sSection == "A.2" || sSection == "C.1")
                         {
-                            string sA28 = sSection == "A.2" ? "8" : "10";
-                            sValue = dt.GetValue(sA28, k).ToString();
+                            string sUnitColumn = sSection == "A.2" ? "8" : "10";
+                            sValue = dt.GetValue(sUnitColumn, k).ToString();
                             if (sValue != "" && !this.callaza_i_alPovoleneMerneJednotky.Contains(sValue))
                             {
                                 lChybne = true;
-                                sMsg = sMsg + sSep + CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_KontrolaHodnot_20").Replace("%par1%", sA28);
+                                sMsg = sMsg + sSep + CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_KontrolaHodnot_20").Replace("%par1%", sUnitColumn);
                                 sSep = ", ";
                             }
                         }
