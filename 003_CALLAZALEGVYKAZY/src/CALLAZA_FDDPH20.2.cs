@@ -257,7 +257,7 @@ namespace CALLAZA.LEGVYKAZY
 					if(pVal.ItemUID.StartsWith("CALLAZA_BK"))
 					{
 						this.callaza_i_sRiadok = pVal.ItemUID.Substring(10, 2);
-						this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", (object)this, true);
+						this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDDPH", this, true);
 					}
 					else
 						this.callaza_i_sRiadok = "";
@@ -335,11 +335,11 @@ namespace CALLAZA.LEGVYKAZY
 									// 2017 opens the 17 form, one from 1 Apr 2016 opens the 16
 									// form, and earlier periods open the original form.
 									if (this.callaza_i_iDatumOd >= 20170101)
-										this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH17", (object)this, false);
+										this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH17", this, false);
 									else if (this.callaza_i_iDatumOd >= 20160401)
-										this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH16", (object)this, false);
+										this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH16", this, false);
 									else
-										this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH", (object)this, false);								
+										this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH", this, false);								
 								}
 							}
 						}
@@ -874,11 +874,11 @@ namespace CALLAZA.LEGVYKAZY
 			try
 			{
 				if (this.callaza_i_iDatumOd >= 20170101)
-					this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH17", (object)this, false);
+					this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH17", this, false);
 				else if (this.callaza_i_iDatumOd >= 20160401)
-					this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH16", (object)this, false);
+					this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH16", this, false);
 				else
-					this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH", (object)this, false);
+					this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDKVDPH", this, false);
 			}
 			catch(Exception callaza_h_e)
 			{

@@ -208,7 +208,7 @@ namespace CALLAZA.LEGVYKAZY
       switch (itemUid)
       {
         case "CALLAZA_BD":
-          this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDOSS", (object) this, false);
+          this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZDOSS", this, false);
           break;
         case "CALLAZA_BZD":
           this.CALLAZA_m_PrintZoznamDokladov();
@@ -220,7 +220,7 @@ namespace CALLAZA.LEGVYKAZY
           this.CALLAZA_m_SaveToXML();
           break;
         case "CALLAZA_BPU":
-          this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZOSSPU", (object) this, false);
+          this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZOSSPU", this, false);
           break;
       }
       base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
@@ -257,7 +257,7 @@ namespace CALLAZA.LEGVYKAZY
           // database second, and index 0 is selected, so the current company is the default.
           this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(this.CALLAZA_p_SboCompany.CompanyDB, this.CALLAZA_p_SboCompany.CompanyDB);
           this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.ValidValues.Add(this.callaza_i_sDatabazaSKUP, this.callaza_i_sDatabazaSKUP);
-          this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select((object) 0, BoSearchKey.psk_Index);
+          this.CALLAZA_p_Items["CALLAZA_CSKDB"].CALLAZA_p_SboComboBox.Select(0, BoSearchKey.psk_Index);
         }
         this.callaza_i_TemplateOSSDir = this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath;
         this.callaza_i_OutputFdfDir = this.CALLAZA_p_AddOn.CALLAZA_p_ReportsDirectoryPath;
