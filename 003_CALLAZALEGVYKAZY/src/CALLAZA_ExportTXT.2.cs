@@ -66,16 +66,16 @@ namespace CALLAZA.LEGVYKAZY
 		/// <summary>
 		/// Metoda zapis datovej tabulky do textoveho suboru
 		/// </summary>
-		/// <param name="callaza_loc_dtInputTable"></param>
+		/// <param name="callaza_a_dtInputTable"></param>
 		/// <param name="callaza_a_sSeparator"></param>
-		public void CALLAZA_m_Export(ref DataTable callaza_loc_dtInputTable, string callaza_a_sSeparator)
+		public void CALLAZA_m_Export(ref DataTable callaza_a_dtInputTable, string callaza_a_sSeparator)
 		{
 			try
 			{
 				string callaza_loc_sReport = "";
 
 				// hodnoty DataTabulky
-				foreach (DataRow dataRow in callaza_loc_dtInputTable.Rows)
+				foreach (DataRow dataRow in callaza_a_dtInputTable.Rows)
 				{
 					callaza_loc_sReport = "";
 					//hodnoty riadku

@@ -38,14 +38,14 @@ namespace CALLAZA.LEGVYKAZY
         /// <summary>
         /// Metóda nám umožní exportovať DataTable do TXT súboru.
         /// </summary>
-        /// <param name="callaza_loc_dtInputTable">Tabuľka na export</param>
+        /// <param name="callaza_a_dtInputTable">Tabuľka na export</param>
         /// <param name="callaza_a_sSeparator">Oddelovač položiek v riadku</param>
-        public void CALLAZA_m_Export(ref DataTable callaza_loc_dtInputTable, string callaza_a_sSeparator)
+        public void CALLAZA_m_Export(ref DataTable callaza_a_dtInputTable, string callaza_a_sSeparator)
         {
             try
             {
                 string callaza_loc_sText = "";
-                foreach (DataRow drExport in callaza_loc_dtInputTable.Rows)
+                foreach (DataRow drExport in callaza_a_dtInputTable.Rows)
                 {
                     callaza_loc_sText = "";
                     for (int i = 0; i < drExport.ItemArray.Length; i++)

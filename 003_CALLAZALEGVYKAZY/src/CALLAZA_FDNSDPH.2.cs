@@ -1430,15 +1430,15 @@ namespace CALLAZA.LEGVYKAZY
         /// Funkcia na testovanie poloziek na kontrolu z hladiska povinnosti vyplnenie 
         /// </summary>
         /// <param name="callaza_a_sErrMessage"></param>
-        /// <param name="callaza_loc_sItemKodDPH"></param>        
+        /// <param name="callaza_a_sItemKodDPH"></param>        
         /// <returns></returns>
-        private bool CALLAZA_m_TestDanovejSkupiny(out string callaza_a_sErrMessage, ref string callaza_loc_sItemKodDPH)
+        private bool CALLAZA_m_TestDanovejSkupiny(out string callaza_a_sErrMessage, ref string callaza_a_sItemKodDPH)
         {
             callaza_a_sErrMessage = "";
             bool bResult = true;
 
             // An empty tax group is rejected with a message, so no mapping is saved without a key.
-            if (callaza_loc_sItemKodDPH == "")
+            if (callaza_a_sItemKodDPH == "")
             {
                 bResult = false;
                 CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_TestDanovejSkupiny_01"), 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageOK, "", "");

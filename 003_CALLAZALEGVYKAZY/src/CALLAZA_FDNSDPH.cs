@@ -1599,12 +1599,12 @@ namespace CALLAZA.LEGVYKAZY
         /// This only rejects an empty tax group. When it does, the message box is shown here and
         /// callaza_a_sErrMessage stays empty.
         /// </summary>
-        private bool CALLAZA_m_TestDanovejSkupiny(out string callaza_a_sErrMessage, ref string callaza_loc_sItemKodDPH)
+        private bool CALLAZA_m_TestDanovejSkupiny(out string callaza_a_sErrMessage, ref string callaza_a_sItemKodDPH)
         {
             callaza_a_sErrMessage = "";
             bool callaza_loc_bReturnValue = true;
 
-            if (callaza_loc_sItemKodDPH == "")
+            if (callaza_a_sItemKodDPH == "")
             {
                 callaza_loc_bReturnValue = false;
                 this.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, this.CALLAZA_p_FormName, "CALLAZA_m_TestDanovejSkupiny_01"), 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageOK, "", "");
