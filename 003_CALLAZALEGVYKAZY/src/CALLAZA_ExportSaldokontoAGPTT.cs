@@ -30,7 +30,7 @@ namespace CALLAZA.LEGVYKAZY
         public bool  CALLAZA_m_ExportSaldokontoAGPTT(string callaza_a_sSelectReportAGPTTHlavicka, string callaza_a_sDatum, string callaza_a_sTyp, 
             string callaza_a_sSelectExecSaldokonto, string callaza_a_sSelectReportAGPTTSubor, ref string callaza_a_sReportsPathFile)
         {
-            bool functionReturnValue = false;
+            bool callaza_loc_bResult = false;
             DataTable callaza_loc_dtHlavicka = null;
             DataTable callaza_loc_dtSaldokonto = null;
             DataTable callaza_loc_dtCfgSubor = null;
@@ -75,7 +75,7 @@ namespace CALLAZA.LEGVYKAZY
                         //Closes a TXT file
                         callaza_loc_clsExportTXT.CALLAZA_m_CloseReportFile();
 
-                        functionReturnValue = true;
+                        callaza_loc_bResult = true;
                     }
                     else
                     {
@@ -101,7 +101,7 @@ namespace CALLAZA.LEGVYKAZY
             {
                 throw ex;
             }
-            return functionReturnValue;
+            return callaza_loc_bResult;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <returns></returns>
         public bool CALLAZA_m_CreateReportFile(ref string callaza_a_sReportsPathFile, bool callaza_a_bAppend, string callaza_a_sEncoding)
         {
-            bool functionReturnValue = false;
+            bool callaza_loc_bResult = false;
             try
             {
                 string callaza_loc_sOutputDir;
@@ -98,14 +98,14 @@ namespace CALLAZA.LEGVYKAZY
                     }
 
                     callaza_i_strReport.Flush();
-                    functionReturnValue = true;
+                    callaza_loc_bResult = true;
                 }
             }
             catch (Exception ex)
             {
                 CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".CALLAZA_m_CreateReportFile :: " + ex.Message, 1, "", "", ""); 
             }
-            return functionReturnValue;
+            return callaza_loc_bResult;
         }
 
         /// <summary>
