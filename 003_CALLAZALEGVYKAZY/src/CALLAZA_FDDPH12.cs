@@ -586,12 +586,12 @@ namespace CALLAZA.LEGVYKAZY
             }
         }
 
-        private void CALLAZA_m_GetValuesPtab(string callaza_Sablona)
+        private void CALLAZA_m_GetValuesPtab(string callaza_a_sTemplateDPH)
         {
             try
             {
                 ArrayList callaza_l_alParameters = new ArrayList();
-                callaza_l_alParameters.Add(callaza_Sablona);
+                callaza_l_alParameters.Add(callaza_a_sTemplateDPH);
                 CALLAZA.Base.StoredProcs.CALLAZA_ResultSP callaza_l_rspGetValues = CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_DPH_Ptab", callaza_l_alParameters, false);
                 if (!callaza_l_rspGetValues.CALLAZA_p_IsError)
                 {
