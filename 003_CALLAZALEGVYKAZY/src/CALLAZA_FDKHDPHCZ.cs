@@ -738,10 +738,10 @@ namespace CALLAZA.LEGVYKAZY
 			{
 				try
 				{
-					Thread t1 = new
+					Thread callaza_l_thread = new
 			              Thread(new ThreadStart(CALLAZA_m_ThreadSaveToXML));
-					t1.SetApartmentState(ApartmentState.STA);
-					t1.Start();
+					callaza_l_thread.SetApartmentState(ApartmentState.STA);
+					callaza_l_thread.Start();
 				}
 				catch(Exception callaza_ex)
 				{
@@ -1355,10 +1355,10 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					CALLAZA_p_SboForm.Freeze(true);
 					
-					Thread t1 = new
+					Thread callaza_l_thread = new
 			              Thread(new ThreadStart(CALLAZA_m_ThreadLoadFromXML));
-					t1.SetApartmentState(ApartmentState.STA);
-					t1.Start();
+					callaza_l_thread.SetApartmentState(ApartmentState.STA);
+					callaza_l_thread.Start();
 				}
 				catch(Exception callaza_ex)
 				{
@@ -1446,10 +1446,10 @@ namespace CALLAZA.LEGVYKAZY
 					{
 						CALLAZA_m_InitItems();
 						
-						Thread t1 = new
+						Thread callaza_l_thread = new
 				              Thread(new ThreadStart(CALLAZA_m_ThreadOverenieICDPH));
-						t1.SetApartmentState(ApartmentState.STA);
-						t1.Start();
+						callaza_l_thread.SetApartmentState(ApartmentState.STA);
+						callaza_l_thread.Start();
 					}
 				}
 				catch(Exception callaza_ex)

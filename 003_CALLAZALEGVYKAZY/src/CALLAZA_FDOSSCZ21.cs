@@ -186,11 +186,11 @@ namespace CALLAZA.LEGVYKAZY
                 // The export runs on a separate thread, so the button handler returns at once. The
                 // close handler checks callaza_i_bThread to keep the form open until the export
                 // finishes.
-                Thread thread1 = new Thread(new ThreadStart(CALLAZA_m_ThreadSaveToXML));
+                Thread threadSaveToXML = new Thread(new ThreadStart(CALLAZA_m_ThreadSaveToXML));
                 // The thread is put in a single-threaded apartment before Start, because the
                 // apartment state cannot be changed once the thread is running.
-                thread1.SetApartmentState(ApartmentState.STA);
-                thread1.Start();
+                threadSaveToXML.SetApartmentState(ApartmentState.STA);
+                threadSaveToXML.Start();
             }
             catch (Exception exception)
             {
