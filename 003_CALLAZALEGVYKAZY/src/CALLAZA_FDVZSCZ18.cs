@@ -354,8 +354,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // are in use, the widths stay as designed.
                                     if ((sCisloStlpca == htbItems["ColZSE1"].ToString()) || (sCisloStlpca == htbItems["ColZSE2"].ToString()))
                                     {
-                                        SAPbouiCOM.Column colViditelny = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2"));
-                                        SAPbouiCOM.Column colSkryty = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4"));
+                                        SAPbouiCOM.Column colViditelny = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
+                                        SAPbouiCOM.Column colSkryty = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCisloStlpca == htbItems["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
                                         if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_SystemovaMena == false)
                                         {
                                             colViditelny.Width = 305;
@@ -371,8 +371,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // ColZSE3/ColZSE4 stay visible and ColZSE1/ColZSE2 are hidden.
                                     if ((sCisloStlpca == htbItems["ColZSE3"].ToString()) || (sCisloStlpca == htbItems["ColZSE4"].ToString()))
                                     {
-                                        SAPbouiCOM.Column colViditelny = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4"));
-                                        SAPbouiCOM.Column colSkryty = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item((object)(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2"));
+                                        SAPbouiCOM.Column colViditelny = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
+                                        SAPbouiCOM.Column colSkryty = this.callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(sCisloStlpca == htbItems["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
                                         if (this.callaza_i_clsFDPVZSCZ.CALLAZA_p_FiremnaMena == false)
                                         {
                                             colViditelny.Width = 305;

@@ -316,7 +316,7 @@ namespace CALLAZA.LEGVYKAZY
                 // zero.
                 for (int callaza_loc_i = 1; callaza_loc_i <= 6; callaza_loc_i++)
                 {
-                    callaza_loc_alIntervalyPopis.Add(((SAPbouiCOM.IStaticText)this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_i.ToString()].CALLAZA_p_SboStaticText).Caption);
+                    callaza_loc_alIntervalyPopis.Add(this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_i.ToString()].CALLAZA_p_SboStaticText.Caption);
                 }
                 return callaza_loc_alIntervalyPopis;
             }
@@ -593,7 +593,7 @@ namespace CALLAZA.LEGVYKAZY
                 {
                     if (callaza_loc_sItem.Equals("0"))
                     {
-                        ((SAPbouiCOM.IStaticText)this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_iIcka].CALLAZA_p_SboStaticText).Caption = "-";
+                        this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_iIcka].CALLAZA_p_SboStaticText.Caption = "-";
                         callaza_loc_iIcka++;
                     }
                     else
@@ -602,16 +602,16 @@ namespace CALLAZA.LEGVYKAZY
                         callaza_loc_iSucet = callaza_loc_iSucet + int.Parse(callaza_loc_sItem);
                         if (callaza_loc_iIcka == 1)
                         {
-                            ((SAPbouiCOM.IStaticText)this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_iIcka].CALLAZA_p_SboStaticText).Caption = "<=" + callaza_loc_iSucet.ToString();
+                            this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_iIcka].CALLAZA_p_SboStaticText.Caption = "<=" + callaza_loc_iSucet.ToString();
                         }
                         else
                         {
-                            ((SAPbouiCOM.IStaticText)this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_iIcka].CALLAZA_p_SboStaticText).Caption = ">" + callaza_loc_iSucetPred + " <=" + callaza_loc_iSucet.ToString();
+                            this.CALLAZA_p_Items["CALLAZA_SID" + callaza_loc_iIcka].CALLAZA_p_SboStaticText.Caption = ">" + callaza_loc_iSucetPred + " <=" + callaza_loc_iSucet.ToString();
                         }
                         callaza_loc_iIcka++;
                     }
                 }
-                ((SAPbouiCOM.IStaticText)this.CALLAZA_p_Items["CALLAZA_SID7"].CALLAZA_p_SboStaticText).Caption = ">" + callaza_loc_iSucet.ToString();
+                this.CALLAZA_p_Items["CALLAZA_SID7"].CALLAZA_p_SboStaticText.Caption = ">" + callaza_loc_iSucet.ToString();
             }
             catch (System.Exception callaza_loc_exc)
             {

@@ -58,7 +58,7 @@ namespace CALLAZA.LEGVYKAZY {
 		/// <param name="callaza_a_clsAddOn">Instancia triedy CALLAZA_AddOn.</param>
 		/// <param name="callaza_a_sFormName">ID vytvarania instancie triedy.</param>
 		/// <param name="callaza_a_ParentObject">Instancia rodicovskeho formulara.</param>
-		public CALLAZA_FZDDPH(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base((CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject) {// begin CALLAZA_FZDDPH
+		public CALLAZA_FZDDPH(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject) {// begin CALLAZA_FZDDPH
 			callaza_i_clsAddOn = callaza_a_clsAddOn;
 
 			CALLAZA_m_SettingParentForms();
