@@ -151,8 +151,7 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                SAPbouiCOM.Item callaza_l_sboItem = CALLAZA_p_SboForm.Items.Item("CALLAZA_G1");
-                callaza_i_sboGridSK = (SAPbouiCOM.Grid)callaza_l_sboItem.Specific;
+                callaza_i_sboGridSK = (SAPbouiCOM.Grid)CALLAZA_p_SboForm.Items.Item("CALLAZA_G1").Specific;
 
                 // Each placeholder is replaced by plain text substitution into the SQL. Single
                 // quotes are doubled so the template code and output values stay inside their

@@ -563,8 +563,7 @@ namespace CALLAZA.LEGVYKAZY
 		{
 			try
 			{
-				Item userItem = CALLAZA_p_SboForm.Items.Item("CALLAZA_GSK");
-				callaza_i_sboGridSK = (Grid)userItem.Specific;
+				callaza_i_sboGridSK = (Grid)CALLAZA_p_SboForm.Items.Item("CALLAZA_GSK").Specific;
 				// DataTables.Add throws if "Saldokonto" already exists, so this method can run
 				// only once per form instance.
 				CALLAZA_p_SboForm.DataSources.DataTables.Add("Saldokonto");
@@ -648,8 +647,7 @@ namespace CALLAZA.LEGVYKAZY
 				CALLAZA_TlacSaldoKonto2007 tlacSaldoKonto = new CALLAZA_TlacSaldoKonto2007(CALLAZA_p_Bussiness);
 				// The status message stays while the print runs, and the finally block always
 				// clears it, even when printing throws.
-				BoMessageTime messageTime = (BoMessageTime)20;
-                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), messageTime, BoStatusBarMessageType.smt_Warning);
+                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), (BoMessageTime)20, BoStatusBarMessageType.smt_Warning);
                 tlacSaldoKonto.CALLAZA_m_TlacSaldoKonto(callaza_i_sDatum, callaza_i_sICO, callaza_i_sKodOP, callaza_i_sNazovOP, callaza_i_sDodavateliaOdberatelia, callaza_i_sPohladavkyZavazky, callaza_i_sZalohy, ref callaza_i_htNazvyStlpcov, callaza_i_sSelectExecSaldokonto, callaza_i_sUcet);
             }
 			catch (Exception ex)
@@ -667,8 +665,7 @@ namespace CALLAZA.LEGVYKAZY
 			try
 			{
 				CALLAZA_TlacSaldoKonto2007 tlacSaldoKonto = new CALLAZA_TlacSaldoKonto2007(CALLAZA_p_Bussiness);
-				BoMessageTime messageTime = (BoMessageTime)20;
-                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), messageTime, BoStatusBarMessageType.smt_Warning);
+                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), (BoMessageTime)20, BoStatusBarMessageType.smt_Warning);
                 tlacSaldoKonto.CALLAZA_m_TlacSaldoKonto01(callaza_i_sDatum, callaza_i_sICO, callaza_i_sKodOP, callaza_i_sNazovOP, callaza_i_sDodavateliaOdberatelia, callaza_i_sPohladavkyZavazky, callaza_i_sZalohy, callaza_i_dtParametreStlpcov, callaza_i_iDlzkaRiadka, ref callaza_i_htNazvyStlpcov, callaza_i_sSelectExecSaldokonto, callaza_i_sUcet);
             }
 			catch (Exception ex)
@@ -756,8 +753,7 @@ namespace CALLAZA.LEGVYKAZY
 			try
 			{
 				CALLAZA_ExportSaldokontoAGPTT callazaExportSaldokontoAgptt = new CALLAZA_ExportSaldokontoAGPTT(CALLAZA_p_Bussiness);
-				BoMessageTime messageTime = (BoMessageTime)20;
-                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_04"), messageTime, BoStatusBarMessageType.smt_Warning);
+                CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_04"), (BoMessageTime)20, BoStatusBarMessageType.smt_Warning);
                 // The export uses the type selected through the M/P options. FileName is filled by
                 // reference and is reported only when the export returns true.
                 if (callazaExportSaldokontoAgptt.CALLAZA_m_ExportSaldokontoAGPTT(callaza_i_sSelectReportAGPTTHlavicka, callaza_i_sDatum, callaza_i_sExportTyp, callaza_i_sSelectExecSaldokonto, callaza_i_sSelectReportAGPTTSubor, ref FileName))
