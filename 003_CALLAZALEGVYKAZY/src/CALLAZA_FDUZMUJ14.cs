@@ -800,8 +800,8 @@ namespace CALLAZA.LEGVYKAZY
         /// </summary>
         private void CALLAZA_m_PrepocetHodnot(string callaza_a_sItemUID, int callaza_a_iRow, string callaza_a_sCol)
         {
-            var callaza_l_dt = new ArrayList();
-            var callaza_l_dtNextRow = new ArrayList();
+            var callaza_l_alRows = new ArrayList();
+            var callaza_l_alNextRows = new ArrayList();
             // The last character of the column UID selects the value kind, for example "ColSAE3"
             // gives "3" and "ColSPEA" gives "A"; the switches below branch on this single
             // character.
@@ -865,14 +865,14 @@ namespace CALLAZA.LEGVYKAZY
                                         // Trimming 'E' and appending 'C' turns "ColSAE" into the
                                         // row-number column "ColSAC".
                                         sCisla2 = callaza_i_clsMatrixMSUVA.CALLAZA_m_GetCellValue(sNameOfColSAE.TrimEnd('E') + "C", callaza_a_iRow);
-                                        callaza_l_dt.Add(callaza_a_iRow);
+                                        callaza_l_alRows.Add(callaza_a_iRow);
                                         break;
                                     case "CALLAZA_MSUVP":
                                         sCisla2 = callaza_i_clsMatrixMSUVP.CALLAZA_m_GetCellValue(sNameOfColSPE.TrimEnd('E') + "C", callaza_a_iRow);
                                         // Liabilities grid rows are shifted into the shared
                                         // formula numbering so that they match the ItemIN values
                                         // in the table.
-                                        callaza_l_dt.Add(callaza_a_iRow + iFirstNumberRowSPC - 1);
+                                        callaza_l_alRows.Add(callaza_a_iRow + iFirstNumberRowSPC - 1);
                                         break;
                                 }
                                 // A row that is not itself a computed total gets its net value
@@ -901,10 +901,10 @@ namespace CALLAZA.LEGVYKAZY
                                 // Each pass replaces the work list with the targets found in it,
                                 // so the loop ends only when a pass finds no dependants. This
                                 // relies on the formula table having no cycles.
-                                while (callaza_l_dt.Count > 0)
+                                while (callaza_l_alRows.Count > 0)
                                 {
-                                    callaza_l_dtNextRow.Clear();
-                                    foreach (var callaza_l_iRowZoStringu in callaza_l_dt)
+                                    callaza_l_alNextRows.Clear();
+                                    foreach (var callaza_l_iRowZoStringu in callaza_l_alRows)
                                     {
 
                                         callaza_l_dblValueNew = 0;
@@ -931,7 +931,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     {
                                                         varItemOUT = callaza_l_dr.ItemArray[2].ToString();
                                                         sCisla = callaza_l_dr.ItemArray[2].ToString();
-                                                        callaza_l_dtNextRow.Add(sCisla);
+                                                        callaza_l_alNextRows.Add(sCisla);
                                                         // The total is rebuilt from all its source rows
                                                         // using their signs. It is not adjusted by the
                                                         // changed amount, so repeating a recalculation gives
@@ -1028,7 +1028,7 @@ namespace CALLAZA.LEGVYKAZY
                                                         }
 
                                                         sCisla = callaza_l_dr.ItemArray[2].ToString();
-                                                        callaza_l_dtNextRow.Add(sCisla);
+                                                        callaza_l_alNextRows.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
                                                         foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPas5.Rows)
                                                         {
@@ -1089,7 +1089,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     {
                                                         varItemOUT = callaza_l_dr.ItemArray[2].ToString();
                                                         sCisla = callaza_l_dr.ItemArray[2].ToString();
-                                                        callaza_l_dtNextRow.Add(sCisla);
+                                                        callaza_l_alNextRows.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
                                                         foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesAkt1.Rows)
                                                         {
@@ -1135,7 +1135,7 @@ namespace CALLAZA.LEGVYKAZY
                                                         }
 
                                                         sCisla = callaza_l_dr.ItemArray[2].ToString();
-                                                        callaza_l_dtNextRow.Add(sCisla);
+                                                        callaza_l_alNextRows.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
                                                         foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPas5.Rows)
                                                         {
@@ -1183,7 +1183,7 @@ namespace CALLAZA.LEGVYKAZY
                                                     {
                                                         sCisla5 = callaza_l_dr.ItemArray[2].ToString();
                                                         sCisla = callaza_l_dr.ItemArray[2].ToString();
-                                                        callaza_l_dtNextRow.Add(sCisla);
+                                                        callaza_l_alNextRows.Add(sCisla);
                                                         callaza_l_dblValueNew = 0;
 
                                                         foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPas5.Rows)
@@ -1238,10 +1238,10 @@ namespace CALLAZA.LEGVYKAZY
                                         }
                                     }
                                     // A clone is taken instead of keeping the reference, because
-                                    // callaza_l_dtNextRow is cleared at the start of the next
+                                    // callaza_l_alNextRows is cleared at the start of the next
                                     // pass.
-                                    callaza_l_dt.Clear();
-                                    callaza_l_dt = (ArrayList)callaza_l_dtNextRow.Clone();
+                                    callaza_l_alRows.Clear();
+                                    callaza_l_alRows = (ArrayList)callaza_l_alNextRows.Clone();
                                 }
 
                                 // The form is unfrozen here on success, and the finally block
@@ -1262,11 +1262,11 @@ namespace CALLAZA.LEGVYKAZY
                                 CALLAZA_p_SboForm.Freeze(true);
                                 bVisibleSpin = true;
 
-                                callaza_l_dt.Add(callaza_a_iRow);
-                                while (callaza_l_dt.Count > 0)
+                                callaza_l_alRows.Add(callaza_a_iRow);
+                                while (callaza_l_alRows.Count > 0)
                                 {
-                                    callaza_l_dtNextRow.Clear();
-                                    foreach (var callaza_l_iRowZoStringu in callaza_l_dt)
+                                    callaza_l_alNextRows.Clear();
+                                    foreach (var callaza_l_iRowZoStringu in callaza_l_alRows)
                                     {
                                         varColName = callaza_l_sTyp;
                                         varItemOUT = "";
@@ -1279,7 +1279,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 varItemOUT = callaza_l_dr.ItemArray[2].ToString();
                                                 sCisla = callaza_l_dr.ItemArray[2].ToString();
-                                                callaza_l_dtNextRow.Add(callaza_l_dr.ItemArray[2].ToString());
+                                                callaza_l_alNextRows.Add(callaza_l_dr.ItemArray[2].ToString());
                                                 callaza_l_dblValueNew = 0;
                                                 foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPVZS.Rows)
                                                 {
@@ -1302,8 +1302,8 @@ namespace CALLAZA.LEGVYKAZY
                                             }
                                         }
                                     }
-                                    callaza_l_dt.Clear();
-                                    callaza_l_dt = (ArrayList)callaza_l_dtNextRow.Clone();
+                                    callaza_l_alRows.Clear();
+                                    callaza_l_alRows = (ArrayList)callaza_l_alNextRows.Clone();
                                 }
 
                                 CALLAZA_p_SboForm.Freeze(false);

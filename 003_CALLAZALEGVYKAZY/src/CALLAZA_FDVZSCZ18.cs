@@ -321,9 +321,9 @@ namespace CALLAZA.LEGVYKAZY
 
                                         // Single quotes are doubled so that a value containing a
                                         // quote does not break the DataTable filter expression.
-                                        DataRow[] sRows = this.callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + (sItemOut ?? "").Replace("'", "''") + "'");
+                                        DataRow[] drRows = this.callaza_i_dtDistinctPVZS.Select("ItemOUT ='" + (sItemOut ?? "").Replace("'", "''") + "'");
 
-                                        if (sRows.Length > 0)
+                                        if (drRows.Length > 0)
                                         {
                                             bnajdenyPSU = true;
                                         }

@@ -864,8 +864,8 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sItemUID">String</param>
         private void CALLAZA_m_PrepocetHodnot(string callaza_a_sItemUID)
         {
-            ArrayList callaza_var_sPrevodnyItem = new ArrayList();
-            ArrayList callaza_var_sPrevodnyItemNohalev = new ArrayList();
+            ArrayList callaza_var_alPrevodnyItem = new ArrayList();
+            ArrayList callaza_var_alPrevodnyItemNohalev = new ArrayList();
             string callaza_var_sItemOut = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
             string callaza_var_sPrepocetItemOut = "";
             double callaza_var_dValue = 0;
@@ -897,7 +897,7 @@ namespace CALLAZA.LEGVYKAZY
                     // loop below does not run.
                     if (callaza_var_sItemOut == "1" || callaza_var_sItemOut == "2" || callaza_var_sItemOut == "3" || callaza_var_sItemOut == "4" || callaza_var_sItemOut == "9" || callaza_var_sItemOut == "A")
                     {
-                        callaza_var_sPrevodnyItem.Add(callaza_a_sItemUID.Substring(0, 12));
+                        callaza_var_alPrevodnyItem.Add(callaza_a_sItemUID.Substring(0, 12));
 
                         // A basic line, one with no ItemOUT rows in the conversion table, gets its
                         // total from columns 1 and 2. That total goes into column 3 when company
@@ -905,7 +905,7 @@ namespace CALLAZA.LEGVYKAZY
                         // rows are rebuilt in the loop below instead.
                         if (callaza_var_sItemOut == "1" || callaza_var_sItemOut == "2")
                         {
-                            if (callaza_i_dtValuesPVZS.Select("ItemOUT='" + callaza_var_sPrevodnyItem[0].ToString() + "'").Length == 0)
+                            if (callaza_i_dtValuesPVZS.Select("ItemOUT='" + callaza_var_alPrevodnyItem[0].ToString() + "'").Length == 0)
                             {
                                 if (CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
                                 {
@@ -941,16 +941,16 @@ namespace CALLAZA.LEGVYKAZY
                     // is one of them, and rebuilds that total from all of its ItemIN rows. The
                     // next pass works on the totals just rebuilt. The loop ends only when a pass
                     // yields no new ItemOUT, so a cycle in the conversion table would never stop.
-                    while (callaza_var_sPrevodnyItem.Count > 0)
+                    while (callaza_var_alPrevodnyItem.Count > 0)
                     {
-                        foreach (object callaza_var_PrevodnyItem in callaza_var_sPrevodnyItem)
+                        foreach (object callaza_var_PrevodnyItem in callaza_var_alPrevodnyItem)
                         {
                             foreach (DataRow var_Row in this.callaza_i_dtValuesPVZS.Select("ItemIN='" + callaza_var_PrevodnyItem.ToString() + "'"))
                             {
                                 // CALLAZA_E994 and CALLAZA_E995 are recalculated but never queued
                                 // for the next pass, so nothing further is derived from them.
                                 if (var_Row["ItemOUT"].ToString() != "CALLAZA_E994" && var_Row["ItemOUT"].ToString() != "CALLAZA_E995")
-                                    callaza_var_sPrevodnyItemNohalev.Add(var_Row["ItemOUT"]);
+                                    callaza_var_alPrevodnyItemNohalev.Add(var_Row["ItemOUT"]);
 
                                 // The target field is the eight-character line prefix plus the
                                 // suffix of the edited column. For example, an edit in
@@ -1015,11 +1015,11 @@ namespace CALLAZA.LEGVYKAZY
                             }
                         }
 
-                        callaza_var_sPrevodnyItem.Clear();
+                        callaza_var_alPrevodnyItem.Clear();
                         // The next level becomes the current list. It is a clone, so clearing the
                         // collector on the following line does not empty it.
-                        callaza_var_sPrevodnyItem = (ArrayList)callaza_var_sPrevodnyItemNohalev.Clone();
-                        callaza_var_sPrevodnyItemNohalev.Clear();
+                        callaza_var_alPrevodnyItem = (ArrayList)callaza_var_alPrevodnyItemNohalev.Clone();
+                        callaza_var_alPrevodnyItemNohalev.Clear();
                     }
 
                     this.CALLAZA_p_SboForm.Freeze(false);

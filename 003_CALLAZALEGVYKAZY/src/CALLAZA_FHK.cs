@@ -610,13 +610,13 @@ namespace CALLAZA.LEGVYKAZY
 			try
 			{
 				// Test na priestupny rok
-				int sDaysInMonth = DateTime.DaysInMonth(Int32.Parse(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value), Int32.Parse(CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value));
+				int iDaysInMonth = DateTime.DaysInMonth(Int32.Parse(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value), Int32.Parse(CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value));
 
 				// ------ Nastav pre datumy "MM/DD/YYYY formatu"
 				CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
 
 				// ------ Nastav valuev datum HL do (medzi dvoma datami)
-				String sDate = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value + CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value + sDaysInMonth.ToString());
+				String sDate = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value + CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value + iDaysInMonth.ToString());
 				CALLAZA_p_Items.Item("CALLAZA_EDT").CALLAZA_p_Value = sDate;
 			}
 			catch (Exception e)

@@ -456,13 +456,13 @@ namespace CALLAZA.LEGVYKAZY
 
             try
             {
-                Item Item = a_sboForm.Items.Item(a_sGrid);
+                Item _sboItem = a_sboForm.Items.Item(a_sGrid);
 
-                Grid sGrid = (Grid)Item.Specific;
+                Grid _sboGrid = (Grid)_sboItem.Specific;
 
                 // The grid is hidden while it is rebuilt and shown again at the end. After an
                 // exception it stays hidden, because the catch does not restore it.
-                Item.Visible = false;
+                _sboItem.Visible = false;
 
                 // This works on a copy, so that replacing the column placeholders leaves
                 // _i_sSelect intact for the next refresh.
@@ -482,7 +482,7 @@ namespace CALLAZA.LEGVYKAZY
                 if (a_htGridMapping.Count > 0)
                 {
                     a_sboDataTable.ExecuteQuery(_SqlSelect);
-                    sGrid.DataTable = a_sboDataTable;
+                    _sboGrid.DataTable = a_sboDataTable;
 
                     m_GridSettingAfter(a_sboForm, a_sGrid, a_drcGridParam);
 
@@ -554,9 +554,9 @@ namespace CALLAZA.LEGVYKAZY
                     }
                 }
 
-                sGrid.AutoResizeColumns();
+                _sboGrid.AutoResizeColumns();
 
-                Item.Visible = true;
+                _sboItem.Visible = true;
             }
             catch (System.Exception ex)
             {
