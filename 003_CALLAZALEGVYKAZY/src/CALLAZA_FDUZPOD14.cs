@@ -332,12 +332,12 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE4"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE3" : "ColSAE4");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE7" : "ColSAE8");
+                                    SAPbouiCOM.Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE3" : "ColSAE4");
+                                    SAPbouiCOM.Column callaza_l_colHidden = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE3"].ToString() ? "ColSAE7" : "ColSAE8");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                                     {
-                                        callaza_l_clcMen1.Width = 190;
-                                        callaza_l_clcMen2.Width = 0;
+                                        callaza_l_colDisplay.Width = 190;
+                                        callaza_l_colHidden.Width = 0;
                                     }
                                 }
                             }
@@ -345,12 +345,12 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE8"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE7" : "ColSAE8");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE3" : "ColSAE4");
+                                    SAPbouiCOM.Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE7" : "ColSAE8");
+                                    SAPbouiCOM.Column callaza_l_colHidden = callaza_i_clsMatrixMSUVA.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUV["ColSAE7"].ToString() ? "ColSAE3" : "ColSAE4");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                     {
-                                        callaza_l_clcMen1.Width = 190;
-                                        callaza_l_clcMen2.Width = 0;
+                                        callaza_l_colDisplay.Width = 190;
+                                        callaza_l_colHidden.Width = 0;
                                     }
                                 }
                             }
@@ -393,14 +393,14 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE6"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE5" : "ColSPE6");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE9" : "ColSPEA");
+                                    SAPbouiCOM.Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE5" : "ColSPE6");
+                                    SAPbouiCOM.Column callaza_l_colHidden = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE5"].ToString() ? "ColSPE9" : "ColSPEA");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                                     {
                                         // Each liabilities column is 305 wide when it is the only
                                         // one shown, against 190 on the assets side.
-                                        callaza_l_clcMen1.Width = 305;
-                                        callaza_l_clcMen2.Width = 0;
+                                        callaza_l_colDisplay.Width = 305;
+                                        callaza_l_colHidden.Width = 0;
                                     }
                                 }
                             }
@@ -408,12 +408,12 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPEA"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE9" : "ColSPEA");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE5" : "ColSPE6");
+                                    SAPbouiCOM.Column callaza_l_colDisplay = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE9" : "ColSPEA");
+                                    SAPbouiCOM.Column callaza_l_colHidden = callaza_i_clsMatrixMSUVP.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapSUVp["ColSPE9"].ToString() ? "ColSPE5" : "ColSPE6");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                     {
-                                        callaza_l_clcMen1.Width = 305;
-                                        callaza_l_clcMen2.Width = 0;
+                                        callaza_l_colDisplay.Width = 305;
+                                        callaza_l_colHidden.Width = 0;
                                     }
                                 }
                             }
@@ -458,12 +458,12 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE2"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
+                                    SAPbouiCOM.Column callaza_l_colDisplay = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE1" : "ColZSE2");
+                                    SAPbouiCOM.Column callaza_l_colHidden = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE1"].ToString() ? "ColZSE3" : "ColZSE4");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_SystemovaMena)
                                     {
-                                        callaza_l_clcMen1.Width = 305;
-                                        callaza_l_clcMen2.Width = 0;
+                                        callaza_l_colDisplay.Width = 305;
+                                        callaza_l_colHidden.Width = 0;
                                     }
                                 }
                             }
@@ -471,12 +471,12 @@ namespace CALLAZA.LEGVYKAZY
                             {
                                 if ((callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString()) || (callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE4"].ToString()))
                                 {
-                                    SAPbouiCOM.Column callaza_l_clcMen1 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
-                                    SAPbouiCOM.Column callaza_l_clcMen2 = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
+                                    SAPbouiCOM.Column callaza_l_colDisplay = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE3" : "ColZSE4");
+                                    SAPbouiCOM.Column callaza_l_colHidden = callaza_i_clsMatrixMVZS.CALLAZA_p_SboMatrix.Columns.Item(callaza_l_sJ == callaza_l_htColsMapVZS["ColZSE3"].ToString() ? "ColZSE1" : "ColZSE2");
                                     if (!this.callaza_i_clsFDPUZPOD.CALLAZA_p_FiremnaMena)
                                     {
-                                        callaza_l_clcMen1.Width = 305;
-                                        callaza_l_clcMen2.Width = 0;
+                                        callaza_l_colDisplay.Width = 305;
+                                        callaza_l_colHidden.Width = 0;
                                     }
                                 }
                             }
@@ -590,13 +590,13 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_l_alValues.Add(callaza_a_sCast);
                 // The procedure name is built from the add-on prefix and code, so it must exist
                 // under that exact name in the company database.
-                CALLAZA_ResultSP callaza_l_callazaResult = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_UZPOD_Ptab_SK", callaza_l_alValues, false);
-                if (!callaza_l_callazaResult.CALLAZA_p_IsError)
+                CALLAZA_ResultSP callaza_l_clsResultSP = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_UZPOD_Ptab_SK", callaza_l_alValues, false);
+                if (!callaza_l_clsResultSP.CALLAZA_p_IsError)
                 {
                     switch (callaza_a_sCast)
                     {
                         case "SUV":
-                            this.callaza_i_dtValuesPSU = callaza_l_callazaResult.CALLAZA_p_ResultTable;
+                            this.callaza_i_dtValuesPSU = callaza_l_clsResultSP.CALLAZA_p_ResultTable;
                             this.callaza_i_dtDistinctPSU = this.callaza_i_dtValuesPSU.Clone();
                             DataRow[] callaza_l_dtRowPsu = this.callaza_i_dtValuesPSU.Select();
                             string callaza_l_sOut = "";
@@ -633,7 +633,7 @@ namespace CALLAZA.LEGVYKAZY
                             break;
 
                         case "VZS":
-                            this.callaza_i_dtValuesPVZS = callaza_l_callazaResult.CALLAZA_p_ResultTable;
+                            this.callaza_i_dtValuesPVZS = callaza_l_clsResultSP.CALLAZA_p_ResultTable;
                             this.callaza_i_dtDistinctPVZS = this.callaza_i_dtValuesPVZS.Clone();
                             DataRow[] callaza_l_aOtherRows = this.callaza_i_dtValuesPVZS.Select();
                             string callaza_l_sOutOth = "";
@@ -658,7 +658,7 @@ namespace CALLAZA.LEGVYKAZY
                     this.callaza_i_bValuesP = this.callaza_i_dtValuesPSU != null && this.callaza_i_dtValuesPVZS != null;
                 }
                 else
-                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_callazaResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_clsResultSP.CALLAZA_p_ErrorDescription, 1, "", "", "");
 
             }
             catch (Exception ex)

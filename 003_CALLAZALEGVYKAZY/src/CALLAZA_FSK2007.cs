@@ -495,7 +495,7 @@ namespace CALLAZA.LEGVYKAZY
 		/// </summary>
 		private bool CALLAZA_m_GenerujSaldokonto()
 		{
-			bool flag = false;
+			bool dataReady = false;
 			DataTable outputTable = null;
 			try
 			{
@@ -523,7 +523,7 @@ namespace CALLAZA.LEGVYKAZY
 				// In background mode the action 1 run is skipped and success is assumed.
 				if (callaza_i_clsFVSK2007.CALLAZA_p_GenerovatVPozadi)
 				{
-					flag = true;
+					dataReady = true;
 				}
 				else
 				{
@@ -537,7 +537,7 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					else
 					{
-						flag = true;
+						dataReady = true;
 					}
 				}
 			}
@@ -552,7 +552,7 @@ namespace CALLAZA.LEGVYKAZY
 					outputTable.Dispose();
 				}
 			}
-			return flag;
+			return dataReady;
 		}
 
 		/// <summary>

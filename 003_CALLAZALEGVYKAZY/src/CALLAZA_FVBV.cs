@@ -159,7 +159,7 @@ namespace CALLAZA.LEGVYKAZY
                 string callaza_lsMonth;
                 string callaza_lsDate;
                 DateTime callaza_ldtDate = DateTime.Today;
-                int t;
+                int callaza_liDaysInMonth;
 
                 #endregion " variables "
 
@@ -186,8 +186,8 @@ namespace CALLAZA.LEGVYKAZY
 
                 // The last day comes from DaysInMonth, which handles leap years: February 2024
                 // gives 29 and February 2023 gives 28.
-                t = DateTime.DaysInMonth(int.Parse(callaza_lsYear), int.Parse(callaza_lsMonth));
-                callaza_lsDate = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(callaza_lsYear + callaza_lsMonth + t.ToString());
+                callaza_liDaysInMonth = DateTime.DaysInMonth(int.Parse(callaza_lsYear), int.Parse(callaza_lsMonth));
+                callaza_lsDate = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(callaza_lsYear + callaza_lsMonth + callaza_liDaysInMonth.ToString());
                 CALLAZA_p_Items.Item("CALLAZA_EDT").CALLAZA_p_Value = callaza_lsDate;
             }
             catch (Exception callaza_lex)
@@ -202,7 +202,7 @@ namespace CALLAZA.LEGVYKAZY
             {
                 #region " variables "
 
-                string callaza_lslsUcet = "";
+                string callaza_lsUcet = "";
                 string callaza_lsErrMsg = "";
 
                 #endregion " variables "
@@ -225,7 +225,7 @@ namespace CALLAZA.LEGVYKAZY
                     // @BankUct.
                     foreach (System.Data.DataRow callaza_lrowUct in callaza_i_dtUcty.Select("Kod='" + CALLAZA_p_Items.Item("CALLAZA_CACC").CALLAZA_p_Value + "'"))
                     {
-                        callaza_lslsUcet = callaza_lrowUct["Ucet"].ToString();
+                        callaza_lsUcet = callaza_lrowUct["Ucet"].ToString();
                         break;
                     }
 
@@ -234,7 +234,7 @@ namespace CALLAZA.LEGVYKAZY
                     // the report expects both names.
                     htTmp.Add("Schema@", CALLAZA_p_AddOn.CALLAZA_p_SboCompany.CompanyDB);
                     htTmp.Add("@CurrentSchema", CALLAZA_p_AddOn.CALLAZA_p_SboCompany.CompanyDB);
-                    htTmp.Add("@BankUct", callaza_lslsUcet);
+                    htTmp.Add("@BankUct", callaza_lsUcet);
                     htTmp.Add("@DenOd", CALLAZA_p_Items.Item("CALLAZA_EDF").CALLAZA_p_ValueConverted);
                     htTmp.Add("@DenDo", CALLAZA_p_Items.Item("CALLAZA_EDT").CALLAZA_p_ValueConverted);
                     htTmp.Add("Lng", CALLAZA_Lang.CALLAZA_p_MessagesLng);
@@ -278,8 +278,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                CALLAZA_ReportView obj = new CALLAZA_ReportView(CALLAZA_p_AddOn);
-                obj.CALLAZA_m_ShowReport(callaza_i_sNameRpt, callaza_i_sLocation, callaza_i_htParams);
+                CALLAZA_ReportView callaza_lclsReportView = new CALLAZA_ReportView(CALLAZA_p_AddOn);
+                callaza_lclsReportView.CALLAZA_m_ShowReport(callaza_i_sNameRpt, callaza_i_sLocation, callaza_i_htParams);
             }
             catch (Exception ex)
             {

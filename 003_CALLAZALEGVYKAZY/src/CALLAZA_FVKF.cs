@@ -299,15 +299,15 @@ namespace CALLAZA.LEGVYKAZY
                         // "1|3".
                         keyList.Sort();
                         int i = 0;
-                        string s = "";
+                        string callaza_lsPobocky = "";
                         foreach (string temp in keyList)
                         {
                             i = i + 1;
-                            s = s + temp + "|";
+                            callaza_lsPobocky = callaza_lsPobocky + temp + "|";
                         }
 
-                        if (s != "") { s = s.Substring(0, s.Length - 1); }
-                        CALLAZA_p_Items.Item("CALLAZA_EPob").CALLAZA_p_ValueConverted = s;
+                        if (callaza_lsPobocky != "") { callaza_lsPobocky = callaza_lsPobocky.Substring(0, callaza_lsPobocky.Length - 1); }
+                        CALLAZA_p_Items.Item("CALLAZA_EPob").CALLAZA_p_ValueConverted = callaza_lsPobocky;
                         CALLAZA_p_Items.Item("CALLAZA_HPob").CALLAZA_p_ValueConverted = "Y";
                     }
                 }
@@ -385,9 +385,9 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 // This throws if the year or month combo holds a value that is not a number.
-                int t = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value), int.Parse(CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value));
+                int callaza_liDaysInMonth = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value), int.Parse(CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value));
                 CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
-                CALLAZA_p_Items.Item("CALLAZA_EDT").CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value + CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value + t.ToString());
+                CALLAZA_p_Items.Item("CALLAZA_EDT").CALLAZA_p_Value = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items.Item("CALLAZA_CY").CALLAZA_p_Value + CALLAZA_p_Items.Item("CALLAZA_CM").CALLAZA_p_Value + callaza_liDaysInMonth.ToString());
             }
             catch (Exception callaza_lex)
             {
@@ -471,8 +471,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                CALLAZA_ReportView obj = new CALLAZA_ReportView(CALLAZA_p_AddOn);
-                obj.CALLAZA_m_ShowReport(callaza_i_sNameRpt, callaza_i_sLocation, callaza_i_htParams);
+                CALLAZA_ReportView callaza_lclsReportView = new CALLAZA_ReportView(CALLAZA_p_AddOn);
+                callaza_lclsReportView.CALLAZA_m_ShowReport(callaza_i_sNameRpt, callaza_i_sLocation, callaza_i_htParams);
             }
             catch (Exception ex)
             {
