@@ -113,9 +113,9 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
 			}
-			catch (Exception callaza_a_exc)
+			catch (Exception callaza_l_exc)
 			{
-				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_a_exc.Message, 1, "", "", "");
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_exc.Message, 1, "", "", "");
 			}
 			finally
 			{
@@ -564,9 +564,9 @@ namespace CALLAZA.LEGVYKAZY
 					CALLAZA_p_SboForm.PaneLevel = 1;
 				}
 			}
-			catch (Exception callaza_a_exc)
+			catch (Exception callaza_l_exc)
 			{
-				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: " + callaza_a_exc.Message);
+				throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: " + callaza_l_exc.Message);
 			}
 		}
 
@@ -662,9 +662,9 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_clsResultSP.CALLAZA_p_ErrorDescription, 1, "", "", "");
                 }
             }
-            catch (Exception callaza_a_exc)
+            catch (Exception callaza_l_exc)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_GetValuesPSU :: " + callaza_a_exc.Message);
+                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_GetValuesPSU :: " + callaza_l_exc.Message);
             }
         }
 
@@ -676,9 +676,9 @@ namespace CALLAZA.LEGVYKAZY
 
                 new CALLAZA_Vykazy(CALLAZA_p_Bussiness) { CALLAZA_p_TypVykazu2 = CALLAZA_Vykazy.callaza_TypVykazu2.save1 }.CALLAZA_m_GenerujVykazZMatrixu4(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir, true, false, "");
             }
-            catch (Exception callaza_a_exc)
+            catch (Exception callaza_l_exc)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrintSuvahaFDF :: " + callaza_a_exc.Message);
+                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrintSuvahaFDF :: " + callaza_l_exc.Message);
             }
             finally
             {
@@ -748,9 +748,9 @@ namespace CALLAZA.LEGVYKAZY
 					CALLAZA_m_NastavenieHodnot(false);
 				}
 			}
-			catch (Exception callaza_a_exc)
+			catch (Exception callaza_l_exc)
 			{
-				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + callaza_a_exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+				CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadLoadSuvaha :: " + callaza_l_exc.Message, 1, CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
 			}
 			finally
 			{
@@ -780,9 +780,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_Vykazy callaza_l_clsVykazy = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
                 callaza_l_clsVykazy.CALLAZA_m_LoadVykaz2x(this, sVykaz, callaza_l_sFile, "", "ucMuj1Suvaha");
             }
-	        catch(Exception callaza_a_exc)
+	        catch(Exception callaza_l_exc)
 	        {
-	            throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_LoadSuvahaVV :: " + callaza_a_exc.Message);
+	            throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_LoadSuvahaVV :: " + callaza_l_exc.Message);
 	        }
             finally
             {
@@ -1315,9 +1315,9 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                 }
             }
-            catch (Exception callaza_a_exc)
+            catch (Exception callaza_l_exc)
             {
-                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_a_exc.Message);
+                throw new Exception(CALLAZA_p_FormName + ".CALLAZA_m_PrepocetHodnot :: " + callaza_l_exc.Message);
             }
             finally
             {

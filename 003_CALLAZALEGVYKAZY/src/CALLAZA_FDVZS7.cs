@@ -141,9 +141,9 @@ namespace CALLAZA.LEGVYKAZY
 
                 }
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_a_exError.Message, 1, "", "", "");
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_exError.Message, 1, "", "", "");
             }
             finally
             {
@@ -190,9 +190,9 @@ namespace CALLAZA.LEGVYKAZY
 
                 }
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {
@@ -218,9 +218,9 @@ namespace CALLAZA.LEGVYKAZY
                     }
                 }
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {
@@ -420,9 +420,9 @@ namespace CALLAZA.LEGVYKAZY
                     }
                 }
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
         }
 
@@ -470,9 +470,9 @@ namespace CALLAZA.LEGVYKAZY
                     this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_rspResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                 }
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
         }
 
@@ -489,9 +489,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_Vykazy callazaVyk = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
                 callazaVyk.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir);
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {
@@ -512,9 +512,9 @@ namespace CALLAZA.LEGVYKAZY
                 // plain load button reads files of this kind.
                 callazaVyk.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir);
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {
@@ -537,9 +537,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_Vykazy callazaVyk = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
                 callazaVyk.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, callaza_Template, callaza_i_TemplateDir, callaza_i_OutputDir);
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
         }
 
@@ -591,9 +591,9 @@ namespace CALLAZA.LEGVYKAZY
                     callazaVyk.CALLAZA_m_LoadVykaz(this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_sFile);
                 }
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {
@@ -634,9 +634,9 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_Vykazy callazaVyk = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
                 callazaVyk.CALLAZA_m_LoadVykaz(this, callaza_Template, callaza_sFile);
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {
@@ -765,9 +765,9 @@ namespace CALLAZA.LEGVYKAZY
                 }
 
             }
-            catch (Exception callaza_a_exError)
+            catch (Exception callaza_l_exError)
             {
-                throw callaza_a_exError;
+                throw callaza_l_exError;
             }
             finally
             {

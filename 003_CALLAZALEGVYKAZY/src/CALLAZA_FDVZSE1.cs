@@ -137,10 +137,10 @@ namespace CALLAZA.LEGVYKAZY
                     CALLAZA_p_SboForm.Freeze(false);
                 }
             }
-            catch (Exception callaza_a_e)
+            catch (Exception callaza_l_e)
             {
-                // Rethrowing with throw callaza_a_e resets the stack trace to this method.
-                throw callaza_a_e;
+                // Rethrowing with throw callaza_l_e resets the stack trace to this method.
+                throw callaza_l_e;
             }
         }
 
@@ -194,9 +194,9 @@ namespace CALLAZA.LEGVYKAZY
                     callaza_l_sboGridColumn.Editable = false;
                 }
             }
-            catch (Exception callaza_a_e)
+            catch (Exception callaza_l_e)
             {
-                throw callaza_a_e;
+                throw callaza_l_e;
             }
         }
     }
