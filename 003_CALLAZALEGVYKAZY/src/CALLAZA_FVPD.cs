@@ -53,8 +53,8 @@ namespace CALLAZA.LEGVYKAZY
 
         protected override void CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
         {
-            string i_sItemUID = pVal.ItemUID;
-            switch (i_sItemUID)
+            string callaza_l_sItemUID = pVal.ItemUID;
+            switch (callaza_l_sItemUID)
             {
                 case "CALLAZA_CM":
                 case "CALLAZA_CY":
@@ -68,8 +68,8 @@ namespace CALLAZA.LEGVYKAZY
 
         protected override void CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
         {
-            string i_sItemUID = pVal.ItemUID;
-            switch(i_sItemUID)
+            string callaza_l_sItemUID = pVal.ItemUID;
+            switch(callaza_l_sItemUID)
             {
                 case "CALLAZA_BPRNT":
                     CALLAZA_m_PrintPenaznyDennik();
@@ -81,8 +81,8 @@ namespace CALLAZA.LEGVYKAZY
 
         protected override void CALLAZA_m_VALIDATE_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
         {
-            string i_sItemUID = pVal.ItemUID;
-            switch(i_sItemUID)
+            string callaza_l_sItemUID = pVal.ItemUID;
+            switch(callaza_l_sItemUID)
             {
                 case "CALLAZA_EDT":
                 case "CALLAZA_EDF":                   
@@ -101,8 +101,8 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_LoadForm()
         {
-            string i_sMesiac = "";
-            string i_sRok = "";
+            string callaza_l_sMesiac = "";
+            string callaza_l_sRok = "";
             try
             {
                 CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
@@ -111,18 +111,18 @@ namespace CALLAZA.LEGVYKAZY
                 // makes January roll back to December of the prior year.
                 DateTime predchmesiac = DateTime.Today;
                 predchmesiac = predchmesiac.AddMonths(-1);
-                i_sMesiac = predchmesiac.Month.ToString();
+                callaza_l_sMesiac = predchmesiac.Month.ToString();
                 predchmesiac = DateTime.Today;
                 predchmesiac = predchmesiac.AddMonths(-1);
-                i_sRok = predchmesiac.Year.ToString();
+                callaza_l_sRok = predchmesiac.Year.ToString();
                 // The month is padded to two digits because it is joined into a yyyyMMdd string,
                 // e.g. 3 becomes "03" so 2024 + "03" + "01" gives "20240301".
-                if (i_sMesiac.Length == 1)
+                if (callaza_l_sMesiac.Length == 1)
                 {
-                    i_sMesiac = "0" + i_sMesiac;
+                    callaza_l_sMesiac = "0" + callaza_l_sMesiac;
                 }
-                CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value = i_sRok;
-                CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value = i_sMesiac;
+                CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value = callaza_l_sRok;
+                CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value = callaza_l_sMesiac;
 
                 CALLAZA_m_SetObdobie();
                 // The table is kept because printing looks up the account number for the chosen
@@ -148,13 +148,13 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
                 // Builds yyyyMMdd for the first day, e.g. "2024" + "02" + "01" = "20240201", and
                 // converts it to the display format.
-                string i_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + "01");
-                CALLAZA_p_Items["CALLAZA_EDF"].CALLAZA_p_Value = i_sRE;
+                string callaza_l_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + "01");
+                CALLAZA_p_Items["CALLAZA_EDF"].CALLAZA_p_Value = callaza_l_sRE;
                 // Gives the last day of the month, including leap years: February 2024 gives 29,
                 // so the end date becomes "20240229".
-                int i_nPocetDni = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value), int.Parse(CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value));
-                i_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + i_nPocetDni.ToString());
-                CALLAZA_p_Items["CALLAZA_EDT"].CALLAZA_p_Value = i_sRE;
+                int callaza_l_nPocetDni = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value), int.Parse(CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value));
+                callaza_l_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CY"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + callaza_l_nPocetDni.ToString());
+                CALLAZA_p_Items["CALLAZA_EDT"].CALLAZA_p_Value = callaza_l_sRE;
             }
             catch (Exception ex)
             {
@@ -166,26 +166,26 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                string i_sErrMsg = "";
-                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out i_sErrMsg) == true)
+                string callaza_l_sErrMsg = "";
+                if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sErrMsg) == true)
                 {
-                    string i_sUcet = "";
+                    string callaza_l_sUcet = "";
                     // Quotes are doubled so the code can sit inside the DataTable filter literal;
                     // if no row matches, the account stays empty and printing still goes ahead.
                     DataRow[] rows = callaza_i_dtUcty.Select("Kod='" + (CALLAZA_p_Items["CALLAZA_CACC"].CALLAZA_p_Value ?? "").Replace("'", "''") + "'");
                     for (int i = 0; i < rows.Length; i++)
                     {
-                        i_sUcet = rows[i]["Ucet"].ToString();
+                        callaza_l_sUcet = rows[i]["Ucet"].ToString();
                         // Only the first match is used; duplicate codes after it are ignored.
                         break;
                     }
                     CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Warning);
-                    CALLAZA_TlacPenaznyDennik i_clsTlacPenaznyDennik = new CALLAZA_TlacPenaznyDennik(CALLAZA_p_Bussiness);
-                    i_clsTlacPenaznyDennik.CALLAZA_m_TlacPenaznyDennik(CALLAZA_p_Items["CALLAZA_EDF"].CALLAZA_p_Value, CALLAZA_p_Items["CALLAZA_EDT"].CALLAZA_p_Value, i_sUcet, CALLAZA_p_Items["CALLAZA_CACC"].CALLAZA_p_Value);
+                    CALLAZA_TlacPenaznyDennik callaza_l_clsTlacPenaznyDennik = new CALLAZA_TlacPenaznyDennik(CALLAZA_p_Bussiness);
+                    callaza_l_clsTlacPenaznyDennik.CALLAZA_m_TlacPenaznyDennik(CALLAZA_p_Items["CALLAZA_EDF"].CALLAZA_p_Value, CALLAZA_p_Items["CALLAZA_EDT"].CALLAZA_p_Value, callaza_l_sUcet, CALLAZA_p_Items["CALLAZA_CACC"].CALLAZA_p_Value);
                 }
                 else
                 {
-                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(i_sErrMsg);
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_sErrMsg);
                 }
             }            
             catch (Exception ex)

@@ -125,13 +125,13 @@ namespace CALLAZA.LEGVYKAZY
 
         protected override void CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
         {
-            string i_sItemUID = pVal.ItemUID;
+            string callaza_l_sItemUID = pVal.ItemUID;
 
             // Only real value changes are handled, so setting a combo in code without a change
             // does not trigger a recomputation.
             if (pVal.ItemChanged == true)
             {
-                switch (i_sItemUID)
+                switch (callaza_l_sItemUID)
                 {
                     case "CALLAZA_COB":
                         CALLAZA_m_HandleCOB();
@@ -153,8 +153,8 @@ namespace CALLAZA.LEGVYKAZY
 
         protected override void CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
         {
-            string i_sItemUID = pVal.ItemUID;
-            switch (i_sItemUID)
+            string callaza_l_sItemUID = pVal.ItemUID;
+            switch (callaza_l_sItemUID)
             {
                 case "CALLAZA_BGZ":
                     if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_i_sErrMsg) == true)
@@ -185,8 +185,8 @@ namespace CALLAZA.LEGVYKAZY
                 // the combos start empty.
                 if (callaza_i_dtNastavenia.Rows.Count == 1)
                 {
-                    DataRow i_rNastavenia = callaza_i_dtNastavenia.Rows[0];
-                    CALLAZA_p_Items["CALLAZA_COB"].CALLAZA_p_Value = i_rNastavenia["CALLAZA_COB"].ToString();
+                    DataRow callaza_l_rNastavenia = callaza_i_dtNastavenia.Rows[0];
+                    CALLAZA_p_Items["CALLAZA_COB"].CALLAZA_p_Value = callaza_l_rNastavenia["CALLAZA_COB"].ToString();
                 }
 
                 // Both period combos start disabled; the handler below enables the one that
@@ -252,13 +252,13 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                string i_sRE;
-                int i_nPocetDni = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value), int.Parse(CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value));
-                i_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + "01");
-                CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_Value = i_sRE;
+                string callaza_l_sRE;
+                int callaza_l_nPocetDni = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value), int.Parse(CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value));
+                callaza_l_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + "01");
+                CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_Value = callaza_l_sRE;
                 callaza_i_sDatumOd = CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_ValueConverted;
-                i_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + i_nPocetDni.ToString());
-                CALLAZA_p_Items["CALLAZA_EDO"].CALLAZA_p_Value = i_sRE;
+                callaza_l_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value + callaza_l_nPocetDni.ToString());
+                CALLAZA_p_Items["CALLAZA_EDO"].CALLAZA_p_Value = callaza_l_sRE;
                 callaza_i_sDatumDo = CALLAZA_p_Items["CALLAZA_EDO"].CALLAZA_p_ValueConverted;
             }
             catch (Exception ex)
@@ -271,25 +271,25 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                string i_sPrefix = "";
-                string i_sRE;
-                int i_nQuarter = int.Parse(CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Value);
+                string callaza_l_sPrefix = "";
+                string callaza_l_sRE;
+                int callaza_l_nQuarter = int.Parse(CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Value);
                 // Quarter to months: quarter 2 gives months 4 to 6, quarter 4 gives 10 to 12.
-                int i_nQuarterLastMonth = i_nQuarter * 3;
-                int i_nQuarterFirstMonth = i_nQuarterLastMonth - 2;
+                int callaza_l_nQuarterLastMonth = callaza_l_nQuarter * 3;
+                int callaza_l_nQuarterFirstMonth = callaza_l_nQuarterLastMonth - 2;
                 // Only quarters 1 to 3 need a leading zero, because month 12 already has two
                 // digits while 1 to 9 do not; e.g. Q1 2024 gives "20240101" to "20240331".
-                if (i_nQuarter < 4)
+                if (callaza_l_nQuarter < 4)
                 {
-                    i_sPrefix = "0";
+                    callaza_l_sPrefix = "0";
                 }
-                int i_nPocetDni = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value), i_nQuarterLastMonth);
+                int callaza_l_nPocetDni = DateTime.DaysInMonth(int.Parse(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value), callaza_l_nQuarterLastMonth);
 
-                i_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + i_sPrefix + i_nQuarterFirstMonth.ToString() + "01");
-                CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_Value = i_sRE;
+                callaza_l_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + callaza_l_sPrefix + callaza_l_nQuarterFirstMonth.ToString() + "01");
+                CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_Value = callaza_l_sRE;
                 callaza_i_sDatumOd = CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_ValueConverted;
-                i_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + i_sPrefix + i_nQuarterLastMonth.ToString() + i_nPocetDni.ToString());
-                CALLAZA_p_Items["CALLAZA_EDO"].CALLAZA_p_Value = i_sRE;
+                callaza_l_sRE = CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value + callaza_l_sPrefix + callaza_l_nQuarterLastMonth.ToString() + callaza_l_nPocetDni.ToString());
+                CALLAZA_p_Items["CALLAZA_EDO"].CALLAZA_p_Value = callaza_l_sRE;
                 callaza_i_sDatumDo = CALLAZA_p_Items["CALLAZA_EDO"].CALLAZA_p_ValueConverted;
             }
             catch (Exception ex)
@@ -300,51 +300,51 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_HandleCOB()
         {
-            string i_sPeriodType = CALLAZA_p_Items["CALLAZA_COB"].CALLAZA_p_Value;
-            string i_sPeriodValue = "";
+            string callaza_l_sPeriodType = CALLAZA_p_Items["CALLAZA_COB"].CALLAZA_p_Value;
+            string callaza_l_sPeriodValue = "";
             // The stored month or quarter is used as the default for the newly chosen period type;
             // the year is filled only when it is still empty.
             if (callaza_i_dtNastavenia.Rows.Count == 1)
             {
-                DataRow i_rNastavenia = callaza_i_dtNastavenia.Rows[0];
-                if (i_sPeriodType == "M")
+                DataRow callaza_l_rNastavenia = callaza_i_dtNastavenia.Rows[0];
+                if (callaza_l_sPeriodType == "M")
                 {
-                    i_sPeriodValue = i_rNastavenia["CALLAZA_CM"].ToString();
+                    callaza_l_sPeriodValue = callaza_l_rNastavenia["CALLAZA_CM"].ToString();
                 }
-                else if (i_sPeriodType == "Q")
+                else if (callaza_l_sPeriodType == "Q")
                 {
-                    i_sPeriodValue = i_rNastavenia["CALLAZA_CS"].ToString();
+                    callaza_l_sPeriodValue = callaza_l_rNastavenia["CALLAZA_CS"].ToString();
                 }
                 if (CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value == "")
                 {
-                    CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = i_rNastavenia["CALLAZA_CR"].ToString();
+                    CALLAZA_p_Items["CALLAZA_CR"].CALLAZA_p_Value = callaza_l_rNastavenia["CALLAZA_CR"].ToString();
                 }
             }
 
             // Switching the period type clears the other combo and moves the mandatory flag, so
             // the required-fields check matches the visible mode.
-            if (i_sPeriodType == "M")                                  //Mesacne obdobie
+            if (callaza_l_sPeriodType == "M")                                  //Mesacne obdobie
             {
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Value = string.Empty;
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_SboItem.Enabled = false;
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Mandatory = false;
-                CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value = i_sPeriodValue;
+                CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value = callaza_l_sPeriodValue;
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_SboItem.Enabled = true;
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Mandatory = true;
             }
-            else if (i_sPeriodType == "Q")                            //Kvartalne obdobie
+            else if (callaza_l_sPeriodType == "Q")                            //Kvartalne obdobie
             {
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Value = string.Empty;
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_SboItem.Enabled = false;
                 CALLAZA_p_Items["CALLAZA_CM"].CALLAZA_p_Mandatory = false;
-                CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Value = i_sPeriodValue;
+                CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Value = callaza_l_sPeriodValue;
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_SboItem.Enabled = true;
                 CALLAZA_p_Items["CALLAZA_CS"].CALLAZA_p_Mandatory = true;
             }
 
             // With no default period the range is cleared; only the dates shown on the form are
             // emptied, while the stored dates keep their last values.
-            if (i_sPeriodValue != "")
+            if (callaza_l_sPeriodValue != "")
             {
                 CALLAZA_m_SetObdobie();
             }
