@@ -670,8 +670,8 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_sIID = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
             string callaza_l_sWriteVal = "";
             string callaza_l_sSearchVal = "";
-            Double callaza_l_dtmpval = 0;
-            string callaza_l_temp = "";
+            Double callaza_l_dSum = 0;
+            string callaza_l_sLastSumLine = "";
             bool callaza_l_bFrozen = false;
 
             try
@@ -703,38 +703,38 @@ namespace CALLAZA.LEGVYKAZY
                     while (callaza_l_alRows.Count > 0)
                     {
                         callaza_l_alRowsChanged.Clear();
-                        foreach (Object temp0 in callaza_l_alRows)
+                        foreach (Object callaza_l_oLine in callaza_l_alRows)
                         {
-                            callaza_l_temp = "";
+                            callaza_l_sLastSumLine = "";
 
-                            foreach (DataRow temp1 in callaza_i_dtValuesPVZS.Rows)
+                            foreach (DataRow callaza_l_drValue in callaza_i_dtValuesPVZS.Rows)
                             {
                                 // The match is a substring test of the operand code against the
                                 // item UID or sum line name, not an equality test. The check
                                 // against the previous sum line skips repeats only when rows of
                                 // the same sum are adjacent.
-                                if (temp0.ToString().IndexOf(temp1.ItemArray[4].ToString()) > -1 && temp1.ItemArray[2].ToString() != callaza_l_temp)
+                                if (callaza_l_oLine.ToString().IndexOf(callaza_l_drValue.ItemArray[4].ToString()) > -1 && callaza_l_drValue.ItemArray[2].ToString() != callaza_l_sLastSumLine)
                                 {
-                                    callaza_l_temp = temp1.ItemArray[2].ToString();
-                                    callaza_l_sWriteVal = temp1.ItemArray[2].ToString() + callaza_l_sIID;
-                                    callaza_l_alRowsChanged.Add(temp1.ItemArray[2].ToString());
-                                    callaza_l_dtmpval = 0;
+                                    callaza_l_sLastSumLine = callaza_l_drValue.ItemArray[2].ToString();
+                                    callaza_l_sWriteVal = callaza_l_drValue.ItemArray[2].ToString() + callaza_l_sIID;
+                                    callaza_l_alRowsChanged.Add(callaza_l_drValue.ItemArray[2].ToString());
+                                    callaza_l_dSum = 0;
 
                                     // The whole sum is rebuilt from all its operands, not adjusted
                                     // by a difference. Example: with operands +X = 100 and -Y =
                                     // 30, the sum line is written as 70.
-                                    foreach (DataRow temp2 in callaza_i_dtValuesPVZS.Rows)
+                                    foreach (DataRow callaza_l_drOperand in callaza_i_dtValuesPVZS.Rows)
                                     {
-                                        if (temp2.ItemArray[2].ToString() == temp1.ItemArray[2].ToString())
+                                        if (callaza_l_drOperand.ItemArray[2].ToString() == callaza_l_drValue.ItemArray[2].ToString())
                                         {
-                                            callaza_l_sSearchVal = temp2.ItemArray[4].ToString() + callaza_l_sIID;
-                                            switch (temp2.ItemArray[3].ToString())
+                                            callaza_l_sSearchVal = callaza_l_drOperand.ItemArray[4].ToString() + callaza_l_sIID;
+                                            switch (callaza_l_drOperand.ItemArray[3].ToString())
                                             {
                                                 case "+":
-                                                    callaza_l_dtmpval = callaza_l_dtmpval + base.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sSearchVal].CALLAZA_p_ValueConverted);
+                                                    callaza_l_dSum = callaza_l_dSum + base.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sSearchVal].CALLAZA_p_ValueConverted);
                                                     break;
                                                 case "-":
-                                                    callaza_l_dtmpval = callaza_l_dtmpval - base.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sSearchVal].CALLAZA_p_ValueConverted);
+                                                    callaza_l_dSum = callaza_l_dSum - base.CALLAZA_m_ParseDouble(CALLAZA_p_Items[callaza_l_sSearchVal].CALLAZA_p_ValueConverted);
                                                     break;
                                                 default:
                                                     // No Action
@@ -746,8 +746,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // recalculate further. The sum line name is queued in the
                                     // changed list instead, so its own parents are handled in the
                                     // next round.
-                                    CALLAZA_p_Items[callaza_l_sWriteVal].CALLAZA_p_ValueConverted = callaza_l_dtmpval.ToString();
-                                    callaza_l_dtmpval = 0;
+                                    CALLAZA_p_Items[callaza_l_sWriteVal].CALLAZA_p_ValueConverted = callaza_l_dSum.ToString();
+                                    callaza_l_dSum = 0;
                                 }
                             }
                         }
