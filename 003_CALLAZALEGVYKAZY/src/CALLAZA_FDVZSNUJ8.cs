@@ -952,7 +952,7 @@ namespace CALLAZA.LEGVYKAZY
                                 if (var_Row["ItemOUT"].ToString() != "CALLAZA_E994" && var_Row["ItemOUT"].ToString() != "CALLAZA_E995")
                                     callaza_var_alPrevodnyItemNohalev.Add(var_Row["ItemOUT"]);
 
-                                // The target field is the eight-character line prefix plus the
+                                // The target field is the twelve-character line prefix plus the
                                 // suffix of the edited column. For example, an edit in
                                 // CALLAZA_E0011 rebuilds each dependent total in its own column,
                                 // as ItemOUT + "1".

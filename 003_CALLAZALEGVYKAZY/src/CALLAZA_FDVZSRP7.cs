@@ -926,7 +926,7 @@ namespace CALLAZA.LEGVYKAZY
                     // column is stored but triggers no totals.
                     if (callaza_l_strZ == "1" || callaza_l_strZ == "2" || callaza_l_strZ == "3" || callaza_l_strZ == "4" || callaza_l_strZ == "9" || callaza_l_strZ == "A")
                     {
-                        // Item UIDs are an 8-character row prefix followed by one column
+                        // Item UIDs are a 12-character row prefix followed by one column
                         // character. The prefix is what ItemIN and ItemOUT in the PVZS table refer
                         // to.
                         callaza_l_arrD.Add(callaza_a_sItemUID.Substring(0, 12));
@@ -960,7 +960,7 @@ namespace CALLAZA.LEGVYKAZY
                         // This picks the companion column that receives absolute-value totals.
                         // Company currency maps 1/2/3 to "3", system currency maps 1/2/9 to "9",
                         // and "4" and "A" map to themselves. With no match it stays empty, and the
-                        // lookup then uses the bare 8-character prefix.
+                        // lookup then uses the bare 12-character prefix.
                         if ((callaza_l_strZ == "1" || callaza_l_strZ == "2" || callaza_l_strZ == "3") && CALLAZA_p_ParentFormFDPVZS.CALLAZA_p_FiremnaMena)
                         {
                             callaza_l_sZ1 = "3";
