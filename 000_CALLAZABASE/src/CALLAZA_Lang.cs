@@ -17,16 +17,16 @@ namespace CALLAZA.Base
     public static class CALLAZA_Lang
     {
         // add-on code -> list of string[] { form, key, lng, text }
-        private static Hashtable callaza_i_htMessages = new Hashtable();
-        private static string callaza_i_sMessagesLng = "SK";
+        private static Hashtable callaza_s_htMessages = new Hashtable();
+        private static string callaza_s_sMessagesLng = "SK";
 
         /// <summary>
         /// Language of the texts: SK, CZ or EN, from the client's language.
         /// </summary>
         public static string CALLAZA_p_MessagesLng
         {
-            get { return callaza_i_sMessagesLng; }
-            set { callaza_i_sMessagesLng = value; }
+            get { return callaza_s_sMessagesLng; }
+            set { callaza_s_sMessagesLng = value; }
         }
 
         /// <summary>
@@ -49,9 +49,9 @@ namespace CALLAZA.Base
                     }
                 }
             }
-            lock (callaza_i_htMessages)
+            lock (callaza_s_htMessages)
             {
-                callaza_i_htMessages[callaza_a_sAddOnCode] = callaza_l_alMessages;
+                callaza_s_htMessages[callaza_a_sAddOnCode] = callaza_l_alMessages;
             }
         }
 
@@ -82,9 +82,9 @@ namespace CALLAZA.Base
         {
             string callaza_l_sAny = null;
             string callaza_l_sNoLng = null;
-            lock (callaza_i_htMessages)
+            lock (callaza_s_htMessages)
             {
-                foreach (DictionaryEntry callaza_l_de in callaza_i_htMessages)
+                foreach (DictionaryEntry callaza_l_de in callaza_s_htMessages)
                 {
                     if (callaza_a_sAddOnCode != null && (string)callaza_l_de.Key != callaza_a_sAddOnCode)
                     {
@@ -96,7 +96,7 @@ namespace CALLAZA.Base
                         {
                             continue;
                         }
-                        if (callaza_l_asMsg[2] == callaza_i_sMessagesLng)
+                        if (callaza_l_asMsg[2] == callaza_s_sMessagesLng)
                         {
                             return callaza_l_asMsg[3];
                         }
