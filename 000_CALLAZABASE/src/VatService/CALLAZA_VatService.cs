@@ -31,8 +31,8 @@ namespace CALLAZA.Base.VatService
             callaza_a_sErrMsg = "";
             string callaza_l_sEnvelope =
                 "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:urn=\"urn:ec.europa.eu:taxud:vies:services:checkVat:types\">" +
-                "<soapenv:Header/><soapenv:Body><urn:checkVat><urn:countryCode>" + SecurityElement(callaza_a_sCountryCode) + "</urn:countryCode>" +
-                "<urn:vatNumber>" + SecurityElement(callaza_a_sVatNumber) + "</urn:vatNumber></urn:checkVat></soapenv:Body></soapenv:Envelope>";
+                "<soapenv:Header/><soapenv:Body><urn:checkVat><urn:countryCode>" + CALLAZA_m_EscapeXml(callaza_a_sCountryCode) + "</urn:countryCode>" +
+                "<urn:vatNumber>" + CALLAZA_m_EscapeXml(callaza_a_sVatNumber) + "</urn:vatNumber></urn:checkVat></soapenv:Body></soapenv:Envelope>";
             try
             {
                 HttpWebRequest callaza_l_req = (HttpWebRequest)WebRequest.Create(CALLAZA_p_ServiceUrl);
@@ -66,9 +66,9 @@ namespace CALLAZA.Base.VatService
             }
         }
 
-        private static string SecurityElement(string callaza_a_s)
+        private static string CALLAZA_m_EscapeXml(string callaza_a_sText)
         {
-            return System.Security.SecurityElement.Escape((callaza_a_s ?? "").Trim());
+            return System.Security.SecurityElement.Escape((callaza_a_sText ?? "").Trim());
         }
     }
 }
