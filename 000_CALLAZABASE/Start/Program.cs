@@ -99,7 +99,7 @@ namespace CALLAZA.Start
                     callaza_c_sMain.Split(';')[0], callaza_a_clsMainAddOn, callaza_l_sName, callaza_l_sPrefix, "", callaza_a_sStartUp,
                     callaza_l_sFolder + "Forms", callaza_l_sFolder + "Menu", callaza_l_sFolder + "CodeList", callaza_l_sFolder + "Help",
                     callaza_l_sFolder + "Messages", callaza_l_sFolder + "Reports", callaza_l_sFolder + "Rpt", callaza_l_sFolder + "Schema",
-                    callaza_l_sFolder + "SqlSource", callaza_l_sFolder + "Images", callaza_l_sFolder + "Templates", callaza_l_as.Length > 5 ? callaza_l_as[5] : "", callaza_l_sCode, 1 });
+                    callaza_l_sFolder + "SqlSource", callaza_l_sFolder + "Images", callaza_l_sFolder + "Templates", callaza_l_as.Length > 5 ? callaza_l_as[5] : "", callaza_l_sCode, CALLAZA.Base.CALLAZA_e_TablePrefix.Prefix });
                 CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_l_clsAddOn = (CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_l_oAddOn;
                 Console.WriteLine("Add-on " + callaza_l_sName + " started: database objects " + (callaza_l_clsAddOn.CALLAZA_p_AddOnAllOK ? "up to date" : "need the upgrade")
                     + ", " + (callaza_l_clsAddOn.CALLAZA_p_AddOnActive ? "active" : "not active") + ", licence " + (callaza_l_clsAddOn.CALLAZA_p_LicenceValid ? "valid" : "not valid (demo)") + ".");
