@@ -75,10 +75,7 @@ namespace CALLAZA.Base.Bussiness
         /// </summary>
         public bool CALLAZA_m_CheckVersionTable2007(string callaza_a_sTable, string callaza_a_sAddOnCode, ref Hashtable callaza_a_htVersions)
         {
-            Hashtable callaza_l_ht = callaza_a_htVersions;
-            bool callaza_l_bExist = CALLAZA_m_CheckVersionTable88(callaza_a_sTable, callaza_a_sAddOnCode, true, ref callaza_l_ht, false);
-            callaza_a_htVersions = callaza_l_ht;
-            return callaza_l_bExist;
+            return CALLAZA_m_CheckVersionTable88(callaza_a_sTable, callaza_a_sAddOnCode, true, ref callaza_a_htVersions, false);
         }
 
         /// <summary>
