@@ -100,8 +100,8 @@ namespace CALLAZA.LEGVYKAZY.Tests
             // the total rows are recomputed by the template's rules, which come from their
             // procedure (not shipped: a change shows its error; here given): asset row 1 = rows
             // 2 + 3 in columns 1 and 2; a changed input row's net column is column 1 - column 2
-            string output2 = Run("cell active CALLAZA_MVZS ColZSE2 2 1\n");
-            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_UZPOD_Ptab_SK.* does not exist", output2);
+            string recomputeOutput = Run("cell active CALLAZA_MVZS ColZSE2 2 1\n");
+            Assert.Matches(@"\[message\] .*sp_CALLAZA_LV_UZPOD_Ptab_SK.* does not exist", recomputeOutput);
             DataTable rules = Rows(new[] { "Sablona", "Poradie", "ItemOUT", "Znamienko", "ItemINAkt1", "ItemINAkt2", "ItemINPas5" },
                 new[] { "uzpod2014sk_1", "1", "1", "+", "2", "2", "" }, new[] { "uzpod2014sk_1", "2", "1", "+", "3", "3", "" });
             Give(form, "callaza_i_dtValuesPSU", rules);

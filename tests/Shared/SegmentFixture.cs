@@ -309,8 +309,8 @@ namespace CALLAZA.Tests
                 form.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
             }
             form.Items.Item("1").Click(SAPbouiCOM.BoCellClickType.ct_Regular);
-            FieldInfo thread = clsForm.GetType().GetField("callaza_i_WorkThread", BindingFlags.Instance | BindingFlags.NonPublic);
-            Thread work = thread != null ? (Thread)thread.GetValue(clsForm) : null;
+            FieldInfo threadField = clsForm.GetType().GetField("callaza_i_WorkThread", BindingFlags.Instance | BindingFlags.NonPublic);
+            Thread work = threadField != null ? (Thread)threadField.GetValue(clsForm) : null;
             if (work != null)
             {
                 Assert.True(work.Join(TimeSpan.FromMinutes(5)), menuUID + " did not end");
