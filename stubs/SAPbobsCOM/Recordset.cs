@@ -295,7 +295,7 @@ namespace SAPbobsCOM
         {
             if (o == null) return CALLAZA_m_Empty(type);
             if (o is short) return (int)(short)o;
-            if (o is long) return ((long)o >= int.MinValue && (long)o <= int.MaxValue) ? (object)(int)(long)o : o;
+            if (o is long) return ((long)o >= int.MinValue && (long)o <= int.MaxValue) ? (int)(long)o : o;
             if (o is decimal) return (double)(decimal)o;
             if (o is float) return (double)(float)o;
             if (o is char) return o.ToString();

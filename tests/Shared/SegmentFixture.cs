@@ -283,7 +283,7 @@ namespace CALLAZA.Tests
                 Console.SetOut(console);
             }
             Assert.True(Main.CALLAZA_p_Segments.ContainsKey(callaza_i_sCode), "segment " + callaza_i_sCode + " did not start: " + callaza_i_out.Text);
-            Segment = (CALLAZA.Base.AddOn.CALLAZA_AddOn)Main.CALLAZA_p_Segments[callaza_i_sCode][0].CALLAZA_p_Class;
+            Segment = Main.CALLAZA_p_Segments[callaza_i_sCode][0].CALLAZA_p_Class;
         }
 
         // Opens a form of the main add-on by its menu, ticks the segment's row, presses OK and waits
