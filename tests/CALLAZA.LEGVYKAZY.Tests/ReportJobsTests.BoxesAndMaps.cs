@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Slips seen to give wrong results in the reports, and the template maps
+    // Faults seen to give wrong results in the reports, and the template maps
     // completed for the forms' boxes, tax numbers, contacts and signatories.
     public partial class ReportJobsTests
     {

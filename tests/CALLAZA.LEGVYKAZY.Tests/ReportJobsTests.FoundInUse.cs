@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CALLAZA.LEGVYKAZY.Tests
 {
-    // Slips found by use in the reports: each job run behind the demo check as the other
+    // Faults found by use in the reports: each job run behind the demo check as the other
     // report tests reach it, on input of its own.
     public partial class ReportJobsTests
     {
@@ -15,7 +15,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Theory]
         [InlineData("dph2019cz_1", "CALLAZA_FDDPHCZ19")]
         [InlineData("dph2025cz_1", "CALLAZA_FDDPHCZ25")]
-        public void SlipsCzVatReturnWritesAWholeNumberBox(string template, string formName)
+        public void CzVatReturnWritesAWholeNumberBox(string template, string formName)
         {
             CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "CZ", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
                 "CALLAZA_EDP", "20240215", "CALLAZA_ER1Z", "10000", "CALLAZA_ER1", "2100.00"), out _);
@@ -30,7 +30,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [Theory]
         [InlineData("suvahaROPO2007sk_1")]
         [InlineData("suvahaROPO2009sk_1")]
-        public void SlipsPublicBodyBalanceSheetReloadsWithItsRounding(string template)
+        public void PublicBodyBalanceSheetReloadsWithItsRounding(string template)
         {
             CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDSUVRP7>("CALLAZA_FDSUVRP7", Parameters(template, true,
                 Row("CALLAZA_EICO", "00151742", "CALLAZA_EOM1", "Obec Luky", "CALLAZA_E0011", "1999")));
@@ -46,7 +46,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // EU summary statement (SK, 2020): the year the user gives beside the label "20" reaches
         // the file for the tax office.
         [Fact]
-        public void SlipsSummaryStatement2020WritesItsSecondYear()
+        public void SummaryStatement2020WritesItsSecondYear()
         {
             Template("svdph2020sk_1", 4, "SK", "CALLAZA_FDSVDPH20");
             CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
@@ -63,7 +63,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         // texts (not those of the 2021 template of the same return); without lines it has none to
         // compute and opens, with them it computes each by the procedure, which is not shipped.
         [Fact]
-        public void SlipsControlStatement2023ReadsTheSectionsOfItsTemplate()
+        public void ControlStatement2023ReadsTheSectionsOfItsTemplate()
         {
             CALLAZA.LEGVYKAZY.CALLAZA_FDDPH21 vatReturn = OpenVatReturn();
             Template("kvdph2021sk_1", 5, "SK", "CALLAZA_FDKVDPH21", "dph2021sk_1", "20210101");
@@ -92,7 +92,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
 
         // Summary statement's parameter form: a mandatory item left empty is named by its label.
         [Fact]
-        public void SlipsMandatoryItemIsNamedByItsLabel()
+        public void MandatoryItemIsNamedByItsLabel()
         {
             Template("svdph2020sk_1", 4, "SK", "CALLAZA_FDSVDPH20");
             Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPSVDPH>("CALLAZA_FDPSVDPH", null);
