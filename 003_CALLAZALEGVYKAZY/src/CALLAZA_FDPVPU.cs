@@ -113,7 +113,7 @@ namespace CALLAZA.LEGVYKAZY
                 // what the message box shows.
                 if (this.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out this.callaza_i_sErrMsg))
                 {
-                    ((IStatusBar)(((IApplication)this.CALLAZA_p_SboApplication).StatusBar)).SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,
+                    this.CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode,
                                                                                                                              this.CALLAZA_p_FormName,
                                                                                                                              "CALLAZA_m_GenerujZostavu_01"),
                                                                                                                              BoMessageTime.bmt_Short,
@@ -125,7 +125,7 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 else
                 {
-                    ((IApplication)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication).MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                 }
 
             }
@@ -137,7 +137,7 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                ((IStatusBar)(((IApplication)this.CALLAZA_p_SboApplication).StatusBar)).SetText("",
+                this.CALLAZA_p_SboApplication.StatusBar.SetText("",
                                                                                             BoMessageTime.bmt_Medium,
                                                                                             BoStatusBarMessageType.smt_None);
             }

@@ -364,10 +364,10 @@ namespace CALLAZA.LEGVYKAZY
                     case "CALLAZA_EODD":
                         if (pVal.ItemChanged)
                         {
-                            ((SAPbouiCOM.IItem)(CALLAZA_p_Items["CALLAZA_CMOO"].CALLAZA_p_SboItem)).Enabled = false;
-                            ((SAPbouiCOM.IItem)(CALLAZA_p_Items["CALLAZA_CROO"].CALLAZA_p_SboItem)).Enabled = false;
-                            ((SAPbouiCOM.IItem)(CALLAZA_p_Items["CALLAZA_CMOD"].CALLAZA_p_SboItem)).Enabled = false;
-                            ((SAPbouiCOM.IItem)(CALLAZA_p_Items["CALLAZA_CROD"].CALLAZA_p_SboItem)).Enabled = false;
+                            CALLAZA_p_Items["CALLAZA_CMOO"].CALLAZA_p_SboItem.Enabled = false;
+                            CALLAZA_p_Items["CALLAZA_CROO"].CALLAZA_p_SboItem.Enabled = false;
+                            CALLAZA_p_Items["CALLAZA_CMOD"].CALLAZA_p_SboItem.Enabled = false;
+                            CALLAZA_p_Items["CALLAZA_CROD"].CALLAZA_p_SboItem.Enabled = false;
 
                             callaza_i_sDatumOd = CALLAZA_p_Items["CALLAZA_EOOD"].CALLAZA_p_ValueConverted;
                             callaza_i_sDatumDo = CALLAZA_p_Items["CALLAZA_EODD"].CALLAZA_p_ValueConverted;

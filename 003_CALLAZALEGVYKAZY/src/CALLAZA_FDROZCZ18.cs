@@ -56,7 +56,7 @@ namespace CALLAZA.LEGVYKAZY
         private string callaza_i_sErrMsg, callaza_i_TemplateDir, callaza_i_OutputDir, callaza_i_sTypVystupu;
 
         public CALLAZA_FDROZCZ18(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
-            : base((Base.AddOn.CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
+            : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_sErrMsg = string.Empty;
             callaza_i_TemplateDir = "";

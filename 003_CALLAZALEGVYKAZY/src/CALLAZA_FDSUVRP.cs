@@ -655,7 +655,7 @@ namespace CALLAZA.LEGVYKAZY
                 CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_FDSUV", "CALLAZA_m_SaveSuvaha_01"), SAPbouiCOM.BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
 
                 CALLAZA_Vykazy lc_clsVykazy = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
-                lc_clsVykazy.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, (CALLAZA_Form)this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir);
+                lc_clsVykazy.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateDir, callaza_i_OutputDir);
             }
             catch (Exception ex)
             {
@@ -678,7 +678,7 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 CALLAZA_Vykazy lc_clsVykazyVV = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
-                lc_clsVykazyVV.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, (CALLAZA_Form)this, lc_SablonaVV, callaza_i_TemplateDir, callaza_i_OutputDir);
+                lc_clsVykazyVV.CALLAZA_m_GenerujVykaz(CALLAZA_Vykazy.callaza_TypVykazu.xml, this, lc_SablonaVV, callaza_i_TemplateDir, callaza_i_OutputDir);
             }
             catch (Exception ex)
             {

@@ -40,7 +40,7 @@ namespace CALLAZA.LEGVYKAZY
 
         #region "Constructors"
         //Normalny konstruktor
-        public CALLAZA_FDSUVRP7(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, Object callaza_a_ParentObject) : base((CALLAZA.Base.AddOn.CALLAZA_AddOn)callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
+        public CALLAZA_FDSUVRP7(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, Object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             this.callaza_i_clsAddOn = callaza_a_clsAddOn;
             this.CALLAZA_m_SettingParentForms();
