@@ -277,10 +277,10 @@ namespace CALLAZA.LEGVYKAZY
                             if (!callaza_lv_bErr && callaza_lv_dtDataTable.Select("FCCurrency<>''").Length > 0)
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesOSS_02");
-                                int callaza_lv_i10 = 0;
+                                int callaza_lv_iPocet = 0;
                                 foreach (DataRow callaza_lv_dr in callaza_lv_dtDataTable.Rows)
                                 {
-                                    if (callaza_lv_i10 == 10)
+                                    if (callaza_lv_iPocet == 10)
                                     {
                                         callaza_i_sErrMsg += "\n\r ...";
                                         break;
@@ -289,7 +289,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // Each line shows the currency and either the period or, when
                                     // the period is empty, the date converted to display format.
                                     callaza_i_sErrMsg += "\n\r" + callaza_lv_dr["FCCurrency"].ToString() + " " + ( callaza_lv_dr["Obdobie"].ToString() == "" ? CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(callaza_lv_dr["Datum"].ToString()) : callaza_lv_dr["Obdobie"].ToString() );
-                                    callaza_lv_i10++;
+                                    callaza_lv_iPocet++;
                                 }
 
                                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1);
@@ -360,17 +360,17 @@ namespace CALLAZA.LEGVYKAZY
                             if (callaza_lv_oResultSP.CALLAZA_p_ResultTable.Rows.Count > 0 && callaza_lv_oResultSP.CALLAZA_p_ResultTable.Select("FCCurrency<>''").Length > 0)
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesOSS_02");
-                                int callaza_lv_i10 = 0;
+                                int callaza_lv_iPocet = 0;
                                 foreach (DataRow callaza_lv_dr in callaza_lv_oResultSP.CALLAZA_p_ResultTable.Rows)
                                 {
-                                    if (callaza_lv_i10 == 10)
+                                    if (callaza_lv_iPocet == 10)
                                     {
                                         callaza_i_sErrMsg += "\n\r ...";
                                         break;
                                     }
 
                                     callaza_i_sErrMsg += "\n\r" + callaza_lv_dr["FCCurrency"].ToString() + " " + (callaza_lv_dr["Obdobie"].ToString() == "" ? CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(callaza_lv_dr["Datum"].ToString()) : callaza_lv_dr["Obdobie"].ToString());
-                                    callaza_lv_i10++;
+                                    callaza_lv_iPocet++;
                                 }
 
                                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1);

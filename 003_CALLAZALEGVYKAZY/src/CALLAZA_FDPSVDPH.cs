@@ -412,18 +412,18 @@ namespace CALLAZA.LEGVYKAZY
                             if (callaza_lbNastalaChyba == false && callaza_lclDataTable.Select("FCCurrency<>''").Length != 0)
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesSVDPH_02");
-                                int i_ii = 0;
+                                int callaza_liPocet = 0;
                                 foreach (System.Data.DataRow callaza_loRow in callaza_lclDataTable.Rows)
                                 {
                                     // At most ten currency and date lines are listed. An eleventh
                                     // row adds "..." and stops the list.
-                                    if (i_ii == 10)
+                                    if (callaza_liPocet == 10)
                                     {
                                         callaza_i_sErrMsg = callaza_i_sErrMsg + "\n\r ...";
                                         break;
                                     }
                                     callaza_i_sErrMsg = callaza_i_sErrMsg + "\n\r" + callaza_loRow["FCCurrency"].ToString() + " " + CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(callaza_loRow["Datum"].ToString());
-                                    i_ii = i_ii + 1;
+                                    callaza_liPocet = callaza_liPocet + 1;
                                 }
                                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                 callaza_i_bReturn = false;
@@ -536,16 +536,16 @@ namespace CALLAZA.LEGVYKAZY
                             if (callaza_lclResultSP.CALLAZA_p_ResultTable.Rows.Count > 0 && callaza_lclResultSP.CALLAZA_p_ResultTable.Select("FCCurrency<>''").Length != 0)
                             {
                                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, CALLAZA_p_FormName, "CALLAZA_m_GetValuesSVDPH_02");
-                                int i_ii = 0;
+                                int callaza_liPocet = 0;
                                 foreach (System.Data.DataRow callaza_loRow in callaza_lclResultSP.CALLAZA_p_ResultTable.Rows)
                                 {
-                                    if (i_ii == 10)
+                                    if (callaza_liPocet == 10)
                                     {
                                         callaza_i_sErrMsg = callaza_i_sErrMsg + "\n\r ...";
                                         break;
                                     }
                                     callaza_i_sErrMsg = callaza_i_sErrMsg + "\n\r" + callaza_loRow["FCCurrency"].ToString() + " " + CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSqlToSap(callaza_loRow["Datum"].ToString());
-                                    i_ii = i_ii + 1;
+                                    callaza_liPocet = callaza_liPocet + 1;
                                 }
                                 CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
                                 callaza_i_bReturn = false;
@@ -1150,7 +1150,7 @@ namespace CALLAZA.LEGVYKAZY
         private bool CALLAZA_m_TestUdajov()
         {
             
-            bool callaza_lb = false;
+            bool callaza_lbOk = false;
 
             if (callaza_i_sTemplateSVDPH == "svdph2004sk_1" || callaza_i_sTemplateSVDPH == "svdph2009sk_1")
             {
@@ -1161,15 +1161,15 @@ namespace CALLAZA.LEGVYKAZY
                 }
                 else
                 {
-                    callaza_lb = true;
+                    callaza_lbOk = true;
                 }
             }
             else
             {
-                callaza_lb = true;             
+                callaza_lbOk = true;             
             }
                
-            return (callaza_lb);
+            return (callaza_lbOk);
 
         }
 

@@ -599,7 +599,7 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_lcl_srSP.CALLAZA_p_ErrorDescription);
                     }
 
-                    DateTime callaza_lcl_sdtStop = System.DateTime.Now;
+                    DateTime callaza_lcl_dtStop = System.DateTime.Now;
                 }
                 else
                 {

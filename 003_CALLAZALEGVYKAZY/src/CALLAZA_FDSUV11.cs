@@ -743,10 +743,10 @@ namespace CALLAZA.LEGVYKAZY
             string callaza_l_ItemOUT = "";
             string callaza_l_ItemIN = "";
             string callaza_l_sItemOUTBL = "";
-            double callaza_l_iValueOUT = 0;
+            double callaza_l_dValueOUT = 0;
             string callaza_l_ifItemOUTcm = "";
             string callaza_l_ifItemOUTBL = "";
-            string callaza_l_p_iKeyValue = string.Empty;
+            string callaza_l_sKeyValue = string.Empty;
 
             bool callaza_l_bFrozen = false;
             try
@@ -772,13 +772,13 @@ namespace CALLAZA.LEGVYKAZY
 
                         if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                         {
-                            callaza_l_iValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
-                            this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "3"].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                            callaza_l_dValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
+                            this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "3"].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
                         }
                         else
                         {
-                            callaza_l_iValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
-                            this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "7"].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                            callaza_l_dValueOUT = this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "1"].CALLAZA_p_ValueConverted) - this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "2"].CALLAZA_p_ValueConverted);
+                            this.CALLAZA_p_Items[callaza_l_sItemOUTBL + "7"].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
                         }
 
                     }
@@ -790,7 +790,7 @@ namespace CALLAZA.LEGVYKAZY
 
                         foreach (object callaza_l_strValue in callaza_l_Values)
                         {
-                            callaza_l_iValueOUT = 0;
+                            callaza_l_dValueOUT = 0;
                             callaza_l_ifItemOUTcm = "";
                             callaza_l_ifItemOUTBL = "";
 
@@ -810,7 +810,7 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_GroupValues.Add(callaza_l_ItemOUT + callaza_l_key);
 
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                             switch (callaza_l_key)
                                             {
@@ -825,10 +825,10 @@ namespace CALLAZA.LEGVYKAZY
                                                             switch (callaza_l_RowAkt1.ItemArray[3].ToString())
                                                             {
                                                                 case "+":
-                                                                    callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                                 case "-":
-                                                                    callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                             }
                                                         }
@@ -845,10 +845,10 @@ namespace CALLAZA.LEGVYKAZY
                                                             switch (callaza_l_RowAkt2.ItemArray[3].ToString())
                                                             {
                                                                 case "+":
-                                                                    callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                                 case "-":
-                                                                    callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                                    callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                                     break;
                                                             }
                                                         }
@@ -858,17 +858,17 @@ namespace CALLAZA.LEGVYKAZY
                                             }
 
                                             //Set value to changed combined item
-                                            this.CALLAZA_p_Items[callaza_l_ItemOUT + callaza_l_key].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT + callaza_l_key].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
 
                                             //Setting header in BL hlavicka (sum of BL1 blc3 - Cisty zisk alebo strata) - Akt 1
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
                                             if (this.CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                             {
-                                                callaza_l_p_iKeyValue = "3";
+                                                callaza_l_sKeyValue = "3";
                                             }
                                             else
                                             {
-                                                callaza_l_p_iKeyValue = "7";
+                                                callaza_l_sKeyValue = "7";
                                             }
 
                                             foreach (System.Data.DataRow callaza_l_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
@@ -876,21 +876,21 @@ namespace CALLAZA.LEGVYKAZY
                                                 if (callaza_l_RowAkt1["ItemOUT"].ToString() == callaza_l_RowPSU.ItemArray[2].ToString())
                                                 {
 
-                                                    callaza_l_ItemIN = callaza_l_RowAkt1["ItemINAkt1"].ToString() + callaza_l_p_iKeyValue;
+                                                    callaza_l_ItemIN = callaza_l_RowAkt1["ItemINAkt1"].ToString() + callaza_l_sKeyValue;
 
                                                     switch (callaza_l_RowAkt1.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_l_ItemOUT + callaza_l_p_iKeyValue].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT + callaza_l_sKeyValue].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
 
                                         }
 
@@ -914,7 +914,7 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                             foreach (System.Data.DataRow callaza_l_RowPas5 in callaza_i_dtValuesPas5.Rows)
                                             {
@@ -944,18 +944,18 @@ namespace CALLAZA.LEGVYKAZY
                                                     switch (callaza_l_RowPas5.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                         }
                                     }
@@ -978,7 +978,7 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
                                             //Get value from template for "Actual Period"
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                             foreach (System.Data.DataRow callaza_l_RowAkt1 in callaza_i_dtValuesAkt1.Rows)
                                             {
@@ -989,11 +989,11 @@ namespace CALLAZA.LEGVYKAZY
                                                     switch (callaza_l_RowAkt1.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             
                                                             break;
                                                         case "-":
-                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
@@ -1002,9 +1002,9 @@ namespace CALLAZA.LEGVYKAZY
                                             }
 
                                             //Set value to changed combined item
-                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
                                             
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                         }
 
@@ -1033,7 +1033,7 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                             foreach (System.Data.DataRow callaza_l_RowPas5 in callaza_i_dtValuesPas5.Rows)
                                             {
@@ -1056,18 +1056,18 @@ namespace CALLAZA.LEGVYKAZY
                                                     switch (callaza_l_RowPas5.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
                                         }
                                     }
                                     break;
@@ -1087,7 +1087,7 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_GroupValues.Add(callaza_l_ItemOUT);
 
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                             foreach (System.Data.DataRow callaza_l_RowPas5i in callaza_i_dtValuesPas5.Rows)
                                             {
@@ -1123,18 +1123,18 @@ namespace CALLAZA.LEGVYKAZY
                                                     switch (callaza_l_RowPas5i.ItemArray[3].ToString())
                                                     {
                                                         case "+":
-                                                            callaza_l_iValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT += this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                         case "-":
-                                                            callaza_l_iValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
+                                                            callaza_l_dValueOUT -= this.CALLAZA_m_ParseDouble(this.CALLAZA_p_Items[callaza_l_ItemIN].CALLAZA_p_ValueConverted);
                                                             break;
                                                     }
 
                                                 }
                                             }
-                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_iValueOUT.ToString();
+                                            this.CALLAZA_p_Items[callaza_l_ItemOUT].CALLAZA_p_ValueConverted = callaza_l_dValueOUT.ToString();
 
-                                            callaza_l_iValueOUT = 0;
+                                            callaza_l_dValueOUT = 0;
 
                                         }
                                     }

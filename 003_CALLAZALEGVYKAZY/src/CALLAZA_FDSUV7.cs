@@ -465,7 +465,7 @@ namespace CALLAZA.LEGVYKAZY
                 if (!callaza_lv_ResultSP.CALLAZA_p_IsError)
                 {
                     String callaza_lv_sGroupBind = "";
-                    DataRow[] callaza_lv_dfRw;
+                    DataRow[] callaza_lv_drRows;
 
                     this.callaza_i_dtValuesPSU = callaza_lv_ResultSP.CALLAZA_p_ResultTable;
 
@@ -473,39 +473,39 @@ namespace CALLAZA.LEGVYKAZY
                     // time column 2 changes from the previous row, so it is distinct per ItemOUT
                     // only if the rows arrive grouped by that column.
                     this.callaza_i_dtDistinctPSU = this.callaza_i_dtValuesPSU.Clone();
-                    callaza_lv_dfRw = this.callaza_i_dtValuesPSU.Select();
-                    for (int i = 0; i < callaza_lv_dfRw.Length; i++)
+                    callaza_lv_drRows = this.callaza_i_dtValuesPSU.Select();
+                    for (int i = 0; i < callaza_lv_drRows.Length; i++)
                     {
-                        if (callaza_lv_sGroupBind != callaza_lv_dfRw[i].ItemArray[2].ToString())
+                        if (callaza_lv_sGroupBind != callaza_lv_drRows[i].ItemArray[2].ToString())
                         {
-                            this.callaza_i_dtDistinctPSU.ImportRow(callaza_lv_dfRw[i]);
-                            callaza_lv_sGroupBind = callaza_lv_dfRw[i].ItemArray[2].ToString();
+                            this.callaza_i_dtDistinctPSU.ImportRow(callaza_lv_drRows[i]);
+                            callaza_lv_sGroupBind = callaza_lv_drRows[i].ItemArray[2].ToString();
                         }
                     }
 
                     // Subset rows are those with a non-empty asset reference in column 1. Only
                     // these take part in column 1 and net-column sums.
                     this.callaza_i_dtValuesAkt1 = this.callaza_i_dtValuesPSU.Clone();
-                    callaza_lv_dfRw = this.callaza_i_dtValuesPSU.Select("ItemINAkt1 <> ''");
-                    for (int i = 0; i < callaza_lv_dfRw.Length; i++)
+                    callaza_lv_drRows = this.callaza_i_dtValuesPSU.Select("ItemINAkt1 <> ''");
+                    for (int i = 0; i < callaza_lv_drRows.Length; i++)
                     {
-                        this.callaza_i_dtValuesAkt1.ImportRow(callaza_lv_dfRw[i]);
+                        this.callaza_i_dtValuesAkt1.ImportRow(callaza_lv_drRows[i]);
                     }
 
                     // Subset rows with a non-empty asset reference in column 2.
                     this.callaza_i_dtValuesAkt2 = this.callaza_i_dtValuesPSU.Clone();
-                    callaza_lv_dfRw = this.callaza_i_dtValuesPSU.Select("ItemINAkt2 <> ''");
-                    for (int i = 0; i < callaza_lv_dfRw.Length; i++)
+                    callaza_lv_drRows = this.callaza_i_dtValuesPSU.Select("ItemINAkt2 <> ''");
+                    for (int i = 0; i < callaza_lv_drRows.Length; i++)
                     {
-                        this.callaza_i_dtValuesAkt2.ImportRow(callaza_lv_dfRw[i]);
+                        this.callaza_i_dtValuesAkt2.ImportRow(callaza_lv_drRows[i]);
                     }
 
                     // Subset rows with a non-empty passive reference.
                     this.callaza_i_dtValuesPas5 = this.callaza_i_dtValuesPSU.Clone();
-                    callaza_lv_dfRw = this.callaza_i_dtValuesPSU.Select("ItemINPas5 <> ''");
-                    for (int i = 0; i < callaza_lv_dfRw.Length; i++)
+                    callaza_lv_drRows = this.callaza_i_dtValuesPSU.Select("ItemINPas5 <> ''");
+                    for (int i = 0; i < callaza_lv_drRows.Length; i++)
                     {
-                        this.callaza_i_dtValuesPas5.ImportRow(callaza_lv_dfRw[i]);
+                        this.callaza_i_dtValuesPas5.ImportRow(callaza_lv_drRows[i]);
                     }
 
                     // Set last, so a partly built state is never marked as loaded.

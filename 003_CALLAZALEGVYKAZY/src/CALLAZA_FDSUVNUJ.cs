@@ -473,10 +473,10 @@ namespace CALLAZA.LEGVYKAZY
                                     // the UID. This gives one label per row number.
                                     if (dcSource.ColumnName.IndexOf("1", dcSource.ColumnName.Length - 1) > -1 || dcSource.ColumnName.IndexOf("5", dcSource.ColumnName.Length - 1) > -1)
                                     {
-                                        var realValue2 = dcSource.ColumnName.Substring(9, 3);
+                                        var sRiadok = dcSource.ColumnName.Substring(9, 3);
                                         var dataRow = callaza_i_dtPopisy.NewRow();
-                                        dataRow["Riadok"] = realValue2;
-                                        dataRow["Popis"] = CALLAZA_p_Items["CALLAZA_L" + realValue2].CALLAZA_p_SboStaticText.Caption;
+                                        dataRow["Riadok"] = sRiadok;
+                                        dataRow["Popis"] = CALLAZA_p_Items["CALLAZA_L" + sRiadok].CALLAZA_p_SboStaticText.Caption;
 
                                         callaza_i_dtPopisy.Rows.Add(dataRow);
                                     }
@@ -487,9 +487,9 @@ namespace CALLAZA.LEGVYKAZY
                                     // also shown.
                                     if (CALLAZA_p_ParentFormFDPSUV.CALLAZA_p_FiremnaMena)
                                     {
-						                var realValue = dcSource.ColumnName.Substring(dcSource.ColumnName.Length - 1, 1);
+						                var sStlpec = dcSource.ColumnName.Substring(dcSource.ColumnName.Length - 1, 1);
                         
-                                        switch (realValue)
+                                        switch (sStlpec)
                                         {
                                             case "3":
                                             case "4":
@@ -1013,18 +1013,18 @@ namespace CALLAZA.LEGVYKAZY
                                     // inputs for further rows in columns 1 and 2.
                                     if (o.ToString().IndexOf("CALLAZA_E991") == -1 && o.ToString().IndexOf("CALLAZA_E992") == -1)
                                     {
-                                        var realValue = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
+                                        var sStlpec = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
                                         // Suffix 1 or 2 selects rule column 4 or 5 (3 + suffix).
                                         // The same offset selects the input column of the matching
                                         // Akt rows.
-                                        var pomocna = Convert.ToInt16(realValue);
+                                        var iStlpec = Convert.ToInt16(sStlpec);
                                         foreach (DataRow drHlavny in callaza_i_dtValuesPSU.Rows)
                                         {
                                             // The match is a substring test: o only has to contain
                                             // the rule's input UID. The previous-output check
                                             // skips repeated rows with the same output only when
                                             // those rows are next to each other.
-                                            if (drHlavny.ItemArray[3 + pomocna].ToString() != "" && o.ToString().IndexOf(drHlavny.ItemArray[3 + pomocna].ToString()) > -1
+                                            if (drHlavny.ItemArray[3 + iStlpec].ToString() != "" && o.ToString().IndexOf(drHlavny.ItemArray[3 + iStlpec].ToString()) > -1
                                                 && drHlavny.ItemArray[2].ToString() != callaza_l_sItemINPredchoziPlus)
                                             {
                                                 callaza_l_sItemINPredchoziPlus = drHlavny.ItemArray[2].ToString();
@@ -1039,7 +1039,7 @@ namespace CALLAZA.LEGVYKAZY
                                                         {
                                                             if (drMinusPlus.ItemArray[2].ToString() == drHlavny.ItemArray[2].ToString())
                                                             {
-                                                                callaza_l_sADPlus = drMinusPlus.ItemArray[3 + pomocna].ToString() + callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
+                                                                callaza_l_sADPlus = drMinusPlus.ItemArray[3 + iStlpec].ToString() + callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
                                                                 // Column 3 holds the sign. "+" adds and "-"
                                                                 // subtracts. Inputs added to E991/E992 count as
                                                                 // absolute values, so negative inputs still raise
@@ -1068,7 +1068,7 @@ namespace CALLAZA.LEGVYKAZY
                                                         {
                                                             if (drMinusPlus.ItemArray[2].ToString() == drHlavny.ItemArray[2].ToString())
                                                             {
-                                                                callaza_l_sADPlus = drMinusPlus.ItemArray[3 + pomocna].ToString() + callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
+                                                                callaza_l_sADPlus = drMinusPlus.ItemArray[3 + iStlpec].ToString() + callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
                                                                 switch (drMinusPlus.ItemArray[3].ToString())
                                                                 {
                                                                     case "+":

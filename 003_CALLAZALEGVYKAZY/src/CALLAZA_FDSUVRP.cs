@@ -417,10 +417,10 @@ namespace CALLAZA.LEGVYKAZY
                                     if ((ldc_Column.ColumnName.IndexOf("1", (ldc_Column.ColumnName.Length - 1)) > -1) || (ldc_Column.ColumnName.IndexOf("5", (ldc_Column.ColumnName.Length - 1)) > -1))
                                     {
                                         string lc_Riadok = ldc_Column.ColumnName.Substring(9, 3);
-                                        DataRow rItem0 = callaza_i_dtPopisy.NewRow();
-                                        rItem0["Riadok"] = lc_Riadok;
-                                        rItem0["Popis"] = CALLAZA_p_Items["CALLAZA_L" + lc_Riadok].CALLAZA_p_SboStaticText.Caption;
-                                        callaza_i_dtPopisy.Rows.Add(rItem0);
+                                        DataRow lc_drPopis = callaza_i_dtPopisy.NewRow();
+                                        lc_drPopis["Riadok"] = lc_Riadok;
+                                        lc_drPopis["Popis"] = CALLAZA_p_Items["CALLAZA_L" + lc_Riadok].CALLAZA_p_SboStaticText.Caption;
+                                        callaza_i_dtPopisy.Rows.Add(lc_drPopis);
                                     }
                                     // Visible pre firemnu € - dlzka col je v systemovej mene 170 pre a 251 pre pasivum
                                     // Visible pre systemovu € - dlzka col je 170 pre aktivum a 251 pre pasivum

@@ -866,7 +866,7 @@ namespace CALLAZA.LEGVYKAZY
             //9 => idem pre sl 9 resp a
             //nepotrebujem handlovat samostatne stlpce. Zakazdym keď sa mi cyklus vráti, prepocitvam.
             string callaza_l_stlpecVstup = callaza_a_sItemUID.Substring(callaza_a_sItemUID.Length - 1, 1);
-            int callaza_l_a = 0;
+            int callaza_l_iStlpecVstup = 0;
             string callaza_l_sSingleKey;
             string callaza_l_sSingleKeySC;
             string callaza_l_sSingleKeyPas;
@@ -935,14 +935,14 @@ namespace CALLAZA.LEGVYKAZY
                                 case "2":
                                     if (callaza_l_vyraz.ToString().IndexOf("CALLAZA_E888") == -1)
                                     {
-                                        callaza_l_a = Convert.ToInt16(callaza_l_stlpecVstup);
+                                        callaza_l_iStlpecVstup = Convert.ToInt16(callaza_l_stlpecVstup);
                                         foreach (DataRow callaza_l_dr in this.callaza_i_dtValuesPSU.Rows)
                                         {
                                             // Index 3 + a selects the input column of the summing
                                             // rule for the edited column: index 4 when the suffix
                                             // is 1 and index 5 when it is 2. Index 2 holds the
                                             // total the row feeds, and index 3 holds its sign.
-                                            if (callaza_l_dr.ItemArray[3 + callaza_l_a].ToString() != "" && callaza_l_vyraz.ToString().IndexOf(callaza_l_dr.ItemArray[3 + callaza_l_a].ToString()) > -1 && callaza_l_dr.ItemArray[2].ToString() != callaza_l_sSingleKeySC)
+                                            if (callaza_l_dr.ItemArray[3 + callaza_l_iStlpecVstup].ToString() != "" && callaza_l_vyraz.ToString().IndexOf(callaza_l_dr.ItemArray[3 + callaza_l_iStlpecVstup].ToString()) > -1 && callaza_l_dr.ItemArray[2].ToString() != callaza_l_sSingleKeySC)
                                             {
                                                 callaza_l_sSingleKeySC = callaza_l_dr.ItemArray[2].ToString();
                                                 callaza_l_PSUResult = callaza_l_dr.ItemArray[2].ToString();
@@ -955,7 +955,7 @@ namespace CALLAZA.LEGVYKAZY
                                                             {
                                                                 if (callaza_l_drTmp.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                                 {
-                                                                callaza_l_sSingleKey = callaza_l_drTmp.ItemArray[3 + callaza_l_a].ToString() + callaza_l_stlpecVstup;
+                                                                callaza_l_sSingleKey = callaza_l_drTmp.ItemArray[3 + callaza_l_iStlpecVstup].ToString() + callaza_l_stlpecVstup;
                                                                     switch (callaza_l_drTmp.ItemArray[3].ToString())
                                                                     {
                                                                         case "+":
@@ -982,7 +982,7 @@ namespace CALLAZA.LEGVYKAZY
                                                             {
                                                                 if (callaza_l_drTmp.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                                 {
-                                                                    callaza_l_sSingleKey = callaza_l_drTmp.ItemArray[3 + callaza_l_a].ToString() + callaza_l_stlpecVstup;
+                                                                    callaza_l_sSingleKey = callaza_l_drTmp.ItemArray[3 + callaza_l_iStlpecVstup].ToString() + callaza_l_stlpecVstup;
                                                                     switch (callaza_l_drTmp.ItemArray[3].ToString())
                                                                     {
                                                                         case "+":

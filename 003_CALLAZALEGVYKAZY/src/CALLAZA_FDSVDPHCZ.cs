@@ -447,9 +447,9 @@ namespace CALLAZA.LEGVYKAZY
         CALLAZA_p_SboApplication.StatusBar.SetText(CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "CALLAZA_LOAD", "CALLAZA_m_LoadingBegin_02"), SBO.BoMessageTime.bmt_Short,
             SBO.BoStatusBarMessageType.smt_Warning);
 
-        CALLAZA_Vykazy pl_callaza_l_clsTlacVykazyDPH = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
+        CALLAZA_Vykazy callaza_l_clsTlacVykazyDPH = new CALLAZA_Vykazy(CALLAZA_p_Bussiness);
 
-						pl_callaza_l_clsTlacVykazyDPH.CALLAZA_m_GenerujVykazZMatrixu(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateSVDPHDir, callaza_i_OutputFdfDir,  callaza_i_iRowsCount, "", false);
+						callaza_l_clsTlacVykazyDPH.CALLAZA_m_GenerujVykazZMatrixu(CALLAZA_Vykazy.callaza_TypVykazu.fdf, this, CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value, callaza_i_TemplateSVDPHDir, callaza_i_OutputFdfDir,  callaza_i_iRowsCount, "", false);
       }
       catch (Exception e)
       {

@@ -659,7 +659,7 @@ namespace CALLAZA.LEGVYKAZY
             callaza_i_bThreadOverenieICDPH = true;
             long callaza_lPocetPriz = 0, callaza_lIndex = 0;
             ArrayList callaza_alICDPH = new ArrayList();
-            DataTable callaza_r;
+            DataTable callaza_dtRecords;
             string[] callaza_sPole = { "CALLAZA_MS21", "CALLAZA_MS22" };
             string callaza_sICDPH = "";
             bool callaza_bPlatne = false, callaza_bNeplatne = false, callaza_NeoverenaStatus = false;
@@ -682,12 +682,12 @@ namespace CALLAZA.LEGVYKAZY
 
                 for (int i = 0; i < callaza_sPole.Length; i++)
                 {
-                    callaza_r = CALLAZA_p_Matrixes[callaza_sPole[i]].CALLAZA_m_GetRecords();
-                    if (callaza_r != null && callaza_i_bThreadOverenieICDPH)
+                    callaza_dtRecords = CALLAZA_p_Matrixes[callaza_sPole[i]].CALLAZA_m_GetRecords();
+                    if (callaza_dtRecords != null && callaza_i_bThreadOverenieICDPH)
                     {
-                        for (int n = 0; n < callaza_r.Rows.Count; n++)
+                        for (int n = 0; n < callaza_dtRecords.Rows.Count; n++)
                         {
-                            callaza_sICDPH = callaza_r.Rows[n]["Col1"].ToString() + callaza_r.Rows[n]["Col2"].ToString();
+                            callaza_sICDPH = callaza_dtRecords.Rows[n]["Col1"].ToString() + callaza_dtRecords.Rows[n]["Col2"].ToString();
                             // A number goes into the lookup list once, and only if it is not
                             // already known as valid. CALLAZA_p_PlatneICDPH lives on the add-on,
                             // so valid numbers are cached across forms and are never sent to the
@@ -702,7 +702,7 @@ namespace CALLAZA.LEGVYKAZY
                                 // CALLAZA_MS22 rows hold a second number in Col4, combined with
                                 // the Col1 prefix. Numbers starting with "EU" are not sent to the
                                 // service.
-                                callaza_sICDPH = callaza_r.Rows[n]["Col1"].ToString() + callaza_r.Rows[n]["Col4"].ToString();
+                                callaza_sICDPH = callaza_dtRecords.Rows[n]["Col1"].ToString() + callaza_dtRecords.Rows[n]["Col4"].ToString();
                                 if (callaza_sICDPH != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_sICDPH) &&
                                     !callaza_alICDPH.Contains(callaza_sICDPH) && !callaza_sICDPH.StartsWith("EU"))
                                 {
