@@ -191,10 +191,10 @@ namespace CALLAZA.LEGVYKAZY
 
 		protected override void CALLAZA_m_COMBO_SELECT_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
 		{
-			string iTemUid = pVal.ItemUID;
+			string iItemUid = pVal.ItemUID;
 			// The template value before the change is remembered here and cleared again once the
 			// change has been handled.
-			if (iTemUid != null && iTemUid == "CALLAZA_CSAB")
+			if (iItemUid != null && iItemUid == "CALLAZA_CSAB")
 			{
 				this.callaza_i_sSablonaOld = base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_Value;
 			}
@@ -203,9 +203,9 @@ namespace CALLAZA.LEGVYKAZY
 
 		protected override void CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
 		{
-			string iTemUid;
-			iTemUid = pVal.ItemUID;
-			switch (iTemUid)
+			string iItemUid;
+			iItemUid = pVal.ItemUID;
+			switch (iItemUid)
 			{
 				case "CALLAZA_CSAB":
 					if (pVal.ItemChanged)
@@ -232,9 +232,9 @@ namespace CALLAZA.LEGVYKAZY
 
 		protected override void CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
 		{
-			string iTemUid;
-			iTemUid = pVal.ItemUID;
-			switch (iTemUid)
+			string iItemUid;
+			iItemUid = pVal.ItemUID;
+			switch (iItemUid)
 			{
 				case "CALLAZA_BPRNT":
 					this.CALLAZA_m_GenerujZostavu();
@@ -284,9 +284,9 @@ namespace CALLAZA.LEGVYKAZY
 		{
 			if (pVal.ItemChanged)
 			{
-				string iTemUid;
-				iTemUid = pVal.ItemUID;
-				switch (iTemUid)
+				string iItemUid;
+				iItemUid = pVal.ItemUID;
+				switch (iItemUid)
 				{
 					case "CALLAZA_EFPO":
 						this.callaza_i_sFile = base.CALLAZA_p_Items["CALLAZA_EFPO"].CALLAZA_p_Value;
@@ -455,12 +455,12 @@ namespace CALLAZA.LEGVYKAZY
 			this.callaza_i_bReturn = true;
 			try
 			{
-				ArrayList iPostLlist = new ArrayList();
-				iPostLlist.Add(callaza_a_sDatumOdRRRMMDD);
-				iPostLlist.Add(callaza_a_sDatumDoRRRMMDD);
-				iPostLlist.Add(callaza_a_sTemplate);
-				iPostLlist.Add(callaza_a_sUdajePO);
-				iPostLlist.Add(callaza_a_sZaukruhleneNa);
+				ArrayList iParamList = new ArrayList();
+				iParamList.Add(callaza_a_sDatumOdRRRMMDD);
+				iParamList.Add(callaza_a_sDatumDoRRRMMDD);
+				iParamList.Add(callaza_a_sTemplate);
+				iParamList.Add(callaza_a_sUdajePO);
+				iParamList.Add(callaza_a_sZaukruhleneNa);
 				// Only the "ROZ" procedure takes the two currency flags, placed right after the
 				// rounding value. The order of the values added to this list must match the
 				// procedure's parameter order.
@@ -468,40 +468,40 @@ namespace CALLAZA.LEGVYKAZY
 				{
 					if (this.callaza_i_bFiremnaMena)
 					{
-						iPostLlist.Add("1");
+						iParamList.Add("1");
 					}
 					else
 					{
-						iPostLlist.Add("0");
+						iParamList.Add("0");
 					}
 					if (this.callaza_i_bSystemovaMena)
 					{
-						iPostLlist.Add("1");
+						iParamList.Add("1");
 					}
 					else
 					{
-						iPostLlist.Add("0");
+						iParamList.Add("0");
 					}
 				}
-				iPostLlist.Add(callaza_a_iTypOdDo);
-				iPostLlist.Add(callaza_a_sPredchObdobieRok);
-				iPostLlist.Add(callaza_a_sIgnorovanieUprav);
+				iParamList.Add(callaza_a_iTypOdDo);
+				iParamList.Add(callaza_a_sPredchObdobieRok);
+				iParamList.Add(callaza_a_sIgnorovanieUprav);
 				// The branch list is sent only while the branch checkbox is ticked. Otherwise an
 				// empty string is sent so the parameter count stays the same.
 				if (base.CALLAZA_p_Items["CALLAZA_HPob"].CALLAZA_p_ValueConverted == "Y")
 				{
-					iPostLlist.Add(this.m_SetValueFZPOB(this._htPob));
+					iParamList.Add(this.m_SetValueFZPOB(this._htPob));
 				}
 				else
 				{
-					iPostLlist.Add("");
+					iParamList.Add("");
 				}
 				// The module setting chooses between the DI API stored-procedure call and a direct
 				// SQL client call. Both paths report failure through callaza_i_bReturn.
 				this.callaza_i_bSQLClient = (this.CALLAZA_p_Bussiness.CALLAZA_m_ModulParameter("SQLClient", "Active") == "1");
 				if (!this.callaza_i_bSQLClient)
 				{
-					CALLAZA_ResultSP iResult = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ", iPostLlist, false);
+					CALLAZA_ResultSP iResult = this.CALLAZA_p_Bussiness.CALLAZA_m_RunStoredProcedure("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ", iParamList, false);
 					if (!iResult.CALLAZA_p_IsError)
 					{
 						iDT_Result = iResult.CALLAZA_p_ResultTable;
@@ -514,7 +514,7 @@ namespace CALLAZA.LEGVYKAZY
 				}
 				else
 				{
-					iDT_Result = this.CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ", iPostLlist, out this.callaza_i_sErrMsg, false);
+					iDT_Result = this.CALLAZA_p_Bussiness.CALLAZA_m_SQL_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_CAST + "_CZ", iParamList, out this.callaza_i_sErrMsg, false);
 					if (this.callaza_i_sErrMsg != "")
 					{
 						this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
@@ -940,12 +940,12 @@ namespace CALLAZA.LEGVYKAZY
 			{
 				if (a_htTmp.Count > 0)
 				{
-					string iB;
+					string iKey;
 					foreach (DictionaryEntry iPDE in a_htTmp)
 					{
-						iB = iPDE.Key.ToString();
-						iB += ",";
-						iValue += iB;
+						iKey = iPDE.Key.ToString();
+						iKey += ",";
+						iValue += iKey;
 					}
 					if (iValue != "")
 					{

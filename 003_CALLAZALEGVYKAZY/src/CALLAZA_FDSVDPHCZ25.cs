@@ -777,7 +777,7 @@ namespace CALLAZA.LEGVYKAZY
             ArrayList callaza_l_alICDPH = new ArrayList();
             DataTable callaza_l_dtRecords;
             string[] callaza_l_asMatrices = { "CALLAZA_MS21", "CALLAZA_MS22" };
-            string callaza_l_sPom = "";
+            string callaza_l_sICDPH = "";
             bool callaza_l_bZlyICDPH = false;
             bool callaza_l_bInfo = false;
             bool callaza_l_bOveritelnykodNieJeNaMenovomZozname = false;
@@ -807,20 +807,20 @@ namespace CALLAZA.LEGVYKAZY
                         {
                             // The full ID is the prefix in Col1 followed by the number in Col2. A
                             // row whose two cells are both empty gives "" and is skipped.
-                            callaza_l_sPom = callaza_dtr_row["Col1"].ToString() + callaza_dtr_row["Col2"].ToString();
+                            callaza_l_sICDPH = callaza_dtr_row["Col1"].ToString() + callaza_dtr_row["Col2"].ToString();
                             // IDs already in the add-on-wide valid list are not queried again.
                             // Duplicates within this run are also collected once, so each distinct
                             // ID hits the online service at most one time.
-                            if (callaza_l_sPom != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sPom) && !callaza_l_alICDPH.Contains(callaza_l_sPom) && !callaza_l_sPom.StartsWith("EU"))
-                                callaza_l_alICDPH.Add(callaza_l_sPom);
+                            if (callaza_l_sICDPH != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sICDPH) && !callaza_l_alICDPH.Contains(callaza_l_sICDPH) && !callaza_l_sICDPH.StartsWith("EU"))
+                                callaza_l_alICDPH.Add(callaza_l_sICDPH);
                             if (callaza_l_asMatrices[i] == "CALLAZA_MS22")
                             {
-                                callaza_l_sPom = callaza_dtr_row["Col1"].ToString() + callaza_dtr_row["Col4"].ToString();
+                                callaza_l_sICDPH = callaza_dtr_row["Col1"].ToString() + callaza_dtr_row["Col4"].ToString();
                                 // The Col1 + Col4 ID is also collected from CALLAZA_MS22. Values
                                 // starting with "EU" are excluded here, so they are never sent to
                                 // the service.
-                                if (callaza_l_sPom != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sPom) && !callaza_l_alICDPH.Contains(callaza_l_sPom) && !callaza_l_sPom.StartsWith("EU"))
-                                    callaza_l_alICDPH.Add(callaza_l_sPom);
+                                if (callaza_l_sICDPH != "" && !CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sICDPH) && !callaza_l_alICDPH.Contains(callaza_l_sICDPH) && !callaza_l_sICDPH.StartsWith("EU"))
+                                    callaza_l_alICDPH.Add(callaza_l_sICDPH);
                             }
                         }
                     }
@@ -907,15 +907,15 @@ namespace CALLAZA.LEGVYKAZY
                             int callaza_l_iColumnDic = callaza_l_asMatrices[i] == "CALLAZA_MS21" ? 3 : 1;
                             int callaza_l_iColumnDiceu = callaza_l_asMatrices[i] == "CALLAZA_MS21" ? 4 : 2;
                             SAPbouiCOM.Matrix callaza_l_oMatrix = (SAPbouiCOM.Matrix)this.CALLAZA_p_SboForm.Items.Item(callaza_l_asMatrices[i]).Specific;
-                            callaza_l_sPom = "";
+                            callaza_l_sICDPH = "";
                             int callaza_l_iFontColor = 0;
                             for (int j = 0; j < callaza_l_dtRecords.Rows.Count; j++)
                             {
-                                callaza_l_sPom = callaza_l_dtRecords.Rows[j]["Col1"].ToString() + callaza_l_dtRecords.Rows[j]["Col2"].ToString();
-                                if (callaza_l_sPom != "")
+                                callaza_l_sICDPH = callaza_l_dtRecords.Rows[j]["Col1"].ToString() + callaza_l_dtRecords.Rows[j]["Col2"].ToString();
+                                if (callaza_l_sICDPH != "")
                                 {
                                     if (!callaza_i_bThreadOverenieICDPH) break;
-                                    if (CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sPom))
+                                    if (CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sICDPH))
                                     {
                                         callaza_l_bInfo = true;
                                         // Color.Black.R | Color.Black.G | Color.Black.B is 0 | 0 |
@@ -926,7 +926,7 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, callaza_l_iColumnDic, callaza_l_iFontColor);
                                         callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, callaza_l_iColumnDiceu, callaza_l_iFontColor);
                                     }
-                                    else if (callaza_l_sPom.StartsWith("EU"))
+                                    else if (callaza_l_sICDPH.StartsWith("EU"))
                                     {
                                         // ColorTranslator.ToWin32 packs the colour as 0x00BBGGRR,
                                         // which is the format SetCellFontColor expects. Rows with
@@ -936,7 +936,7 @@ namespace CALLAZA.LEGVYKAZY
                                         callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, callaza_l_iColumnDic, callaza_l_iFontColor);
                                         callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, callaza_l_iColumnDiceu, callaza_l_iFontColor);
                                     }
-                                    else if (callaza_l_alNeoverene.Contains(callaza_l_sPom))
+                                    else if (callaza_l_alNeoverene.Contains(callaza_l_sICDPH))
                                     {
                                         callaza_l_bOveritelnykodNieJeNaMenovomZozname = true;
                                         callaza_l_iFontColor = 886527;
@@ -960,22 +960,22 @@ namespace CALLAZA.LEGVYKAZY
                                 // the first ID.
                                 if (callaza_l_asMatrices[i] == "CALLAZA_MS22")
                                 {
-                                    callaza_l_sPom = callaza_l_dtRecords.Rows[j]["Col1"].ToString() + callaza_l_dtRecords.Rows[j]["Col4"].ToString();
-                                    if (callaza_l_sPom != "")
+                                    callaza_l_sICDPH = callaza_l_dtRecords.Rows[j]["Col1"].ToString() + callaza_l_dtRecords.Rows[j]["Col4"].ToString();
+                                    if (callaza_l_sICDPH != "")
                                     {
                                         if (!callaza_i_bThreadOverenieICDPH) break;
-                                        if (CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sPom))
+                                        if (CALLAZA_p_AddOn.CALLAZA_p_PlatneICDPH.Contains(callaza_l_sICDPH))
                                         {
                                             callaza_l_bInfo = true;
                                             callaza_l_iFontColor = Color.Black.R | Color.Black.G | Color.Black.B;
                                             callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_iFontColor);
                                         }
-                                        else if (callaza_l_sPom.StartsWith("EU"))
+                                        else if (callaza_l_sICDPH.StartsWith("EU"))
                                         {
                                             callaza_l_iFontColor = ColorTranslator.ToWin32(Color.Blue);
                                             callaza_l_oMatrix.CommonSetting.SetCellFontColor(j + 1, 4, callaza_l_iFontColor);
                                         }
-                                        else if (callaza_l_alNeoverene.Contains(callaza_l_sPom))
+                                        else if (callaza_l_alNeoverene.Contains(callaza_l_sICDPH))
                                         {
                                             callaza_l_bOveritelnykodNieJeNaMenovomZozname = true;
                                             callaza_l_iFontColor = 886527;
