@@ -59,7 +59,7 @@ namespace CALLAZA.LEGVYKAZY
 		private double callaza_i_dOldValue = 0;
 		private bool callaza_i_bGridColCelkom = false;
 
-		private EditText callaza_DBGENER_sboEPS;
+		private EditText callaza_i_sboEPS;
 
 		#region Premenne z kreatora
 		private string callaza_i_sDatumOd;
@@ -1756,8 +1756,8 @@ namespace CALLAZA.LEGVYKAZY
 		{
 			try
 			{
-				callaza_DBGENER_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-				callaza_DBGENER_sboEPS.String = "";
+				callaza_i_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+				callaza_i_sboEPS.String = "";
 
 				callaza_i_clsProgressBar.CALLAZA_m_Restore();
 
@@ -1799,7 +1799,7 @@ namespace CALLAZA.LEGVYKAZY
 		private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
 		{
 			// vypiseme
-			callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+			callaza_i_sboEPS.String = callaza_a_sMessage;
 		}
 
 		// Event spracovania inserting-u

@@ -1774,14 +1774,14 @@ namespace CALLAZA.LEGVYKAZY
 			#region CALLAZA_m_InitItems()
 			/// <summary>
 			/// Clears the progress text and the progress bar before a new check starts.
-			/// CALLAZA_m_ProgressMessage needs callaza_DBGENER_sboEPS, which is set here.
+			/// CALLAZA_m_ProgressMessage needs callaza_i_sboEPS, which is set here.
 			/// </summary>
 			private void CALLAZA_m_InitItems()
 			{
 				try
 				{
-					callaza_DBGENER_sboEPS =	(SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-					callaza_DBGENER_sboEPS.String = "";
+					callaza_i_sboEPS =	(SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+					callaza_i_sboEPS.String = "";
 					
 					callaza_i_clsProgressBar.CALLAZA_m_Restore();
 					
@@ -1819,11 +1819,11 @@ namespace CALLAZA.LEGVYKAZY
 			#endregion CALLAZA_m_OnOverenieICDPH()
 			
 			#region CALLAZA_m_ProgressMessage()
-			EditText callaza_DBGENER_sboEPS;
+			EditText callaza_i_sboEPS;
 			
 			private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
 			{
-				callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+				callaza_i_sboEPS.String = callaza_a_sMessage;
 			}
 			#endregion CALLAZA_m_ProgressMessage()
 			

@@ -108,7 +108,7 @@ namespace CALLAZA.LEGVYKAZY
 
 		// Progress bar
 		private CALLAZA_ProgressBar callaza_i_clsProgressBar;
-		private SAPbouiCOM.EditText callaza_DBGENER_sboEPS;
+		private SAPbouiCOM.EditText callaza_i_sboEPS;
 
 		private string callaza_i_sDatumOd         = "";
 		private string callaza_i_sDatumDo         = "";
@@ -1731,8 +1731,8 @@ namespace CALLAZA.LEGVYKAZY
 			{
 				// The status edit is cached here, so CALLAZA_m_ProgressMessage works only after
 				// this has run.
-				callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-				callaza_DBGENER_sboEPS.String = "";
+				callaza_i_sboEPS = (SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+				callaza_i_sboEPS.String = "";
 
 				callaza_i_clsProgressBar.CALLAZA_m_Restore();
 				CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", "");
@@ -1767,7 +1767,7 @@ namespace CALLAZA.LEGVYKAZY
 
 		private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
 		{
-			callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+			callaza_i_sboEPS.String = callaza_a_sMessage;
 		}
 
 		private void CALLAZA_m_ZapisDoSuboruDIC(string callaza_a_sOutputFile, ref ArrayList callaza_a_alNeplatne, ref ArrayList callaza_a_alNeoverene)

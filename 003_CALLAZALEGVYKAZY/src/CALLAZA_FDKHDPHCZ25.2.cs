@@ -1549,8 +1549,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                callaza_DBGENER_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                callaza_DBGENER_sboEPS.String = "";
+                callaza_i_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                callaza_i_sboEPS.String = "";
 
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", "");
@@ -1586,7 +1586,7 @@ namespace CALLAZA.LEGVYKAZY
         //************************************************************************************************************
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         //************************************************************************************************************

@@ -79,7 +79,7 @@ namespace CALLAZA.LEGVYKAZY
         double callaza_i_dOldValue = 0;
         bool callaza_i_bGridColCelkom = false;
 
-        SAPbouiCOM.EditText callaza_DBGENER_sboEPS;
+        SAPbouiCOM.EditText callaza_i_sboEPS;
 
         public event callaza_InsertingEventHandler callaza_Inserting;
 
@@ -1718,8 +1718,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                this.callaza_i_sboEPS.String = "";
                 this.callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1754,7 +1754,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ProgressMessage(String callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

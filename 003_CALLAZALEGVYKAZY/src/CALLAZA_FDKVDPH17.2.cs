@@ -1655,8 +1655,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                callaza_DBGENER_sboEPS.String = "";
+                callaza_i_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                callaza_i_sboEPS.String = "";
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1689,7 +1689,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

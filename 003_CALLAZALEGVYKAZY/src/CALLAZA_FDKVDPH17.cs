@@ -58,7 +58,7 @@ namespace CALLAZA.LEGVYKAZY
         // Dokumenty bez "a"
         string callaza_i_sAkcia2 = "";
         // EditText
-        SAPbouiCOM.EditText callaza_DBGENER_sboEPS;
+        SAPbouiCOM.EditText callaza_i_sboEPS;
         // ArrayList
         ArrayList callaza_i_alPovoleneMerneJednotky = new ArrayList();
         // Datumy
@@ -1866,8 +1866,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                this.callaza_i_sboEPS.String = "";
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1907,7 +1907,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sMessage"></param>
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace CALLAZA.LEGVYKAZY
 
         // internГ  progress bar
         private CALLAZA_ProgressBar callaza_i_clsProgressBar = null;
-        private SAPbouiCOM.EditText callaza_DBGENER_sboEPS = null;
+        private SAPbouiCOM.EditText callaza_i_sboEPS = null;
 
         ArrayList callaza_i_alPovoleneMerneJednotky = new ArrayList();
 
@@ -1751,8 +1751,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                this.callaza_i_sboEPS.String = "";
 
                 this.callaza_i_clsProgressBar.CALLAZA_m_Restore();
 
@@ -1792,7 +1792,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

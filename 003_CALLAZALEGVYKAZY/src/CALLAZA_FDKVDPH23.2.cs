@@ -1715,8 +1715,8 @@ public string CALLAZA_p_Adresa
    {
     // The progress message field is bound here, so a VAT check has to start through this method
     // before CALLAZA_m_ProgressMessage is used.
-    callaza_DBGENER_sboEPS = ((SAPbouiCOM.EditText)(CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific));
-    callaza_DBGENER_sboEPS.String = "";
+    callaza_i_sboEPS = ((SAPbouiCOM.EditText)(CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific));
+    callaza_i_sboEPS.String = "";
 
     callaza_i_clsProgressBar.CALLAZA_m_Restore();
     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", "");
@@ -1757,7 +1757,7 @@ public string CALLAZA_p_Adresa
 ***********************************/
  private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
   {
-   callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+   callaza_i_sboEPS.String = callaza_a_sMessage;
   }
 
 /***********************************

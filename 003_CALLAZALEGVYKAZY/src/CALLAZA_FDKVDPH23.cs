@@ -46,7 +46,7 @@ namespace CALLAZA.LEGVYKAZY
         private bool callaza_i_bSkupinovaDPH = false;
         private ArrayList callaza_i_alPovoleneMerneJednotky = new ArrayList();
         private CALLAZA.Base.ProgressBar.CALLAZA_ProgressBar callaza_i_clsProgressBar = null;
-        private EditText callaza_DBGENER_sboEPS = null;
+        private EditText callaza_i_sboEPS = null;
         private string callaza_i_sDatumOd = "";
         private string callaza_i_sDatumDo = "";
         private string callaza_i_sPrepocetCM = "";
@@ -1752,8 +1752,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                this.callaza_i_sboEPS.String = "";
                 this.callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1796,7 +1796,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sMessage">callaza_a_sMessage</param>
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
         /// <summary>
         /// CALLAZA_m_ZapisDoSuboruICDPH

@@ -1285,7 +1285,7 @@ namespace CALLAZA.LEGVYKAZY
                 if (base.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "") == 1)
                 {
                     // The progress box and bar are reset on the UI thread before the worker
-                    // starts. The worker writes to callaza_DBGENER_sboEPS, which is set here.
+                    // starts. The worker writes to callaza_i_sboEPS, which is set here.
                     CALLAZA_m_InitItems();
                     Thread callaza_l_ramaThread = new Thread(new ThreadStart(CALLAZA_m_ThreadOverenieICDPH));
                     callaza_l_ramaThread.SetApartmentState(ApartmentState.STA);
@@ -1602,8 +1602,8 @@ namespace CALLAZA.LEGVYKAZY
             try
             {
                 dynamic callaza_l_DBGENER_sboEPS = base.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS = (EditText)callaza_l_DBGENER_sboEPS;
-                callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (EditText)callaza_l_DBGENER_sboEPS;
+                callaza_i_sboEPS.String = "";
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1633,9 +1633,9 @@ namespace CALLAZA.LEGVYKAZY
         }
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            // callaza_DBGENER_sboEPS is assigned only in CALLAZA_m_InitItems, so this call must
+            // callaza_i_sboEPS is assigned only in CALLAZA_m_InitItems, so this call must
             // come after it.
-            callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            callaza_i_sboEPS.String = callaza_a_sMessage;
         }
         private void CALLAZA_m_ZapisDoSuboruICDPH(string callaza_a_sOutputFile, ref ArrayList callaza_a_alNeplatne, ref ArrayList callaza_a_alNeoverene)
         {

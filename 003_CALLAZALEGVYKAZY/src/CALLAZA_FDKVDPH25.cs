@@ -143,7 +143,7 @@ namespace CALLAZA.LEGVYKAZY
         ArrayList                   callaza_i_alPovoleneMerneJednotky = new ArrayList();
 
         private CALLAZA_ProgressBar     callaza_i_clsProgressBar;
-        private EditText            callaza_DBGENER_sboEPS;
+        private EditText            callaza_i_sboEPS;
         private bool                callaza_i_bDodatocnyKV;
 
         private CALLAZA_FDDPH21         callaza_i_clsFDDPH21;
@@ -2013,8 +2013,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                this.callaza_i_sboEPS.String = "";
                 this.callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -2048,11 +2048,11 @@ namespace CALLAZA.LEGVYKAZY
         }
 
         /// <summary>
-        /// Requires CALLAZA_m_InitItems to have set callaza_DBGENER_sboEPS first.
+        /// Requires CALLAZA_m_InitItems to have set callaza_i_sboEPS first.
         /// </summary>
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace CALLAZA.LEGVYKAZY
 
     private bool        callaza_i_bThreadOverenieICDPH;
 
-    private EditText callaza_DBGENER_sboEPS;
+    private EditText callaza_i_sboEPS;
 		#endregion
 		
 		#region Events
@@ -859,8 +859,8 @@ namespace CALLAZA.LEGVYKAZY
 			{
         // The status edit text is cached here, and CALLAZA_m_ProgressMessage writes to it. This
         // must run before the check thread starts.
-        callaza_DBGENER_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-        callaza_DBGENER_sboEPS.String = "";
+        callaza_i_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+        callaza_i_sboEPS.String = "";
 
         callaza_i_clsProgressBar.CALLAZA_m_Restore();
 				CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", string.Empty);
@@ -893,7 +893,7 @@ namespace CALLAZA.LEGVYKAZY
 
     private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
     {
-      callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+      callaza_i_sboEPS.String = callaza_a_sMessage;
     }
 
     private void CALLAZA_m_ZapisDoSuboruChybne(string callaza_a_sOutputFile, ArrayList callaza_a_alChybne)

@@ -39,7 +39,7 @@
       private bool callaza_i_bThreadOverenieICDPH = false;
 
       private CALLAZA.Base.ProgressBar.CALLAZA_ProgressBar callaza_i_clsProgressBar = null;
-      private SAPbouiCOM.EditText callaza_DBGENER_sboEPS;
+      private SAPbouiCOM.EditText callaza_i_sboEPS;
 
       private CALLAZA_FDPSVDPH callaza_i_clsFDPSVDPH;
 
@@ -815,8 +815,8 @@
       {
         try
         {
-          callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-          callaza_DBGENER_sboEPS.String = "";
+          callaza_i_sboEPS = (SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+          callaza_i_sboEPS.String = "";
           callaza_i_clsProgressBar.CALLAZA_m_Restore();
           CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
         }
@@ -850,7 +850,7 @@
 
       private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
       {
-        callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+        callaza_i_sboEPS.String = callaza_a_sMessage;
       }
 
       private void CALLAZA_m_ZapisDoSuboruChybne(string callaza_a_sOutputFile, ArrayList callaza_a_alChybne)

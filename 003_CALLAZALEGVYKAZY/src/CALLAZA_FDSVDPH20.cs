@@ -35,7 +35,7 @@ namespace CALLAZA.LEGVYKAZY
         #endregion
 
         #region Item variables
-        private EditText callaza_DBGENER_sboEPS;
+        private EditText callaza_i_sboEPS;
         #endregion
 
         #region Parent Objects variables
@@ -1018,9 +1018,9 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                callaza_DBGENER_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                callaza_i_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
 
-                callaza_DBGENER_sboEPS.String = "";
+                callaza_i_sboEPS.String = "";
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1054,7 +1054,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ProgressMessage(String callaza_a_sMessage)
         {
-            callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

@@ -774,8 +774,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                this.callaza_DBGENER_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                this.callaza_DBGENER_sboEPS.String = "";
+                this.callaza_i_sboEPS = (EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                this.callaza_i_sboEPS.String = "";
 
                 this.callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
@@ -809,7 +809,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            this.callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            this.callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         private void CALLAZA_m_ZapisDoSuboruChybne(string callaza_a_sOutputFile, System.Collections.ArrayList callaza_a_alChybne)

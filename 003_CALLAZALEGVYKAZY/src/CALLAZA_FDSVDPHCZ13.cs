@@ -58,7 +58,7 @@ namespace CALLAZA.LEGVYKAZY
 
 		private CALLAZA_ProgressBar callaza_i_clsProgressBar;
 
-		private EditText callaza_DBGENER_sboEPS;
+		private EditText callaza_i_sboEPS;
 
 		private CALLAZA_FDPSVDPH callaza_i_clsFDPSVDPH;
 
@@ -955,8 +955,8 @@ namespace CALLAZA.LEGVYKAZY
 			try
 			{
 				// Clears the progress text and bar before a new verification run.
-				callaza_DBGENER_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-				callaza_DBGENER_sboEPS.String = "";
+				callaza_i_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+				callaza_i_sboEPS.String = "";
 
 				callaza_i_clsProgressBar.CALLAZA_m_Restore();
 				CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", "");
@@ -1000,7 +1000,7 @@ namespace CALLAZA.LEGVYKAZY
 		/// <param name="callaza_a_sMessage">Text status baru</param>
 		private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
 		{
-			callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+			callaza_i_sboEPS.String = callaza_a_sMessage;
 		}
 
 		#endregion

@@ -655,7 +655,7 @@ namespace CALLAZA.LEGVYKAZY
                 callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", "\r\n");
                 if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo) == 1)
                 {
-                    // The status field and progress bar are reset, and callaza_DBGENER_sboEPS is
+                    // The status field and progress bar are reset, and callaza_i_sboEPS is
                     // bound, before the thread starts, because the thread writes progress into
                     // them.
                     CALLAZA_m_InitItems();
@@ -993,8 +993,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                callaza_DBGENER_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                callaza_DBGENER_sboEPS.String = "";
+                callaza_i_sboEPS = (EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                callaza_i_sboEPS.String = "";
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1032,7 +1032,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sMessage">text spravy</param>
         private void CALLAZA_m_ProgressMessage(String callaza_a_sMessage)
         {
-            callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace CALLAZA.LEGVYKAZY
         private int callaza_i_iFormNumber;
 
         private CALLAZA.Base.ProgressBar.CALLAZA_ProgressBar callaza_i_clsProgressBar;
-        private SAPbouiCOM.EditText callaza_DBGENER_sboEPS;
+        private SAPbouiCOM.EditText callaza_i_sboEPS;
         private string callaza_i_sSelectExecSVDPH = "";
         private string callaza_i_sSelectKonstanty = "";
         private int callaza_i_iPane;
@@ -975,8 +975,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                callaza_DBGENER_sboEPS.String = "";
+                callaza_i_sboEPS = (SAPbouiCOM.EditText)CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                callaza_i_sboEPS.String = "";
                 // The progress bar is reset before the worker thread starts, so a new run does not
                 // show the previous run's values.
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
@@ -1015,7 +1015,7 @@ namespace CALLAZA.LEGVYKAZY
 
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>

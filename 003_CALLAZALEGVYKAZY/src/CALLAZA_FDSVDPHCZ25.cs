@@ -49,7 +49,7 @@ namespace CALLAZA.LEGVYKAZY
         private int callaza_i_iFormNumber;
         private bool callaza_i_bThreadOverenieICDPH;
         private CALLAZA_ProgressBar callaza_i_clsProgressBar;
-        private SAPbouiCOM.EditText callaza_DBGENER_sboEPS;
+        private SAPbouiCOM.EditText callaza_i_sboEPS;
         private int callaza_i_iPane;
         private CALLAZA_FDPSVDPH callaza_i_clsFDPSVDPH;
 
@@ -1067,8 +1067,8 @@ namespace CALLAZA.LEGVYKAZY
         {
             try
             {
-                callaza_DBGENER_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
-                callaza_DBGENER_sboEPS.String = "";
+                callaza_i_sboEPS = (SAPbouiCOM.EditText)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPS").Specific;
+                callaza_i_sboEPS.String = "";
                 callaza_i_clsProgressBar.CALLAZA_m_Restore();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EPB", "");
             }
@@ -1109,7 +1109,7 @@ namespace CALLAZA.LEGVYKAZY
         /// <param name="callaza_a_sMessage">Message</param>
         private void CALLAZA_m_ProgressMessage(string callaza_a_sMessage)
         {
-            callaza_DBGENER_sboEPS.String = callaza_a_sMessage;
+            callaza_i_sboEPS.String = callaza_a_sMessage;
         }
 
         /// <summary>
