@@ -6,12 +6,7 @@ using Npgsql;
 
 namespace SAPbobsCOM
 {
-    public interface ICompany
-    {
-        string CompanyDB { get; set; }
-    }
-
-    public class Company : ICompany
+    public class Company
     {
         public string Server { get; set; } = "";
         public string CompanyDB { get; set; } = "";

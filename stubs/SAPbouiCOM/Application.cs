@@ -6,18 +6,7 @@ using System.IO;
 
 namespace SAPbouiCOM
 {
-    public interface IApplication
-    {
-        StatusBar StatusBar { get; }
-        int MessageBox(string Text, int DefaultBtn = 1, string Btn1Caption = "Ok", string Btn2Caption = "", string Btn3Caption = "");
-    }
-
-    public interface IStatusBar
-    {
-        void SetText(string Text, BoMessageTime Seconds = BoMessageTime.bmt_Medium, BoStatusBarMessageType Type = BoStatusBarMessageType.smt_Error);
-    }
-
-    public class Application : IApplication
+    public class Application
     {
         public event _IApplicationEvents_ItemEventEventHandler ItemEvent;
         public event _IApplicationEvents_MenuEventEventHandler MenuEvent;
@@ -235,7 +224,7 @@ namespace SAPbouiCOM
         }
     }
 
-    public class StatusBar : IStatusBar
+    public class StatusBar
     {
         private readonly Application callaza_i_app;
 

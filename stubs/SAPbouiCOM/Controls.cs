@@ -6,16 +6,11 @@ using System.Globalization;
 
 namespace SAPbouiCOM
 {
-    public interface IDataBind
-    {
-        void SetBound(bool Bound, string TableName = "", string Alias = "");
-    }
-
     /// <summary>
     /// The binding of an item or a column: a user data source (no table, Alias = its UID), a DB data
     /// source (TableName, Alias = the field) or, for columns and grids, a data table (Bind).
     /// </summary>
-    public class DataBind : IDataBind
+    public class DataBind
     {
         public bool DataBound { get; private set; }
         public string TableName { get; private set; } = "";

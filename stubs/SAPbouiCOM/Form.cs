@@ -5,14 +5,7 @@ using System.Collections.Generic;
 
 namespace SAPbouiCOM
 {
-    public interface IForm
-    {
-        Items Items { get; }
-        int ClientWidth { get; set; }
-        int ClientHeight { get; set; }
-    }
-
-    public class Form : IForm
+    public class Form
     {
         internal readonly Application App;
         private BoFormMode callaza_i_mode = BoFormMode.fm_OK_MODE;
@@ -296,15 +289,8 @@ namespace SAPbouiCOM
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
-    public interface IItem
-    {
-        bool Visible { get; set; }
-        bool Enabled { get; set; }
-        int Left { get; set; }
-    }
-
     /// <summary>An item of a form; Specific is the object of its type (EditText, ComboBox, Matrix ...), late-bound as the client's is.</summary>
-    public class Item : IItem
+    public class Item
     {
         internal readonly Form Form;
 
