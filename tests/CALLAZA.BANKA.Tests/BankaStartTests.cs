@@ -212,7 +212,7 @@ namespace CALLAZA.BANKA.Tests
         private static List<Regex> AddOnTexts()
         {
             List<Regex> texts = new List<Regex>();
-            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "001_CALLAZABANKA", "Messages"), "*.xml"))
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CALLAZA.BANKA", "Messages"), "*.xml"))
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(file);

@@ -321,7 +321,7 @@ namespace CALLAZA.LEGVYKAZY.Tests
         private static List<Regex> AddOnTexts()
         {
             List<Regex> texts = new List<Regex>();
-            foreach (string part in new[] { "002_CALLAZAQUAMEZO", "003_CALLAZALEGVYKAZY" })
+            foreach (string part in new[] { "CALLAZA.QUAMEZO", "CALLAZA.LEGVYKAZY" })
             {
                 foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, part, "Messages"), "*.xml"))
                 {

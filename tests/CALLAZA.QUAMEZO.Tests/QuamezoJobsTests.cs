@@ -83,7 +83,7 @@ namespace CALLAZA.QUAMEZO.Tests
             Assert.Equal("1.0.0/1.0.0/SK/H", F.Scalar("SELECT \"U_CALLAZA_VAD\" || '/' || \"U_CALLAZA_VDB\" || '/' || \"U_CALLAZA_CLC\" || '/' || \"U_CALLAZA_TDB\" FROM \"@CALLAZA_VERXX\" WHERE \"U_CALLAZA_ACODE\" = 'AB'"));
             Assert.Equal("1.0.0/N/AB", F.Scalar("SELECT \"U_CALLAZA_VSG\" || '/' || \"U_CALLAZA_SGACT\" || '/' || \"U_CALLAZA_ACODE\" FROM \"@CALLAZA_SEGMXX\" WHERE \"U_CALLAZA_SGCODE\" = 'TS'"));
             Assert.Equal("NY", F.Scalar("SELECT \"U_CALLAZA_REG\" || \"U_CALLAZA_ENBL\" FROM \"@CALLAZA_TMODUL\" WHERE \"U_CALLAZA_CODE\" = 'TMOD'"));
-            string log = Directory.GetFiles(Path.Combine(F.StartUp, "002_CALLAZAQUAMEZO", "Reports"), "DBGENERX_*.log").OrderBy(File.GetLastWriteTime).Last();
+            string log = Directory.GetFiles(Path.Combine(F.StartUp, "CALLAZA.QUAMEZO", "Reports"), "DBGENERX_*.log").OrderBy(File.GetLastWriteTime).Last();
             Assert.Contains("@CALLAZA_ABNAS.U_CALLAZA_SUPE", File.ReadAllText(log));
             Assert.Contains("@CALLAZA_TMODUL", File.ReadAllText(log));
 
@@ -228,7 +228,7 @@ namespace CALLAZA.QUAMEZO.Tests
         public void B5_OrderTextThatCanNotBeDecryptedStopsTheRequest()
         {
             // an order template (read encrypted, and there is no key) put where the add-on looks for it
-            string template = Path.Combine(F.StartUp, "002_CALLAZAQUAMEZO", "Templates", "ObjednavkaSK.txt");
+            string template = Path.Combine(F.StartUp, "CALLAZA.QUAMEZO", "Templates", "ObjednavkaSK.txt");
             File.WriteAllBytes(template, new byte[] { 0x8A, 0x11, 0xC3, 0x5E });
             try
             {

@@ -17,8 +17,8 @@ namespace CALLAZA.Start
     public static class Program
     {
         // code;name;namespace;folder;prefix[;prefix of its own tables] of the main add-on and, in CALLAZA_p_SegmentsInfo, of the segments
-        private const string callaza_c_sMain = "AB;QUAMEZO;CALLAZA.QUAMEZO;002_CALLAZAQUAMEZO;AB";
-        private static readonly string[] callaza_s_asSegments = { "KB;BANKA;CALLAZA.BANKA;001_CALLAZABANKA;B;WELRILIO_", "LV;LEGVYKAZY;CALLAZA.LEGVYKAZY;003_CALLAZALEGVYKAZY;V" };
+        private const string callaza_c_sMain = "AB;QUAMEZO;CALLAZA.QUAMEZO;CALLAZA.QUAMEZO;AB";
+        private static readonly string[] callaza_s_asSegments = { "KB;BANKA;CALLAZA.BANKA;CALLAZA.BANKA;B;WELRILIO_", "LV;LEGVYKAZY;CALLAZA.LEGVYKAZY;CALLAZA.LEGVYKAZY;V" };
 
         [STAThread]
         public static int Main(string[] args)
