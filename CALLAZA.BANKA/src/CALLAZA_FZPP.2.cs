@@ -70,11 +70,11 @@ namespace CALLAZA.BANKA
                     }
                 }
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
                 // Errors while opening the detail are swallowed so the base double-click handler
                 // still runs and sets BubbleEvent.
-                exception1.Message.ToString();
+                ex.Message.ToString();
             }
             base.CALLAZA_m_DOUBLE_CLICK_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }
@@ -180,11 +180,11 @@ namespace CALLAZA.BANKA
                         break;
                 }
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
                 // Errors are swallowed; BubbleEvent keeps its last value and decides whether the
                 // base handler runs.
-                exception1.Message.ToString();
+                ex.Message.ToString();
             }
             if (BubbleEvent)
             {
@@ -201,9 +201,9 @@ namespace CALLAZA.BANKA
                 this._sSeries = base.CALLAZA_p_Matrixes["CALLAZA_MPP"].CALLAZA_m_GetCellValue("Col1", pVal.Row);
                 this.CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDPPLN", this);
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
-                throw exception1;
+                throw ex;
             }
         }
 
@@ -224,9 +224,9 @@ namespace CALLAZA.BANKA
                 // Tells the parent form that this selection form is active.
                 this._clsFVPLN.CALLAZA_p_ActiveFZPP = true;
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
-                throw exception1;
+                throw ex;
             }
         }
     }

@@ -1319,7 +1319,7 @@ namespace CALLAZA.LEGVYKAZY
         private void CALLAZA_m_PrepocetHodnot(String callaza_a_sItemUID)
         {
             ArrayList arrayList = new ArrayList();
-            ArrayList arrayList2 = new ArrayList();
+            ArrayList alItemUIDUpdateNew = new ArrayList();
             String sItemRelation = "";
             String sVzorec = string.Empty;
             String sValueItemOldIN = string.Empty;
@@ -1350,7 +1350,7 @@ namespace CALLAZA.LEGVYKAZY
                         // cycle in Ptab whose values keep changing would never settle.
                         while (arrayList.Count > 0 && !bEnd)
                         {
-                            arrayList2.Clear();
+                            alItemUIDUpdateNew.Clear();
                             foreach (Object objItemRelation in arrayList)
                             {
                                 if (objItemRelation.ToString().Equals(String.Empty)) bEnd = true;
@@ -1464,13 +1464,13 @@ namespace CALLAZA.LEGVYKAZY
                                             // item still run.
                                             if (dValueValueOldOUT != dValueValueNewOUT)
                                             {
-                                                arrayList2.Add(sItemRelation);
+                                                alItemUIDUpdateNew.Add(sItemRelation);
                                             }
                                             else if (!(dtValue.Rows[0]["Znamienko"].ToString().Equals(String.Empty)))
                                             {
                                                 if (sValueItemZoldOut != CALLAZA_p_Items[sItemRelation + "Z"].CALLAZA_p_ValueConverted)
                                                 {
-                                                    arrayList2.Add(sItemRelation + "Z");
+                                                    alItemUIDUpdateNew.Add(sItemRelation + "Z");
                                                 }
                                             }
 
@@ -1480,7 +1480,7 @@ namespace CALLAZA.LEGVYKAZY
 
                             }
                             arrayList.Clear();
-                            arrayList = (ArrayList)arrayList2.Clone();
+                            arrayList = (ArrayList)alItemUIDUpdateNew.Clone();
                             // When nothing changed in a pass and Ptab has rows with an empty
                             // ItemIN, one last pass runs with an empty entry. That evaluates the
                             // formulas that depend on no input item, and bEnd then ends the loop.
