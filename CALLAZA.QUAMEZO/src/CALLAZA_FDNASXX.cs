@@ -868,8 +868,8 @@ namespace CALLAZA.QUAMEZO
                     else
                     {
                         //bad...
-                        string callaza_l_sSql = callaza_i_sSelectAlterPassword.Replace("callaza_parameter1", callaza_l_sUser);
-                        callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter2", callaza_l_sPass);
+                        string callaza_l_sSql = callaza_i_sSelectAlterPassword.Replace("callaza_parameter1", callaza_l_sUser.Replace("\"", "\"\""));
+                        callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter2", callaza_l_sPass.Replace("'", "''"));
 
                         if (CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSql, ref callaza_i_sErrMsg))
                         {
