@@ -431,7 +431,10 @@ namespace CALLAZA.QUAMEZO
             }
             catch
             { }
-            base.CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, out BubbleEvent);
+            if (BubbleEvent)
+            {
+                base.CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, out BubbleEvent);
+            }
         }
         //********************************************************************
         private void CALLAZA_m_LoadForm()
@@ -759,7 +762,9 @@ namespace CALLAZA.QUAMEZO
                                         CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg + "\r\n" + CALLAZA_p_Items["CALLAZA_EEMP"].CALLAZA_p_ValueConverted, 1);
                                     }
                                     // The form closes only after the file is written. If writing
-                                    // fails, the form stays open so the user can retry.
+                                    // fails, the form stays open so the user can retry. The thread's
+                                    // work is done here, so its flag no longer refuses this close.
+                                    callaza_i_bThread = false;
                                     CALLAZA_p_SboForm.Close();
                                 }
                             }
@@ -1151,8 +1156,8 @@ namespace CALLAZA.QUAMEZO
         {
             try
             {
-                // The flag keeps the form from closing until the thread finishes. The finally
-                // block always clears it.
+                // The flag keeps the form from closing until the thread finishes or closes the
+                // form itself. The finally block always clears it.
                 callaza_i_bThread = true;
                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ThreadSetFolder_01");
                 string sTemp = CALLAZA_p_Items["CALLAZA_EOD"].CALLAZA_p_ValueConverted;

@@ -249,6 +249,26 @@ namespace CALLAZA.QUAMEZO.Tests
         }
 
         [Fact]
+        public void B6_RequestFormIsNotClosedWhileItsFolderThreadRuns()
+        {
+            S.Do("menu CALLAZA_AB_Licencia", "set active CALLAZA_OS1R Y", "set active CALLAZA_ES1L21 01.01.2098", "set active CALLAZA_ES1L22 31.12.2098", "click active CALLAZA_BLR");
+            CALLAZA_FDLICRX form = (CALLAZA_FDLICRX)S.AddOn.CALLAZA_p_CurrentForm;
+            // the flag that the folder thread of CALLAZA_BDFLR holds while it runs
+            FieldInfo thread = typeof(CALLAZA.Base.Form.CALLAZA_Form).GetField("callaza_i_bThread", BindingFlags.Instance | BindingFlags.NonPublic);
+            thread.SetValue(form, true);
+            try
+            {
+                S.Do("close active");
+                Assert.Equal("CALLAZA_FDLICRX", S.Form.TypeEx);
+            }
+            finally
+            {
+                thread.SetValue(form, false);
+            }
+            S.CloseForms();
+        }
+
+        [Fact]
         public void C1_SettingsOpenedAndClosedLeaveNoRow()
         {
             S.Do("menu CALLAZA_AB_NastaveniaS");
