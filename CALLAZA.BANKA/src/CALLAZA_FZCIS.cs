@@ -174,10 +174,10 @@ namespace CALLAZA.BANKA
                         // The fourth code is always empty, so placeholder 4 is always replaced by
                         // an empty string.
                         callaza_i_sKODCiselnik4 = "";
+                        // The flag is read with the ID and the codes, so all of them come from
+                        // the same row.
+                        callaza_i_sPriznakCALLAZA = CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col8", pVal.Row);
                     }
-                    // The flag is read for a click on any column. The codes above are read only
-                    // for clicks on Col0.
-                    callaza_i_sPriznakCALLAZA = CALLAZA_p_Matrixes.Item(pVal.ItemUID).CALLAZA_m_GetCellValue("Col8", pVal.Row);
                 }
             }
             catch
@@ -331,8 +331,8 @@ namespace CALLAZA.BANKA
         {
             CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = "";
             // All three must come from a click on a Col0 cell of the matrix. The flag is null
-            // until a row has been clicked, because it is set for any column but cleared after
-            // each delete attempt.
+            // until such a click, because it is set with the ID and cleared after each delete
+            // attempt.
             if ((callaza_i_sIDCiselnik != "") && (callaza_i_sKODCiselnik != "") && (callaza_i_sPriznakCALLAZA != null))
             {
                 try

@@ -518,6 +518,43 @@ namespace CALLAZA.BANKA.Tests
 
         #endregion
 
+        #region Output formats code list (CALLAZA_KB_DefABO: FZCIS)
+
+        // The row chosen by its first column is deleted as its own kind of row, though another
+        // row's cell was clicked after it: a row of the user is removed, the add-on's row stays.
+        [Fact]
+        public void DeletedOutputFormatIsTheRowChosenByItsFirstColumnWithItsOwnMarker()
+        {
+            string own = "TZ" + callaza_s_sRun, delivered = "TY" + callaza_s_sRun;
+            callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BPYM\" WHERE \"Code\" LIKE 'TZ%' OR \"Code\" LIKE 'TY%'");
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BPYM\" (\"Code\", \"Name\", \"U_WELRILIO_DIR\", \"U_WELRILIO_FC\", \"U_WELRILIO_FD\", \"U_WELRILIO_CT\", \"U_WELRILIO_BC\", \"U_WELRILIO_BN\", \"U_WELRILIO_CALLAZA\") "
+                + "VALUES (@p0, @p0, 'O', 'G01', 'Gemini', 'T', '1100', 'Test bank', NULL), (@p1, @p1, 'O', 'G02', 'Gemini', 'T', '1100', 'Test bank', 'CALLAZA')", own, delivered);
+            try
+            {
+                callaza_i_fixture.Drive("menu CALLAZA_KB_DefABO");
+                Assert.Equal("CALLAZA_FZCIS", App.Forms.ActiveForm.TypeEx);
+                SAPbouiCOM.Matrix rows = (SAPbouiCOM.Matrix)App.Forms.ActiveForm.Items.Item("CALLAZA_MPYM").Specific;
+                int ownRow = 0, deliveredRow = 0;
+                for (int row = 1; row <= rows.RowCount; row++)
+                {
+                    string code = Cell(rows, "Col1", row);
+                    ownRow = code == own ? row : ownRow;
+                    deliveredRow = code == delivered ? row : deliveredRow;
+                }
+                Assert.True(ownRow > 0 && deliveredRow > 0, callaza_i_fixture.Drive("print active"));
+
+                callaza_i_fixture.Drive("select active CALLAZA_MPYM " + ownRow + " Col0", "select active CALLAZA_MPYM " + deliveredRow + " Col3", "answer 1", "click active 5");
+                Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", own));
+                Assert.Equal("CALLAZA", callaza_i_fixture.Value("SELECT \"U_WELRILIO_CALLAZA\" FROM \"@WELRILIO_BPYM\" WHERE \"Code\" = @p0", delivered));
+            }
+            finally
+            {
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BPYM\" WHERE \"Code\" IN (@p0, @p1)", own, delivered);
+            }
+        }
+
+        #endregion
+
         #region Settings (CALLAZA_KB_NastaveniaS: FDNAS)
 
         [Fact]
