@@ -2123,12 +2123,13 @@ namespace CALLAZA.BANKA
                         callaza_a_htMenu1.Add(callaza_l_sIndex, callaza_l_iPoc);
                         break;
                     case "2": //výpočet indexu pre level2
-                        // When stepping down from level 1 or 2, or staying at level 2, the parent
-                        // counter is copied from the level above. When coming back up from a
-                        // deeper level, it is incremented instead.
+                        // When stepping down from level 1 or 2, or staying at level 2, the counter
+                        // stamped into the level 3 keys is set to the number this entry gets below,
+                        // so they refer to it and not to an earlier level 2 entry. When coming back
+                        // up from a deeper level, it is incremented instead.
                         if (callaza_l_iLevel <= 2)
                         {
-                            callaza_l_iL2K = callaza_l_iL1K;
+                            callaza_l_iL2K = callaza_l_iL2 + 1;
                         }
                         else
                         {

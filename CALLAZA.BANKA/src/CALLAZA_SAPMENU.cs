@@ -2221,15 +2221,16 @@ namespace CALLAZA.BANKA
 
                     case "2":
                         // When this entry comes after a deeper level, the level 2 reference is
-                        // incremented. Otherwise it is reset to l_i_Order, which is never changed
-                        // and stays 1.
+                        // incremented. Otherwise it is set to the number this entry gets below,
+                        // so the level 3 entries after it refer to it and not to an earlier
+                        // level 2 entry.
                         if (l_i_Level > 2)
                         {
                             l_i_Level2Reference++;
                         }
                         else
                         {
-                            l_i_Level2Reference = l_i_Order;
+                            l_i_Level2Reference = l_i_Level2 + 1;
                         }
                         l_i_Level = 2;
                         l_i_Level2++;
