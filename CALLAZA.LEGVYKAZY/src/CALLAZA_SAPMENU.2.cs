@@ -2094,12 +2094,12 @@ namespace CALLAZA.LEGVYKAZY
                         break;
                     case "2":
                         // If the previous row was deeper, this row is a later sibling, so the
-                        // sibling position is incremented. Otherwise it is the first child under a
-                        // new parent and resets to 1.
+                        // sibling position is incremented. Otherwise it is set to the number this
+                        // row gets below, so the level 3 rows after it refer to it.
                         if (iLevel51 > 2)
                         { iLevel21++; }
                         else
-                        { iLevel21 = iDefaultPos; }
+                        { iLevel21 = iLevel2 + 1; }
 
                         iLevel51 = 2;
                         iLevel2++;

@@ -2105,7 +2105,7 @@ namespace CALLAZA.LEGVYKAZY
                         }
                         else
                         {
-                            callaza_l_iMenu1Holder = callaza_l_iMenu6;
+                            callaza_l_iMenu1Holder = callaza_l_iMenu1 + 1;
                         }
                         callaza_l_iLevel = 2;
                         callaza_l_iMenu1 += 1;
