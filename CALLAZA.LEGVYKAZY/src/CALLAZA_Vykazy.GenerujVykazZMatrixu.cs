@@ -380,8 +380,9 @@ namespace CALLAZA.LEGVYKAZY
 
                                         // When the row number reaches the rows-per-page value, the
                                         // finished page is stored and work moves on to the next
-                                        // copy, if there is one left.
-                                        if (callaza_lcl_sSboColumnRowVal == callaza_a_iCountRowsOnPage.ToString())
+                                        // copy, if there is one left. Rows past the last copy are
+                                        // left out.
+                                        if (callaza_lcl_sSboColumnRowVal == callaza_a_iCountRowsOnPage.ToString() && callaza_lcl_ArAktual < callaza_lcl_oArrayList.Count)
                                         {
                                             callaza_lcl_oArrayList[callaza_lcl_ArAktual]                = callaza_lcl_sTemplateString02      ;
                                             callaza_lcl_ArAktual++;
@@ -394,7 +395,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // unused rows after the last row number are blanked. Then the
                                     // page is stored. This step reads the row number of the last
                                     // data row, so that value has to be a whole number.
-                                    if(callaza_lcl_sSboColumnRowVal != callaza_a_iCountRowsOnPage.ToString())
+                                    if(callaza_lcl_sSboColumnRowVal != callaza_a_iCountRowsOnPage.ToString() && callaza_lcl_ArAktual < callaza_lcl_oArrayList.Count)
                                     {
                                         for (int i = (int.Parse(callaza_lcl_sSboColumnRowVal) + 1); i <= callaza_a_iCountRowsOnPage; i++) {
                                             callaza_lcl_sTemplateString02                           = callaza_lcl_sTemplateString02.Replace(callaza_lcl_sTemplateValue.Replace("*", i.ToString().PadLeft(callaza_a_iCountRowsOnPage.ToString().Length, '0')), "");

@@ -406,11 +406,11 @@ namespace CALLAZA.LEGVYKAZY
                                         // and restart on each page. It must match the page size's
                                         // text exactly, with no leading zeros, for the page to
                                         // switch here.
-                                        if (callaza_l_sSboColumnRowNumber == callaza_a_iCountRowsOnPage.ToString())
+                                        if (callaza_l_sSboColumnRowNumber == callaza_a_iCountRowsOnPage.ToString() && callaza_l_iActTemplateStringPageMatrix < callaza_l_aTemplateStringPageMatrix.Count)
                                         {
                                             // The filled copy is stored back before the next copy
                                             // is loaded, because strings are replaced, not changed
-                                            // in place.
+                                            // in place. Rows past the last copy are left out.
                                             callaza_l_aTemplateStringPageMatrix[callaza_l_iActTemplateStringPageMatrix] = callaza_l_sTemplateStringPage2;
 
                                             callaza_l_iActTemplateStringPageMatrix++;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using Xunit;
@@ -88,6 +89,25 @@ namespace CALLAZA.LEGVYKAZY.Tests
             {
                 callaza_i_fixture.Exec("DELETE FROM \"@CALLAZA_VTXT\" WHERE \"Code\" IN ('KV21A1', 'KV23B3')");
             }
+        }
+
+        // EU summary statement (CZ, 2025) through the report generator of lists, 45 rows a page:
+        // a list after the first that runs onto more pages than the first list has (46 or 91
+        // goods moved to a call-off stock, one supply) still gives the print, its first page filled.
+        [Theory]
+        [InlineData(46)]
+        [InlineData(91)]
+        public void ListReportPrintsALaterListLongerThanTheFirst(int rows)
+        {
+            string[][] callOffStock = Enumerable.Range(1, rows).Select(i => new[] { "AT", "U" + (10000000 + i), "1", "", ((i - 1) % 45 + 1).ToString() }).ToArray();
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 form = StatementsOpenCz25(new[] { new[] { "SK", "2020123456", "15000.60", "0", "3", "1" } }, callOffStock);
+            string outputDir = OutputDir("svdph2025cz_1");
+            new CALLAZA.LEGVYKAZY.CALLAZA_Vykazy(Legv.CALLAZA_p_Bussiness).CALLAZA_m_GenerujVykazZMatrixu(CALLAZA.LEGVYKAZY.CALLAZA_Vykazy.callaza_TypVykazu.fdf, form, "svdph2025cz_1",
+                Legv.CALLAZA_p_TemplatesDirectoryPath, Legv.CALLAZA_p_ReportsDirectoryPath, 45, "", false);
+            string fdf = File.ReadAllText(Directory.GetFiles(outputDir, "svdph2025cz_1_*.fdf").Single());
+            Assert.Contains("<< /T (A01I) /V (2020123456) >>", fdf);
+            Assert.Contains("<< /T (B01I) /V (U10000001) >>", fdf);
+            Assert.Contains("<< /T (B45I) /V (U10000045) >>", fdf);
         }
 
         // Summary statement's parameter form: a mandatory item left empty is named by its label.
