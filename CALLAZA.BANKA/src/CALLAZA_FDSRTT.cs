@@ -192,11 +192,11 @@ namespace CALLAZA.BANKA
                     }
 
                     //.................
-                    _sCodeOld     = "";
-                    _sNameOld     = "";
-
                     if (isNeg)
                     {
+                        _sCodeOld     = "";
+                        _sNameOld     = "";
+
                         _iOper++;
                         this.m_RefreshMatrix(true);
                     }

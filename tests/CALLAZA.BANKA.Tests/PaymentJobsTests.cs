@@ -177,6 +177,36 @@ namespace CALLAZA.BANKA.Tests
             Assert.Contains("_AllocateBABO1", output);
         }
 
+        // A saved sorting renamed in FDSRTT: a name another sorting has is refused, and the next
+        // name the user types renames that same sorting (its code) rather than saving another one.
+        [Fact]
+        public void SortingRenamedAfterARefusedNameKeepsItsCode()
+        {
+            Data data = PaymentData("R");
+            string code = "R" + callaza_s_sRun, first = "Prvé " + callaza_s_sRun, second = "Druhé " + callaza_s_sRun, third = "Tretie " + callaza_s_sRun;
+            callaza_i_fixture.Exec("INSERT INTO \"@WELRILIO_BSRT\" (\"Code\", \"Name\", \"U_CALLAZA_FORM\", \"U_CALLAZA_SORT\", \"U_CALLAZA_SORTS\", \"U_CALLAZA_DFLT\") VALUES (@p0, @p1, 'CALLAZA_FDPLN', '\"S_Col3\" ASC', 'Názov ASC', 'N'), (@p2, @p3, 'CALLAZA_FDPLN', '\"S_Col3\" DESC', 'Názov DESC', 'N')",
+                code + "A", first, code + "B", second);
+            try
+            {
+                string output;
+                CALLAZA_Form fvpln = OpenFilter("CALLAZA_KB_PlatNavrh", "CALLAZA_CMet", "CALLAZA_CMen", data.Method, out output);
+                callaza_i_fixture.Drive("set active CALLAZA_EDSpl " + Date(1));
+                Continue(fvpln);
+                callaza_i_fixture.Drive("click active CALLAZA_BSrt");
+                Assert.Equal("CALLAZA_FDSRTT", App.Forms.ActiveForm.TypeEx);
+                int row = Row("CALLAZA_MSort", "Col2", first);
+                callaza_i_fixture.Drive("select active CALLAZA_MSort " + row, "click active CALLAZA_BRen", "cell active CALLAZA_MSort Col2 " + row + " " + second);
+                Assert.Equal(first, Cell("CALLAZA_MSort", "Col2", row));
+                callaza_i_fixture.Drive("cell active CALLAZA_MSort Col2 " + row + " " + third);
+                Assert.Equal(code + "A " + third + "|" + code + "B " + second, callaza_i_fixture.Value("SELECT STRING_AGG(\"Code\" || ' ' || \"Name\", '|' ORDER BY \"Code\") FROM \"@WELRILIO_BSRT\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN' AND \"Name\" IN (@p0, @p1, @p2)", first, second, third));
+            }
+            finally
+            {
+                callaza_i_fixture.CloseForms();
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BSRT\" WHERE \"U_CALLAZA_FORM\" = 'CALLAZA_FDPLN' AND \"Name\" IN (@p0, @p1, @p2)", first, second, third);
+            }
+        }
+
         #endregion
 
         #region Payment preparation (CALLAZA_KB_PriprPlatby: FVPPL, FDPPL)
