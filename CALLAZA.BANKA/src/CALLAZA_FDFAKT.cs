@@ -2684,6 +2684,7 @@ namespace CALLAZA.BANKA
 						sSelect = sSelect.Replace("callaza_parameter2",sBaseEntr);
 						dtJournal = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSelect);
 
+						sOPAcctCode = "";
 						if (dtJournal.Rows.Count > 0)
 						{
 							sOPAcctCode = dtJournal.Rows[0]["CtlAccount"].ToString();

@@ -158,6 +158,56 @@ namespace CALLAZA.BANKA.Tests
             }
         }
 
+        // A transfer of two customers' invoices where the second one's customer is gone by the time
+        // it is added, so its receivable account is not found: the add is refused with that reason,
+        // and the second invoice is not posted to the first customer's receivable account.
+        [Fact]
+        public void TransferWhoseLaterInvoiceFindsNoReceivableAccountIsRefused()
+        {
+            string factor = "FN" + callaza_s_sRun, first = "CN" + callaza_s_sRun + "A", second = "CN" + callaza_s_sRun + "B";
+            string fppac = callaza_i_fixture.Value("SELECT COALESCE(MAX(\"U_WELRILIO_FPPAC\"), '') FROM \"@WELRILIO_BNAS\"");
+            string fopac = callaza_i_fixture.Value("SELECT COALESCE(MAX(\"U_WELRILIO_FOPAC\"), '') FROM \"@WELRILIO_BNAS\"");
+            foreach (string account in new[] { "379100", "311000", "311100", "378100", "379200" })
+            {
+                callaza_i_fixture.Exec("INSERT INTO \"OACT\" (\"AcctCode\", \"AcctName\", \"FormatCode\", \"Postable\", \"ActCurr\") VALUES (@p0, @p0, @p0, 'Y', '##') ON CONFLICT DO NOTHING", account);
+            }
+            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"DebPayAcct\") VALUES (@p0, 'Faktor a.s.', 'C', '379100'), (@p1, 'Prvý odberateľ', 'C', '311000'), (@p2, 'Druhý odberateľ', 'C', '311100')", factor, first, second);
+            int invoice = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"OINV\""), CultureInfo.InvariantCulture);
+            callaza_i_fixture.Exec("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\", \"DocDueDate\", \"DocCur\", \"DocTotal\", \"PaidToDate\", \"DocStatus\")"
+                + " VALUES (@p0, @p0, '13', @p1, 'Prvý odberateľ', @p3, @p3, 'EUR', 500, 0, 'O'), (@p0 + 1, @p0 + 1, '13', @p2, 'Druhý odberateľ', @p3, @p3, 'EUR', 300, 0, 'O')", invoice, first, second, DateTime.Today);
+            if (callaza_i_fixture.Value("SELECT COUNT(*) FROM \"NNM1\" WHERE \"ObjectCode\" = 'WELRILIO_BFAKT'") == "0")
+            {
+                int series = int.Parse(callaza_i_fixture.Value("SELECT COALESCE(MAX(\"Series\"), 0) + 1 FROM \"NNM1\""), CultureInfo.InvariantCulture);
+                callaza_i_fixture.Exec("INSERT INTO \"NNM1\" (\"Series\", \"ObjectCode\", \"SeriesName\", \"NextNumber\", \"Indicator\") VALUES (@p0, 'WELRILIO_BFAKT', 'FAKT', @p1, '')", series, series * 1000 + 1);
+            }
+            try
+            {
+                callaza_i_fixture.Exec("UPDATE \"@WELRILIO_BNAS\" SET \"U_WELRILIO_FPPAC\" = '378100', \"U_WELRILIO_FOPAC\" = '379200'");
+                Banka.CALLAZA_p_Bussiness.m_GetAddOnSettings();
+                callaza_i_fixture.Drive("menu CALLAZA_KB_Faktor", "set active CALLAZA_ECC " + factor, "set active CALLAZA_ECN Faktor a.s.", "click active CALLAZA_BADD",
+                    "set active CALLAZA_EODB1 " + first, "set active CALLAZA_EODB2 " + second, "click active CALLAZA_BFIL");
+                Assert.Equal("CALLAZA_FVFAKT", App.Forms.ActiveForm.TypeEx);
+                callaza_i_fixture.Drive("cell active CALLAZA_MDOC Col2 1 Y", "cell active CALLAZA_MDOC Col2 2 Y", "click active CALLAZA_BNEXT");
+                Assert.Equal("CALLAZA_FDFAKT", App.Forms.ActiveForm.TypeEx);
+
+                callaza_i_fixture.Exec("DELETE FROM \"OCRD\" WHERE \"CardCode\" = @p0", second);
+                string output = callaza_i_fixture.Drive("click active 1");
+                Assert.Contains(callaza_i_fixture.Text("CALLAZA_FDFAKT", "CALLAZA_m_ProcessJournalEntry_02"), output);
+                Assert.Equal("0", callaza_i_fixture.Value("SELECT COUNT(*) FROM \"@WELRILIO_BFAKT\" WHERE \"U_CardCode\" = @p0", factor));
+            }
+            finally
+            {
+                callaza_i_fixture.CloseForms();
+                callaza_i_fixture.Exec("UPDATE \"@WELRILIO_BNAS\" SET \"U_WELRILIO_FPPAC\" = @p0, \"U_WELRILIO_FOPAC\" = @p1", fppac, fopac);
+                Banka.CALLAZA_p_Bussiness.m_GetAddOnSettings();
+                // the demo limit counts the factoring documents
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BFAKT1\" WHERE \"DocEntry\" IN (SELECT \"DocEntry\" FROM \"@WELRILIO_BFAKT\" WHERE \"U_CardCode\" = @p0)", factor);
+                callaza_i_fixture.Exec("DELETE FROM \"@WELRILIO_BFAKT\" WHERE \"U_CardCode\" = @p0", factor);
+                callaza_i_fixture.Exec("DELETE FROM \"OINV\" WHERE \"DocEntry\" IN (@p0, @p0 + 1)", invoice);
+                callaza_i_fixture.Exec("DELETE FROM \"OCRD\" WHERE \"CardCode\" IN (@p0, @p1, @p2)", factor, first, second);
+            }
+        }
+
         #endregion
 
         /// <summary>The bulk reconciliation of factoring (setting FHIV) on or off, read again by the add-on.</summary>
