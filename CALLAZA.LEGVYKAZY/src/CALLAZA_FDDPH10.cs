@@ -689,9 +689,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // with the current culture, which was set to US when the
                                     // snapshot was built.
                                     Double callaza_l_dActValue = Double.Parse(CALLAZA_p_Items[callaza_l_sItemOut].CALLAZA_p_ValueConverted);
-                                    // This reads Rows[0] before the Count check below, so an empty
-                                    // result throws here.
-                                    callaza_l_dOldVal = Double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString());
+                                    // A result without a row leaves the output as it is.
+                                    callaza_l_dOldVal = callaza_l_dtVzorec.Rows.Count > 0 ? Double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString()) : callaza_l_dActValue;
 
                                     string callaza_l_sOldZnum = string.Empty;
 
@@ -716,7 +715,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         callaza_l_arNewVal.Add(callaza_l_sItemOut);
                                     }
-                                    else if (!callaza_l_dtVzorec.Rows[0]["Znamienko"].ToString().Equals(string.Empty)
+                                    else if (callaza_l_dtVzorec.Rows.Count > 0 && !callaza_l_dtVzorec.Rows[0]["Znamienko"].ToString().Equals(string.Empty)
                                         && callaza_l_sOldZnum != CALLAZA_p_Items[callaza_l_sItemOut + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         callaza_l_arNewVal.Add(callaza_l_sItemOut + "Z");

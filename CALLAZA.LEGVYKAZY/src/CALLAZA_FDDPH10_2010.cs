@@ -696,7 +696,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // uloz si povodnu hodnotu
                                         double callaza_i_dValueINOLD = double.Parse(callaza_i_sValueOUT);
                                         // ziskanie vypocitanej hodnoty
-                                        callaza_i_dValueOUT = double.Parse(dtValues.Rows[0]["OutValue"].ToString());
+                                        callaza_i_dValueOUT = dtValues.Rows.Count > 0 ? double.Parse(dtValues.Rows[0]["OutValue"].ToString()) : callaza_i_dValueINOLD;
 
                                         string sValueOUTZOLD = string.Empty;
                                         if (dtValues.Rows.Count > 0)
@@ -720,7 +720,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // snapshot, or when its sign changed. A row that gives the
                                         // same result stops the chain at that item.
                                         if (callaza_i_dValueINOLD != callaza_i_dValueOUT) { alItemsByValues.Add(callaza_i_sItemOUT); }
-                                        else if (dtValues.Rows[0]["Znamienko"].ToString().Equals(string.Empty) == false && sValueOUTZOLD != CALLAZA_p_Items[callaza_i_sItemOUT + "Z"].CALLAZA_p_ValueConverted)
+                                        else if (dtValues.Rows.Count > 0 && dtValues.Rows[0]["Znamienko"].ToString().Equals(string.Empty) == false && sValueOUTZOLD != CALLAZA_p_Items[callaza_i_sItemOUT + "Z"].CALLAZA_p_ValueConverted)
                                         {
                                             alItemsByValues.Add(callaza_i_sItemOUT + "Z"); 
                                         }

@@ -704,7 +704,7 @@ namespace CALLAZA.LEGVYKAZY
 									// becomes the new sign of the output's "Z" item.
 									DataTable	callaza_l_dtVypocet	= CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorecOUTZ);
 									callaza_l_dbVzorecOUTold				= Double.Parse(callaza_l_sVzorecINOUTold);
-									double callaza_l_dbfx_l_dbVzorecOUT		= Double.Parse(callaza_l_dtVypocet.Rows[0]["OutValue"].ToString());
+									double callaza_l_dbfx_l_dbVzorecOUT		= callaza_l_dtVypocet.Rows.Count > 0 ? Double.Parse(callaza_l_dtVypocet.Rows[0]["OutValue"].ToString()) : callaza_l_dbVzorecOUTold;
 									string callaza_l_sItemOUTVznamenkoOld	= string.Empty;
 
 									if (callaza_l_dtVypocet.Rows.Count > 0)
@@ -727,7 +727,7 @@ namespace CALLAZA.LEGVYKAZY
 									{	callaza_l_arrItemsINChange2.Add(callaza_l_sItemOUting);	}
 									else
 									{
-										if ((!callaza_l_dtVypocet.Rows[0]["Znamienko"].ToString().Equals(string.Empty)) && (callaza_l_sItemOUTVznamenkoOld != CALLAZA_p_Items[callaza_l_sItemOUting + "Z"].CALLAZA_p_ValueConverted))
+										if (callaza_l_dtVypocet.Rows.Count > 0 && (!callaza_l_dtVypocet.Rows[0]["Znamienko"].ToString().Equals(string.Empty)) && (callaza_l_sItemOUTVznamenkoOld != CALLAZA_p_Items[callaza_l_sItemOUting + "Z"].CALLAZA_p_ValueConverted))
 										{	callaza_l_arrItemsINChange2.Add(callaza_l_sItemOUting + "Z");}
 									}
 								}

@@ -845,7 +845,7 @@ namespace CALLAZA.LEGVYKAZY
                                     DataTable dtValues = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
                                     
                                     double dValueOld = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted); 
-                                    dValueNew = double.Parse(dtValues.Rows[0]["OutValue"].ToString()); 
+                                    dValueNew = dtValues.Rows.Count > 0 ? double.Parse(dtValues.Rows[0]["OutValue"].ToString()) : dValueOld; 
 
                                     sValueNew = string.Empty;
                                     if (dtValues.Rows.Count > 0)
@@ -876,7 +876,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         alItemsOutChecked.Add(sItemOUT);
                                     }
-                                    else if (!dtValues.Rows[0]["Znamienko"].ToString().Equals(String.Empty) && sValueNew != this.CALLAZA_p_Items[sItemOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (dtValues.Rows.Count > 0 && !dtValues.Rows[0]["Znamienko"].ToString().Equals(String.Empty) && sValueNew != this.CALLAZA_p_Items[sItemOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         alItemsOutChecked.Add(sItemOUT + "Z");
                                     }

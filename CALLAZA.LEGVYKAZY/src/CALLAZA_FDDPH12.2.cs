@@ -1200,7 +1200,7 @@ namespace CALLAZA.LEGVYKAZY
                                     DataTable dtVystup = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
                                     dblValueOld = double.Parse(sValuesItemOUTOld);
 
-                                    dblValueNew = double.Parse(dtVystup.Rows[0]["OutValue"].ToString()); // ukladam hodnotu za desatinou
+                                    dblValueNew = dtVystup.Rows.Count > 0 ? double.Parse(dtVystup.Rows[0]["OutValue"].ToString()) : dblValueOld; // ukladam hodnotu za desatinou
                                     sValuesItemOUTZ = string.Empty;
                                     if (dtVystup.Rows.Count > 0)
                                     {
@@ -1225,7 +1225,7 @@ namespace CALLAZA.LEGVYKAZY
                                         alStoreDpsRow.Add(sItemOUT);
                                         // ak vyraz nevrati znamienko a znamienko na poli sa zmenilo tak opat zacyklime ten isty vyraz aby sme neovplyvnili dalsie vypocty
                                     }
-                                    else if (!(dtVystup.Rows[0]["Znamienko"].ToString().Equals(string.Empty)) && sValuesItemOUTZ != CALLAZA_p_Items.get_Item(sItemOUT + "Z").CALLAZA_p_ValueConverted)
+                                    else if (dtVystup.Rows.Count > 0 && !(dtVystup.Rows[0]["Znamienko"].ToString().Equals(string.Empty)) && sValuesItemOUTZ != CALLAZA_p_Items.get_Item(sItemOUT + "Z").CALLAZA_p_ValueConverted)
                                     {
                                         alStoreDpsRow.Add(sItemOUT + "Z");
                                     }

@@ -1076,7 +1076,7 @@ namespace CALLAZA.LEGVYKAZY
                                     }
                                     DataTable callaza_l_dtValue = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
                                     double callaza_l_sValueold = double.Parse(base.CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);
-                                    callaza_l_sValue = double.Parse(callaza_l_dtValue.Rows[0]["OutValue"].ToString());
+                                    callaza_l_sValue = callaza_l_dtValue.Rows.Count > 0 ? double.Parse(callaza_l_dtValue.Rows[0]["OutValue"].ToString()) : callaza_l_sValueold;
 
                                     //Dodanocne KV I.
                                     string sDoBunky783Znamienko = string.Empty; ;
@@ -1099,7 +1099,7 @@ namespace CALLAZA.LEGVYKAZY
                                     }
                                     //Dodatocne KV - zmena znamienka DOHODENE 1.4.2016
                                     //Ak doslo pri prepocte k zmene hodnooty 783_28
-                                    else if (!callaza_l_dtValue.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sDoBunky783Znamienko != base.CALLAZA_p_Items[callaza_l_sItemOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (callaza_l_dtValue.Rows.Count > 0 && !callaza_l_dtValue.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sDoBunky783Znamienko != base.CALLAZA_p_Items[callaza_l_sItemOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         callaza_l_alItemsOUT.Add(callaza_l_sItemOUT + "Z");
                                     }

@@ -1443,7 +1443,7 @@ namespace CALLAZA.LEGVYKAZY
                                             // before the snapshot is filled, so a dot decimal
                                             // separator is expected.
                                             Double dValueValueOldOUT = Double.Parse(sValueItemOldOUT);
-                                            dValueValueNewOUT = Double.Parse(dtValue.Rows[0]["OutValue"].ToString());
+                                            dValueValueNewOUT = dtValue.Rows.Count > 0 ? Double.Parse(dtValue.Rows[0]["OutValue"].ToString()) : dValueValueOldOUT;
                                             String sValueItemZoldOut = string.Empty;
                                             if (dtValue.Rows.Count > 0)
                                             {
@@ -1466,7 +1466,7 @@ namespace CALLAZA.LEGVYKAZY
                                             {
                                                 alItemUIDUpdateNew.Add(sItemRelation);
                                             }
-                                            else if (!(dtValue.Rows[0]["Znamienko"].ToString().Equals(String.Empty)))
+                                            else if (dtValue.Rows.Count > 0 && !(dtValue.Rows[0]["Znamienko"].ToString().Equals(String.Empty)))
                                             {
                                                 if (sValueItemZoldOut != CALLAZA_p_Items[sItemRelation + "Z"].CALLAZA_p_ValueConverted)
                                                 {

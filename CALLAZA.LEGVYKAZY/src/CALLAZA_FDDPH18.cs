@@ -1203,7 +1203,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                     double callaza_l_dValueOld = double.Parse(CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);
 
-                                    callaza_l_dValueNew = double.Parse(callaza_l_dtTmp.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dValueNew = callaza_l_dtTmp.Rows.Count > 0 ? double.Parse(callaza_l_dtTmp.Rows[0]["OutValue"].ToString()) : callaza_l_dValueOld;
                                     string callaza_l_sZnamienkoNew = string.Empty;
 
                                     if (callaza_l_dtTmp.Rows.Count > 0)
@@ -1227,7 +1227,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         alItemUIDUpdateNew.Add(callaza_l_sItemOUT);
                                     }
-                                    else if (!callaza_l_dtTmp.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sZnamienkoNew != CALLAZA_p_Items[callaza_l_sItemOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (callaza_l_dtTmp.Rows.Count > 0 && !callaza_l_dtTmp.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sZnamienkoNew != CALLAZA_p_Items[callaza_l_sItemOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         alItemUIDUpdateNew.Add(callaza_l_sItemOUT + "Z");
                                     }

@@ -1185,7 +1185,7 @@ namespace CALLAZA.LEGVYKAZY
 									// item.
 									DataTable callaza_l_dtFormula = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sFormula);
 									callaza_l_OldTargetR = Double.Parse(callaza_l_OUTold);
-									callaza_l_NewTargetR = Double.Parse(callaza_l_dtFormula.Rows[0]["OutValue"].ToString());
+									callaza_l_NewTargetR = callaza_l_dtFormula.Rows.Count > 0 ? Double.Parse(callaza_l_dtFormula.Rows[0]["OutValue"].ToString()) : callaza_l_OldTargetR;
 									if(callaza_l_dtFormula.Rows.Count > 0)
 									{
 										if(callaza_l_dtFormula.Rows[0]["Message"].ToString().Equals(String.Empty) == false)
@@ -1208,7 +1208,7 @@ namespace CALLAZA.LEGVYKAZY
 									{
 										callaza_l_alRecalcItem.Add(callaza_l_sTargetItem);
 									}
-									else if(callaza_l_dtFormula.Rows[0]["Znamienko"].ToString().Equals(String.Empty) == false)
+									else if(callaza_l_dtFormula.Rows.Count > 0 && callaza_l_dtFormula.Rows[0]["Znamienko"].ToString().Equals(String.Empty) == false)
 									{
 										if (callaza_l_sZnamienko != this.CALLAZA_p_Items[callaza_l_sTargetItem + "Z"].CALLAZA_p_ValueConverted)
 											callaza_l_alRecalcItem.Add(callaza_l_sTargetItem + "Z");

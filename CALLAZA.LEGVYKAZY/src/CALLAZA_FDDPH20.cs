@@ -961,7 +961,7 @@ namespace CALLAZA.LEGVYKAZY
                                     }
                                     DataTable dtOutValue = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
                                     dValueOLD = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
-                                    dValueNEW = double.Parse(dtOutValue.Rows[0]["OutValue"].ToString());
+                                    dValueNEW = dtOutValue.Rows.Count > 0 ? double.Parse(dtOutValue.Rows[0]["OutValue"].ToString()) : dValueOLD;
 
                                     sOutValue = String.Empty;
                                     if (dtOutValue.Rows.Count > 0)
@@ -983,7 +983,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         alItemsCalced.Add(sItemOUT);
                                     }
-                                    else if (!dtOutValue.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sOutValue != this.CALLAZA_p_Items[sItemOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (dtOutValue.Rows.Count > 0 && !dtOutValue.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sOutValue != this.CALLAZA_p_Items[sItemOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         alItemsCalced.Add(sItemOUT + "Z");
                                     }

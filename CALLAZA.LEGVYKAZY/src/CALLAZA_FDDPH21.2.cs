@@ -1290,11 +1290,10 @@ namespace CALLAZA.LEGVYKAZY
                                     DataTable dt = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSelectFinalProc);
 
                                     // The old output value is parsed with the current culture,
-                                    // which CALLAZA_m_NacitanieHodnot set to US. Rows[0] is read
-                                    // here before the row count is checked, so a formula must
-                                    // always return a row.
+                                    // which CALLAZA_m_NacitanieHodnot set to US. A formula without
+                                    // a row leaves the output as it is.
                                     dValOld = double.Parse(sValOld1);
-                                    dValNew = double.Parse(dt.Rows[0]["OutValue"].ToString());
+                                    dValNew = dt.Rows.Count > 0 ? double.Parse(dt.Rows[0]["OutValue"].ToString()) : dValOld;
 
                                     sZnamienko = string.Empty;
 
@@ -1326,7 +1325,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // If the value is unchanged but the sign flipped, the sign
                                         // item itself is queued, so formulas that depend on the
                                         // sign are recalculated.
-                                        if (!dt.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sZnamienko != CALLAZA_p_Items[sOut + "Z"].CALLAZA_p_ValueConverted)
+                                        if (dt.Rows.Count > 0 && !dt.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sZnamienko != CALLAZA_p_Items[sOut + "Z"].CALLAZA_p_ValueConverted)
                                         {
                                             alOutput.Add(sOut + "Z");
                                         }

@@ -954,7 +954,7 @@ namespace CALLAZA.LEGVYKAZY
                   }// for (I...)
                   DataTable dtUDaje    = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sItemOld);
                   double dblStaraHodnota = Double.Parse(CALLAZA_p_Items[sItemOut].CALLAZA_p_ValueConverted);
-                  dblVysledok    = Double.Parse(dtUDaje.Rows[0]["OutValue"].ToString());
+                  dblVysledok    = dtUDaje.Rows.Count > 0 ? Double.Parse(dtUDaje.Rows[0]["OutValue"].ToString()) : dblStaraHodnota;
                   string sZnamienko = String.Empty;
                   if (dtUDaje.Rows.Count > 0)
                   {
@@ -971,7 +971,7 @@ namespace CALLAZA.LEGVYKAZY
                   }// if (dtUDaje.Rows.Count > 0)
                   if (dblStaraHodnota != dblVysledok)
                     arlListVetvi.Add(sItemOut);
-                    else if (!dtUDaje.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sZnamienko != CALLAZA_p_Items[sItemOut+"Z"].CALLAZA_p_ValueConverted)
+                    else if (dtUDaje.Rows.Count > 0 && !dtUDaje.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sZnamienko != CALLAZA_p_Items[sItemOut+"Z"].CALLAZA_p_ValueConverted)
                     arlListVetvi.Add(sItemOut+"Z");
                 }// if (!dtrRow["Vzorec"].ToString().Equals(string.Empty))
               }// foreach (datarow    in dtvValues)

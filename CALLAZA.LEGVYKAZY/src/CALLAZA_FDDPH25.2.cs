@@ -1334,7 +1334,7 @@ namespace CALLAZA.LEGVYKAZY
 									DataTable callaza_dtPrepocet = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lsVzorec);
 
 									callaza_liOldValue = double.Parse(callaza_lsNewValue);
-									callaza_ldOutValue = double.Parse(callaza_dtPrepocet.Rows[0]["OutValue"].ToString());
+									callaza_ldOutValue = callaza_dtPrepocet.Rows.Count > 0 ? double.Parse(callaza_dtPrepocet.Rows[0]["OutValue"].ToString()) : callaza_liOldValue;
 									string callaza_OldValue = string.Empty;
 									if (callaza_dtPrepocet.Rows.Count > 0)
 									{
@@ -1362,7 +1362,7 @@ namespace CALLAZA.LEGVYKAZY
 										// differs from the previous sign item value, the sign item
 										// itself is queued. Rules keyed on the sign item then
 										// still fire.
-										if (!callaza_dtPrepocet.Rows[0]["Znamienko"].ToString().Equals(string.Empty)
+										if (callaza_dtPrepocet.Rows.Count > 0 && !callaza_dtPrepocet.Rows[0]["Znamienko"].ToString().Equals(string.Empty)
 											&& callaza_OldValue != CALLAZA_p_Items.Item(callaza_lsItemINOUT + "Z").CALLAZA_p_ValueConverted)
 										{
 											callaza_alParams.Add(callaza_lsItemINOUT + "Z");

@@ -1334,7 +1334,7 @@ namespace CALLAZA.LEGVYKAZY
 									DataTable dT = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
 
 									sItemOUTnew = double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted).ToString();
-									sItemINnew = double.Parse(dT.Rows[0]["OutValue"].ToString());
+									sItemINnew = dT.Rows.Count > 0 ? double.Parse(dT.Rows[0]["OutValue"].ToString()) : double.Parse(sItemOUTnew);
 
 									string sZnamienko = string.Empty;
 									if (dT.Rows.Count > 0)
@@ -1356,7 +1356,7 @@ namespace CALLAZA.LEGVYKAZY
 									{
 										arrItemsOUT.Add(sItemOUT);
 									}
-									else if (!dT.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sZnamienko != this.CALLAZA_p_Items[sItemOUT + "Z"].CALLAZA_p_ValueConverted)
+									else if (dT.Rows.Count > 0 && !dT.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && sZnamienko != this.CALLAZA_p_Items[sItemOUT + "Z"].CALLAZA_p_ValueConverted)
 									{
 										arrItemsOUT.Add(sItemOUT + "Z");
 									}

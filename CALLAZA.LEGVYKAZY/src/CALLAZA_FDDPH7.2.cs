@@ -670,7 +670,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // the current culture. This is why the culture is switched to
                                     // US when the snapshot is built.
                                     callaza_l_dOUTValueFromQuery = double.Parse(callaza_l_sINValueO);
-                                    callaza_l_dOUTValue = double.Parse(callaza_l_dt.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dOUTValue = callaza_l_dt.Rows.Count > 0 ? double.Parse(callaza_l_dt.Rows[0]["OutValue"].ToString()) : callaza_l_dOUTValueFromQuery;
                                     callaza_l_sZnamienko = string.Empty;
                                     if (callaza_l_dt.Rows.Count > 0)
                                     {
@@ -692,7 +692,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         callaza_l_arlNextIN.Add(callaza_l_sItemOUT);
                                     }
-                                    else if(!callaza_l_dt.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sZnamienko != CALLAZA_p_Items.Item(callaza_l_sItemOUT + "Z").CALLAZA_p_ValueConverted)
+                                    else if(callaza_l_dt.Rows.Count > 0 && !callaza_l_dt.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sZnamienko != CALLAZA_p_Items.Item(callaza_l_sItemOUT + "Z").CALLAZA_p_ValueConverted)
                                     {
                                         callaza_l_arlNextIN.Add(callaza_l_sItemOUT + "Z");
                                     }

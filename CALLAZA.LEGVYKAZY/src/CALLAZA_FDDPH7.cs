@@ -625,7 +625,7 @@ namespace CALLAZA.LEGVYKAZY
                                     DataTable callaza_l_dtData = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
 
                                     double callaza_l_dOldValueOut = Double.Parse(this.CALLAZA_p_Items[callaza_l_sItemUIDOUT].CALLAZA_p_ValueConverted);
-                                    callaza_l_dOutValue = Double.Parse(callaza_l_dtData.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dOutValue = callaza_l_dtData.Rows.Count > 0 ? Double.Parse(callaza_l_dtData.Rows[0]["OutValue"].ToString()) : callaza_l_dOldValueOut;
                                     callaza_l_sOldValueOutZ = string.Empty;
 
                                     if (callaza_l_dtData.Rows.Count > 0)
@@ -656,7 +656,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         callaza_l_arItemListOUT.Add(callaza_l_sItemUIDOUT);
                                     }
-                                    else if (!callaza_l_dtData.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sOldValueOutZ != this.CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (callaza_l_dtData.Rows.Count > 0 && !callaza_l_dtData.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_sOldValueOutZ != this.CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         callaza_l_arItemListOUT.Add(callaza_l_sItemUIDOUT + "Z");
                                     }

@@ -662,9 +662,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // despite its name. It is compared with the new result to
                                     // decide whether the output changed.
                                     callaza_lclItemINvalueDbl = double.Parse(callaza_lclItemOUTvalueOld);
-                                    // Rows[0] is read before the Rows.Count check below, so an
-                                    // empty result throws here.
-                                    callaza_lclItemOUTvalueDbl = double.Parse(dtxx.Rows[0]["OutValue"].ToString());
+                                    // A result without a row leaves the output as it is.
+                                    callaza_lclItemOUTvalueDbl = dtxx.Rows.Count > 0 ? double.Parse(dtxx.Rows[0]["OutValue"].ToString()) : callaza_lclItemINvalueDbl;
 
                                     string aaa = string.Empty;
 
@@ -693,7 +692,7 @@ namespace CALLAZA.LEGVYKAZY
                                     }
                                     else
                                     {
-                                        if (!dtxx.Rows[0]["Znamienko"].ToString().Equals(string.Empty) &&
+                                        if (dtxx.Rows.Count > 0 && !dtxx.Rows[0]["Znamienko"].ToString().Equals(string.Empty) &&
                                                 aaa != CALLAZA_p_Items.Item(callaza_lclItemOUT + "Z").CALLAZA_p_ValueConverted)
                                         {
                                             callaza_lclItemsINNew.Add(callaza_lclItemOUT + "Z");

@@ -755,7 +755,7 @@ namespace CALLAZA.LEGVYKAZY
                                     DataTable callaza_l_ResultData = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sSQL);
 
                                     double callaza_l_DPH = double.Parse(CALLAZA_p_Items[callaza_l_sItemUIDOUT].CALLAZA_p_ValueConverted);
-                                    callaza_l_dValueOUT = double.Parse(callaza_l_ResultData.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dValueOUT = callaza_l_ResultData.Rows.Count > 0 ? double.Parse(callaza_l_ResultData.Rows[0]["OutValue"].ToString()) : callaza_l_DPH;
                                     string callaza_l_ZnamienkoOldVypocet = string.Empty;
                                     if (callaza_l_ResultData.Rows.Count > 0)
                                     {
@@ -775,7 +775,7 @@ namespace CALLAZA.LEGVYKAZY
                                     {
                                         callaza_l_ItemsNext.Add(callaza_l_sItemUIDOUT);
                                     }
-                                    else if (!callaza_l_ResultData.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_ZnamienkoOldVypocet != CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted)
+                                    else if (callaza_l_ResultData.Rows.Count > 0 && !callaza_l_ResultData.Rows[0]["Znamienko"].ToString().Equals(string.Empty) && callaza_l_ZnamienkoOldVypocet != CALLAZA_p_Items[callaza_l_sItemUIDOUT + "Z"].CALLAZA_p_ValueConverted)
                                     {
                                         callaza_l_ItemsNext.Add(callaza_l_sItemUIDOUT + "Z");
                                     }

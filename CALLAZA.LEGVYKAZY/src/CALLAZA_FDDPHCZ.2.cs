@@ -678,7 +678,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // compared with the value shown before this formula ran,
                                     // not with the old snapshot.
                                     dIzolovanaHodnota = Double.Parse(this.CALLAZA_p_Items[sItemOUT].CALLAZA_p_ValueConverted);
-                                    double dNovaHodnota = Double.Parse(dtValues.Rows[0]["OutValue"].ToString());
+                                    double dNovaHodnota = dtValues.Rows.Count > 0 ? Double.Parse(dtValues.Rows[0]["OutValue"].ToString()) : dIzolovanaHodnota;
 
                                     if (dtValues.Rows.Count > 0)
                                     {

@@ -827,10 +827,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // the new result with the value the field held just before
                                     // this formula ran, not with the snapshot value of ItemOUT.
                                     double valueInOldD = double.Parse(CALLAZA_p_Items[itemUIDOut].CALLAZA_p_ValueConverted);
-                                    // OutValue is parsed here before the row count is checked, so
-                                    // an empty result throws at this line and the row-count test
-                                    // below never sees zero rows.
-                                    valueOut = double.Parse(dtResult.Rows[0]["OutValue"].ToString());
+                                    // A result without a row leaves the output as it is.
+                                    valueOut = dtResult.Rows.Count > 0 ? double.Parse(dtResult.Rows[0]["OutValue"].ToString()) : valueInOldD;
                                     if (dtResult.Rows.Count > 0)
                                     {
                                         if (!dtResult.Rows[0]["Message"].ToString().Equals(string.Empty))

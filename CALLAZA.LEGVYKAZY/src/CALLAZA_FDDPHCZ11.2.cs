@@ -828,7 +828,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // written differently, does not put the target into the next
                                     // wave.
                                     double callaza_l_dIn = double.Parse(callaza_l_sOUT);
-                                    callaza_l_dOutValue = double.Parse(callaza_l_dtPrepocitaneVstupy.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dOutValue = callaza_l_dtPrepocitaneVstupy.Rows.Count > 0 ? double.Parse(callaza_l_dtPrepocitaneVstupy.Rows[0]["OutValue"].ToString()) : callaza_l_dIn;
 
                                     if (callaza_l_dtPrepocitaneVstupy.Rows.Count > 0)
                                     {

@@ -768,7 +768,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // The new result is compared with the value shown before this
                                     // formula ran, not with the snapshot.
                                     callaza_l_fValueOld = Convert.ToDouble(base.CALLAZA_p_Items[callaza_l_sItemOutUID].CALLAZA_p_ValueConverted);
-                                    callaza_l_fValueNew = Convert.ToDouble(callaza_l_dtResult.Rows[0]["OutValue"].ToString());
+                                    callaza_l_fValueNew = callaza_l_dtResult.Rows.Count > 0 ? Convert.ToDouble(callaza_l_dtResult.Rows[0]["OutValue"].ToString()) : callaza_l_fValueOld;
                                     if (callaza_l_dtResult.Rows.Count > 0)
                                     {
                                         if (!callaza_l_dtResult.Rows[0]["Message"].ToString().Equals(string.Empty))

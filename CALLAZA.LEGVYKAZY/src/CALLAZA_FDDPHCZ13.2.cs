@@ -1038,7 +1038,7 @@ namespace CALLAZA.LEGVYKAZY
                                         DataTable dtResult = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sSQLCommand);
 
                                         double dItemOUTOld = double.Parse(sItemOUTOld);
-                                        dItemOUTNew        = double.Parse(dtResult.Rows[0]["OutValue"].ToString());
+                                        dItemOUTNew        = dtResult.Rows.Count > 0 ? double.Parse(dtResult.Rows[0]["OutValue"].ToString()) : dItemOUTOld;
 
                                         if (dtResult.Rows.Count > 0)
                                         {

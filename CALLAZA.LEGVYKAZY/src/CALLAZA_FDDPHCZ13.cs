@@ -577,10 +577,8 @@ namespace CALLAZA.LEGVYKAZY
                                         // are parsed under the culture set by
                                         // CALLAZA_m_SetCultureInfoUS.
                                         double callaza_ldValueIN = double.Parse(this.CALLAZA_p_Items[callaza_lsItemOUT].CALLAZA_p_ValueConverted);
-                                        // Rows[0] is read here, before the Rows.Count check below.
-                                        // An empty result therefore throws, and the Count check
-                                        // does not guard this line.
-                                        double callaza_ldValueOUT = double.Parse(callaza_lFunkciaResult.Rows[0]["OutValue"].ToString());
+                                        // A result without a row leaves the output as it is.
+                                        double callaza_ldValueOUT = callaza_lFunkciaResult.Rows.Count > 0 ? double.Parse(callaza_lFunkciaResult.Rows[0]["OutValue"].ToString()) : callaza_ldValueIN;
 
                                         if (callaza_lFunkciaResult.Rows.Count > 0)
                                         {

@@ -971,7 +971,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                         DataTable callaza_l_dt = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sSelect);
                                         double callaza_OutValueOld = double.Parse(callaza_l_sItemOUTValueOld);
-                                        callaza_l_dOutValueOld = double.Parse(callaza_l_dt.Rows[0]["OutValue"].ToString());
+                                        callaza_l_dOutValueOld = callaza_l_dt.Rows.Count > 0 ? double.Parse(callaza_l_dt.Rows[0]["OutValue"].ToString()) : callaza_OutValueOld;
                                         if (callaza_l_dt.Rows.Count > 0)
                                         {
                                             if (!callaza_l_dt.Rows[0]["Message"].ToString().Equals(string.Empty))

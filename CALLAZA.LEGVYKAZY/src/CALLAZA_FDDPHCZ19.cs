@@ -679,7 +679,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // another round.
                                     double callaza_l_dValueOUT = double.Parse(this.CALLAZA_p_Items[callaza_l_sItemOUT].CALLAZA_p_ValueConverted);
 
-                                    callaza_l_dValueOUTcalc = double.Parse(dtDPH.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dValueOUTcalc = dtDPH.Rows.Count > 0 ? double.Parse(dtDPH.Rows[0]["OutValue"].ToString()) : callaza_l_dValueOUT;
 
                                     if (dtDPH.Rows.Count > 0)
                                     {

@@ -859,7 +859,7 @@ namespace CALLAZA.LEGVYKAZY
                                     // CALLAZA_m_NacitanieHodnot sets to US.
                                     dOldValue = double.Parse(sItem2OldValue);
 
-                                    dNewValue = double.Parse(dt.Rows[0]["OutValue"].ToString());
+                                    dNewValue = dt.Rows.Count > 0 ? double.Parse(dt.Rows[0]["OutValue"].ToString()) : dOldValue;
 
                                     if (dt.Rows.Count > 0)
                                     {

@@ -1008,9 +1008,8 @@ namespace CALLAZA.LEGVYKAZY
                                     // The value shown before this formula ran must parse as a
                                     // double, so an empty field makes double.Parse throw here.
                                     double callaza_l_dItemOutOldZ = double.Parse(CALLAZA_p_Items[callaza_l_sItemOUTNexy].CALLAZA_p_ValueConverted);
-                                    // Rows[0] is read before the row-count check below, so an
-                                    // empty result throws here rather than being skipped.
-                                    callaza_l_dItemOut = double.Parse(callaza_l_dtTemp.Rows[0]["OutValue"].ToString());
+                                    // A result without a row leaves the output as it is.
+                                    callaza_l_dItemOut = callaza_l_dtTemp.Rows.Count > 0 ? double.Parse(callaza_l_dtTemp.Rows[0]["OutValue"].ToString()) : callaza_l_dItemOutOldZ;
 
                                     if (callaza_l_dtTemp.Rows.Count > 0)
                                     {

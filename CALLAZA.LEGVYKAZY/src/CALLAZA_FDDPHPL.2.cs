@@ -538,7 +538,7 @@ namespace CALLAZA.LEGVYKAZY
 
                                         DataTable dtRS1 = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sVzorec);
                                         double dOutOLD = double.Parse(sOUTold);
-                                        double dOutNEW = double.Parse(dtRS1.Rows[0]["OutValue"].ToString());
+                                        double dOutNEW = dtRS1.Rows.Count > 0 ? double.Parse(dtRS1.Rows[0]["OutValue"].ToString()) : dOutOLD;
                                         if (dtRS1.Rows.Count > 0)
                                         {
                                             if (!dtRS1.Rows[0]["Message"].ToString().Equals(string.Empty))

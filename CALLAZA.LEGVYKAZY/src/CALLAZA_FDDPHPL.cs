@@ -733,7 +733,7 @@ namespace CALLAZA.LEGVYKAZY
 									// so an output is re-queued only when the formula moved it.
 									double callaza_l_dOutValueOld = double.Parse(CALLAZA_p_Items[callaza_l_sAktItemOut].CALLAZA_p_ValueConverted);
 									
-									callaza_l_dOutValueNew = double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString());
+									callaza_l_dOutValueNew = callaza_l_dtVzorec.Rows.Count > 0 ? double.Parse(callaza_l_dtVzorec.Rows[0]["OutValue"].ToString()) : callaza_l_dOutValueOld;
 									if (callaza_l_dtVzorec.Rows.Count > 0)
 									{
 										if (!callaza_l_dtVzorec.Rows[0]["Message"].ToString().Equals(string.Empty))

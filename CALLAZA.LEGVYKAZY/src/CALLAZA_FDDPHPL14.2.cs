@@ -651,7 +651,7 @@ namespace CALLAZA.LEGVYKAZY
                                         // Message.
                                         var datRes = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(sFormul);
                                         dblValue = double.Parse(sItemOUTold);
-                                        dblReturn = double.Parse(datRes.Rows[0]["OutValue"].ToString());
+                                        dblReturn = datRes.Rows.Count > 0 ? double.Parse(datRes.Rows[0]["OutValue"].ToString()) : dblValue;
                                         if (datRes.Rows.Count > 0)
                                         {
                                             if (!datRes.Rows[0]["Message"].ToString().Equals(string.Empty))

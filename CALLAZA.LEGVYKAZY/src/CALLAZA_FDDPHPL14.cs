@@ -594,12 +594,11 @@ namespace CALLAZA.LEGVYKAZY
                                     // The substituted formula is run as SQL. Its first row must
                                     // have OutValue and Message columns.
                                     System.Data.DataTable callaza_l_dtDataTable = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_l_sVzorec);
-                                    // The value shown before this formula ran and the new value are
-                                    // parsed before the Rows.Count check. An empty field or an empty
-                                    // result throws here, so the Count check below never protects
-                                    // anything.
+                                    // The value shown before this formula ran is parsed, so an
+                                    // empty field throws here. A result without a row leaves the
+                                    // output as it is.
                                     double callaza_l_dStara_hodnota = double.Parse(CALLAZA_p_Items[callaza_l_sNewItemUID].CALLAZA_p_ValueConverted);
-                                    callaza_l_dPrepocitanaHodnota = double.Parse(callaza_l_dtDataTable.Rows[0]["OutValue"].ToString());
+                                    callaza_l_dPrepocitanaHodnota = callaza_l_dtDataTable.Rows.Count > 0 ? double.Parse(callaza_l_dtDataTable.Rows[0]["OutValue"].ToString()) : callaza_l_dStara_hodnota;
 
                                     if (callaza_l_dtDataTable.Rows.Count > 0)
                                     {

@@ -125,6 +125,31 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, template);
         }
 
+        // VAT return (CZ and PL, each version): a box formula that gives no row leaves its box as
+        // it is, and the other formulas of the changed box still recompute theirs.
+        [Theory]
+        [InlineData("dph2010cz_1", "CZ", "CALLAZA_FDDPHCZ", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
+        [InlineData("dph2011cz_1", "CZ", "CALLAZA_FDDPHCZ11", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
+        [InlineData("dph2013cz_1", "CZ", "CALLAZA_FDDPHCZ13", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
+        [InlineData("dph2019cz_1", "CZ", "CALLAZA_FDDPHCZ19", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
+        [InlineData("dph2025cz_1", "CZ", "CALLAZA_FDDPHCZ25", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
+        [InlineData("dph2011pl_1", "PL", "CALLAZA_FDDPHPL", "CALLAZA_EP19", "CALLAZA_EP20", "CALLAZA_EP38")]
+        [InlineData("dph2014pl_1", "PL", "CALLAZA_FDDPHPL14", "CALLAZA_EP19", "CALLAZA_EP20", "CALLAZA_EP38")]
+        public void CzPlVatReturnFormulaWithoutARowLeavesItsBox(string template, string country, string formName, string changed, string noRow, string computed)
+        {
+            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, country, formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
+                changed, "1000.00", noRow, "210.00", computed, "50.00"), out _);
+            Give(form, "callaza_i_dtValuesPtab", Formulas(
+                changed, noRow, "SELECT 1 AS \"OutValue\", '' AS \"Message\" FROM \"DUMMY\" WHERE 1 = 0",
+                changed, computed, "SELECT CAST(ItemIN AS DECIMAL(19,2)) * 0.21 AS \"OutValue\", '' AS \"Message\" FROM \"DUMMY\""));
+            Give(form, "callaza_i_bValuesPtab", true);
+
+            string output = Run("set active " + changed + " 2000\n");
+            Assert.DoesNotContain("no row", output);
+            Assert.Equal(210m, Box(form, noRow));
+            Assert.Equal(420m, Box(form, computed));
+        }
+
         // VAT return (PL, 2011 and 2014): the detail form given the procedure's values lists
         // the return's documents; the list comes from the template's procedure, which is not
         // shipped: it stops there with the procedure's error.
