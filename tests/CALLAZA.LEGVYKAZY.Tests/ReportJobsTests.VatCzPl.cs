@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -125,9 +126,18 @@ namespace CALLAZA.LEGVYKAZY.Tests
             MeetsSchema(xml, template);
         }
 
-        // VAT return (CZ and PL, each version): a box formula that gives no row leaves its box as
-        // it is, and the other formulas of the changed box still recompute theirs.
+        // VAT return (SK, CZ and PL, each version with box formulas): a box formula that gives no
+        // row leaves its box as it is, and the other formulas of the changed box still recompute theirs.
         [Theory]
+        [InlineData("dph2007sk_1", "SK", "CALLAZA_FDDPH7", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2009sk_2", "SK", "CALLAZA_FDDPH9", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2010sk_1", "SK", "CALLAZA_FDDPH10", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2011sk_1", "SK", "CALLAZA_FDDPH11", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2012sk_1", "SK", "CALLAZA_FDDPH12", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2018sk_1", "SK", "CALLAZA_FDDPH18", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2020sk_1", "SK", "CALLAZA_FDDPH20", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2021sk_1", "SK", "CALLAZA_FDDPH21", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
+        [InlineData("dph2025sk_1", "SK", "CALLAZA_FDDPH25", "CALLAZA_EK01", "CALLAZA_EK02", "CALLAZA_EK03")]
         [InlineData("dph2010cz_1", "CZ", "CALLAZA_FDDPHCZ", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
         [InlineData("dph2011cz_1", "CZ", "CALLAZA_FDDPHCZ11", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
         [InlineData("dph2013cz_1", "CZ", "CALLAZA_FDDPHCZ13", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
@@ -135,13 +145,16 @@ namespace CALLAZA.LEGVYKAZY.Tests
         [InlineData("dph2025cz_1", "CZ", "CALLAZA_FDDPHCZ25", "CALLAZA_ER1Z", "CALLAZA_ER1", "CALLAZA_ER40")]
         [InlineData("dph2011pl_1", "PL", "CALLAZA_FDDPHPL", "CALLAZA_EP19", "CALLAZA_EP20", "CALLAZA_EP38")]
         [InlineData("dph2014pl_1", "PL", "CALLAZA_FDDPHPL14", "CALLAZA_EP19", "CALLAZA_EP20", "CALLAZA_EP38")]
-        public void CzPlVatReturnFormulaWithoutARowLeavesItsBox(string template, string country, string formName, string changed, string noRow, string computed)
+        public void VatReturnFormulaWithoutARowLeavesItsBox(string template, string country, string formName, string changed, string noRow, string computed)
         {
             CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, country, formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
                 changed, "1000.00", noRow, "210.00", computed, "50.00"), out _);
-            Give(form, "callaza_i_dtValuesPtab", Formulas(
-                changed, noRow, "SELECT 1 AS \"OutValue\", '' AS \"Message\" FROM \"DUMMY\" WHERE 1 = 0",
-                changed, computed, "SELECT CAST(ItemIN AS DECIMAL(19,2)) * 0.21 AS \"OutValue\", '' AS \"Message\" FROM \"DUMMY\""));
+            // (the SK returns read the sign of each result, and 2025 a tenth further item)
+            DataTable formulas = Formulas(
+                changed, noRow, "SELECT 1 AS \"OutValue\", '' AS \"Message\", '' AS \"Znamienko\" FROM \"DUMMY\" WHERE 1 = 0",
+                changed, computed, "SELECT CAST(ItemIN AS DECIMAL(19,2)) * 0.21 AS \"OutValue\", '' AS \"Message\", '' AS \"Znamienko\" FROM \"DUMMY\"");
+            formulas.Columns.Add(new DataColumn("Subst10", typeof(string)) { DefaultValue = "" });
+            Give(form, "callaza_i_dtValuesPtab", formulas);
             Give(form, "callaza_i_bValuesPtab", true);
 
             string output = Run("set active " + changed + " 2000\n");

@@ -147,36 +147,6 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.DoesNotMatch(@"\[[A-Z0-9]+\]", confirmation);
         }
 
-        // VAT return (SK, each version with box formulas): a formula that gives no row leaves its
-        // box as it is, and the other formulas of the changed box still recompute theirs.
-        [Theory]
-        [InlineData("CALLAZA_FDDPH7", "dph2007sk_1")]
-        [InlineData("CALLAZA_FDDPH9", "dph2009sk_2")]
-        [InlineData("CALLAZA_FDDPH10", "dph2010sk_1")]
-        [InlineData("CALLAZA_FDDPH11", "dph2011sk_1")]
-        [InlineData("CALLAZA_FDDPH12", "dph2012sk_1")]
-        [InlineData("CALLAZA_FDDPH18", "dph2018sk_1")]
-        [InlineData("CALLAZA_FDDPH20", "dph2020sk_1")]
-        [InlineData("CALLAZA_FDDPH21", "dph2021sk_1")]
-        [InlineData("CALLAZA_FDDPH25", "dph2025sk_1")]
-        public void SkVatReturnFormulaWithoutARowLeavesItsBox(string formName, string template)
-        {
-            CALLAZA.Base.Form.CALLAZA_Form form = OpenVatReturn(template, "SK", formName, Row("CALLAZA_ECN", "Firma s.r.o.", "CALLAZA_EZOM", "01", "CALLAZA_EZOR", "2024",
-                "CALLAZA_EK01", "1000", "CALLAZA_EK02", "150", "CALLAZA_EK03", "200"), out _);
-            DataTable formulas = Formulas(
-                "CALLAZA_EK01", "CALLAZA_EK02", "SELECT 1 AS \"OutValue\", '' AS \"Message\", '' AS \"Znamienko\" FROM \"DUMMY\" WHERE 1 = 0",
-                "CALLAZA_EK01", "CALLAZA_EK03", "SELECT CAST(ItemIN AS DECIMAL(19,2)) / 5 AS \"OutValue\", '' AS \"Message\", '' AS \"Znamienko\" FROM \"DUMMY\"");
-            // (2025 reads a tenth further item)
-            formulas.Columns.Add(new DataColumn("Subst10", typeof(string)) { DefaultValue = "" });
-            Give(form, "callaza_i_dtValuesPtab", formulas);
-            Give(form, "callaza_i_bValuesPtab", true);
-
-            string output = Run("set active CALLAZA_EK01 1100\n");
-            Assert.DoesNotContain("no row", output);
-            Assert.Equal(150m, Box(form, "CALLAZA_EK02"));
-            Assert.Equal(220m, Box(form, "CALLAZA_EK03"));
-        }
-
         // The day the return is made (from 2012 in the file for the tax office).
         private const string callaza_c_sVatSkDated = "set active CALLAZA_ED 15\nset active CALLAZA_EM 02\nset active CALLAZA_ER 2024\n";
 
