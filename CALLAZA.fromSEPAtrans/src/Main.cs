@@ -1347,7 +1347,7 @@ namespace CALLAZA.fromSEPAtrans
             }
             catch (Exception ex)
             {
-                a_sErrMsg = ex.Message + ":: GetNodeFromPath: node=" + a_xNodeIn.Name + ",path=" + a_sNodePaths;
+                a_sErrMsg = ex.Message + ":: GetNodeFromPath: node=" + (a_xNodeIn == null ? "" : a_xNodeIn.Name) + ",path=" + a_sNodePaths;
             }
 
             return nodeOut;

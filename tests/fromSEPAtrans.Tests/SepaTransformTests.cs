@@ -82,14 +82,20 @@ namespace CALLAZA.fromSEPAtrans.Tests
         [Theory]
         [InlineData("no entries")]
         [InlineData("not XML")]
+        [InlineData("no statement")]
         public void UnusableStatementIsReportedAsNotWritten(string kind)
         {
-            string xml = kind == "no entries" ? Statement("") : "<Document><BkToCstmrStmt>";
+            // "no statement" is an account report (camt.052) chosen instead of a statement.
+            string xml = kind == "no entries" ? Statement("")
+                : kind == "no statement" ? "<Document xmlns=\"urn:iso:std:iso:20022:tech:xsd:camt.052.001.02\"><BkToCstmrAcctRpt><Rpt><Id>1</Id></Rpt></BkToCstmrAcctRpt></Document>"
+                : "<Document><BkToCstmrStmt>";
 
             Assert.False(Transform(xml, out string[] txt, out string log));
             Assert.Empty(txt);
             if (kind == "no entries")
                 Assert.Contains("Žiadne riadky", log);
+            if (kind == "no statement")
+                Assert.Contains("Nenájdený element Stmt", log);
         }
     }
 }
