@@ -683,6 +683,7 @@ namespace CALLAZA.fromSEPAtrans
                                         {
                                             sErrMsgNode = ex.Message + ":: m_Transform: node=" + rrNode.Name + ",path=Amt,row=" + iCnt.ToString() + " (Hodnota transakcie)";
                                             _swLog.WriteLine(sErrMsgNode);
+                                            _sErrMsg += (_sErrMsg == "" ? "" : "\r\n") + sErrMsgNode;
                                         }
                                     }
                                     else

@@ -36,8 +36,11 @@ namespace CALLAZA.fromSEPAtrans.Tests
             "<TxsSummry><TtlCdtNtries><Sum>150.50</Sum></TtlCdtNtries><TtlDbtNtries><Sum>50.00</Sum></TtlDbtNtries></TxsSummry>" +
             entries + "</Stmt></BkToCstmrStmt></Document>";
 
-        // Returns the flag that the window reads as "output written", and the files beside the input.
-        static bool Transform(string xml, out string[] txt, out string log)
+        static bool Transform(string xml, out string[] txt, out string log) => Transform(xml, out txt, out log, out _);
+
+        // Returns the flag that the window reads as "output written", the files beside the input,
+        // and the flag that every entry was complete.
+        static bool Transform(string xml, out string[] txt, out string log, out bool rowsOk)
         {
             string dir = Path.Combine(Path.GetTempPath(), "sepa-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -55,6 +58,7 @@ namespace CALLAZA.fromSEPAtrans.Tests
                 typeof(Main).GetMethod("m_Transform", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
                 txt = File.ReadAllLines(fileOut, Encoding.Default);
                 log = File.ReadAllText(fileLog, Encoding.Default);
+                rowsOk = (bool)args[5];
                 return (bool)args[3];
             }
         }
@@ -77,6 +81,17 @@ namespace CALLAZA.fromSEPAtrans.Tests
             Assert.StartsWith("075" + "8742637541" + "000000" + "2000145399" + "0800" + "000000" + "000000005000-" + "0000000077" + "0558", txt[2]);
             Assert.Contains("Dodavatel a.s.", txt[2]);
             Assert.Equal(287, txt[1].Length);
+        }
+
+        [Theory]
+        [InlineData("150.50", true)]
+        [InlineData("150,50 EUR", false)]
+        public void EntryCountsAsCompleteOnlyWithAnAmountThatParses(string amount, bool complete)
+        {
+            string xml = Statement(Entry("CRDT", amount, "SK6807200002891987426353", "Odberatel s.r.o.", "/VS2024001/KS0308"));
+
+            Assert.True(Transform(xml, out _, out _, out bool rowsOk));
+            Assert.Equal(complete, rowsOk);
         }
 
         [Theory]
