@@ -350,9 +350,8 @@ namespace CALLAZA.BANKA {
 					// The date is taken as DDMMYYYY and turned into YYYYMMDD, for example 31122023
 					// becomes 20231231. A shorter value throws and ends the whole load.
 					sDTA = sDTA.Substring(4, 4) + sDTA.Substring(2, 2) + sDTA.Substring(0, 2);
-					// The instance field itself is changed here. After the first run the
-					// placeholder is gone, so later runs in the same instance keep the first date.
-					callaza_i_sInsertIBAN = callaza_i_sInsertIBAN.Replace("@CALLAZA_DTA", sDTA);
+					// A copy takes the date, so the template keeps its placeholder for later runs.
+					string sInsertIBAN = callaza_i_sInsertIBAN.Replace("@CALLAZA_DTA", sDTA);
 					// The old rows are deleted only when the new list and the vendors are both
 					// non-empty, so an empty file leaves the previous data in place.
 					CALLAZA_m_GetDataSupply(callaza_i_sDeleteIBAN);
@@ -361,7 +360,7 @@ namespace CALLAZA.BANKA {
 						// Matching to vendors happens before insertion, so only known vendors are
 						// stored.
 						if (sICO != "" && dtVendors.Select("LicTradNum='" + sICO + "'").GetLength(0) > 0) {
-							sCC = callaza_i_sInsertIBAN.Replace("@CALLAZA_ICDPH", sICO.Replace("'", "''"));
+							sCC = sInsertIBAN.Replace("@CALLAZA_ICDPH", sICO.Replace("'", "''"));
 							sCC = sCC.Replace("@CALLAZA_ICO", drR65IN["ICO"].ToString().Replace("'", "''"));
 							sCC = sCC.Replace("@CALLAZA_IBAN", drR65IN["IBAN"].ToString().Replace("'", "''"));
 							sCC = sCC.Replace("@CALLAZA_NAZS", drR65IN["NAZOV_SUBJEKTU"].ToString().Replace("'", "''"));
@@ -379,12 +378,12 @@ namespace CALLAZA.BANKA {
 				if (dsR65IN.Tables["ZoznamPlatitDPHsOUD"].Rows.Count > 0 && dsR65IN.Tables["ITEM"].Rows.Count > 0 && dtVendors.Rows.Count > 0) {
 					sDTA = dsR65IN.Tables["ZoznamPlatitDPHsOUD"].Rows[0]["DatumAktualizacieZoznamu"].ToString();
 					sDTA = sDTA.Substring(4, 4) + sDTA.Substring(2, 2) + sDTA.Substring(0, 2);
-					callaza_i_sInsertOUD = callaza_i_sInsertOUD.Replace("@CALLAZA_DTA", sDTA);
+					string sInsertOUD = callaza_i_sInsertOUD.Replace("@CALLAZA_DTA", sDTA);
 					CALLAZA_m_GetDataSupply(callaza_i_sDeleteOUD);
 					foreach (DataRow drR65IN in dsR65IN.Tables["ITEM"].Rows) {
 						sICO = drR65IN["IC_DPH"].ToString();
 						if (sICO != "" && dtVendors.Select("LicTradNum='" + sICO + "'").GetLength(0) > 0) {
-							sCC = callaza_i_sInsertOUD.Replace("@CALLAZA_ICDPH", sICO.Replace("'", "''"));
+							sCC = sInsertOUD.Replace("@CALLAZA_ICDPH", sICO.Replace("'", "''"));
 							sCC = sCC.Replace("@CALLAZA_ICO", drR65IN["ICO"].ToString().Replace("'", "''"));
 							sCC = sCC.Replace("@CALLAZA_IBAN", drR65IN["IBAN"].ToString().Replace("'", "''"));
 							sCC = sCC.Replace("@CALLAZA_NAZS", drR65IN["NAZOV_SUBJEKTU"].ToString().Replace("'", "''"));
