@@ -1276,8 +1276,9 @@ namespace CALLAZA.LEGVYKAZY
                             base.CALLAZA_p_SboForm.Freeze(true);
                             callaza_l_bStopForm = true;
 
-                            // Income rules use a single input column at position 4, and the same
-                            // rule table is used both to find dependent rows and to sum them.
+                            // Income rules use a single input column at position 4. The whole rule
+                            // table finds the dependent rows, and its view of rows with an input
+                            // row sums them.
                             callaza_l_arValues.Add(callaza_a_iRow);
                             while (callaza_l_arValues.Count > 0)
                             {
@@ -1293,7 +1294,7 @@ namespace CALLAZA.LEGVYKAZY
                                             callaza_l_sRow = callaza_l_drRow.ItemArray[2].ToString();
                                             callaza_l_arValuesTemp.Add(callaza_l_drRow.ItemArray[2].ToString());
                                             callaza_l_dValue = 0;
-                                            foreach (DataRow callaza_l_drAkt1 in callaza_i_dtValuesPVZS.Rows)
+                                            foreach (DataRow callaza_l_drAkt1 in callaza_i_dtValuesVZS.Rows)
                                             {
                                                 if (callaza_l_drAkt1.ItemArray[2].ToString() == callaza_l_drRow.ItemArray[2].ToString())
                                                 {

@@ -1272,16 +1272,17 @@ namespace CALLAZA.LEGVYKAZY
                                         varItemOUT = "";
                                         foreach (DataRow callaza_l_dr in callaza_i_dtValuesPVZS.Rows)
                                         {
-                                            // The profit and loss grid uses one dependency list,
-                                            // in column 4, and writes back into the same value
-                                            // column that was edited.
+                                            // The profit and loss grid finds the dependants in
+                                            // column 4 of the whole list, sums the sources of its
+                                            // view of rows with a source row, and writes back into
+                                            // the same value column that was edited.
                                             if (callaza_l_iRowZoStringu.ToString() == callaza_l_dr.ItemArray[4].ToString() && callaza_l_dr.ItemArray[2].ToString() != varItemOUT)
                                             {
                                                 varItemOUT = callaza_l_dr.ItemArray[2].ToString();
                                                 sCisla = callaza_l_dr.ItemArray[2].ToString();
                                                 callaza_l_alNextRows.Add(callaza_l_dr.ItemArray[2].ToString());
                                                 callaza_l_dblValueNew = 0;
-                                                foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesPVZS.Rows)
+                                                foreach (DataRow callaza_l_dr2 in callaza_i_dtValuesVZS.Rows)
                                                 {
                                                     if (callaza_l_dr2.ItemArray[2].ToString() == callaza_l_dr.ItemArray[2].ToString())
                                                     {

@@ -155,6 +155,28 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("[message] Súbor nemá menný priestor !", WaitFor(Run("click active CALLAZA_BNS\n"), "menný priestor"));
         }
 
+        // Micro entities' profit and loss: a total is summed from its rules that have a source
+        // row; a rule of the total without one (the procedure's rules, here given, with the form's
+        // view of the rules with a source row) adds nothing and stops no recalculation.
+        [Fact]
+        public void MicroEntityProfitAndLossTotalSkipsItsRuleWithoutSourceRow()
+        {
+            Template("uzmuj2014sk_1", 6, "SK", "CALLAZA_FDUZMUJ14");
+            CALLAZA.LEGVYKAZY.CALLAZA_FDPUZPOD parameters = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDPUZPOD>("CALLAZA_FDPUZPOD", null);
+            Give(parameters, "callaza_i_sTemplate", "uzmuj2014sk_1");
+            Give(parameters, "callaza_i_dtResultSUV", StatementsBalanceSheet());
+            Give(parameters, "callaza_i_dtResultVZS", StatementsProfitAndLoss());
+            CALLAZA.LEGVYKAZY.CALLAZA_FDUZMUJ14 form = Open<CALLAZA.LEGVYKAZY.CALLAZA_FDUZMUJ14>("CALLAZA_FDUZMUJ14", parameters);
+
+            // row 3 = row 1 + row 2, and a rule of row 3 with no source row
+            string[] columns = { "Sablona", "Poradie", "ItemOUT", "Znamienko", "ItemIN" };
+            Give(form, "callaza_i_dtValuesPVZS", Rows(columns, new[] { "uzmuj2014sk_1", "1", "3", "+", "1" }, new[] { "uzmuj2014sk_1", "2", "3", "+", "2" }, new[] { "uzmuj2014sk_1", "3", "3", "+", "" }));
+            Give(form, "callaza_i_dtValuesVZS", Rows(columns, new[] { "uzmuj2014sk_1", "1", "3", "+", "1" }, new[] { "uzmuj2014sk_1", "2", "3", "+", "2" }));
+            Give(form, "callaza_i_bValuesP", true);
+            Run("cell active CALLAZA_MVZS ColZSE1 1 3000\n");
+            Assert.Equal(3010.25m, decimal.Parse(form.CALLAZA_p_Matrixes["CALLAZA_MVZS"].CALLAZA_m_GetCellValueConverted("ColZSE1", 3), System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         // CZ balance sheet (2018): the parameter form stops at the balance sheet's procedure
         // (not shipped: no detail form opens); the detail form given its result prints the FDF of
         // the template named without its spaces, saves the balance sheet to XML and loads it again.
