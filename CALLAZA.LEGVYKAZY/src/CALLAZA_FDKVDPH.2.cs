@@ -1283,7 +1283,10 @@ namespace CALLAZA.LEGVYKAZY
 
 				bool callaza_lbNEplatnost = false;
 				bool callaza_lbPlatnost = false;
-				this.CALLAZA_p_SboForm.Freeze(true);
+				if (callaza_i_bThreadOverenieICDPH)
+				{
+					this.CALLAZA_p_SboForm.Freeze(true);
+				}
 
 				// Oznacenie neplatnych ICDPH
 				for (int callaza_i = 0; callaza_i < callaza_i_dtSekcie.Rows.Count; callaza_i++)

@@ -1308,7 +1308,10 @@ namespace CALLAZA.LEGVYKAZY
                 Boolean callaza_l_bPlatny = false;
 
                 //Zmrzne formu
-                this.CALLAZA_p_SboForm.Freeze(true);
+                if (callaza_i_bThreadOverenieICDPH == true)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(true);
+                }
 
                 //CAST PRE OZNACENIE GRIDU PRE CIELE OT ICDPH
                 for (int callaza_l_i = 0; callaza_l_i < callaza_i_dtSekcie.Rows.Count; callaza_l_i++)

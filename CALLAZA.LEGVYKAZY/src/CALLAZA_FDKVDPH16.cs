@@ -1369,7 +1369,10 @@ namespace CALLAZA.LEGVYKAZY
 
 				// Frozen here and unfrozen in finally only while the flag is still set; a stop
 				// requested from close leaves the form to its own closing.
-				CALLAZA_p_SboForm.Freeze(true);
+				if (callaza_i_bThreadOverenieICDPH)
+				{
+					CALLAZA_p_SboForm.Freeze(true);
+				}
 
 				for (int i = 0; i < callaza_i_dtSekcie.Rows.Count; i++)
 				{

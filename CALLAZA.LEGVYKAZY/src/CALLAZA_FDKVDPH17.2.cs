@@ -1460,7 +1460,10 @@ namespace CALLAZA.LEGVYKAZY
                 bool l_bExistujePlatneIC = false;
                 // The grids are frozen while cells are recoloured, and unfrozen in finally only if
                 // the check was not cancelled.
-                this.CALLAZA_p_SboForm.Freeze(true);
+                if (callaza_i_bThreadOverenieICDPH)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(true);
+                }
                 for (int i = 0; i < callaza_i_dtSekcie.Rows.Count; i++)
                 {
                     if (!callaza_i_bThreadOverenieICDPH)

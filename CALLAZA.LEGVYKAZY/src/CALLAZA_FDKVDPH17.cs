@@ -1682,7 +1682,10 @@ namespace CALLAZA.LEGVYKAZY
                 bool callaza_lc_bNeplatne = false;
                 bool callaza_lc_bPlatne = false;
 
-                this.CALLAZA_p_SboForm.Freeze(true);
+                if (this.callaza_i_bThreadOverenieICDPH)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(true);
+                }
                 for (int i = 0; i < this.callaza_i_dtSekcie.Rows.Count; i++)
                 {
                     if (!this.callaza_i_bThreadOverenieICDPH)
@@ -1790,8 +1793,8 @@ namespace CALLAZA.LEGVYKAZY
             }
             finally
             {
-                // After cancellation by closing, the form is left frozen and the buttons disabled,
-                // because the form is closing anyway.
+                // After cancellation by closing, the form is not unfrozen and the buttons stay
+                // disabled, because the form is closing anyway.
                 if (this.callaza_i_bThreadOverenieICDPH)
                 {
                     this.CALLAZA_p_SboForm.Freeze(false);

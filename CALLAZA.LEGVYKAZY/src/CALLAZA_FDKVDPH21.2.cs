@@ -1420,7 +1420,10 @@ namespace CALLAZA.LEGVYKAZY
 
                 bool callaza_l_bChybaPI = false, callaza_l_bChybaNI = false, callaza_l_bChybaNP = false;
 
-                CALLAZA_p_SboForm.Freeze(true);
+                if (callaza_i_bThreadOverenieICDPH)
+                {
+                    CALLAZA_p_SboForm.Freeze(true);
+                }
 
                 for (int callaza_cyklus1 = 0; callaza_cyklus1 < callaza_i_dtSekcie.Rows.Count; callaza_cyklus1++)
                 {

@@ -1542,7 +1542,10 @@ namespace CALLAZA.LEGVYKAZY
 
                     // The form is frozen while cells are coloured. It is unfrozen in the finally
                     // block, but only when the run was not cancelled.
-                    CALLAZA_p_SboForm.Freeze(true);
+                    if (callaza_i_bThreadOverenieICDPH == true)
+                    {
+                        CALLAZA_p_SboForm.Freeze(true);
+                    }
 
                     for (int i = 0; i < callaza_i_dtSekcie.Rows.Count; i++)
                     {

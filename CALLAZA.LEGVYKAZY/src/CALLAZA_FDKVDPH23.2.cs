@@ -1501,7 +1501,10 @@ public string CALLAZA_p_Adresa
      bool callaza_bNeplatne = false;
      bool callaza_bNeoverene = false;
      bool callaza_bPlatne = false;
-     CALLAZA_p_SboForm.Freeze(true);
+     if (callaza_i_bThreadOverenieICDPH == true)
+     {
+      CALLAZA_p_SboForm.Freeze(true);
+     }
 
      for (int callaza_iCyklus = 0; callaza_iCyklus < callaza_i_dtSekcie.Rows.Count; callaza_iCyklus++)
      {

@@ -1567,7 +1567,10 @@ namespace CALLAZA.LEGVYKAZY
                 bool lNeoverene = false;
                 bool lPlatne = false;
 
-                this.CALLAZA_p_SboForm.Freeze(true);
+                if (this.callaza_i_bThreadOverenieICDPH)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(true);
+                }
                 for (int i = 0; i < this.callaza_i_dtSekcie.Rows.Count; i++)
                 {
                     if (!this.callaza_i_bThreadOverenieICDPH) break;

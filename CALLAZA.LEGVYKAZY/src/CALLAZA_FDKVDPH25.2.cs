@@ -1409,7 +1409,10 @@ namespace CALLAZA.LEGVYKAZY
                 Boolean callaza_l_bNeovereneICDPH = false;
                 Boolean callaza_l_bChybneICDPH = false;
                 Boolean callaza_l_bPlatneICDPH = false;
-                base.CALLAZA_p_SboForm.Freeze(true);
+                if (callaza_i_bThreadOverenieICDPH)
+                {
+                    base.CALLAZA_p_SboForm.Freeze(true);
+                }
                 for (Int32 r = 0; r < callaza_i_dtSekcie.Rows.Count; r++)
                 {
                     if (!callaza_i_bThreadOverenieICDPH)

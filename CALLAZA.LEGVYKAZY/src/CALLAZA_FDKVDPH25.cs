@@ -1795,7 +1795,10 @@ namespace CALLAZA.LEGVYKAZY
                 Boolean callaza_bUpozornenieICDPH = false;
                 Boolean callaza_bCervenaDPH = false;
 
-                this.CALLAZA_p_SboForm.Freeze(true);
+                if (this.callaza_i_bThreadOverenieICDPH)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(true);
+                }
 
                 for (int i = 0; i < this.callaza_i_dtSekcie.Rows.Count; i++)
                 {
