@@ -791,7 +791,10 @@ namespace CALLAZA.LEGVYKAZY
                         CALLAZA_m_OnInserting(callaza_l_InsertingEventArgs);
                     }
 
-                    CALLAZA_p_SboForm.Freeze(true);
+                    if (callaza_i_bThreadOverenieICDPH == true)
+                    {
+                        CALLAZA_p_SboForm.Freeze(true);
+                    }
                     var callaza_l_font_color_int = 0;
                     int callaza_l_index1, callaza_l_index2;
                     for (int i = 0; i < 2 && callaza_i_bThreadOverenieICDPH == true; i++)
