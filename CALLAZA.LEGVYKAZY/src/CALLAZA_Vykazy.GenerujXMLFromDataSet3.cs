@@ -142,6 +142,8 @@ namespace CALLAZA.LEGVYKAZY
 						{
 							bSetValue				= false;
 							sColumnValue			= "";
+							sIsSboMatrix			= "";
+							sIsSboGrid				= "";
 
 							//	Selectom sa zistuje, ze columns tabulky dataTable s nazvom callaza_i_sTableMAP obsahuje column dataColumn,
 							//		list joboch	naplnim do dataView
@@ -865,10 +867,11 @@ namespace CALLAZA.LEGVYKAZY
 								}
 							}
 						}
-						// Checks the Matrix and Grid flags left over from the last map row
-						// processed, so a table whose last mapped column was a matrix or grid is
-						// not added again here.
-						if ((bSetDataRow || callaza_a_bNullRow) && sIsSboMatrix != "Y" && sIsSboGrid != "Y")
+						// Checks the Matrix and Grid flags of the last column, so a table whose
+						// last column was a matrix or grid is not added again here, and adds drNew
+						// only when it is not yet in the table (after a matrix or grid column it is
+						// the last row handled there).
+						if ((bSetDataRow || callaza_a_bNullRow) && sIsSboMatrix != "Y" && sIsSboGrid != "Y" && drNew.RowState == DataRowState.Detached)
 						{
 							dataTable.Rows.Add				(drNew);
 							foreach (System.Data.DataRelation relation in dataTable.ParentRelations)
