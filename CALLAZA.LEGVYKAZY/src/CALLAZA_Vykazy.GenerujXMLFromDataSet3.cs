@@ -894,10 +894,14 @@ namespace CALLAZA.LEGVYKAZY
 					}
 					
 					// Restores AllowDBNull on the columns relaxed above. Index i in
-					// arrayListTables pairs with index i in arrayListColumns.
+					// arrayListTables pairs with index i in arrayListColumns. A column that some
+					// row still leaves null (unfilled, or a blank parent row) stays relaxed.
 					for (int i=0; i<arrayListColumns.Count; i++)
 					{
-						callaza_a_dsVykaz.Tables[arrayListTables[i].ToString()].Columns[arrayListColumns[i].ToString()].AllowDBNull = false;
+						if (callaza_a_dsVykaz.Tables[arrayListTables[i].ToString()].Select("[" + arrayListColumns[i].ToString() + "] IS NULL").Length == 0)
+						{
+							callaza_a_dsVykaz.Tables[arrayListTables[i].ToString()].Columns[arrayListColumns[i].ToString()].AllowDBNull = false;
+						}
 					}
 										
 					// The file name is the template name, then "_" and the condition value if

@@ -106,7 +106,7 @@ namespace CALLAZA.LEGVYKAZY
 
                     // NewRow leaves unmapped columns null, and Rows.Add would reject that for
                     // non-nullable columns. So nullability is relaxed on every table first and
-                    // restored after all rows are added.
+                    // restored after all rows are added, on each column that no row left null.
                     foreach (DataTable dt in callaza_a_dsVykaz.Tables)
                     {
                         foreach (DataColumn dc in dt.Columns)
@@ -581,9 +581,14 @@ namespace CALLAZA.LEGVYKAZY
 
                     // Nastavenie hodnoty AllowDBNull na povodnu hodnotu pred DataSetom. 
                     //Nasledujuce metody typu GetSchema budu pracovat s povodnym nastavenim.
+                    // A column that some row still leaves null (unfilled, or a blank parent
+                    // row) stays relaxed.
                     for (int i = 0; i < strColumn.Count; i++)
                     {
-                        callaza_a_dsVykaz.Tables[strTable[i].ToString()].Columns[strColumn[i].ToString()].AllowDBNull = false;
+                        if (callaza_a_dsVykaz.Tables[strTable[i].ToString()].Select("[" + strColumn[i].ToString() + "] IS NULL").Length == 0)
+                        {
+                            callaza_a_dsVykaz.Tables[strTable[i].ToString()].Columns[strColumn[i].ToString()].AllowDBNull = false;
+                        }
                     }
 
                     // Dokoncim nazov vystupneho suboru

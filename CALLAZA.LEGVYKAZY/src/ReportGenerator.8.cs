@@ -734,11 +734,13 @@ namespace CALLAZA.LEGVYKAZY
                         // Vratime primarne nastavenia
                         for (int i = 0; i < callaza_l_ss2.Count; i++)
                         {
-                            // Setting AllowDBNull back to false throws if any row still holds null
-                            // in that column. That includes blank rows added under NullRow or for
-                            // a missing parent, and the whole call then fails through the outer
-                            // catch before any file is written.
-                            callaza_a_dsVykaz.Tables[callaza_l_ss1[i].ToString()].Columns[callaza_l_ss2[i].ToString()].AllowDBNull = false;
+                            // AllowDBNull goes back to false only when no row still holds null in
+                            // that column. A column left null, as in blank rows added under NullRow
+                            // or for a missing parent, stays relaxed.
+                            if (callaza_a_dsVykaz.Tables[callaza_l_ss1[i].ToString()].Select("[" + callaza_l_ss2[i].ToString() + "] IS NULL").Length == 0)
+                            {
+                                callaza_a_dsVykaz.Tables[callaza_l_ss1[i].ToString()].Columns[callaza_l_ss2[i].ToString()].AllowDBNull = false;
+                            }
                         }
 
                         // DONE. MAP + Handling

@@ -110,6 +110,65 @@ namespace CALLAZA.LEGVYKAZY.Tests
             Assert.Contains("<< /T (B45I) /V (U10000045) >>", fdf);
         }
 
+        // A report's XML written from its data set by a map (CALLAZA_m_GenerujXMLFromDataSet3, the
+        // control statements' writer, and 5): a fixed value of a column that the map leaves out
+        // reaches the file also after a column that the map fills from a matrix, in the same part
+        // and in the next.
+        [Theory]
+        [InlineData(3)]
+        [InlineData(5)]
+        public void XmlFromDataSetWritesAFixedValueAfterAMatrixColumn(int writer)
+        {
+            DataSet data = new DataSet("Vykaz");
+            data.Tables.Add("VetaR").Columns.Add("k_stat");
+            data.Tables["VetaR"].Columns.Add("typ");
+            data.Tables.Add("VetaZ").Columns.Add("pozn");
+            XmlDocument xml = XmlFromDataSet(writer, data, Rows(new[] { "Tabulka", "Stlpec", "Hodnota" }, new[] { "VetaR", "typ", "R" }, new[] { "VetaZ", "pozn", "Z" }),
+                "CALLAZA_MS21", "Col1", "VetaR", "k_stat");
+            Assert.Equal("<VetaR><k_stat>SK</k_stat><typ>R</typ></VetaR><VetaZ><pozn>Z</pozn></VetaZ>", xml.DocumentElement.InnerXml);
+        }
+
+        // The same writers: a row whose column that takes no null (ico) the map leaves unfilled
+        // is written without it.
+        [Theory]
+        [InlineData(3)]
+        [InlineData(5)]
+        public void XmlFromDataSetWritesARowWithARequiredColumnLeftEmpty(int writer)
+        {
+            DataSet data = new DataSet("Vykaz");
+            data.Tables.Add("VetaP").Columns.Add("nazov");
+            data.Tables["VetaP"].Columns.Add("ico").AllowDBNull = false;
+            XmlDocument xml = XmlFromDataSet(writer, data, null, "CALLAZA_ECN", "", "VetaP", "nazov");
+            Assert.Equal("<VetaP><nazov>Firma s.r.o.</nazov></VetaP>", xml.DocumentElement.InnerXml);
+        }
+
+        // Writes the data set by the writer given from the CZ summary statement's form (its item
+        // CALLAZA_ECN and its matrix of supplies, one row: SK) through a map of the test's own
+        // (form item, matrix column or "" for an item, part, attribute) to the file that the user
+        // gives; the file.
+        private XmlDocument XmlFromDataSet(int writer, DataSet data, DataTable constants, params string[] map)
+        {
+            CALLAZA.LEGVYKAZY.CALLAZA_FDSVDPHCZ25 form = StatementsOpenCz25(new[] { new[] { "SK", "2020123456", "15000.60", "0", "3", "1" } }, new string[0][]);
+            File.WriteAllText(Path.Combine(callaza_i_sDir, "vykaz.map"), "<CALLAZA_TEMPLATE>" + string.Concat(Enumerable.Range(0, map.Length / 4).Select(i =>
+                "<CALLAZA_MAP><sboItem>" + map[4 * i] + "</sboItem><tmpValue /><fdfExtraSign /><fdfRadioBtn /><fdfCheckBox /><fdfComboDesc /><fdfNum /><fdfNumNoDecimal /><fdfNumNoSign />"
+                + "<sboColumn>" + map[4 * i + 1] + "</sboColumn><isSboMatrix>" + (map[4 * i + 1] == "" ? "" : "Y") + "</isSboMatrix><sboRow>0</sboRow>"
+                + "<dsTable>" + map[4 * i + 2] + "</dsTable><dsAttr>" + map[4 * i + 3] + "</dsAttr></CALLAZA_MAP>")) + "</CALLAZA_TEMPLATE>");
+            string dir = callaza_i_sDir + Path.DirectorySeparatorChar;
+            AnswerFileDialog(Path.Combine(callaza_i_sDir, "vykaz.xml"));
+            CALLAZA.LEGVYKAZY.CALLAZA_Vykazy vykazy = new CALLAZA.LEGVYKAZY.CALLAZA_Vykazy(Legv.CALLAZA_p_Bussiness);
+            if (writer == 3)
+            {
+                vykazy.CALLAZA_m_GenerujXMLFromDataSet3(form, "vykaz", dir, dir, data, constants, false, "", false, 0);
+            }
+            else
+            {
+                vykazy.CALLAZA_m_GenerujXMLFromDataSet5(form, "vykaz", dir, dir, data, constants, false, "", false, 0);
+            }
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(callaza_i_sDir, "vykaz.xml"));
+            return xml;
+        }
+
         // Summary statement's parameter form: a mandatory item left empty is named by its label.
         [Fact]
         public void MandatoryItemIsNamedByItsLabel()
