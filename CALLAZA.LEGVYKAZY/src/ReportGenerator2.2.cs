@@ -159,6 +159,8 @@ namespace CALLAZA.LEGVYKAZY
                             // that column's map rows.
                             callaza_tmp_bCell = false;
                             callaza_tmp_value = "";
+                            callaza_tmp_sIsSboMatrix = "";
+                            callaza_tmp_sIsSboGrid = "";
 
                             if (callaza_tmp_dsMAP.Tables[callaza_i_sTableMAP].Select("dsTable='" + callaza_tmp_dtVykaz.TableName + "' AND dsAttr='" + callaza_tmp_dcVykaz.ColumnName + "'").GetLength(0) > 0)
                             {
@@ -904,11 +906,12 @@ namespace CALLAZA.LEGVYKAZY
                         }
 
                         // The one row per table built from items and constants is added only when
-                        // it got a value or callaza_a_bNullRow is set, and only when the last map
-                        // row was neither matrix nor grid. It is linked to the last row of each
-                        // parent table. An empty parent table first gets a blank row, so the index
-                        // moves from -1 to 0.
-                        if ((callaza_tmp_bValues || callaza_a_bNullRow) && callaza_tmp_sIsSboMatrix != "Y" && callaza_tmp_sIsSboGrid != "Y")
+                        // it got a value or callaza_a_bNullRow is set, only when the last column
+                        // was neither matrix nor grid, and only when it is not yet in the table
+                        // (after a matrix or grid column it is the last row handled there). It is
+                        // linked to the last row of each parent table. An empty parent table first
+                        // gets a blank row, so the index moves from -1 to 0.
+                        if ((callaza_tmp_bValues || callaza_a_bNullRow) && callaza_tmp_sIsSboMatrix != "Y" && callaza_tmp_sIsSboGrid != "Y" && callaza_tmp_row.RowState == System.Data.DataRowState.Detached)
                         {
                             callaza_tmp_dtVykaz.Rows.Add(callaza_tmp_row);
 
@@ -931,9 +934,14 @@ namespace CALLAZA.LEGVYKAZY
                         }
                     }
 
+                    // A column that some row still leaves null (unfilled, or a blank parent row)
+                    // stays relaxed.
                     for (int iii = 0; iii < callaza_tmp_talColumn.Count; iii++)
                     {
-                        callaza_a_dsVykaz.Tables[callaza_tmp_talTable[iii].ToString()].Columns[callaza_tmp_talColumn[iii].ToString()].AllowDBNull = false;
+                        if (callaza_a_dsVykaz.Tables[callaza_tmp_talTable[iii].ToString()].Select("[" + callaza_tmp_talColumn[iii].ToString() + "] IS NULL").Length == 0)
+                        {
+                            callaza_a_dsVykaz.Tables[callaza_tmp_talTable[iii].ToString()].Columns[callaza_tmp_talColumn[iii].ToString()].AllowDBNull = false;
+                        }
                     }
 
                     // Output name: the template name, then "_" and the condition value when it is
