@@ -384,8 +384,8 @@ namespace CALLAZA.LEGVYKAZY
 						{
 							dtab.Rows.Add(drVykaz);
 							// The new row is linked to the last row of each parent table, so
-							// tables must be listed parent before child. Otherwise the parent may
-							// have no rows and the index is -1.
+							// tables must be listed parent before child. A parent table with no
+							// rows gets an empty row for the child to hang on.
 							foreach (DataRelation drRel in dtab.ParentRelations)
 							{
 								if (dtab.TableName == drRel.ChildTable.TableName)
@@ -393,6 +393,11 @@ namespace CALLAZA.LEGVYKAZY
 									int iChild = dtab.Rows.Count - 1;
 									string sParent = drRel.ParentTable.TableName;
 									int iParent = callaza_a_dsVykaz.Tables[sParent].Rows.Count - 1;
+									if (iParent == -1)
+									{
+										callaza_a_dsVykaz.Tables[sParent].Rows.Add(callaza_a_dsVykaz.Tables[sParent].NewRow());
+										iParent++;
+									}
 
 									dtab.Rows[iChild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
 								}
@@ -939,6 +944,11 @@ namespace CALLAZA.LEGVYKAZY
 															int iChild = dtab.Rows.Count - 1;
 															string sParent = drRel.ParentTable.TableName;
 															int iParent = callaza_a_dsVykaz.Tables[sParent].Rows.Count - 1;
+															if (iParent == -1)
+															{
+																callaza_a_dsVykaz.Tables[sParent].Rows.Add(callaza_a_dsVykaz.Tables[sParent].NewRow());
+																iParent++;
+															}
 
 															dtab.Rows[iChild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
 														}
@@ -991,6 +1001,11 @@ namespace CALLAZA.LEGVYKAZY
 									int iChild = dtab.Rows.Count - 1;
 									string sParent = drRel.ParentTable.TableName;
 									int iParent = callaza_a_dsVykaz.Tables[sParent].Rows.Count - 1;
+									if (iParent == -1)
+									{
+										callaza_a_dsVykaz.Tables[sParent].Rows.Add(callaza_a_dsVykaz.Tables[sParent].NewRow());
+										iParent++;
+									}
 
 									dtab.Rows[iChild].SetParentRow(callaza_a_dsVykaz.Tables[sParent].Rows[iParent]);
 								}

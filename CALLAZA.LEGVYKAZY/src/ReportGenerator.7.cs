@@ -385,7 +385,7 @@ namespace CALLAZA.LEGVYKAZY
                             // Each added row is linked to the last row currently in every parent
                             // table. Tables are filled in DataSet order, so that last row is the
                             // one added for this call only when the parent table comes before the
-                            // child.
+                            // child. A parent table with no rows gets an empty row for the child.
                             foreach (DataRelation callaza_ldreRelation in callaza_ldt.ParentRelations)
                             {
                                 if (callaza_ldt.TableName == callaza_ldreRelation.ChildTable.TableName)
@@ -393,6 +393,11 @@ namespace CALLAZA.LEGVYKAZY
                                     int callaza_piRow = callaza_ldt.Rows.Count - 1;
                                     string callaza_psParentTable = callaza_ldreRelation.ParentTable.TableName;
                                     int callaza_piParentRow = callaza_a_dsVykaz.Tables[callaza_psParentTable].Rows.Count - 1;
+                                    if (callaza_piParentRow == -1)
+                                    {
+                                        callaza_a_dsVykaz.Tables[callaza_psParentTable].Rows.Add(callaza_a_dsVykaz.Tables[callaza_psParentTable].NewRow());
+                                        callaza_piParentRow++;
+                                    }
                                     callaza_ldt.Rows[callaza_piRow].SetParentRow(callaza_a_dsVykaz.Tables[callaza_psParentTable].Rows[callaza_piParentRow]);
                                 }
                             }

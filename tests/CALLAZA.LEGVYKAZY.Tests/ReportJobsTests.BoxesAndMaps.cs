@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Xunit;
 
@@ -109,6 +110,68 @@ namespace CALLAZA.LEGVYKAZY.Tests
             string text = ReportExportTests.PdfText(Path.Combine(outputDir, "CALLAZA_vykazZiStNUJ2008sk_1000.pdf"));
             Assert.Matches(@"\nData Stlpce: 1 rows\n.*\n  1067 \| 0 \|  \|  \| 250 \|", text);
             Assert.Contains("| Jana Nova |", text);
+        }
+
+        // The CZ VAT return (2025) or OSS return (2021) given the procedure's results, its
+        // template (item CALLAZA_ESAB) one of its own: its schema has the top part (its attribute
+        // given, if any) and the parts given under it (each "part attribute ..."; a required
+        // attribute ends in "!"), its map is the shipped template's with the map rows given
+        // added. CzOwnTemplateDrop removes the files.
+        private CALLAZA.Base.Form.CALLAZA_Form CzOwnTemplateOpen(string formName, string topAttribute, string[] parts, string mapRows = "")
+        {
+            bool oss = formName == "CALLAZA_FDOSSCZ21";
+            string top = oss ? "DPHOSS" : "DPHDP3";
+            string code = oss ? "oss2021cz_t" : "dph2025cz_t";
+            string schema = "";
+            foreach (string part in parts)
+            {
+                string[] words = part.Split(' ');
+                schema += "<xs:element name=\"" + words[0] + "\" minOccurs=\"0\" maxOccurs=\"unbounded\"><xs:complexType>"
+                    + string.Concat(words.Skip(1).Select(a => "<xs:attribute name=\"" + a.TrimEnd('!') + "\" type=\"xs:string\"" + (a.EndsWith("!") ? " use=\"required\"" : "") + " />")) + "</xs:complexType></xs:element>";
+            }
+            schema = "<xs:schema id=\"Pisemnost\" xmlns=\"\" xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" xmlns:msdata=\"urn:schemas-microsoft-com:xml-msdata\">"
+                + "<xs:element name=\"Pisemnost\" msdata:IsDataSet=\"true\"><xs:complexType><xs:choice minOccurs=\"0\" maxOccurs=\"unbounded\"><xs:element name=\"" + top + "\"><xs:complexType><xs:sequence>"
+                + schema + "</xs:sequence>" + (topAttribute == "" ? "" : "<xs:attribute name=\"" + topAttribute + "\" type=\"xs:string\" />")
+                + "</xs:complexType></xs:element></xs:choice></xs:complexType></xs:element></xs:schema>";
+            File.WriteAllText(Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_" + code + ".xsd"), schema);
+            File.WriteAllText(Path.Combine(Legv.CALLAZA_p_TemplatesDirectoryPath, code + ".map"),
+                File.ReadAllText(Path.Combine(Legv.CALLAZA_p_TemplatesDirectoryPath, (oss ? "oss2021cz_1" : "dph2025cz_1") + ".map")).Replace("</CALLAZA_TEMPLATE>", mapRows + "</CALLAZA_TEMPLATE>"));
+            CALLAZA.Base.Form.CALLAZA_Form form = oss ? Open<CALLAZA.LEGVYKAZY.CALLAZA_FDOSSCZ21>(formName, OssGiveResults("oss2021cz_1", "CZ", formName)) : VatCzPlOpenReturn("dph2025cz_1", formName);
+            form.CALLAZA_p_Items["CALLAZA_ESAB"].CALLAZA_p_Value = code;
+            return form;
+        }
+
+        private void CzOwnTemplateDrop()
+        {
+            foreach (string code in new[] { "oss2021cz_t", "dph2025cz_t" })
+            {
+                File.Delete(Path.Combine(Legv.CALLAZA_p_SchemaDirectoryPath, "CALLAZA_" + code + ".xsd"));
+                File.Delete(Path.Combine(Legv.CALLAZA_p_TemplatesDirectoryPath, code + ".map"));
+            }
+        }
+
+        // CZ VAT return (2025) and OSS return (2021) of a template whose top part has no
+        // attribute of its own (no version), so it has no row when its first part (items, or
+        // matrix rows) is added: the parts are written under one top element.
+        [Theory]
+        [InlineData("CALLAZA_FDDPHCZ25", "VetaD dokument rok", "Veta1 obrat23")]
+        [InlineData("CALLAZA_FDOSSCZ21", "VetaD dokument rok", "VetaA stat zaklad")]
+        [InlineData("CALLAZA_FDOSSCZ21", "VetaA stat zaklad", "VetaD dokument rok")]
+        public void CzReturnWritesThePartsOfATopPartWithoutAttributes(string formName, string first, string second)
+        {
+            try
+            {
+                CALLAZA.Base.Form.CALLAZA_Form form = CzOwnTemplateOpen(formName, "", new[] { first, second });
+                string top = formName == "CALLAZA_FDOSSCZ21" ? "DPHOSS" : "DPHDP3";
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml(Save(form, "own.xml", "click active CALLAZA_BXML\n", "</" + top + ">"));
+                Assert.Equal("2024", ((XmlElement)xml.SelectSingleNode("/" + top + "/VetaD")).GetAttribute("rok"));
+                Assert.Equal(top == "DPHOSS" ? 2 : 1, xml.SelectNodes("/" + top + "/" + (top == "DPHOSS" ? "VetaA" : "Veta1")).Count);
+            }
+            finally
+            {
+                CzOwnTemplateDrop();
+            }
         }
     }
 }
