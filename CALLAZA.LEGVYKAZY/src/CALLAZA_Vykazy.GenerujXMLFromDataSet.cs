@@ -1014,9 +1014,14 @@ namespace CALLAZA.LEGVYKAZY
 					}
 
 					//nastavenie naspat AllowDBNull
+					// A column that still holds a null in some row of its table stays relaxed,
+					// as setting it back would throw.
 					for (int i = 0; i < ArrColAllowNull.Count; i++)
 					{
-						callaza_a_dsVykaz.Tables[ArrAllowNull[i].ToString()].Columns[ArrColAllowNull[i].ToString()].AllowDBNull = false;
+						if (callaza_a_dsVykaz.Tables[ArrAllowNull[i].ToString()].Select("[" + ArrColAllowNull[i].ToString() + "] IS NULL").Length == 0)
+						{
+							callaza_a_dsVykaz.Tables[ArrAllowNull[i].ToString()].Columns[ArrColAllowNull[i].ToString()].AllowDBNull = false;
+						}
 					}
 
 					//generovanie noveho nazvu

@@ -173,5 +173,27 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 CzOwnTemplateDrop();
             }
         }
+
+        // OSS return (CZ, 2021) of a template whose return part requires the total tax, which is
+        // nil: the file is written without it, as with an optional one.
+        [Fact]
+        public void CzOssReturnWritesARequiredAttributeLeftEmpty()
+        {
+            try
+            {
+                CALLAZA.Base.Form.CALLAZA_Form form = CzOwnTemplateOpen("CALLAZA_FDOSSCZ21", "verzePis", new[] { "VetaD dokument dan_celk!", "VetaA stat zaklad" });
+                form.CALLAZA_p_Items["CALLAZA_EDAN"].CALLAZA_p_Value = "0";
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml(Save(form, "own.xml", "click active CALLAZA_BXML\n", "</DPHOSS>"));
+                XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHOSS/VetaD");
+                Assert.Equal("OSS", d.GetAttribute("dokument"));
+                Assert.False(d.HasAttribute("dan_celk"));
+                Assert.Equal(2, xml.SelectNodes("/DPHOSS/VetaA").Count);
+            }
+            finally
+            {
+                CzOwnTemplateDrop();
+            }
+        }
     }
 }
