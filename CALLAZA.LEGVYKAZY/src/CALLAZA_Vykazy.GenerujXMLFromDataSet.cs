@@ -601,6 +601,7 @@ namespace CALLAZA.LEGVYKAZY
 						{
 							bRecordInsert = false;
 							sValue = "";
+							sAttrIsSboMatrix = "";
 							//ziskavaj hodnoty z mapovacieho datasetu
 							if (dsVykazMAP.Tables[callaza_i_sTableMAP].Select("dsTable='" + dtab.TableName + "' AND dsAttr='" + dcol.ColumnName + "'").GetLength(0) > 0)
 							{
@@ -991,7 +992,7 @@ namespace CALLAZA.LEGVYKAZY
 							}
 						}
 						//ak bolo nejake vyplnene pole vlozi riadok do tabulky, ktory sa zapise do ESKASA adresaru
-						if ((bInsertRow || callaza_a_bNullRow) && sAttrIsSboMatrix != "Y")
+						if ((bInsertRow || callaza_a_bNullRow) && sAttrIsSboMatrix != "Y" && drVykaz.RowState == DataRowState.Detached)
 						{
 							dtab.Rows.Add(drVykaz);
 							foreach (DataRelation drRel in dtab.ParentRelations)

@@ -195,5 +195,28 @@ namespace CALLAZA.LEGVYKAZY.Tests
                 CzOwnTemplateDrop();
             }
         }
+
+        // OSS return (CZ, 2021) of a template whose supplies (rows of a matrix) come before the
+        // return's part, or take the year from the form after their matrix columns: the return's
+        // part keeps its fixed values and each supply is written once.
+        [Theory]
+        [InlineData("VetaA stat zaklad", "VetaD dokument k_uladis rok", "")]
+        [InlineData("VetaD dokument k_uladis rok", "VetaA stat zaklad rok", "<CALLAZA_MAP><sboItem>CALLAZA_EZOR</sboItem><dsTable>VetaA</dsTable><dsAttr>rok</dsAttr></CALLAZA_MAP>")]
+        public void CzOssReturnPartOfMatrixAndOtherColumnsKeepsItsValues(string first, string second, string mapRows)
+        {
+            try
+            {
+                CALLAZA.Base.Form.CALLAZA_Form form = CzOwnTemplateOpen("CALLAZA_FDOSSCZ21", "verzePis", new[] { first, second }, mapRows);
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml(Save(form, "own.xml", "click active CALLAZA_BXML\n", "</DPHOSS>"));
+                XmlElement d = (XmlElement)xml.SelectSingleNode("/DPHOSS/VetaD");
+                Assert.Equal(new[] { "OSS", "DPH", "2024" }, new[] { d.GetAttribute("dokument"), d.GetAttribute("k_uladis"), d.GetAttribute("rok") });
+                Assert.Equal(new[] { "DE", "AT" }, xml.SelectNodes("/DPHOSS/VetaA").Cast<XmlElement>().Select(a => a.GetAttribute("stat")));
+            }
+            finally
+            {
+                CzOwnTemplateDrop();
+            }
+        }
     }
 }
