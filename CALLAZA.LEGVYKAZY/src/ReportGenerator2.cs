@@ -121,6 +121,7 @@ namespace CALLAZA.LEGVYKAZY
 						{
 							bAddColumn = false;
                             sResult = "";
+                            sTemp18 = "";
 							if (dsTemp.Tables[callaza_i_sTableMAP].Select("dsTable='" + dtVykaz.TableName + "' AND dsAttr='" + dcVykaz.ColumnName + "'").GetLength(0) > 0)
 							{
 								foreach (DataRow drTempMap in dsTemp.Tables[callaza_i_sTableMAP].Select("dsTable='" + dtVykaz.TableName + "' AND dsAttr='" + dcVykaz.ColumnName + "'"))
@@ -420,8 +421,8 @@ namespace CALLAZA.LEGVYKAZY
 
                                                 // The new row is linked to the newest row of each
                                                 // parent table. The parent table must therefore come
-                                                // before this table in the DataSet and must already
-                                                // hold at least one row.
+                                                // before this table in the DataSet; an empty one
+                                                // first gets a blank row.
                                                 foreach (DataRelation drHelpRuleVykaz in dtVykaz.ParentRelations)
                                                 {
                                                     if (dtVykaz.TableName == drHelpRuleVykaz.ChildTable.TableName)
@@ -429,6 +430,11 @@ namespace CALLAZA.LEGVYKAZY
                                                         int NewDataRow = dtVykaz.Rows.Count - 1;
                                                         string relParent = drHelpRuleVykaz.ParentTable.TableName;
                                                         int lastDataRow = callaza_a_dsVykaz.Tables[relParent].Rows.Count - 1;
+                                                        if (lastDataRow == -1)
+                                                        {
+                                                            callaza_a_dsVykaz.Tables[relParent].Rows.Add(callaza_a_dsVykaz.Tables[relParent].NewRow());
+                                                            lastDataRow++;
+                                                        }
                                                         dtVykaz.Rows[NewDataRow].SetParentRow(callaza_a_dsVykaz.Tables[relParent].Rows[lastDataRow]);
                                                     }
                                                 }
@@ -462,8 +468,10 @@ namespace CALLAZA.LEGVYKAZY
                                 }
                             }
 						}
-						// Outside grids, each table receives at most one new row per call.
-						if ((bAdd || callaza_a_bNullRow) && sTemp18 != "Y")
+						// Outside grids, each table receives at most one new row per call, and
+						// only a row not yet in the table (after a grid column it is the last
+						// grid row).
+						if ((bAdd || callaza_a_bNullRow) && sTemp18 != "Y" && drNew.RowState == DataRowState.Detached)
 						{
                             dtVykaz.Rows.Add(drNew);
 
@@ -474,18 +482,25 @@ namespace CALLAZA.LEGVYKAZY
                                     int NewDataRow = dtVykaz.Rows.Count - 1;
                                     string relParent = drHelpRuleVykaz.ParentTable.TableName;
                                     int lastDataRow = callaza_a_dsVykaz.Tables[relParent].Rows.Count - 1;
+                                    if (lastDataRow == -1)
+                                    {
+                                        callaza_a_dsVykaz.Tables[relParent].Rows.Add(callaza_a_dsVykaz.Tables[relParent].NewRow());
+                                        lastDataRow++;
+                                    }
                                     dtVykaz.Rows[NewDataRow].SetParentRow(callaza_a_dsVykaz.Tables[relParent].Rows[lastDataRow]);
                                 }
                             }
                         }
 					}
 
-                    // Required columns become non-nullable again. This throws if any added row
-                    // left such a column null, so each mapping must fill every required column of
-                    // the rows it adds.
+                    // Required columns become non-nullable again, each one that no added row left
+                    // null; one left null stays relaxed.
                     for (int arNamesCol = 0; arNamesCol < arNullColumnRemoveName.Count; arNamesCol++)
                     {
-                        callaza_a_dsVykaz.Tables[arNullColumnRemove[arNamesCol].ToString()].Columns[arNullColumnRemoveName[arNamesCol].ToString()].AllowDBNull = false;
+                        if (callaza_a_dsVykaz.Tables[arNullColumnRemove[arNamesCol].ToString()].Select("[" + arNullColumnRemoveName[arNamesCol].ToString() + "] IS NULL").Length == 0)
+                        {
+                            callaza_a_dsVykaz.Tables[arNullColumnRemove[arNamesCol].ToString()].Columns[arNullColumnRemoveName[arNamesCol].ToString()].AllowDBNull = false;
+                        }
                     }
 
 					// The name is the template name, then "_" and the condition value if there is
