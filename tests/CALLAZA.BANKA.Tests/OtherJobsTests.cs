@@ -504,6 +504,22 @@ namespace CALLAZA.BANKA.Tests
                 // written: its error is shown, and the report file follows with nothing verified
                 Assert.Contains("sp_CALLAZA_AB_BulkVerifyBankAccounts", output);
                 Assert.Equal(reportsBefore + 1, Directory.GetFiles(reports, "HOBU_*.txt").Length);
+
+                // a second load in the same session, of a newer list, stores its own date
+                foreach (string old in Directory.GetFiles(reports, "ds_dph_*"))
+                {
+                    File.Delete(old);
+                }
+                CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_iban", "ZoznamPlatitDPHIBAN", "16042024", new[] { vatId, "12345678", "SK3100000000000000000001", "Dodávateľ s.r.o." });
+                CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_oud", "ZoznamPlatitDPHsOUD", "16042024", new[] { vatId, "12345678", "SK4381800000007000000001", "Dodávateľ s.r.o." });
+                Capture(() =>
+                {
+                    callaza_i_fixture.Drive("answer 1", "menu CALLAZA_KB_HOBU");
+                    WaitFor(() => Directory.GetFiles(reports, "HOBU_*.txt").Length > reportsBefore + 1);
+                    System.Threading.Thread.Sleep(300);
+                });
+                Assert.Equal("20240416", callaza_i_fixture.Value("SELECT \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
+                Assert.Equal("20240416", callaza_i_fixture.Value("SELECT \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
             }
             finally
             {
@@ -514,44 +530,6 @@ namespace CALLAZA.BANKA.Tests
             // the list loaded, as the form of the published accounts shows it
             callaza_i_fixture.Drive("menu CALLAZA_KB_OBUIban");
             Assert.Contains(vatId, callaza_i_fixture.Drive("print active"));
-        }
-
-        [Fact]
-        public void EachLoadOfThePublishedBankAccountsStoresItsOwnListDate()
-        {
-            string vatId = "SK21" + callaza_s_sRun + "99";
-            callaza_i_fixture.Exec("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"LicTradNum\") VALUES (@p0, 'Dodávateľ s.r.o.', 'S', @p1)", "T" + callaza_s_sRun, vatId);
-            string reports = Banka.CALLAZA_p_ReportsDirectoryPath;
-            string folder = Path.Combine(Path.GetTempPath(), "callaza-register-T" + callaza_s_sRun);
-            System.Net.HttpListener server = CALLAZA.Tests.SegmentFixture.LocalServer("CALLAZA_FS_SERVER", "/", context => OutsideServers.Program.Answer(context.Request, context.Response, folder));
-            try
-            {
-                // two loads in the same session, the second of a newer list
-                foreach (string date in new[] { "15032024", "16042024" })
-                {
-                    foreach (string old in Directory.GetFiles(reports, "ds_dph_*"))
-                    {
-                        File.Delete(old);
-                    }
-                    int reportsBefore = Directory.GetFiles(reports, "HOBU_*.txt").Length;
-                    CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_iban", "ZoznamPlatitDPHIBAN", date, new[] { vatId, "12345678", "SK3100000000000000000001", "Dodávateľ s.r.o." });
-                    CALLAZA.Tests.SegmentFixture.PublishedList(folder, "ds_dph_oud", "ZoznamPlatitDPHsOUD", date, new[] { vatId, "12345678", "SK4381800000007000000001", "Dodávateľ s.r.o." });
-                    Capture(() =>
-                    {
-                        callaza_i_fixture.Drive("answer 1", "menu CALLAZA_KB_HOBU");
-                        WaitFor(() => Directory.GetFiles(reports, "HOBU_*.txt").Length > reportsBefore);
-                        System.Threading.Thread.Sleep(300);
-                    });
-                    string stored = date.Substring(4, 4) + date.Substring(2, 2) + date.Substring(0, 2);
-                    Assert.Equal(stored, callaza_i_fixture.Value("SELECT \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSIBAN\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
-                    Assert.Equal(stored, callaza_i_fixture.Value("SELECT \"U_CALLAZA_DTA\" FROM \"@CALLAZA_XXFSOUD\" WHERE \"U_CALLAZA_ICDPH\" = @p0", vatId));
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CALLAZA_FS_SERVER", null);
-                server.Stop();
-            }
         }
 
         #endregion
